@@ -1,0 +1,45 @@
+using Quaretix.InShop.BusinessLayer.DynSql;
+
+namespace Quaretix.InShop.BusinessLayer
+{
+	public class GroupedProductCollection : CoupledProductCollection
+	{
+		public GroupedProductCollection(BusinessCore inpBussinessCore, string inpName, BaseBusinessObject Owner):base(inpBussinessCore, inpName, Owner)
+		{
+		}
+
+		public GroupedProductCollection(BasicCollection inParentCollection):base(inParentCollection)
+		{
+		}
+
+        public GroupedProductCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName)
+        {
+        }
+
+        /// <summary>
+        /// Restricts the collection to products ordered with, or ordered together with, the owner,
+        /// in both the SQL filter and the view filter.
+        /// </summary>
+        protected override void AddBasicConditions()
+        {
+            FilterBindOperator parentFOp = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            WhereFilterValue fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
+            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
+            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+
+            parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            // This first view value is added to the view root, not to the OR node, so only the
+            // second value sits under parentFOp.
+            fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
+            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
+            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+        }
+
+	}
+}

@@ -1,0 +1,10 @@
+namespace Quaretix.InShop.BusinessLayer
+{
+	public class SelectedComponentAttributes : SelectedProductPartAttributes
+	{
+		public SelectedComponentAttributes()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Quaretix.InShop.Designer.Modules.DashBoard.dashboardservices;
+using Quaretix.InShop.Modules.Scheduler;
+
+namespace Quaretix.InShop.Designer.Modules.DashBoard
+{
+
+    /// <summary>
+    /// Widget s přehledem zpracovaných a neuspěšných úloh
+    /// </summary>
+    public partial class SchedulerTaskWidgetControl : BasicWidgetControl
+    {
+
+        private bool _localDataLoaded = false;
+        private bool? IsSchedulerModuleActive = false;
+
+        /// <summary>
+        /// Konstruktor prehledu naplanovanych uloh
+        /// </summary>
+        public SchedulerTaskWidgetControl()
+        {
+            NeedToShow = true;
+            InitializeComponent();
+            // The handlers are attached after InitializeComponent, so the labels and grid exist
+            // before any load.
+            OnStartDataLoad += SchedulerTaskWidgetControl_OnStartDataLoad;
+            OnServiceReady += SchedulerWidgetControl_OnServiceReady;
+            this.AutoRefresh = true;
+            this.AutoRefreshPeriod = 60;
+
+            if (InstanceInfo.Infrastructure != null && InstanceInfo.Infrastructure.LanguageManager != null)
+                InstanceInfo.Infrastructure.LanguageManager.LocalizeControl(this);
+        }
+
+        void SchedulerWidgetControl_OnServiceReady(object sender, ServiceReadyEventArgs e)
+        {
+            if (!(sender is DashBoardServices))
+                return;
+        }
+
+
+
+        void SchedulerTaskWidgetControl_OnStartDataLoad(object sender, EventArgs e)
+        {
+            _localDataLoaded = false;
+            // Labels and the grid are written directly, so this must run on the UI thread.
+            LoadLocalData();
+        }
+
+        private void LoadLocalData()
+        {
+            ScheduledTaskCollection scheduledTasks = new ScheduledTaskCollection(InstanceInfo.Infrastructure.BusinessCore, "tasks");
+            CalcStatistic();
+            CreateDatagridRows(dgvScheduledTasks, scheduledTasks);
+
+        }
+
+        private void CreateDatagridRows(DataGridView dg, ScheduledTaskCollection col)
+        {
+
+            // The rows are cleared first so each refresh rebuilds the list instead of appending to
+            // it.
+            dg.Rows.Clear();
+            foreach (ScheduledTask v in col)
+                if (v.TaskTiming.Enabled)
+                {
+                    // An empty name falls back to the task identifier.
+                    var taskName = v.Name != "" ? v.Name : v.TaskIdent;
+                    // Any time whose hour and minute read 00:00 shows as "-". This includes a
+                    // default DateTime.
+                    var LastRunTimeSt = (v.LastRunTime.ToString("HH:mm") == "00:00") ? "-" : v.LastRunTime.ToString("HH:mm");
+                    var NextPlannedTimeSt = (v.NextPlannedTime.ToString("HH:mm") == "00:00") ? "-" : v.NextPlannedTime.ToString("HH:mm");
+                    dg.Rows.Add(taskName, LastRunTimeSt, NextPlannedTimeSt);
+                }
+        }
+
+
+        private void CalcStatistic()
+        {
+
+            // Each limit is midnight at the start of its day. For a run at 14:00 on the 10th, the
+            // 7-day limit is the 3rd at 00:00, today's is the 10th at 00:00, and yesterday's is
+            // the 9th at 00:00.
+            DateTime date7DaysLimit = new DateTime(DateTime.Now.AddDays(-7).Year, DateTime.Now.AddDays(-7).Month, DateTime.Now.AddDays(-7).Day, 0, 0, 0);
+            DateTime dateYesterdayLimit = new DateTime(DateTime.Now.AddDays(-1).Year, DateTime.Now.AddDays(-1).Month, DateTime.Now.AddDays(-1).Day, 0, 0, 0);
+            DateTime dateTodayLimit = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
+
+            int task0000Count = 0, taskTodayCount = 0, task7DayCount = 0, task7DayWithErrCount = 0, taskTodayWithErrCount = 0, task0000WithErrCount = 0, task7DayUnsuccCnt = 0, taskTodayUnsuccCnt = 0, task0000UnsuccCnt = 0;
+            int task0000Time = 0, taskTodayTime = 0, task7DayTime = 0, task7DayUnsucCnt = 0, taskTodayUnsucCnt = 0, task0000UnsucCnt = 0;
+            int task7DayCancelCnt = 0, taskTodayCancelCnt = 0, task0000CancelCnt = 0;
+            string taskTodayAvgTime = "0", task0000AvgTime = "0", task7DayAvgTime = "0";
+
+            // Run records are loaded once and filtered three times in memory.
+            ScheduledTaskRunCollection col = new ScheduledTaskRunCollection(InstanceInfo.Infrastructure.BusinessCore, "ScheduledTaskRuns");
+
+            // The 7-day window also takes in today and yesterday, so its counts include theirs.
+            var list = new List<ScheduledTaskRun>(col.Where<ScheduledTaskRun>(x => x.Run > date7DaysLimit).ToList());
+
+            task7DayCount = list.Count();
+            task7DayWithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
+            task7DayUnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            task7DayUnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            task7DayCancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
+            // Despite the name, this counts runs whose result is Unknown or the int.MinValue
+            // value. It is not a time.
+            task7DayTime = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+
+            // Average throws on an empty sequence, so an empty window skips it.
+            if (list.Count > 0)
+            {
+                // Average of ticks gives a double, and the cast drops the fraction of a tick.
+                TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
+                task7DayAvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+            }
+            else
+            {
+                // This matches the default text the designer gives the label.
+                task7DayAvgTime = "0:00,0";
+            }
+
+            // Both bounds are strict, so this holds only runs between yesterday's midnight and
+            // today's midnight.
+            list = new List<ScheduledTaskRun>(col.Where<ScheduledTaskRun>(x => x.Run > dateYesterdayLimit && x.Run < dateTodayLimit).ToList());
+
+            task0000Count = list.Count();
+            task0000WithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
+            task0000UnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            task0000UnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            task0000CancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
+            task0000Time = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+            if (list.Count > 0)
+            {
+                TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
+                task0000AvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+            }
+            else
+            {
+                task0000AvgTime = "0:00,0";
+            }
+
+
+            list = new List<ScheduledTaskRun>(col.Where<ScheduledTaskRun>(x => x.Run > dateTodayLimit).ToList());
+
+            taskTodayCount = list.Count();
+            taskTodayWithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
+            taskTodayUnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            taskTodayUnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            taskTodayCancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
+            taskTodayTime = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+            if (list.Count > 0)
+            {
+                TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
+                taskTodayAvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+            }
+            else
+            {
+                taskTodayAvgTime = "0:00,0";
+            }
+
+            lblTodayCount.Text = taskTodayCount.ToString();
+            lblYesterdayCount.Text = task0000Count.ToString();
+            lbl7DayCount.Text = task7DayCount.ToString();
+
+            lblWithErrToday.Text = taskTodayWithErrCount.ToString();
+            lblWithErrYesterday.Text = task0000WithErrCount.ToString();
+            lblWithErr7Day.Text = task7DayWithErrCount.ToString();
+
+            // The "unsuccessful" figure sums Skip, Cancelled, Warning and Unknown/int.MinValue.
+            // Error runs are shown separately on the "with errors" row.
+            lblUnsuccesToday.Text = (taskTodayUnsuccCnt + taskTodayCancelCnt + taskTodayUnsucCnt + taskTodayTime).ToString();
+            lblUnsuccesYesterday.Text = (task0000UnsuccCnt + task0000CancelCnt + task0000UnsucCnt + task0000Time).ToString();
+            lblUnsucces7Day.Text = (task7DayUnsuccCnt + task7DayCancelCnt + task7DayUnsucCnt + task7DayTime).ToString();
+
+            lblAvgTimeToday.Text = taskTodayAvgTime;
+            lblAvgTimeYesterday.Text = task0000AvgTime;
+            lblAvgTime7Day.Text = task7DayAvgTime;
+        }
+
+        /// <summary>
+        /// Prida na ikonu v titulku akci pri kliku na ni
+        /// </summary>
+        internal void TitleRightIconClicked()
+        {
+            String url = InstanceInfo.Infrastructure.ShopInfo.WWWServer;
+            if (!url.StartsWith("http"))       //Zda tam uz neobsahuje http, tedy mohlo se tam dat neco jineho
+            {
+                url = "http://" + url;
+            }
+            url += "/webmanager";
+            // On .NET Framework, Process.Start with a URL opens it through the shell, which means
+            // the default browser.
+            System.Diagnostics.Process.Start(url);
+        }
+
+        /// <summary>
+        /// Prida na ikonu v titulku aktivitu pri kliku na ni
+        /// </summary>
+        internal bool getTitleRightIconEnabled()
+        {
+            // The icon is enabled only when connection parameters are not missing.
+            return !BasicWidgetControl.getConnectionParamsMissing();
+        }
+
+        /// <summary>
+        /// Metoda pro event, toto bude pak spusteno po kliknuti na titulek
+        /// </summary>
+        internal void TitleClicked()
+        {
+            // The scheduler module GUID is passed as the single argument.
+            InstanceInfo.Infrastructure.InterModuleMethodInvoker.InvokeModuleMethod("ContentPanel", "ShowFirstTreeItem", new object[] { InstanceInfo.SchedulerModuleGuid });
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+
+namespace Quaretix.InShop.DataExchange
+{
+    /// <summary>
+    /// Args for after transformation event
+    /// </summary>
+    internal class AfterTransformationEventArgs:EventArgs
+    {
+        /// <summary>
+        /// Set by the handler or the raiser of the after-transformation event to carry the exchange
+        /// result.
+        /// </summary>
+        private InShopExchangeResult _result;
+        /// <summary>
+        /// Insert result from state
+        /// </summary>
+        public InShopExchangeResult Result
+        {
+            get
+            {
+                return _result;
+            }
+            set
+            {
+                _result = value;
+            }
+        }
+        
+    }
+
+
+    /// <summary>
+    /// Before transformation argumets record
+    /// </summary>
+    internal class BeforeTransformationEventArgs : EventArgs
+    {
+
+    }
+
+    /// <summary>
+    /// Raised before a transformation starts; the arguments carry no data.
+    /// </summary>
+    internal delegate void BeforeTransformationDelegate(object sender, BeforeTransformationEventArgs args);
+
+    internal delegate void AfterTransformationDelegate(object sender, AfterTransformationEventArgs args);
+
+}

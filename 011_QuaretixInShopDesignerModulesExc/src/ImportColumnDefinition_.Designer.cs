@@ -1,0 +1,17 @@
+namespace Quaretix.InShop.Designer.Modules.Exchange {
+	partial class ImportColumnDefinition_ {
+		private System.ComponentModel.IContainer components = null;
+
+		protected override void Dispose(bool disposing) {
+			if (disposing && (components != null)) {
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent() {
+			components = new System.ComponentModel.Container();
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+		}
+	}
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Data.SqlClient;
+using Quaretix.InShop.BusinessLayer;
+
+namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
+{
+    internal class TagPropertiesChangeLog : IChangeLogItem
+    {
+        /// <summary>
+        /// The reader must be on a current row with all these columns; intIDRow and datChangedOn
+        /// must not be DBNull, since Convert throws on it.
+        /// </summary>
+        public TagPropertiesChangeLog(BusinessCore core, SqlDataReader reader)
+        {
+            IDRow = Convert.ToInt64(reader["intIDRow"]);
+            ChangedOn = Convert.ToDateTime(reader["datChangedOn"]);
+            // Nullable columns leave the property at its default when DBNull.
+            object obj = reader["intChangeType"];
+            if (obj != null && obj != DBNull.Value)
+                ChangeType = Misc.General.StaticFunctions.ConvertTo<ChangeTypeEnum>(obj);
+
+            obj = reader["intSourceType"];
+            if (obj != null && obj != DBNull.Value)
+                SourceType = Misc.General.StaticFunctions.ConvertTo<EnumLogSourceType>(obj);
+
+            // A DBNull text column becomes null through "as string".
+            PCUser = reader["strPCUser"] as string;
+            PCName = reader["strPCName"] as string;
+            InExchange = Misc.General.StaticFunctions.ConvertToBool(reader["bitInExchange"], false);
+            PrevValue = reader["strPrevValue"] as string;
+            NewValue = reader["strNewValue"] as string;
+            
+            // ByAccount stays null without an account ID, which makes AccountName return null.
+            obj = reader["intIDAccount"];
+            if (obj != null && obj != DBNull.Value)
+            {
+                int accountID = Convert.ToInt32(obj);
+                ByAccount = core.GetAccount(accountID);
+            }
+
+            obj = reader["intIDLanguage"];
+            if (obj != null && obj != DBNull.Value)
+            {
+                int langID = Convert.ToInt32(obj);
+                Language lang = core.GetLanguage(langID);
+                Lang = lang.Name;
+            }
+        }
+
+        public long IDRow { get; set; }
+        public DateTime ChangedOn { get; set; }
+        public ChangeTypeEnum ChangeType { get; set; }
+        public EnumLogSourceType SourceType { get; set; }
+        public string Lang { get; set; }
+        public Account ByAccount { get; set; }
+        public string PCUser { get; set; }
+        public string PCName { get; set; }
+        public bool InExchange { get; set; }
+        public string PrevValue { get; set; }
+        public string NewValue { get; set; }
+
+        public string Message
+        {
+            get
+            {
+                // With PrevValue "a" and NewValue "b" this gives "Hodnota změněna z 'a' na 'b'"; a
+                // null value shows as empty quotes.
+                return string.Format("Hodnota změněna z '{0}' na '{1}'", PrevValue, NewValue);
+            }
+        }
+
+        public string AccountName
+        {
+            get
+            {
+                if (ByAccount != null) return ByAccount.Username;
+                else return null;
+            }
+        }
+
+        public bool HasDetails
+        {
+            get { return false; }
+        }
+
+        public string Details { get { return string.Empty; } }
+    }
+}

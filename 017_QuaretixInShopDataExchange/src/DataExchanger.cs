@@ -1,0 +1,151 @@
+using System.Collections;
+using System.Collections.Generic;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
+using Quaretix.InShop.BusinessLayer.ExchangeCollections;
+using Quaretix.InShop.DataExchange.DataObjects;
+using Quaretix.InShop.Misc;
+using Quaretix.InShop.Import;
+using Quaretix.InShop.Modules;
+
+namespace Quaretix.InShop.DataExchange
+{
+#region Define exchange part
+
+  public enum EnumFinishState
+  {
+    /// <summary>
+    /// UNDEFINED is the first member, so a freshly defaulted state is UNDEFINED.
+    /// </summary>
+    UNDEFINED,
+    SUCCESS,
+    WITHERRORS,
+    ABORT,
+    SKIPPED,
+    CANCELLED,
+    BROKEN_LICENCE
+  }
+
+  public enum ExportPhase
+  {
+    None,
+    ExportData,
+    Transform,
+    ReplaceDomain,
+    SplitFile
+  } 
+
+  public enum EnumExchangeDirect
+  {
+    UPLOAD,
+    DOWNLOAD,
+    SYNCHRONISATION
+  }
+
+  public enum EnumExchangeAction
+  {
+    EXPORTDATAFROMDB,
+    UPLOADDATA,
+    EXPORTFILESFROMDB,
+    UPLOADFILES,
+    IMPORTDATA
+  }
+  
+  public enum EnumExchangeMethod
+  {
+    SYNCHRONISATION,
+    UPLOADTOSERVERFROMDB,
+    DOWNLOADFROMSERVERTODB,
+    TESTCONNECTION,
+    ONLYEXPORT,
+    ONLYIMPORT,
+    COMPLETEMAILING,
+    SENDNEWMAILING,
+    MAILINGCONFIG,
+    DATATRANSFORMATION,
+    DOWNLOADPAGES,
+    IMPORTFROMESTOINSHOP,
+    EXPORTFROMINSHOPTOES,
+    /// <summary>
+    /// Explicit value fixes DATACHECK at 14 and the members after it at 15 onward, independent of
+    /// the members before it.
+    /// </summary>
+    DATACHECK = 14,
+    UPLOADAUCTIONS,
+    DOWNLOADAUCTIONS,
+    UPLOAD_STORE,
+    FILLDEMODATA,
+    TESTFTP,
+    DOWNLOADPASSWORDHASHES,
+    CREATEDELIVERINGPARCELSFORORDERS,
+    UPLOADDELIVERINGPARCELS,
+    CANCELDELIVERINGPARCELSFORORDERS,
+    UPLOADANDORDERPARCELSETS,
+    CANCELDELIVERINGPARCEL,
+    DOWNLOADORDER,
+    /// <summary>
+    /// UNKNOWN is fixed at 1000, apart from the sequential range.
+    /// </summary>
+    UNKNOWN = 1000
+  }
+#endregion
+
+  #region Import part
+  #region Interfaces
+
+  /// <summary>
+  /// Receives the current position while identities are being read.
+  /// </summary>
+  public delegate void ReadIdentities(int position);
+
+  internal interface IImportItems
+  {
+
+    List<BaseObjectInfo> BaseObjectInfos { get; }
+    Hashtable IDs { get; }
+    event ReadIdentities OnReadIdentities;
+    void ReadObjectInfo(DuplicateXmlRecordMergeMode mergeMode);
+    System.Threading.Tasks.Task ReadObjectInfoAsync(DuplicateXmlRecordMergeMode mergeMode);
+  }
+
+  public interface IObjectReader
+  {
+    BaseBusinessObject GetObject(int index);
+
+    System.Threading.Tasks.Task<BaseBusinessObject> GetObjectAsync(int index);
+
+    List<DefaultProps> DefaultProps { get; set; }
+
+    int Count { get; }
+
+    System.Threading.Tasks.Task<int> GetCountAsync();
+
+    void ChangeExchangeConfig(Exporter.ExportConfigEventArgs args);
+
+    /// <summary>
+    /// Lets a caller release a loaded item by index once it has been processed.
+    /// </summary>
+    void ClearItemFromMemory(int index);
+
+    BasicCollection Collection { get; }
+  }
+  #endregion
+
+  public enum EnumImportMode
+  {
+    /// <summary>
+    /// UNDEFINED is -1, so the default value 0 of this enum is ALL, not UNDEFINED.
+    /// </summary>
+    UNDEFINED = -1,
+    ALL = 0,
+    CHANGES = 1,
+    INSERT = 2
+  }
+  #endregion
+
+  public enum EnumFeedExportMode
+  {
+    NORMAL,
+    CONTINUE
+  }
+}

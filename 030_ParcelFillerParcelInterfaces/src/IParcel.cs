@@ -1,0 +1,11 @@
+namespace ParcelFiller.ParcelInterfaces
+{
+    public interface IParcel : IContainer
+    {
+        string Name { get; }
+        /// <summary>
+        /// Container at the parcel's corner, which can be replaced.
+        /// </summary>
+        IContainer CornerContainer { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace Quaretix.InShop.Designer.Modules {
+    /// <summary>
+    /// Explicit values stop at 7; Sign1 onward continue implicitly from 8, so inserting a member
+    /// before XmlForbidden renumbers all later flags.
+    /// </summary>
+    public enum ProductFlag {
+        Action = 0,
+        Hidden = 1,
+        New = 2,
+        NotInStore = 3,
+        Preparing = 4,
+        PriceHidden = 5,
+        Sale = 6,
+        SaleForbidden = 7,
+        Sign1,
+        Sign2,
+        Sign3,
+        Sign4,
+        Sign5,
+        Sign6,
+        Sign7,
+        Sign8,
+        Sign9,
+        Sign10,
+        Tip,
+        FreeShipping,
+        FreeShippingForOrder,
+        Forbidden,
+        XmlForbidden
+    }
+}
