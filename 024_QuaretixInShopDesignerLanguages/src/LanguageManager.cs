@@ -5,7 +5,6 @@ using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
-using Quaretix.InShop.Languages;
 using System.Linq.Expressions;
 using System.Text;
 using DesignerUtils;

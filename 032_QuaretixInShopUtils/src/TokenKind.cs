@@ -13,6 +13,7 @@ namespace Quaretix.InShop.Utils
         WhiteSpace,     // bily znak (mezera, tabulator)
         Symbol,         // symbol (znak nebo skupina znaku, ktera nemuze byt zaradena do jiej kategorie, napr. &, //)
         EOL,            // end of line, konec radku
-        EOF             // konec souboru, textu
+        EOF,            // konec souboru, textu
+        Identifier = Word
     }
 }

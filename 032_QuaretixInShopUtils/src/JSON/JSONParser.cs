@@ -372,7 +372,7 @@ namespace Quaretix.InShop.Utils.JSON
                                 switch (token.Value[0])
                                 {
                                     case '{':
-                                        string objPath = parentPath + "/" + prop;
+                                        string objPath = parentPath + "/" + prop.Trim('"');
                                         JSONObject innerObj = readObject(tokenizer, objPath, onProgress);
                                         parsed = innerObj;
                                         // Progress fires only after the inner object is complete,
@@ -384,7 +384,7 @@ namespace Quaretix.InShop.Utils.JSON
                                         value = "JSONObject";
                                         break;
                                     case '[':
-                                        string arrayPath = parentPath + "/" + prop;
+                                        string arrayPath = parentPath + "/" + prop.Trim('"');
                                         parsed = readArray(tokenizer, arrayPath, onProgress);
                                         value = string.Empty;
                                         break;

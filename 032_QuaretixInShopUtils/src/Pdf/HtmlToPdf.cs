@@ -1,4 +1,5 @@
 using PdfSharp.Drawing;
+using PdfSharp.Fonts;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using System;
@@ -564,6 +565,13 @@ namespace Quaretix.InShop.Utils.Pdf
 
     public static class PdfUtils
     {
+        static PdfUtils()
+        {
+            // PDFsharp 6 finds no system fonts outside Windows.
+            if (Environment.OSVersion.Platform == PlatformID.Unix && GlobalFontSettings.FontResolver == null)
+                GlobalFontSettings.FontResolver = new DejaVuFontResolver();
+        }
+
         public static byte[] htmlToPdf(string htmlSource, string pageSize)
         {
             using (MemoryStream stream = new MemoryStream())
@@ -690,9 +698,9 @@ namespace Quaretix.InShop.Utils.Pdf
         static void addTextOnPage(PdfPage pp, XPdfFontOptions xFontOptions, XGraphics gfx, string[] textToAdd, AddPdfTextSetting setting)
         {
             double fontSize = setting.Font.Size;
-            // The font is rebuilt with GraphicsUnit.World, so setting.Font.Size is taken as a size
+            // The font is rebuilt from family, size and style, so setting.Font.Size is taken as a size
             // in drawing units rather than converted from the original unit.
-            XFont font = new XFont(new System.Drawing.Font(setting.Font.FontFamily.Name, (float)fontSize, setting.Font.Style, GraphicsUnit.World), xFontOptions);
+            XFont font = new XFont(setting.Font.FontFamily.Name, fontSize, (XFontStyleEx)setting.Font.Style, xFontOptions);
 
 
             var tPos = setting.GetXTextPosition(pp);

@@ -1,0 +1,32 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Quaretix.InShop.Designer.Languages;
+
+namespace Quaretix.InShop.Designer
+{
+    /// <summary>
+    /// The main window that hosts the modules: the module tree on the left, the content area
+    /// filling the rest and the bottom panel (for the status bar module).
+    /// </summary>
+    public class MainForm : Form
+    {
+        public MainForm(LanguageManager languageManager)
+        {
+            Text = languageManager.GetString("ES", "Shared.QuaretixInShopManager");
+            ClientSize = new Size(1000, 700);
+            ModuleTree = new TreeView { Dock = DockStyle.Left, Width = 250 };
+            ContentArea = new Panel { Dock = DockStyle.Fill };
+            BottomPanel = new Panel { Dock = DockStyle.Bottom, Height = 24 };
+            // the last added docks first: the bottom panel spans the width, the tree the height above it
+            Controls.Add(ContentArea);
+            Controls.Add(ModuleTree);
+            Controls.Add(BottomPanel);
+        }
+
+        public TreeView ModuleTree { get; private set; }
+
+        public Panel ContentArea { get; private set; }
+
+        public Panel BottomPanel { get; private set; }
+    }
+}
