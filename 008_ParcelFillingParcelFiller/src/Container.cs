@@ -478,7 +478,8 @@ namespace ParcelFilling.ParcelFiller
             if (_Packets.Count == 0)
             {
                 isFirstPacket = true;
-                _remainingLength = OriginalLength;
+                // The remaining length is kept net of the gap before the next packet.
+                _remainingLength = OriginalLength - context.Options.SpacesBetweenPacking;
             }
 
             if (IsClosed==false)
@@ -517,18 +518,18 @@ namespace ParcelFilling.ParcelFiller
             // lengthwise placement.
             pp.SortSizes();
             // three variations
-            bool variation1 = ((IBox)packet).Length <= OriginalWidth && ((IBox)packet).Width <= OriginalHeight && ((IBox)packet).Height <= _remainingLength;
-            bool variation2 = ((IBox)packet).Length <= OriginalWidth && ((IBox)packet).Height <= OriginalHeight && ((IBox)packet).Width <= _remainingLength;
-            bool longCheck = ((IBox)packet).Length <= _remainingLength;
-            bool tooHigh = ((IBox)packet).Length <= Height;
+            bool variation1 = pp.Length <= OriginalWidth && pp.Width <= OriginalHeight && pp.Height <= _remainingLength;
+            bool variation2 = pp.Length <= OriginalWidth && pp.Height <= OriginalHeight && pp.Width <= _remainingLength;
+            bool longCheck = pp.Length <= _remainingLength;
+            bool tooHigh = pp.Length <= Height;
             bool added2 = false;
             if (context.Options != null)
             {
                 bool randomOnCant = context.GetNextBoolDecisionValue(70, DecisionType.OnCant);
                 bool randomLengthWise = context.GetNextBoolDecisionValue(10, DecisionType.LengthWise);
                 // Once the first packet is placed standing on its height, every later packet in
-                // this row also uses axis Z.
-                bool startOnHeightNow = _startedOnHeight || (isFirstPacket && tooHigh && context.GetNextBoolDecisionValue(20, DecisionType.FirstHeightWise));
+                // this row that is not too high also uses axis Z.
+                bool startOnHeightNow = tooHigh && (_startedOnHeight || (isFirstPacket && context.GetNextBoolDecisionValue(20, DecisionType.FirstHeightWise)));
                 if (startOnHeightNow && isFirstPacket)
                     _startedOnHeight = true;
                 if (startOnHeightNow == false)
@@ -544,7 +545,7 @@ namespace ParcelFilling.ParcelFiller
                     }
                     else if (longCheck)
                     {
-                        if (packet.Width <= OriginalHeight)
+                        if (pp.Width <= OriginalHeight)
                             pp.Place(Axis.X, Corner.LeftFrontBottom, firstFree, true, this);
                         else
                             pp.Place(Axis.X, Corner.LeftFrontBottom, firstFree, false, this);
@@ -592,7 +593,7 @@ namespace ParcelFilling.ParcelFiller
                     if (longCheck)
                 {
                     // two variations
-                    if (packet.Width <= OriginalHeight)
+                    if (pp.Width <= OriginalHeight)
                         pp.Place(Axis.X, Corner.LeftFrontBottom, firstFree, true, this);
                     else
                         pp.Place(Axis.X, Corner.LeftFrontBottom, firstFree, false, this);
@@ -2064,7 +2065,7 @@ namespace ParcelFilling.ParcelFiller
             PlacedBox box = new PlacedBox(packet);
             float move = newTop - box.LeftFrontTop.Z;
             box.MoveZ(move);
-            if (box.IntersectsWithAny(checkList))
+            if (box.GetBoxInAbsoluteCoordinates().IntersectsWithAny(checkList, out _))
                 return false;
 
             return true;

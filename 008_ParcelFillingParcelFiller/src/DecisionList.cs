@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Output = ParcelFilling.ParcelInterfaces.OutputInterfaces;
 
 namespace ParcelFilling.ParcelFiller
 {

@@ -1,6 +1,6 @@
 using ParcelFilling.ParcelInterfaces;
 using System;
-using Container = Quaretix.InShop.Utils.Optimalization;
+using Optim = Quaretix.InShop.Utils.Optimalization;
 
 namespace ParcelFilling.ParcelFiller
 {
@@ -17,8 +17,8 @@ namespace ParcelFilling.ParcelFiller
         public int InBoxCheckCount = 0;
         public int PlacePacketAttempt = 0;
         public IPlacedBox affectedPacket;
-        Container.ITreeNavigator _TreeNavigator;
-        Container.IBranch _currentTreeBranch;
+        Optim.ITreeNavigator _TreeNavigator;
+        Optim.IBranch _currentTreeBranch;
         /// <summary>
         /// A navigator taken from the options is shared with every context built from the same
         /// options.
@@ -30,7 +30,7 @@ namespace ParcelFilling.ParcelFiller
             this._TreeNavigator = options !=null ? options.TreeNavigator : null;
         }
 
-        public Container.ITreeNavigator TreeNavigator { get { return this._TreeNavigator; } }
+        public Optim.ITreeNavigator TreeNavigator { get { return this._TreeNavigator; } }
 
         internal bool GetNextBoolDecisionValue(int probability, DecisionType  type)
         {
@@ -47,7 +47,7 @@ namespace ParcelFilling.ParcelFiller
             // A navigator is created lazily with two branches, because the first decision decides
             // its shape.
             if (Options.UseTreeNavigator && this._TreeNavigator == null)
-                this._TreeNavigator = new Container.TreeWalker(2,0, this.Options.TreeWalkingOptions);
+                this._TreeNavigator = new Optim.TreeWalker(2,0, this.Options.TreeWalkingOptions);
             // Before each new choice the previous branch is descended into, so the tree depth
             // follows the order of decisions.
             if (_currentTreeBranch != null && this._TreeNavigator != null)
@@ -128,7 +128,7 @@ namespace ParcelFilling.ParcelFiller
 
             if (Options.UseTreeNavigator && this._TreeNavigator == null)
             {
-                this._TreeNavigator = new Container.TreeWalker(3, nAxisOption, this.Options.TreeWalkingOptions);
+                this._TreeNavigator = new Optim.TreeWalker(3, nAxisOption, this.Options.TreeWalkingOptions);
             }
 
             if (this._currentTreeBranch != null && this._TreeNavigator != null)

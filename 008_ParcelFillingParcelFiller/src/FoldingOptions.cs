@@ -1,5 +1,5 @@
 using ParcelFilling.ParcelInterfaces;
-using Container = Quaretix.InShop.Utils.Optimalization;
+using Optim = Quaretix.InShop.Utils.Optimalization;
 
 namespace ParcelFilling.ParcelFiller
 {
@@ -17,7 +17,7 @@ namespace ParcelFilling.ParcelFiller
 
         public bool UseTreeNavigator = false;
 
-        public Container.TreeWalkingOptions TreeWalkingOptions = new Container.TreeWalkingOptions();
+        public Optim.TreeWalkingOptions TreeWalkingOptions = new Optim.TreeWalkingOptions();
 
         public bool UseDistanceFromInitPoint = false;
 
@@ -44,7 +44,7 @@ namespace ParcelFilling.ParcelFiller
 
         public DecisionList MakeDecisions;
 
-        public Container.ITreeNavigator TreeNavigator;
+        public Optim.ITreeNavigator TreeNavigator;
 
         public FoldingOptions()
         {

@@ -19,6 +19,7 @@ namespace ParcelFilling.ParcelFiller
         {
             AddRange(items); // nephypnotizovat kolekci!
             Sort(compareByLength);
+            Analyze();
         }
 
         /// <summary>

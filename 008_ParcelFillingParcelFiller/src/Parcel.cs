@@ -11,11 +11,11 @@ namespace ParcelFilling.ParcelFiller
 	public class Parcel : Container, IParcel
 	{
 		public string Name { get; set; }
-		public Parcel(string name, float length, float width, float height) : base(length, width, height)
+		public Parcel(string name, float length, float width, float height) : base(length, width, height, null)
 		{
 			Name = name;
 		}
-		public Parcel(string name, IBox box) : base(box)
+		public Parcel(string name, IBox box) : base(box, null)
 		{
 			Name = name;
 		}
@@ -51,7 +51,7 @@ namespace ParcelFilling.ParcelFiller
 
 		public string Size { get { return string.Format("{0} × {1} × {2}", Length, Width, Height); } }
 		public string InnerSize { get { return string.Format("{0} × {1} × {2}", InnerBox.Length, InnerBox.Width, InnerBox.Height); } }
-		Dimensions _ContentBoundaries = null;
+		Dimensions? _ContentBoundaries = null;
 		public Dimensions ContentBoundaries
 		{
 			get
@@ -60,7 +60,7 @@ namespace ParcelFilling.ParcelFiller
 				// added later.
 				if (_ContentBoundaries == null)
 					_ContentBoundaries = getContentBoundaries();
-				return _ContentBoundaries;
+				return _ContentBoundaries.Value;
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace ParcelFilling.ParcelFiller
 			float minY = float.MaxValue, maxY = float.MinValue;
 			float minZ = float.MaxValue, maxZ = float.MinValue;
 			
-			foreach (var packet in AllPackets)
+			foreach (var packet in GetAllPacketsInAbsCoordinates())
 			{ 
 				if (((IPlacedBox)packet).MinX < minX) minX = ((IPlacedBox)packet).MinX;
 				if (((IPlacedBox)packet).MaxX > maxX) maxX = ((IPlacedBox)packet).MaxX;
@@ -122,7 +122,7 @@ namespace ParcelFilling.ParcelFiller
 			float parcelVolume = FilledVolume;
 			int packetCount = 0;
 			float halfHeight = this.Height / 2;
-			var packets = AllPackets;
+			var packets = GetAllPacketsInAbsCoordinates();
 			foreach (PlacedPacket packet in packets)
 			{
 				float yPos = packet.Center.Z;
@@ -611,6 +611,7 @@ namespace ParcelFilling.ParcelFiller
 				{
 					placedPacket.Place(Axis.X, corner, placePoint, false, false, CornerContainer);
 					CornerContainer.Packets.Add(placedPacket);
+					prevPackets.Add(placedPacket.GetBoxInAbsoluteCoordinates());
 
 					if (corner == Corner.RearRight)
 					{
@@ -662,6 +663,7 @@ namespace ParcelFilling.ParcelFiller
 						placePoint2 = new SpacePoint(placePoint2.X, placePoint2.Y - placedPacket.Width, placePoint2.Z);
 					}
 					CornerContainer.Packets.Add(placedPacket);
+					prevPackets.Add(placedPacket.GetBoxInAbsoluteCoordinates());
 					mayUsePlacePoint2 = false;
 				}
 				else if (!mayUsePlacePoint2 && !canUsePlacePoint3 && CanPlacePacketAt(placedPacket, p3, corner, prevPackets, context))
@@ -670,6 +672,7 @@ namespace ParcelFilling.ParcelFiller
 					canUsePlacePoint3 = true;
 
 					CornerContainer.Packets.Add(placedPacket);
+					prevPackets.Add(placedPacket.GetBoxInAbsoluteCoordinates());
 
 					mayUsePlacePoint2 = false;
 				}
@@ -783,7 +786,7 @@ namespace ParcelFilling.ParcelFiller
 									foreach (var rotate in rotateOrder)
 									{
 										placedPacket.Place(axis, Corner.LeftRearBottom, spacePoint, rotate, this);
-										if (freeSpaceMonitor.CanBePlaced(placedPacket, false))
+										if (placedPacket.IsInPlacedBox(InnerContainer) && freeSpaceMonitor.CanBePlaced(placedPacket, false))
 										{
 											Packets.Add(placedPacket);
 											fits = true;

@@ -409,8 +409,6 @@ namespace ParcelFilling.ParcelFiller
 
                 if (res.Result)
                 {
-                    _BestTryResult = tryResult;
-
                     finalResults = new List<TryResult>();
                     finalResults.Add(tryResult);
                     return finalResults;

@@ -1,4 +1,4 @@
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// The _2 fields cache half-sizes and are filled only by the constructors, Sort and SortLW;

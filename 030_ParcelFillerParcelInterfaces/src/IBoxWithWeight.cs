@@ -1,4 +1,4 @@
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// Adds the weight that is used when placing the box.

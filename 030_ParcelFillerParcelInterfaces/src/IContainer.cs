@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// A container is also a placed box, so containers can be nested inside a parcel.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// Hystogram

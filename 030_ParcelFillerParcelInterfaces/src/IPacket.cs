@@ -1,4 +1,4 @@
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     public interface IPacket : IBoxWithWeight
     {

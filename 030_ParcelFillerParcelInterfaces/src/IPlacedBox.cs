@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     public interface IPlacedBox : IBox
     {

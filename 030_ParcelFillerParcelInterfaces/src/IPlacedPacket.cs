@@ -1,4 +1,4 @@
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// Combines placement with packet data.

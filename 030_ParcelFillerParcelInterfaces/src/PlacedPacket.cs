@@ -1,4 +1,4 @@
-namespace ParcelFiller.ParcelInterfaces
+namespace ParcelFilling.ParcelInterfaces
 {
     /// <summary>
     /// A packet placed inside a container; identity, name, weight and pattern are read from the
