@@ -12,13 +12,13 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.BusinessLayer.Loyalty;
 using Quaretix.InShop.BusinessLayer.GDPR;
-using Quaretix.InShop.BusinessLayer.BusinessLogic.Orders;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using System.Security.Cryptography.X509Certificates;
+using System.Data.Common;
 using Quaretix.InShop.BusinessLayer.Invoices;
-using Quaretix.InShop.BusinessLayer.Modules;
 using Quaretix.InShop.BusinessLayer.Encryption;
 using Quaretix.InShop.BusinessLayer.DynSql;
+using Quaretix.InShop.Misc.LockTypes;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -2081,7 +2081,7 @@ namespace Quaretix.InShop.BusinessLayer
 			string pkey = this.Username;
 			if (upperCase)
 				pkey = pkey.ToUpper();
-			this._BusinessCore.Cache.Add(Key, pkey, value, 0, 0, 0, 0, 0, CacheLib.CacheItemPriority.MODERATE, DateTime.Now.AddMinutes(20));
+			this._BusinessCore.Cache.Add(Key, pkey, value, 0, 0, 0, 0, 0, (int)Quaretix.InShop.Misc.Cache.CacheManager.EnumCachePriority.MODERATE, DateTime.Now.AddMinutes(20));
 		}
 
 		protected int LoadPrimaryKeyForUserNameFromCache(string UserName)
@@ -2280,7 +2280,8 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			ACTIVE = 1,
 			SUSPENDED = 2,
-			DISABLED = 3
+			DISABLED = 3,
+			ENABLED = ACTIVE
 		}
 
 		/// <summary>
@@ -2920,7 +2921,7 @@ namespace Quaretix.InShop.BusinessLayer
 				sqlcmd.Append(" GROUP BY intIDCurrency ");
 				sqlcmd.Append(" ORDER BY TotalPrice desc");
 
-				SqlDataReader reader = dbengine.ExecuteReader("AccountOrdersSummary", System.Data.CommandType.Text, sqlcmd.ToString());
+				DbDataReader reader = dbengine.ExecuteReader("AccountOrdersSummary", System.Data.CommandType.Text, sqlcmd.ToString());
 				try
 				{
 					if (reader.Read())
@@ -3079,7 +3080,7 @@ namespace Quaretix.InShop.BusinessLayer
 				sqlcmd.Append(" AND IsNull(ISObject.bitIsDeleted,0)=0 ");
 				sqlcmd.Append(" GROUP BY intIDRootCurrency ");
 
-				SqlDataReader reader = dbengine.ExecuteReader("Account.LoadOrdersSummary", System.Data.CommandType.Text, sqlcmd.ToString());
+				DbDataReader reader = dbengine.ExecuteReader("Account.LoadOrdersSummary", System.Data.CommandType.Text, sqlcmd.ToString());
 				try
 				{
 					while (reader.Read())

@@ -2,7 +2,6 @@ using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.GDPR;
 using Quaretix.InShop.MicroCore;
-using Quaretix.Misc;
 
 namespace Quaretix.InShop.BusinessLayer
 {

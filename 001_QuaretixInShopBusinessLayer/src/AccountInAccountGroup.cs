@@ -1,4 +1,5 @@
 using System.Reflection;
+using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Users.Accounts;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -1,4 +1,5 @@
 using System;
+using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Users.Subjects;
 
 using Quaretix.InShop.BusinessLayer.GDPR;
@@ -83,7 +84,7 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
     public Address(BusinessCore inBusinessCore)
-      : base((int)EnumMicroCoreModules.CUST_SUBJ_ADDRESS, inBusinessCore)
+      : base((int)ISObjectTypeEnum.ADDRESS, inBusinessCore)
     {
     }
 
@@ -93,7 +94,7 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
     public Address(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-      : base((int)EnumMicroCoreModules.CUST_SUBJ_ADDRESS, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+      : base((int)ISObjectTypeEnum.ADDRESS, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
     {
     }
     #endregion
@@ -782,16 +783,16 @@ namespace Quaretix.InShop.BusinessLayer
         && string.IsNullOrEmpty(ZipCode) && string.IsNullOrEmpty(Email) && string.IsNullOrEmpty(City) && string.IsNullOrEmpty(Phone);
     }
 
-    public Quaretix.InShop.BusinessLayer.Users.EnumAccountType GetAccountType()
+    public EnumAccountType GetAccountType()
     {
       // A guest has no account type of their own, so the presence of a firm name decides between
       // end customer and company.
       if (_BusinessCore.UserSession.UserAccount.Username.ToLower() == "guest")
       {
         if (string.IsNullOrEmpty(FirmName))
-          return Quaretix.InShop.BusinessLayer.Users.EnumAccountType.ENDCUSTOMER;
+          return EnumAccountType.ENDCUSTOMER;
         else
-          return Quaretix.InShop.BusinessLayer.Users.EnumAccountType.COMPANY;
+          return EnumAccountType.COMPANY;
       }
       else
       {

@@ -1059,7 +1059,7 @@ namespace Quaretix.InShop.BusinessLayer
 		#region Properties
 
 
-		[Quaretix.InShop.MicroCore.ExchangeAttrs(true, "VatSummary")]
+		[Quaretix.InShop.BusinessLayer.ExchangeAttrs(true, "VatSummary")]
 		public VATSummaryRateCollection VATSummaryRows
 		{
 			get

@@ -1,20 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Quaretix.InShop.BusinessLayer.Attributes;
 using System.Collections;
 using System.Reflection;
 using System.Data.Linq;
 using System.Data.SqlClient;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Filters;
 using System.Diagnostics;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Serialization;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Utility;
 
 namespace Quaretix.InShop.BusinessLayer {
     public partial class BaseBusinessObject: IInShopItem {

@@ -4,7 +4,6 @@ namespace Quaretix.InShop.BusinessLayer
     using System.Collections;
     using System.Reflection;
     using Quaretix.InShop.BusinessLayer.BusinessConfig;
-    using Quaretix.InShop.BusinessLayer.BussinesCore.ISObject;
     using Quaretix.InShop.DatabaseLayer;
     using Quaretix.InShop.Misc.Exceptions;
     using Quaretix.InShop.Misc.General;
@@ -33,7 +32,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 _Prefix = _MappedTable.Prefix;
                 _lPrefix = _MappedTable.LPrefix;
-                ng = PropertyName;
+                _namePrefix = PropertyName;
                 // SetPrimaryKey reads from Data before _ObjectData is assigned, so the key comes
                 // from this object's own prefixed columns.
                 SetPrimaryKey(Data);
@@ -1051,10 +1050,10 @@ namespace Quaretix.InShop.BusinessLayer
         protected string GetThisPropertyName()
         {
             // "this" marks the root object of the row, whose columns carry no path prefix.
-            if (ng.CompareTo("this") == 0)
+            if (_namePrefix.CompareTo("this") == 0)
                 return string.Empty;
             else
-                return ng;
+                return _namePrefix;
         }
 
         public PropertyInfo GetPropertyInfo(string Name)

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Text;
 using Quaretix.InShop.Misc.Xml;
 using System.Xml;
 using Quaretix.InShop.Misc.General;

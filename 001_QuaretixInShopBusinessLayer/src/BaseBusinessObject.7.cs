@@ -1,16 +1,13 @@
 namespace Quaretix.InShop.BusinessLayer
 {
-    using Quaretix.InShop.LowLevel;
     using System;
     using System.Collections.Generic;
     using System.Reflection;
     using Quaretix.InShop.Modules;
-    using Quaretix.Util;
     using Quaretix.InShop.Misc.General;
     using System.Xml;
     using Quaretix.InShop.Misc.Exceptions;
     using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-    using Quaretix.InShop.Misc.Constants;
     using System.Linq;
     using System.Threading.Tasks;
 
@@ -956,7 +953,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                 // Default values for new items come from the property's attributes. This differs
                 // from the indexed path, where the accessor supplies them.
-                List<KeyValuePair<string, object>> defValues = this.ReadDefValuesFromAttributes(pInfo);
+                List<KeyValuePair<string, object>> defValues = ReadDefValuesFromAttributes(pInfo);
 
                 coll = this.LoadCollectionPropertyFromXml(subNode, pInfo, childExchConfigItem, coll, defValues);
 
@@ -1028,7 +1025,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
 
 
-                List<KeyValuePair<string, object>> defValues = this.ReadDefValuesFromAttributes(pInfo);
+                List<KeyValuePair<string, object>> defValues = ReadDefValuesFromAttributes(pInfo);
 
                 // A null collection is created only when the node has items to load. An empty node
                 // with no collection loads nothing, and the null is passed on.

@@ -10,7 +10,6 @@ using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.Compact;
 using System.Threading.Tasks;
-using Quaretix.InShop.BusinessLayer.Interfaces;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Exceptions;
 using System.Collections.Concurrent;
@@ -799,8 +798,8 @@ namespace Quaretix.InShop.BusinessLayer
 			if (identity is ISIdentityValue)
 			{
                 string prop = ParentProperty + "." + identity.Property;
-				if(ng != string.Empty)
-					prop = ng + "." + prop;
+				if(_namePrefix != string.Empty)
+					prop = _namePrefix + "." + prop;
 			}
 	        return val;
         }

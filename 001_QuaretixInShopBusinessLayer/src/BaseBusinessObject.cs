@@ -5,7 +5,6 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.SqlServerEngine;
 using System.Data.SqlClient;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -549,8 +548,8 @@ namespace Quaretix.InShop.BusinessLayer
             _BusinessCore.WriteTracer("SaveAttrs", this.GetType().Name, string.Empty);
             try
             {
-                // The max-count validator may be null; deleted counts are only incremented when
-                // one exists.
+                // The max-count (licence) validator of the type may be null; it is told of every
+                // insert, update and delete when one exists.
                 IMaxCountValidator maxCountChecker = _BusinessCore.GetMaxCountValidator(this);
                 // The state is recorded before Insert or Update switch it to UNCHANGED, so later
                 // code can still see what the last save did.
@@ -560,11 +559,16 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     case EnumSaveState.INSERTED:
                         CheckPrimaryKeyObjects();
+                        // Licence limit: counted (and rejected over the limit) before the row is written.
+                        if (maxCountChecker != null)
+                            maxCountChecker.IncAddedCount(this);
                         Insert();
                         break;
 
                     case EnumSaveState.UPDATED:
                         CheckPrimaryKeyObjects();
+                        if (maxCountChecker != null)
+                            maxCountChecker.OnEdited(this);
                         Update();
                         break;
 
@@ -623,11 +627,13 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     case EnumSaveState.INSERTED:
                         CheckPrimaryKeyObjects();
+                        maxCountChecker?.IncAddedCount(this);
                         await InsertAsync();
                         break;
 
                     case EnumSaveState.UPDATED:
                         CheckPrimaryKeyObjects();
+                        maxCountChecker?.OnEdited(this);
                         await UpdateAsync();
                         break;
 

@@ -109,13 +109,13 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						//kvuli vypoctum (vlozenim idpricecontextu do prazdneho dat jen pri INSERT SELECT nebo SELECT protze priceContext muze byt null (obchod beze login. zakaznika))
 						DynamicSql.SqlProcedure.PriceContextID = _BusinessCore.PriceModule.IDPriceContext;
-						if (_BusinessCore.PriceModule.ActiveVatCountry is CountryContext)
+						if (_BusinessCore.PriceModule.ActiveVatCountry is Country)
 							DynamicSql.SqlProcedure.VatCountryID = _BusinessCore.PriceModule.ActiveVatCountry.IDCountry;
 					}
 					if (_BusinessCore.PriceModuleCreated)
 					{
 						DynamicSql.SqlProcedure.TargetCountryID = _BusinessCore.PriceModule.TargetCountry.IDCountry;
-						if (_BusinessCore.PriceModule.ActiveCurrency is CurrencyContext)
+						if (_BusinessCore.PriceModule.ActiveCurrency is Currency)
 							DynamicSql.SqlProcedure.CurrencyID = _BusinessCore.PriceModule.ActiveCurrency.IDCurrency;
 					}
 

@@ -7,10 +7,7 @@ using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Misc.Synchronize;
-using Quaretix.InShop.Logging;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.BusinessLayer.Collections;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 
 
@@ -617,7 +614,7 @@ namespace Quaretix.InShop.BusinessLayer
                                 {
                                     //Lze opravit jen pokud mam stare data, postupně se mi to doplní
                                     bool loadRequired = true;
-                                    if(pc.LoadingMode == Quaretix.InShop.BusinessLayer.Collections.PatchCollection.LoadingModeEnum.PARENTCACHEEXPIRED)
+                                    if(pc.LoadingMode == PatchCollection.LoadingModeEnum.PARENTCACHEEXPIRED)
                                     {
                                         // In PARENTCACHEEXPIRED mode a patch reloads only when the
                                         // cached data is not newer than its last invalidation;

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.BusinessLayer.CachedData;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.Misc.General;

@@ -10,7 +10,6 @@ namespace Quaretix.InShop.BusinessLayer {
 	using Quaretix.InShop.BusinessLayer.DynSql;
 	using System.Linq;
 	using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-	using Quaretix.Core.Data;
 
 	/// <summary>
 	/// Predstavuje kolekciu objektov obchodnej vrstvy

@@ -472,30 +472,6 @@ namespace Quaretix.InShop.BusinessLayer {
         private JSKeys _keys;
 
         #region ITT - kolekce pro atributovy / kategoriovy tree
-        class TreeIndexes {
-            Hashtable _indexes;
-
-            public string PropertyName {
-                get {
-                    // Key -1 of the same hashtable holds the property name. Parent keys are
-                    // primary keys, which are taken here not to be -1.
-                    return _indexes[-1] as string;
-                }
-                set {
-                    _indexes[-1] = value;
-                    LPropertyName = value.ToLower();
-                }
-            }
-            public string LPropertyName { get; private set; }
-            public Hashtable Indexes {
-                get {
-                    return _indexes;
-                }
-            }
-            public TreeIndexes() {
-                _indexes = new Hashtable();
-            }
-        }
 
         BasicCollection.TreeIndexes WriteIndexes(MappedColumn treeParent) {
             TreeIndexes idxs = new TreeIndexes();
@@ -596,7 +572,7 @@ namespace Quaretix.InShop.BusinessLayer {
         private string getSVRGarbageValue(string key) {
             string query = "Select strValue from SVR_Garbage where strKey = @key";
             // Reads the first row only. A missing key gives null.
-            using (SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, query, new SqlParameter("@key", key))) {
+            using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, query, new SqlParameter("@key", key))) {
                 if (dr.Read()) {
                     string value = dr.GetString(0);
                     return value;

@@ -4,26 +4,20 @@ using System.Collections.Generic;
 using System.Data;
 
 using System.Text;
-using IsPaymentPlugin;
 using System.Data.SqlClient;
 using Quaretix.InShop.Misc.General;
-using UrlPath;
 
-using Quaretix.InShop.BusinessLayer.Facades.IntershopFacade;
 
-using DynSql;
 using System.Linq;
 
 using System.Drawing.Imaging;
 using Quaretix.InShop.Misc.Cache;
 
-using MicroCoreTest;
 
-using butil = Quaretix.InShop.BusinessLayer.BusinessUtils;
-using Interfaces.Files;
-using Quaretix.InShop.BusinessLayer.Imports;
 using System.Threading.Tasks;
+using System.Data.Common;
 using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.Misc.LockTypes;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -604,7 +598,7 @@ GROUP BY Lower(T1.strPicture) ";
                             // The reader uses a 10-second timeout; a timeout or any other failure
                             // is caught below and sets _error, after which every check goes to the
                             // database.
-                            using (SqlDataReader reader = await _dbEngine.ExecuteReaderWithTimeoutAsync(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
+                            using (DbDataReader reader = await _dbEngine.ExecuteReaderWithTimeoutAsync(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
                                 while (await reader.ReadAsync()) {
                                     string picture = reader.GetString(0);
                                     int used = reader.GetInt32(1);
@@ -635,7 +629,7 @@ FROM Product as T1 INNER JOIN ISObject as ISO1 ON ISO1.intIDISObject = T1.intIDI
      INNER JOIN ISObject as ISO2 ON T2.intIDISObject = ISO2.intIDISObject and ISO2.bitIsDeleted=0 
  WHERE  T1.strPicture IS NOT NULL and LEN(T1.strPicture)>1
 GROUP BY Lower(Left(T1.strPicture,2)) ";
-                    using (SqlDataReader reader  = await _dbEngine.ExecuteReaderWithTimeoutAsync(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
+                    using (DbDataReader reader  = await _dbEngine.ExecuteReaderWithTimeoutAsync(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
                         while (await reader.ReadAsync()) {
                             string prefix = reader.GetString(0);
                             int used = reader.GetInt32(1);
@@ -680,7 +674,7 @@ FROM Product as T1 INNER JOIN ISObject as ISO1 ON ISO1.intIDISObject = T1.intIDI
      INNER JOIN ISObject as ISO2 ON T2.intIDISObject = ISO2.intIDISObject and ISO2.bitIsDeleted=0 
  WHERE  T1.strPicture IS NOT NULL 
 GROUP BY Lower(T1.strPicture) ";
-                            using (SqlDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
+                            using (DbDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
                                 while (reader.Read()) {
                                     string picture = reader.GetString(0);
                                     int used = reader.GetInt32(1);
@@ -706,7 +700,7 @@ FROM Product as T1 INNER JOIN ISObject as ISO1 ON ISO1.intIDISObject = T1.intIDI
      INNER JOIN ISObject as ISO2 ON T2.intIDISObject = ISO2.intIDISObject and ISO2.bitIsDeleted=0 
  WHERE  T1.strPicture IS NOT NULL and LEN(T1.strPicture)>1
 GROUP BY Lower(Left(T1.strPicture,2)) ";
-                    using (SqlDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
+                    using (DbDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, cmd.Replace("strPicture", _pictField), 10)) {
                         while (reader.Read()) {
                             string prefix = reader.GetString(0);
                             int used = reader.GetInt32(1);

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 
-using Quaretix.Util;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
@@ -15,25 +14,9 @@ using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.Modules;
-using Quaretix.InShop.Modules.OrderPrice;
 using Quaretix.InShop.Modules.PriceModule;
-using Quaretix.InShop.Modules.PermissionModule;
-using Quaretix.InShop.Modules.TaxesModule;
-using Quaretix.InShop.Modules.DownloadImages;
-using Quaretix.InShop.Modules.Payments.BeforeOrderSave;
-using Quaretix.InShop.Modules.ProcessingLargeDataModule;
-using Quaretix.InShop.BusinessLayer.Alzashop;
-using Quaretix.InShop.BusinessLayer.IndataManager;
-using Quaretix.InShop.BusinessLayer.FbShop;
-using Quaretix.InShop.BusinessLayer.Product.WarehouseContainers;
-using Quaretix.InShop.BusinessLayer.Product.WarehouseContainersPahs;
-using Quaretix.InShop.BusinessLayer.Backup;
-using Quaretix.InShop.BusinessLayer.AuditLogs;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.BusinessConfig.ToCore;
 using Quaretix.InShop.BusinessLayer.TempProductReservations;
-using Quaretix.InShop.BusinessLayer.PDFExport;
-using Quaretix.InShop.BusinessLayer.PersonalDataCrypt;
 
 namespace Quaretix.InShop.BusinessLayer {
     public partial class BusinessCore {

@@ -16,7 +16,6 @@ using Quaretix.InShop.Misc.Logging;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Quaretix.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {

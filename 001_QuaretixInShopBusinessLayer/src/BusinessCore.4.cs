@@ -13,18 +13,12 @@ using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 using Quaretix.InShop.Modules;
-using MsExcel = Quaretix.InShop.BusinessLayer.BusinessCore.MsExcel;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Bases;
-using Quaretix.InShop.MicroCore.Connections;
-using Quaretix.InShop.MicroCore.Database;
-using Quaretix.Shared.Misc;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.BusinessLayer.Misc.MsExcel;
 using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.UrlPath;
 
 
 

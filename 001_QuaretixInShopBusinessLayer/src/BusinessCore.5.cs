@@ -3,14 +3,11 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Data.Common;
 
-using Quaretix.InShop.BusinessLayer.Parameters;
-using Quaretix.InShop.BusinessLayer.Parameters.Types;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Misc.CachedObjects;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.Misc.Configuration;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.Misc.Xml;
@@ -158,7 +155,7 @@ namespace Quaretix.InShop.BusinessLayer
             // Each price context is recalculated separately, in the order the query returns them.
             // With no PriceContext rows, this step does nothing.
             string cmd = "Select intIDPriceContext from dbo.PriceContext as PC";
-            using (SqlDataReader reader = _DBEngine.ExecuteReader("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd))
+            using (DbDataReader reader = _DBEngine.ExecuteReader("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd))
             {
                 while (reader.Read())
                 {
@@ -391,7 +388,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // The per-context step is also limited to this product.
             string cmd = "Select intIDPriceContext from dbo.PriceContext as PC";
-            using (SqlDataReader reader = _DBEngine.ExecuteReader("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd))
+            using (DbDataReader reader = _DBEngine.ExecuteReader("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd))
             {
                 while (reader.Read())
                 {

@@ -5,84 +5,17 @@ using System.Data.SqlClient;
 using System.Reflection;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Utils;
-using Quaretix.InShop.DynSql;
-using Quaretix.InShop.Misc.JSONLite;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Misc.Text;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.DatabaseLayer.Payments;
-using Quaretix.InShop.DatabaseLayer.Logging;
-using Quaretix.InShop.DatabaseLayer.ExportQueue;
-using Quaretix.InShop.DatabaseLayer.B2BToken;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Modules;
 using System.Web;
-using Quaretix.InShop.BusinessLayer.Thumbnails;
 using BCrypt.Net;
 
 namespace Quaretix.InShop.BusinessLayer
 {
     public partial class BusinessCore
     {
-        private DBEngine _DBEngine;
-
-        private MicroCoreModule _MicroCore;
-        
-        private PriceList _ImportEndPriceList;
-        
-        private PriceList _ImportBuyingPriceList;
-        
-        private PriceList _ImportRecommendedPriceList;
-
-        private PriceList _ImportPriceListA;
-
-        private PriceList _ImportPriceListB;
-
-        private PriceList _ImportPriceListC;
-
-        private PriceList _ImportPriceListD;
-
-        private string _WebAppDomain;
-        
-        private IFriendlyURLManager _FriendlyUrlManager;
-
-        private SpecialProductImport _SpecialProductImport;
-
-        private SpecialPriceImportCond _SpecialPriceImportConds;
-        
-        private Language _CSLang, _ENLang, _DELang, _SKLang;
-
-        private ISObjectBase _ActiveProfile;
-
-        /// <summary>
-        /// Collection store for rapid acces
-        /// </summary>
-        internal Hashtable CollectionStore;
-
-        private System.Collections.Concurrent.ConcurrentDictionary<string, PropertyInfo> _ReflexeTable;
-
-        private string _TargetWebAppDomain;
-
-        public BusinessLayerConfig Config
-        {
-            get { return Loaders.BusinessLayerConfig; }
-        }
-
-        public Session UserSession
-        {
-            get { return Loaders.Session; }
-        }
-
-        public MicroCoreModule MicroCore
-        {
-            get { return _MicroCore; }
-        }
-
-        public Modules.PriceModule.PriceModule PriceModule
-        {
-            get { return GetPriceModule(); }
-        }
 
         /// <summary>
         /// Recalculates precalculated customer prices for all products in the given price context.
@@ -691,11 +624,6 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        /// <summary>
-        /// Static, so the waiting flag is shared by all BusinessCore instances in the application
-        /// domain.
-        /// </summary>
-        private static Misc.Cache.LockBool _PricePrecalculationWaiting;
 
         public static void SetPricePrecalculationWaiting()
         {
@@ -719,7 +647,6 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        private Tracer _tracer;
 
         internal Tracer Tracer { get { return _tracer; } }
 
@@ -774,7 +701,6 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        private LanguageCollection langs;
 
         /// <summary>
         /// The four cached languages are returned without a database read. For other codes the
@@ -817,10 +743,6 @@ namespace Quaretix.InShop.BusinessLayer
             _MicroCore.ClearColumnMapping();
         }
 
-        public Country DefaultCountry
-        {
-            get; set;
-        }
 
         public bool AnyDeliveryMethodEnabled()
         {

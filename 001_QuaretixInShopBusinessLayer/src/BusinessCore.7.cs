@@ -82,7 +82,7 @@ public partial class BusinessCore
             "SELECT blobData, intSize FROM [DSG_SQLFS_File] WHERE guidID='{0}' AND intLevelID={1} AND intSubLevelID={2}",
             parsedGuid, Level, SubLevel);
         byte[] data = null;
-        using (System.Data.SqlClient.SqlDataReader rdr =
+        using (System.Data.Common.DbDataReader rdr =
                _DBEngine.ExecuteReader("GetSQLFileData", System.Data.CommandType.Text, sSQL, System.Data.CommandBehavior.SingleRow))
         {
             if (rdr.Read())

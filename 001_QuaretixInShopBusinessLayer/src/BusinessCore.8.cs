@@ -2,11 +2,7 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using DynSqlDB = InShop.DBEngine;
 
-using Quaretix.Database;
-using XLib;
-using XLib.Messaging;
 
 using System.Threading.Tasks;
 
@@ -14,7 +10,6 @@ using System.Web.Configuration;
 using System.Net.Mail;
 using System.Security.Cryptography;
 
-using Quaretix.InShop.Cryptonix.Setting;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security;
@@ -22,25 +17,16 @@ using Quaretix.InShop.BusinessLayer.FileRemoving;
 using System.Data.Linq;
 using System.Linq;
 
-using Quaretix.FrameWork;
-using Quaretix.FrameWork.Caching;
 using System.Runtime.Caching;
 using System.Configuration.Provider;
-using Quaretix.Misc.Logging;
+using Quaretix.InShop.Misc.Logging;
 using System.Web.Hosting;
-using Quaretix.Misc.Sql;
-using BussinesLayer.Zasilkovna;
-using Quaretix.LocalDb;
-using Quaretix.InShop.CacheManager;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.BusinessLayer.Etm.Model;
 using System.Resources;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.BusinessLayerCompact;
 using System.Web;
+using System.Data.Common;
 using Quaretix.InShop.Misc.Utils;
-using Quaretix.InShop.BusinessLayer.GoodsAccessRights;
-using Quaretix.InShop.BusinessLayer.OrderCustomName;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -170,7 +156,7 @@ namespace Quaretix.InShop.BusinessLayer
                 try
                 {
                     string sqlTest_PersonalDataKeyPassword = "Select TOP 1 convert(nvarchar(200), DecryptByKey(strEncryptionTest)) as TestDecrypted from dbo.EncryptionStatus where intID=1";
-                    using (SqlDataReader reader = DBEngineMod.ExecuteReader(CommandType.Text, sqlTest_PersonalDataKeyPassword))
+                    using (DbDataReader reader = DBEngineMod.ExecuteReader(CommandType.Text, sqlTest_PersonalDataKeyPassword))
                     {
                         // A missing row with intID 1 throws here. The catch below turns that into
                         // false, so callers cannot tell a missing row from a wrong password.
@@ -532,7 +518,6 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
 
-        private GDPR.GDPRBasicSetting _GDPRBasicSetting;
         public GDPR.GDPRBasicSetting GDPRBasicSetting
         {
             get
@@ -856,7 +841,6 @@ namespace Quaretix.InShop.BusinessLayer
 
 
         #region TreeStructure
-        private bool? _cacheTreeDiscountsEnabled = null;
         public bool CacheTreeDiscountsEnabled
         {
             get

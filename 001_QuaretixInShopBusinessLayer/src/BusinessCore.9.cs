@@ -7,28 +7,12 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.DatabaseLayer.Query;
-using Quaretix.InShop.DatabaseLayer.Find;
 using Quaretix.InShop.Misc.Utils;
-using Quaretix.InShop.BusinessLayerCompact;
-using Quaretix.InShop.Misc.Core;
-using Quaretix.InShop.Misc.Localization;
-using Quaretix.InShop.Misc.Exceptions.Database;
-using Quaretix.InShop.Misc.Localization.Service;
-using Quaretix.MailClientLib;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.BusinessLayer.BusinessConfigAccess;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.BusinessLayer.TestPrice;
-using Quaretix.InShop.Misc.Images;
 using System.Security.Cryptography;
-using Quaretix.LanvitroEshop.EetClientLib;
 using System.Drawing.Imaging;
-using Bcr;
-using Quaretix.InShop.BusinessLayer.SES;
-using Quaretix.InShop.BusinessLayer.BI;
-using Quaretix.InShop.BusinessLayer.Reporting.Conditions;
-using Quaretix.InShop.BusinessLayer.BusinessCore_AdminApi;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -440,7 +424,7 @@ namespace Quaretix.InShop.BusinessLayer
         public static string readSVRGarbage(DBEngine dbEngine, string key)
         {
             string sql = "Select strValue from SVR_Garbage where strKey = @strKey";
-            using (SqlDataReader rdr = dbEngine.ExecuteReader(CommandType.Text, sql, new SqlParameter("@strKey", key)))
+            using (DbDataReader rdr = dbEngine.ExecuteReader(CommandType.Text, sql, new SqlParameter("@strKey", key)))
             {
                 if (rdr.Read())
                 {
@@ -459,7 +443,7 @@ namespace Quaretix.InShop.BusinessLayer
         public static async Task<string> readSVRGarbageAsync(DBEngine dbEngine, string key)
         {
             string cmd = "Select strValue from SVR_Garbage where strKey = @strKey";
-            using (SqlDataReader reader = await dbEngine.ExecuteReaderAsync(CommandType.Text, cmd, new SqlParameter("@strKey", key)))
+            using (DbDataReader reader = await dbEngine.ExecuteReaderAsync(CommandType.Text, cmd, new SqlParameter("@strKey", key)))
             {
                 if (await reader.ReadAsync())
                 {
@@ -682,7 +666,7 @@ namespace Quaretix.InShop.BusinessLayer
                 return _propertyTextValuesTables[IDProperty];
             Property property = GetProperty(IDProperty);
             // table textovych hodnot materninske vlastnosti lze cachovat jen v pripade ze vlastnost je management select
-            if (property.Type == (int)PropertyType.PropertySelect)
+            if (property.Type == (int)EnumPropertyType.VALUELIST)
             {
                 Dictionary<string, int> _myTable = loadPropertyTextTableByValue(property);
                 _propertyTextValuesTables.Add(IDProperty, _myTable);

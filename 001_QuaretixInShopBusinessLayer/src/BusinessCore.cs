@@ -15,7 +15,6 @@ using Quaretix.InShop.BusinessLayer.GDPR;
 using Quaretix.InShop.BusinessLayer.TempProductReservations;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.Misc.Compression;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;

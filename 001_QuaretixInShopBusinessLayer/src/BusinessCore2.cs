@@ -9,14 +9,10 @@ using System.Security.Cryptography;
 using System.Timers;
 using System.Xml.XPath;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Logging;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules;
-using ZoneOrderNumber;
 using System.Data.Linq;
-using LinqSqlClass;
-using Quaretix.InShop.BusinessLayer.Helpers;
-using UrlPath;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -75,7 +71,7 @@ namespace Quaretix.InShop.BusinessLayer
                                 + " WHERE  IsNull(T1.strPicture, '') > '' \n"
                                 + "GROUP BY Lower(T1.strPicture) ";
 
-                            using (SqlDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, SQL.Replace("strPicture", _pictField), 10))
+                            using (DbDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, SQL.Replace("strPicture", _pictField), 10))
                             {
                                 while (reader.Read())
                                 {
@@ -112,7 +108,7 @@ namespace Quaretix.InShop.BusinessLayer
                         + " WHERE  IsNull(T1.strPicture, '') > '' and LEN(T1.strPicture)>1\n"
                         + "GROUP BY Lower(Left(T1.strPicture,2)) ";
 
-                    using (SqlDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, SQL.Replace("strPicture", _pictField), 10))
+                    using (DbDataReader reader = _dbEngine.ExecuteReaderWithTimeout(CommandType.Text, SQL.Replace("strPicture", _pictField), 10))
                     {
                         while (reader.Read())
                         {
@@ -362,7 +358,7 @@ namespace Quaretix.InShop.BusinessLayer
     {
         public void Init(BusinessCore core)
         {
-            _useMaxSpDiscount = core.PriceModule.SpecialDiscountWay == PriceModule.EnumSpecialDiscountWay.MAX;
+            _useMaxSpDiscount = core.PriceModule.SpecialDiscountWay == Quaretix.InShop.Modules.PriceModule.EnumSpecialDiscountWay.MAX;
             _treeDiscounts = new TreeDiscounts(_useMaxSpDiscount);
 
             _root = core.GetLevelRoot().IDLevel;

@@ -8,11 +8,9 @@ using System.Timers;
 using System.Web;
 using System.Xml.XPath;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Logging;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules;
 using System.Collections.Generic;
-using InshopPaymentPluginInterface;
 
 
 namespace Quaretix.InShop.BusinessLayer

@@ -38,7 +38,7 @@ namespace Quaretix.InShop.BusinessLayer
                     // not match.
                     return discount > MaxDiscount;
                 case EnumDiscountsInCart.ACTIONSIGN:
-                    return cart.ContainsGoodsWithSigns("ACTION");
+                    return cart.ContainsGoodsWithSigns(new string[] { "ACTION" });
             }
 
             return false;

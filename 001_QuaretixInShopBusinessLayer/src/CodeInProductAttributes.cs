@@ -2,7 +2,6 @@ using System;
 
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.MicroCore.Utils;
 using Quaretix.InShop.DatabaseLayer;
 using System.Security.Cryptography;
 

@@ -5,7 +5,6 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue.Products.Components;
 
-using Quaretix.InShop.MicroCore.Common.Attributes;
 using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer {

@@ -3,8 +3,6 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue.Products.Components;
 
-using Quaretix.InShop.MicroCore.Common.Attributes;
-using Quaretix.InShop.MicroCore.Orders.OrdItems;
 using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -1,12 +1,8 @@
-using Quaretix.InShop.MicroCore.Durable;
 using System;
 using System.Data.SqlClient;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Misc;
 using Quaretix.InShop.MicroCore.Orders.OrderProducts;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
-using Quaretix.InShop.MicroCore.Catalogue.VAT;
-using Quaretix.InShop.MicroCore.Durable.DynamicSql;
 using Quaretix.InShop.Misc.Exceptions;
 
 namespace Quaretix.InShop.BusinessLayer {
@@ -780,7 +776,7 @@ namespace Quaretix.InShop.BusinessLayer {
                 // type are ignored.
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.SETTLING )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.SETTLING_EXTRAPAY )
                         return OrderedProductBase.ExtraPayXml[i].Value;
                 }
                 // With no SETTLING entry, including an empty list, the result is zero rather than
@@ -798,7 +794,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.SETTLING )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.SETTLING_EXTRAPAY )
                         return OrderedProductBase.ExtraPayXml[i].ValueWithVat;
                 }
                 return 0d;
@@ -836,7 +832,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.AUTHOR )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.AUTHOR_EXTRAPAY )
                         return OrderedProductBase.ExtraPayXml[i].Value;
                 }
                 return 0d;
@@ -852,7 +848,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.AUTHOR )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.AUTHOR_EXTRAPAY )
                         return OrderedProductBase.ExtraPayXml[i].ValueWithVat;
                 }
                 return 0d;
@@ -890,7 +886,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.DELIVERY )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY1 )
                         return OrderedProductBase.ExtraPayXml[i].Value;
                 }
                 return 0d;
@@ -906,7 +902,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.DELIVERY )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY1 )
                         return OrderedProductBase.ExtraPayXml[i].ValueWithVat;
                 }
                 return 0d;
@@ -922,7 +918,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.UNDERBUY )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY2 )
                         return OrderedProductBase.ExtraPayXml[i].Value;
                 }
                 return 0d;
@@ -938,7 +934,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.UNDERBUY )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY2 )
                         return OrderedProductBase.ExtraPayXml[i].ValueWithVat;
                 }
                 return 0d;
@@ -954,7 +950,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.SMALLMATERIAL )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY3 )
                         return OrderedProductBase.ExtraPayXml[i].Value;
                 }
                 return 0d;
@@ -970,7 +966,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 for ( int i = 0; i < OrderedProductBase.ExtraPayXml.Count; i++ ) {
                     if ( OrderedProductBase.ExtraPayXml[i].IDExtraPayType ==
-                        ( int )MicroCore.Misc.EnumExtraPayType.SMALLMATERIAL )
+                        ( int )MicroCore.Settling.Settlers.EnumSettlers.USER_EXTRAPAY3 )
                         return OrderedProductBase.ExtraPayXml[i].ValueWithVat;
                 }
                 return 0d;

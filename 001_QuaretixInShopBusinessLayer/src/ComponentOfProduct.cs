@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Misc;
 using Quaretix.InShop.MicroCore.Catalogue.Products.Components;
 using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.MicroCore.Durable.DynamicSql;
 
 namespace Quaretix.InShop.BusinessLayer {
 	/// <summary>

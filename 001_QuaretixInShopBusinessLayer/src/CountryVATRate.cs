@@ -1,5 +1,4 @@
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Resources;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Users.Subjects;
 

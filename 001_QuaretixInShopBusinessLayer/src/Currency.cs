@@ -199,7 +199,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		public double GetRootCurrencyExchangeRate ()
 		{
-			if (_BusinessCore.ServerMode && IsAutoUpdated && AutoExchangeRate!=Misc.MiscFunctions.cIntMinValue && _BusinessCore.PriceModule.CanUseAutoUpdatedCurrencyRates) 
+			if (_BusinessCore.ServerMode && IsAutoUpdated && AutoExchangeRate!=DatabaseLayer.DBEngine.INT_NULL_VALUE && _BusinessCore.PriceModule.CanUseAutoUpdatedCurrencyRates) 
 			{
 				return AutoExchangeRate;
 			}
@@ -248,7 +248,7 @@ namespace Quaretix.InShop.BusinessLayer
 				_Attributes.IsAutoUpdated = SetAttrribute(ref _Attributes.IsAutoUpdated, value, "IsAutoUpdated");
 				// Turning auto update off clears the stored automatic rate to cIntMinValue, so
 				// GetRootCurrencyExchangeRate falls back to the manual rate.
-				if (!value) this.AutoExchangeRate = Misc.MiscFunctions.cIntMinValue;
+				if (!value) this.AutoExchangeRate = DatabaseLayer.DBEngine.INT_NULL_VALUE;
 			}
 		}
 
@@ -574,7 +574,7 @@ namespace Quaretix.InShop.BusinessLayer
 			// raw number followed by the symbol.
 			try 
 			{
-				if (Price==MiscFunctions.cIntMinValue) Price = 0;
+				if (Price==DatabaseLayer.DBEngine.INT_NULL_VALUE) Price = 0;
  
 				string wholePriceFormat = null;
 				string decimalFormat = null;
@@ -621,7 +621,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			try 
 			{
-				if (Price==MiscFunctions.cIntMinValue) Price = 0;
+				if (Price==DatabaseLayer.DBEngine.INT_NULL_VALUE) Price = 0;
  
 				string wholePriceFormat = null;
 				string decimalFormat = null;

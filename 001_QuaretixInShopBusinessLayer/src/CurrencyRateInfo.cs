@@ -1,6 +1,5 @@
 using Quaretix.InShop.BusinessLayer.DynSql;
 using System.Data.SqlClient;
-using Quaretix.InShop.BusinessLayer.DynFilters;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Catalogue.Others;
 using Quaretix.InShop.MicroCore.Orders.OrderProducts;
 using Quaretix.InShop.Misc;
 
@@ -37,13 +36,13 @@ namespace Quaretix.InShop.BusinessLayer {
       // Int properties are held in ChosenFloatValue, so the returned object is a double. Unknown
       // types give an empty string.
       switch (this.Type) {
-        case (short)Property.Types.DateTime: return this.ChosenDateValue;
-        case (short)Property.Types.DateAndTime: return this.ChosenDateValue;
-        case (short)Property.Types.Bool: return this.ChosenBoolValue;
-        case (short)Property.Types.Float: return this.ChosenFloatValue;
-        case (short)Property.Types.Int: return this.ChosenFloatValue;
-        case (short)Property.Types.Text: return this.ChosenStringValueForMerch;
-        case (short)Property.Types.List: return this.ChosenStringValueForMerch;
+        case (short)EnumPropertyType.DateTime: return this.ChosenDateValue;
+        case (short)EnumPropertyType.DateAndTime: return this.ChosenDateValue;
+        case (short)EnumPropertyType.Bool: return this.ChosenBoolValue;
+        case (short)EnumPropertyType.Float: return this.ChosenFloatValue;
+        case (short)EnumPropertyType.Int: return this.ChosenFloatValue;
+        case (short)EnumPropertyType.Text: return this.ChosenStringValueForMerch;
+        case (short)EnumPropertyType.List: return this.ChosenStringValueForMerch;
         default: return string.Empty;
       }
     } }
@@ -55,13 +54,13 @@ namespace Quaretix.InShop.BusinessLayer {
       // Same mapping as ValueForMerch, except that Text and List return the customer-facing
       // string.
       switch (this.Type) {
-        case (short)Property.Types.DateTime: return this.ChosenDateValue;
-        case (short)Property.Types.DateAndTime: return this.ChosenDateValue;
-        case (short)Property.Types.Bool: return this.ChosenBoolValue;
-        case (short)Property.Types.Float: return this.ChosenFloatValue;
-        case (short)Property.Types.Int: return this.ChosenFloatValue;
-        case (short)Property.Types.Text: return this.ChosenStringValueForCust;
-        case (short)Property.Types.List: return this.ChosenStringValueForCust;
+        case (short)EnumPropertyType.DateTime: return this.ChosenDateValue;
+        case (short)EnumPropertyType.DateAndTime: return this.ChosenDateValue;
+        case (short)EnumPropertyType.Bool: return this.ChosenBoolValue;
+        case (short)EnumPropertyType.Float: return this.ChosenFloatValue;
+        case (short)EnumPropertyType.Int: return this.ChosenFloatValue;
+        case (short)EnumPropertyType.Text: return this.ChosenStringValueForCust;
+        case (short)EnumPropertyType.List: return this.ChosenStringValueForCust;
         default: return string.Empty;
       }
     }}
@@ -77,9 +76,9 @@ namespace Quaretix.InShop.BusinessLayer {
 
     #region Konstruktory
     public DecidedProductProperty(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }
-    public DecidedProductProperty(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base(ISObjectsEnum.DecidedProductProperty, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing){ }
+    public DecidedProductProperty(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypeEnum.DECIDEDPRODUCTPROPERTY, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing){ }
     public DecidedProductProperty(BusinessCore inBusinessCore, ObjectData Data, string Property) : base(inBusinessCore, Data, Property) { }
-    internal DecidedProductProperty(BusinessCore inBusinessCore) : base(ISObjectsEnum.DecidedProductProperty, inBusinessCore) { }
+    internal DecidedProductProperty(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.DECIDEDPRODUCTPROPERTY, inBusinessCore) { }
 
     /// <summary>
     /// Links the new property to its ordered item, so the item's ID is stored in _Attributes.

@@ -1,8 +1,6 @@
 using System;
-using Quaretix.InShop.Lib;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Modules.ModulesCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -3,11 +3,10 @@ using System.Linq;
 using System.Text;
 using Quaretix.InShop.MicroCore.Orders;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.BusinessLayer.General;
 using Quaretix.InShop.Modules.PriceModule;
 using System.Collections.Generic;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Misc.Tools;
+using Quaretix.InShop.Designer.Modules;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -59,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// first save.
         /// </summary>
         public DeliveryMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-                : base((int)EnumKnownModules.BL_DELIVERYMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+                : base((int)ISObjectTypeEnum.DELIVERYMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
             if (this._SaveState == EnumSaveState.INSERTED)
                 _LanguageDependant = new LanguageDependant(inBusinessCore); 
@@ -81,7 +80,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// SaveAttrs.
         /// </summary>
         public DeliveryMethod(BusinessCore inBusinessCore)
-            : base((int)EnumKnownModules.BL_DELIVERYMETHOD, inBusinessCore)
+            : base((int)ISObjectTypeEnum.DELIVERYMETHOD, inBusinessCore)
         {
             _LanguageDependant = new LanguageDependant(inBusinessCore);
         }
@@ -98,51 +97,51 @@ namespace Quaretix.InShop.BusinessLayer
 
 
 
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public bool UsageEnabled { get { CheckAttributes("UsageEnabled"); return this._Attributes.UsageEnabled; } set { this._Attributes.UsageEnabled = SetAttrribute(ref this._Attributes.UsageEnabled, value, "UsageEnabled"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public bool MustSetPostageAndPackingPrices { get { CheckAttributes("MustSetPostageAndPackingPrices"); return this._Attributes.MustSetPostageAndPackingPrices; } set { this._Attributes.MustSetPostageAndPackingPrices = SetAttrribute(ref this._Attributes.MustSetPostageAndPackingPrices, value, "MustSetPostageAndPackingPrices"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public bool AlwaysUsePostageLumpPrice { get { CheckAttributes("AlwaysUsePostageLumpPrice"); return this._Attributes.AlwaysUsePostageLumpPrice; } set { this._Attributes.AlwaysUsePostageLumpPrice = SetAttrribute(ref this._Attributes.AlwaysUsePostageLumpPrice, value, "AlwaysUsePostageLumpPrice"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short PostageIntervalsBy { get { CheckAttributes("PostageIntervalsBy"); return this._Attributes.PostageIntervalsBy; } set { this._Attributes.PostageIntervalsBy = SetAttrribute(ref this._Attributes.PostageIntervalsBy, value, "PostageIntervalsBy"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double MaxWeight { get { CheckAttributes("MaxWeight"); return this._Attributes.MaxWeight; } set { this._Attributes.MaxWeight = SetAttrribute(ref this._Attributes.MaxWeight, value, "MaxWeight"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double MinWeight { get { CheckAttributes("MinWeight"); return this._Attributes.MinWeight; } set { this._Attributes.MinWeight = SetAttrribute(ref this._Attributes.MinWeight, value, "MinWeight"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double PackingLumpPrice { get { CheckAttributes("PackingLumpPrice"); return this._Attributes.PackingLumpPrice; } set { this._Attributes.PackingLumpPrice = SetAttrribute(ref this._Attributes.PackingLumpPrice, value, "PackingLumpPrice"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short AccountType { get { CheckAttributes("AccountType"); return this._Attributes.AccountType; } set { this._Attributes.AccountType = SetAttrribute(ref this._Attributes.AccountType, value, "AccountType"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short DeliveryType { get { CheckAttributes("DeliveryType"); return this._Attributes.DeliveryType; } set { this._Attributes.DeliveryType = SetAttrribute(ref this._Attributes.DeliveryType, value, "DeliveryType"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public int Ordering { get { CheckAttributes("Ordering"); return this._Attributes.Ordering; } set { this._Attributes.Ordering = SetAttrribute(ref this._Attributes.Ordering, value, "Ordering"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short UsageWithProductKinds { get { CheckAttributes("UsageWithProductKinds"); return this._Attributes.UsageWithProductKinds; } set { this._Attributes.UsageWithProductKinds = SetAttrribute(ref this._Attributes.UsageWithProductKinds, value, "UsageWithProductKinds"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public int AllowedForProductKinds { get { CheckAttributes("AllowedForProductKinds"); return this._Attributes.AllowedForProductKinds; } set { this._Attributes.AllowedForProductKinds = SetAttrribute(ref this._Attributes.AllowedForProductKinds, value, "AllowedForProductKinds"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short AllowedForProductKindsMode { get { CheckAttributes("AllowedForProductKindsMode"); return this._Attributes.AllowedForProductKindsMode; } set { this._Attributes.AllowedForProductKindsMode = SetAttrribute(ref this._Attributes.AllowedForProductKindsMode, value, "AllowedForProductKindsMode"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public int DisabledForProductKinds { get { CheckAttributes("DisabledForProductKinds"); return this._Attributes.DisabledForProductKinds; } set { this._Attributes.DisabledForProductKinds = SetAttrribute(ref this._Attributes.DisabledForProductKinds, value, "DisabledForProductKinds"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short DisabledForProductKindsMode { get { CheckAttributes("DisabledForProductKindsAllowOther"); return this._Attributes.DisabledForProductKindsMode; } set { this._Attributes.DisabledForProductKindsMode = SetAttrribute(ref this._Attributes.DisabledForProductKindsMode, value, "DisabledForProductKindsMode"); } }
 
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double PackingLumpPriceWithVAT { get { CheckAttributes("PackingLumpPriceWithVAT"); return this._Attributes.PackingLumpPriceWithVAT; } set { this._Attributes.PackingLumpPriceWithVAT = SetAttrribute(ref this._Attributes.PackingLumpPriceWithVAT, value, "PackingLumpPriceWithVAT"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public bool AlwaysUsePackingLumpPrice { get { CheckAttributes("AlwaysUsePackingLumpPrice"); return this._Attributes.AlwaysUsePackingLumpPrice; } set { this._Attributes.AlwaysUsePackingLumpPrice = SetAttrribute(ref this._Attributes.AlwaysUsePackingLumpPrice, value, "AlwaysUsePackingLumpPrice"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public bool PostageByParcels { get { CheckAttributes("PostageByParcels"); return this._Attributes.PostageByParcels; } set { this._Attributes.PostageByParcels = SetAttrribute(ref this._Attributes.PostageByParcels, value, "PostageByParcels"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public short PackingIntervalsBy { get { CheckAttributes("PackingIntervalsBy"); return this._Attributes.PackingIntervalsBy; } set { this._Attributes.PackingIntervalsBy = SetAttrribute(ref this._Attributes.PackingIntervalsBy, value, "PackingIntervalsBy"); } }
         public EnumIntervalBorderType IntervalBordersType { get { CheckAttributes("IntervalBordersType"); return (EnumIntervalBorderType)this._Attributes.IntervalBordersType; } set { this._Attributes.IntervalBordersType = SetAttrribute(ref this._Attributes.IntervalBordersType, (short)value, "IntervalBordersType"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double MinSize { get { CheckAttributes("MinSize"); return this._Attributes.MinSize; } set { this._Attributes.MinSize = SetAttrribute(ref this._Attributes.MinSize, value, "MinSize"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public double MaxSize { get { CheckAttributes("MaxSize"); return this._Attributes.MaxSize; } set { this._Attributes.MaxSize = SetAttrribute(ref this._Attributes.MaxSize, value, "MaxSize"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public EnumMinMaxSizeType MinMaxSizeType { get { CheckAttributes("MinMaxSizeType"); return (EnumMinMaxSizeType)this._Attributes.MinMaxSizeType; } set { this._Attributes.MinMaxSizeType = SetAttrribute(ref this._Attributes.MinMaxSizeType, (short)value, "MinMaxSizeType"); } }
         public int IDPackingVATRate { get { CheckAttributes("IDPackingVATRate"); return this._Attributes.IDPackingVATRate; } }
         public int IDPostageVATRate { get { CheckAttributes("IDPostageVATRate"); return this._Attributes.IDPostageVATRate; } }
@@ -150,15 +149,15 @@ namespace Quaretix.InShop.BusinessLayer
         public int IDPostageCurrency { get { CheckAttributes("IDPostageCurrency"); return this._Attributes.IDPostageCurrency; } }
         public int IDPackingCurrency { get { CheckAttributes("IDPackingCurrency"); return this._Attributes.IDPackingCurrency; } }
         public int IDLanguageDependant { get { CheckAttributes("IDLanguageDependant"); return this._Attributes.IDLanguageDependant; } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public VATRate PostageVATRate { get { return this._PostageVATRate = (VATRate)GetPropertyValue("PostageVATRate", this._PostageVATRate, IDPostageVATRate); } set { this._PostageVATRate = (VATRate)this.SetProperty(this._PostageVATRate, value, ref this._Attributes.IDPostageVATRate, value != null ? value.IDVATRate : int.MinValue, "PostageVATRate"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public VATRate PackingVATRate { get { return this._PackingVATRate = (VATRate)GetPropertyValue("PackingVATRate", this._PackingVATRate, IDPackingVATRate); } set { this._PackingVATRate = (VATRate)this.SetProperty(this._PackingVATRate, value, ref this._Attributes.IDPackingVATRate, value != null ? value.IDVATRate : int.MinValue, "PackingVATRate"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public DeliveryMethod ParentDelivery { get { return this._ParentDelivery = (DeliveryMethod)GetPropertyValue("ParentDelivery", this._ParentDelivery, IDParentDelivery); } set { this._ParentDelivery = (DeliveryMethod)this.SetProperty(this._ParentDelivery, value, ref this._Attributes.IDParentDelivery, value != null ? value.IDDeliveryMethod : int.MinValue, "ParentDelivery"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public Currency PostageCurrency { get { return this._PostageCurrency = (Currency)GetPropertyValue("PostageCurrency", this._PostageCurrency, IDPostageCurrency); } set { this._PostageCurrency = (Currency)this.SetProperty(this._PostageCurrency, value, ref this._Attributes.IDPostageCurrency, value != null ? value.IDCurrency : int.MinValue, "PostageCurrency"); } }
-        [ExchangeAttrsAttribute(true)]
+        [ExchangeAttrs(true)]
         public Currency PackingCurrency { get { return this._PackingCurrency = (Currency)GetPropertyValue("PackingCurrency", this._PackingCurrency, IDPackingCurrency); } set { this._PackingCurrency = (Currency)this.SetProperty(this._PackingCurrency, value, ref this._Attributes.IDPackingCurrency, value != null ? value.IDCurrency : int.MinValue, "PackingCurrency"); } }
         public LanguageDependant LanguageDependant { get { return this._LanguageDependant = (LanguageDependant)GetPropertyValue("LanguageDependant", this._LanguageDependant, IDLanguageDependant); } }
         public bool IsObsolete
@@ -177,7 +176,7 @@ namespace Quaretix.InShop.BusinessLayer
         #endregion public properties
 
         #region public COLLECTIONS
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public PaymentDeliveryComboCollection PaymentDeliveryCombos
 	    {
             get
@@ -189,7 +188,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
 	    }
 
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public PostageIntervalCollection PostageIntervals
         {
             get
@@ -201,7 +200,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public PackingIntervalCollection PackingIntervals
         {
             get
@@ -213,7 +212,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public CountryForbiddenDeliveryMethodCollection CountryForbiddenDeliveryMethods
         {
             get {
@@ -575,7 +574,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         #region language dependant texts
 
-        [ExchangeAttrsAttribute(true,"LanguageDependant", "LanguageDependant")]
+        [ExchangeAttrs(true,"LanguageDependant", "LanguageDependant")]
         public LanguageAttrsCollection LanguageAttrs
         {
             get
@@ -962,7 +961,7 @@ namespace Quaretix.InShop.BusinessLayer
             // Pokud se pouziva nespojite rozmezi, tak se nahore nebo dole nemusi nic zaokrouhlovat
             bool isBasket_Floor = _BusinessCore.DeliverySettings.Floor;
 
-            PriceCalculationLevel roundCalcLevel = (PriceCalculationLevel)_BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey((int)EnumPriceCalculationLevel.POSTAGEPRICE);
+            PriceCalculationLevel roundCalcLevel = (PriceCalculationLevel)_BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey((int)EnumCalculationLevel.POSTAGEPRICE);
 
             CountryVATRate vatCountry = _BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(this.IDPostageVATRate);
 
@@ -1145,7 +1144,7 @@ namespace Quaretix.InShop.BusinessLayer
         private void CalculateMinFreePrice()
         {
             PostageInterval _SelectedPostageInterval = null;
-            PriceCalculationLevel roundCalcLevel = (PriceCalculationLevel)_BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey((int)EnumPriceCalculationLevel.POSTAGEPRICE);
+            PriceCalculationLevel roundCalcLevel = (PriceCalculationLevel)_BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey((int)EnumCalculationLevel.POSTAGEPRICE);
             CalcPrice _Price;
             CountryVATRate actualVATcountry = _BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(this.IDPostageVATRate);
 
@@ -1323,7 +1322,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
 
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public DeliveryMethodForcedAttrsCollection DeliveryMethodForcedAttrs
         {
             get
@@ -1335,7 +1334,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        [ExchangeAttrsAttribute(true, "DeliveryMethod")]
+        [ExchangeAttrs(true, "DeliveryMethod")]
         public DeliveryMethodMerchantAttrsCollection DeliveryMethodMerchantAttrs
         {
             get

@@ -2,9 +2,7 @@ using System;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.BusinessLayer.DynSql.Globals;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.BusinessLayer.Order;
 
 namespace Quaretix.InShop.BusinessLayer
 {

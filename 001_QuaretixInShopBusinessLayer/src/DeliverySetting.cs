@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.Misc.Exceptions;
-using DataStore;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer{

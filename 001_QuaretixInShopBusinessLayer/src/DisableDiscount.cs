@@ -4,7 +4,6 @@ using System.Reflection;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.DBEngine.DBCommands;
 
 
 namespace Quaretix.InShop.BusinessLayer

@@ -1,7 +1,6 @@
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.BusinessLayer.DynSql.Globals;
 using Quaretix.InShop.MicroCore;
 
 

@@ -4,8 +4,6 @@ using System;
 using System.Data;
 
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.BusinessLayer.SerializationContracts;
-using Quaretix.InShop.BusinessLayer.TreeStructure;
 
 #endregion
 

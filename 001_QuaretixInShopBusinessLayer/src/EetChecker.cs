@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using System.Data.SqlClient;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -315,7 +316,7 @@ where datCreatedOn > @DateCreated
 
 			try
 			{
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getCurrentEETQueueLen", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getCurrentEETQueueLen", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -359,7 +360,7 @@ where datCreatedOn > @DateCreated
 
 			try
 			{
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastPostponedSuccessTime", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastPostponedSuccessTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -396,7 +397,7 @@ where datCreatedOn > @DateCreated
 				// POSTPONED.LASTSTART setting. This way a queue run that logged nothing still
 				// counts as a try.
 				DateTime garbageDate = getSVRGarbageDate("POSTPONED.LASTSTART");
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastPostponedTryTime", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastPostponedTryTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -474,7 +475,7 @@ where datCreatedOn > @DateCreated
 
 			try
 			{
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastSuccessTime", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastSuccessTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -508,7 +509,7 @@ where datCreatedOn > @DateCreated
 
 			try
 			{
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastDirectSuccessTime", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastDirectSuccessTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -544,7 +545,7 @@ where datCreatedOn > @DateCreated
 				// Compares against the postponed queue's LASTSTART key, not a direct-send key, so
 				// a queue run can make this direct try time later.
 				DateTime garbageDate = getSVRGarbageDate("POSTPONED.LASTSTART");
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastDirectTryTime", System.Data.CommandType.Text, sql,
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastDirectTryTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
 					if (rs.Read())
@@ -619,7 +620,7 @@ where datCreatedOn > @DateCreated
 		private bool getIsModuleRegistered(string moduleName)
 		{
 			string sql = "Select intModuleID from SMA_InshopModule where strModuleName=@strModuleName";
-			using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("getIsModuleRegistered", System.Data.CommandType.Text, sql, new SqlParameter("@strModuleName", moduleName)))
+			using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("getIsModuleRegistered", System.Data.CommandType.Text, sql, new SqlParameter("@strModuleName", moduleName)))
 			{
 				if (rs.Read())
 				{
@@ -641,7 +642,7 @@ INNER JOIN SMA_InShopModuleActionProcessor as AP ON M.intModuleID = AP.intModule
 INNER JOIN SMA_InshopModuleEventProcessor as EP ON EP.intIDActionProcessor = AP.intActionProcessorID
 INNER JOIN SMA_InShopModuleEventInterface as EI ON EI.intEventsInterfaceID = EP.intIDEventInterface
 where M.strModuleName = @strModuleName and EI.strClassName like '%'+@strEventInterfaceName";
-			using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("getIsEventProcessorRegistered", System.Data.CommandType.Text, sql, new SqlParameter("@strModuleName", moduleName), new SqlParameter("@strEventInterfaceName", eventInterfaceName)))
+			using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("getIsEventProcessorRegistered", System.Data.CommandType.Text, sql, new SqlParameter("@strModuleName", moduleName), new SqlParameter("@strEventInterfaceName", eventInterfaceName)))
 			{
 				if (rs.Read())
 				{
@@ -752,7 +753,7 @@ WHERE TB.strTaskIdent = @strTaskIdent
     AND Timing.bitEnabled=1  --uloha je povolena
     AND Timing.intTimingType=0";
 			lastRun = DateTime.MinValue;
-			using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getIsPlannedTask", System.Data.CommandType.Text, sql, new SqlParameter("@strTaskIdent", taskIdent)))
+			using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getIsPlannedTask", System.Data.CommandType.Text, sql, new SqlParameter("@strTaskIdent", taskIdent)))
 			{
 				if (rs.Read())
 				{
@@ -779,7 +780,7 @@ WHERE strCheckIdent = @strCheckIdent
     AND SystemCheck.bitEnabled=1  --kontrola je povolena
     ";
 			lastRun = DateTime.MinValue;
-			using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck=getIsSystemCheck", System.Data.CommandType.Text, sql, new SqlParameter("@strCheckIdent", checkIdent)))
+			using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck=getIsSystemCheck", System.Data.CommandType.Text, sql, new SqlParameter("@strCheckIdent", checkIdent)))
 			{
 				if (rs.Read())
 				{
@@ -809,7 +810,7 @@ from SCHED_ScheduledTask as ST
    INNER JOIN SCHED_ScheduledTaskRun as TaskRun ON TaskRun.intIDScheduledTask = St.intIDScheduledTask
 WHERE TB.strTaskIdent = @strTaskIdent
 ORDER BY TaskRun.intIDScheduledTaskRun DESC";
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getPlannedTaskLastRunTime", System.Data.CommandType.Text, sql, new SqlParameter("@strTaskIdent", taskIdent)))
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getPlannedTaskLastRunTime", System.Data.CommandType.Text, sql, new SqlParameter("@strTaskIdent", taskIdent)))
 				{
 					if (rs.Read())
 					{
@@ -842,7 +843,7 @@ ORDER BY CheckRun.intIDSystemCheckLog DESC";
 			DateTime dt=DateTime.MinValue;
 			try
 			{
-				using (SqlDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getSystemCheckLastRunTime", System.Data.CommandType.Text, sql, new SqlParameter("@strCheckIdent", checkIdent)))
+				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getSystemCheckLastRunTime", System.Data.CommandType.Text, sql, new SqlParameter("@strCheckIdent", checkIdent)))
 				{
 					if (rs.Read())
 					{

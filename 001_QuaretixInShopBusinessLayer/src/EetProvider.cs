@@ -11,19 +11,10 @@ using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using System.Security;
-using Logging;
 using System.Threading.Tasks;
 
 namespace Quaretix.InShop.BusinessLayer
 {
-	using EnumSaveCheckVersion = BusinessCore.EnumSaveCheckVersion;
-
-	using EnumSaveResult = BusinessCore.EnumSaveResult;
-
-	using EnumDbConId = BusinessCore.EnumDbConId;
-
-	using EnumPictureInfoSource = BusinessCore.EnumPictureInfoSource;
-
 	/// <summary>
 	/// atributy tridy EetProvider
 	/// </summary>

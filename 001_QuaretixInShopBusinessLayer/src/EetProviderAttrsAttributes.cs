@@ -7,18 +7,6 @@ using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {
-	using EnumSaveCheckVersion = BusinessCore.EnumSaveCheckVersion;
-
-	using EnumBooleanRespectCountry = BusinessCore.EnumBooleanRespectCountry;
-
-	using EnumWhere = BusinessCore.EnumWhere;
-
-	using EnumSaveResult = BusinessCore.EnumSaveResult;
-
-	using EnumDbConId = BusinessCore.EnumDbConId;
-
-	using EnumPictureInfoSource = BusinessCore.EnumPictureInfoSource;
-
 	/// <summary>
 	/// atributy tridy EetProviderAttrs
 	/// </summary>

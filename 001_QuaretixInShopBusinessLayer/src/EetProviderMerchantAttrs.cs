@@ -3,7 +3,6 @@ using System.Reflection;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Data;
 
 
 namespace Quaretix.InShop.BusinessLayer

@@ -13,6 +13,11 @@ namespace Quaretix.InShop.BusinessLayer
 		UPDATED = 2,
 		DELETED = 3,
 		FORCEDELETED = 4,
-		UNCHANGED = 5
+		UNCHANGED = 5,
+		// Other names the callers use for the same states
+		NEW = INSERTED, New = INSERTED, ADDED = INSERTED, Inserted = INSERTED, enNewRecord = INSERTED,
+		CHANGED = UPDATED, MODIFIED = UPDATED, Modified = UPDATED, Updated = UPDATED, EDITED = UPDATED, Edited = UPDATED,
+		enChanged = UPDATED, Dirty = UPDATED, ALTERED = UPDATED, CHANGED_IN_CHILD = UPDATED, ATTRIBUTES = UPDATED, SERIALIZED = UPDATED,
+		EMPTY = UNREAD, Clean = UNCHANGED, ssDataReallyNotModified = UNCHANGED
 	}
 }

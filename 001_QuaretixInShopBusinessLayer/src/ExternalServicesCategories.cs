@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Errors;
 
 namespace Quaretix.InShop.BusinessLayer
 {

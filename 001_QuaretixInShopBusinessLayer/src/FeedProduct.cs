@@ -1,4 +1,3 @@
-using Quaretix.InShop.Modules.CustomerModule;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using System;

@@ -33,11 +33,11 @@ namespace Quaretix.InShop.BusinessLayer
 		{ }
 
 		public Firm(BusinessCore inBusinessCore)
-			: base((int)EnumMICProperty.FIRM, inBusinessCore)
+			: base((int)ISObjectTypeEnum.FIRM, inBusinessCore)
 		{ }
 
 		public Firm(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-			: base((int)EnumMICProperty.FIRM, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+			: base((int)ISObjectTypeEnum.FIRM, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
 		{ }
 
 		public Firm(BusinessCore inBusinessCore, ObjectData Data, string Property)

@@ -21,11 +21,11 @@ namespace Quaretix.InShop.BusinessLayer
 		{ }
 
 		public FunctionClass(BusinessCore inBusinessCore)
-			: base((int)EnumMICProperty.FUNCTION_CLASS, inBusinessCore)
+			: base((int)ISObjectTypeEnum.FUNCTION_CLASS, inBusinessCore)
 		{ }
 
 		public FunctionClass(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-			: base((int)EnumMICProperty.FUNCTION_CLASS, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+			: base((int)ISObjectTypeEnum.FUNCTION_CLASS, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
 		{ }
 
 		#region Attributes

@@ -1,16 +1,16 @@
 using System;
 using System.Data.SqlClient;
+using System.Data.Common;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Misc.Misc;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {
 	public class GlobalSectionChangeLogItem : IChangeLogItem
 	{
-		public GlobalSectionChangeLogItem(BusinessCore core, SqlDataReader reader)
+		public GlobalSectionChangeLogItem(BusinessCore core, DbDataReader reader)
 		{
 			SectionCode = reader["strSectionCode"] as string;
 			SubSectionCode = reader["strSubSectionCode"] as string;

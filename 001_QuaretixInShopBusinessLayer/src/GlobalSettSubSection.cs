@@ -7,6 +7,7 @@ namespace Quaretix.InShop.BusinessLayer
 	using Quaretix.InShop.Misc.Exceptions;
 
 	using Quaretix.InShop.MicroCore;
+	using Quaretix.InShop.Misc.Cache;
 
 	/// <summary>
 	/// Trida, ktera vystupuje jako prostredek pro praci s globalnimi nastavenimi uspores. Obsahuje globalni nastaveni.

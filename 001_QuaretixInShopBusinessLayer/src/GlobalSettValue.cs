@@ -78,7 +78,7 @@ namespace Quaretix.InShop.BusinessLayer
           }
       }
 
-      [WriteLimitation(Limitation = MicroCore.EnumPropertyWriteLimitation.MASTER | MicroCore.EnumPropertyWriteLimitation.REPLICACOUPLED | MicroCore.EnumPropertyWriteLimitation.STANDALONE)]
+      [WriteLimitation(Limitation = EnumPropertyWriteLimitation.MASTER | EnumPropertyWriteLimitation.REPLICACOUPLED | EnumPropertyWriteLimitation.STANDALONE)]
 	public string DefaultValue
 	  {
           get

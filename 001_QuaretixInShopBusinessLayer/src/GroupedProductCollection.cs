@@ -25,20 +25,20 @@ namespace Quaretix.InShop.BusinessLayer
             FilterBindOperator parentFOp = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
             WhereFilterValue fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
             parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
             // This first view value is added to the view root, not to the OR node, so only the
             // second value sits under parentFOp.
             fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
         }
 
 	}

@@ -26,18 +26,18 @@ namespace Quaretix.InShop.BusinessLayer
             FilterBindOperator parentFOp = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
             WhereFilterValue fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
             parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
             fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
-            fValue.Value = (short)CoupledProductSignificance.OrderedTogetherWithProduct;
+            fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
         }
 
 

@@ -4,7 +4,6 @@ namespace Quaretix.InShop.BusinessLayer
 	using BusinessConfig;
 	using Quaretix.InShop.Misc;
 	using Quaretix.InShop.Misc.General;
-	using Quaretix.InShop.Misc.IO;
 	using MicroCore;
 	using MicroCore.Bases;
 	using DynSql;
@@ -12,16 +11,14 @@ namespace Quaretix.InShop.BusinessLayer
 	using Communication;
 	using System.Xml;
 	using Quaretix.InShop.Misc.Exceptions;
-	using Quaretix.InShop.BusinessLayer.FileStorage;
 	using System.Reflection;
-	using BusinessLayerCompact;
 	using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 	using System.Web;
 	using System.Threading.Tasks;
 	using System.Data.SqlClient;
 	using System.Data;
-	using FileStorageManagement;
 	using System.Collections.Generic;
+	using System.Data.Common;
 
 	// Poznamka:
 	// tato trida (ISObject) obsahuje properties spolecne pro vsechny X objektu (ktere tedninich takto obsahuji). Trida X obsahuje vychozi reprezentace properties jednotlivych
@@ -290,6 +287,16 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <param name="fields">
 		/// Comma separated list of fields or properties changed.
 		/// </param>
+		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message)
+		{
+			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, string.Empty, string.Empty, false);
+		}
+
+		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message, string details)
+		{
+			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, details, string.Empty, false);
+		}
+
 		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message, string details, string fields)
 		{
 			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, details, fields, false);
@@ -1440,7 +1447,7 @@ namespace Quaretix.InShop.BusinessLayer
 			// Only the newest row (highest intIDRow) for this object and nest is read. ChangeType
 			// stays 0 when there is no row or the column is NULL.
 			string cmd = "Select top 1 datChangedOn, intChangeType from dbo.ISObjectChange where intIDISObject = @intIDISObject and intIDNest=@intIDNest order by intIDRow desc";
-			using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest)))
+			using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest)))
 			{
 				if (reader.Read())
 				{
@@ -1457,7 +1464,7 @@ namespace Quaretix.InShop.BusinessLayer
 			DateTime? result = null;
 			ChangeType = 0;
 			string cmd = "Select top 1 datChangedOn, intChangeType from dbo.ISObjectChange where intIDISObject = @intIDISObject and intIDNest=@intIDNest order by intIDRow desc";
-			using (SqlDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest)))
+			using (DbDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest)))
 			{
 				if (await reader.ReadAsync())
 				{
@@ -1478,7 +1485,7 @@ namespace Quaretix.InShop.BusinessLayer
 				DateTime? lastServerChange = GetLastChangeByNest(_BusinessCore.ServerNest, out ChangeType);
 				// Only a last change of type UPDATE can cause a conflict. If the newest server
 				// change was an insert or a delete, the check is skipped.
-				if (lastServerChange != null && ChangeType == (int)EnumLogRecordType.UPDATE)
+				if (lastServerChange != null && ChangeType == (int)ChangeTypeEnum.UPDATE)
 				{
 
 					// A missing attribute reads as DateTime.MinValue, and the condition below
@@ -1548,7 +1555,7 @@ namespace Quaretix.InShop.BusinessLayer
 				ChangedOnWithType changedon = await GetLastChangeByNestAsync(_BusinessCore.ServerNest);
 				DateTime? lastServerChange = changedon.ChangedOn;
 				int lastChangeType = changedon.ChangeType;
-				if (lastServerChange != null && lastChangeType == (int)EnumLogRecordType.UPDATE)
+				if (lastServerChange != null && lastChangeType == (int)ChangeTypeEnum.UPDATE)
 				{
 
 					DateTime serverUpdating = (DateTime)StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
@@ -1598,7 +1605,7 @@ namespace Quaretix.InShop.BusinessLayer
 			// clamped to it.
 			DateTime minDate = new DateTime(1753, 1, 1);
 			if (dateSince < minDate) dateSince = minDate;
-			using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest), new System.Data.SqlClient.SqlParameter("@datDateTime", dateSince)))
+			using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest), new System.Data.SqlClient.SqlParameter("@datDateTime", dateSince)))
 			{
 				// Names are deduplicated case-insensitively under the current culture. The first
 				// spelling seen is kept, and the list keeps log order (intID ascending).
@@ -1636,7 +1643,7 @@ namespace Quaretix.InShop.BusinessLayer
 			string cmd = "Select strUpdatedProperties from dbo.ISObjectChangeLog where intIDISObject = @intIDISObject and intIDNest = @intIDNest and datDateTime >= @datDateTime order by intID";
 			DateTime minDate = new DateTime(1753, 1, 1);
 			if (dateSince < minDate) dateSince = minDate;
-			using (SqlDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest), new System.Data.SqlClient.SqlParameter("@datDateTime", dateSince)))
+			using (DbDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(System.Data.CommandType.Text, cmd, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@intIDNest", nest.IDNest), new System.Data.SqlClient.SqlParameter("@datDateTime", dateSince)))
 			{
 				Dictionary<String, bool> table = new Dictionary<string, bool>(StringComparer.CurrentCultureIgnoreCase);
 				while (await reader.ReadAsync())
@@ -2494,7 +2501,7 @@ namespace Quaretix.InShop.BusinessLayer
 			List<string> result = new List<string>();
 			// The lower bound is inclusive. A change logged exactly at "since" is included.
 			string sql = "Select strDetails from ISObjectChangeLog where intIDISObject=@intIDISObject and datDateTime >= @datSince order by intID";
-			using (System.Data.SqlClient.SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, sql, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@datSince", since)))
+			using (System.Data.Common.DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, sql, new System.Data.SqlClient.SqlParameter("@intIDISObject", IDISObject), new System.Data.SqlClient.SqlParameter("@datSince", since)))
 			{
 				while (reader.Read())
 				{
@@ -2557,9 +2564,9 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		/// <param name="source"></param>
 		/// <returns></returns>
-		public override ISObjectBase.PictureInfo[] GetPictureInfos(EnumPictureInfoSource? source)
+		public override PictureInfo[] GetPictureInfos(EnumPictureInfoSource? source)
 		{
-			List<ISObjectBase.PictureInfo> picts = new List<ISObjectBase.PictureInfo>();
+			List<PictureInfo> picts = new List<PictureInfo>();
 			if (source == null || (source.Value & EnumPictureInfoSource.URLREFERENCES) == EnumPictureInfoSource.URLREFERENCES)
 			{
 				if (UrlReferencesEnabled(IDISObjectType))
@@ -2575,10 +2582,10 @@ namespace Quaretix.InShop.BusinessLayer
 			return picts.ToArray();
 		}
 
-		public void AddPictureInfos(URLReference refer, List<ISObjectBase.PictureInfo> picts)
+		public void AddPictureInfos(URLReference refer, List<PictureInfo> picts)
 		{
 			String[] info;
-			ISObjectBase.PictureInfo pinfo;
+			PictureInfo pinfo;
 			String root;
 			if (IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 			{
@@ -2594,7 +2601,7 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				if (refer.Icon != String.Empty)
 				{
-					pinfo = new ISObjectBase.PictureInfo();
+					pinfo = new PictureInfo();
 					pinfo.ExternalID = ExternalID;
 					pinfo.IDISObjectType = IDISObjectType;
 					pinfo.Path = refer.Icon;
@@ -2618,7 +2625,7 @@ namespace Quaretix.InShop.BusinessLayer
 				info = refer.FileList.Split(new char[] { ';' });
 				foreach (String file in info)
 				{
-					pinfo = new ISObjectBase.PictureInfo();
+					pinfo = new PictureInfo();
 					pinfo.ExternalID = ExternalID;
 					pinfo.IDISObjectType = IDISObjectType;
 					pinfo.Path = file;
@@ -2690,7 +2697,7 @@ namespace Quaretix.InShop.BusinessLayer
 						{
 							fileName = System.IO.Path.GetFileNameWithoutExtension(file);
 						}
-						pinfo = new ISObjectBase.PictureInfo();
+						pinfo = new PictureInfo();
 						pinfo.ExternalID = ExternalID;
 						pinfo.IDISObjectType = IDISObjectType;
 						pinfo.PictureID = ISObjectBase.ReadGuidLangDep(_BusinessCore.DBEngineMod, refer, fileName, refer.URLReferenceLangAttrs[i].Language.ISObject.ExternalID);

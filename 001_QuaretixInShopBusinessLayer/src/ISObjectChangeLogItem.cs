@@ -3,6 +3,7 @@ using System;
 using System.Text;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -42,7 +43,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// int, 5 to 7 text, 8 smallint source type, 9 and 10 text, 11 bit. The query must keep
         /// this order.
         /// </summary>
-        public async Task LoadAsync(SqlDataReader reader) {
+        public async Task LoadAsync(DbDataReader reader) {
             IDRow = await reader.GetFieldValueAsync<long>(0);
 
             ChangedOn = await reader.GetFieldValueAsync<DateTime>(1);
@@ -65,7 +66,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <summary>
         /// Must read the same columns in the same order as LoadAsync.
         /// </summary>
-        public void Load(SqlDataReader reader)
+        public void Load(DbDataReader reader)
         {
             IDRow = reader.GetInt64(0);
             

@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Data.Linq.Mapping;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.BusinessLayer.BusinessObjects;
 namespace Quaretix.InShop.BusinessLayer
 {
 	/// <summary>

@@ -3,6 +3,7 @@ using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DatabaseLayer;
+using Exceptions = Quaretix.InShop.Misc.Exceptions;
 
 namespace Quaretix.InShop.BusinessLayer
 {

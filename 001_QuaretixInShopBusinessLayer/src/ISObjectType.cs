@@ -1,14 +1,8 @@
 using System;
-using Quaretix.InShopServer.Tools;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Bases;
-using Quaretix.InShop.BusinessLayer.Delivery;
-using Quaretix.InShop.BusinessLayer.Payment;
-using Quaretix.InShop.Exports;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.MicroCore.Logging;
-using Quaretix.InShop.BusinessLayer.Serialization;
 
 // generovano 21.07.2011 15:15:39
 namespace Quaretix.InShop.BusinessLayer
@@ -223,7 +217,7 @@ namespace Quaretix.InShop.BusinessLayer
 																							SqlName);
 			if (result == RESULT_STATE.DB_RES_OK)
 			{
-				TableMapWSchema[] map = GetProcedure("READBYCONFIGNAME").MappedTables;
+				BusinessConfig.MappedTableList map = GetProcedure("READBYCONFIGNAME").MappedTables;
 				// The table map has to be attached before the prefix and the primary key are taken
 				// from the data, because both steps read from these mapped tables.
 				inOutData.Data.Tables = map;

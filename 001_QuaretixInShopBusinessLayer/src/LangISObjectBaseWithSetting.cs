@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Objects;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -196,7 +195,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         [ExchangeAttrs(true, "SettingHolder", "SettingHolder", CreateCollectionMethod = nameof(EnsureSettingHolder))]
-        [DefaultPropertyValue(nameof(SettingLevel), EnumSettingLevel.MERCHANT)]
+        [DefaultPropertyValue(nameof(SettingAttrs.SettingLevel), EnumSettingLevel.MERCHANT)]
         public SettingMerchantAttrsCollection MerchantAttrs
         {
             get
@@ -211,7 +210,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         [ExchangeAttrs(true, "SettingHolder", "SettingHolder")]
-        [DefaultPropertyValue(nameof(SettingLevel), EnumSettingLevel.BASIC)]
+        [DefaultPropertyValue(nameof(SettingAttrs.SettingLevel), EnumSettingLevel.BASIC)]
         public SettingBasicAttrsCollection BasicAttrs
         {
             get
@@ -226,7 +225,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         [ExchangeAttrs(true, "SettingHolder", "SettingHolder")]
-        [DefaultPropertyValue(nameof(SettingLevel), EnumSettingLevel.FORCED)]
+        [DefaultPropertyValue(nameof(SettingAttrs.SettingLevel), EnumSettingLevel.FORCED)]
         public SettingForcedAttrsCollection ForcedAttrs
         {
             get

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Quaretix.InShopServer.Tools;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Bases;
-using Quaretix.InShop.BusinessLayer.Delivery;
-using Quaretix.InShop.BusinessLayer.Payment;
-using Quaretix.InShop.Exports;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.MicroCore.Logging;
-using Quaretix.InShop.BusinessLayer.Serialization;
 
 
 namespace Quaretix.InShop.BusinessLayer
@@ -295,7 +289,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		/// <param name="inBusinessCore">odkaz na zakladni objekt business layer</param>
 		public Language(BusinessCore inBusinessCore)
-			: base((int)ISObjectEnum.Language, inBusinessCore)
+			: base((int)ISObjectTypeEnum.LANGUAGE, inBusinessCore)
 		{ 
 			
 		}
@@ -322,7 +316,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <param name="NestID"></param>
 		/// <param name="InvokeErrorOnMissing"></param>
 		public Language(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-			: base((int)ISObjectEnum.Language, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+			: base((int)ISObjectTypeEnum.LANGUAGE, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
 		{
 			
 		}

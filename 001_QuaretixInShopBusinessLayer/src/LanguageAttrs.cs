@@ -1,15 +1,9 @@
 using System;
 using System.Reflection;
-using Quaretix.InShopServer.Tools;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Bases;
-using Quaretix.InShop.BusinessLayer.Delivery;
-using Quaretix.InShop.BusinessLayer.Payment;
-using Quaretix.InShop.Exports;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.MicroCore.Logging;
-using Quaretix.InShop.BusinessLayer.Serialization;
 
 // generovano 05.01.2011 14:07:32
 namespace Quaretix.InShop.BusinessLayer
@@ -211,6 +205,15 @@ namespace Quaretix.InShop.BusinessLayer
 			
 		}
 		
+		/// <summary>
+		/// Loads the texts of the language; a missing row is not created (EdbItmNotExists, or
+		/// EObjectNotInserted when an owner is unsaved).
+		/// </summary>
+		internal LanguageAttrs(BusinessCore inBusinessCore, LanguageDependant inLanguageDependant, Language inLanguage)
+			: this(inBusinessCore, inLanguageDependant, inLanguage, false)
+		{
+		}
+
 		/// <summary>
 		/// Konstruktor pomoci parametru lokalizovaneho objektu a jazyka
 		/// </summary>

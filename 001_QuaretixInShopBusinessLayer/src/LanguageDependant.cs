@@ -1,14 +1,8 @@
 using System;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Delivery;
-using Quaretix.InShop.BusinessLayer.Payment;
-using Quaretix.InShop.Exports;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Bases;
-using Quaretix.InShop.MicroCore.Logging;
-using Quaretix.InShopServer.Tools;
-using Quaretix.InShop.BusinessLayer.Serialization;
 
 
 // generovano 05.01.2011 14:07:32

@@ -4,8 +4,6 @@ using System.Reflection;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Data;
-using Quaretix.Common.Exceptions;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -30,7 +28,7 @@ namespace Quaretix.InShop.BusinessLayer
     /// Links one language to one country, with its display ordering and a flag for the default
     /// language.
     /// </summary>
-    public class LanguageInCountry : BaseBusinessObject
+    public partial class LanguageInCountry : BaseBusinessObject
     {
         //Attributes
         private LanguageInCountryAttributes _Attributes = new LanguageInCountryAttributes();

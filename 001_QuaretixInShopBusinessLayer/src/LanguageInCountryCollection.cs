@@ -1,4 +1,3 @@
-using Quaretix.InShop.BusinessLayer.Languages;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -11,11 +11,9 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Configuration;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.BusinessProcessing;
-using Quaretix.InShop.BusinessLayer.BusinessProcessing.DataBuffering;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.FileRemoving;
-using Quaretix.InShop.BusinessLayer.XmlFeedSettings;
+using static Quaretix.InShop.BusinessLayer.XmlFeedSettings;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue.Levels;
@@ -949,7 +947,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
     public Level(BusinessCore inBusinessCore, Quaretix.InShop.MicroCore.ObjectAttributes objAttrs) : base(inBusinessCore, objAttrs) { }
 
-    internal Level(BusinessCore inBusinessCore, short LevelType) : base((int)EnumModuleID.LEVEL, inBusinessCore) {
+    internal Level(BusinessCore inBusinessCore, short LevelType) : base((int)ISObjectTypeEnum.LEVEL, inBusinessCore) {
       _Attributes.Type = LevelType;
     }
 
@@ -958,7 +956,7 @@ namespace Quaretix.InShop.BusinessLayer {
       LoadRootLevel();
     }
 
-    public Level(BusinessCore inBusinessCore) : base((int)EnumModuleID.LEVEL, inBusinessCore) { }
+    public Level(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.LEVEL, inBusinessCore) { }
 
     
 
@@ -1021,7 +1019,7 @@ namespace Quaretix.InShop.BusinessLayer {
     protected void SaveRootLevelPrimaryKeyToCache() {
       string key = GetType().ToString().ToUpper();
       key = string.Format("$$__{0}_RootLevel_&_", key);
-      _BusinessCore.Cache.Add(key, "RootLevel", Attributes.GetPrimaryKey(), 0, 0, 0, 0, 0, (int)Cache.CacheManager.EnumPriority.CACHEPRIORITYDEFAULT, DateTime.Now.AddMinutes(20));
+      _BusinessCore.Cache.Add(key, "RootLevel", Attributes.GetPrimaryKey(), 0, 0, 0, 0, 0, (int)Quaretix.InShop.Misc.Cache.CacheManager.EnumCachePriority.CACHEPRIORITYDEFAULT, DateTime.Now.AddMinutes(20));
     }
 
     protected int ReadRootLevelPrimaryKeyFromCache() {
@@ -1038,7 +1036,7 @@ namespace Quaretix.InShop.BusinessLayer {
     /// The parent must already exist in the database, because its IDLevel is copied into
     /// IDParentLevel here. An INSERTED parent has no key yet.
     /// </summary>
-    internal Level(BusinessCore inBusinessCore, Level ParentLevel) : base((int)EnumModuleID.LEVEL, inBusinessCore) {
+    internal Level(BusinessCore inBusinessCore, Level ParentLevel) : base((int)ISObjectTypeEnum.LEVEL, inBusinessCore) {
       if (ParentLevel.SaveState == EnumSaveState.INSERTED)
         throw new EObjectNotInserted("Parent Level not saved!");
       _ParentLevel = ParentLevel;
@@ -1065,7 +1063,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
     internal Level(BusinessCore inBusinessCore, int PrimaryKey, Language Language) : base(inBusinessCore, PrimaryKey, Language) { }
 
-    public Level(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)EnumModuleID.LEVEL, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
+    public Level(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypeEnum.LEVEL, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
 
     #region Ukladani
     /// <summary>
@@ -2080,14 +2078,14 @@ SELECT @newguidID AS guidID
           if (url == null) {
             url = this.ISObject.AddNewUrlReference();
             url.LangInDependent = true;
-            url.ReferenceType = (short)EnumReferenceType.PAGE;
+            url.ReferenceType = (short)URLReference.EnumUrlReferenceType.DEFAULTPAGE;
             url.URLAddress = "CATALOGUE";
           }
           else {
-            if (url.ReferenceType == (short)EnumReferenceType.PAGE)
+            if (url.ReferenceType == (short)URLReference.EnumUrlReferenceType.DEFAULTPAGE)
               url.URLAddress = "CATALOGUE";
             else {
-              url.ReferenceType = (short)EnumReferenceType.PAGE;
+              url.ReferenceType = (short)URLReference.EnumUrlReferenceType.DEFAULTPAGE;
               url.LangInDependent = true;
               url.URLAddress = "CATALOGUE";
             }
@@ -2097,11 +2095,11 @@ SELECT @newguidID AS guidID
           if (url == null) {
             url = this.ISObject.AddNewUrlReference();
             url.LangInDependent = true;
-            url.ReferenceType = (short)EnumReferenceType.PAGE;
+            url.ReferenceType = (short)URLReference.EnumUrlReferenceType.DEFAULTPAGE;
             url.URLAddress = value;
           }
           else {
-            url.ReferenceType = (short)EnumReferenceType.PAGE;
+            url.ReferenceType = (short)URLReference.EnumUrlReferenceType.DEFAULTPAGE;
             url.URLAddress = value;
           }
         }

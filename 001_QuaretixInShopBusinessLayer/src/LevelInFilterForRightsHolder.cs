@@ -38,7 +38,7 @@ namespace Quaretix.InShop.BusinessLayer
         #region Private members
 
         private FilterForRightsHolder _Filter;
-        private Objects.Level _Level;
+        private Level _Level;
 
         #endregion
 
@@ -80,7 +80,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Loads the existing link for the pair when both ids are known; otherwise, or when no row
         /// exists, it either starts a new unsaved link or throws, as CreateNewIfNotExists says.
         /// </summary>
-        public LevelInFilterForRightsHolder(BusinessCore inBusinessCore, FilterForRightsHolder inFilter, Objects.Level inLevel, bool CreateNewIfNotExists)
+        public LevelInFilterForRightsHolder(BusinessCore inBusinessCore, FilterForRightsHolder inFilter, Level inLevel, bool CreateNewIfNotExists)
             : base(inBusinessCore)
         {
             if (inFilter == null || inLevel == null)
@@ -115,7 +115,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Both objects are kept in memory, so the link can be read back before the filter and
         /// level are saved.
         /// </summary>
-        private void CreateNew(FilterForRightsHolder inFilter, Objects.Level inLevel)
+        private void CreateNew(FilterForRightsHolder inFilter, Level inLevel)
         {
             _Filter = inFilter;
             _Level = inLevel;
@@ -145,7 +145,7 @@ namespace Quaretix.InShop.BusinessLayer
                 return _Attributes.IDFilter;
             }
         }
-        public Objects.Level Level
+        public Level Level
         {
             get
             {
@@ -160,13 +160,13 @@ namespace Quaretix.InShop.BusinessLayer
                         // jsme na serveru a jde objekt
                         _Level = _BusinessCore.GetLevel(IDLevel, true);
                     }
-                    return _Level = (Objects.Level)GetPropertyValue("Level", _Level, IDLevel);
+                    return _Level = (Level)GetPropertyValue("Level", _Level, IDLevel);
                 }
             }
             internal set
             {
                 // Setting the object also updates the stored IDLevel, or int.MinValue when null.
-                _Level = (Objects.Level)SetProperty(_Level, value, ref _Attributes.IDLevel, value != null ? value.IDLevel : int.MinValue);
+                _Level = (Level)SetProperty(_Level, value, ref _Attributes.IDLevel, value != null ? value.IDLevel : int.MinValue);
             }
         }
         public BusinessLayer.FilterForRightsHolder Filter

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using System.Reflection;
-using Quaretix.InShop.Misc.Attributes;
 using Quaretix.InShop.Misc.Exceptions;
 using System.Linq;
-using DBEngine;
 using Quaretix.InShop.MicroCore.Catalogue.Levels;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
 
@@ -183,7 +181,7 @@ namespace Quaretix.InShop.BusinessLayer
             string strKey = GetType().ToString().ToUpper();
             strKey = string.Format("$$__{0}_ByBinds_&_", strKey);
             // The cached key expires 20 minutes after it is stored.
-            _BusinessCore.Cache.Add(strKey, IDLevel.ToString() + "__" + IDLanguage.ToString(), this.Attributes.GetPrimaryKey(), CachePriority.Normal, DateTime.Now.AddMinutes(20));
+            _BusinessCore.Cache.Add(strKey, IDLevel.ToString() + "__" + IDLanguage.ToString(), this.Attributes.GetPrimaryKey(), (int)Quaretix.InShop.Misc.Cache.CacheManager.EnumCachePriority.normal, DateTime.Now.AddMinutes(20));
         }
 
         protected override void SaveAttrs(bool CheckVersion)

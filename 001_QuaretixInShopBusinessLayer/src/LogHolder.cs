@@ -1,6 +1,6 @@
 using System;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.BusinessLayerCompact;
+using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {

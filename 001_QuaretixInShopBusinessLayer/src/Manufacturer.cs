@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.BusinessException;
 using Quaretix.InShop.MicroCore;
 using System.Data.SqlClient;
 using Quaretix.InShop.DatabaseLayer;
@@ -39,7 +38,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <summary>
         /// The name.
         /// </summary>
-        [Quaretix.InShop.BusinessLayer.DataExchange.ExchangeAttrs(true)]
+        [ExchangeAttrs(true)]
         public string Name
         {
             get
@@ -66,7 +65,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <summary>
         /// Image related to the manufacturer
         /// </summary>
-        [Quaretix.InShop.BusinessLayer.DataExchange.ExchangeAttrs(true)]
+        [ExchangeAttrs(true)]
         public string Logo
         {
             get
@@ -81,7 +80,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         // GUID k logu
-        [Quaretix.InShop.BusinessLayer.DataExchange.ExchangeAttrs(true)]
+        [ExchangeAttrs(true)]
         public string IDLogo
         {
             get
@@ -98,7 +97,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <summary>
         /// The friendly URL
         /// </summary>
-        [Quaretix.InShop.BusinessLayer.DataExchange.ExchangeAttrs(true)]
+        [ExchangeAttrs(true)]
         public string Link
         {
             get
@@ -121,7 +120,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
 
-        public Manufacturer(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)EnumISObjectType.MANUFACTURER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+        public Manufacturer(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypeEnum.MANUFACTURER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
         }
 
@@ -136,7 +135,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <summary>
         /// vytvoreni prazdneho objektu
         /// </summary>
-        public Manufacturer(BusinessCore inBusinessCore) : base((int)EnumISObjectType.MANUFACTURER, inBusinessCore)
+        public Manufacturer(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.MANUFACTURER, inBusinessCore)
         {
         }
         #endregion
@@ -344,6 +343,26 @@ namespace Quaretix.InShop.BusinessLayer
                 _Attributes = objAttrs.Attributes as ManufacturerAttributes;
             if (objAttrs.children != null && objAttrs.children.Count > 0)
                 base.SetObjectAttributes(objAttrs);
+        }
+
+        private Quaretix.InShop.Modules.InShopCollection _GPSRInfos;
+
+        /// <summary>
+        /// The manufacturer's GPSR entries; empty where the business config has no GPSRINFOCOLLECTION.
+        /// </summary>
+        public Quaretix.InShop.Modules.InShopCollection GPSRInfos
+        {
+            get
+            {
+                if (_GPSRInfos == null)
+                {
+                    if (GPSRInfoCollection.IsConfigured(_BusinessCore))
+                        _GPSRInfos = new GPSRInfoCollection(_BusinessCore, this);
+                    else
+                        _GPSRInfos = new Quaretix.InShop.Modules.InShopCollection();
+                }
+                return _GPSRInfos;
+            }
         }
 
         /// <summary>

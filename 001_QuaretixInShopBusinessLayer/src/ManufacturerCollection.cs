@@ -4,7 +4,6 @@ using Quaretix.InShop.BusinessLayer.BusinessConfig;
 
 using Quaretix.InShop.MicroCore;
 using System.Threading;
-using Quaretix.InShop.BusinessLayer.BusinessException;
 using System.ComponentModel.Design.Serialization;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -31,7 +31,7 @@ namespace Quaretix.InShop.BusinessLayer
         #region Private members
 
         private FilterForRightsHolder _Filter;
-        private Objects.Manufacturer _Manufacturer;
+        private Manufacturer _Manufacturer;
 
         #endregion
 
@@ -73,7 +73,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Loads the existing link for the pair when both ids are known; otherwise, or when no row
         /// exists, it either starts a new unsaved link or throws, as CreateNewIfNotExists says.
         /// </summary>
-        public ManufacturerInFilterForRightsHolder(BusinessCore inBusinessCore, FilterForRightsHolder inFilter, Objects.Manufacturer inManufacturer, bool CreateNewIfNotExists)
+        public ManufacturerInFilterForRightsHolder(BusinessCore inBusinessCore, FilterForRightsHolder inFilter, Manufacturer inManufacturer, bool CreateNewIfNotExists)
             : base(inBusinessCore)
         {
             if (inFilter == null || inManufacturer == null)
@@ -109,7 +109,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Both objects are kept in memory, so the link can be read back before the filter and
         /// manufacturer are saved.
         /// </summary>
-        private void CreateNew(FilterForRightsHolder inFilter, Objects.Manufacturer inManufacturer)
+        private void CreateNew(FilterForRightsHolder inFilter, Manufacturer inManufacturer)
         {
             _Filter = inFilter;
             _Manufacturer = inManufacturer;
@@ -139,7 +139,7 @@ namespace Quaretix.InShop.BusinessLayer
                 return _Attributes.IDFilter;
             }
         }
-        public Objects.Manufacturer Manufacturer
+        public Manufacturer Manufacturer
         {
             get
             {
@@ -154,14 +154,14 @@ namespace Quaretix.InShop.BusinessLayer
                         // jsme na serveru a jde objekt
                         _Manufacturer = _BusinessCore.GetManufacturer(IDManufacturer);
                     }
-                    return _Manufacturer = (Objects.Manufacturer)GetPropertyValue("Manufacturer", _Manufacturer, IDManufacturer);
+                    return _Manufacturer = (Manufacturer)GetPropertyValue("Manufacturer", _Manufacturer, IDManufacturer);
                 }
             }
             internal set
             {
                 // Setting the object also updates the stored IDManufacturer, or int.MinValue when
                 // null.
-                _Manufacturer = (Objects.Manufacturer)SetProperty(_Manufacturer, value, ref _Attributes.IDManufacturer, value != null ? value.IDManufacturer : int.MinValue);
+                _Manufacturer = (Manufacturer)SetProperty(_Manufacturer, value, ref _Attributes.IDManufacturer, value != null ? value.IDManufacturer : int.MinValue);
             }
         }
         public BusinessLayer.FilterForRightsHolder Filter

@@ -1,4 +1,3 @@
-using Quaretix.InShop.MicroCore.ModuleCategory;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer

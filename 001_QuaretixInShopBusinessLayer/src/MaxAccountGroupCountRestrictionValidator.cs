@@ -64,7 +64,7 @@ namespace Quaretix.InShop.BusinessLayer
             AccountGroup ag = obj as AccountGroup;
             if (ag != null)
             {
-                if (ag.Type != AccountGroup.EnumAccountGroupType.ACCESSGROUP)
+                if (ag.Type != (short)AccountGroup.EnumAccountGroupType.ACCESSGROUP)
                 {
                     base.IncAddedCount(obj);
                     if (!IsValid())

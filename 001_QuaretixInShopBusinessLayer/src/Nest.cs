@@ -1,12 +1,9 @@
 using Quaretix.InShop.MicroCore;
 
-using Quaretix.InShop.BusinessLayer.Misc;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.MicroCore.Bases;
 using System.Data.SqlClient;
 using System.Web.Caching;
-using Quaretix.InShop.BusinessLayer.BusinessException;
-using Quaretix.InShop.BusinessLayer.Attributes;
 
 namespace Quaretix.InShop.BusinessLayer
 {

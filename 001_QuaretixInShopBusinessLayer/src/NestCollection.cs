@@ -1,4 +1,3 @@
-using Quaretix.InShop.BusinessLayer.Predefined;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DBEngine = Quaretix.InShop.DatabaseLayer.DBEngine;
-using PluginEnumsAndInterfaceNamespace;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -519,6 +518,11 @@ namespace Quaretix.InShop.BusinessLayer
 
     public class ProductInStoreroomCollection : ProductBindCollection
     {
+        /// <summary>
+        /// Data part of stock rows in partial updates.
+        /// </summary>
+        internal const Quaretix.InShop.Modules.PartialDataExchange.PartIDEnum PartItemType = Quaretix.InShop.Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS;
+
         public ProductInStoreroomCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName) { }
         public ProductInStoreroomCollection(BusinessCore inpBussinessCore, string inpName, BaseBusinessObject Owner) : base(inpBussinessCore, inpName, Owner) {}
 

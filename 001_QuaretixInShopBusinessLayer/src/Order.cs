@@ -12,19 +12,11 @@ namespace Quaretix.InShop.BusinessLayer
 	using Quaretix.InShop.Misc.General;
 	using Quaretix.InShop.Misc.Exceptions;
 	using Quaretix.InShop.MicroCore;
-	using Quaretix.InShop.MicroCore.ModuleSupport;
 	using Quaretix.InShop.MicroCore.Orders;
-	using Quaretix.InShop.MicroCore.ObjectLogging;
 	using Quaretix.InShop.DatabaseLayer;
-	using Quaretix.InShop.BusinessLayer.BusinessConfigSupport;
 	using Quaretix.InShop.BusinessLayer.BusinessConfig;
-	using Quaretix.InShop.BusinessLayer.InshopProduct;
-	using Quaretix.InShop.BusinessLayer.OrdSearch;
-	using Quaretix.InShop.BusinessLayer.CachedAccessPointSupport;
 	using Quaretix.InShop.BusinessLayer.ParcelServices;
 	using Quaretix.InShop.Modules;
-	using Quaretix.InShop.Misc.Interfaces;
-	using Quaretix.InShop.Modules.URLModule;
 	using Quaretix.InShop.Modules.PriceModule;
 	using Quaretix.InShop.BusinessLayer.GDPR;
     using Quaretix.InShop.BusinessLayer.DynSql;
@@ -110,7 +102,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <param name="inExternalID"></param>
 		/// <param name="NestID"></param>
 		/// <param name="InvokeErrorOnMissing"></param>
-		public Order(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypes.ORDER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+		public Order(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypeEnum.ORDER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
 		{
 			if (_SaveState == EnumSaveState.INSERTED)
 			{
@@ -133,7 +125,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// Constructor - creates ne order object within session
 		/// </summary>
 		/// <param name="inBusinessCore"></param>
-		public Order(BusinessCore inBusinessCore) : base((int)ISObjectTypes.ORDER, inBusinessCore)
+		public Order(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.ORDER, inBusinessCore)
 		{
 		}
 
@@ -142,7 +134,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         /// <param name="inBusinessCore"></param>
         /// <param name="Account">order holder</param>
-        internal Order(BusinessCore inBusinessCore, Account Account) : base((int)ISObjectTypes.ORDER, inBusinessCore)
+        internal Order(BusinessCore inBusinessCore, Account Account) : base((int)ISObjectTypeEnum.ORDER, inBusinessCore)
 		{
 			OrderingAccount = Account;
 
@@ -156,7 +148,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <param name="inBusinessCore"></param>
         /// <param name="Account"></param>
         /// <param name="Partner"></param>
-        internal Order(BusinessCore inBusinessCore, Account Account, Account Partner) : base((int)ISObjectTypes.ORDER, inBusinessCore)
+        internal Order(BusinessCore inBusinessCore, Account Account, Account Partner) : base((int)ISObjectTypeEnum.ORDER, inBusinessCore)
 		{
 			OrderingAccount = Account;
 			AccountPartner = Partner;
@@ -1806,7 +1798,7 @@ namespace Quaretix.InShop.BusinessLayer
 				{
 					if(IDAuctionProvider > 0)
 					{
-						_AuctionProvider = _BusinessCore.GetISObjectByType((int)ISObjectTypes.AUCTION_PROVIDER, IDAuctionProvider) as ISObjectBase;
+						_AuctionProvider = _BusinessCore.GetISObjectByType((int)ISObjectTypeEnum.AUCTION_PROVIDER, IDAuctionProvider) as ISObjectBase;
 					}
 					return _AuctionProvider;
 				}
@@ -1832,7 +1824,7 @@ namespace Quaretix.InShop.BusinessLayer
 					AuctionProvider = null;
 				else
 				{
-					ISObjectType objType = _BusinessCore.GetISObjectType((int)ISObjectTypes.AUCTION_PROVIDER);
+					ISObjectType objType = _BusinessCore.GetISObjectType((int)ISObjectTypeEnum.AUCTION_PROVIDER);
 					AuctionProvider =  _BusinessCore.GetISObjectByExternalID(objType, value);
 				}
 			}
@@ -2527,14 +2519,14 @@ namespace Quaretix.InShop.BusinessLayer
 				bool rslt = (DateTime.Now < CancelPossibleTill);
 				if (rslt)
 				{
-					rslt = (InnerOrderState != (short)(Int16)EnumEInnerOrderState.FINISHED 
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.PARTIALLY_EXECUTED 
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.REACTION
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.SHIPPED
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.SUCCESSFULLY_DELIVERED
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.RETURNED_COMPLAINT
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.RETURNED_TRIALPERIOD
-						&& InnerOrderState != (short)(Int16)EnumEInnerOrderState.UNDELIVERED
+					rslt = (InnerOrderState != (short)(Int16)EnumOrderState.FINISHED 
+						&& InnerOrderState != (short)(Int16)EnumOrderState.PARTIALLY_EXECUTED 
+						&& InnerOrderState != (short)(Int16)EnumOrderState.REACTION
+						&& InnerOrderState != (short)(Int16)EnumOrderState.SHIPPED
+						&& InnerOrderState != (short)(Int16)EnumOrderState.SUCCESSFULLY_DELIVERED
+						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_COMPLAINT
+						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_TRIALPERIOD
+						&& InnerOrderState != (short)(Int16)EnumOrderState.UNDELIVERED
 						);
 				}
 				return rslt;
@@ -4495,9 +4487,9 @@ namespace Quaretix.InShop.BusinessLayer
 			for (int i = 0; i < OrderedProducts.Count; i++)
 			{
 				OrderedProduct op = OrderedProducts[i];
-				if (inEU && (op.Product.InternationalSale == (int)EnumProductInternationalSale.LOCAL_ONLY ||op.Product.InternationalSale == (int)EnumProductInternationalSale.INTERNATIONAL_NOTALLOWED))
+				if (inEU && (op.Product.InternationalSale == (int)EnumInternationalSale.DISABLED ||op.Product.InternationalSale == (int)EnumInternationalSale.EU_DISABLED))
 					return true;
-				if (!inEU && op.Product.InternationalSale == (int)EnumProductInternationalSale.LOCAL_ONLY)
+				if (!inEU && op.Product.InternationalSale == (int)EnumInternationalSale.DISABLED)
 					return true;
 			}
 			return false;

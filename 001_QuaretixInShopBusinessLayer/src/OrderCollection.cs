@@ -216,7 +216,7 @@ namespace Quaretix.InShop.BusinessLayer
                     // Guards against a non-positive SumCachingTime. For example, -5 gives an
                     // expiry 20 minutes from now.
                     if (lifeTime <= 0) lifeTime = 20;
-                    _BusinessCore.Cache.Add("SumOfOrders", dynSql.ToHash(), _SumOfOrderPrices, 0, 0, 0, 0, 0, Quaretix.InShop.MicroCore.CacheManager.Item.ITEM_TAG_NONPERSISTENT, DateTime.Now.AddMinutes(lifeTime));
+                    _BusinessCore.Cache.Add("SumOfOrders", dynSql.ToHash(), _SumOfOrderPrices, 0, 0, 0, 0, 0, Quaretix.InShop.Misc.Cache.CacheManager.Item.ITEM_TAG_NONPERSISTENT, DateTime.Now.AddMinutes(lifeTime));
                 }
             }
             // Set even when the query returned no row, so a later read does not query again.

@@ -6,8 +6,6 @@ using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Misc.BusinessConfig;
-using Quaretix.InShop.Misc.Structures;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -1,6 +1,5 @@
 using System;
 
-using Quaretix.InShop.BusinessLayer.EventTriggers;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.BusinessLayer

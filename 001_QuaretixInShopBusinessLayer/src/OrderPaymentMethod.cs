@@ -305,7 +305,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 		}
 
-		public OrderPaymentMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing):base(EnumBusinessObjectType.OrderPaymentMethod, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing){}
+		public OrderPaymentMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing):base((int)ISObjectTypeEnum.ORDERPAYMENTMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing){}
 		
 		/// <summary>
 		///  constructor
@@ -319,7 +319,7 @@ namespace Quaretix.InShop.BusinessLayer
 		///  constructor
 		/// </summary>
 		/// <param name="inBusinessCore">BusinessCore instance</param>
-		public OrderPaymentMethod(BusinessCore inBusinessCore) : base(EnumBusinessObjectType.OrderPaymentMethod,inBusinessCore){}
+		public OrderPaymentMethod(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.ORDERPAYMENTMETHOD,inBusinessCore){}
 
 		public OrderPaymentMethod(BusinessCore inBusinessCore, Order order, PaymentMethod paymentMethod):this(inBusinessCore)
 		{

@@ -2,7 +2,6 @@ using System;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules.PriceModule;
-using Quaretix.InShop.Modules.BusinesslogicModule;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -24,8 +23,8 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// A new payment starts as not started, with an unknown inner state.
 		/// </summary>
-		public short PaymentState = (short)OrderManager.PaymentStatus.EnumPaymentState.NotStarted;
-		public short InnerPaymentState = (short)OrderManager.PaymentStatus.EnumInnerPaymentState.Unknown;
+		public short PaymentState = (short)EnumPaymentState.NOTISSUEDYET;
+		public short InnerPaymentState = (short)OrderPaymentMethod.EnumInnerPaymentState.payresult_Unknown;
 		public bool IssuedByCustomer = false;
 		///<summary>
 		/// field is readonly

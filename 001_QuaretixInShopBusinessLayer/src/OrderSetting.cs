@@ -1,4 +1,3 @@
-using Quaretix.InShop.Misc.Configuration;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -2,11 +2,8 @@ using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Cache;
-using DBEngine;
 using Quaretix.InShop.MicroCore.Orders.OrderProducts;
 using System.Runtime.CompilerServices;
-using Quaretix.InShop.MicroCore.Modules.VAT;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -449,7 +446,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// so one is created to back the switched properties.
         /// </summary>
         public OrderedProduct(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-            : base(InshopItmType.TYPE_ORDEREDPRODUCT, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.ORDEREDPRODUCT, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {if(_SaveState == EnumSaveState.INSERTED)_OrderedProductBase=new OrderedProductBase(inBusinessCore); }
 
         public OrderedProduct(BusinessCore inBusinessCore, Quaretix.InShop.MicroCore.ObjectData Data, string Property)
@@ -460,7 +457,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Default constructor - creates new record in db
         /// </summary>
         public OrderedProduct(BusinessCore inBusinessCore)
-            : base(InshopItmType.TYPE_ORDEREDPRODUCT, inBusinessCore)
+            : base((int)ISObjectTypeEnum.ORDEREDPRODUCT, inBusinessCore)
         {
             // A new line always gets a new base record, since most descriptive properties below
             // read and write through OrderedProductBase.

@@ -1,5 +1,4 @@
 using System;
-using Quaretix.InShop.BusinessLayer.XmlExchange;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc;

@@ -152,7 +152,7 @@ namespace Quaretix.InShop.BusinessLayer
 		private void LoadByGuid(String guid)
 		{
 			BaseModule module = Get_Module();
-			SimpleProcedure proc = GetProcedure(EnumProcedureType.READBYGUID.ToString());
+			SimpleProcedure proc = GetProcedure(EnumProcedureTypes.read_by_guid.ToString());
 			BaseData data = AssignDataToMicroCore();
 
 			List<SqlParameter> parameters = new List<SqlParameter>();

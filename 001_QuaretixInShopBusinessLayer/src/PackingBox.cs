@@ -15,11 +15,11 @@ namespace Quaretix.InShop.BusinessLayer
         private PackingBoxAttributes _Attributes = new PackingBoxAttributes();
 
         public PackingBox (BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey){ }
-        public PackingBox(BusinessCore inBusinessCore, string code) : base((int)EnumIsObjectType.IS_PACKING_BOX, inBusinessCore, code) { }
-        public PackingBox(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)EnumIsObjectType.IS_PACKING_BOX, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
+        public PackingBox(BusinessCore inBusinessCore, string code) : base((int)ISObjectTypeEnum.PACKINGBOX, inBusinessCore, code) { }
+        public PackingBox(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) : base((int)ISObjectTypeEnum.PACKINGBOX, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
         public PackingBox(BusinessCore inBusinessCore, ObjectData Data, string Property) : base(inBusinessCore, Data, Property) { }
         public PackingBox(BusinessCore inBusinessCore, ObjectAttributes objAttrs) : base(inBusinessCore, objAttrs) { }
-        public PackingBox(BusinessCore inBusinessCore) : base((int)EnumIsObjectType.IS_PACKING_BOX, inBusinessCore) { }
+        public PackingBox(BusinessCore inBusinessCore) : base((int)ISObjectTypeEnum.PACKINGBOX, inBusinessCore) { }
 
         public int IDPackingBox => _Attributes.IDPackingBox;
 

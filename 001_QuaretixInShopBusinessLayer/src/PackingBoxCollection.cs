@@ -117,9 +117,9 @@ namespace Quaretix.InShop.BusinessLayer
 
             // Both the SQL filter and the view filter get their own OR group with the same values,
             // so the two stay in agreement.
-            var FilterOp = DynamicSql.FilterRoot;
+            FilterBindOperator FilterOp = DynamicSql.FilterRoot;
             FilterOp = FilterOp.AddFilterOperator(EnumBindOperator.Or);
-            var FilterOpView = ViewFilter.FilterRoot;
+            FilterBindOperator FilterOpView = ViewFilter.FilterRoot;
             FilterOpView = FilterOpView.AddFilterOperator(EnumBindOperator.Or);
 
             foreach (var category in categories)
@@ -193,9 +193,9 @@ namespace Quaretix.InShop.BusinessLayer
         {
             RemoveStrengthCategoryConditions();
 
-            var FilterOp = DynamicSql.FilterRoot;
+            FilterBindOperator FilterOp = DynamicSql.FilterRoot;
             FilterOp = FilterOp.AddFilterOperator(EnumBindOperator.Or);
-            var FilterOpView = ViewFilter.FilterRoot;
+            FilterBindOperator FilterOpView = ViewFilter.FilterRoot;
             FilterOpView = FilterOpView.AddFilterOperator(EnumBindOperator.Or);
 
             foreach (var category in categories)

@@ -1,6 +1,5 @@
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Logging;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -4,9 +4,6 @@ using System.Reflection;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc;
-using Quaretix.Db.DynSql.Query;
-using Quaretix.Db.DynSql;
-using Quaretix.BCL.Search;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -73,7 +73,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
         }
         public PaymentMethod(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-            : base(EnumISClass.PaymentMethod, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.PAYMENTMETHOD, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
             // Only a newly inserted object gets a fresh language holder; a loaded one reads its
             // holder lazily through IDLanguageDependant.
@@ -89,7 +89,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         /// <param name="inBusinessCore"></param>
         public PaymentMethod(BusinessCore inBusinessCore)
-            : base(EnumISClass.PaymentMethod, inBusinessCore)
+            : base((int)ISObjectTypeEnum.PAYMENTMETHOD, inBusinessCore)
         {
             _LanguageDependant = new LanguageDependant(inBusinessCore);
         }
@@ -207,7 +207,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // Rounded with the item price level, so the result matches how item prices are
             // rounded.
-            PriceCalculationLevel pcl = (PriceCalculationLevel) _BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey(Convert.ToInt32(EnumPricecalculationLevel.ItemPriceRoundLevel));
+            PriceCalculationLevel pcl = (PriceCalculationLevel) _BusinessCore.PriceModule.PriceCalculationLevels.FindByPrimaryKey(Convert.ToInt32(EnumCalculationLevel.CARTITEM));
             calc.RoundPrice(_BusinessCore.PriceModule.RoundType, pcl);
 
             return calc;

@@ -3,11 +3,7 @@ using System.Threading.Tasks;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.BusinessLayerCompact;
-using Quaretix.InShop.Interfaces;
 using System.Net.Mail;
-using Quaretix.InShop.Resources;
-using Quaretix.InShop.CacheManager;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -2,8 +2,6 @@ using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Libraries.Misc;
-using Quaretix.InShop.BusinessLayerCompact;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -4,7 +4,6 @@ namespace Quaretix.InShop.BusinessLayer
     using System.Collections.Generic;
     using System.Reflection;
     using Quaretix.InShop.BusinessLayer.DynSql;
-    using Quaretix.InShop.Business.Logging;
     using Quaretix.InShop.MicroCore;
     using Quaretix.InShop.Misc.Exceptions;
     using Quaretix.InShop.Modules.PriceModule;

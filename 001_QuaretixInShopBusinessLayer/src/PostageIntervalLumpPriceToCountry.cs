@@ -3,7 +3,6 @@ namespace Quaretix.InShop.BusinessLayer
     using System;
     using System.Reflection;
 
-    using Quaretix.InShop.Business.Logging;
     using Quaretix.InShop.MicroCore;
     using Quaretix.InShop.Misc.Exceptions;
 

@@ -5,7 +5,6 @@ using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue.Prices;
-using Quaretix.InShop.BusinessLayer.LinqDataContext;
 using System.Reflection;
 using Quaretix.InShop.Misc.General;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.BusinessLayer.BusinessConfig.EnumDefinitions;
 
 namespace Quaretix.InShop.BusinessLayer {
   /// <summary>

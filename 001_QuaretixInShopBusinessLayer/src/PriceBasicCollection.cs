@@ -3,10 +3,7 @@ using System.Data.SqlClient;
 
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.CodeRelations;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Security;
-using Quaretix.InShop.DBEngine;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -11,6 +11,16 @@ namespace Quaretix.InShop.BusinessLayer
     public class PriceCalculationLevel : BaseBusinessObject
     {
         /// <summary>
+        /// Which price a level's discounts apply to (DiscountApplyWayOnPrice): the base price of
+        /// the calculation or the running price.
+        /// </summary>
+        public enum EnumDiscountApplyWayOnPrice
+        {
+            BasePrice = 0,
+            Price = 1
+        }
+
+        /// <summary>
         /// Static, lazily filled cache of the primary key label, shared by all levels.
         /// </summary>
         private static string _primaryKeyLabelLower;

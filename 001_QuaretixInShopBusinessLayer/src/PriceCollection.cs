@@ -10,6 +10,11 @@ namespace Quaretix.InShop.BusinessLayer
 {
     public class PriceCollection : BasicCollection
     {
+        /// <summary>
+        /// Data part of prices in partial updates.
+        /// </summary>
+        internal const Quaretix.InShop.Modules.PartialDataExchange.PartIDEnum PartItemType = Quaretix.InShop.Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES;
+
         public PriceCollection(BusinessCore inpBussinessCore, string inpName)
             : base(inpBussinessCore, inpName)
         {

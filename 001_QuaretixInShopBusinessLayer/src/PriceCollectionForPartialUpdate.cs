@@ -1,9 +1,6 @@
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.CodeRelations;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Security;
-using Quaretix.InShop.DBEngine;
 using System.Data.SqlClient;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -1,10 +1,6 @@
 using System;
 
-using Quaretix.InShop.DBEngine;
-using Quaretix.InShop.MicroCore.Catalogue.Price;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Log;
-using Quaretix.InShop.MicroCore.Security;
 using Quaretix.InShop.MicroCore.Catalogue.Prices;
 
 namespace Quaretix.InShop.BusinessLayer
@@ -43,7 +39,7 @@ namespace Quaretix.InShop.BusinessLayer
        }
 
        public PriceList(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-             : base((int)EnumISObjectType.ISPRICELIST, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+             : base((int)ISObjectTypeEnum.PRICELIST, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
        {
 
        }
@@ -59,7 +55,7 @@ namespace Quaretix.InShop.BusinessLayer
        }
 
        public PriceList(BusinessCore inBusinessCore)
-          : base((int)EnumISObjectType.ISPRICELIST, inBusinessCore)
+          : base((int)ISObjectTypeEnum.PRICELIST, inBusinessCore)
        {
        }
 

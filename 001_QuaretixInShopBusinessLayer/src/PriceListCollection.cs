@@ -1,7 +1,6 @@
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.MicroCore.Catalogue.Price;
 
 namespace Quaretix.InShop.BusinessLayer
 {

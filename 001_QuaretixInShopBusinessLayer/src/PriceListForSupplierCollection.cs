@@ -2,7 +2,6 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using System.Data.SqlClient;
-using Quaretix.InShop.MicroCore.Catalogue.Price;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -6,10 +6,10 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Data;
 using System.Data.SqlClient;
+using System.Data.Common;
 
 using Quaretix.InShop.Misc.General;
 
-using Quaretix.MajBusinessMini;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.BusinessLayer.Compact;
 
@@ -421,7 +421,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <param name="service"></param>
         /// <param name="getExpandingText">pokud je TRUE = vraci text kategorie</param>
         /// <returns></returns>
-        public string GetFeedExternalCategory(Compact.EnumExternalService service, bool getExpandingText)
+        public string GetFeedExternalCategory(EnumExternalService service, bool getExpandingText)
         {
             ExternalCategoryForProduct exCatProduct = ExternalCategories.FindService(service);
             if (exCatProduct != null)
@@ -968,7 +968,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             string sql = "select numReservedAmount from Product where intIDProduct=@intIDProduct";
 
-            using (SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql,
+            using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql,
                 new SqlParameter[] { new SqlParameter("@intIDProduct", IDProduct) }))
             {
                 if (dr.Read())

@@ -8,8 +8,6 @@ using BusinessLayer = Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Modules.Routines;
-using Quaretix.InShop.CoreExt;
 using System.Linq;
 using Quaretix.InShop.Modules;
 

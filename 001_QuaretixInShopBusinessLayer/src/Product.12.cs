@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using Quaretix.Debugging;
-using Quaretix.InShop.BusinessConfiguration.Modules;
-using Quaretix.InShop.InshopDB.Runtime;
-using Quaretix.InShop.LoggingModel;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.MicroCore;
-using Quaretix.SqlBuilder;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -53,7 +48,7 @@ namespace Quaretix.InShop.BusinessLayer
                         // The property list is loaded once per accessor on first need and then
                         // reused, so properties added through it stay visible to later sets.
                         if (_allProperties == null)
-                            _allProperties = _businessCore.GetProperties(bCheckView: true);
+                            _allProperties = _businessCore.GetProperties(true);
 
                         List<Property> propsByName = _allProperties.FindByName(propertyName);
                         Property prop = null;
@@ -178,7 +173,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (prpRef == null && !string.IsNullOrEmpty(paramValue))
                     {
                         if (_allProperties == null)
-                            _allProperties = _businessCore.GetProperties(bCheckView: true);
+                            _allProperties = _businessCore.GetProperties(true);
 
                         Property prop = _allProperties.FindByUniqueID(index) as Property;
                         if (prop == null)

@@ -1,6 +1,4 @@
 using System;
-using Quaretix.InShop.BusinessLayer.Interfaces;
-using Quaretix.InShop.MicroCore.Misc;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
 
 namespace Quaretix.InShop.BusinessLayer
@@ -38,7 +36,7 @@ namespace Quaretix.InShop.BusinessLayer
         public bool NotInStore
         {
             get { CheckAttributes("NotInStore"); return _Attributes.NotInStore; }
-            set { _Attributes.NotInStore = SetPartialDataAttribute(ref _Attributes.NotInStore, value, (short)ProductPartialFlags.NotInStore, "NotInStore"); }
+            set { _Attributes.NotInStore = SetPartialDataAttribute(ref _Attributes.NotInStore, value, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "NotInStore"); }
         }
 
         /// <summary>Na skladě</summary>
@@ -669,7 +667,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             set
             {
-                _Storeroom = (Storeroom)SetPartialDataProperty(_Storeroom, value, ref _Attributes.IDStoreroom, value != null ? value.IDStoreroom : Int32.MinValue, (Int16)ProductPartialFlags.Storeroom, "Storeroom");
+                _Storeroom = (Storeroom)SetPartialDataProperty(_Storeroom, value, ref _Attributes.IDStoreroom, value != null ? value.IDStoreroom : Int32.MinValue, (Int16)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "Storeroom");
             }
         }
 
@@ -1183,18 +1181,18 @@ namespace Quaretix.InShop.BusinessLayer
                             ProductInDiscounts.RemoveAt(i);
                         }
                         //zkusim pripadne konvertovat old value a novou
-                        double value = Int32.MinValue;
+                        double amount = Int32.MinValue;
                         double valueWithVat = Int32.MinValue;
                         //get existing values
                         if (extraPay != null) {
                             // The old amounts are scaled by the multiplier and carried into the
                             // replacement discount; Int32.MinValue means "no value" and is passed
                             // through unscaled. Example: old Value 10 with multiplier 2 gives 20.
-                            value = extraPay.Value == Int32.MinValue ? Int32.MinValue : extraPay.Value * multiplier;
+                            amount = extraPay.Value == Int32.MinValue ? Int32.MinValue : extraPay.Value * multiplier;
                             valueWithVat = extraPay.ValueWithVat == Int32.MinValue ? Int32.MinValue : extraPay.ValueWithVat * multiplier;
                         }
                         //try to find new discount with same values
-                        Discount extraPayForSett = FindOrCreateExtraPayDiscountByCode(EnumDiscountType.EXTRAPAY_1, settlingCode, value, valueWithVat, true);
+                        Discount extraPayForSett = FindOrCreateExtraPayDiscountByCode(EnumDiscountType.EXTRAPAY_1, settlingCode, amount, valueWithVat, true);
                         if (extraPayForSett != null) AddDiscount(extraPayForSett);
                     }
                 }

@@ -6,17 +6,10 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Quaretix.InShop.Misc.Entities;
-using Quaretix.InShop.Misc.CustomFieldsParsers;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.Misc.TypeConverters;
-using Quaretix.InShop.Misc.OrganizationIdentity;
-using Quaretix.InShop.Misc.Accounting;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.TypeMapper.Attributes;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.BusinessLayer.Interfaces;
 
 #pragma warning disable 1591
 

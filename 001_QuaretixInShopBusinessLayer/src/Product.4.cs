@@ -5,22 +5,11 @@ using System.Data.SqlClient;
 using System.Drawing.Imaging;
 using System.Threading.Tasks;
 using System.Xml;
-using Quaretix.InShop.BusinessLayer.Catalogue.Products;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.BusinessLayer.Extensions;
-using Quaretix.InShop.Core.Business.Layer.SalePriceApi;
-using Quaretix.InShop.ES2.Provider.XML;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
-using Quaretix.InShop.Misc.ConfigManagement;
-using Quaretix.InShop.Misc.ExceptionHandling;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Misc.Global;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Misc.RemoteDataProcessing;
-using Quaretix.InShop.Payment.Paypal.PluginHelper;
-using Quaretix.Internal;
-using Quaretix.MicroCore.Misc.ExtHelpers;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -890,7 +879,7 @@ namespace Quaretix.InShop.BusinessLayer
         public CodeInProduct GetNextFreeCodeAndReserve()
         {
             long? codeID = null;
-            using (System.Data.SqlClient.SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_getnext_CodeInProduct",
+            using (System.Data.Common.DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_getnext_CodeInProduct",
                 new SqlParameter[] { new SqlParameter("@intIDProduct", IDProduct) }))
             {
                 if (dr.Read())

@@ -8,15 +8,10 @@ using System.Threading.Tasks;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.FileLayer;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.Misc.Cache.CacheDependency;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Misc.Min;
 using Quaretix.InShop.Modules.PriceModule;
-using Quaretix.InShop.Misc.UrlPath;
-using Quaretix.InShop.Modules.StaticCache;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -401,7 +396,7 @@ namespace Quaretix.InShop.BusinessLayer
 				if (wasInState != EnumSaveState.UNCHANGED)
 				{
 					// pri aktualizace produktu je nutne zajistit invalidaci cen
-					if (this._BusinessCore.ForExchange && this._BusinessCore.ExchangeForDataPart == DataPartEnum.PRODUCT_WITHOT_PRICES)
+					if (this._BusinessCore.ForExchange && this._BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCT)
 					{
 						return false;
 					}
@@ -414,7 +409,7 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						return true;
 					}
-					else if (this._BusinessCore.ForExchange && (this._BusinessCore.ExchangeForDataPart == DataPartEnum.PRODUCT_PRICES || isChangedPricesRelatedCollection()))
+					else if (this._BusinessCore.ForExchange && (this._BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES || isChangedPricesRelatedCollection()))
 						return true;
 					else
 						return false;

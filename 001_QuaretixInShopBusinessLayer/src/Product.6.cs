@@ -7,14 +7,6 @@ using System.Linq;
 using Quaretix.InShop.BusinessLayer.FileRemoving;
 using Quaretix.InShop.DatabaseLayer;
 
-using Quaretix.Spa;
-using Quaretix.Spa.GlobalizationStringWrapper;
-using Quaretix.Spa.LocalizedFieldError;
-using Quaretix.Spa.FileSystem;
-using Quaretix.Spa.XmlSaveValidation;
-using Quaretix.Spa.Logging;
-using Quaretix.Spa.AssertWrapper;
-using Quaretix.Spa.DotNetRoutineExceptions;
 using System.Data.Common;
 using Quaretix.InShop.Modules.PriceModule;
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using InshopPaymentPluginInterface;
 using System.Threading.Tasks;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -139,7 +139,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             //v getUsedProperties pomoci par (IDLevel, IDProperty) v dictionary TwoInt
             string cmd = "sp_GetPropertiesUsedInLevels_ForProduct";
-            using (SqlDataReader rd = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
+            using (DbDataReader rd = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
             {
                 while (rd.Read())
                 {
@@ -164,7 +164,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             //v getUsedProperties pomoci par (IDLevel, IDProperty) v dictionary TwoInt
             string cmd = "sp_GetPropertiesUsedInLevels_ForProduct";
-            using (SqlDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
+            using (DbDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
             {
                 while (await reader.ReadAsync())
                 {
@@ -188,7 +188,7 @@ namespace Quaretix.InShop.BusinessLayer
             Dictionary<ThreeInt, ThreeInt> list = new Dictionary<ThreeInt, ThreeInt>();
 
             string cmd = "sp_GetPropertyTextValuesUsedInLevels_ForProduct";
-            using (SqlDataReader rd = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
+            using (DbDataReader rd = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
             {
                 while (rd.Read())
                 {
@@ -219,7 +219,7 @@ namespace Quaretix.InShop.BusinessLayer
             Dictionary<ThreeInt, ThreeInt> table = new Dictionary<ThreeInt, ThreeInt>();
 
             string cmd = "sp_GetPropertyTextValuesUsedInLevels_ForProduct";
-            using (SqlDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
+            using (DbDataReader reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(CommandType.StoredProcedure, cmd, new SqlParameter("@intIDProduct", IDProduct)))
             {
                 while (await reader.ReadAsync())
                 {

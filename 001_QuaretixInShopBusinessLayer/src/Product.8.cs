@@ -4,16 +4,7 @@ using System.Data.SqlClient;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Misc.Business;
-using Quaretix.InShop.Misc.Table;
 using System.Collections.Generic;
-using Quaretix.InShop.Misc.BusinessCore;
-using Quaretix.InShop.Misc.Global;
-using Quaretix.InShop.BusinessLayer.Components.Events;
-using Quaretix.InShop.BusinessLayer.Helpers;
-using Quaretix.InShop.BusinessLayer.Components;
-using Quaretix.InShop.BusinessLayer.Components.Helpers;
-using Quaretix.InShop.BusinessLayer.Components.Collections;
 using System.Drawing;
 
 namespace Quaretix.InShop.BusinessLayer

@@ -1,11 +1,6 @@
 using System;
 using System.Web;
 using System.Data;
-using MDatabaseEngineAccessToAccess;
-using Quaretix.InShop.DAO;
-using Quaretix.Core.Common;
-using Quaretix.Core.Component;
-using Quaretix.InShop.BusinessLayer.AbstractObjects;
 
 using System.Threading.Tasks;
 

@@ -3,15 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Extensibility;
-using Quaretix.InShop.InshopExchange;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
-using Quaretix.InShop.MicroCore.DatabaseLayer;
-using Quaretix.InShop.MicroCore.DataWrapper;
-using Quaretix.InShop.MicroCore.Search;
 using Quaretix.InShop.Misc.Logging;
 using bl = Quaretix.InShop.BusinessLayer;
-using dbl = MicroCore.DatabaseLayer;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -1,16 +1,9 @@
 using System;
 using System.Data.OleDb;
 
-using Quaretix.Net.Diagnostics.Logger;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Cat;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Library;
 
-using aCol = Quaretix.InShop.BusinessLayer.Attributes.ActionColumnNames;
-using aVal = Quaretix.InShop.BusinessLayer.Attributes.ActionColumnValues;
-using BusinessConfigDatabase = Quaretix.Net.BusinessConfig.Database;
-using TPriceList = Quaretix.InShop.Cat.ImportExportCat.PriceListForm.Data.PriceList;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -419,7 +419,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (ParentObject is ISObject)
             {
                 ISObject iso = ParentObject as ISObject;
-                if (iso.IDISObjectType == (int)EnumISObject.Product) return true;
+                if (iso.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT) return true;
             }
             return false;
         }
@@ -437,7 +437,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (ParentObject is ISObject)
             {
                 ISObject iso = ParentObject as ISObject;
-                if (iso.IDISObjectType == (int)EnumISObject.Product)
+                if (iso.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
                 {
                     if (iso.Owner == null) return -1;
                     if (!(iso.Owner is Product)) return -1;

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.DataProvider;
-using Quaretix.InShop.MicroCore.DataProvider.Data;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.DynSql;

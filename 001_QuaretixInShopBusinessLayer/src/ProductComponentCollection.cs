@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Quaretix.InShop.BusinessConfig.Catalogue.Prices;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.BusinessCore.Interface;
-using Quaretix.InShop.PaymentPlugin.InShopPayment;
-using Quaretix.InShop.PaymentPlugin;
-using Quaretix.InShop.BusinessValidation.Attributes;
-using Quaretix.InShop.BusinessValidation.Interface;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Common.Validation.PropertyAttributes;
-using Quaretix.InShop.Misc.Common.Validation;
-using Quaretix.InShop.BusinessConfig.Catalogue.Products;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.MicroCore.CObjects.FilterAttributes;
 
 namespace Quaretix.InShop.BusinessLayer {
   /// <summary>

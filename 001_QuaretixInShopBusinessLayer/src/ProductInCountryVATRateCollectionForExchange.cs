@@ -1,5 +1,4 @@
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.MicroCore.CObjects.FilterAttributes;
 
 namespace Quaretix.InShop.BusinessLayer {
   /// <summary>

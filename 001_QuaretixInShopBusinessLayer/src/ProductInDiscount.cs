@@ -1,11 +1,9 @@
 using System;
 using System.Reflection;
 
-using Quaretix.InShop.Misc.Library;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
 
-using Zip = Quaretix.InShop.Cat.ZipObjectAttributes;
 
 
 namespace Quaretix.InShop.BusinessLayer

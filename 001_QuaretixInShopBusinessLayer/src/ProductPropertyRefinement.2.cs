@@ -826,7 +826,7 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     public override void Refresh()
     {
-      if (this._SaveState == BaseBusinessObject.EnumSaveState.INSERTED)
+      if (this._SaveState == EnumSaveState.INSERTED)
       {
         this._ProductPropertyRefinement = null;
         this._Property = null;
@@ -837,7 +837,7 @@ namespace Quaretix.InShop.BusinessLayer
 
     public override async Task RefreshAsync()
     {
-      if (this._SaveState == BaseBusinessObject.EnumSaveState.INSERTED)
+      if (this._SaveState == EnumSaveState.INSERTED)
       {
         this._ProductPropertyRefinement = null;
         this._Property = null;

@@ -434,7 +434,7 @@ namespace Quaretix.InShop.BusinessLayer
                         _ProductPropertyTextValueRefinements.ParentSubQueryItemIndex = CollectionIndex;
                     }
                     else
-                        _ProductPropertyTextValueRefinements.ManuallyFilled = (Property.Type != (int)Property.PropertyType.ENUM) && (Property.Type != (int)Property.PropertyType.VALUELIST);
+                        _ProductPropertyTextValueRefinements.ManuallyFilled = (Property.Type != (int)EnumPropertyType.ENUM) && (Property.Type != (int)EnumPropertyType.VALUELIST);
                 }
                 return _ProductPropertyTextValueRefinements;
             }
@@ -638,7 +638,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // Only ENUM and VALUELIST types keep text-value rows. For any other type, leftover
                 // rows are cleared so the collection save deletes them.
-                if (Property.Type != (int)Property.PropertyType.ENUM && Property.Type != (int)Property.PropertyType.VALUELIST && _ProductPropertyTextValueRefinements.Count > 0)
+                if (Property.Type != (int)EnumPropertyType.ENUM && Property.Type != (int)EnumPropertyType.VALUELIST && _ProductPropertyTextValueRefinements.Count > 0)
                     _ProductPropertyTextValueRefinements.ClearItems();
                 _ProductPropertyTextValueRefinements.SaveCollection(CheckVersion);
             }
@@ -726,7 +726,7 @@ namespace Quaretix.InShop.BusinessLayer
                 string fullString = string.Empty;
 
                 // vytvoreni komplexni hodnoty
-                if (Property.Type == (int)Property.PropertyType.VALUELIST && DefaultPropertyTextValue == null && ProductPropertyTextValueRefinements.Count > 0)
+                if (Property.Type == (int)EnumPropertyType.VALUELIST && DefaultPropertyTextValue == null && ProductPropertyTextValueRefinements.Count > 0)
                 {
                     string fullTextValue = string.Empty;
                     for (int j = 0; j < ProductPropertyTextValueRefinements.Count; j++)
@@ -763,7 +763,7 @@ namespace Quaretix.InShop.BusinessLayer
             string fullString = string.Empty;
 
             // vytvoreni komplexni hodnoty
-            if (Property.Type == (int)Property.PropertyType.VALUELIST && DefaultPropertyTextValue == null && ProductPropertyTextValueRefinements.Count > 0)
+            if (Property.Type == (int)EnumPropertyType.VALUELIST && DefaultPropertyTextValue == null && ProductPropertyTextValueRefinements.Count > 0)
             {
                 string fullTextValue = string.Empty;
                 for (int j = 0; j < ProductPropertyTextValueRefinements.Count; j++)
@@ -810,13 +810,13 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATE: return GetDefaultDateValue();
-                        case (int)Property.PropertyType.DATETIME: return GetDefaultDateValue();
-                        case (int)Property.PropertyType.BOOL: return GetDefaultLogValue();
-                        case (int)Property.PropertyType.INT: return GetDefaultNumberValue();
-                        case (int)Property.PropertyType.DOUBLE: return GetDefaultNumberValue();
-                        case (int)Property.PropertyType.ENUM: return GetDefaultTextValue();
-                        case (int)Property.PropertyType.VALUELIST: return GetDefaultTextValue();
+                        case (int)EnumPropertyType.DATE: return GetDefaultDateValue();
+                        case (int)EnumPropertyType.DATETIME: return GetDefaultDateValue();
+                        case (int)EnumPropertyType.BOOL: return GetDefaultLogValue();
+                        case (int)EnumPropertyType.INT: return GetDefaultNumberValue();
+                        case (int)EnumPropertyType.DOUBLE: return GetDefaultNumberValue();
+                        case (int)EnumPropertyType.ENUM: return GetDefaultTextValue();
+                        case (int)EnumPropertyType.VALUELIST: return GetDefaultTextValue();
                     };
                     return string.Empty;
                 }
@@ -837,8 +837,8 @@ namespace Quaretix.InShop.BusinessLayer
                     _strValues = new List<string>();
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.ENUM:
-                        case (int)Property.PropertyType.VALUELIST:
+                        case (int)EnumPropertyType.ENUM:
+                        case (int)EnumPropertyType.VALUELIST:
                             {
                                 for (int i = 0; i < ProductPropertyTextValueRefinements.Count; i++)
                                 {
@@ -916,8 +916,8 @@ namespace Quaretix.InShop.BusinessLayer
                     _strValuesWithLabel = new Dictionary<string, string>();
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.ENUM:
-                        case (int)Property.PropertyType.VALUELIST:
+                        case (int)EnumPropertyType.ENUM:
+                        case (int)EnumPropertyType.VALUELIST:
                             {
                                 for (int i = 0; i < ProductPropertyTextValueRefinements.Count; i++)
                                 {
@@ -1065,14 +1065,14 @@ namespace Quaretix.InShop.BusinessLayer
             PropertyTextValue ptv;
             switch (Property.Type)
             {
-                case (int)Property.PropertyType.ENUM:
+                case (int)EnumPropertyType.ENUM:
                     ptv = Property.AddNewPropertyTextValueToProperty(Value);
                     if (Value != null) { ptv.Value = Value; }
                     ptv.Save();
                     ptv.PrefillValues();
                     AddProductPropertyTextValueRefinement(ptv);
                     break;
-                case (int)Property.PropertyType.VALUELIST:
+                case (int)EnumPropertyType.VALUELIST:
                     ptv = Property.PropertyTextValues.FindByTextValue(Value);
                     if (ptv == null)
                     {
@@ -1095,7 +1095,7 @@ namespace Quaretix.InShop.BusinessLayer
             PropertyTextValue ptv;
             switch (Property.Type)
             {
-                case (int)Property.PropertyType.ENUM:
+                case (int)EnumPropertyType.ENUM:
                     ptv = Property.AddNewPropertyTextValueToProperty(Value);
                     if (!string.IsNullOrEmpty(UniqueID))
                         ptv.ISObject.ExternalID = UniqueID;
@@ -1104,7 +1104,7 @@ namespace Quaretix.InShop.BusinessLayer
                     ptv.PrefillValues();
                     AddProductPropertyTextValueRefinement(ptv);
                     break;
-                case (int)Property.PropertyType.VALUELIST:
+                case (int)EnumPropertyType.VALUELIST:
                     ptv = Property.PropertyTextValues.FindByUniqueID(UniqueID);
                     if (ptv == null)
                     {
@@ -1131,25 +1131,25 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATE:
+                        case (int)EnumPropertyType.DATE:
                             // In XML feed mode the effective value, with the parameter fallback,
                             // is returned. Otherwise only the value stored on this object is
                             // returned, or null when it is unset.
                             if (_BusinessCore.XmlFeedMode) return DefaultDate;// cesta pro XML feed - musí se vrátit i default get
                             return (DB_DefaultDate == DBEngine.DATETIME_NULL_VALUE) ? null : (object)DB_DefaultDate;
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             return (DB_DefaultDate == DBEngine.DATETIME_NULL_VALUE) ? null : (object)DB_DefaultDate;
-                        case (int)Property.PropertyType.BOOL:
+                        case (int)EnumPropertyType.BOOL:
                             if (_BusinessCore.XmlFeedMode) return DefaultBool;// cesta pro XML feed - musí se vrátit i default get
                             return DB_DefaultBool;
-                        case (int)Property.PropertyType.INT:
+                        case (int)EnumPropertyType.INT:
                             if (_BusinessCore.XmlFeedMode) return DefaultNumber;// cesta pro XML feed - musí se vrátit i default get
                             return (DB_DefaultNumber == int.MinValue) ? null : (object)DB_DefaultNumber;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             return (DB_DefaultNumber == int.MinValue) ? null : (object)DB_DefaultNumber;
-                        case (int)Property.PropertyType.ENUM:
+                        case (int)EnumPropertyType.ENUM:
                             return (DefaultPropertyTextValue == null) ? null : (object)DefaultPropertyTextValue.Value;
-                        case (int)Property.PropertyType.VALUELIST:
+                        case (int)EnumPropertyType.VALUELIST:
                             return GetFullTextValue(";");
                     };
                 return string.Empty;
@@ -1162,22 +1162,22 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATE:
+                        case (int)EnumPropertyType.DATE:
                             DB_DefaultDate = (DateTime)XmlFormatter.Parse(value.ToString(), typeof(DateTime));
                             break;
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DefaultDate = (DateTime)XmlFormatter.Parse(value.ToString(), typeof(DateTime));
                             break;
-                        case (int)Property.PropertyType.BOOL:
+                        case (int)EnumPropertyType.BOOL:
                             DB_DefaultBool = (bool)XmlFormatter.Parse(value.ToString(), typeof(bool));
                             break;
-                        case (int)Property.PropertyType.INT:
+                        case (int)EnumPropertyType.INT:
                             DB_DefaultNumber = (double)XmlFormatter.Parse(value.ToString(), typeof(double));
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_DefaultNumber = (double)XmlFormatter.Parse(value.ToString(), typeof(double));
                             break;
-                        case (int)Property.PropertyType.ENUM:
+                        case (int)EnumPropertyType.ENUM:
                             // ENUM values belong to this product. A missing default is created
                             // new, and an existing one is renamed in place.
                             if (DefaultPropertyTextValue == null)
@@ -1190,7 +1190,7 @@ namespace Quaretix.InShop.BusinessLayer
                                 DefaultPropertyTextValue.Value = value.ToString();
                             }
                             break;
-                        case (int)Property.PropertyType.VALUELIST:
+                        case (int)EnumPropertyType.VALUELIST:
                             SetParamValue_ValueList(value);
                             break;
                     };
@@ -1198,29 +1198,29 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATE:
+                        case (int)EnumPropertyType.DATE:
                             DB_DefaultDate = DBEngine.DATETIME_NULL_VALUE;
                             break;
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DefaultDate = DBEngine.DATETIME_NULL_VALUE;
                             break;
-                        case (int)Property.PropertyType.BOOL:
+                        case (int)EnumPropertyType.BOOL:
                             DB_DefaultBool = null; // CRUDE UNBOXING - nastavi to vlastne proste hodnotu jako null - zde je nebezpeci, proto je treba to prenest na DB engine
                             break;
-                        case (int)Property.PropertyType.INT:
+                        case (int)EnumPropertyType.INT:
                             DB_DefaultNumber = int.MinValue;
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_DefaultNumber = int.MinValue;
                             break;
-                        case (int)Property.PropertyType.ENUM:
+                        case (int)EnumPropertyType.ENUM:
                             // The ENUM value owned by this product is marked deleted before it is
                             // unlinked, so no orphan value remains.
                             if (DefaultPropertyTextValue != null)
                                 DefaultPropertyTextValue.SignedAsDeleted(false);
                             DefaultPropertyTextValue = null;
                             break;
-                        case (int)Property.PropertyType.VALUELIST:
+                        case (int)EnumPropertyType.VALUELIST:
                             DefaultPropertyTextValue = null;
                             ProductPropertyTextValueRefinements.ClearItems();
                             break;
@@ -1297,12 +1297,12 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 switch (Property.Type)
                 {
-                    case (int)Property.PropertyType.DATETIME:
+                    case (int)EnumPropertyType.DATETIME:
                         // Range readers use the effective values with parameter fallback, and
                         // return null when even the fallback is unset. Types other than DATETIME
                         // and DOUBLE yield an empty string.
                         return (DateFrom == DBEngine.DATETIME_NULL_VALUE) ? null : (object)DateFrom;
-                    case (int)Property.PropertyType.DOUBLE:
+                    case (int)EnumPropertyType.DOUBLE:
                         return (NumberFrom == int.MinValue) ? null : (object)NumberFrom;
                 };
                 return string.Empty;
@@ -1313,10 +1313,10 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DateFrom = (DateTime)XmlFormatter.Parse(value.ToString(), typeof(DateTime));
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_NumberFrom = (double)XmlFormatter.Parse(value.ToString(), typeof(double));
                             break;
                     };
@@ -1324,10 +1324,10 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DateFrom = DBEngine.DATETIME_NULL_VALUE;
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_NumberFrom = int.MinValue;
                             break;
                     };
@@ -1343,9 +1343,9 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 switch (Property.Type)
                 {
-                    case (int)Property.PropertyType.DATETIME:
+                    case (int)EnumPropertyType.DATETIME:
                         return (DateTo == DBEngine.DATETIME_NULL_VALUE) ? null : (object)DateTo;
-                    case (int)Property.PropertyType.DOUBLE:
+                    case (int)EnumPropertyType.DOUBLE:
                         return (NumberTo == int.MinValue) ? null : (object)NumberTo;
                 };
                 return string.Empty;
@@ -1356,10 +1356,10 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DateTo = (DateTime)XmlFormatter.Parse(value.ToString(), typeof(DateTime));
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_NumberTo = (double)XmlFormatter.Parse(value.ToString(), typeof(double));
                             break;
                     };
@@ -1367,10 +1367,10 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     switch (Property.Type)
                     {
-                        case (int)Property.PropertyType.DATETIME:
+                        case (int)EnumPropertyType.DATETIME:
                             DB_DateTo = DBEngine.DATETIME_NULL_VALUE;
                             break;
-                        case (int)Property.PropertyType.DOUBLE:
+                        case (int)EnumPropertyType.DOUBLE:
                             DB_NumberTo = int.MinValue;
                             break;
                     };
@@ -1641,7 +1641,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // An ENUM default is owned by this product, so the old value is marked deleted and
             // saved before it is replaced.
-            if (DefaultPropertyTextValue != null && Property.Type == (int)Property.PropertyType.ENUM)
+            if (DefaultPropertyTextValue != null && Property.Type == (int)EnumPropertyType.ENUM)
             {
                 DefaultPropertyTextValue.SignedAsDeleted(false);
                 DefaultPropertyTextValue.Save();
@@ -1692,7 +1692,7 @@ namespace Quaretix.InShop.BusinessLayer
             // owned by the source. It gets its own value below.
             base.CloneItem(targetObject, new string[] { "IDDefaultPropertyTextValue" });
             // Enum 
-            if (Property.Type == (int)Property.PropertyType.ENUM)
+            if (Property.Type == (int)EnumPropertyType.ENUM)
             {
                 // 1) Pokud exituje v prazdnem vampiru tak pouze nastavim
                 PropertyTextValue addedVal = null;
@@ -1722,7 +1722,7 @@ namespace Quaretix.InShop.BusinessLayer
                 }
             }
             // Value list
-            if (Property.Type == (int)Property.PropertyType.VALUELIST)
+            if (Property.Type == (int)EnumPropertyType.VALUELIST)
             {
                 // VALUELIST values are shared by the parameter, so the same default and the same
                 // text values are linked into the clone.
@@ -1751,7 +1751,7 @@ namespace Quaretix.InShop.BusinessLayer
             // same parameter.
             ap.Property = Property;
 
-            if (Property.Type == (int)Property.PropertyType.ENUM)
+            if (Property.Type == (int)EnumPropertyType.ENUM)
             {
                 PropertyTextValue addedval = ap.Default_PropertyTextValue;
                 bool fillEmpty = false;
@@ -1782,7 +1782,7 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     ap.DefaultPropertyTextValue = null;
             }
-            if (Property.Type == (int)Property.PropertyType.VALUELIST)
+            if (Property.Type == (int)EnumPropertyType.VALUELIST)
             {
                 // Starts with every existing link on the target. The ones matched in the source
                 // are removed from this set, and the rest are then deleted from the target.
@@ -1829,15 +1829,15 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Only DATE, INT, ENUM and VALUELIST can report empty. Every other type always reports
             // false. The checks use the effective values with fallback.
-            if (this.Property.Type == (int)Property.PropertyType.DATE)
+            if (this.Property.Type == (int)EnumPropertyType.DATE)
             {
                 return DefaultDate == DBEngine.DATETIME_NULL_VALUE;
             }
-            else if (this.Property.Type == (int)Property.PropertyType.INT)
+            else if (this.Property.Type == (int)EnumPropertyType.INT)
             {
                 return DefaultNumber == int.MinValue;
             }
-            else if (this.Property.Type == (int)Property.PropertyType.ENUM || this.Property.Type == (int)Property.PropertyType.VALUELIST)
+            else if (this.Property.Type == (int)EnumPropertyType.ENUM || this.Property.Type == (int)EnumPropertyType.VALUELIST)
             {
                 return string.IsNullOrEmpty(DefaultValue as string);
             }

@@ -1,4 +1,3 @@
-using BusinessConfig = Quaretix.InShop.Setup.BusinessConfig.BusinessConfig;
 using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer

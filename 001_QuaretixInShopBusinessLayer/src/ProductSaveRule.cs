@@ -378,11 +378,11 @@ namespace Quaretix.InShop.BusinessLayer
             // property with HASPARAM tests only that the parameter exists. Any other operator on a
             // property becomes "HASPARAMWITHVALUE-<ExternalID>" compared against TestValue. Other
             // owner types leave the value unset.
-            if (this.ISObject.IDISObjectType == (int)EnumISObjectType.itPriceLevel)
+            if (this.ISObject.IDISObjectType == (int)ISObjectTypeEnum.LEVEL)
             {
                 cond.Value = this.ISObject.ExternalID;
             }
-            else if (this.ISObject.IDISObjectType == (int)EnumISObjectType.itProperty)
+            else if (this.ISObject.IDISObjectType == (int)ISObjectTypeEnum.PROPERTY)
             {
                 // CompareOperator must not be null here, or ToUpper throws.
                 if (CompareOperator.ToUpper() == "HASPARAM")
@@ -405,7 +405,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // When the root node has an operator, a separate bind operator is added so that
                 // the child conditions attach under it. Otherwise they are loaded straight into
                 // the top level.
-                if (this.Conditions.Operator != SelectConditionNode.ENumBindOperator.None)
+                if (this.Conditions.Operator != (short)EnumBindOperator.None)
                 {
                     bindOp = new RuleBindOperator();
                     bindOp.BindOperator = (EnumBindOperator)this.Conditions.Operator;
@@ -518,7 +518,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                if (_ParentLevel == null && this.ISObject.IDISObjectType == (int)EnumISObjectType.itPriceLevel)
+                if (_ParentLevel == null && this.ISObject.IDISObjectType == (int)ISObjectTypeEnum.LEVEL)
                 {
                     _ParentLevel = _BusinessCore.GetLevelByExternalID(this.ISObject.ExternalID);
                 }
@@ -534,7 +534,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                if (_ParentProperty == null && this.ISObject.IDISObjectType == (int)EnumISObjectType.itProperty)
+                if (_ParentProperty == null && this.ISObject.IDISObjectType == (int)ISObjectTypeEnum.PROPERTY)
                 {
                     _ParentProperty = _BusinessCore.GetProperty(this.ISObject.ExternalID);
                 }

@@ -75,7 +75,7 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     public class ProductSaveRuleCollectionForLevel : ProductSaveRuleCollection
     {
-        public ProductSaveRuleCollectionForLevel(BusinessCore inpBussinessCore, string inpName, Objects.Level Owner)
+        public ProductSaveRuleCollectionForLevel(BusinessCore inpBussinessCore, string inpName, Level Owner)
             : base(inpBussinessCore, inpName, Owner)
         {
         }

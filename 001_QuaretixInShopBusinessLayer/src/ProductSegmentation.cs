@@ -8,13 +8,8 @@ using System.Data.SqlTypes;
 using System.Threading.Tasks;
 
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.SecurityManagement;
-using Quaretix.InShop.MicroCore.SecurityManagement.Metadata;
-using Quaretix.InShop.MicroCore.Parser;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.LoggingManagement;
-using Quaretix.InShop.DBEngine;
 
 namespace Quaretix.InShop.BusinessLayer
 {

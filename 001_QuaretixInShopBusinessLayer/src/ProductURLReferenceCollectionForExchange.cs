@@ -2,7 +2,6 @@ using System;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Catalogue.Products.URLReferences;
 
 namespace Quaretix.InShop.BusinessLayer
 {

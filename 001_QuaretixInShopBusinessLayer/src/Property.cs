@@ -560,7 +560,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 
         public Property(BusinessCore inBusinessCore, String inExternalID, Int32 NestID, Boolean InvokeErrorOnMissing)
-            : base((Int32)BO.Property, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base((Int32)ISObjectTypeEnum.PROPERTY, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
             // A LanguageDependant container is created only when the external ID produced a new
             // object to insert.
@@ -580,7 +580,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         public Property(BusinessCore inBusinessCore)
-            : base(BO.Property, inBusinessCore)
+            : base((int)ISObjectTypeEnum.PROPERTY, inBusinessCore)
         {
             // A new property gets its own empty LanguageDependant so language texts can be
             // attached before the first save.
@@ -1108,19 +1108,19 @@ namespace Quaretix.InShop.BusinessLayer
                 // Any other type yields an empty string.
                 switch (this.Type)
                 {
-                    case ((short)EnumPropertyType.Date):
+                    case ((short)EnumPropertyType.DATE):
                         return this.DefaultDate;
-                    case ((short)EnumPropertyType.Datetime):
+                    case ((short)EnumPropertyType.DATETIME):
                         return this.DefaultDate;
-                    case Quaretix.InShop.MicroCore.ObjectBase.TYPE_BOOLEAN:
+                    case (short)EnumPropertyType.LOGICAL:
                         return this.DefaultBool;
-                    case Quaretix.InShop.MicroCore.ObjectBase.TYPE_NUMBER:
+                    case (short)EnumPropertyType.NUMERIC:
                         return this.DefaultNumber;
-                    case Quaretix.InShop.MicroCore.ObjectBase.TYPE_INTEGER:
+                    case (short)EnumPropertyType.INT:
                         return this.DefaultNumber;
-                    case Quaretix.InShop.MicroCore.ObjectBase.TYPE_TEXT:
+                    case (short)EnumPropertyType.STRING:
                         return (this.DefaultPropertyTextValue != null) ? this.DefaultPropertyTextValue.Value : String.Empty;
-                    case Quaretix.InShop.MicroCore.ObjectBase.TYPE_ENUMERATION:
+                    case (short)EnumPropertyType.VALUELIST:
                         return (this.DefaultPropertyTextValue != null) ? this.DefaultPropertyTextValue.Value : String.Empty;
                 }
                 return string.Empty;
@@ -1144,7 +1144,7 @@ namespace Quaretix.InShop.BusinessLayer
                     AddLanguageAttrs(this._BusinessCore.ActiveLanguage);
                 // This writes straight to the attributes, bypassing SetAttrribute and its change
                 // tracking.
-                this._Attributes.Type = Quaretix.InShop.MicroCore.ObjectBase.TYPE_ENUMERATION;
+                this._Attributes.Type = (short)EnumPropertyType.VALUELIST;
             }
         }
 

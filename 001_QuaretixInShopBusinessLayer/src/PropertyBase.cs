@@ -3,9 +3,6 @@ using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue;
 using Quaretix.InShop.MicroCore.Catalogue.Properties;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.MicroCore.Catalogue.Products.Views;
-using Quaretix.InShop.BusinessLayer.Catalogue.PropertyValue;
-using Quaretix.InShop.BusinessLayer.Catalogue.Properties;
 
 namespace Quaretix.InShop.BusinessLayer
 {

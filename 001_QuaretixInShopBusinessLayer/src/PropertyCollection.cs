@@ -3,13 +3,8 @@ using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue;
 using Quaretix.InShop.MicroCore.Catalogue.Properties;
-using Quaretix.InShop.MicroCore.Catalogue.PropertyValue;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Catalogue.Properties;
-using Quaretix.InShop.MicroCore.Catalogue.Properties.PropertyValue;
-using Quaretix.InShop.BusinessLayer.Catalogue.Product;
-using Quaretix.InShop.BusinessLayer.Catalogue.Products;
 using System.Collections.Concurrent;
 
 namespace Quaretix.InShop.BusinessLayer

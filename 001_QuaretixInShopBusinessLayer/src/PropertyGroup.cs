@@ -1,7 +1,5 @@
 namespace Quaretix.InShop.BusinessLayer
 {
-	using Quaretix.InShop.Common;
-	using Quaretix.InShop.Siril;
 	using Quaretix.InShop.MicroCore;
 	using Quaretix.InShop.MicroCore.Catalogue.Properties;
 	using Quaretix.InShop.Misc.Exceptions;
@@ -176,7 +174,7 @@ namespace Quaretix.InShop.BusinessLayer
 				_PropertiesInPropertyGroup.SaveCollection( CheckVersion );
 		}
 
-		protected override ISObjectBase.EnumSaveState GetPropertiesState()
+		protected override EnumSaveState GetPropertiesState()
 		{
 			EnumSaveState result = base.GetPropertiesState();
 			// Any changed part marks the whole group CHANGED; an unchanged part leaves the earlier

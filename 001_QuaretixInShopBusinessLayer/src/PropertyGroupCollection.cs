@@ -1,7 +1,5 @@
 namespace Quaretix.InShop.BusinessLayer
 {
-	using Quaretix.InShop.Common;
-	using Quaretix.InShop.Siril;
 	using Quaretix.InShop.MicroCore;
 	using Quaretix.InShop.MicroCore.Catalogue.Properties;
 	using Quaretix.InShop.Misc.Exceptions;

@@ -1,16 +1,10 @@
 using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
-using Quaretix.InShop.MicroCore.Catalogue.Products.Views;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Catalogue.Products.Views;
-using Quaretix.InShop.BusinessLayer.Catalogue.Properties;
-using Quaretix.InShop.BusinessLayer.Catalogue.PropertyValue;
-using Quaretix.InShop.BusinessLayer.Catalogue.PropertyValues;
 using Quaretix.InShop.MicroCore.Catalogue.Properties;
 using System.Diagnostics;
-using Quaretix.InShop.MicroCore.Catalogue.Property;
 
 namespace Quaretix.InShop.BusinessLayer
 {

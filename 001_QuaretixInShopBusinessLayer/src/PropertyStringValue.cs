@@ -5,7 +5,6 @@ using Quaretix.InShop.MicroCore.Catalogue.Properties;
 using System.Diagnostics;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Catalogue.Products.Views;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -2,14 +2,9 @@ using System;
 using Quaretix.InShop.MicroCore;
 using System.Collections.Generic;
 using Quaretix.InShop.MicroCore.Catalogue.Products;
-using Quaretix.InShop.MicroCore.Catalogue.Products.Views;
 using System.Linq;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.BusinessLayer.Catalogue.PropertyValues;
-using Quaretix.InShop.BusinessLayer.Catalogue.Properties;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Catalogue.Products.Views;
-using Quaretix.InShop.BusinessLayer.Catalogue.PropertyValue;
 
 namespace Quaretix.InShop.BusinessLayer
 {

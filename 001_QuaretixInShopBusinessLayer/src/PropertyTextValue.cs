@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Common;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore.Catalogue.Properties;
 
@@ -192,7 +191,7 @@ namespace Quaretix.InShop.BusinessLayer
       get { return IDProperty; }
     }
 
-    protected override ISObjectBase.EnumSaveState GetPropertiesState()
+    protected override EnumSaveState GetPropertiesState()
     {
       EnumSaveState result = base.GetPropertiesState();
       result = (WriteCollectionToSaveInfos(_PropertyTextValueLangAttrss, "PropertyTextValueLangAttrss") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
@@ -263,7 +262,7 @@ namespace Quaretix.InShop.BusinessLayer
       {
         // A new value has no stored texts, so the text record is built in memory and added to the
         // collection.
-        if (SaveState == BaseBusinessObject.EnumSaveState.INSERTED)
+        if (SaveState == EnumSaveState.INSERTED)
         {
           PropertyTextValueLangAttrs textValue = new PropertyTextValueLangAttrs(_BusinessCore);
           textValue.Language = _BusinessCore.ActiveLanguage;
@@ -297,7 +296,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
               // An unsaved parent has nothing in the database to load; an empty language record is
               // added instead.
-              if (SaveState == BaseBusinessObject.EnumSaveState.INSERTED)
+              if (SaveState == EnumSaveState.INSERTED)
               {
                 _DefaultLangTextValue = new PropertyTextValueLangAttrs(_BusinessCore);
                 _DefaultLangTextValue.Language = language;
@@ -336,7 +335,7 @@ namespace Quaretix.InShop.BusinessLayer
           {
             try
             {
-              if (SaveState == BaseBusinessObject.EnumSaveState.INSERTED)
+              if (SaveState == EnumSaveState.INSERTED)
               {
                 _SelectedLangTextValue = new PropertyTextValueLangAttrs(_BusinessCore);
                 _SelectedLangTextValue.Language = language;
@@ -418,7 +417,7 @@ namespace Quaretix.InShop.BusinessLayer
     {
       BaseBusinessObject bbo = PropertyTextValueLangAttrss.FindValueByLanguage(lang);
       // A text added in memory but not yet saved does not count as existing.
-      return bbo != null && bbo.SaveState != BaseBusinessObject.EnumSaveState.INSERTED;
+      return bbo != null && bbo.SaveState != EnumSaveState.INSERTED;
     }
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaretix.InShop.Siril;
 using Quaretix.InShop.Misc.Exceptions;
 
 namespace Quaretix.InShop.BusinessLayer {

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Catalogue.Products.Views;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.MicroCore.Catalogue.Properties.PropertyValue;
-using Quaretix.InShop.BusinessLayer.Catalogue.Property;
 using Quaretix.InShop.MicroCore.Catalogue.Properties;
-using Quaretix.InShop.BusinessLayer.Catalogue.Properties;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -62,11 +62,11 @@ namespace Quaretix.InShop.BusinessLayer
             // Restricts coupled product links to the alternative kind. The direction, A to B or B
             // to A, must come from the base class and its owner binding, since this method is
             // identical in both classes.
-            filter.Value = (Int16)Types.CoupledProduct.Significance.CPG_ALTERNATIVE;
+            filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
             
             filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
-            filter.Value = (Int16)Types.CoupledProduct.Significance.CPG_ALTERNATIVE;
+            filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
         }
 
         #endregion
@@ -127,11 +127,11 @@ namespace Quaretix.InShop.BusinessLayer
             // which the base class or its mapping uses to pick the direction.
             WhereFilterValue filter = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
-            filter.Value = (Int16)Types.CoupledProduct.Significance.CPG_ALTERNATIVE;
+            filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
             
             filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
-            filter.Value = (Int16)Types.CoupledProduct.Significance.CPG_ALTERNATIVE;
+            filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
         }
        
 

@@ -1,5 +1,5 @@
 using System;
-using Quaretix.InShop.MicroCore.Common;
+using Quaretix.InShop.MicroCore;
 
 
 namespace Quaretix.InShop.BusinessLayer
@@ -179,7 +179,7 @@ namespace Quaretix.InShop.BusinessLayer
 			// target object.
 			int isObjIdISObject = isObjectBase == null ? Int32.MinValue : isObjectBase.IDISObject;
 			result = module.ReadByBindEntities(holder.IDRightsHolder, function.IDFunctionClass, isObjIdISObject, ref data, procLoadByAssociatedEntities.SqlName);
-			// Only READED counts as success; any other result, including OK, is turned into an
+			// Only READED (the one success value) counts as success; any other result is turned into an
 			// exception.
 			if (result == MicroCore.RESULT_STATE.READED)
 				{

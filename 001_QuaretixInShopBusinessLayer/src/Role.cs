@@ -34,7 +34,7 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		public Role(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing) :
-			base(BaseObjectType.Role, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+			base((int)ISObjectTypeEnum.ROLE, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
 		{
 		}
 		

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
-using Quaretix.InShop.BusinessLayer.Collections.IndexDB;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.Imports.Foundation;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.Misc.IndexDB;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Modules.PriceModule;
@@ -141,7 +138,7 @@ namespace Quaretix.InShop.BusinessLayer
             else
             {
 
-                Module.ExecuteQuery(sp, ref dl);
+                Get_Module().ExecuteQuery(sp, ref dl);
                 // No row means nothing is cached and the prices keep their previous values, zero
                 // for a new instance.
                 if (dl.Count > 0)
@@ -157,11 +154,10 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         _MinMaxPrice.MaxPrice = Convert.ToDouble(dl[0].Data[1]);
                     }
-                    SearchOptions options = SearchOptions.FromCache;
                     List<CacheSubset> cacheSubsets = GetCacheSubsets();
-                    // Stored as anonymous-user data for twenty minutes, tied to this collection's
+                    // Stored for every user (as read above) for twenty minutes, tied to this collection's
                     // cache subsets so they can invalidate it.
-                    _BusinessCore.Cache.Add("MinMaxPrice", sp.ToHash(), _MinMaxPrice, options, (int)EnumBCModules.Catalog, AccessManager.ANONYMOUS_USER_ID, 0, 0, 0, CacheItemLevel.Normal, DateTime.Now.AddMinutes(20), cacheSubsets);
+                    _BusinessCore.Cache.Add("MinMaxPrice", sp.ToHash(), _MinMaxPrice, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20), cacheSubsets);
                 } else
                 {
                     if (precounted)

@@ -5,7 +5,6 @@ using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.BusinessLayer.Collections.IndexDB;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -68,6 +68,7 @@ namespace Quaretix.InShop.BusinessLayer
 		#endregion Class constructors
 
 		#region Attributes Bag handling
+		private SelectConditionNodeAttributes _Attributes = new SelectConditionNodeAttributes();
 
 		protected override BaseAttributes Attributes{get{return this._Attributes;}}
 		#endregion Attributes Bag handling

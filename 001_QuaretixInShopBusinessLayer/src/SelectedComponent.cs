@@ -1,9 +1,7 @@
 using System;
 using System.Web;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.Database;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Modules.ModulesCore;
 using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
@@ -180,7 +178,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// prices are loaded once for all siblings rather than per component. It does nothing
         /// unless this component sits in a SelectedComponentCollection.
         /// </summary>
-        public void OnGetPriceCollection(ref Quaretix.InShop.Classes.PriceBasicCollection priceCollection, Currency inCurrency)
+        public void OnGetPriceCollection(ref PriceBasicCollection priceCollection, Currency inCurrency)
         {
             if(ParentCollection is SelectedComponentCollection)
             {
@@ -198,9 +196,9 @@ namespace Quaretix.InShop.BusinessLayer
                 // The two-level variant keys rows by both the parent product's index and this
                 // component's index; the plain variant uses only this component's index.
                 if(queryColl is SubQueryPageCollection2Ord)
-                    priceCollection = (Quaretix.InShop.Classes.PriceBasicCollection) (queryColl as SubQueryPageCollection2Ord).FindValuesByID(ParentCollection.ParentObject.CollectionIndex, CollectionIndex, "intIDProduct", this);
+                    priceCollection = (PriceBasicCollection) (queryColl as SubQueryPageCollection2Ord).FindValuesByID(ParentCollection.ParentObject.CollectionIndex, CollectionIndex, "intIDProduct", this);
                 else
-                    priceCollection = (Quaretix.InShop.Classes.PriceBasicCollection) queryColl.FindValuesByID(CollectionIndex, "intIDProduct");
+                    priceCollection = (PriceBasicCollection) queryColl.FindValuesByID(CollectionIndex, "intIDProduct");
             }
         }
 

@@ -1,20 +1,18 @@
 using System;
-using Quaretix.InShop.Lib;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Modules.ModulesCore;
 
 namespace Quaretix.InShop.BusinessLayer
 {
-    public class SelectedComponentCollection : BasicCollection, ComponentModule.IComponentCollection
+    public class SelectedComponentCollection : BasicCollection, IComponentCollection
     {
         public SelectedComponentCollection(BusinessCore inpBussinessCore, string Name) : base(inpBussinessCore, Name) { }
         public SelectedComponentCollection(BusinessCore inpBussinessCore, string Name, BaseBusinessObject Owner) : base(inpBussinessCore, Name, Owner) { }
-        public new Quaretix.InShop.BusinessLayer.ComponentModule.ICompItemForPriceCalc this[int Index]
+        public new Quaretix.InShop.BusinessLayer.ICompItemForPriceCalc this[int Index]
         {
             get
             {
-                return (Quaretix.InShop.BusinessLayer.ComponentModule.ICompItemForPriceCalc)GetObject(Index);
+                return (Quaretix.InShop.BusinessLayer.ICompItemForPriceCalc)GetObject(Index);
             }
         }
 

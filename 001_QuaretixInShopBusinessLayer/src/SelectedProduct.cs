@@ -4,11 +4,10 @@ using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Modules.PriceModule;
-using BusinessLayerCompact;
 using System.Data.SqlClient;
 using System.Data;
 using System.Threading.Tasks;
-using Quaretix.InShop.Misc.Log.Dao;
+using System.Data.Common;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -677,7 +676,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // A collection with default properties requests default assignment again on every
                 // access. This has an effect only until the defaults have been loaded.
-                if (((_ParentCollection as ObjectCollectionBase) is SelectedProductCollection) &&
+                if (((_ParentCollection as BasicCollection) is SelectedProductCollection) &&
                     (_ParentCollection as SelectedProductCollection).WithDefaultProps
                     )
                 {
@@ -1079,7 +1078,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
             }
 
-            public PriceValues(SqlDataReader reader)
+            public PriceValues(DbDataReader reader)
             {
                 this.ForCount = Convert.ToDouble(reader["numCount"]);
                 this.UnitPrice = Convert.ToDouble(reader["numUnitPrice"]);
@@ -1516,7 +1515,7 @@ namespace Quaretix.InShop.BusinessLayer
                 parameters.Add(new SqlParameter("@intIDPriceContext", _BusinessCore.PriceModule.IDPriceContext));
                 parameters.Add(new SqlParameter("@datValidSince", _BusinessCore.PriceModule.FinalProductPricesInvalidationTime));
 
-                using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_read_FinalProductPrices", parameters.ToArray()))
+                using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_read_FinalProductPrices", parameters.ToArray()))
                 {
 
                     // Only the first row returned is considered.
@@ -1771,7 +1770,7 @@ namespace Quaretix.InShop.BusinessLayer
                 parameters.Add(new SqlParameter("@intIDPriceContext", _BusinessCore.PriceModule.IDPriceContext));
                 parameters.Add(new SqlParameter("@datValidSince", _BusinessCore.PriceModule.FinalProductPricesInvalidationTime));
 
-                using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_read_FinalProductPartPrices", parameters.ToArray()))
+                using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(System.Data.CommandType.StoredProcedure, "sp_read_FinalProductPartPrices", parameters.ToArray()))
                 {
                     if (reader.Read())
                     {
@@ -1977,8 +1976,8 @@ namespace Quaretix.InShop.BusinessLayer
                         unitsCount = Product.UseContentUnitsCount;
                         if (string.IsNullOrEmpty(useContentUnit))
                         {
-                            Enum unitAmount = Quaretix.InShop.MicroCore.MeasurementUnitConverter.ToUnit(Product.ContentAmountInUnit);
-                            Tuple<Enum, decimal> autoUnit = Quaretix.InShop.MicroCore.MeasurementUnitConverter.GetAutoUnit(unitAmount, (decimal)Product.ContentAmount, _BusinessCore.PriceModule.ContentPriceAutoOnlyForMainUnit);
+                            Enum unitAmount = Quaretix.InShop.BusinessLayer.MeasurementUnitConverter.ToUnit(Product.ContentAmountInUnit);
+                            Tuple<Enum, decimal> autoUnit = Quaretix.InShop.BusinessLayer.MeasurementUnitConverter.GetAutoUnit(unitAmount, Product.ContentAmount, _BusinessCore.PriceModule.ContentPriceAutoOnlyForMainUnit);
                             useContentUnit = autoUnit.Item1.ToString();
                             unitsCount = (double)autoUnit.Item2;
                         }
@@ -2014,8 +2013,8 @@ namespace Quaretix.InShop.BusinessLayer
                     unitsCount = Product.UseContentUnitsCount;
                     if (string.IsNullOrEmpty(useContentUnit))
                     {
-                        Enum unitAmount = Quaretix.InShop.MicroCore.MeasurementUnitConverter.ToUnit(Product.ContentAmountInUnit);
-                        Tuple<Enum, decimal> autoUnit = Quaretix.InShop.MicroCore.MeasurementUnitConverter.GetAutoUnit(unitAmount, (decimal)Product.ContentAmount, _BusinessCore.PriceModule.ContentPriceAutoOnlyForMainUnit);
+                        Enum unitAmount = Quaretix.InShop.BusinessLayer.MeasurementUnitConverter.ToUnit(Product.ContentAmountInUnit);
+                        Tuple<Enum, decimal> autoUnit = Quaretix.InShop.BusinessLayer.MeasurementUnitConverter.GetAutoUnit(unitAmount, Product.ContentAmount, _BusinessCore.PriceModule.ContentPriceAutoOnlyForMainUnit);
                         useContentUnit = autoUnit.Item1.ToString();
                         unitsCount = (double)autoUnit.Item2;
                     }
@@ -2750,7 +2749,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// currency, then in any currency. The last two steps can be blocked for the default action
         /// list. Returns null when the list is null or the product has no prices.
         /// </summary>
-        public Price GetPriceListPrice(Quaretix.InShop.BusinessLayer.BusinessConfig.PriceList priceList, Currency currency)
+        public Price GetPriceListPrice(PriceList priceList, Currency currency)
         {
             if (priceList != null && Product.Prices.Count > 0)
             {
@@ -2794,7 +2793,7 @@ namespace Quaretix.InShop.BusinessLayer
             return null;
         }
 
-        public object GetPriceListPriceValue(Quaretix.InShop.BusinessLayer.BusinessConfig.PriceList priceList, Currency currency)
+        public object GetPriceListPriceValue(PriceList priceList, Currency currency)
         {
             Price listPrice = GetPriceListPrice(priceList, currency);
             if (listPrice != null)
@@ -2806,7 +2805,7 @@ namespace Quaretix.InShop.BusinessLayer
             return null;
         }
 
-        public object GetPriceListPriceValueWithVat(Quaretix.InShop.BusinessLayer.BusinessConfig.PriceList priceList, Currency currency)
+        public object GetPriceListPriceValueWithVat(PriceList priceList, Currency currency)
         {
             Price listPrice = GetPriceListPrice(priceList, currency);
             if (listPrice != null)

@@ -1,13 +1,7 @@
 using System;
-using Quaretix.InShop.Classes;
 using System.Data.SqlClient;
-using Quaretix.InShop.Lib;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Modules.ProductModule;
-using Quaretix.InShop.Database.LinqDataBinding;
-using Quaretix.InShop.Caching;
-using Quaretix.InShop.Database;
 using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.Misc.Exceptions;
 

@@ -1210,8 +1210,8 @@ namespace Quaretix.InShop.BusinessLayer
                 return result;
 
             DynSql.SqlProcedure queryP = new DynSql.SqlProcedure(filterRoot, new DynSql.FilterRoot(), null, new DynSql.OrderingSet(), spcOnePriceList, new BusinessConfig.MappedTableList(), anonymousPriceProto.IDAccount);
-            queryP.CurrentLanguageID = DynSql.SqlProcedure.CurrentLanguageID;
-            queryP.DefaultLanguageID = DynSql.SqlProcedure.DefaultLanguageID;
+            queryP.CurrentLanguageID = DynamicSql.SqlProcedure.CurrentLanguageID;
+            queryP.DefaultLanguageID = DynamicSql.SqlProcedure.DefaultLanguageID;
             // Currency, price context and VAT country are set only when the price module exists.
             // Otherwise the procedure runs with whatever defaults SqlProcedure holds.
             if (_BusinessCore.PriceModuleCreated)
@@ -1235,7 +1235,7 @@ namespace Quaretix.InShop.BusinessLayer
             try
             {
 
-                using (System.Data.SqlClient.SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(queryP.QueryConfig.Name, System.Data.CommandType.Text, procedure))
+                using (System.Data.Common.DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(queryP.QueryConfig.Name, System.Data.CommandType.Text, procedure, Parameters))
                 {
                     while (dr.Read())
                     {
@@ -1279,8 +1279,8 @@ namespace Quaretix.InShop.BusinessLayer
                 return result;
 
             DynSql.SqlProcedure queryP = new DynSql.SqlProcedure(filterRoot, new DynSql.FilterRoot(), null, new DynSql.OrderingSet(), spcOnePriceList, new BusinessConfig.MappedTableList(), anonymousPriceProto.IDAccount);
-            queryP.CurrentLanguageID = DynSql.SqlProcedure.CurrentLanguageID;
-            queryP.DefaultLanguageID = DynSql.SqlProcedure.DefaultLanguageID;
+            queryP.CurrentLanguageID = DynamicSql.SqlProcedure.CurrentLanguageID;
+            queryP.DefaultLanguageID = DynamicSql.SqlProcedure.DefaultLanguageID;
             if (_BusinessCore.PriceModuleCreated)
             {
                 queryP.CurrencyID = _BusinessCore.PriceModule.ActiveCurrency.IDCurrency;
@@ -1299,7 +1299,7 @@ namespace Quaretix.InShop.BusinessLayer
             // read before the failure.
             try
             {
-                using (System.Data.SqlClient.SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(queryP.QueryConfig.Name, System.Data.CommandType.Text, procedure))
+                using (System.Data.Common.DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(queryP.QueryConfig.Name, System.Data.CommandType.Text, procedure, Parameters))
                 {
                     while (dr.Read())
                     {

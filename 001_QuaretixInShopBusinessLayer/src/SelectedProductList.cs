@@ -424,7 +424,7 @@ namespace Quaretix.InShop.BusinessLayer
             for (int i = 0; i < this.Count; i++)
             {
                 SelectedProduct sp = this[i];
-                if (sp.Product.InternationalSale == (int)ProductVatSettingsInternInt32.EU_WITHOUTVAT_DISABLED) return true;
+                if (sp.Product.InternationalSale == (int)EnumInternationalSale.EU_WITHOUTVAT_DISABLED) return true;
             }
             return false;
         }

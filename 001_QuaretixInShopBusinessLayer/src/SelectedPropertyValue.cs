@@ -4,7 +4,6 @@ namespace Quaretix.InShop.BusinessLayer {
     using Quaretix.InShop.MicroCore;
     using Quaretix.InShop.Misc.Exceptions;
     using Quaretix.InShop.Misc.General;
-    using Quaretix.InShop.Misc.Localization;
     using Quaretix.InShop.Modules.PriceModule;
 
     public class SelectedPropertyValue : BaseBusinessObject {
@@ -56,13 +55,13 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 double value;
                 switch ( _ProductPropertyRefinement.Property.Type ) {
-                    case PropertyType.BOOL:
+                    case (short)EnumPropertyType.LOGICAL:
                         value = _ProductPropertyRefinement.InitialCharge;
                         break;
-                    case PropertyType.NUMERIC_INTERVAL:
+                    case (short)EnumPropertyType.NUMERICINTERVAL:
                         value = GetExtraPayForNumericInterval();
                         break;
-                    case PropertyType.ENUM:
+                    case (short)EnumPropertyType.STRING:
                         // ENUM relies on a text value having been passed to the constructor;
                         // without one _ProductPropertyTextValue is null.
                         value = _ProductPropertyTextValue.ExtraCharge;

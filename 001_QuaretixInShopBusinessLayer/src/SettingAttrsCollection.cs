@@ -58,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer
 		protected override void AddBasicConditions()
 		{
 			base.AddBasicConditions();
-			this.setFilterCondition("SettingLevel", (short)SettingLevel.BASIC);
+			this.setFilterCondition("SettingLevel", (short)EnumSettingLevel.BASIC);
 		}
 	}
 	#endregion SettingBasicAttrsCollection Collection End
@@ -75,7 +75,7 @@ namespace Quaretix.InShop.BusinessLayer
 		protected override void AddBasicConditions()
 		{
 			base.AddBasicConditions();
-			this.setFilterCondition("SettingLevel", (short)SettingLevel.MERCHANT);
+			this.setFilterCondition("SettingLevel", (short)EnumSettingLevel.MERCHANT);
 		}
 	}
 	#endregion SettingMerchantAttrsCollection Collection End
@@ -92,7 +92,7 @@ namespace Quaretix.InShop.BusinessLayer
 		protected override void AddBasicConditions()
 		{
 			base.AddBasicConditions();
-			this.setFilterCondition("SettingLevel", (short)SettingLevel.FORCED);
+			this.setFilterCondition("SettingLevel", (short)EnumSettingLevel.FORCED);
 		}
 	}
 	#endregion SettingForcedAttrsCollection Collection End

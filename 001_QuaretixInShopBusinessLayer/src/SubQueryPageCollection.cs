@@ -3,7 +3,6 @@ namespace Quaretix.InShop.BusinessLayer
 	using System;
 	using System.Collections;
 	using Quaretix.InShop.MicroCore;
-	using MicroCore.CacheService;
 	using System.Threading.Tasks;
 	using Quaretix.InShop.BusinessLayer.BusinessConfig;
 	using Quaretix.InShop.Misc.General;

@@ -2,9 +2,6 @@ using Quaretix.InShop.BusinessLayer.GDPR;
 using System;
 using System.Xml.Serialization;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.DbEngine;
-using Quaretix.InShop.MicroCore.Security;
-using Quaretix.InShop.MicroCore.Translations;
 using Quaretix.InShop.MicroCore.Users.Subjects;
 
 namespace Quaretix.InShop.BusinessLayer
@@ -225,10 +222,10 @@ namespace Quaretix.InShop.BusinessLayer
         #endregion
 
         public Subject(BusinessCore inBusinessCore, int PrimaryKey): base(inBusinessCore, PrimaryKey) { }
-        public Subject(BusinessCore inBusinessCore): base(Modules.MC_Users_Subjects, inBusinessCore) { }
+        public Subject(BusinessCore inBusinessCore): base((int)ISObjectTypeEnum.SUBJECT, inBusinessCore) { }
         public Subject(BusinessCore inBusinessCore, ObjectData Data, string Property): base(inBusinessCore, Data, Property)
         { }
-        public Subject(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing): base(Modules.MC_Users_Subjects, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
+        public Subject(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing): base((int)ISObjectTypeEnum.SUBJECT, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
 
         /// <summary>
         /// Returns true if any loaded linked object reports a change or is still unsaved, and then

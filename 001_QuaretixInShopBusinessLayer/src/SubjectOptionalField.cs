@@ -1,9 +1,5 @@
 using System;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Security;
-using Quaretix.InShop.MicroCore.Translations;
-using Quaretix.InShop.MicroCore.Util;
-using Quaretix.InShop.MicroCore.DbEngine;
 using System.Reflection;
 using Quaretix.InShop.BusinessLayer.GDPR;
 

@@ -89,7 +89,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <param name="NestID">owner ID</param>
         /// <param name="InvokeErrorOnMissing">true Err:(ID not exists), false if not exists is created new (not saved yet, just new record).</param>
         public Supplier(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-            : base (EnumISObjectType.SYSTEM_SUPPLIER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base ((int)ISObjectTypeEnum.SUPPLIER, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
         }
 
@@ -106,7 +106,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// to init empty object
         /// </summary>
         public Supplier(BusinessCore inBusinessCore)
-            : base(EnumISObjectType.SYSTEM_SUPPLIER, inBusinessCore)
+            : base((int)ISObjectTypeEnum.SUPPLIER, inBusinessCore)
         {
         }
         #endregion

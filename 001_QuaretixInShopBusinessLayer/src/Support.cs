@@ -62,11 +62,13 @@ namespace Quaretix.InShop.BusinessLayer
 		/// Implicit values from 0: XS is 0 and XXL is 5. Inserting a member shifts every size after
 		/// it.
 		/// </summary>
-		XS, S, M, L, XL, XXL
+		XS, S, M, L, XL, XXL,
+		BOX_SIZE_UNKNOWN = -1
 	}
 	public enum EnumBoxStrengthCategory : int
 	{
-		WEAK, NORMAL, HIGHER, STRONG, EXTRA
+		WEAK, NORMAL, HIGHER, STRONG, EXTRA,
+		BOX_STRENGHT_UNKNOWN = -1
 	}		
 	public enum EnumCartEquality : int
 	{
@@ -107,7 +109,8 @@ namespace Quaretix.InShop.BusinessLayer
 ///<summary>
 ///Interval evaluated by product of size dimensions.
 ///</summary>
-		SUMOFSIZES
+		SUMOFSIZES,
+		BALIKYCOUNT = PIECES, HMOTNOST = WEIGHT, MOC = PRICE, WITHVAT = PRICEWITHVAT
 	}
 	/// <summary>
 	/// NoTDEFINED is 0, the default. DELIVERED is 4, and the states in between run in order.
@@ -185,6 +188,11 @@ namespace Quaretix.InShop.BusinessLayer
 		/// not supported 
 		/// </summary>
 		ADDITIONAL = 11,
+		ORDERCOUPON = 12,
+		EXCHANGERATE = 13,
+		ITEM_CODE = PERSONAL,
+		NOTSPECIFIED = PERSONAL,
+		ACCOUNT = SPECIAL,
 		
 		/// <summary>
 		/// Extra pay slots are kept apart at 101 to 105, clear of the ordinary discount types.
@@ -347,6 +355,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// UNDEFINED is 0 and PACKINGBOX is 1.
 		/// </summary>
 		UNDEFINED = 0, PACKINGBOX,
+		PackingBox = PACKINGBOX
 	}
 /// <summary>
 /// Specifies the way of incentive influencing the price of products in cart.
@@ -396,7 +405,8 @@ namespace Quaretix.InShop.BusinessLayer
 		CATEGORY = 1,
 		CATEGORIZATION = 2,
 		DEPARTMENT = 3,
-		ROOT = 4
+		ROOT = 4,
+		UNASSIGNED = 0
 	}
 	public enum EnumLogRecordType : int
 	{
@@ -539,7 +549,9 @@ namespace Quaretix.InShop.BusinessLayer
 		ACCEPTED,
 		FINISHED,
 		REVOKED,
-		RETURNED
+		RETURNED,
+		NOT_AVAILABLE,
+		NotLogged = NOTISSUEDYET, INPROGRESS = ISSUED, PENDING = REQUEST_ACCEPTED, AUTHORIZED = ACCEPTED, PAID = FINISHED, CHARGED = FINISHED
 	}
 /// <summary>
 /// Enumeration of payment methods, that can be used. To assign them to payment method.
@@ -549,7 +561,8 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// Starts at 1: ONDELIVERY is 2 and HIREPURCHASE is 3.
 		/// </summary>
-		INADVANCE = 1, ONDELIVERY, HIREPURCHASE
+		INADVANCE = 1, ONDELIVERY, HIREPURCHASE,
+		eptCashOnDelivery = ONDELIVERY
 	}
 	public enum EnumPictureInfoSource : int
 	{
@@ -580,7 +593,8 @@ namespace Quaretix.InShop.BusinessLayer
 		SERVICE,
 		SECONDHAND,
 		RECONDITIONED,
-		DAMAGED
+		DAMAGED,
+		ELECTRONIC_GOOD = ELECTRONICGOODS
 	}
 /// <summary>
 /// EnumProduct part data specifies the part of data in structure TsdProductPartData (from IDataAccess.GetProductPartData method) which will be filled with result
@@ -595,7 +609,8 @@ namespace Quaretix.InShop.BusinessLayer
 	}
 	public enum EnumProductType : int
 	{
-		STANDARDPRODUCT = 0, ASSEMBLY, CONFIGURABLEASSEMBLY, ASSEMBLYCOMPONENT, MAINGROUPINGPRODUCT
+		STANDARDPRODUCT = 0, ASSEMBLY, CONFIGURABLEASSEMBLY, ASSEMBLYCOMPONENT, MAINGROUPINGPRODUCT, COMMENT,
+		ASSEMFIXED = ASSEMBLY
 	}
 	public enum EnumPropertyFulltextMode : int
 	{
@@ -681,14 +696,16 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// Starts at 1. VALUELIST is 7.
 		/// </summary>
-		LOGICAL = 1, NUMERIC = 2, DATETIME = 3, STRING = 4, NUMERICINTERVAL = 5, DATETIMEINTERVAL = 6, VALUELIST = 7
+		LOGICAL = 1, NUMERIC = 2, DATETIME = 3, STRING = 4, NUMERICINTERVAL = 5, DATETIMEINTERVAL = 6, VALUELIST = 7, DATE = 8, INT = 9,
+		BOOLEAN = LOGICAL, BOOL = LOGICAL, Bool = LOGICAL, DOUBLE = NUMERIC, Float = NUMERIC, Int = INT, DateTime = DATE, DateAndTime = DATETIME,
+		ENUM = STRING, Text = STRING, List = VALUELIST
 	}
 	public enum EnumPropertyWriteLimitation : int
 	{
 		/// <summary>
-		/// ALWAYS is 0. The other limits are distinct bits (1, 2, 4), so they can be combined.
+		/// ALWAYS is 0. The other limits are distinct bits (1, 2, 4, 8, 16, 32), so they can be combined.
 		/// </summary>
-		ALWAYS = 0, BUILTINMODE = 1, EXCHANGETOSERVER = 2, ONOBJECTCREATION = 4
+		ALWAYS = 0, BUILTINMODE = 1, EXCHANGETOSERVER = 2, ONOBJECTCREATION = 4, MASTER = 8, REPLICACOUPLED = 16, STANDALONE = 32
 	}
 	public enum EnumRight :int
 	{

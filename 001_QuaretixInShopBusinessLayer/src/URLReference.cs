@@ -28,7 +28,10 @@ namespace Quaretix.InShop.BusinessLayer
             DESCRIPTIONFILES = 9, 
             ENHDESCRIPTIONFILES = 10, 
             OTHERPAGE = 11, 
-            PDFTEMPLATE = 12
+            PDFTEMPLATE = 12,
+            DOCUMENT = 13,
+            SOFTWARE = 14,
+            HTMLDOCUMENT = 15
         }
 
         public enum EnumUrlReferenceUsage

@@ -1,5 +1,4 @@
 using System;
-using Quaretix.InShop.MicroCore.Catalogue.Products.URLReferences;
 
 namespace Quaretix.InShop.BusinessLayer
 {

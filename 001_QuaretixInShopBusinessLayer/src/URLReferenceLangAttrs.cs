@@ -1,11 +1,7 @@
 using System.Reflection;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Log;
-using Quaretix.InShop.Log.Exceptions;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Catalogue.Products.URLReferences;
-using Quaretix.InShop.Misc.Helpers;
 
 namespace Quaretix.InShop.BusinessLayer
 {

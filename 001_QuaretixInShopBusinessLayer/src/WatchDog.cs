@@ -1,12 +1,8 @@
 using System;
 using System.Reflection;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Log.Exceptions;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.Helpers;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.S3.Mail;
-using Quaretix.InShop.MicroCore.SettValues.DBValues;
 
 namespace Quaretix.InShop.BusinessLayer
 {

@@ -1,8 +1,6 @@
 using System;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Extensions;
-using Quaretix.InShop.MicroCore.Orders.CommonDocs;
 
 namespace Quaretix.InShop.BusinessLayer
 {

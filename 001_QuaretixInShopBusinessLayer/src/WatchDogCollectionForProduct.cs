@@ -1,7 +1,6 @@
 using System;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Extensions;
 
 namespace Quaretix.InShop.BusinessLayer
 {

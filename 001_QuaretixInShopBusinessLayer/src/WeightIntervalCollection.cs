@@ -1,6 +1,5 @@
 using System;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.GlobalUtils;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.BusinessLayer.DynSql;
 

@@ -1,5 +1,4 @@
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.GlobalUtils;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.BusinessLayer.DynSql;
 

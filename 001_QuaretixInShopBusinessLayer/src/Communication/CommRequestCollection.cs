@@ -1,6 +1,5 @@
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
-using IBasicCollectionInfo = Quaretix.InShop.BusinessLayer.BasicCollectionInfo;
 namespace Quaretix.InShop.BusinessLayer.Communication 
 {
 	/// <summary>

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 
-using Quaretix.Framework.DataWrapper;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.Framework.CacheManager;
-using Quaretix.Framework.Common;
 
 namespace Quaretix.InShop.BusinessLayer.GDPR
 {

@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.BusinessLayer.Locations;
 
 namespace Quaretix.InShop.BusinessLayer.GDPR
 {

@@ -2,7 +2,6 @@ using System.Data.Linq;
 using System.Diagnostics.CodeAnalysis;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.DynSql;
 using Quaretix.InShop.Misc.Exceptions;
 
 

@@ -2,7 +2,6 @@ using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.MicroCore.DynSql;
 using Quaretix.InShop.BusinessLayer.DynSql;
 
 namespace Quaretix.InShop.BusinessLayer.GDPR
@@ -285,7 +284,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             {
                 // Returns null when the reason has no consent container, so callers must check
                 // before indexing.
-                if (ConsentLanguageDependant != null) return ConsentLanguageDependant.LanguageAttrs;
+                if (ConsentLanguageDependant != null) return ConsentLanguageDependant.LangAttributes;
                 else return null;
             }
         }

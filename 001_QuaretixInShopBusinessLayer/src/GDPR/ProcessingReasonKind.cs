@@ -211,7 +211,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// Starts from the base state and switches to CHANGED as soon as any referenced object or
         /// collection reports a state other than UNCHANGED.
         /// </summary>
-        protected override Quaretix.InShop.MicroCore.EnumSaveState GetPropertiesState()
+        protected override Quaretix.InShop.BusinessLayer.EnumSaveState GetPropertiesState()
         {
             EnumSaveState retVal = EnumSaveState.UNREAD;
             retVal = base.GetPropertiesState();
@@ -301,7 +301,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// consent texts can be filled in before the first save.
         /// </summary>
         public ProcessingReasonKind(BusinessCore core)
-            : base(EnumBusinessObjectType.PROCESSING_REASON_KIND, core)
+            : base((int)ISObjectTypeEnum.GDPR_PROCESSINGREASONKIND, core)
         {
             _ConsentLanguageDependant = new LanguageDependant(core);
         }
@@ -311,7 +311,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// title is stored as the override, not as the default.
         /// </summary>
         public ProcessingReasonKind(BusinessCore core, ProcessingReason reason, LegalTitle legalTitle)
-            : base(EnumBusinessObjectType.PROCESSING_REASON_KIND, core)
+            : base((int)ISObjectTypeEnum.GDPR_PROCESSINGREASONKIND, core)
         {
             _LegalTitle = legalTitle;
             _ProcessingReason = reason;
@@ -339,7 +339,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// base class, which decides whether a missing record raises an error.
         /// </summary>
         public ProcessingReasonKind(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
-            : base(EnumBusinessObjectType.PROCESSING_REASON_KIND, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
+            : base((int)ISObjectTypeEnum.GDPR_PROCESSINGREASONKIND, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing)
         {
         }
         #endregion

@@ -128,7 +128,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 			_Kind = reasonKind;
 			_Attributes.GUID = guid;
 			_Attributes.IDProcessingReasonKind = reasonKind.IDProcessingReasonKind;
-			_SaveState = BaseBusinessObject.EnumSaveState.INSERTED;
+			_SaveState = EnumSaveState.INSERTED;
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.DynSql;
 
 
 namespace Quaretix.InShop.BusinessLayer.GDPR

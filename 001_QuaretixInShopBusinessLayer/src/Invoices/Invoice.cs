@@ -3,8 +3,6 @@ using System;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Users.Invoices;
-using Quaretix.InShop.CommonUtils;
-using Quaretix.InShop.BusinessLayer.Serial;
 
 namespace Quaretix.InShop.BusinessLayer.Invoices
 {

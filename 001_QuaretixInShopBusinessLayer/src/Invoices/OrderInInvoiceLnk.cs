@@ -1,6 +1,7 @@
 using System.Reflection;
 
 using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.MicroCore.Users.Invoices;
 using Quaretix.InShop.Misc.Exceptions;
 

@@ -1,7 +1,5 @@
 using System;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.MicroCore.Constants;
-using Quaretix.InShop.MicroCore.Core;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.BusinessLayer.Loyalty;
 

@@ -2,8 +2,6 @@ using System;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.BusinessLayer.CommSys;
-using Quaretix.InShop.BusinessLayer.Package;
 using Quaretix.InShop.BusinessLayer.DynSql;
 
 namespace Quaretix.InShop.BusinessLayer.OrderGifts

@@ -3,7 +3,6 @@ using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.MicroCore;
-using Quaretix.InShop.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig {
   /// <summary>
   /// Specifies what subset of data should be exported.
   /// </summary>
-  public enum EnumExportMode { NONE, ALL, CHANGES, SELECTEDITEMS };
+  public enum EnumExportMode { NONE, ALL, CHANGES, SELECTEDITEMS, Fast, Config, OnlyPublicProperties, NORAML = NONE, AllAvailable = ALL };
 
   /// <summary>
   /// Local/Server usage flag.

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Misc.Security;
 
 namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
 {

@@ -8,6 +8,7 @@ using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.BusinessLayer;
 using System.Text.RegularExpressions;
 using System.CodeDom;
+using System.Data.Common;
 using Quaretix.InShop.Misc.Xml;
 using Quaretix.InShop.Global;
 
@@ -274,7 +275,7 @@ namespace Quaretix.InShop.Global
                     // stored value.
                     string sql = @"select isNull(TagPropertiesValues.strValue,TagProperties.strDefaultValue),TagProperties.strType from TagProperties  left join TagPropertiesValues on [TagPropertiesValues].intIDTagProperties = TagProperties.intIDTagProperties and TagPropertiesValues.intIDProfile = 1 inner join Tag on Tag.intIDTag = TagProperties.intIDTag WHERE Tag.strName = '{0}' and TagProperties.strName='{1}'";
                     sql = string.Format(sql, Tag.Replace("'", "''"), TagProperty.Replace("'", "''"));
-                    using (SqlDataReader sdr = dbEngine.ExecuteReader("AvailabilityRestrictionValidityInfo", CommandType.Text, sql))
+                    using (DbDataReader sdr = dbEngine.ExecuteReader("AvailabilityRestrictionValidityInfo", CommandType.Text, sql))
                     {
                         if (sdr.Read())
                         {
@@ -335,14 +336,14 @@ namespace Quaretix.InShop.Global
                         var sql = "SELECT strValue From [SVR_GARBAGE] WHERE strKEY = @strKey";
                         // The catalogue import timestamp is preferred, and the product import
                         // timestamp is read only when no catalogue row exists.
-                        var value = dbEngine.ExecuteScalar(connectorName + ".getLastTransfer", CommandType.Text, sql, new SqlParameter[] { new SqlParameter("@strKey", "LAST_TRANSFER_" + connectorName + "_ImportCatalogue") });
-                        if (value == null)
+                        var lastTransferValue = dbEngine.ExecuteScalar(connectorName + ".getLastTransfer", CommandType.Text, sql, new SqlParameter[] { new SqlParameter("@strKey", "LAST_TRANSFER_" + connectorName + "_ImportCatalogue") });
+                        if (lastTransferValue == null)
                         {
-                            value = dbEngine.ExecuteScalar(connectorName + ".getLastTransfer", CommandType.Text, sql, new SqlParameter[] { new SqlParameter("@strKey", "LAST_TRANSFER_" + connectorName + "_ImportProduct") });
+                            lastTransferValue = dbEngine.ExecuteScalar(connectorName + ".getLastTransfer", CommandType.Text, sql, new SqlParameter[] { new SqlParameter("@strKey", "LAST_TRANSFER_" + connectorName + "_ImportProduct") });
                         }
-                        if (value != null)
+                        if (lastTransferValue != null)
                         {
-                            var strValue = value.ToString();
+                            var strValue = lastTransferValue.ToString();
                             try
                             {
                                 // The exact ISO-like format is tried first and the
@@ -581,7 +582,7 @@ namespace Quaretix.InShop.Global
 
                     string sql = "Select strExternalID From [PaymentMethod] INNER JOIN [ISObject] on [ISObject].[intIDISObject] = [PaymentMethod].[intIDISObject] WHERE IsNull([ISObject].bitBuiltIn,0)=1 AND [ISObject].[bitISDeleted]=0 AND isNull([PaymentMethod].bitUsageEnabled,0)=1";
                     List<string> realList = new List<string>();
-                    using (SqlDataReader sdr = dbEngine.ExecuteReader("PaymentRestrictionValidityInfo", CommandType.Text, sql))
+                    using (DbDataReader sdr = dbEngine.ExecuteReader("PaymentRestrictionValidityInfo", CommandType.Text, sql))
                     {
                         while (sdr.Read())
                         {

@@ -58,7 +58,7 @@ namespace Quaretix.InShop.Global {
                         // Rows with a null Rank sort after ranked rows, because 1000000 stands in
                         // for the missing rank.
                         string SQL = "SELECT [KeyName],[Value],[ValueType],[Version],[Rank],[BuyEnabled] FROM [Global_Restrictions] ORDER BY isNull([Rank],1000000)";
-                        using (System.Data.SqlClient.SqlDataReader dr = dbEngine.ExecuteReader("LoadGlobalRestrictions", System.Data.CommandType.Text, SQL)) {
+                        using (System.Data.Common.DbDataReader dr = dbEngine.ExecuteReader("LoadGlobalRestrictions", System.Data.CommandType.Text, SQL)) {
                             while (dr.Read()) {
                                 try {
                                     // Keys are stored lower-cased and trimmed, so lookups must

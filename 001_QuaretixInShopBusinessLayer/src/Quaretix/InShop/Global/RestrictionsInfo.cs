@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Quaretix.InShop.Global.RestrictionChecker;
+using static Quaretix.InShop.Global.RestrictionChecker;
 
 namespace Quaretix.InShop.Global
 {

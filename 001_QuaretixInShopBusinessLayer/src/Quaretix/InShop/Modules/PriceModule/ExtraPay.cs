@@ -4,9 +4,8 @@ namespace Quaretix.InShop.Modules.PriceModule
 	using Quaretix.InShop.BusinessLayer;
 	using System.Xml;
 	using Quaretix.InShop.Misc.General;
+	using General = Quaretix.InShop.Misc.General;
 	using System.Collections.Generic;
-	using Quaretix.InShop.Types.Common;
-	using Quaretix.InShop.BusinessLayer.ValueObject;
 	using System.Linq;
 
 	public class ExtraPay

@@ -586,15 +586,15 @@ namespace Quaretix.InShop.Modules.PriceModule {
 
         internal CalcPrice RoundPrice(PriceCalculationLevel CalculationLevelObject, CalcPrice Price)
         {
-            // Rounding types other than AsOrder and AsProducts leave the price unrounded.
+            // Rounding types other than ORDERROUNDING and PRODUCTROUNDING leave the price unrounded.
             switch (CalculationLevelObject.RoundingType)
             {
-                case (int)PriceCalculationLevel.EnumRoundingType.AsOrder:
+                case (int)Quaretix.InShop.Modules.PriceModule.CalcPrice.EnumRounding.ORDERROUNDING:
                     Price.RoundPrice(false, _RoundType, CalcLog);
                     if (CalcLog != null)
                         Log("After rounding as order, RoundType:" + _RoundType.ToString(), Price, null);
                     break;
-                case (int)PriceCalculationLevel.EnumRoundingType.AsProducts:
+                case (int)Quaretix.InShop.Modules.PriceModule.CalcPrice.EnumRounding.PRODUCTROUNDING:
                     Price.RoundPrice(true, _RoundType, CalcLog);
                     if (CalcLog != null)
                         Log("After rounding as product, RoundType:" + _RoundType.ToString(), Price, null);

@@ -1,7 +1,6 @@
 namespace Quaretix.InShop.Modules.PriceModule
 {
 	using Quaretix.InShop.BusinessLayer;
-	using Quaretix.InShop.DAL;
 
 	public class PricesForComponent : PricesForProductPart
 	{

@@ -4,18 +4,6 @@ using System.Collections.Generic;
 
 using Quaretix.InShop.BusinessLayer;
 
-using MicroCore;
-using MicroCore.BusinessLayer;
-using MicroCore.Cache;
-using MicroCore.Common;
-using MicroCore.Configuration;
-using MicroCore.DynSql;
-using MicroCore.Logging;
-using MicroCore.SimpleDataAccess;
-using MicroCore.FrameworkInterfaces;
-using MicroCore.Session;
-using MicroCore.ViewModels;
-using MicroCore.NewData;
 
 namespace Quaretix.InShop.Modules.PriceModule {
   public class PricesForProduct:PricesForProductPart {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
+using BusinessConfig = Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.selviLor.Utils.IO.Logging;
 using Quaretix.InShop.Misc.General;
 using System.Linq;
 using System.Threading.Tasks;

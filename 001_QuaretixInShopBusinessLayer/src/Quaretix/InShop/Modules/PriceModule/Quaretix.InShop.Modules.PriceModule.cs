@@ -535,7 +535,8 @@ namespace Quaretix.InShop.Modules.PriceModule
         {
             CEILING = 1,
             FLOOR = 2,
-            ROUND = 3
+            ROUND = 3,
+            NOROUND = 0
         };
 
         public enum EnumRounding
@@ -618,14 +619,14 @@ namespace Quaretix.InShop.Modules.PriceModule
         {
             switch (calcLevel.RoundingType)
             { 
-                case (int)PriceCalculationLevel.eRoundingType.Product:
+                case (int)EnumRounding.PRODUCTROUNDING:
                     this.RoundPrice(true,  roundType);
                     break;
-                case (int)PriceCalculationLevel.eRoundingType.OrderItem:
+                case (int)EnumRounding.ORDERROUNDING:
                     this.RoundPrice(false, roundType);
                     break;
                 // Order rounding uses the order step, the same as order items.
-                case (int)PriceCalculationLevel.eRoundingType.Order:
+                case (int)EnumRounding.FINALORDERROUNDING:
                     this.RoundPrice(false,roundType);
                     break;
             }

@@ -1,0 +1,12 @@
+namespace Quaretix.InShop.BusinessLayer.BusinessConfig
+{
+	/// <summary>
+	/// Storage levels of pictures and files (DSG_SQLFS_File.intLevelID), also used as picture types.
+	/// </summary>
+	public enum EnumPictureLevel
+	{
+		DEFAULT_LEVEL = 0,
+		ISOBJECTHASMANYSQLFILES = 1,
+		MANUFACTURERLOGO = 2
+	}
+}

@@ -1,0 +1,17 @@
+namespace Quaretix.InShop.BusinessLayer.DynSql
+{
+    /// <summary>
+    /// How a group joins its conditions. None joins them as And; OrNot is true unless all of them hold.
+    /// </summary>
+    public enum EnumBindOperator
+    {
+        None,
+        And,
+        Or,
+        OrNot,
+
+        AND = And, and = And, opAnd = And,
+        OR = Or, BO_OR = Or, BindOr = Or, opOr = Or,
+        OR_NOT = OrNot
+    }
+}

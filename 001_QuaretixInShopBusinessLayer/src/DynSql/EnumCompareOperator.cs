@@ -1,0 +1,37 @@
+namespace Quaretix.InShop.BusinessLayer.DynSql
+{
+    /// <summary>
+    /// How a condition compares its constraint with its value. The code spells each operator several
+    /// ways; the spellings are aliases of the first twelve values.
+    /// </summary>
+    public enum EnumCompareOperator
+    {
+        Equal,
+        NotEqual,
+        Greater,
+        GreaterOrEqual,
+        Less,
+        LessOrEqual,
+        Like,
+        NotLike,
+        /// <summary>IS NULL.</summary>
+        IsNull,
+        /// <summary>IS NOT NULL.</summary>
+        NotNull,
+        /// <summary>Some bit of the value is set in the constraint.</summary>
+        BitAnd,
+        /// <summary>The constraint is one of the values of a list.</summary>
+        InOr,
+
+        Equals = Equal, EQUAL = Equal, EQ = Equal, eq = Equal, equal = Equal, IsEqual = Equal, CO_EQUAL = Equal, coOpEqual = Equal, opEqual = Equal,
+        NOTEQUAL = NotEqual, NOT_EQUAL = NotEqual, NE = NotEqual, notEqual = NotEqual, IsNotEqual = NotEqual, DIFFERENT = NotEqual,
+        GT = Greater, GreaterThen = Greater, BIGGER = Greater, LARGE = Greater, coOpGreaterThan = Greater,
+        GE = GreaterOrEqual, GreaterEqual = GreaterOrEqual, GreaterThanEqual = GreaterOrEqual, IsGreaterThanOrEqual = GreaterOrEqual, LARGE_EQUAL = GreaterOrEqual,
+        LT = Less, LESS = Less, LessThan = Less, LessThen = Less,
+        LE = LessOrEqual, le = LessOrEqual, LESS_EQUAL = LessOrEqual, LessEqual = LessOrEqual, LessThanEqual = LessOrEqual, IsLessThanOrEqual = LessOrEqual, LowerOrEqual = LessOrEqual,
+        LIKE = Like, like = Like, LK = Like,
+        notLike = NotLike,
+        isnull = IsNull, IsEmpty = IsNull, opIs = IsNull,
+        IsNotEmpty = NotNull
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+
+namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
+{
+    /// <summary>
+    /// One exchanged property (an object, a collection or a value) and how it is imported; its children are
+    /// the exchanged properties of its value.
+    /// </summary>
+    public class ExchConfigItem
+    {
+        /// <summary>
+        /// How a collection's items are imported: Synchronize adds, updates and deletes, Insert only adds,
+        /// Update only updates.
+        /// </summary>
+        public enum EnumCollImportMode
+        {
+            Synchronize,
+            Insert,
+            Update,
+            COMPLETE = Synchronize,
+            INSERTONLY = Insert,
+            UPDATEONLY = Update
+        }
+
+        /// <summary>
+        /// When a value is imported: always, only into a new object, only when not empty, or never.
+        /// </summary>
+        public enum EnumItemImportMode
+        {
+            Standard,
+            InsertOnly,
+            NotWhenEmpty,
+            NoChanges,
+            ALWAYS = Standard,
+            INSERTONLY = InsertOnly,
+            BYNOTNULLVALUE = NotWhenEmpty,
+            NEVER = NoChanges
+        }
+
+        /// <summary>
+        /// Which items of a collection the keys select: those matching them, or all.
+        /// </summary>
+        public enum JSKeysMode
+        {
+            Default,
+            All
+        }
+
+        public string Property { get; set; }
+
+        public ExchConfigItem[] ChildItems { get; set; } = new ExchConfigItem[0];
+
+        /// <summary>
+        /// Collection config name of a bound collection.
+        /// </summary>
+        public string BindCollection { get; set; }
+
+        public bool BindISObject { get; set; }
+
+        /// <summary>
+        /// Item of the bound collection's sub-collection.
+        /// </summary>
+        public ExchConfigItem BindSubitem { get; set; }
+
+        public bool ClearCollection { get; set; }
+
+        public EnumCollImportMode CollectionImportMode { get; set; }
+
+        public EnumItemImportMode ImportMode { get; set; }
+
+        public bool CreateNewEnabled { get; set; }
+
+        public bool DefaultDisabled { get; set; }
+
+        /// <summary>
+        /// Value set when the imported data lacks the property; null when none.
+        /// </summary>
+        public string DefaultValue { get; set; }
+
+        public bool UpdateDisabled { get; set; }
+
+        public string ItemOwnerProperty { get; set; }
+
+        public string OwnerProperty { get; set; }
+
+        public string ObjectAsProperty { get; set; }
+
+        /// <summary>
+        /// JSON keys selecting the collection's items.
+        /// </summary>
+        public string Keys { get; set; }
+
+        /// <summary>
+        /// Set when the property has several items, one per key selection.
+        /// </summary>
+        public string KeySelection { get; set; }
+
+        public ProtectionLevel Protection { get; set; }
+
+        /// <summary>
+        /// The children that give a default value.
+        /// </summary>
+        public List<ExchConfigItem> ChildsWithDefault
+        {
+            get { return new List<ExchConfigItem>(Array.FindAll(ChildItems, c => c.DefaultValue != null)); }
+        }
+
+        /// <summary>
+        /// The first child for the property (any case); null when none.
+        /// </summary>
+        public ExchConfigItem FindSubItem(string property)
+        {
+            return Array.Find(ChildItems, c => string.Equals(c.Property, property, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Every child for the property (any case), e.g. one per key selection.
+        /// </summary>
+        public List<ExchConfigItem> FindSubItems(string property)
+        {
+            return new List<ExchConfigItem>(Array.FindAll(ChildItems, c => string.Equals(c.Property, property, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// Every child for the property given in lower case.
+        /// </summary>
+        public List<ExchConfigItem> FindSubItemsL(string lProperty)
+        {
+            return FindSubItems(lProperty);
+        }
+
+        /// <summary>
+        /// Whether a child's property ends with the suffix, the one named except left out.
+        /// </summary>
+        public bool HasSubItemWithSuffix(string suffix, string except)
+        {
+            return Array.Exists(ChildItems, c => c.Property != null && c.Property.EndsWith(suffix, StringComparison.OrdinalIgnoreCase)
+                && !string.Equals(c.Property, except, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Whether one of the properties is imported into an existing object (of the given type) by a child
+        /// of this item: not NoChanges, not update-disabled, and InsertOnly only when insert is set.
+        /// </summary>
+        public bool GetHasChildsWithoutRestrictions(List<string> properties, Type objectType, bool insert)
+        {
+            foreach (string property in properties)
+            {
+                foreach (ExchConfigItem child in FindSubItems(property))
+                {
+                    if (child.ImportMode == EnumItemImportMode.NoChanges || child.UpdateDisabled && !insert)
+                        continue;
+                    if (child.ImportMode == EnumItemImportMode.InsertOnly && !insert)
+                        continue;
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,421 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Text;
+using System.Threading.Tasks;
+using Npgsql;
+
+namespace Quaretix.InShop.DatabaseLayer
+{
+    /// <summary>
+    /// Database access of one session: one connection (opened on first use) and at most one open
+    /// transaction, on which every command runs while it is active. The ADO.NET provider comes from
+    /// the optional connection-string key Provider (System.Data.SqlClient by default, Npgsql for
+    /// PostgreSQL); the key is removed before the connection opens. Callers build SqlParameter;
+    /// each is copied to the provider's parameter and output values are copied back.
+    /// </summary>
+    public class DBEngine : IDisposable
+    {
+        public const int UNDEFINED_INT_VALUE = int.MinValue;
+        public const int INT_NULL_VALUE = int.MinValue;
+        public const int INTEGER_NULL_VALUE = int.MinValue;
+        public const int IntNull = int.MinValue;
+        public const int DB_NULL_VALUE = int.MinValue;
+        public const double DECIMAL_NULL_VALUE = int.MinValue;
+        public static readonly DateTime DATETIME_NULL_VALUE = DateTime.MinValue;
+
+        private readonly DbProviderFactory _factory;
+        private readonly bool _isSqlClient;
+        private readonly string _providerConnectionString;
+        private DbConnection _connection;
+        private DbTransaction _transaction;
+
+        public DBEngine(string connectionString)
+        {
+            ConnectionString = connectionString;
+            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+            builder.ConnectionString = connectionString ?? string.Empty;
+            string provider = builder.ContainsKey("Provider") ? Convert.ToString(builder["Provider"]) : "System.Data.SqlClient";
+            builder.Remove("Provider");
+            _providerConnectionString = builder.ConnectionString;
+            if (string.Equals(provider, "Npgsql", StringComparison.OrdinalIgnoreCase))
+                _factory = NpgsqlFactory.Instance;
+            else if (string.Equals(provider, "System.Data.SqlClient", StringComparison.OrdinalIgnoreCase))
+                _factory = SqlClientFactory.Instance;
+            else
+                throw new NotSupportedException("Unknown database provider: " + provider);
+            _isSqlClient = _factory is SqlClientFactory;
+        }
+
+        /// <summary>
+        /// The connection string as given, Provider key included, so a new engine can be built from it.
+        /// </summary>
+        public string ConnectionString { get; private set; }
+
+        public string PersonalDataKeyPassword { get; set; }
+
+        /// <summary>
+        /// Why the engine was created; a label for diagnostics.
+        /// </summary>
+        public string CreationReason { get; set; }
+
+        public bool IsTransactionActive
+        {
+            get { return _transaction != null; }
+        }
+
+        #region connection and transactions
+
+        private DbConnection GetConnection()
+        {
+            if (_connection == null)
+            {
+                _connection = _factory.CreateConnection();
+                _connection.ConnectionString = _providerConnectionString;
+            }
+            if (_connection.State != ConnectionState.Open)
+            {
+                if (_connection.State != ConnectionState.Closed) _connection.Close();
+                _connection.Open();
+            }
+            return _connection;
+        }
+
+        /// <summary>
+        /// Starts a transaction. Returns false, and starts nothing, when one is already active.
+        /// </summary>
+        public bool BeginTransaction()
+        {
+            if (_transaction != null) return false;
+            _transaction = GetConnection().BeginTransaction();
+            return true;
+        }
+
+        /// <summary>
+        /// Commits the active transaction; without one it does nothing.
+        /// </summary>
+        public void CommitTransaction()
+        {
+            if (_transaction == null) return;
+            DbTransaction tr = _transaction;
+            _transaction = null;
+            tr.Commit();
+            tr.Dispose();
+        }
+
+        /// <summary>
+        /// Rolls the active transaction back; without one it does nothing.
+        /// </summary>
+        public void RollbackTransaction()
+        {
+            if (_transaction == null) return;
+            DbTransaction tr = _transaction;
+            _transaction = null;
+            try
+            {
+                if (tr.Connection != null) tr.Rollback();
+            }
+            finally
+            {
+                tr.Dispose();
+            }
+        }
+
+        public void Dispose()
+        {
+            RollbackTransaction();
+            if (_connection != null)
+            {
+                _connection.Dispose();
+                _connection = null;
+            }
+        }
+
+        #endregion
+
+        #region commands
+
+        private DbCommand CreateCommand(CommandType commandType, string commandText, int timeout, SqlParameter[] parameters)
+        {
+            DbCommand cmd = GetConnection().CreateCommand();
+            cmd.CommandType = commandType;
+            cmd.CommandText = commandText;
+            cmd.Transaction = _transaction;
+            if (timeout > 0) cmd.CommandTimeout = timeout;
+            if (parameters != null)
+            {
+                foreach (SqlParameter p in parameters)
+                {
+                    if (p != null) cmd.Parameters.Add(CopyParameter(cmd, p));
+                }
+            }
+            return cmd;
+        }
+
+        private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)
+        {
+            if (_isSqlClient) return (SqlParameter)((ICloneable)p).Clone();
+
+            object value = p.Value;
+            if (value is Enum) value = Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
+            DbParameter result = cmd.CreateParameter();
+            result.ParameterName = p.ParameterName;
+            result.Direction = p.Direction;
+            if (value != null && value != DBNull.Value || p.Direction != ParameterDirection.Input) result.DbType = p.DbType;
+            if (p.Size > 0) result.Size = p.Size;
+            result.Value = value ?? DBNull.Value;
+            return result;
+        }
+
+        /// <summary>
+        /// Copies output, input/output and return values back to the caller's parameters.
+        /// </summary>
+        private static void CopyOutputValues(DbCommand cmd, SqlParameter[] parameters)
+        {
+            if (parameters == null) return;
+            int i = 0;
+            foreach (SqlParameter p in parameters)
+            {
+                if (p == null) continue;
+                if (p.Direction != ParameterDirection.Input) p.Value = cmd.Parameters[i].Value;
+                i++;
+            }
+        }
+
+        public int ExecuteNonQuery(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
+            {
+                int result = cmd.ExecuteNonQuery();
+                CopyOutputValues(cmd, parameters);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// The name only labels the command (for logs and diagnostics).
+        /// </summary>
+        public int ExecuteNonQuery(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteNonQuery(commandType, commandText, parameters);
+        }
+
+        public async Task<int> ExecuteNonQueryAsync(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
+            {
+                int result = await cmd.ExecuteNonQueryAsync();
+                CopyOutputValues(cmd, parameters);
+                return result;
+            }
+        }
+
+        public Task<int> ExecuteNonQueryAsync(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteNonQueryAsync(commandType, commandText, parameters);
+        }
+
+        public int ExecuteProcedureNonQuery(string procedureName, params SqlParameter[] parameters)
+        {
+            return ExecuteNonQuery(CommandType.StoredProcedure, procedureName, parameters);
+        }
+
+        public Task<int> ExecuteProcedureNonQueryAsync(string procedureName, params SqlParameter[] parameters)
+        {
+            return ExecuteNonQueryAsync(CommandType.StoredProcedure, procedureName, parameters);
+        }
+
+        /// <summary>
+        /// The first column of the first row; null when there is no row or the value is NULL.
+        /// </summary>
+        public object ExecuteScalar(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
+            {
+                object result = cmd.ExecuteScalar();
+                CopyOutputValues(cmd, parameters);
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
+        public object ExecuteScalar(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteScalar(commandType, commandText, parameters);
+        }
+
+        /// <summary>
+        /// Runs a stored procedure and returns its scalar result.
+        /// </summary>
+        public object ExecuteScalar(string procedureName, params SqlParameter[] parameters)
+        {
+            return ExecuteScalar(CommandType.StoredProcedure, procedureName, parameters);
+        }
+
+        public async Task<object> ExecuteScalarAsync(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
+            {
+                object result = await cmd.ExecuteScalarAsync();
+                CopyOutputValues(cmd, parameters);
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
+        /// <summary>
+        /// The caller must dispose the reader before the engine runs its next command.
+        /// </summary>
+        public DbDataReader ExecuteReader(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteReaderWithTimeout(commandType, commandText, 0, parameters);
+        }
+
+        public DbDataReader ExecuteReader(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteReaderWithTimeout(commandType, commandText, 0, parameters);
+        }
+
+        public DbDataReader ExecuteReader(string name, CommandType commandType, string commandText, CommandBehavior behavior, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
+            {
+                return cmd.ExecuteReader(behavior);
+            }
+        }
+
+        public Task<DbDataReader> ExecuteReaderAsync(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteReaderWithTimeoutAsync(commandType, commandText, 0, parameters);
+        }
+
+        public Task<DbDataReader> ExecuteReaderAsync(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteReaderWithTimeoutAsync(commandType, commandText, 0, parameters);
+        }
+
+        /// <summary>
+        /// Every parameter keeps the type it was declared with (all copies here do).
+        /// </summary>
+        public DbDataReader ExecuteReaderTypedParams(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteReaderWithTimeout(commandType, commandText, 0, parameters);
+        }
+
+        /// <summary>
+        /// timeout is in seconds; 0 keeps the provider's default.
+        /// </summary>
+        public DbDataReader ExecuteReaderWithTimeout(CommandType commandType, string commandText, int timeout, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
+            {
+                return cmd.ExecuteReader();
+            }
+        }
+
+        public async Task<DbDataReader> ExecuteReaderWithTimeoutAsync(CommandType commandType, string commandText, int timeout, params SqlParameter[] parameters)
+        {
+            using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
+            {
+                return await cmd.ExecuteReaderAsync();
+            }
+        }
+
+        #endregion
+
+        #region stored procedures with positional values
+
+        /// <summary>
+        /// Runs a stored procedure with its input parameters given in declaration order.
+        /// </summary>
+        public int ExecuteSP(string procedureName, params object[] values)
+        {
+            return ExecuteSPWithTimeout(procedureName, 0, values);
+        }
+
+        public async Task<int> ExecuteSPAsync(string procedureName, params object[] values)
+        {
+            using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
+            {
+                return await cmd.ExecuteNonQueryAsync();
+            }
+        }
+
+        public int ExecuteSPWithTimeout(string procedureName, int timeout, params object[] values)
+        {
+            using (DbCommand cmd = CreatePositionalCommand(procedureName, timeout, values))
+            {
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// SQL Server needs the parameter names, which are read from the procedure's declaration;
+        /// PostgreSQL takes the values positionally as they are.
+        /// </summary>
+        private DbCommand CreatePositionalCommand(string procedureName, int timeout, object[] values)
+        {
+            DbCommand cmd = CreateCommand(CommandType.StoredProcedure, procedureName, timeout, null);
+            values = values ?? new object[0];
+            if (_isSqlClient)
+            {
+                SqlCommandBuilder.DeriveParameters((SqlCommand)cmd);
+                int i = 0;
+                foreach (DbParameter p in cmd.Parameters)
+                {
+                    if (p.Direction == ParameterDirection.ReturnValue) continue;
+                    p.Value = i < values.Length && values[i] != null ? values[i] : DBNull.Value;
+                    i++;
+                }
+            }
+            else
+            {
+                foreach (object value in values)
+                {
+                    DbParameter p = cmd.CreateParameter();
+                    p.Value = value ?? DBNull.Value;
+                    cmd.Parameters.Add(p);
+                }
+            }
+            return cmd;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The parameters as "@a=1, @b='x', @c=NULL" for a logged "exec sp ..." line.
+        /// </summary>
+        public static string GetParametersString(SqlParameter[] parameters)
+        {
+            StringBuilder sb = new StringBuilder();
+            if (parameters == null) return string.Empty;
+            foreach (SqlParameter p in parameters)
+            {
+                if (p == null) continue;
+                if (sb.Length > 0) sb.Append(", ");
+                string name = p.ParameterName.StartsWith("@") ? p.ParameterName : "@" + p.ParameterName;
+                sb.Append(name).Append('=');
+                object v = p.Value;
+                if (v == null || v == DBNull.Value) sb.Append("NULL");
+                else if (v is string || v is DateTime || v is Guid) sb.Append('\'').Append(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''")).Append('\'');
+                else if (v is bool) sb.Append((bool)v ? "1" : "0");
+                else sb.Append(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Registers who works through this connection (spRegisterDBSessionContext), so the
+        /// database can attribute its change logs.
+        /// </summary>
+        public void RegisterDBSessionContext(int accountID, short logSourceType, bool forExchange, string pcName, string userName, string context)
+        {
+            ExecuteProcedureNonQuery("spRegisterDBSessionContext",
+                new SqlParameter("@intIDAccount", accountID),
+                new SqlParameter("@intLogSourceType", logSourceType),
+                new SqlParameter("@bitForExchange", forExchange),
+                new SqlParameter("@strPCName", (object)pcName ?? DBNull.Value),
+                new SqlParameter("@strUserName", (object)userName ?? DBNull.Value),
+                new SqlParameter("@strContext", (object)context ?? DBNull.Value));
+        }
+    }
+}

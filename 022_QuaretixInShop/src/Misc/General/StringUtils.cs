@@ -1,0 +1,101 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Quaretix.InShop.Misc.General
+{
+    /// <summary>
+    /// Text helpers: hashes, character counts and cleaning.
+    /// </summary>
+    public static class StringUtils
+    {
+        /// <summary>
+        /// MD5 of the UTF-8 text as 32 lower-case hex digits.
+        /// </summary>
+        public static string getMD5Hash(string text)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return ToHex(md5.ComputeHash(Encoding.UTF8.GetBytes(text ?? string.Empty)));
+            }
+        }
+
+        /// <summary>
+        /// SHA-256 of the UTF-8 text as 64 lower-case hex digits.
+        /// </summary>
+        public static string GetSHA256Hash(string text)
+        {
+            using (SHA256 sha = SHA256.Create())
+            {
+                return ToHex(sha.ComputeHash(Encoding.UTF8.GetBytes(text ?? string.Empty)));
+            }
+        }
+
+        private static string ToHex(byte[] bytes)
+        {
+            StringBuilder sb = new StringBuilder(bytes.Length * 2);
+            foreach (byte b in bytes) sb.Append(b.ToString("x2"));
+            return sb.ToString();
+        }
+
+        public static int GetCharCount(string text, char c)
+        {
+            int count = 0;
+            if (text == null) return 0;
+            foreach (char x in text)
+            {
+                if (x == c) count++;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The index of the n-th (1-based) occurrence of c at or after start, or -1.
+        /// </summary>
+        public static int GetNCharPosition(string text, char c, int n, int start)
+        {
+            int index = start - 1;
+            for (int i = 0; i < n; i++)
+            {
+                index = text.IndexOf(c, index + 1);
+                if (index < 0) return -1;
+            }
+            return index;
+        }
+
+        /// <summary>
+        /// A hash of the text that is the same in every process and on every platform.
+        /// </summary>
+        public static int GetHashCodeInvariant(string text)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (char c in text ?? string.Empty) hash = hash * 31 + c;
+                return hash;
+            }
+        }
+
+        /// <summary>
+        /// Drops the characters XML 1.0 does not allow.
+        /// </summary>
+        public static string RemoveInvalidXmlChars(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return text;
+            StringBuilder sb = new StringBuilder(text.Length);
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (char.IsHighSurrogate(c) && i + 1 < text.Length && char.IsLowSurrogate(text[i + 1]))
+                {
+                    sb.Append(c).Append(text[++i]);
+                }
+                else if (c == '\t' || c == '\n' || c == '\r' || c >= 0x20 && c <= 0xD7FF || c >= 0xE000 && c <= 0xFFFD)
+                {
+                    sb.Append(c);
+                }
+            }
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Quaretix.InShop.Misc.Logging
+{
+    /// <summary>
+    /// What kind of event a log message reports.
+    /// </summary>
+    public enum LogRequestType
+    {
+        ltDebug,
+        ltError,
+        ltProduction,
+        eltBusinessLayer,
+        OuterRequest,
+        Design,
+        WriteLogRecord,
+        Event,
+        NETWORK,
+        ProductPropertiesChanged,
+        WARNING,
+        INFORMATION,
+        InfoMsg = INFORMATION,
+        InformationShort = INFORMATION
+    }
+}
