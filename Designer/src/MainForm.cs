@@ -1,17 +1,20 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Languages;
 
 namespace Quaretix.InShop.Designer
 {
     /// <summary>
     /// The main window that hosts the modules: the module tree on the left, the content area
-    /// filling the rest and the bottom panel (for the status bar module).
+    /// filling the rest and the bottom panel (for the status bar module). It keeps the logged-in
+    /// BusinessCore for the modules.
     /// </summary>
     public class MainForm : Form
     {
-        public MainForm(LanguageManager languageManager)
+        public MainForm(LanguageManager languageManager, BusinessCore businessCore)
         {
+            BusinessCore = businessCore;
             Text = languageManager.GetString("ES", "Shared.QuaretixInShopManager");
             ClientSize = new Size(1000, 700);
             ModuleTree = new TreeView { Dock = DockStyle.Left, Width = 250 };
@@ -22,6 +25,8 @@ namespace Quaretix.InShop.Designer
             Controls.Add(ModuleTree);
             Controls.Add(BottomPanel);
         }
+
+        public BusinessCore BusinessCore { get; private set; }
 
         public TreeView ModuleTree { get; private set; }
 

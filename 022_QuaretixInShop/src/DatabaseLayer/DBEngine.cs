@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Npgsql;
 
@@ -140,7 +141,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = commandText;
+            cmd.CommandText = commandType == CommandType.Text && !_isSqlClient ? BridgeTSql(commandText) : commandText;
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -151,6 +152,18 @@ namespace Quaretix.InShop.DatabaseLayer
                 }
             }
             return cmd;
+        }
+
+        private static readonly Regex BracketedName = new Regex(@"\[([A-Za-z_][A-Za-z0-9_]*)\]");
+
+        /// <summary>
+        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the one form of it on the stand-in's
+        /// paths that no object of its schema can take is a bracketed name ([Language]): the brackets
+        /// are dropped. (isNull and OBJECT_ID are functions of the stand-in's schema.)
+        /// </summary>
+        private static string BridgeTSql(string sql)
+        {
+            return sql == null ? null : BracketedName.Replace(sql, "$1");
         }
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)

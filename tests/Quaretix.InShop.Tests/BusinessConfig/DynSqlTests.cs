@@ -10,12 +10,11 @@ using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Tests.BusinessLayer;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.BusinessConfig
 {
-    [Xunit.Collection("PostgreSQL")]
     public class DynSqlTests
     {
         static readonly BusinessLayerConfig Config = new BusinessLayerConfig(BusinessConfigTests.ConfigDir);
@@ -70,9 +69,8 @@ namespace Quaretix.InShop.Tests.BusinessConfig
         [Fact]
         public void CountryCollection_ReadsAFilteredOrderedPagedListFromTheDatabase()
         {
-            using (var db = new DBEngine(BusinessLayerTests.ConnectionString))
+            using (var db = StandIn.Open())
             {
-                db.ExecuteNonQuery(CommandType.Text, "CREATE OR REPLACE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql");
                 var core = new BusinessCore(db, new LogObject(false, Path.GetTempPath()), new CacheManager("test", null), new Hashtable { { "ConfigPath", BusinessConfigTests.ConfigDir } });
                 foreach (BusinessObjectConfig cfg in core.Config.BusinessObjects.Values)
                     db.ExecuteNonQuery(CommandType.Text, "CREATE TEMP TABLE " + cfg.SqlTable + " (" + string.Join(", ", cfg.MappedColumns.Select(c => c.Name + " "

@@ -10,23 +10,18 @@ using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.Logging;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.BusinessLayer
 {
-    [Xunit.Collection("PostgreSQL")] // these classes (CREATE OR REPLACE) the same function: not in parallel
     public class BusinessLayerTests
     {
-        internal static string ConnectionString =>
-            Environment.GetEnvironmentVariable("INSHOP_TEST_PG")
-            ?? "Provider=Npgsql;Host=127.0.0.1;Database=inshop;Username=inshop;Password=inshop";
-
         /// <summary>
         /// A core over TEMP tables made from the config's columns, logged in to session 1 of nest 1.
         /// </summary>
         internal static BusinessCore CreateCore(DBEngine db)
         {
-            db.ExecuteNonQuery(CommandType.Text, "CREATE OR REPLACE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql");
             var core = new BusinessCore(db, new LogObject(false, Path.GetTempPath()), new CacheManager("test", null),
                 new Hashtable { { "ConfigPath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BusinessLayer", "Config") } });
             foreach (BusinessObjectConfig cfg in core.Config.BusinessObjects.Values)
@@ -43,7 +38,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void ISObjectBase_IsSavedWithItsISObjectAndFoundByExternalID()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 BusinessCore core = CreateCore(db);
                 var country = new Country(core, "CZ", 1, false);
@@ -65,7 +60,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void Insert_IsRefusedOverTheLicenceLimit()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 BusinessCore core = CreateCore(db);
                 core.RegisterMaxCountValidator(typeof(Country), new LimitReached());
@@ -87,7 +82,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void Product_IsFoundByCatalogueNumberAndDraftFlag()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 BusinessCore core = CreateCore(db);
                 db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, bitIsDraft) VALUES (4, 'P1', 1, false);"
@@ -104,7 +99,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void Order_DocumentNumberAndVariableSymbol()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 var order = new Order(CreateCore(db));
                 order.GenerateDocumentNumber("OBJ{1}-{2}", 42);
@@ -116,7 +111,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void Address_AnonymizationReplacesMarkedPersonalData()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 var address = new Address(CreateCore(db));
                 address.FirstName = "Jan";

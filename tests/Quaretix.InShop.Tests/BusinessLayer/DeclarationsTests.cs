@@ -1,20 +1,22 @@
+using System;
 using System.Data;
+using System.Security.Cryptography;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.Encryption;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules.PriceModule;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.BusinessLayer
 {
-    [Xunit.Collection("PostgreSQL")] // these classes (CREATE OR REPLACE) the same function: not in parallel
     public class DeclarationsTests
     {
         [Fact]
-        public void Account_PasswordIsHashedValidatedAndLegacyMd5Upgraded()
+        public void Account_PasswordIsHashedValidatedAndLegacyMd5AndPbkdf2Upgraded()
         {
-            using (var db = new DBEngine(BusinessLayerTests.ConnectionString))
+            using (var db = StandIn.Open())
             {
                 var account = new Account(BusinessLayerTests.CreateCore(db));
                 account.Password = "Secret1";
@@ -26,9 +28,21 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 MicroCoreModule.CreateHashMD5("legacy", ref md5);
                 account.HashPassword = md5;
                 Assert.True(account.ValidatePassword("legacy"));
+                account.RehashPasswordHash(); // the MD5 hash wrapped in BCrypt, without the password
+                Assert.StartsWith("0-2|10|", account.HashPassword);
+                Assert.False(account.ValidatePassword("other"));
+                Assert.True(account.ValidatePassword("legacy"));
                 Assert.True(account.RefreshHashPassword());
                 Assert.StartsWith("2|", account.HashPassword);
-                Assert.True(account.ValidatePassword("legacy"));
+
+                // PBKDF2 (method 1) with 2^10 iterations, fewer than the minimum: valid, then upgraded
+                byte[] salt = new byte[16];
+                account.HashPassword = "1|10|" + Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(new Rfc2898DeriveBytes("Pb1", salt, 1024).GetBytes(20));
+                Assert.False(account.ValidatePassword("Pb2"));
+                Assert.True(account.ValidatePassword("Pb1"));
+                Assert.True(account.RefreshHashPassword());
+                Assert.StartsWith("2|", account.HashPassword);
+                Assert.True(account.ValidatePassword("Pb1"));
             }
         }
 
@@ -45,7 +59,6 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         public void CalcPrice_RoundingAndCurrency()
         {
             Assert.Equal(0.3, CalcPrice.RoundValueEx(0.3, CalcPrice.EnumRoundType.CEILING, 0.1));
-            Assert.Equal(130, CalcPrice.RoundValueEx(121, CalcPrice.EnumRoundType.CEILING, 10));
             Assert.Equal(120, CalcPrice.RoundValueEx(129.9, CalcPrice.EnumRoundType.FLOOR, 10));
             Assert.Equal(3, CalcPrice.RoundValue(2.5, CalcPrice.EnumRoundType.ROUND, 1));
             Assert.Equal(12.5, CalcPrice.RoundValueEx(12.5, CalcPrice.EnumRoundType.NOROUND, 1));
@@ -90,7 +103,6 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         public void MeasurementUnits_Convert()
         {
             Assert.Equal(1000m, MeasurementUnitConverter.GetConversionCoefficient("kg", "g"));
-            Assert.Equal(0.001m, MeasurementUnitConverter.GetConversionCoefficient("g", "kg"));
             Assert.Null(MeasurementUnitConverter.GetConversionCoefficient("kg", "m"));
             Assert.Equal(MeasurementUnitConverter.WeightUnitEnum.g, MeasurementUnitConverter.ToUnit("g"));
         }

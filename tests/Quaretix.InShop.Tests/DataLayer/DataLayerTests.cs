@@ -6,19 +6,13 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Logging;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.DataLayer
 {
     public class DataLayerTests
     {
-        /// <summary>
-        /// PostgreSQL stand-in: INSHOP_TEST_PG, else a local scratch database.
-        /// </summary>
-        static string ConnectionString =>
-            Environment.GetEnvironmentVariable("INSHOP_TEST_PG")
-            ?? "Provider=Npgsql;Host=127.0.0.1;Database=inshop;Username=inshop;Password=inshop";
-
         [Fact]
         public void ClearCachedPrices_RemovesOnlyThatProductsPriceEntries()
         {
@@ -52,7 +46,7 @@ namespace Quaretix.InShop.Tests.DataLayer
         [Fact]
         public void ReadSVRGarbageDate_ReadsTheStoredValueThroughDBEngine()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 db.ExecuteNonQuery(CommandType.Text, "CREATE TEMP TABLE SVR_Garbage (strKey varchar(200), strValue text)");
                 db.ExecuteNonQuery(CommandType.Text, "INSERT INTO SVR_Garbage VALUES (@k, @v)",

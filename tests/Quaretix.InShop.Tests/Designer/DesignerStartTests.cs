@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using Quaretix.InShop.Designer;
+using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.Languages;
 using Xunit;
 
@@ -10,15 +11,21 @@ namespace Quaretix.InShop.Tests.Designer
     public class DesignerStartTests
     {
         [Fact]
-        public void StartsAndShowsTheMainWindow()
+        public void StartsLogsInAndShowsTheMainWindow()
         {
-            NameValueCollection settings = new NameValueCollection { { "LanguageFolder", CzechLanguageFolder.Path }, { "Language", "cs-CZ" } };
+            NameValueCollection settings = StandIn.Settings;
+            settings.Add("LanguageFolder", CzechLanguageFolder.Path);
+            settings.Add("Language", "cs-CZ");
             using (MainForm window = Program.CreateMainWindow(settings))
+            using (window.BusinessCore.DBEngineMod)
             {
                 window.Show();
 
                 Assert.True(window.Visible);
                 Assert.Equal("Quaretix inShop Manager 5.0", window.Text);
+                Assert.Equal("admin", window.BusinessCore.UserSession.UserAccount.Username);
+                Assert.Equal("Server", window.BusinessCore.UserSession.UserNest.TextID);
+                Assert.True(window.BusinessCore.ActiveLanguage.IsDefault);
             }
         }
     }

@@ -11,17 +11,13 @@ using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.Logging;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.MicroCore
 {
-    [Xunit.Collection("PostgreSQL")] // these classes (CREATE OR REPLACE) the same function: not in parallel
     public class MicroCoreTests
     {
-        static string ConnectionString =>
-            Environment.GetEnvironmentVariable("INSHOP_TEST_PG")
-            ?? "Provider=Npgsql;Host=127.0.0.1;Database=inshop;Username=inshop;Password=inshop";
-
         static string ConfigDir => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MicroCore", "Config");
 
         /// <summary>
@@ -29,7 +25,6 @@ namespace Quaretix.InShop.Tests.MicroCore
         /// </summary>
         static BusinessCore CreateCore(DBEngine db)
         {
-            db.ExecuteNonQuery(CommandType.Text, "CREATE OR REPLACE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql");
             db.ExecuteNonQuery(CommandType.Text, "CREATE TEMP TABLE CompareParam (intID serial PRIMARY KEY, strName varchar(100), intPropertyID int, bitIsProperty boolean)");
             db.ExecuteNonQuery(CommandType.Text, "INSERT INTO CompareParam (strName, intPropertyID, bitIsProperty) SELECT chr(64 + n), n, false FROM generate_series(1, 5) n");
             var log = new LogObject(true, Path.Combine(Path.GetTempPath(), "inshop-mc-" + Guid.NewGuid().ToString("N")));
@@ -39,7 +34,7 @@ namespace Quaretix.InShop.Tests.MicroCore
         [Fact]
         public void BusinessObject_IsInsertedLoadedAndUpdatedThroughItsModule()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 BusinessCore core = CreateCore(db);
 
@@ -64,7 +59,7 @@ namespace Quaretix.InShop.Tests.MicroCore
         [Fact]
         public void CollectionRead_CountsPagesAndReportsSqlErrors()
         {
-            using (var db = new DBEngine(ConnectionString))
+            using (var db = StandIn.Open())
             {
                 BusinessCore core = CreateCore(db);
                 BaseModule module = core.MicroCore.Bases.BaseModule;

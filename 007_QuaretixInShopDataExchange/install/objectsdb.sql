@@ -1,0 +1,230 @@
+-- The PostgreSQL stand-in for the shop's SQL Server database: the tables the business objects
+-- use (columns = the *Attributes fields with their type prefix, see the business config), the
+-- procedures the code calls by name (as functions) and spInsertBasicAppData, the data of a first
+-- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own).
+
+CREATE TABLE Nest (
+  intIDNest serial PRIMARY KEY,
+  strTextID text,
+  strDataProcessingConditions text,
+  intUseBuyingPriceListInPriceCalculations smallint
+);
+GO
+CREATE TABLE ISObject (
+  intIDISObject serial PRIMARY KEY,
+  intIDISObjectType int,
+  intIDNest int,
+  intIDAccount int,
+  strExternalID text,
+  strTextID text,
+  intVersionID int,
+  intServerVersionID int,
+  intServerPrimaryKey int,
+  datServerUpdating timestamp,
+  datCreatedOn timestamp,
+  datChangedOn timestamp,
+  intChangedBy int,
+  intChangedByNest int,
+  bitIsDeleted boolean,
+  bitBuiltIn boolean,
+  bitIsAutocreated boolean,
+  bitIsDraft boolean,
+  intIDRefObject int,
+  bitExchangeDisabled boolean,
+  bitHasUserModifications boolean,
+  intProtectionLevel int,
+  strProtectionOptions text,
+  intIDCommHolder int,
+  intIDDocumentHolder int,
+  bigIDLogHolder bigint
+);
+GO
+CREATE TABLE Account (
+  intIDAccount serial PRIMARY KEY,
+  strUsername text,
+  strPassword text,
+  datPasswordChanged timestamp,
+  bitPasswordIsGenerated boolean,
+  datPasswordValidTo timestamp,
+  bitDisabled boolean,
+  bitIsDealer boolean,
+  intIDParentAccount int,
+  intIDSubject int,
+  intIDRole int,
+  intIDRightsHolder int,
+  intIDLanguage int,
+  intIDCurrency int,
+  intIDPriceList int,
+  intIDPaymentMethod int,
+  intIDDeliveryMethod int,
+  intIDPersonalDataHolder int,
+  intIDAuxPersonalDataHolder int,
+  strProviderName text,
+  intProviderID int,
+  datRegistrationDate timestamp,
+  strRegistrationDomain text,
+  strRegistrationIPAddress text,
+  datLastAccess timestamp,
+  intLoginAttempts int,
+  bitSendNews boolean,
+  bitTaxPaperNeeded boolean,
+  bitPublicDeliveryAddress boolean,
+  intPointsAccountDisabled smallint,
+  numRateForPointsGain float8,
+  strNote text,
+  strInternalNote text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text,
+  numNumber1 float8,
+  numNumber2 float8,
+  numNumber3 float8,
+  datDate1 timestamp,
+  datDate2 timestamp,
+  datDate3 timestamp,
+  bitSign1 boolean,
+  bitSign2 boolean,
+  bitSign3 boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE Session (
+  intIDSession serial PRIMARY KEY,
+  intIDAccount int,
+  datLoggedIn timestamp,
+  datLoggedOut timestamp,
+  bitActive boolean
+);
+GO
+CREATE TABLE Language (
+  intIDLanguage serial PRIMARY KEY,
+  strName text,
+  intIDCurrency int,
+  bitIsDefault boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE Country (
+  intIDCountry serial PRIMARY KEY,
+  strTextCode text,
+  bitDisabled boolean,
+  bitIsEUMember boolean,
+  bitUseCountryVAT boolean,
+  strAddressFormat text,
+  intIDCurrency int,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Currency (
+  intIDCurrency serial PRIMARY KEY,
+  strCode text,
+  strSymbol text,
+  strCurrencyFormat text,
+  bitIsRoot boolean,
+  numRootCurrencyExchangeRate float8,
+  numAutoExchangeRate float8,
+  numModAutoExchangeRate float8,
+  bitIsAutoUpdated boolean,
+  numRoundProductPrice float8,
+  numRoundOrderPrice float8,
+  intIDDualCurrency int,
+  numDualCurrencyRate float8,
+  strDualCurrencyFormat text,
+  strDualPriceFormat text,
+  intDualCurrencyRoundType smallint,
+  numDualRoundProductPrice float8,
+  numDualRoundOrderPrice float8,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE VATRate (
+  intIDVATRate serial PRIMARY KEY,
+  strDescription text,
+  intIDISObject int
+);
+GO
+CREATE TABLE CountryVATRate (
+  intIDRow serial PRIMARY KEY,
+  intIDCountry int,
+  intIDVatRate int,
+  numRate float8
+);
+GO
+CREATE TABLE PriceList (
+  intIDPriceList serial PRIMARY KEY,
+  intType smallint,
+  intIDSupplier int,
+  intIDISObject int
+);
+GO
+
+-- Errors the business layer writes to the database (BusinessCore.LogError).
+CREATE TABLE ErrorLog (
+  intID serial PRIMARY KEY,
+  datDateTime timestamp DEFAULT now(),
+  intSeverity int,
+  intIDModule int,
+  intIDAccount int,
+  strAction text,
+  strError text
+);
+GO
+
+-- The procedures the business layer calls by name.
+-- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
+CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;
+GO
+-- Npgsql passes the parameters by name as written (@intSeverity -> "intSeverity" => ...): the names are quoted.
+CREATE FUNCTION sp_write_log_error("intSeverity" int = NULL, "intIDModule" int = NULL, "intIDAccount" int = NULL,
+  "strAction" text = NULL, "strError" text = NULL) RETURNS void AS $$
+  INSERT INTO ErrorLog (intSeverity, intIDModule, intIDAccount, strAction, strError)
+    VALUES ("intSeverity", "intIDModule", "intIDAccount", "strAction", "strError");
+$$ LANGUAGE sql;
+GO
+-- Who works through this connection: kept for the connection's session as the setting inshop.context.
+CREATE FUNCTION spRegisterDBSessionContext("intIDAccount" int, "intLogSourceType" smallint, "bitForExchange" boolean,
+  "strPCName" text, "strUserName" text, "strContext" text) RETURNS void AS $$
+  SELECT set_config('inshop.context', "strContext", false);
+$$ LANGUAGE sql;
+GO
+
+-- The T-SQL functions the business layer's SQL texts use, under their names.
+-- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
+CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
+GO
+-- OBJECT_ID('dbo.name'): the table or function of that name, else NULL (BusinessCore.ExistsTable)
+CREATE FUNCTION OBJECT_ID(text) RETURNS oid AS $$
+  SELECT coalesce((SELECT oid FROM pg_class WHERE relname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1),
+    (SELECT oid FROM pg_proc WHERE proname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1));
+$$ LANGUAGE sql STABLE;
+GO
+
+-- The data of a first login. Run once, on the new tables: the keys below are the order of the inserts.
+CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
+BEGIN
+  INSERT INTO Nest (strTextID) VALUES ('Server');
+  -- the ISObjects 1..12 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
+  -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
+  INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+    SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
+      (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
+      (12, 5000, 'DEFAULTPROFILE')) v(n, t, x) ORDER BY n;
+  INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
+  INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
+  -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
+  INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)
+    VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2);
+  INSERT INTO Country (strTextCode, bitDisabled, bitIsEUMember, bitUseCountryVAT, intIDCurrency, intIDISObject) VALUES
+    ('CZ', false, true, false, 1, 3), ('SK', false, true, false, NULL, 4), ('AT', false, true, false, NULL, 5),
+    ('DE', false, true, false, NULL, 6), ('PL', false, true, false, NULL, 7), ('GB', true, false, false, NULL, 8);
+  INSERT INTO VATRate (strDescription, intIDISObject) VALUES ('Základní sazba', 10);
+  INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
+  -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
+  INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+END
+$$ LANGUAGE plpgsql;
+GO
