@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer
 {
@@ -31,19 +32,11 @@ namespace Quaretix.InShop.BusinessLayer
 				bool enabled;
 				if (!_enabled.TryGetValue(type, out enabled))
 				{
-					enabled = isTrue(_subSection.GetSettValue(type.Name, null)) || isTrue(_subSection.GetSettValue(ALL_KEY, null));
+					enabled = StaticFunctions.ConvertToBool(_subSection.GetSettValue(type.Name, null), false) || StaticFunctions.ConvertToBool(_subSection.GetSettValue(ALL_KEY, null), false);
 					_enabled[type] = enabled;
 				}
 				return enabled;
 			}
-		}
-
-		private static bool isTrue(object value)
-		{
-			if (value == null) return false;
-			if (value is bool) return (bool)value;
-			string s = value.ToString().Trim();
-			return s == "1" || string.Equals(s, "true", StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }

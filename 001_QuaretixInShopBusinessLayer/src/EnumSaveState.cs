@@ -15,7 +15,7 @@ namespace Quaretix.InShop.BusinessLayer
 		FORCEDELETED = 4,
 		UNCHANGED = 5,
 		// Other names the callers use for the same states
-		NEW = INSERTED, New = INSERTED, ADDED = INSERTED, Inserted = INSERTED, enNewRecord = INSERTED,
+		New = INSERTED, ADDED = INSERTED, Inserted = INSERTED, enNewRecord = INSERTED,
 		CHANGED = UPDATED, MODIFIED = UPDATED, Modified = UPDATED, Updated = UPDATED, EDITED = UPDATED, Edited = UPDATED,
 		enChanged = UPDATED, Dirty = UPDATED, ALTERED = UPDATED, CHANGED_IN_CHILD = UPDATED, ATTRIBUTES = UPDATED, SERIALIZED = UPDATED,
 		EMPTY = UNREAD, Clean = UNCHANGED, ssDataReallyNotModified = UNCHANGED

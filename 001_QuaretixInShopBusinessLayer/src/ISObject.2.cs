@@ -259,6 +259,16 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 		}
 
+		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message)
+		{
+			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, string.Empty, string.Empty, false);
+		}
+
+		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message, string details)
+		{
+			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, details, string.Empty, false);
+		}
+
 		/// <summary>
 		/// Adds a new log into database.
 		/// </summary>
@@ -287,16 +297,6 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <param name="fields">
 		/// Comma separated list of fields or properties changed.
 		/// </param>
-		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message)
-		{
-			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, string.Empty, string.Empty, false);
-		}
-
-		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message, string details)
-		{
-			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, details, string.Empty, false);
-		}
-
 		public void AddNewObjectLog(EnumLogType logType, EnumLogRecordType recordType, EnumLogSourceType sourceType, string msgCode, string msgVariables, string message, string details, string fields)
 		{
 			AddNewObjectLog(logType, recordType, sourceType, msgCode, msgVariables, message, details, fields, false);

@@ -234,17 +234,15 @@ namespace Quaretix.InShop.BusinessLayer
             get { return null; }
         }
 
-        private bool _otherUrlReferencesFilled;
-
         public URLReferenceCollection OtherUrlReferences
         {
-            get { _otherUrlReferencesFilled = true; return ISObject.OtherUrlReferences; }
-            set { _otherUrlReferencesFilled = true; ISObject.OtherUrlReferences = value; }
+            get { return ISObject.OtherUrlReferences; }
+            set { ISObject.OtherUrlReferences = value; }
         }
 
         public bool OtherUrlReferencesFilled
         {
-            get { return _otherUrlReferencesFilled; }
+            get { return _ISObject != null && _ISObject.OtherUrlReferencesFilled; }
         }
 
         public ISObjectToProductInfoCollection InfosToProduct
@@ -431,6 +429,12 @@ namespace Quaretix.InShop.BusinessLayer
         protected override void Trigger_AfterSave(bool CheckVersion)
         {
             base.Trigger_AfterSave(CheckVersion);
+            _BusinessCore.CallAfterChangeObject(PrimaryKey, LastSaveState, GetType(), ParentPropertyID);
+        }
+
+        protected override async Task Trigger_AfterSaveAsync(bool CheckVersion)
+        {
+            await base.Trigger_AfterSaveAsync(CheckVersion);
             _BusinessCore.CallAfterChangeObject(PrimaryKey, LastSaveState, GetType(), ParentPropertyID);
         }
 

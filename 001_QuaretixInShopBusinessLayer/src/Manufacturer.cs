@@ -348,19 +348,14 @@ namespace Quaretix.InShop.BusinessLayer
         private Quaretix.InShop.Modules.InShopCollection _GPSRInfos;
 
         /// <summary>
-        /// The manufacturer's GPSR entries; empty where the business config has no GPSRINFOCOLLECTION.
+        /// The manufacturer's GPSR entries; the business layer keeps none, so the list is empty.
         /// </summary>
         public Quaretix.InShop.Modules.InShopCollection GPSRInfos
         {
             get
             {
                 if (_GPSRInfos == null)
-                {
-                    if (GPSRInfoCollection.IsConfigured(_BusinessCore))
-                        _GPSRInfos = new GPSRInfoCollection(_BusinessCore, this);
-                    else
-                        _GPSRInfos = new Quaretix.InShop.Modules.InShopCollection();
-                }
+                    _GPSRInfos = new Quaretix.InShop.Modules.InShopCollection();
                 return _GPSRInfos;
             }
         }

@@ -752,10 +752,21 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         protected override void Trigger_AfterSave(bool CheckVersion)
         {
+            SaveChangedPartialUpdateStates(CheckVersion);
+            base.Trigger_AfterSave(CheckVersion);
+        }
+
+        protected override async Task Trigger_AfterSaveAsync(bool CheckVersion)
+        {
+            SaveChangedPartialUpdateStates(CheckVersion);
+            await base.Trigger_AfterSaveAsync(CheckVersion);
+        }
+
+        private void SaveChangedPartialUpdateStates(bool CheckVersion)
+        {
             if (_changedDataParts != null)
                 foreach (short dataPart in new List<short>(_changedDataParts))
                     SavePartialUpdateState(dataPart, CheckVersion);
-            base.Trigger_AfterSave(CheckVersion);
         }
 
         #endregion

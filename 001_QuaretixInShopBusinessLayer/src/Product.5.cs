@@ -396,7 +396,7 @@ namespace Quaretix.InShop.BusinessLayer
 				if (wasInState != EnumSaveState.UNCHANGED)
 				{
 					// pri aktualizace produktu je nutne zajistit invalidaci cen
-					if (this._BusinessCore.ForExchange && this._BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCT)
+					if (this._BusinessCore.ForExchange && this._BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS)
 					{
 						return false;
 					}

@@ -250,11 +250,6 @@ namespace Quaretix.InShop.BusinessLayer
             return Task.FromResult(ProductDiscounts);
         }
 
-        public int IDVATRate
-        {
-            get { return Product.IDVATRate; }
-        }
-
         #endregion
 
         #region Prices

@@ -161,6 +161,228 @@ CREATE TABLE PriceList (
   intIDISObject int
 );
 GO
+CREATE TABLE LanguageDependant (
+  intIDLanguageDependant serial PRIMARY KEY
+);
+GO
+CREATE TABLE ProductBase (
+  intIDProductBase serial PRIMARY KEY,
+  strCatalogueNumber text,
+  intType smallint,
+  intKind smallint,
+  numGuarantee float8,
+  numDeliveryTime float8,
+  numPiecesInPackage float8,
+  bitAllInOnePack boolean,
+  bitAlwaysSeparatePack boolean,
+  numNumber1 float8,
+  numNumber2 float8,
+  numNumber3 float8,
+  numNumber4 float8,
+  numNumber5 float8,
+  datDate1 timestamp,
+  datDate2 timestamp,
+  datDate3 timestamp
+);
+GO
+CREATE TABLE Product (
+  intIDProduct serial PRIMARY KEY,
+  intIDProductBase int,
+  intIDSupplier int,
+  intIDVATRate int,
+  intIDStoreroom int,
+  intIDEndPriceList int,
+  intIDRecommendedPriceList int,
+  intIDBuyingPriceList int,
+  intIDManufacturer int,
+  intIDCurrency int,
+  intAGIDTemplateProduct int,
+  intDBFreeShipping int,
+  strProductNo text,
+  strEAN text,
+  strComment text,
+  strMeasurementUnit text,
+  strPicture text,
+  strThumbnail text,
+  strIDPicture text,
+  strIDThumbnail text,
+  strIDES2 text,
+  strESData text,
+  numAmountInStore float8,
+  numUnitAmount float8,
+  numPieceAmount float8,
+  numWeight float8,
+  numHeight float8,
+  numWidth float8,
+  numLength float8,
+  numPackingWeight float8,
+  numPackingHeight float8,
+  numPackingWidth float8,
+  numPackingLength float8,
+  numReservedAmount float8,
+  numProcessingOrdersAmount float8,
+  numDailySaleSimulationAmount float8,
+  numPointsGain float8,
+  numPriceInPoints float8,
+  datAddedOn timestamp,
+  datAmountInStoreValidOn timestamp,
+  datNextSupply timestamp,
+  datReservedFixedOn timestamp,
+  intCanBuyForPoints smallint,
+  intInternationalSale smallint,
+  intVATChargeMode smallint,
+  bitAction boolean,
+  bitNew boolean,
+  bitSale boolean,
+  bitTip boolean,
+  bitPreparing boolean,
+  bitHidden boolean,
+  bitForbidden boolean,
+  bitSaleForbidden boolean,
+  bitXMLForbidden boolean,
+  bitPriceHidden boolean,
+  bitNotInStore boolean,
+  bitDiscountsDisabled boolean,
+  bitCanChooseFromAllParts boolean,
+  bitInclusionInAutoOffers boolean,
+  bitOnlySellWholePackages boolean,
+  bitSupportPartialPacking boolean,
+  bitOversized boolean,
+  bitFragile boolean,
+  bitKeepUpside boolean,
+  bitAGHidden boolean,
+  bitSign1 boolean,
+  bitSign2 boolean,
+  bitSign3 boolean,
+  bitSign4 boolean,
+  bitSign5 boolean,
+  bitSign6 boolean,
+  bitSign7 boolean,
+  bitSign8 boolean,
+  bitSign9 boolean,
+  bitSign10 boolean,
+  intIDSettingHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Level (
+  intIDLevel serial PRIMARY KEY,
+  intIDParentLevel int,
+  intType smallint,
+  intOrdering int,
+  bitHidden boolean,
+  bitSaleForbidden boolean,
+  bitShowLeafProducts boolean,
+  intIDPropertyGroup int,
+  strPicture text,
+  strIDPicture text,
+  strAutoPicture text,
+  strThumbnail text,
+  strIDThumbnail text,
+  strAutoThumbnail text,
+  numNumber1 float8,
+  numNumber2 float8,
+  numNumber3 float8,
+  datDate1 timestamp,
+  datDate2 timestamp,
+  datDate3 timestamp,
+  intIDISObject int
+);
+GO
+CREATE TABLE Manufacturer (
+  intIDManufacturer serial PRIMARY KEY,
+  strName text,
+  strLogo text,
+  strIDLogo text,
+  strLink text,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+
+-- Settings: sections of subsections of named values (BusinessCore.GetGlobalSettSection ...).
+CREATE TABLE GlobalSettSection (
+  intIDGlobalSettSection serial PRIMARY KEY,
+  strSectionCode text,
+  bitTemplatePrecompileRequired boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE GlobalSettSubSection (
+  intIDGlobalSettSubSection serial PRIMARY KEY,
+  intIDGlobalSettSection int,
+  strSubSectionCode text,
+  strDescription text
+);
+GO
+CREATE TABLE GlobalSettValue (
+  intIDGlobalSettValue serial PRIMARY KEY,
+  intIDGlobalSettSubSection int,
+  strKeyName text,
+  strValue text,
+  strDefaultValue text,
+  strValueType text,
+  bitExchangeDisabled boolean
+);
+GO
+
+-- Filters of the products a rights holder sees: levels, manufacturers and a tree of select conditions.
+CREATE TABLE FilterForRightsHolder (
+  intIDFilter serial PRIMARY KEY,
+  intIDRightsHolder int,
+  guidGuid uuid,
+  bitEnabled boolean,
+  strName text,
+  strOptions text,
+  intOrdering int,
+  intPriority smallint,
+  intMode smallint,
+  intMode2 smallint,
+  intIDSelectRootNode int,
+  intFilterType smallint,
+  datCreatedOn timestamp,
+  datChangedOn timestamp
+);
+GO
+CREATE TABLE LevelInFilterForRightsHolder (
+  bigIDRow bigserial PRIMARY KEY,
+  intIDFilter int,
+  intIDLevel int
+);
+GO
+CREATE TABLE ManufacturerInFilterForRightsHolder (
+  bigIDRow bigserial PRIMARY KEY,
+  intIDFilter int,
+  intIDManufacturer int
+);
+GO
+CREATE TABLE SelectConditionNode (
+  intIDSelectConditionNode serial PRIMARY KEY,
+  intOperator smallint,
+  intIDSelectConditionNodeParent int,
+  guidguid uuid
+);
+GO
+CREATE TABLE SelectCondition (
+  intSelectConditionID serial PRIMARY KEY,
+  guidguid uuid,
+  strPossibleValues text,
+  intSearchOperator int,
+  strConstraint text,
+  bitIsDynamicCondition boolean,
+  intIDSelectConditionNode int
+);
+GO
+
+-- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
+CREATE TABLE PriceContext (
+  intIDPriceContext serial PRIMARY KEY,
+  intIDDefaultPriceList int,
+  intIDActionPriceList int,
+  intIDDefBuyingPriceList int,
+  intIDDefRecPriceList int
+);
+GO
 
 -- Errors the business layer writes to the database (BusinessCore.LogError).
 CREATE TABLE ErrorLog (
@@ -190,6 +412,25 @@ CREATE FUNCTION spRegisterDBSessionContext("intIDAccount" int, "intLogSourceType
   "strPCName" text, "strUserName" text, "strContext" text) RETURNS void AS $$
   SELECT set_config('inshop.context', "strContext", false);
 $$ LANGUAGE sql;
+GO
+
+-- The id of the price context of the given price lists; its row is made when missing.
+CREATE FUNCTION spGetPriceContext("intIDDefaultPriceList" int, "intIDActionPriceList" int, "intIDDefBuyingPriceList" int,
+  "intIDDefRecPriceList" int) RETURNS int AS $$
+DECLARE id int;
+BEGIN
+  SELECT intIDPriceContext INTO id FROM PriceContext WHERE intIDDefaultPriceList IS NOT DISTINCT FROM "intIDDefaultPriceList"
+    AND intIDActionPriceList IS NOT DISTINCT FROM "intIDActionPriceList"
+    AND intIDDefBuyingPriceList IS NOT DISTINCT FROM "intIDDefBuyingPriceList"
+    AND intIDDefRecPriceList IS NOT DISTINCT FROM "intIDDefRecPriceList";
+  IF id IS NULL THEN
+    INSERT INTO PriceContext (intIDDefaultPriceList, intIDActionPriceList, intIDDefBuyingPriceList, intIDDefRecPriceList)
+      VALUES ("intIDDefaultPriceList", "intIDActionPriceList", "intIDDefBuyingPriceList", "intIDDefRecPriceList")
+      RETURNING intIDPriceContext INTO id;
+  END IF;
+  RETURN id;
+END
+$$ LANGUAGE plpgsql;
 GO
 
 -- The T-SQL functions the business layer's SQL texts use, under their names.

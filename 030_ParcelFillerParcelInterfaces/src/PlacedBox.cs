@@ -137,7 +137,7 @@ namespace ParcelFilling.ParcelInterfaces
             return corners;
         }
 
-        public SpacePoint getCornerPoint(Corner corner)
+        protected SpacePoint getCornerPoint(Corner corner)
         {
             return getCorner(_center, _dimensions, corner);
         }

@@ -17,21 +17,12 @@ namespace Quaretix.InShop.Designer
             BusinessCore = businessCore;
             Text = languageManager.GetString("ES", "Shared.QuaretixInShopManager");
             ClientSize = new Size(1000, 700);
-            ModuleTree = new TreeView { Dock = DockStyle.Left, Width = 250 };
-            ContentArea = new Panel { Dock = DockStyle.Fill };
-            BottomPanel = new Panel { Dock = DockStyle.Bottom, Height = 24 };
             // the last added docks first: the bottom panel spans the width, the tree the height above it
-            Controls.Add(ContentArea);
-            Controls.Add(ModuleTree);
-            Controls.Add(BottomPanel);
+            Controls.Add(new Panel { Dock = DockStyle.Fill });
+            Controls.Add(new TreeView { Dock = DockStyle.Left, Width = 250 });
+            Controls.Add(new Panel { Dock = DockStyle.Bottom, Height = 24 });
         }
 
         public BusinessCore BusinessCore { get; private set; }
-
-        public TreeView ModuleTree { get; private set; }
-
-        public Panel ContentArea { get; private set; }
-
-        public Panel BottomPanel { get; private set; }
     }
 }

@@ -115,11 +115,6 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig
             get { return _MappedColumns; }
         }
 
-        public List<SimpleProcedure> Procedures
-        {
-            get { return _Procedures; }
-        }
-
         public bool IsProductData { get; private set; }
 
         public bool IsDataProtection { get; private set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer.BusinessConfig
 {
@@ -29,10 +30,7 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig
 
         public static bool Bool(XmlElement element, string name, bool defaultValue)
         {
-            string value = Text(element, name);
-            if (string.IsNullOrEmpty(value))
-                return defaultValue;
-            return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+            return StaticFunctions.BoolFromString(Text(element, name), defaultValue);
         }
     }
 }

@@ -1,13 +1,12 @@
 namespace Quaretix.InShop.BusinessLayer.DynSql
 {
     /// <summary>
-    /// Form of the SQL a SqlProcedure gives: every row, every row for short data, the row count, one row of
+    /// Form of the SQL a SqlProcedure gives: every row, the row count, one row of
     /// aggregates of the query's select list, or a named query read for a list of keys.
     /// </summary>
     public enum EnumProcedureType
     {
         Common,
-        Short,
         Count,
         Aggregate,
         CommonSecondStage

@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
+using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Exceptions;
 
 namespace Quaretix.InShop.BusinessLayer.DynSql
@@ -107,7 +108,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         }
 
         /// <summary>
-        /// The SQL of the given form with its parameters: Common and Short (every row; a collection's query
+        /// The SQL of the given form with its parameters: Common (every row; a collection's query
         /// always ends in its ORDER BY, so that OFFSET .. FETCH can follow), Count (the row count, then the selected fields'
         /// MAX when SelectedFieldsForCount), Aggregate (one row of the select list, unordered),
         /// CommonSecondStage (as Common).
@@ -399,7 +400,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             if (!column.Success)
                 return value;
             if (column.Groups[1].Value == "bit" && !(value is bool))
-                return value is string ? ((string)value == "1" || string.Equals((string)value, "true", StringComparison.OrdinalIgnoreCase)) : Convert.ToDecimal(value, CultureInfo.InvariantCulture) != 0;
+                return StaticFunctions.ConvertToBool(value, false);
             if (column.Groups[1].Value == "int" && value is bool)
                 return (bool)value ? 1 : 0;
             return value;

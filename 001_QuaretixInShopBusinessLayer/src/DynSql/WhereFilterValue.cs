@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
+using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.BusinessLayer.DynSql
 {
@@ -125,7 +126,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
                 case "bit":
                 case "bool":
                 case "boolean":
-                    bool b = value is string ? ((string)value == "1" || string.Equals((string)value, "true", StringComparison.OrdinalIgnoreCase)) : Convert.ToDecimal(value, CultureInfo.InvariantCulture) != 0;
+                    bool b = StaticFunctions.ConvertToBool(value, false);
                     return b ? "'1'" : "'0'";
                 case "int":
                 case "bigint":

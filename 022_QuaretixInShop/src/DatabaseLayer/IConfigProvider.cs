@@ -1,5 +1,3 @@
-using System;
-
 namespace Quaretix.InShop.DatabaseLayer
 {
     /// <summary>
@@ -12,22 +10,6 @@ namespace Quaretix.InShop.DatabaseLayer
         object ReadValue(string section, string key);
 
         string ReadString(string section, string key);
-
-        int ReadInteger(string section, string key);
-
-        int ReadInteger(string section, string key, int defaultValue);
-
-        bool ReadBoolean(string section, string key);
-
-        float ReadFloat(string section, string key);
-
-        DateTime ReadDateTime(string section, string key);
-
-        DateTime ReadDateTime(string section, string key, DateTime defValue);
-
-        Int64 ReadInt64(string section, string key);
-
-        byte ReadByte(string section, string key);
 
         void WriteValue(string section, string key, object value);
     }

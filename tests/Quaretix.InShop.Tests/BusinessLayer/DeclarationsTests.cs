@@ -16,9 +16,10 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void Account_PasswordIsHashedValidatedAndLegacyMd5AndPbkdf2Upgraded()
         {
-            using (var db = StandIn.Open())
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
             {
-                var account = new Account(BusinessLayerTests.CreateCore(db));
+                var account = new Account(core);
                 account.Password = "Secret1";
                 Assert.StartsWith("2|10|", account.HashPassword);
                 Assert.True(account.ValidatePassword("Secret1"));

@@ -11,43 +11,42 @@ using Xunit;
 namespace Quaretix.InShop.Tests.BusinessLayer
 {
     /// <summary>
-    /// Jobs that read settings, currencies, VAT rates, levels or manufacturers: on BusinessLayerTests' core (config jobs.xml)
-    /// with an admin account. spGetPriceContext, which the stand-in's schema lacks, sits in a schema of its own, first on the path.
+    /// Jobs that read settings, currencies, VAT rates, levels or manufacturers: on the shipped schema and business config,
+    /// logged in as admin (StandIn.Login: what a test writes is rolled back).
     /// </summary>
     public class JobsTests
     {
-        private static DBEngine OpenDb()
+        private static BusinessCore Login(string data)
         {
-            using (DBEngine db = StandIn.Open())
-                db.ExecuteNonQuery(CommandType.Text, "CREATE SCHEMA IF NOT EXISTS jobs_test; CREATE OR REPLACE FUNCTION jobs_test.spGetPriceContext("
-                    + "\"intIDDefaultPriceList\" int, \"intIDActionPriceList\" int, \"intIDDefBuyingPriceList\" int, \"intIDDefRecPriceList\" int)"
-                    + " RETURNS int AS 'SELECT 1' LANGUAGE sql");
-            return new DBEngine(StandIn.ConnectionString + ";Search Path=jobs_test,public");
-        }
-
-        private static BusinessCore CreateCore(DBEngine db, string data)
-        {
-            BusinessCore core = BusinessLayerTests.CreateCore(db);
-            db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (1, 'admin', 1);"
-                + " INSERT INTO Account (strUsername, intIDISObject) VALUES ('admin', 1); " + data);
+            BusinessCore core = StandIn.Login();
+            core.DBEngineMod.ExecuteNonQuery(CommandType.Text, data);
             return core;
         }
 
-        private const string Settings = "INSERT INTO GlobalSettSection (strSectionCode) VALUES ('PRICESETTINGS'), ('TEMPPRODUCTRESERVATIONS');"
-            + " INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC'), (2, 'COMMON'), (2, 'SETTING-1');"
-            + " INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType) VALUES ";
+        /// <summary>
+        /// Sections PRICESETTINGS (subsection BASIC) and TEMPPRODUCTRESERVATIONS (COMMON, SETTING-1) with the given values
+        /// (subsection code, key, value, type).
+        /// </summary>
+        private static string Settings(string values) => "WITH s AS (INSERT INTO GlobalSettSection (strSectionCode) VALUES ('PRICESETTINGS'),"
+            + " ('TEMPPRODUCTRESERVATIONS') RETURNING *), b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)"
+            + " SELECT intIDGlobalSettSection, c FROM s JOIN (VALUES ('PRICESETTINGS', 'BASIC'), ('TEMPPRODUCTRESERVATIONS', 'COMMON'),"
+            + " ('TEMPPRODUCTRESERVATIONS', 'SETTING-1')) v(n, c) ON n = strSectionCode RETURNING *) INSERT INTO GlobalSettValue"
+            + " (intIDGlobalSettSubSection, strKeyName, strValue, strValueType) SELECT intIDGlobalSettSubSection, k, v, t FROM b JOIN (VALUES "
+            + values + ") x(c, k, v, t) ON c = strSubSectionCode";
 
         [Fact]
         public void CalcPrice_VatIsAddedRemovedAndChangedAndCurrencyExchanged()
         {
-            using (var db = OpenDb())
+            // the first start's CZK (1) and CZ's rate of 21 % (1)
+            BusinessCore core = Login(Settings("('BASIC', 'DEFAULTCOUNTRY', 'CZ', 'System.String')")
+                + "; UPDATE Currency SET numRoundProductPrice = 1 WHERE intIDCurrency = 1");
+            using (DBEngine db = core.DBEngineMod)
             {
-                BusinessCore core = CreateCore(db, Settings + "(1, 'DEFAULTCOUNTRY', 'CZ', 'System.String');"
-                    + " INSERT INTO Currency (strCode, numRoundProductPrice, bitIsRoot) VALUES ('CZK', 1, true);"
-                    + " INSERT INTO Currency (strCode, numRoundProductPrice, numRootCurrencyExchangeRate) VALUES ('EUR', 0.01, 25);"
-                    + " INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21), (1, 2, 10)");
+                object eur = db.ExecuteScalar(CommandType.Text, "INSERT INTO Currency (strCode, numRoundProductPrice, numRootCurrencyExchangeRate)"
+                    + " VALUES ('EUR', 0.01, 25) RETURNING intIDCurrency");
+                object row = db.ExecuteScalar(CommandType.Text, "INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 2, 10) RETURNING intIDRow");
                 Currency czk = core.PriceModule.DefaultCurrency;
-                CountryVATRate vat21 = new CountryVATRate(core, 1), vat10 = new CountryVATRate(core, 2);
+                CountryVATRate vat21 = new CountryVATRate(core, 1), vat10 = new CountryVATRate(core, (int)row);
 
                 var price = new CalcPrice(core, czk, null) { Value = 100, ValueWithVat = DBEngine.UNDEFINED_INT_VALUE };
                 price.CalculatePricesForVat(vat21);
@@ -60,7 +59,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 Assert.Equal(99.587, Math.Round(price.Value, 3));
                 price.RoundPrice(true, CalcPrice.EnumRoundType.ROUND);
                 Assert.Equal(new[] { 100, 121.0 }, new[] { price.Value, price.ValueWithVat });
-                price.ExchangeCurrency(new Currency(core, 2));
+                price.ExchangeCurrency(new Currency(core, (int)eur));
                 Assert.Equal(new[] { 4, 4.84 }, new[] { price.Value, price.ValueWithVat });
 
                 // the price with VAT of the stored rate is kept, the one without follows the target rate
@@ -74,15 +73,14 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void TempProductReservations_ProductConditionsAreReadFromAndWrittenToSettings()
         {
-            using (var db = OpenDb())
+            BusinessCore core = Login(Settings("('COMMON', 'Enabled', 'True', 'System.Boolean'), ('SETTING-1', 'Enabled', 'True', 'System.Boolean'),"
+                + " ('SETTING-1', 'IntervalType', 'HOUR', 'System.String'), ('SETTING-1', 'IntervalsCount', '2', 'System.Int32'),"
+                + " ('SETTING-1', 'ForProducts_1', 'type=SIGN;sign=Sign2', 'System.String'), ('SETTING-1', 'ForProducts_2', 'type=AMOUNTINSTORE;limit =5,00', 'System.String'),"
+                + " ('SETTING-1', 'ForProducts_3', 'type=MANUFACTURER;manufacturers=M2|M1', 'System.String'),"
+                + " ('SETTING-1', 'ForProducts_4', 'type=ACTIONDISCOUNT;mindiscount=-10.0;onlylimited=1;maxvalidity=1.00:00:00', 'System.String'),"
+                + " ('SETTING-1', 'ForProducts_6', 'type=SIGN;sign=Sign3', 'System.String')"));
+            using (core.DBEngineMod)
             {
-                BusinessCore core = CreateCore(db, Settings + "(2, 'Enabled', 'True', 'System.Boolean'), (3, 'Enabled', 'True', 'System.Boolean'),"
-                    + " (3, 'IntervalType', 'HOUR', 'System.String'), (3, 'IntervalsCount', '2', 'System.Int32'),"
-                    + " (3, 'ForProducts_1', 'type=SIGN;sign=Sign2', 'System.String'), (3, 'ForProducts_2', 'type=AMOUNTINSTORE;limit =5,00', 'System.String'),"
-                    + " (3, 'ForProducts_3', 'type=MANUFACTURER;manufacturers=M2|M1', 'System.String'),"
-                    + " (3, 'ForProducts_4', 'type=ACTIONDISCOUNT;mindiscount=-10.0;onlylimited=1;maxvalidity=1.00:00:00', 'System.String'),"
-                    + " (3, 'ForProducts_6', 'type=SIGN;sign=Sign3', 'System.String')");
-
                 var settings = new TempProductReservationsSettings(core, true);
                 Assert.True(settings.Enabled);
                 TempProductReservationsSetting setting = Assert.Single(settings);
@@ -104,11 +102,11 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         [Fact]
         public void FilterForRightsHolder_IsLoadedFromItsText()
         {
-            using (var db = OpenDb())
+            BusinessCore core = Login("INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (3, 'L1', 1), (5, 'M1', 1);"
+                + " INSERT INTO Level (intIDISObject) SELECT intIDISObject FROM ISObject WHERE strExternalID = 'L1';"
+                + " INSERT INTO Manufacturer (strName, intIDISObject) SELECT 'Maker', intIDISObject FROM ISObject WHERE strExternalID = 'M1'");
+            using (core.DBEngineMod)
             {
-                BusinessCore core = CreateCore(db, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (3, 'L1', 1), (5, 'M1', 1);"
-                    + " INSERT INTO Level (intIDISObject) VALUES (2); INSERT INTO Manufacturer (strName, intIDISObject) VALUES ('Maker', 3)");
-
                 var filter = new FilterForRightsHolder(core);
                 filter.LoadFromString("conditions:Sign1=1&NumWeight=5;levels:L1,L9;manufacturers:M1,M9;other:x");
                 Assert.Equal(EnumFilterType.HIDE, filter.FilterType);

@@ -49,11 +49,14 @@ namespace Quaretix.InShop.Tests.Database
         }
 
         /// <summary>
-        /// A core logged in as the Designer's start does it; the caller disposes its DBEngineMod.
+        /// A core logged in as the Designer's start does it, then in a transaction: the caller disposes
+        /// its DBEngineMod, which rolls back what the test wrote after the login.
         /// </summary>
         public static BusinessCore Login()
         {
-            return Program.Login(Settings);
+            BusinessCore core = Program.Login(Settings);
+            core.DBEngineMod.BeginTransaction();
+            return core;
         }
 
         static bool Load()

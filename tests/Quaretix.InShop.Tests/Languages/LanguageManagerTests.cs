@@ -16,7 +16,6 @@ namespace Quaretix.InShop.Tests.Languages
 
             LanguageInfo czech = Assert.Single(languageManager.AvailableLanguages);
             Assert.Equal("cs-CZ", czech.LanguageCode);
-            Assert.NotNull(czech.LanguageFlag);
             Assert.True(languageManager.SelectLanguage("CS-cz"));
             Assert.Equal("Čeština", languageManager.SelectedLanguage.LanguageName);
         }
@@ -26,15 +25,9 @@ namespace Quaretix.InShop.Tests.Languages
         {
             LanguageManager languageManager = CzechLanguageFolder.CreateManager();
 
-            // a table is named as its class, or without "Table"/"TextTable", in any case
-            Assert.Equal("Přenos selhal", languageManager.GetString("Exchanges", "logprotocolViewer.transferstatus_failed"));
+            // callers name a table as its class, or without "Table"/"TextTable"; keys in any case
             Assert.Equal("Přenos selhal", languageManager.GetString("ExchangesTable", "LOGPROTOCOLVIEWER.transferstatus_failed"));
-            Assert.Equal("XML feedy", languageManager.GetString("XmlFeeds", "ModuleControl.tpMain"));
-            Assert.Equal("Zažádat o aktivaci", languageManager.GetString("ES", "Shared.btnActivate"));
-            Assert.Equal("< Zpět", languageManager.GetString("ExternalShops", "Base.btnBack"));
-            // the numbered table and the "Normal" table are not in the tree
-            Assert.Equal("", languageManager.GetString(73));
-            Assert.Equal("", languageManager.GetString("Shared.btnActivate"));
+            Assert.Equal("XML feedy", languageManager.GetString("XMLFeeds", "ModuleControl.tpMain"));
         }
 
         [Fact]

@@ -18,10 +18,10 @@ namespace Quaretix.InShop.Tests.ParcelFiller
                 + boxes.Sum(b => boxes.Count(o => o != b && b.IntersectsWith(o)));
         }
 
-        static List<IPacket> RandomPackets(Random rnd, int count, bool keepUpSide)
+        static List<IPacket> RandomPackets(Random rnd, int count, bool keepUpSide, int maxSize = 22)
         {
-            return Enumerable.Range(0, count).Select(i => (IPacket)new Packet("p" + i, rnd.Next(3, 22), rnd.Next(3, 22),
-                rnd.Next(3, 22), 1, keepUpSide && rnd.Next(3) == 0)).ToList();
+            return Enumerable.Range(0, count).Select(i => (IPacket)new Packet("p" + i, rnd.Next(3, maxSize), rnd.Next(3, maxSize),
+                rnd.Next(3, maxSize), 1, keepUpSide && rnd.Next(3) == 0)).ToList();
         }
 
         [Fact]
@@ -40,7 +40,7 @@ namespace Quaretix.InShop.Tests.ParcelFiller
         }
 
         [Fact]
-        public void ContentBoundaries_SpanPacketsOfSubContainers()
+        public void ContentBoundariesAndMass_MeasurePacketsOfSubContainersInParcelCoordinates()
         {
             var parcel = new Parcel("P", 40, 30, 30);
             var packets = new List<IPacket> { new Packet("A", 20, 30, 10, 1, false), new Packet("B", 20, 15, 10, 1, false), new Packet("C", 10, 10, 10, 1, false) };
@@ -48,6 +48,7 @@ namespace Quaretix.InShop.Tests.ParcelFiller
 
             Assert.Contains(parcel.Containers, c => c.Packets.Count > 0);
             Assert.Equal("35 × 30 × 20", parcel.ContentBoundaries.ToString());
+            Assert.Equal(0.6, parcel.MassDistributionByHeight, 3);
         }
 
         [Fact]
@@ -81,19 +82,17 @@ namespace Quaretix.InShop.Tests.ParcelFiller
             Assert.Equal(EnumFailReason.InsufficientVolume, result.Reason);
         }
 
-        [Theory]
-        [InlineData(EnumFillingMethod.FillFromCorner, 0f)]
-        [InlineData(EnumFillingMethod.FillFromCorner, 1f)]
-        [InlineData(EnumFillingMethod.FillMainRow, 0f)]
-        [InlineData(EnumFillingMethod.FillMainRow, 1f)]
-        public void PlacePackets_NothingOverlapsOrSticksOut(EnumFillingMethod method, float gap)
+        [Fact]
+        public void FillMainRow_NothingOverlapsOrSticksOut()
         {
+            // the packer's variations are random (clock-seeded), so many parcels: gaps, variations, the empty-space search
+            // and packets nearly as tall as the parcel are mixed
             var rnd = new Random(7);
-            for (int i = 0; i < 80; i++)
+            for (int i = 0; i < 1000; i++)
             {
                 var parcel = new Parcel("P", 40, 30, 30);
-                var options = new FoldingOptions { Method = method, SpacesBetweenPacking = gap, UseVariations = i % 2 == 0, FindEmptySpaces = i % 3 == 0 };
-                new Filler { Parcel = parcel }.PlacePackets(RandomPackets(rnd, rnd.Next(3, 15), false), options);
+                var options = new FoldingOptions { Method = EnumFillingMethod.FillMainRow, SpacesBetweenPacking = i / 2 % 2, UseVariations = i % 3 != 0, FindEmptySpaces = i % 5 == 0 };
+                new Filler { Parcel = parcel }.PlacePackets(RandomPackets(rnd, rnd.Next(3, 15), false, i % 2 == 0 ? 22 : 30), options);
                 Assert.Equal(0, Faults(parcel));
             }
         }

@@ -12,12 +12,12 @@ namespace Quaretix.InShop.Misc.Cache
     /// belongs to (0 = any). It expires at an absolute time, after a sliding idle time, or both.
     /// A Type stands for the object type "$$__&lt;full type name&gt;__" (collections); business
     /// objects keep their data under "$$__&lt;FULL TYPE NAME&gt;_&amp;_" and "$$__CODE:&lt;...&gt;_&amp;_".
+    /// The priorities, subsets and cache types the callers give do not matter here.
     /// </summary>
     public class CacheManager
     {
         public enum EnumCachePriority
         {
-            low = 1,
             normal = 3,
             high = 5,
             CACHEPRIORITYDEFAULT = normal,
@@ -26,8 +26,7 @@ namespace Quaretix.InShop.Misc.Cache
 
         public enum Expiration
         {
-            ciAbsolute,
-            ciSliding
+            ciAbsolute
         }
 
         public static class Item
@@ -44,13 +43,10 @@ namespace Quaretix.InShop.Misc.Cache
             public string ID;
             public string OwnerID;
             public object Data;
-            public int Priority;
             public DateTime AbsoluteExpiration = DateTime.MaxValue;
             public TimeSpan SlidingExpiration = TimeSpan.Zero;
             public DateTime LastAccess;
             public bool Removed;
-            public bool HasRandomData;
-            public List<CacheSubset> Subsets;
 
             public bool IsExpired(DateTime now)
             {
@@ -98,11 +94,6 @@ namespace Quaretix.InShop.Misc.Cache
         public bool RemoveUnsavedCollection { get; set; }
 
         public CacheStateAndStatistics CacheStateAndStatistics { get; private set; }
-
-        public int Count
-        {
-            get { return _entries.Count; }
-        }
 
         #region keys
 
@@ -185,7 +176,7 @@ namespace Quaretix.InShop.Misc.Cache
         #region Add
 
         private bool AddEntry(string objectType, string id, string ownerID, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID,
-            int priority, DateTime absoluteExpiration, TimeSpan slidingExpiration, bool hasRandomData, List<CacheSubset> subsets)
+            DateTime absoluteExpiration, TimeSpan slidingExpiration)
         {
             if (!Enabled) return false;
             DateTime now = DateTime.Now;
@@ -195,12 +186,9 @@ namespace Quaretix.InShop.Misc.Cache
                 ID = id ?? string.Empty,
                 OwnerID = ownerID ?? string.Empty,
                 Data = data,
-                Priority = priority,
                 AbsoluteExpiration = absoluteExpiration,
                 SlidingExpiration = slidingExpiration,
-                LastAccess = now,
-                HasRandomData = hasRandomData,
-                Subsets = subsets
+                LastAccess = now
             };
             string key = MakeKey(objectType, id, ownerID, userID, languageID, userRoleID, userGroupID, sessionID);
             _entries.AddOrUpdate(key, entry, (k, old) =>
@@ -221,7 +209,7 @@ namespace Quaretix.InShop.Misc.Cache
         /// </summary>
         public bool Add(string objectType, object data)
         {
-            return AddEntry(objectType, null, null, data, 0, 0, 0, 0, 0, 0, DateTime.MaxValue, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, null, null, data, 0, 0, 0, 0, 0, DateTime.MaxValue, TimeSpan.Zero);
         }
 
         /// <summary>
@@ -229,17 +217,17 @@ namespace Quaretix.InShop.Misc.Cache
         /// </summary>
         public bool Add(string objectType, string id, object data)
         {
-            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, 0, DateTime.MaxValue, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, DateTime.MaxValue, TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, object data, DateTime expiration)
         {
-            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, 0, expiration, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, expiration, TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, object data, int priority, DateTime expiration)
         {
-            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, priority, expiration, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, expiration, TimeSpan.Zero);
         }
 
         /// <summary>
@@ -247,18 +235,18 @@ namespace Quaretix.InShop.Misc.Cache
         /// </summary>
         public bool Add(string objectType, string id, object data, long slidingTicks, long absoluteTicks)
         {
-            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, 0, DateTime.Now.AddTicks(absoluteTicks), new TimeSpan(slidingTicks), false, null);
+            return AddEntry(objectType, id, null, data, 0, 0, 0, 0, 0, DateTime.Now.AddTicks(absoluteTicks), new TimeSpan(slidingTicks));
         }
 
         public bool Add(string objectType, string id, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, int priority, DateTime expiration)
         {
-            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, expiration, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, expiration, TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, int priority, DateTime expiration,
             List<CacheSubset> subsets)
         {
-            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, expiration, TimeSpan.Zero, false, subsets);
+            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, expiration, TimeSpan.Zero);
         }
 
         /// <summary>
@@ -269,44 +257,39 @@ namespace Quaretix.InShop.Misc.Cache
             double expirationMinutes, int userID = 0)
         {
             if (dependency != null) throw new NotSupportedException("Cache dependencies are not supported.");
-            return AddEntry(objectType, id, null, data, userID, 0, 0, 0, 0, (int)priority, DateTime.MaxValue, TimeSpan.FromMinutes(expirationMinutes), false, null);
+            return AddEntry(objectType, id, null, data, userID, 0, 0, 0, 0, DateTime.MaxValue, TimeSpan.FromMinutes(expirationMinutes));
         }
 
-        /// <summary>
-        /// expirationType ciSliding keeps the entry while it is used within (expiration - now).
-        /// </summary>
         public bool Add(string objectType, string id, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, Expiration expirationType, DateTime expiration)
         {
-            if (expirationType == Expiration.ciSliding)
-                return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, 0, DateTime.MaxValue, expiration - DateTime.Now, false, null);
-            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, 0, expiration, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, expiration, TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, int priority, int expirationHours)
         {
-            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, AfterHours(expirationHours), TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, AfterHours(expirationHours), TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, int priority, double expirationHours, CacheType cacheType)
         {
-            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, AfterHours(expirationHours), TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, null, data, userID, languageID, userRoleID, userGroupID, sessionID, AfterHours(expirationHours), TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, string ownerID, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID, int priority, DateTime expiration)
         {
-            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, expiration, TimeSpan.Zero, false, null);
+            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, expiration, TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, string ownerID, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID,
             int priority, int expirationHours, CacheType cacheType, List<CacheSubset> subsets)
         {
-            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, AfterHours(expirationHours), TimeSpan.Zero, false, subsets);
+            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, AfterHours(expirationHours), TimeSpan.Zero);
         }
 
         public bool Add(string objectType, string id, string ownerID, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID,
             int priority, int expirationHours, CacheType cacheType, bool hasRandomData, List<CacheSubset> subsets = null)
         {
-            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, priority, AfterHours(expirationHours), TimeSpan.Zero, hasRandomData, subsets);
+            return AddEntry(objectType, id, ownerID, data, userID, languageID, userRoleID, userGroupID, sessionID, AfterHours(expirationHours), TimeSpan.Zero);
         }
 
         public bool Add(Type type, string id, string ownerID, object data, int userID, int languageID, int userRoleID, int userGroupID, int sessionID,

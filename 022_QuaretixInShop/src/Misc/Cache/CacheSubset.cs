@@ -1,8 +1,7 @@
 namespace Quaretix.InShop.Misc.Cache
 {
     /// <summary>
-    /// A named group an entry belongs to (a zone such as "L-0", "Segment-7"), so related entries
-    /// can be found together.
+    /// A named group an entry belongs to (a zone such as "L-0", "Segment-7").
     /// </summary>
     public class CacheSubset
     {
@@ -12,10 +11,5 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         public string Name { get; private set; }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 }

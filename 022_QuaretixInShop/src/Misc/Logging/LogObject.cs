@@ -94,7 +94,7 @@ namespace Quaretix.InShop.Misc.Logging
             WriteMessage(message);
         }
 
-        public string GetFileName(MessageLogRequest request)
+        private string GetFileName(MessageLogRequest request)
         {
             return Path.Combine(LogDirectory, request.LogFileID + "_" + request.Time.ToString("yyyyMMdd") + ".log");
         }

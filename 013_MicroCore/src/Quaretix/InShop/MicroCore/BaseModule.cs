@@ -25,7 +25,7 @@ namespace Quaretix.InShop.MicroCore
 	/// </summary>
 	public class BaseModule
 	{
-		protected MicroCoreModule _MicroCore;
+		private MicroCoreModule _MicroCore;
 
 		public BaseModule(MicroCoreModule inMicroCoreModule)
 		{
@@ -181,13 +181,13 @@ namespace Quaretix.InShop.MicroCore
 		}
 
 		/// <summary>
-		/// Reads the first row into data.Data; no row gives the not-found result.
+		/// Reads the first row into data.Data; no row gives notFound.
 		/// </summary>
-		private Task<RESULT_STATE> ReadObjectCore(bool sync, BaseData data, string procedureName, IEnumerable<SqlParameter> parameters)
+		private Task<RESULT_STATE> ReadObjectCore(bool sync, BaseData data, string procedureName, IEnumerable<SqlParameter> parameters, RESULT_STATE notFound = RESULT_STATE.USR_OBJECT_NOT_FOUND)
 		{
 			return Query(sync, GetCommandType(procedureName), procedureName, parameters, reader =>
 			{
-				if (!reader.Read()) return NotFound(procedureName, RESULT_STATE.USR_OBJECT_NOT_FOUND);
+				if (!reader.Read()) return NotFound(procedureName, notFound);
 				data.Data = ReadRow(reader, procedureName);
 				return RESULT_STATE.OK;
 			});
@@ -669,12 +669,7 @@ namespace Quaretix.InShop.MicroCore
 		/// </summary>
 		protected RESULT_STATE ReadInto(BaseData data, string procedureName, RESULT_STATE notFound, params SqlParameter[] parameters)
 		{
-			return Query(true, GetCommandType(procedureName), procedureName, parameters, reader =>
-			{
-				if (!reader.Read()) return NotFound(procedureName, notFound);
-				data.Data = ReadRow(reader, procedureName);
-				return RESULT_STATE.OK;
-			}).GetAwaiter().GetResult();
+			return ReadObjectCore(true, data, procedureName, parameters, notFound).GetAwaiter().GetResult();
 		}
 
 		/// <summary>
@@ -690,11 +685,6 @@ namespace Quaretix.InShop.MicroCore
 			}).GetAwaiter().GetResult();
 			value = first;
 			return state;
-		}
-
-		protected RESULT_STATE Execute(string procedureName, params SqlParameter[] parameters)
-		{
-			return NonQuery(true, GetCommandType(procedureName), procedureName, parameters, rows => RESULT_STATE.OK).GetAwaiter().GetResult();
 		}
 
 		/// <summary>
@@ -726,7 +716,7 @@ namespace Quaretix.InShop.MicroCore
 		/// <summary>
 		/// The markers the attributes use for "no value" are written as NULL.
 		/// </summary>
-		protected static object ToDbValue(object value)
+		private static object ToDbValue(object value)
 		{
 			if (value == null) return DBNull.Value;
 			if (value is int && (int)value == int.MinValue) return DBNull.Value;
@@ -753,7 +743,7 @@ namespace Quaretix.InShop.MicroCore
 			return parameters;
 		}
 
-		protected ObjectData ReadRow(DbDataReader reader, string mappingKey)
+		private ObjectData ReadRow(DbDataReader reader, string mappingKey)
 		{
 			ObjectData row = new ObjectData(reader.FieldCount);
 			row.ColumnMapping = _MicroCore.GetColumnMapping(mappingKey, reader);
@@ -763,7 +753,7 @@ namespace Quaretix.InShop.MicroCore
 			return row;
 		}
 
-		protected static CommandType GetCommandType(string procedureName)
+		private static CommandType GetCommandType(string procedureName)
 		{
 			return procedureName.IndexOfAny(new char[] { ' ', '\t', '\r', '\n' }) >= 0 ? CommandType.Text : CommandType.StoredProcedure;
 		}
@@ -868,7 +858,7 @@ namespace Quaretix.InShop.MicroCore
 			return RESULT_STATE.SQL_ERROR;
 		}
 
-		protected RESULT_STATE NotFound(string procedureName, RESULT_STATE state)
+		private RESULT_STATE NotFound(string procedureName, RESULT_STATE state)
 		{
 			LastException = new EdbItmNotExists("No row returned by " + procedureName);
 			return state;

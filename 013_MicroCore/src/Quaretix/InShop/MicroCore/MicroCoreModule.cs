@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.DatabaseLayer;
@@ -11,6 +9,7 @@ using Quaretix.InShop.MicroCore.Catalogue;
 using Quaretix.InShop.MicroCore.Orders;
 using Quaretix.InShop.MicroCore.Users;
 using Quaretix.InShop.Misc.Cache;
+using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;
 
 namespace Quaretix.InShop.MicroCore
@@ -188,11 +187,7 @@ namespace Quaretix.InShop.MicroCore
 		/// </summary>
 		public static void CreateHashMD5(string input, ref string hash)
 		{
-			using (MD5 md5 = MD5.Create())
-			{
-				byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(input ?? string.Empty));
-				hash = BitConverter.ToString(bytes).Replace("-", "");
-			}
+			hash = StringUtils.getMD5Hash(input).ToUpperInvariant();
 		}
 	}
 }

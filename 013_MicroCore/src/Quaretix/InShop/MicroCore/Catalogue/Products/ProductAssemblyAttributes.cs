@@ -11,9 +11,6 @@ namespace Quaretix.InShop.MicroCore.Catalogue.Products
 	{
 		public int IDRow = int.MinValue;
 		public int IDProduct = int.MinValue;
-		public int IDPriceList = int.MinValue;
-		public string Description = string.Empty;
-		public double MinimumAmount = int.MinValue;
 		public bool CanChooseFromAllParts = false;
 
 		public override int GetPrimaryKey()

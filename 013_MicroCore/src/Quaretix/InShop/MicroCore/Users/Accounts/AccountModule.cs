@@ -39,7 +39,7 @@ namespace Quaretix.InShop.MicroCore.Users.Accounts
 			string procedure;
 			try { procedure = GetConfigProcedure(CONFIG, "DisableRequestForNewPassword"); }
 			catch (Exception ex) { return Failed(ex, "DisableRequestForNewPassword"); }
-			return Execute(procedure, Param("intIDAccount", IDAccount));
+			return ExecuteRequest(procedure, new SqlParameter[] { Param("intIDAccount", IDAccount) });
 		}
 
 		public RESULT_STATE WriteRequestForNewPassword(string Code, int IDAccount, bool IsDataEncrypted, string KeyName)
@@ -47,7 +47,7 @@ namespace Quaretix.InShop.MicroCore.Users.Accounts
 			string procedure;
 			try { procedure = GetConfigProcedure(CONFIG, "WriteRequestForNewPassword"); }
 			catch (Exception ex) { return Failed(ex, "WriteRequestForNewPassword"); }
-			return Execute(procedure, Parameters(IsDataEncrypted, KeyName, Param("strCode", Code), Param("intIDAccount", IDAccount)));
+			return ExecuteRequest(procedure, Parameters(IsDataEncrypted, KeyName, Param("strCode", Code), Param("intIDAccount", IDAccount)));
 		}
 
 		/// <summary>
