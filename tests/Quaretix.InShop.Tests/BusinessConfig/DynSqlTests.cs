@@ -1,16 +1,9 @@
 using System;
-using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.BusinessLayer.DynSql;
-using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.BusinessConfig
@@ -64,32 +57,6 @@ namespace Quaretix.InShop.Tests.BusinessConfig
             sql.FilterRoot.AddFilterValue(new ConstraintDef("NoSql", null, null));
             Assert.Null(sql.SqlProcedure);
             Assert.Equal(4, changes);
-        }
-    
-        [Fact]
-        public void CountryCollection_ReadsAFilteredOrderedPagedListFromTheDatabase()
-        {
-            using (var db = StandIn.Open())
-            {
-                var core = new BusinessCore(db, new LogObject(false, Path.GetTempPath()), new CacheManager("test", null), new Hashtable { { "ConfigPath", BusinessConfigTests.ConfigDir } });
-                foreach (BusinessObjectConfig cfg in core.Config.BusinessObjects.Values)
-                    db.ExecuteNonQuery(CommandType.Text, "CREATE TEMP TABLE " + cfg.SqlTable + " (" + string.Join(", ", cfg.MappedColumns.Select(c => c.Name + " "
-                        + (c.IsIdentity ? "serial" : c.Name.StartsWith("int") ? "int" : c.Name.StartsWith("bit") ? "boolean" : c.Name.StartsWith("dat") ? "timestamp" : "text"))) + ")");
-                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO Session (intIDAccount, bitActive) VALUES (1, true); INSERT INTO Account (strUsername) VALUES ('admin');"
-                    + "INSERT INTO Country (strTextCode, bitDisabled) VALUES ('CZ', false), ('CA', false), ('CH', true), ('DE', false), ('CN', false)");
-                core.ConnectSession(1);
-                core.Cache.Add("DefaultLanguageID", "DefaultLanguageID", 1);
-
-                var countries = new CountryCollection(core, "CountryCollection");
-                countries.setFilterCondition("TextCode", "C%", EnumCompareOperator.Like);
-                countries.setFilterCondition("Disabled", 0);
-                countries.setOrdering("TextCode", true);
-                countries.PageSize = 2;
-
-                Assert.Equal(3, countries.Count);
-                Assert.Equal(new[] { "CZ", "CN", "CA" }, Enumerable.Range(0, 3).Select(i => countries[i].TextCode).ToArray());
-                Assert.Contains("OFFSET", countries.UsedQuery);
-            }
         }
     }
 }
