@@ -165,6 +165,16 @@ CREATE TABLE LanguageDependant (
   intIDLanguageDependant serial PRIMARY KEY
 );
 GO
+-- The texts of a LanguageDependant in one language (Country.Name ...).
+CREATE TABLE LanguageAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDLanguageDependant int,
+  intIDLanguage int,
+  strName text,
+  strDescription text,
+  bitDisabled boolean
+);
+GO
 CREATE TABLE ProductBase (
   intIDProductBase serial PRIMARY KEY,
   strCatalogueNumber text,
@@ -448,24 +458,34 @@ GO
 CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
 BEGIN
   INSERT INTO Nest (strTextID) VALUES ('Server');
-  -- the ISObjects 1..12 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
+  -- the ISObjects 1..13 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
   -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
-      (12, 5000, 'DEFAULTPROFILE')) v(n, t, x) ORDER BY n;
+      (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2);
-  INSERT INTO Country (strTextCode, bitDisabled, bitIsEUMember, bitUseCountryVAT, intIDCurrency, intIDISObject) VALUES
-    ('CZ', false, true, false, 1, 3), ('SK', false, true, false, NULL, 4), ('AT', false, true, false, NULL, 5),
-    ('DE', false, true, false, NULL, 6), ('PL', false, true, false, NULL, 7), ('GB', true, false, false, NULL, 8);
+  -- the countries' names in the default language
+  INSERT INTO LanguageDependant SELECT FROM generate_series(1, 6);
+  INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled) VALUES
+    (1, 1, 'Česká republika', '', false), (2, 1, 'Slovensko', '', false), (3, 1, 'Rakousko', '', false),
+    (4, 1, 'Německo', '', false), (5, 1, 'Polsko', '', false), (6, 1, 'Velká Británie', '', false);
+  INSERT INTO Country (strTextCode, bitDisabled, bitIsEUMember, bitUseCountryVAT, intIDCurrency, intIDLanguageDependant, intIDISObject) VALUES
+    ('CZ', false, true, false, 1, 1, 3), ('SK', false, true, false, NULL, 2, 4), ('AT', false, true, false, NULL, 3, 5),
+    ('DE', false, true, false, NULL, 4, 6), ('PL', false, true, false, NULL, 5, 7), ('GB', true, false, false, NULL, 6, 8);
   INSERT INTO VATRate (strDescription, intIDISObject) VALUES ('Základní sazba', 10);
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
+  INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
+  INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
 END
 $$ LANGUAGE plpgsql;
 GO

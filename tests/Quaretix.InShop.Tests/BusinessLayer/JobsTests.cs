@@ -24,29 +24,26 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
-        /// Sections PRICESETTINGS (subsection BASIC) and TEMPPRODUCTRESERVATIONS (COMMON, SETTING-1) with the given values
-        /// (subsection code, key, value, type).
+        /// Section TEMPPRODUCTRESERVATIONS (subsections COMMON, SETTING-1) with the given values (subsection code, key, value, type).
         /// </summary>
-        private static string Settings(string values) => "WITH s AS (INSERT INTO GlobalSettSection (strSectionCode) VALUES ('PRICESETTINGS'),"
-            + " ('TEMPPRODUCTRESERVATIONS') RETURNING *), b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)"
-            + " SELECT intIDGlobalSettSection, c FROM s JOIN (VALUES ('PRICESETTINGS', 'BASIC'), ('TEMPPRODUCTRESERVATIONS', 'COMMON'),"
-            + " ('TEMPPRODUCTRESERVATIONS', 'SETTING-1')) v(n, c) ON n = strSectionCode RETURNING *) INSERT INTO GlobalSettValue"
+        private static string Settings(string values) => "WITH s AS (INSERT INTO GlobalSettSection (strSectionCode) VALUES ('TEMPPRODUCTRESERVATIONS')"
+            + " RETURNING *), b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)"
+            + " SELECT intIDGlobalSettSection, c FROM s, (VALUES ('COMMON'), ('SETTING-1')) v(c) RETURNING *) INSERT INTO GlobalSettValue"
             + " (intIDGlobalSettSubSection, strKeyName, strValue, strValueType) SELECT intIDGlobalSettSubSection, k, v, t FROM b JOIN (VALUES "
             + values + ") x(c, k, v, t) ON c = strSubSectionCode";
 
         [Fact]
         public void CalcPrice_VatIsAddedRemovedAndChangedAndCurrencyExchanged()
         {
-            // the first start's CZK (1) and CZ's rate of 21 % (1)
-            BusinessCore core = Login(Settings("('BASIC', 'DEFAULTCOUNTRY', 'CZ', 'System.String')")
-                + "; UPDATE Currency SET numRoundProductPrice = 1 WHERE intIDCurrency = 1");
+            // the first start's settings: CZK (1) and the default country CZ with its rate of 21 % (VAT rate 1)
+            BusinessCore core = Login("UPDATE Currency SET numRoundProductPrice = 1 WHERE intIDCurrency = 1");
             using (DBEngine db = core.DBEngineMod)
             {
                 object eur = db.ExecuteScalar(CommandType.Text, "INSERT INTO Currency (strCode, numRoundProductPrice, numRootCurrencyExchangeRate)"
                     + " VALUES ('EUR', 0.01, 25) RETURNING intIDCurrency");
                 object row = db.ExecuteScalar(CommandType.Text, "INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 2, 10) RETURNING intIDRow");
                 Currency czk = core.PriceModule.DefaultCurrency;
-                CountryVATRate vat21 = new CountryVATRate(core, 1), vat10 = new CountryVATRate(core, (int)row);
+                CountryVATRate vat21 = core.PriceModule.DefaultCountry.CountryVATRates.FindValueByVATRate(1), vat10 = new CountryVATRate(core, (int)row);
 
                 var price = new CalcPrice(core, czk, null) { Value = 100, ValueWithVat = DBEngine.UNDEFINED_INT_VALUE };
                 price.CalculatePricesForVat(vat21);

@@ -19,6 +19,7 @@ namespace Quaretix.InShop.Tests.Database
                 Country country = core.GetCountry(1);
                 Assert.Equal("CZ", country.TextCode);
                 Assert.Equal("CZ", country.UniqueID);
+                Assert.Equal("Česká republika", country.Name);
             }
         }
 
