@@ -259,7 +259,7 @@ namespace Quaretix.InShop.DataConnectors {
 			}
 
 			//register custom data transformator listeners
-			foreach (ITransformListener listenerInstance in this.Configuration.Runtime.TransformConfiguration.ListenerTypes.GetListenersInstance<IDataConnectorListener>()) {
+			foreach (ITransformListener listenerInstance in this.Configuration.Runtime.TransformConfiguration.ListenerTypes.GetListenersInstance<ITransformListener>()) {
 				this.RegisterListener(listenerInstance);
 			}
 		}

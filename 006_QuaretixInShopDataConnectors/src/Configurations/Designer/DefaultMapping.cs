@@ -1,0 +1,10 @@
+namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
+	/// <summary>
+	/// A mapping row that comes with the connector's configuration; a user's mappings replace all
+	/// rows but these.
+	/// </summary>
+	public class DefaultMapping : Mapping {
+		public string DefaultInShopCode { get; set; }
+		public string DefaultExternalCode { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Quaretix.InShop.DataConnectors {
+	public class DebugEventArgs : EventArgs {
+		public string Message { get; set; }
+	}
+}
