@@ -28,22 +28,36 @@ namespace Quaretix.InShop.MoneyConnectors {
 
             // UseShellExecute must stay false so the child inherits the pipe handles passed below.
             mon2kdbeProcess = new Process { StartInfo = { FileName = mon2kdbEexecutorPath, CreateNoWindow = true, UseShellExecute= false } };
-            pipeRead = new AnonymousPipeServerStream(PipeDirection.In, HandleInheritability.Inheritable); //To
-            pipeWrite = new AnonymousPipeServerStream(PipeDirection.Out, HandleInheritability.Inheritable); //From
-            // The child receives its read handle first, then its write handle, then this process's
-            // id. Its argument parsing depends on this order.
-            mon2kdbeProcess.StartInfo.Arguments = pipeRead.GetClientHandleAsString() + " " + pipeWrite.GetClientHandleAsString() + " " + Process.GetCurrentProcess().Id;
-            mon2kdbeProcess.Start();
-
-            // Release the local client handles only after Start, once the child holds its own
-            // copies. Then the pipes end when the child exits.
-            pipeRead.DisposeLocalCopyOfClientHandle();
-            pipeWrite.DisposeLocalCopyOfClientHandle();
-
             this.moneyOpenedFile = MoneyFile;
 
-            srPipeRead = new StreamReader(pipeRead);
-            swPipeWrite = new StreamWriter(pipeWrite);
+            if (Environment.OSVersion.Platform == PlatformID.Unix) {
+                // Off Windows (Mono) the child is run by mono, from the local path of this
+                // assembly's folder. Mono closes inherited handles in a child, so the child's
+                // standard output (handle 1) and input (handle 0) carry the two pipes.
+                mon2kdbeProcess.StartInfo.FileName = "mono";
+                mon2kdbeProcess.StartInfo.Arguments = "\"" + Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), "Mon2kdbeExecutor.exe") + "\" 1 0 " + Process.GetCurrentProcess().Id;
+                mon2kdbeProcess.StartInfo.RedirectStandardInput = true;
+                mon2kdbeProcess.StartInfo.RedirectStandardOutput = true;
+                mon2kdbeProcess.Start();
+                srPipeRead = mon2kdbeProcess.StandardOutput;
+                swPipeWrite = mon2kdbeProcess.StandardInput;
+            }
+            else {
+                pipeRead = new AnonymousPipeServerStream(PipeDirection.In, HandleInheritability.Inheritable); //To
+                pipeWrite = new AnonymousPipeServerStream(PipeDirection.Out, HandleInheritability.Inheritable); //From
+                // The child receives its read handle first, then its write handle, then this process's
+                // id. Its argument parsing depends on this order.
+                mon2kdbeProcess.StartInfo.Arguments = pipeRead.GetClientHandleAsString() + " " + pipeWrite.GetClientHandleAsString() + " " + Process.GetCurrentProcess().Id;
+                mon2kdbeProcess.Start();
+
+                // Release the local client handles only after Start, once the child holds its own
+                // copies. Then the pipes end when the child exits.
+                pipeRead.DisposeLocalCopyOfClientHandle();
+                pipeWrite.DisposeLocalCopyOfClientHandle();
+
+                srPipeRead = new StreamReader(pipeRead);
+                swPipeWrite = new StreamWriter(pipeWrite);
+            }
             // Each line must reach the child at once. Otherwise a command waits in the buffer and
             // ReadResponse blocks.
             swPipeWrite.AutoFlush = true;
@@ -101,8 +115,9 @@ namespace Quaretix.InShop.MoneyConnectors {
         /// </summary>
         public void WriteCommand(List<string> Commands) {
             swPipeWrite.WriteLine("START");
-            // Blocks until the child has read START.
-            pipeWrite.WaitForPipeDrain();
+            // Blocks until the child has read START (Windows pipes only; elsewhere the pipe
+            // buffers the lines).
+            if (pipeWrite != null) pipeWrite.WaitForPipeDrain();
             foreach (string s in Commands) {
                 swPipeWrite.WriteLine(s);
             }
@@ -111,8 +126,8 @@ namespace Quaretix.InShop.MoneyConnectors {
 
         /// <summary>
         /// Lines before one starting with START are discarded. The body ends at a line starting
-        /// with END or at end of stream. For commands here, the first body line is the status, "OK"
-        /// on success.
+        /// with END or at end of stream; at end of stream (the child has ended) it returns what it
+        /// has. For commands here, the first body line is the status, "OK" on success.
         /// </summary>
         public List<string> ReadResponse() {
             List<string> lResult = new List<string>();
@@ -120,7 +135,7 @@ namespace Quaretix.InShop.MoneyConnectors {
             do {
                 line = srPipeRead.ReadLine();
             }
-            while (line == null || !line.StartsWith("START"));
+            while (line != null && !line.StartsWith("START"));
 
             while ((line = srPipeRead.ReadLine()) != null && !line.StartsWith("END")) {
                 lResult.Add(line);

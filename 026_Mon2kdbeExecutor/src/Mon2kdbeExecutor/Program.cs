@@ -41,7 +41,12 @@ namespace Mon2kdbeExecutor
                     // handler then runs just the same, so an early parent exit still kills this
                     // process.
                     Process Parent = Process.GetProcessById(ParentProcessID);
-                    Parent.WaitForExit();
+                    // Mono returns at once from WaitForExit on a process it did not start, so
+                    // there the parent is polled.
+                    if (Environment.OSVersion.Platform == PlatformID.Unix)
+                        while (!Parent.HasExited) System.Threading.Thread.Sleep(500);
+                    else
+                        Parent.WaitForExit();
                 };
                 backgroundWorker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) =>
                 {
@@ -334,8 +339,10 @@ namespace Mon2kdbeExecutor
         public static void WriteResponse(AnonymousPipeClientStream pipeWrite, StreamWriter swPipeWrite, List<string> Response)
         {
             swPipeWrite.WriteLine("START");
-            // This waits until the parent has read the START line before it writes the body.
-            pipeWrite.WaitForPipeDrain();
+            // This waits until the parent has read the START line before it writes the body
+            // (Windows pipes only; elsewhere the pipe buffers the lines).
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+                pipeWrite.WaitForPipeDrain();
             foreach (string item in Response)
             {
                 swPipeWrite.WriteLine(item);

@@ -110,7 +110,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
         /// In DAT mode Save does nothing, since TrySetValue has already written each value to the
         /// table.
         /// </summary>
-        public new void Save(Encoding encoding)
+        public new void Save(Encoding encoding = null)
         {
             if (!_isDatFile)
                 base.Save(encoding);
