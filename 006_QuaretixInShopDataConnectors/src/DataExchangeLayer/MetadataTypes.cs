@@ -28,6 +28,11 @@ namespace Quaretix.InShop.DataConnectors.DataExchangeLayer
         /// <summary>
         /// Represents a name of an output file.
         /// </summary>
-        OutputFile
+        OutputFile,
+
+        /// <summary>
+        /// Represents a file the external system itself writes (its own log).
+        /// </summary>
+        MetadataSupported
     } // enum MetadataTypes
 }
