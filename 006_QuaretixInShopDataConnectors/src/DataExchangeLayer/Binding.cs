@@ -30,6 +30,20 @@ namespace Quaretix.InShop.DataConnectors.DataExchangeLayer {
 		}
 
 		/// <summary>
+		/// Sets the parameter of that name, adding it when missing.
+		/// </summary>
+		internal void SetParameter(string name, string value) {
+			Parameter parameter = GetParameterByName(name);
+			if (parameter == null) {
+				XmlElement e = _element.OwnerDocument.CreateElement("parameter");
+				e.SetAttribute("name", name);
+				_element.AppendChild(e);
+				parameter = new Parameter(e);
+			}
+			parameter.Value = value;
+		}
+
+		/// <summary>
 		/// The parameters whose type attribute names T.
 		/// </summary>
 		public List<T> GetParameterByType<T>() where T : Parameter, new() {
@@ -47,11 +61,18 @@ namespace Quaretix.InShop.DataConnectors.DataExchangeLayer {
 		/// The metadata entry of that type; an entry not yet in the configuration is added empty.
 		/// </summary>
 		public Metadata GetMetadata(MetadataTypes type) {
+			return GetMetadata(type.ToString());
+		}
+
+		/// <summary>
+		/// The metadata entry of a connector's own type name; added empty when missing.
+		/// </summary>
+		public Metadata GetMetadata(string type) {
 			foreach (XmlElement e in _element.SelectNodes("metadata")) {
-				if (e.GetAttribute("type") == type.ToString()) return new Metadata(e);
+				if (e.GetAttribute("type") == type) return new Metadata(e);
 			}
 			XmlElement created = _element.OwnerDocument.CreateElement("metadata");
-			created.SetAttribute("type", type.ToString());
+			created.SetAttribute("type", type);
 			_element.AppendChild(created);
 			return new Metadata(created);
 		}

@@ -11,10 +11,6 @@ namespace Quaretix.InShop.DataConnectors.DataExchangeLayer {
 			_element = element;
 		}
 
-		public MetadataTypes Type {
-			get { return (MetadataTypes)System.Enum.Parse(typeof(MetadataTypes), _element.GetAttribute("type")); }
-		}
-
 		public string Value {
 			get { return _element.GetAttribute("value"); }
 			set { _element.SetAttribute("value", value ?? string.Empty); }

@@ -15,7 +15,7 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 	/// after the entity. Select runs it and writes the rows as
 	/// records/record[@type=entity]/column elements to the source file of the entity's first
 	/// route; Update runs it once per record of the target file of each entity's last route,
-	/// with the record's child elements as @parameters.
+	/// with the record's attributes and child elements as @parameters.
 	/// </summary>
 	public class SQLDataProvider : DataProvider {
 		public SQLDataProvider() { }
@@ -79,8 +79,8 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 					XmlDocument document = new XmlDocument();
 					document.Load(Path.Combine(channel.Locations.TargetDataLocation, route.TargetDataFile));
 					foreach (XmlElement record in document.SelectNodes("//record")) {
-						SqlParameter[] parameters = record.ChildNodes.OfType<XmlElement>()
-							.Select(e => new SqlParameter("@" + XmlConvert.DecodeName(e.LocalName), e.InnerText)).ToArray();
+						SqlParameter[] parameters = record.Attributes.OfType<XmlAttribute>().Select(a => new SqlParameter("@" + a.LocalName, a.Value))
+							.Concat(record.ChildNodes.OfType<XmlElement>().Select(e => new SqlParameter("@" + XmlConvert.DecodeName(e.LocalName), e.InnerText))).ToArray();
 						DBEngine.ExecuteNonQuery(CommandType.Text, sql.Value, parameters);
 					}
 				}

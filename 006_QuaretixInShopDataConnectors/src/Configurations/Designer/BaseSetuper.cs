@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Quaretix.InShop.DataConnectors.DataExchangeLayer;
 
 namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
@@ -8,9 +10,12 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 	/// constructor, checks them (Valid) and writes them back (PrepareToSave) before Save.
 	/// </summary>
 	public abstract class BaseSetuper {
+		private readonly Dictionary<string, List<Mapping>> _mappings = new Dictionary<string, List<Mapping>>();
+
 		protected BaseSetuper(string configurationPath) {
 			ConfigurationPath = configurationPath;
 			Configuration = ConfigurationManager.Load(configurationPath);
+			TransferRulesSetting = new TransferRulesSetting(Channel.Child(Configuration.Document.DocumentElement, "transferRules"));
 		}
 
 		public string ConfigurationPath { get; private set; }
@@ -47,6 +52,25 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 			get { return Preference("IsBackupIsEnable") == bool.TrueString; }
 			set { Configuration.setPreference("IsBackupIsEnable", value.ToString()); }
 		}
+
+		public TransferRulesSetting TransferRulesSetting { get; private set; }
+
+		/// <summary>
+		/// The code tables between the shop and the external system, each kept in the
+		/// configuration under the property's name (universalBindings of both channels).
+		/// </summary>
+		public List<Mapping> RateTypesMapping { get { return MappingList(); } }
+		public List<Mapping> DefaultStandardRateMapping { get { return MappingList(); } }
+		public List<Mapping> PricelistMapping { get { return MappingList(); } }
+		public List<Mapping> CurrencyMapping { get { return MappingList(); } }
+		public List<Mapping> CountryMapping { get { return MappingList(); } }
+		public List<Mapping> PaymentTypesMapping { get { return MappingList(); } }
+		public List<Mapping> DeliveryMethodsMapping { get { return MappingList(); } }
+		public List<Mapping> LanguagesMapping { get { return MappingList(); } }
+		public List<Mapping> OrderStateMapping { get { return MappingList(); } }
+		public List<Mapping> StoreMapping { get { return MappingList(); } }
+		public List<Mapping> FlagsTypesMapping { get { return MappingList(); } }
+		public List<Mapping> OwnFieldsMapping { get { return MappingList(); } }
 
 		/// <summary>
 		/// Checks what every connector needs: the stylesheet folder of each channel and the
@@ -92,7 +116,33 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 
 		public void Save() {
 			PrepareToSave();
+			foreach (KeyValuePair<string, List<Mapping>> mapping in _mappings) {
+				Configuration.Channels.Import.SetMappings(mapping.Key, mapping.Value);
+				Configuration.Channels.Export.SetMappings(mapping.Key, mapping.Value);
+			}
 			ConfigurationManager.Save(Configuration);
+		}
+
+		/// <summary>
+		/// A setting kept as a parameter of the bindings (read from the export binding).
+		/// </summary>
+		protected string GetBindingParameter([CallerMemberName] string name = null) {
+			Parameter parameter = Configuration.Channels.Export.Binding.GetParameterByName(name);
+			return parameter == null ? null : parameter.Value;
+		}
+
+		/// <summary>
+		/// Writes a setting to the parameter of that name of both bindings.
+		/// </summary>
+		protected void SetBindingParameter(string value, [CallerMemberName] string name = null) {
+			Configuration.Channels.Import.Binding.SetParameter(name, value);
+			Configuration.Channels.Export.Binding.SetParameter(name, value);
+		}
+
+		private List<Mapping> MappingList([CallerMemberName] string name = null) {
+			List<Mapping> mappings;
+			if (!_mappings.TryGetValue(name, out mappings)) _mappings.Add(name, mappings = Configuration.Channels.Export.GetMappings(name));
+			return mappings;
 		}
 
 		private string Preference(string name) {

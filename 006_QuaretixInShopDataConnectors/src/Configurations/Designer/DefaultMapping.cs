@@ -4,6 +4,13 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 	/// rows but these.
 	/// </summary>
 	public class DefaultMapping : Mapping {
+		public DefaultMapping() { }
+
+		public DefaultMapping(string defaultInShopCode, string defaultExternalCode) {
+			DefaultInShopCode = defaultInShopCode;
+			DefaultExternalCode = defaultExternalCode;
+		}
+
 		public string DefaultInShopCode { get; set; }
 		public string DefaultExternalCode { get; set; }
 	}

@@ -1,0 +1,12 @@
+namespace Quaretix.InShop.PohodaConnectors
+{
+    /// <summary>
+    /// Which Pohoda field gives a product's description.
+    /// </summary>
+    public enum ProductImportDescriptionFrom
+    {
+        Description,
+        EnhancedDescription,
+        Note
+    }
+}
