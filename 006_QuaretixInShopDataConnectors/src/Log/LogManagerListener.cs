@@ -9,8 +9,8 @@ using Quaretix.InShop.DataConnectors.DataTransformLayer;
 namespace Quaretix.InShop.DataConnectors.Log {
 	/// <summary>
 	/// Writes a connector run's events to a daily log file (yyyy-MM-dd.log) in the log folder of
-	/// the configuration (the LogFolder metadata of the import binding). Without a log folder
-	/// nothing is written.
+	/// the configuration (the LogFolder metadata of the import binding), when the log service is
+	/// enabled (the IsLogServiceEnable preference a setuper writes).
 	/// </summary>
 	public class LogManagerListener : IDataConnectorListener, ITransformListener {
 		private readonly Configuration _configuration;
@@ -48,6 +48,8 @@ namespace Quaretix.InShop.DataConnectors.Log {
 		}
 
 		private void Write(MessageType type, string message) {
+			Preference enabled = _configuration.getPreference("IsLogServiceEnable");
+			if (enabled == null || enabled.Value != bool.TrueString) return;
 			string folder = _configuration.Channels.Import.Binding.GetMetadata(MetadataTypes.LogFolder).Value;
 			if (string.IsNullOrEmpty(folder)) return;
 			if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
