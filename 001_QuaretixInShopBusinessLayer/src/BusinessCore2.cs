@@ -306,6 +306,10 @@ namespace Quaretix.InShop.BusinessLayer
             AUTOTHUMBNAIL = 4, //maker thumbnail and save in database
 
             AUTOPICTURE = 5, //maker picture and save in database
+
+            Thumb = THUMBNAIL,
+
+            LargeImg = PICTURE,
         }
 
         public enum CombinedPropertiesRecalculationPhaseEnum

@@ -137,7 +137,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			get
 			{
-				return _SelectConditionNodeParent = (SelectConditionNode)this.GetPropertyValue("SelectConditionNode", _SelectConditionNodeParent, IDSelectConditionNodeParent);
+				return _SelectConditionNodeParent = (SelectConditionNode)this.GetPropertyValue("SelectConditionNodeParent", _SelectConditionNodeParent, IDSelectConditionNodeParent);
 			}
 			set
 			{

@@ -783,7 +783,8 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		FAILED           = -99, ADDRESS_MISMATCH = -4, ADDRESS_PARTIAL  = -3, NAME_MISMATCH    = -3,
 		NAME_PARTIAL     =  -2, TAXID_INVALID    = -1, NONE             = 0, EXPIRED          = 1,
-		INPROGRESS       =   2, VERIFIED_TAXIDONLY = 3, VERIFIED_FULL    = 4
+		INPROGRESS       =   2, VERIFIED_TAXIDONLY = 3, VERIFIED_FULL    = 4,
+		VERSTATE_UNKNOWN = NONE
 	}
 	
 	/// <summary>
@@ -793,10 +794,12 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		/// <summary>
 		/// NONE is 0. Negative means rejected, and higher values mean stronger verification, up to
-		/// MANUAL at 3.
+		/// MANUAL at 3 and VER_FROM_API at 4.
 		/// </summary>
 		REJECTED     =  -1, NONE         = 0, AUTO_PARTIAL = 1, AUTO_FULL = 2, 
-		MANUAL       =   3
+		MANUAL       =   3,
+		VER_FROM_API =   4, // set through the shop's API; the shop's own checks keep it
+		VER_NOT      = NONE
 	}
 	public enum EnumUsageWithProductKinds : int
 	{

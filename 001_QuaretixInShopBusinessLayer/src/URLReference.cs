@@ -25,6 +25,7 @@ namespace Quaretix.InShop.BusinessLayer
             RIGHTPAGE = 6, 
             BOTTOMPAGE = 7, 
             REMOTELINK = 8, 
+            Immediately = REMOTELINK,
             DESCRIPTIONFILES = 9, 
             ENHDESCRIPTIONFILES = 10, 
             OTHERPAGE = 11, 

@@ -374,6 +374,51 @@ CREATE TABLE SelectCondition (
 );
 GO
 
+-- The layout module (Quaretix.InShop.LayoutModule): tag groups, their tags and typed properties with a value per
+-- shop profile; user texts; the languages of shop profiles.
+CREATE TABLE TagGroups (
+  intIDTagGroups serial PRIMARY KEY,
+  guidGuid uuid,
+  strName text
+);
+GO
+CREATE TABLE Tag (
+  intIDTag serial PRIMARY KEY,
+  intIDTagGroups int,
+  strName text,
+  strDescription text
+);
+GO
+CREATE TABLE TagProperties (
+  intIDTagProperties serial PRIMARY KEY,
+  intIDTag int,
+  strName text,
+  strType text,
+  strTextID text,
+  strDescription text,
+  strDefaultValue text
+);
+GO
+CREATE TABLE TagPropertiesValues (
+  intIDTagPropertiesValues serial PRIMARY KEY,
+  intIDTagProperties int,
+  intIDProfile int,
+  strValue text
+);
+GO
+CREATE TABLE UserText (
+  intIDUserText serial PRIMARY KEY,
+  strUserTextIdentifier text,
+  strText text
+);
+GO
+CREATE TABLE ProfileLanguage (
+  intIDProfileLanguage serial PRIMARY KEY,
+  intIDProfile int,
+  intIDLanguage int
+);
+GO
+
 -- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
 CREATE TABLE PriceContext (
   intIDPriceContext serial PRIMARY KEY,

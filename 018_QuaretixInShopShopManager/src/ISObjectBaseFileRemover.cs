@@ -1,4 +1,3 @@
-using DynSql;
 using Quaretix.InShop.BusinessLayer.FileRemoving;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
@@ -96,9 +95,9 @@ namespace Quaretix.InShop.ShopManager
                 // "D:\web\inshop\Files\12\a.pdf" is recorded as "12\a.pdf".
                 string appFilesPath = Path.Combine(filesPath, "Files");
 
-                for (int i = 0; i < holder.AllUrlReferences.Count; i++)
+                for (int i = 0; i < holder.ISObject.UrlReferences.Count; i++)
                 {
-                    URLReference reference = holder.AllUrlReferences[i];
+                    URLReference reference = holder.ISObject.UrlReferences[i];
                     EnumUrlReferenceType type = (EnumUrlReferenceType)reference.ReferenceType;
                     // Protected references are skipped as well, so files under protectedfiles are
                     // never removed here.
@@ -211,7 +210,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                string dirPath = this._AppPath + url.Replace("/", @"\");
+                string dirPath = this._AppPath + url.Substring(2).Replace("/", @"\");
                 return dirPath;
             }
             else if (HttpContext.Current != null && HttpContext.Current.Server != null)

@@ -13,7 +13,7 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.UI;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.SPM;
+
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Global;
 using Quaretix.InShop.LayoutModule;

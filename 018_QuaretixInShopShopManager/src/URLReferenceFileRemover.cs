@@ -1,4 +1,3 @@
-using DynSql;
 using Quaretix.InShop.BusinessLayer.FileRemoving;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
@@ -236,7 +235,7 @@ namespace Quaretix.InShop.ShopManager
             Dictionary<string, bool> res = new Dictionary<string, bool>();
             if (holder != null)
             {
-                URLReferenceCollection urls = holder.AllUrlReferences;
+                URLReferenceCollection urls = holder.ISObject.UrlReferences;
                 for (int i = 0; i < urls.Count; i++)
                 {
                     URLReference o = urls[i];
@@ -324,7 +323,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                string dirPath = this._AppPath + url.Replace("/", @"\");
+                string dirPath = this._AppPath + url.Substring(2).Replace("/", @"\");
                 return dirPath;
             }
             else if (url.StartsWith("http:") || url.StartsWith("https:"))

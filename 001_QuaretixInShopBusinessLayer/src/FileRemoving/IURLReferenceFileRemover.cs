@@ -1,10 +1,9 @@
 namespace Quaretix.InShop.BusinessLayer.FileRemoving
 {
 	/// <summary>
-	/// Removes the files of a deleted URL reference.
+	/// Removes the files of a deleted URL reference (IFileRemover.RemoveFiles with the reference).
 	/// </summary>
 	public interface IURLReferenceFileRemover : IFileRemover
 	{
-		void RemoveFiles(URLReference reference, string reason);
 	}
 }

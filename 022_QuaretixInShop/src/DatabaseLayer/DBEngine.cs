@@ -156,14 +156,21 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private static readonly Regex BracketedName = new Regex(@"\[([A-Za-z_][A-Za-z0-9_]*)\]");
 
+        private static readonly Regex IfSelectElseSelect = new Regex(@"^\s*if\s+(.+?)\s+select\s+(.+?)\s+else\s+select\s+(.+?)\s*;?\s*$", RegexOptions.IgnoreCase);
+
         /// <summary>
-        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the one form of it on the stand-in's
-        /// paths that no object of its schema can take is a bracketed name ([Language]): the brackets
-        /// are dropped. (isNull and OBJECT_ID are functions of the stand-in's schema.)
+        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the forms of it on the stand-in's
+        /// paths that no object of its schema can take are a bracketed name ([Language]), whose
+        /// brackets are dropped, and a one-line "if cond select a else select b", which becomes
+        /// "SELECT CASE WHEN cond THEN a ELSE b END". (isNull and OBJECT_ID are functions of the
+        /// stand-in's schema.)
         /// </summary>
         private static string BridgeTSql(string sql)
         {
-            return sql == null ? null : BracketedName.Replace(sql, "$1");
+            if (sql == null)
+                return null;
+            sql = IfSelectElseSelect.Replace(sql, "SELECT CASE WHEN $1 THEN $2 ELSE $3 END");
+            return BracketedName.Replace(sql, "$1");
         }
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)

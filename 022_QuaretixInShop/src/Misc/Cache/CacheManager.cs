@@ -385,12 +385,13 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         /// <summary>
-        /// Empties the cache and counts the clearing in CacheStateAndStatistics.
+        /// Empties the cache and counts the clearing (and its time) in CacheStateAndStatistics.
         /// </summary>
         public void Clear()
         {
             RemoveWhere(e => true);
             CacheStateAndStatistics.ClearCacheCounter.Inc();
+            CacheStateAndStatistics.CacheCreatedOn = DateTime.Now;
         }
 
         #endregion

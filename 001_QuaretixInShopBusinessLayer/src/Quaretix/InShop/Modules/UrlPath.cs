@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Web;
 
 namespace Quaretix.InShop.Modules {
@@ -65,6 +66,55 @@ namespace Quaretix.InShop.Modules {
             }
             if (!replaced) result += (result.Length > 0 ? "&" : string.Empty) + pair;
             return path + "?" + result + fragment;
+        }
+
+        public static bool StartsHttpProtocol(string url) {
+            return url != null && url.StartsWith("http://", StringComparison.OrdinalIgnoreCase);
+        }
+
+        public static bool StartsHttpsProtocol(string url) {
+            return url != null && url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
+        }
+
+        public static string UrlEncode(string value) {
+            return HttpUtility.UrlEncode(value);
+        }
+
+        /// <summary>
+        /// The query parameters of the address, decoded, by name (any case); the last of equal names
+        /// wins.
+        /// </summary>
+        public static Dictionary<string, string> GetQueryParameters(string url) {
+            Dictionary<string, string> result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            int q = url == null ? -1 : url.IndexOf('?');
+            if (q < 0) return result;
+            string query = url.Substring(q + 1);
+            int hash = query.IndexOf('#');
+            if (hash >= 0) query = query.Substring(0, hash);
+            foreach (string item in query.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries)) {
+                int eq = item.IndexOf('=');
+                string key = HttpUtility.UrlDecode(eq >= 0 ? item.Substring(0, eq) : item);
+                result[key] = eq >= 0 ? HttpUtility.UrlDecode(item.Substring(eq + 1)) : string.Empty;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The address without its query string.
+        /// </summary>
+        public static string RemoveParameters(string url) {
+            int q = url == null ? -1 : url.IndexOf('?');
+            return q < 0 ? url : url.Substring(0, q);
+        }
+
+        /// <summary>
+        /// The parameters as a query string "a=1&amp;b=2" (URL-encoded), without the leading "?".
+        /// </summary>
+        public static string CreateQSFromDictionary(Dictionary<string, string> parameters) {
+            List<string> pairs = new List<string>();
+            foreach (KeyValuePair<string, string> pair in parameters)
+                pairs.Add(HttpUtility.UrlEncode(pair.Key) + "=" + HttpUtility.UrlEncode(pair.Value));
+            return string.Join("&", pairs);
         }
     }
 }

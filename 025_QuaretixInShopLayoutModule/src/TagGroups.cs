@@ -1,0 +1,77 @@
+using System;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.MicroCore;
+
+namespace Quaretix.InShop.LayoutModule
+{
+    /// <summary>
+    /// A group of tags (the shop layout's settings), found by its guid or its name; saving the group
+    /// saves its changed tags with their properties and values.
+    /// </summary>
+    public class TagGroups : BaseBusinessObject
+    {
+        private TagGroupsAttributes _Attributes = new TagGroupsAttributes();
+        private TagCollection _Tags;
+
+        protected override BaseAttributes Attributes
+        {
+            get { return _Attributes; }
+        }
+
+        public TagGroups(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }
+
+        public TagGroups(BusinessCore inBusinessCore, ObjectData Data, string Property) : base(inBusinessCore, Data, Property) { }
+
+        /// <summary>
+        /// Loads the group with this guid; EdbItmNotExists when there is none.
+        /// </summary>
+        public TagGroups(BusinessCore inBusinessCore, Guid guid) : base(inBusinessCore)
+        {
+            _SaveState = EnumSaveState.UNREAD;
+            LoadByGuid(guid);
+        }
+
+        public int IDTagGroups
+        {
+            get
+            {
+                CheckAttributes("IDTagGroups");
+                return _Attributes.IDTagGroups;
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                CheckAttributes("Name");
+                return _Attributes.Name;
+            }
+        }
+
+        public TagCollection Tags
+        {
+            get
+            {
+                if (_Tags == null)
+                    _Tags = new TagCollection(_BusinessCore, "Tags", this);
+                return _Tags;
+            }
+        }
+
+        protected override void SaveAttrs(bool CheckVersion)
+        {
+            base.SaveAttrs(CheckVersion);
+            if (_Tags != null)
+                _Tags.SaveCollection(CheckVersion);
+        }
+
+        protected override EnumSaveState GetPropertiesState()
+        {
+            EnumSaveState res = base.GetPropertiesState();
+            if (_Tags != null && WriteCollectionToSaveInfos(_Tags, "Tags") != EnumSaveState.UNCHANGED)
+                res = EnumSaveState.UPDATED;
+            return res;
+        }
+    }
+}
