@@ -418,6 +418,61 @@ CREATE TABLE ProfileLanguage (
   intIDLanguage int
 );
 GO
+-- The kinds of shop objects (ISObjectType: the config name of an object of each intIDISObjectType) and the URL
+-- references (links and files) of shop objects.
+CREATE TABLE ISObjectType (
+  intIDISObjectType int PRIMARY KEY,
+  strDescription text,
+  strConfigName text,
+  strConfigCollection text,
+  bitACCESSEnabled boolean,
+  bitREADEnabled boolean,
+  bitWRITEEnabled boolean,
+  bitCHANGEEnabled boolean,
+  bitDELETEEnabled boolean,
+  bitEXECUTEEnabled boolean,
+  bitCHANGERIGHTSEnabled boolean
+);
+GO
+CREATE TABLE URLReference (
+  intIDURLReference serial PRIMARY KEY,
+  strIcon text,
+  intReferenceType smallint,
+  intDisplayText smallint,
+  intIDISObject int,
+  strGuid text,
+  bitLangInDependent boolean,
+  strURLAddress text,
+  strDescription text,
+  intOrdering int,
+  strIconGuid text,
+  intWindowType smallint,
+  strFileList text,
+  intUsage smallint,
+  bitProtected boolean,
+  intLimitAccessDays int
+);
+GO
+-- Customers' groups (counted against the licence).
+CREATE TABLE AccountGroup (
+  intIDAccountGroup serial PRIMARY KEY,
+  intType smallint,
+  intIDPriceList int,
+  intIDRightsHolder int,
+  intIDISObject int
+);
+GO
+-- The licence restrictions (Global.Restrictions); no row is shipped: without demo_state the licence is a demo.
+CREATE TABLE Global_Restrictions (
+  KeyName text PRIMARY KEY,
+  Value text,
+  ValueType text,
+  Version text,
+  Rank int,
+  BuyEnabled boolean,
+  LastModified timestamp
+);
+GO
 
 -- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
 CREATE TABLE PriceContext (
@@ -481,6 +536,7 @@ GO
 -- The T-SQL functions the business layer's SQL texts use, under their names.
 -- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
 CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
+CREATE FUNCTION isNull(int, int) RETURNS int AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;
 GO
 -- OBJECT_ID('dbo.name'): the table or function of that name, else NULL (BusinessCore.ExistsTable)
 CREATE FUNCTION OBJECT_ID(text) RETURNS oid AS $$

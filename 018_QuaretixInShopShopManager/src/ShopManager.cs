@@ -13,7 +13,6 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.UI;
 using Quaretix.InShop.BusinessLayer;
-
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Global;
 using Quaretix.InShop.LayoutModule;

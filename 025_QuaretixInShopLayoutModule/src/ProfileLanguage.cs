@@ -18,14 +18,5 @@ namespace Quaretix.InShop.LayoutModule
         public ProfileLanguage(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }
 
         public ProfileLanguage(BusinessCore inBusinessCore, ObjectData Data, string Property) : base(inBusinessCore, Data, Property) { }
-
-        /// <summary>
-        /// The language as a new language of the profile.
-        /// </summary>
-        public ProfileLanguage(BusinessCore inBusinessCore, int idProfile, Language language) : base(inBusinessCore)
-        {
-            _Attributes.IDProfile = idProfile;
-            _Attributes.IDLanguage = language.IDLanguage;
-        }
     }
 }

@@ -8,7 +8,8 @@ namespace Quaretix.InShop.Misc.FileLog
     /// <summary>
     /// A text log file: Write caches time-stamped lines and appends them to the file once
     /// MaxCachedLines are cached or flushInterval milliseconds have passed since the last flush. A file
-    /// grown past maxLogSize bytes is moved aside to "&lt;file&gt;.old" and started afresh.
+    /// grown past maxLogSize bytes is moved aside to "&lt;file&gt;.old" and started afresh. A Windows
+    /// path ("app\Logs\x.log") is taken in this system's form.
     /// </summary>
     public class FileLog
     {
@@ -23,7 +24,7 @@ namespace Quaretix.InShop.Misc.FileLog
 
         public FileLog(string fileName, int flushInterval, LoggingPriority priority, int maxLogSize)
         {
-            _fileName = fileName;
+            _fileName = fileName.Replace('\\', Path.DirectorySeparatorChar);
             _flushInterval = flushInterval;
             Priority = priority;
             _maxLogSize = maxLogSize;
