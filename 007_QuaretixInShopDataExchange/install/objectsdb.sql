@@ -384,6 +384,36 @@ CREATE TABLE PriceContext (
 );
 GO
 
+-- Rights: the function classes (rights that can be granted) and the rights of the rights holders
+-- (Account.intIDRightsHolder) to them (BusinessCore.UserHasRightToFunctionExecute).
+CREATE TABLE FunctionClass (
+  intIDFunctionClass serial PRIMARY KEY,
+  strShortName text,
+  strDescription text,
+  bitDefaultRight boolean,
+  bitRemovable boolean,
+  bitInterface boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE Rights (
+  intIDRight serial PRIMARY KEY,
+  intIDRightsHolder int,
+  intIDFunctionClass int,
+  intIDISObject int,
+  bitRight boolean
+);
+GO
+
+-- The Designer's settings (its SQLConfig): values by section and key.
+CREATE TABLE DesignerConfig (
+  strSection text,
+  strKey text,
+  strValue text,
+  PRIMARY KEY (strSection, strKey)
+);
+GO
+
 -- Errors the business layer writes to the database (BusinessCore.LogError).
 CREATE TABLE ErrorLog (
   intID serial PRIMARY KEY,
@@ -433,6 +463,15 @@ END
 $$ LANGUAGE plpgsql;
 GO
 
+-- Whether the account may execute the function class: its rights holder's right to it (not to one
+-- object), else the function class's default right.
+CREATE FUNCTION CheckRightsFunctionExecute("intIDAccount" int, "intIDFunctionClass" int) RETURNS boolean AS $$
+  SELECT coalesce((SELECT r.bitRight FROM Account a JOIN Rights r ON r.intIDRightsHolder = a.intIDRightsHolder
+      WHERE a.intIDAccount = "intIDAccount" AND r.intIDFunctionClass = "intIDFunctionClass" AND r.intIDISObject IS NULL LIMIT 1),
+    (SELECT bitDefaultRight FROM FunctionClass WHERE intIDFunctionClass = "intIDFunctionClass"), false);
+$$ LANGUAGE sql STABLE;
+GO
+
 -- The T-SQL functions the business layer's SQL texts use, under their names.
 -- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
 CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
@@ -457,8 +496,14 @@ BEGIN
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
-  INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)
-    VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2);
+  INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
+    VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);
+  -- the function classes the Designer's modules ask for; the administrator (rights holder 1) has them all
+  INSERT INTO FunctionClass (strShortName, bitDefaultRight, bitRemovable, bitInterface)
+    SELECT n, false, false, true FROM unnest(ARRAY['MANAGER.SETTING', 'MANAGER.SETTING.CHANGE', 'MANAGER.CUSTOMERS',
+      'MANAGER.CUSTOMERS.CHANGE', 'MANAGER.CATALOGUE', 'MANAGER.CATALOGUE.CHANGE', 'MANAGER.ORDERS', 'MANAGER.ORDERS.CHANGE',
+      'MANAGER.MARKETING', 'MANAGER.MARKETING.CHANGE', 'SETUSERRIGHTS', 'READUSERRIGHTS']) n;
+  INSERT INTO Rights (intIDRightsHolder, intIDFunctionClass, bitRight) SELECT 1, intIDFunctionClass, true FROM FunctionClass;
   INSERT INTO Country (strTextCode, bitDisabled, bitIsEUMember, bitUseCountryVAT, intIDCurrency, intIDISObject) VALUES
     ('CZ', false, true, false, 1, 3), ('SK', false, true, false, NULL, 4), ('AT', false, true, false, NULL, 5),
     ('DE', false, true, false, NULL, 6), ('PL', false, true, false, NULL, 7), ('GB', true, false, false, NULL, 8);

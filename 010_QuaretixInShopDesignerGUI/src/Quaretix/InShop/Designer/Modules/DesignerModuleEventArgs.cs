@@ -1,0 +1,11 @@
+using System;
+
+namespace Quaretix.InShop.Designer.Modules
+{
+    /// <summary>
+    /// Arguments of a module's notification to the host.
+    /// </summary>
+    public class DesignerModuleEventArgs : EventArgs
+    {
+    }
+}
