@@ -1,0 +1,7 @@
+namespace Quaretix.InShop.Designer.GUI.Components
+{
+    public enum CategoryTreeViewMode
+    {
+        Normal,
+    }
+}
