@@ -1,8 +1,0 @@
-using System.Windows.Forms;
-
-namespace Quaretix.InShop.Designer.GUI.Components
-{
-    public class AsyncImageViewer : UserControl
-    {
-    }
-}
