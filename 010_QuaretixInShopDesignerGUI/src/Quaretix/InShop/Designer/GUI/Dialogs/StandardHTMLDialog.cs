@@ -1,0 +1,44 @@
+using System.Windows.Forms;
+using Quaretix.InShop.Designer.Languages;
+
+namespace Quaretix.InShop.Designer.GUI.Dialogs
+{
+    /// <summary>
+    /// Shows an HTMLDialog with the usual buttons and icon and returns the user's choice. With a
+    /// language manager, OK and Cancel get their captions from its numbered texts.
+    /// </summary>
+    public static class StandardHTMLDialog
+    {
+        /// <summary>Numbered texts of the OK and Cancel captions.</summary>
+        private const int OkTextId = 10;
+        private const int CancelTextId = 13;
+
+        public static DialogResult Show(string caption, string message, MessageBoxButtons buttons)
+        {
+            return Show(caption, message, buttons, MessageBoxIcon.None, null);
+        }
+
+        public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return Show(caption, message, buttons, icon, null);
+        }
+
+        public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, MessageBoxIcon icon, LanguageManager languageManager)
+        {
+            using (HTMLDialog dialog = new HTMLDialog())
+            {
+                dialog.MessageBoxIcon = icon;
+                if (languageManager != null)
+                    dialog.ButtonText = delegate(DialogResult result)
+                    {
+                        if (result == DialogResult.OK)
+                            return languageManager.GetString(OkTextId);
+                        if (result == DialogResult.Cancel)
+                            return languageManager.GetString(CancelTextId);
+                        return null;
+                    };
+                return dialog.Show(caption, message, buttons);
+            }
+        }
+    }
+}
