@@ -90,6 +90,16 @@ namespace Quaretix.InShop.Designer.GUI.Components
 
         public bool Resizable { get; set; }
 
+        /// <summary>Where the caption text ends, in pixels from the panel's left edge.</summary>
+        public int TextWidth
+        {
+            get
+            {
+                int left = image != null ? imageXPos + image.Width : 0;
+                return left + textMargin.Left + TextRenderer.MeasureText(Text ?? string.Empty, Font).Width;
+            }
+        }
+
         protected override void OnTextChanged(System.EventArgs e)
         {
             base.OnTextChanged(e);

@@ -6,10 +6,13 @@ namespace Quaretix.InShop.Designer.GUI.Components
 {
     /// <summary>
     /// Text box with its caption (LabelText) beside it, a grey EmptyText shown while it is empty
-    /// and not focused, an optional clear button, and ClearOnBack: Backspace clears the whole text.
+    /// and not focused, an optional clear button (it also clears a read-only box, whose text the
+    /// owner fills), and ClearOnBack: Backspace clears the whole text. Clearing raises Cleared.
     /// </summary>
     public class AVLabeledEdit : TextBox
     {
+        public event EventHandler Cleared;
+
         private readonly ControlLabel caption;
         private readonly Label emptyLabel = new Label();
         private readonly Label clearButton = new Label();
@@ -33,7 +36,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
             clearButton.TextAlign = ContentAlignment.MiddleCenter;
             clearButton.Cursor = Cursors.Hand;
             clearButton.Visible = false;
-            clearButton.Click += delegate { if (!ReadOnly) Text = string.Empty; Focus(); };
+            clearButton.Click += delegate { ClearText(); Focus(); };
             Controls.Add(clearButton);
         }
 
@@ -79,11 +82,19 @@ namespace Quaretix.InShop.Designer.GUI.Components
         {
             if (ClearOnBack && e.KeyCode == Keys.Back && !ReadOnly && TextLength > 0)
             {
-                Text = string.Empty;
+                ClearText();
                 e.Handled = true;
                 e.SuppressKeyPress = true;
             }
             base.OnKeyDown(e);
+        }
+
+        /// <summary>Empties the box and raises Cleared.</summary>
+        private void ClearText()
+        {
+            Text = string.Empty;
+            if (Cleared != null)
+                Cleared(this, EventArgs.Empty);
         }
 
         protected override void OnTextChanged(EventArgs e)

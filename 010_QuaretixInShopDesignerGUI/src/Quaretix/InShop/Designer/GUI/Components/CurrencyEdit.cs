@@ -110,7 +110,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
         }
 
         /// <summary>The text the value is shown with when the box is not being edited.</summary>
-        public string FormatValue(double number)
+        private string FormatValue(double number)
         {
             if (number == EmptyValue)
                 return nullString;
@@ -123,7 +123,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
         /// Reads a typed text: empty (or the NullString) gives EmptyValue; a text with no number in
         /// it gives null. The unit found after the number is returned in currency.
         /// </summary>
-        public double? ParseValue(string text, out string currency)
+        private double? ParseValue(string text, out string currency)
         {
             currency = null;
             text = (text ?? string.Empty).Trim();
