@@ -102,7 +102,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
 
         public FilterToolbarControl()
         {
-            toolBar.Dock = DockStyle.Fill;
+            toolBar.Dock = DockStyle.Top;
             toolBar.GripStyle = ToolStripGripStyle.Hidden;
 
             Init(btnRefresh, "btnRefresh", delegate { Raise(OnGridRefreshClicked); });
@@ -160,7 +160,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
             Init(btnCurrencyRate, "btnCurrencyRate", delegate { Raise(onCurrencyRateClick); });
             btnOverValuation.Visible = btnCurrencyRate.Visible = false;
 
-            dateBar.Dock = DockStyle.Bottom;
+            dateBar.Dock = DockStyle.Top;
             dateBar.GripStyle = ToolStripGripStyle.Hidden;
             dateBar.Visible = false;
             foreach (DateTimePicker picker in new[] { dtFrom, dtTo })
@@ -173,8 +173,10 @@ namespace Quaretix.InShop.Designer.GUI.Components
             }
             dtFrom.Checked = false;
 
-            Controls.Add(toolBar);
+            // Docking goes from the last control added, so the tool bar comes first and the date
+            // bar under it.
             Controls.Add(dateBar);
+            Controls.Add(toolBar);
             Height = toolBar.Height;
             UpdateFilterButtons();
         }

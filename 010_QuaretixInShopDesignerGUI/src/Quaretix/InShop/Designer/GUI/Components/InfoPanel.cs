@@ -40,33 +40,24 @@ namespace Quaretix.InShop.Designer.GUI.Components
             paragraphs.FlowDirection = FlowDirection.TopDown;
             paragraphs.WrapContents = false;
             paragraphs.AutoScroll = true;
-            paragraphs.BackColor = Color.Transparent;
-
-            Panel buttons = new Panel();
-            buttons.Dock = DockStyle.Right;
-            buttons.Width = 80;
-            buttons.BackColor = Color.Transparent;
 
             closeButton.Name = "btnClose";
             closeButton.Text = "×";
-            closeButton.FlatStyle = FlatStyle.Flat;
-            closeButton.FlatAppearance.BorderSize = 0;
-            closeButton.Size = new Size(20, 20);
-            closeButton.Dock = DockStyle.Top;
+            closeButton.Size = new Size(22, 22);
+            closeButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             closeButton.Click += delegate { Close(); };
 
             helpLink.Name = "lnkHelp";
             helpLink.Text = "?";
-            helpLink.AutoSize = false;
-            helpLink.Dock = DockStyle.Bottom;
-            helpLink.TextAlign = ContentAlignment.BottomRight;
+            helpLink.AutoSize = true;
+            helpLink.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             helpLink.Visible = false;
             helpLink.LinkClicked += delegate { OnHelpClicked(); };
 
-            buttons.Controls.Add(helpLink);
-            buttons.Controls.Add(closeButton);
+            Controls.Add(closeButton);
+            Controls.Add(helpLink);
             Controls.Add(paragraphs);
-            Controls.Add(buttons);
+            PlaceButtons();
 
             showButton.Name = "btnShowInfoPanel";
             showButton.Text = "?";
@@ -202,9 +193,17 @@ namespace Quaretix.InShop.Designer.GUI.Components
             }
         }
 
+        private void PlaceButtons()
+        {
+            closeButton.Location = new Point(ClientSize.Width - closeButton.Width - 2, 2);
+            helpLink.Location = new Point(ClientSize.Width - helpLink.Width - 4, ClientSize.Height - helpLink.Height - 4);
+            paragraphs.Padding = new Padding(0, 0, closeButton.Width + 4, 0);
+        }
+
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
+            PlaceButtons();
             foreach (Control paragraph in paragraphs.Controls)
                 paragraph.MaximumSize = new Size(Math.Max(50, paragraphs.ClientSize.Width - 20), 0);
         }

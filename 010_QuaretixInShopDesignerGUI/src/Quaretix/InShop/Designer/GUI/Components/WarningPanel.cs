@@ -21,9 +21,9 @@ namespace Quaretix.InShop.Designer.GUI.Components
 
         private readonly BindingList<WarningItem> items = new BindingList<WarningItem>();
         private readonly LinkLabel actionButton = new LinkLabel();
-        private readonly Button previousButton = new Button();
-        private readonly Button nextButton = new Button();
-        private readonly Button closeButton = new Button();
+        private readonly Label previousButton = new Label();
+        private readonly Label nextButton = new Label();
+        private readonly Label closeButton = new Label();
         private readonly Timer timer = new Timer();
         private int selectedIndex = -1;
         private int period = 300;
@@ -63,14 +63,13 @@ namespace Quaretix.InShop.Designer.GUI.Components
             ItemsChanged();
         }
 
-        private void InitButton(Button button, string text, EventHandler click)
+        private void InitButton(Label button, string text, EventHandler click)
         {
             button.Text = text;
-            button.FlatStyle = FlatStyle.Flat;
-            button.FlatAppearance.BorderSize = 0;
+            button.TextAlign = ContentAlignment.MiddleCenter;
             button.BackColor = Color.Transparent;
             button.Size = new Size(18, 18);
-            button.TabStop = false;
+            button.Cursor = Cursors.Hand;
             button.Click += click;
             Controls.Add(button);
         }
@@ -256,13 +255,29 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 Select(selectedIndex + 1);
         }
 
+        // Control.Visible reads false while the panel itself is hidden, so the layout works from
+        // these instead.
+        private bool ArrowsShown
+        {
+            get { return items.Count > 1; }
+        }
+
+        private bool CloseShown
+        {
+            get { return CanClose && SelectedItem != null && (CloseLastEnabled || items.Count > 1); }
+        }
+
+        private bool ActionShown
+        {
+            get { return SelectedItem != null && !string.IsNullOrEmpty(SelectedItem.ButtonText); }
+        }
+
         private void UpdateButtons()
         {
             WarningItem item = SelectedItem;
-            bool many = items.Count > 1;
-            previousButton.Visible = nextButton.Visible = many;
-            closeButton.Visible = CanClose && item != null && (CloseLastEnabled || many);
-            actionButton.Visible = item != null && !string.IsNullOrEmpty(item.ButtonText);
+            previousButton.Visible = nextButton.Visible = ArrowsShown;
+            closeButton.Visible = CloseShown;
+            actionButton.Visible = ActionShown;
             actionButton.Text = item != null ? item.ButtonText ?? string.Empty : string.Empty;
             LayoutButtons();
         }
@@ -271,7 +286,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
         {
             int right = ClientSize.Width - Padding.Right - 2;
             int top = Padding.Top + 2;
-            if (closeButton.Visible)
+            if (CloseShown)
             {
                 closeButton.Location = new Point(right - closeButton.Width, top);
                 right = closeButton.Left - 2;
@@ -288,7 +303,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 previousButton.Location = new Point(nextButton.Left - previousButton.Width, top);
                 right = previousButton.Left - 2;
             }
-            if (CounterVisible && previousButton.Visible)
+            if (CounterVisible && ArrowsShown)
                 right -= 40;
             actionButton.Location = new Point(Math.Max(TextLeft, right - actionButton.Width - 4), top + 1);
         }
@@ -329,7 +344,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 : item.Level == WarningLevel.Error ? SystemIcons.Error : SystemIcons.Warning;
             e.Graphics.DrawIcon(icon, new Rectangle(Padding.Left + 6, Math.Max(2, (area.Height - iconSize) / 2), iconSize, iconSize));
 
-            int right = actionButton.Visible ? actionButton.Left - 4 : previousButton.Visible ? previousButton.Left - 4 : area.Width - 24;
+            int right = ActionShown ? actionButton.Left - 4 : ArrowsShown ? previousButton.Left - 4 : area.Width - 24;
             if (CounterVisible && items.Count > 1)
             {
                 string counter = (selectedIndex + 1) + "/" + items.Count;
