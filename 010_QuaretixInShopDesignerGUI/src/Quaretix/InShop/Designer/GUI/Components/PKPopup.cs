@@ -25,7 +25,9 @@ namespace Quaretix.InShop.Designer.GUI.Components
             this.content = content;
             AutoSize = false;
             AutoClose = true;
-            DoubleBuffered = true;
+            // Callers leave closed popups undisposed; Mono's finalizer of a paint buffer fails
+            // once the display is gone, so the popup paints without one.
+            SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.DoubleBuffer, false);
             Padding = Margin = Padding.Empty;
             host = new ToolStripControlHost(content);
             host.Padding = host.Margin = Padding.Empty;
