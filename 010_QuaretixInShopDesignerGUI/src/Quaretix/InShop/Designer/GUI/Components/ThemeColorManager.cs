@@ -39,9 +39,11 @@ namespace Quaretix.InShop.Designer.GUI.Components
             return TMetroSilversTheme;
         }
 
+        /// <summary>The colours of the element; an element the theme does not know has the background's.</summary>
         public static ColorElementData GetColorElementData(ColorElement element)
         {
-            return colors[element];
+            ColorElementData data;
+            return colors.TryGetValue(element, out data) ? data : colors[ColorElement.Bg1];
         }
 
         /// <summary>
