@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Quaretix.InShop.Misc.General;
-using SharedUtils;
 using System.ComponentModel;
 
 namespace Quaretix.InShop.DataExchange

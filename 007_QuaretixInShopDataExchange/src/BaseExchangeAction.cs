@@ -4,12 +4,8 @@ using System.Xml;
 
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.ImportExport;
-using Quaretix.InShop.DataExchange.Export;
 
-using Quaretix.Common;
 using Quaretix.InShop.Misc.General;
-using Quaretix.Common.Localization;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -1,10 +1,6 @@
-using Quaretix.InShop.BusinessLayer.Orders;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.ConnectorParams;
 using Quaretix.InShop.DataTransfer;
-using Quaretix.InShop.Logging;
-using Quaretix.InShop.Resolution;
-using Quaretix.InShop.Logging.Entity;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Xml;
 using System;

@@ -6,13 +6,8 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Xml;
-using Quaretix.InShop.Logging;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.General;
-using Quaretix.InShop.BusinessLayer.DeliveryNotes;
-using Quaretix.InShop.BusinessLayer.CashFlowBook;
-using Quaretix.InShop.Resolution;
 
 using Quaretix.InShop.DataConnectors;
 #endregion using...

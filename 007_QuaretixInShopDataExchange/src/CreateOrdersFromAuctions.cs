@@ -2,8 +2,6 @@
 using System;
 using System.Windows.Forms;
 
-using Quaretix.InShop.Resolution;
-using Quaretix.InShop.Logging;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataTransfer;
@@ -11,11 +9,8 @@ using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Xml;
 using Quaretix.InShop.DataConnectors;
 
-using Quaretix.InShop.BusinessLayer.Communication.EMails;
-using Quaretix.InShop.Utils.General;
 
 using Quaretix.InShop.Modules.Aukro;
-using Quaretix.InShop.ScriptingClasses;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 #endregion using...

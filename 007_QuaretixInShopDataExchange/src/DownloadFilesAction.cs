@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataTransfer;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 using Quaretix.InShop.DataTransfer;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -5,8 +5,6 @@ using System.Collections;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 
-using Quaretix.Common;
-using Quaretix.Common.Localization;
 using Quaretix.InShop.DataExchange;
 
 namespace Quaretix.InShop.DataExchange

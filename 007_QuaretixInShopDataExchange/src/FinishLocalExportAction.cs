@@ -2,9 +2,6 @@ using System;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 
-using Quaretix.InShop.Common;
-using Quaretix.Common;
-using Quaretix.Common.Localization;
 using Quaretix.InShop.DataExchange;
 using System.IO.Win32;
 using System.IO;

@@ -7,9 +7,6 @@ using System.Data.SqlClient;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 
-using Quaretix.Common;
-using Quaretix.Common.Misc.General;
-using Quaretix.Common.Localization;
 using Quaretix.InShop.DataExchange;
 
 namespace Quaretix.InShop.DataExchange

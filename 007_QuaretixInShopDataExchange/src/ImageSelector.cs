@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Quaretix.InShop.DataExchange;
-using Quaretix.Common.Drawing;
 
 namespace Quaretix.InShop.DataExchange
 {

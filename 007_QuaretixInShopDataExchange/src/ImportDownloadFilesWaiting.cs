@@ -1,9 +1,6 @@
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataTransfer;
-using Quaretix.InShop.Logging;
-using Quaretix.InShop.Resolution;
-using Quaretix.InShop.Logging.Entity;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Xml;
 using System;

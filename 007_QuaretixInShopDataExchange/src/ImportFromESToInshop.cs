@@ -4,7 +4,6 @@ using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.Exceptions;
 using System.Threading;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -16,7 +16,6 @@ using System.Data.SqlClient;
 using Quaretix.InShop.Misc.Exceptions;
 using System.Reflection;
 
-using MainExchanger;
 using System.Globalization;
 
 namespace Quaretix.InShop.DataExchange

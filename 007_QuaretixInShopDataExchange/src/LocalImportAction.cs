@@ -11,7 +11,6 @@ using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataTransfer;
 
-using SharedUtils;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 
 namespace Quaretix.InShop.DataExchange

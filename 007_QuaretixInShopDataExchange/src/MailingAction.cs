@@ -1,8 +1,6 @@
 using System.Collections;
 
 using Quaretix.InShop.DataTransfer;
-using Quaretix.InShop.DataExchanger;
-using Quaretix.InShop.DataExchanger.Drivers;
 
 
 namespace Quaretix.InShop.DataExchange

@@ -17,13 +17,11 @@ using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.Log.File;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Designer.FilesRemoving;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Configuration;
+using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Misc.Monitoring;
 
 namespace Quaretix.InShop.DataExchange
 {

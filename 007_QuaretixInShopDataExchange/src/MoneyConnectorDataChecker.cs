@@ -94,14 +94,14 @@ namespace Quaretix.InShop.DataExchange
             if (string.IsNullOrEmpty(userData.ConfigTable.WWWAddress) || userData.ConfigTable.WWWAddress == "http://")
                 return result;
 
-            WebServices.MoneyConnectorConvertor webMoneyConnect = new Quaretix.InShop.DataExchange.WebServices.MoneyConnectorConvertor();
+            global::DataTransfer.DataConnectorConvertors.MoneyConnectorConvertor webMoneyConnect = new global::DataTransfer.DataConnectorConvertors.MoneyConnectorConvertor();
             // Timeout in milliseconds: 7200000 ms is two hours.
             webMoneyConnect.Timeout = 7200000;
             // A cookie container keeps the login session for the calls that follow.
             webMoneyConnect.CookieContainer = new System.Net.CookieContainer();
             webMoneyConnect.Proxy = userData.ConfigTable.ProxySettings.WWWProxy;
-            webMoneyConnect.Url = userData.ConfigTable.getWebServiceUrl("MoneyConectorConvertor.asmx");
-            Quaretix.InShop.DataExchange.WebServices.RequestResult loginResult = webMoneyConnect.Login(userData.ServerUser, userData.ServerPassword);
+            webMoneyConnect.Url = userData.ConfigTable.getWebServiceUrl("MoneyConnectorConvertor.asmx");
+            global::DataTransfer.DataConnectorConvertors.RequestResult loginResult = webMoneyConnect.Login(userData.ServerUser, userData.ServerPassword);
             if (!string.IsNullOrEmpty(loginResult.Error))
                 throw new Exception(string.Format("Web login : {0}", loginResult.Error));
 

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 
 using Quaretix.InShop.DataTransfer;
-using Quaretix.InShop.DataBaseConnect;
-using Quaretix.Util;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -9,7 +9,6 @@ using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataConnectors;
 
-using MainExchanger;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -17,8 +17,6 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.DataExchange.Properties;
-using Quaretix.InShop.Designer.SQLFS;
 namespace Quaretix.InShop.DataExchange
 {
 	internal class UploadDBFilesAction: BaseExchangeAction

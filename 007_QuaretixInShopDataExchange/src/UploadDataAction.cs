@@ -3,7 +3,6 @@ using Quaretix.InShop.DataTransfer;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using MainExchanger;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.Misc.General;
-using WEB.Services.ShopService;
-using Quaretix.InShop.Logging;
-using Quaretix.BusinessLayer.InShopServices.Scenario.WWWDesigner;
 using Quaretix.InShop.Misc.Xml;
-using Quaretix.InShop.Resolution;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.Utils.JSON;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.DataTransfer;
-using ZoneLogging;
 
 namespace Quaretix.InShop.DataExchange
 {

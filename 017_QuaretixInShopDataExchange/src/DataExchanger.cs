@@ -2,10 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.BusinessLayer.ExchangeCollections;
-using Quaretix.InShop.DataExchange.DataObjects;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Import;
 using Quaretix.InShop.Modules;
 
 namespace Quaretix.InShop.DataExchange

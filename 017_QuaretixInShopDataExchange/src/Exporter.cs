@@ -4,7 +4,6 @@ using System.Xml.Xsl;
 using System.Data;
 using System.Data.SqlClient;
 
-using Quaretix.InShop.Logging;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
 using Quaretix.InShop.DataConnectors;

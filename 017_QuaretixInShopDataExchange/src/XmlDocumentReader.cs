@@ -1,7 +1,6 @@
 using System.Xml;
 using System.IO;
 using GotDotNet.XPath;
-using AsyncReaderImpl;
 using System.Collections.Generic;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.Misc.Profiling;

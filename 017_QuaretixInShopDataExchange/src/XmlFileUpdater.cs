@@ -7,7 +7,6 @@ namespace Quaretix.InShop.DataExchange
     using GotDotNet.XPath;
     using IO = System.IO;
     using Math = System.Math;
-    using Misc.General;
 	using System.Data.SqlTypes;
 	using System.Threading.Tasks;
     using Xml = System.Xml;

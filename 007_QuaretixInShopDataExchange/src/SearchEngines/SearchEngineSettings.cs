@@ -8,14 +8,10 @@ using System.Web;
 using System.IO;
 using System.Xml;
 using System.Xml.Xsl;
-using Quaretix.InShop.DynSql;
 using Quaretix.InShop.Misc.General;
-using Quaretix.Util.DataConnector;
 using System.Text;
 using System.Xml.XPath;
-using Quaretix.InShop.Misc.Caching;
 using Quaretix.InShop.Misc.FileLog;
-using Quaretix.InShop.Misc.FilesRemoving;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines {
 	public partial class SearchEngineSettings {

@@ -14,9 +14,7 @@ using Quaretix.InShop.Misc.Logging;
 using System.Threading.Tasks;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using Quaretix.InShop.DataExchange.Helpers;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.XmlSchema;
 using System.Linq;
 using System.Data.SqlClient;
 

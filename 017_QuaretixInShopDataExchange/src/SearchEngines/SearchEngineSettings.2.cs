@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Threading.Tasks;
 
-using Quaretix.InShop.Misc.Collections;
-using Quaretix.InShop.Misc.Db;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.FileLog;

@@ -5,15 +5,12 @@ using System.Text;
 using System.Xml;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Misc.General.Collections;
 using Quaretix.InShop.Misc.Profiling;
 using System.Xml.XPath;
 using Quaretix.InShop.Misc.FileLog;
 using System.Data.SqlClient;
 using System.Xml.Xsl;
 using System.Linq;
-using Quaretix.InShop.Misc.General.Zip;
-using Quaretix.InShop.Misc.Helpers;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {

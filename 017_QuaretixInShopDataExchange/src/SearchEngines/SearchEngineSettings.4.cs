@@ -1,14 +1,10 @@
-using DynSql;
 using System;
 using System.Xml;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.Debugging;
-using Quaretix.InShop.DataConnector.DataSrc;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml.Xsl;
 using Quaretix.InShop.DataTransfer;
-using QuaretixBusinessConfig;
 using System.Text;
 using Quaretix.InShop.Misc.General;
 using System.Web;

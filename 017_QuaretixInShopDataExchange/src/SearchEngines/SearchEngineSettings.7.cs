@@ -6,7 +6,6 @@ using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.Modules.PopupBrowser;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.Misc.Logging;
 

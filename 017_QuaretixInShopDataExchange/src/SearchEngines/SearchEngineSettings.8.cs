@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DBEngine;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
@@ -10,10 +9,7 @@ using System.Web;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Cache;
-using Quaretix.InShop.BusinessLayer.ObjectOperators;
-using Quaretix.InShop.BusinessLayer.BalGlobalParams;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.BusinessLayer.FeedExportObtainers;
 using static Quaretix.InShop.DataExchange.Sitemap.SitemapExportSettings;
 using Quaretix.InShop.Modules;
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Misc.Helpers;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.DataExchange.SearchEngines.Helpers;
-using Quaretix.InShop.BusinessLayer.OnDemandBC;
 using System.Xml.XPath;
-using Logging;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {

@@ -98,12 +98,6 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
       string reason;
       return IsChangeXmlDataEx(core, out lastChange, out reason);
     }
-    private class ResultWithDate {
-      public ResultWithDate(bool result, DateTime dt, string reason) { Result = result; Date = dt; Reason = reason; }
-      public bool Result { get; set; }
-      public DateTime Date { get; set; }
-      public string Reason { get; set; }
-    }
 
     /// <summary>
     /// Each check after the first runs only while no change has been found, so the first source

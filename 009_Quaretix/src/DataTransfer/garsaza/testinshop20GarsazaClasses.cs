@@ -1,4 +1,4 @@
-namespace DataTransfer.garsaza
+namespace DataTransfer.testinshop20
 {
     using System;
     using System.CodeDom.Compiler;
@@ -14,7 +14,8 @@ namespace DataTransfer.garsaza
         SUCCESS,
         CANCELLED,
         ABORTED,
-        ERROR
+        ERROR,
+        PASSEDWITHERRORS
     }
 
     [Serializable, GeneratedCode("System.Xml", "4.8.4084.0"), XmlType(Namespace="http://tempuri.org/")]

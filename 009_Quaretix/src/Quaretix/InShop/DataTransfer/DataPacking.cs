@@ -4,10 +4,8 @@ using System.IO;
 using System.Threading;
 
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
-using Quaretix.Util;
+using ICSharpCode.SharpZipLib.Checksum;
 
-using Quaretix.Util.Import;
 
 using System.Security.Permissions;
 using System.IO.Win32;

@@ -8,9 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
 
-using Quaretix.Util.UserFilterHandlers;
-using Quaretix.Util;
-using Quaretix.Util.UserFilterMatcher;
 
 namespace Quaretix.InShop.DataTransfer
 {

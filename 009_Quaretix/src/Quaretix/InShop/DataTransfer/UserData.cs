@@ -5,7 +5,6 @@ using System.Data;
 using System.Xml;
 using System.Collections;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.UserFilters;
 
 namespace Quaretix.InShop.DataTransfer
 {
@@ -20,7 +19,7 @@ namespace Quaretix.InShop.DataTransfer
         /// DateTime.MinValue means no export start time has been recorded yet.
         /// </summary>
         private System.DateTime _exportStartTime = DateTime.MinValue;
-        private Quaretix.InShop.UserFilters.Filter _filter = null;
+        private Filter _filter = null;
         private DataConnector _DataConnector;
         private bool _SendNewsLetter;
         private bool _ImportFromInshop3;

@@ -10,9 +10,7 @@ namespace Quaretix.InShop.DataTransfer
     using System.Windows.Forms;
     using System.Xml;
     using global::DataTransfer.testinshop20;
-    using Utils;
-    using Quaretix.InShop.Common;
-    using Quaretix.InShop.DataConnector;
+    using Quaretix.InShop.DataExchange;
 
     public class WWWClient
     {
