@@ -12,11 +12,11 @@ namespace Quaretix.InShop.DataExchange
         /// Set by the handler or the raiser of the after-transformation event to carry the exchange
         /// result.
         /// </summary>
-        private InShopExchangeResult _result;
+        private EnumFinishState _result;
         /// <summary>
         /// Insert result from state
         /// </summary>
-        public InShopExchangeResult Result
+        public EnumFinishState Result
         {
             get
             {
@@ -36,7 +36,8 @@ namespace Quaretix.InShop.DataExchange
     /// </summary>
     internal class BeforeTransformationEventArgs : EventArgs
     {
-
+        public string TransformationName;
+        public bool Cancel;
     }
 
     /// <summary>

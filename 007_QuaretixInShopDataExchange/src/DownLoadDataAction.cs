@@ -34,7 +34,7 @@ namespace Quaretix.InShop.DataExchange
             base.Load(); 
         }
 
-        protected override BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override EnumFinishState ProcessAction()
         {
             // When the exchange configuration has no child nodes, nothing is done and the result
             // is OK.

@@ -31,7 +31,7 @@ namespace Quaretix.InShop.DataExchange
             _Transfer.OnDownloadingFiles += new DataTransporter.DownloadingFiles(_Transfer_OnDownloadingFiles);
         }
 
-        protected override BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override EnumFinishState ProcessAction()
         {
             // With no configuration entries or no exported files, the download is skipped and the
             // skip is recorded on the user data.

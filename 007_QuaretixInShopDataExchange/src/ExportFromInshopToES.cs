@@ -22,7 +22,7 @@ namespace Quaretix.InShop.DataExchange
         DataConnector _DataConnector = null;
 
         private bool Completed = false;
-        BaseExchangeAction.EnumFinishState state = BaseExchangeAction.EnumFinishState.None;
+        EnumFinishState state = EnumFinishState.None;
 
         public ExportFromInshopToES(UserData data, ExchangeConfig exchCfg, BusinessCore Core)
         {
@@ -43,7 +43,7 @@ namespace Quaretix.InShop.DataExchange
             base.Load();
         }
 
-        protected override  BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override  EnumFinishState ProcessAction()
         {
             _DataConnector.ExecuteExport();
 
@@ -86,12 +86,12 @@ namespace Quaretix.InShop.DataExchange
                 case DataConnectors.ActionsIdentifier.DCExportPrepareSameVersionAction:
                 case DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
                     if (e.State == DataConnectors.States.CompleteWithError || e.State == DataConnectors.States.CompleteWithWarnings)
-                        RunFinishSubAction(BaseExchangeAction.EnumFinishState.CompleteWithWarnings);
+                        RunFinishSubAction(EnumFinishState.CompleteWithWarnings);
                     else
-                        RunFinishSubAction(BaseExchangeAction.EnumFinishState.OK);
+                        RunFinishSubAction(EnumFinishState.OK);
                         break;
                 default:
-                    RunFinishSubAction(BaseExchangeAction.EnumFinishState.OK);
+                    RunFinishSubAction(EnumFinishState.OK);
                     break;            	
             }
 
@@ -114,16 +114,16 @@ namespace Quaretix.InShop.DataExchange
                 switch (e.State)
                 {
                     case DataConnectors.States.CompleteWithSuccess:
-                        state = BaseExchangeAction.EnumFinishState.OK;
+                        state = EnumFinishState.OK;
                         break;
                     case DataConnectors.States.CompleteWithWarnings:
-                        state = BaseExchangeAction.EnumFinishState.CompleteWithWarnings;
+                        state = EnumFinishState.CompleteWithWarnings;
                         break;
                     case DataConnectors.States.CompleteWithError:
-                        state = BaseExchangeAction.EnumFinishState.CompleteWithErrors;
+                        state = EnumFinishState.CompleteWithErrors;
                         break;
                     default:
-                        state = BaseExchangeAction.EnumFinishState.None;
+                        state = EnumFinishState.None;
                         break;
                 }
                 DataConnectorLogerClient.LogRecord(_DataConnector, _Data.ConfigTable.WWWAddress, "Export", e);
@@ -135,7 +135,7 @@ namespace Quaretix.InShop.DataExchange
             Completed = true;
             // A storno exception means the user cancelled, so it maps to Stopped rather than
             // errors.
-            state = e.Exception is ExecutedStornoException ? BaseExchangeAction.EnumFinishState.Stopped : BaseExchangeAction.EnumFinishState.CompleteWithErrors;
+            state = e.Exception is ExecutedStornoException ? EnumFinishState.Stopped : EnumFinishState.CompleteWithErrors;
             RunFinishSubAction(state);
         }
 

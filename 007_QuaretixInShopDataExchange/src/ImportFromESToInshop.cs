@@ -21,7 +21,7 @@ namespace Quaretix.InShop.DataExchange
         DataConnector _DataConnector = null;
 
         private bool Completed = false;
-        BaseExchangeAction.EnumFinishState state = BaseExchangeAction.EnumFinishState.None;
+        EnumFinishState state = EnumFinishState.None;
 
         public ImportFromESToInshop(UserData data, ExchangeConfig exchCfg, BusinessCore Core)
         {
@@ -42,7 +42,7 @@ namespace Quaretix.InShop.DataExchange
             base.Load();
         }
 
-        protected override BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override EnumFinishState ProcessAction()
         {
             _DataConnector.ExecuteImport();
 
@@ -76,13 +76,13 @@ namespace Quaretix.InShop.DataExchange
             // Continuous providers report completions that are not counted as sub-steps, so only
             // other connectors finish a step.
             if (sender is DataConnector && ! (sender is IContinuousDataAccessProvider ))
-                RunFinishSubAction(BaseExchangeAction.EnumFinishState.OK);
+                RunFinishSubAction(EnumFinishState.OK);
 
             if (e.IsExecuteCompleted)
             {
                 // Any fully completed import counts as OK whatever e.State says; errors reach the
                 // result only through ExecuteFailed.
-                state = BaseExchangeAction.EnumFinishState.OK;
+                state = EnumFinishState.OK;
                 Completed = true;
                 DataConnectorLogerClient.LogRecord(_DataConnector, _Data.ConfigTable.WWWAddress, "Import", e);
             }
@@ -92,7 +92,7 @@ namespace Quaretix.InShop.DataExchange
         {
             // State is assigned before Completed so the waiting loop always returns the failure
             // state.
-            state = e.Exception is ExecutedStornoException ? BaseExchangeAction.EnumFinishState.Stopped : BaseExchangeAction.EnumFinishState.CompleteWithErrors;
+            state = e.Exception is ExecutedStornoException ? EnumFinishState.Stopped : EnumFinishState.CompleteWithErrors;
             Completed = true;
             if (sender is DataConnector && !(sender is IContinuousDataAccessProvider))
                 RunFinishSubAction(state);

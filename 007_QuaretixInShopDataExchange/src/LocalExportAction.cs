@@ -16,6 +16,7 @@ using System.Data.SqlClient;
 using Quaretix.InShop.Misc.Exceptions;
 using System.Reflection;
 
+using static Quaretix.InShop.DataExchange.MainExchanger;
 using System.Globalization;
 
 namespace Quaretix.InShop.DataExchange

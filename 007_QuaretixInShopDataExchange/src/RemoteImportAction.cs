@@ -9,6 +9,7 @@ using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataConnectors;
 
+using static Quaretix.InShop.DataExchange.MainExchanger;
 
 namespace Quaretix.InShop.DataExchange
 {

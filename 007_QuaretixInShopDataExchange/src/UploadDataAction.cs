@@ -3,6 +3,7 @@ using Quaretix.InShop.DataTransfer;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using static Quaretix.InShop.DataExchange.MainExchanger;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -114,7 +114,7 @@ namespace Quaretix.InShop.DataExchange
 
         void Worker_AfterTransformation(object sender, AfterTransformationEventArgs args)
         {
-            RunFinishSubAction(args.State);
+            RunFinishSubAction(args.Result);
         }
     }
 }

@@ -1235,7 +1235,7 @@ namespace Quaretix.InShop.DataExchange
 		}
 		public bool DisableChangeMark { get; set; }
 
-		public UniqueList MissingOrderUIDs = new UniqueList();
+		public SearchEngines.SearchEngineSettings.UniqueList MissingOrderUIDs = new SearchEngines.SearchEngineSettings.UniqueList();
 
 		public ILogger Logger { get; set; }
 		/// <summary>

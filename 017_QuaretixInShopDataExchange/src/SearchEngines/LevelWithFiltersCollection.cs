@@ -17,6 +17,7 @@ using System.Xml.XPath;
 using Quaretix.InShop.Misc.Exceptions;
 using System.Linq;
 using System.Data.SqlClient;
+using PropertyCollection = Quaretix.InShop.BusinessLayer.PropertyCollection;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {

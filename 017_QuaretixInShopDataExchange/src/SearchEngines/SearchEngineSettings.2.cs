@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
+using Quaretix.InShop.Misc.LockTypes;
 using Quaretix.InShop.Misc.FileLog;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.Profiling;

@@ -8,9 +8,9 @@ using System.IO;
 using System.Web;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.General;
+using Quaretix.InShop.Misc.LockTypes;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Logging;
-using static Quaretix.InShop.DataExchange.Sitemap.SitemapExportSettings;
 using Quaretix.InShop.Modules;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines

@@ -98,7 +98,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         /// <summary>
         /// Seznam
         /// </summary>
-        internal class UniqueList : List<string>
+        public class UniqueList : List<string>
         {
             /// <summary>
             /// Duplicates are detected case-insensitively under the current culture, so "Abc" and

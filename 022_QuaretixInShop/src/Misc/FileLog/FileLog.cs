@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Quaretix.InShop.Misc.Logging;
 
 namespace Quaretix.InShop.Misc.FileLog
 {
@@ -11,7 +12,7 @@ namespace Quaretix.InShop.Misc.FileLog
     /// Flush/Dispose. A file grown past its maximum size is moved to "&lt;name&gt;.old" and started
     /// anew.
     /// </summary>
-    public class FileLog : IDisposable
+    public class FileLog : ILogger, IDisposable
     {
         public const long DEF_MAX_LOG_SIZE = 5000000;
 
@@ -41,6 +42,11 @@ namespace Quaretix.InShop.Misc.FileLog
         public void Write(string message)
         {
             Write(message, LoggingPriority.HIGH);
+        }
+
+        public void Write(string message, Exception exception)
+        {
+            Write(message + Environment.NewLine + exception, LoggingPriority.HIGH);
         }
 
         public void Write(string message, LoggingPriority priority)

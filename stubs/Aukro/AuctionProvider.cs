@@ -1,0 +1,14 @@
+// Stand-in for the outside Aukro auction module: an auction portal account.
+namespace Quaretix.InShop.Modules.Aukro
+{
+    /// <summary>
+    /// An account on an auction portal and the shop's auctions there. An empty UserName means no
+    /// account is set up.
+    /// </summary>
+    public class AuctionProvider
+    {
+        public string UserName = string.Empty;
+
+        public AuctionCollection Auctions = new AuctionCollection();
+    }
+}
