@@ -6,6 +6,7 @@ using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Logging;
 using System.Data.SqlClient;
 using System.Data;
+using System.Data.Common;
 using Quaretix.InShop.Misc.General;
 
 namespace Quaretix.InShop.DataExchange
@@ -74,7 +75,7 @@ namespace Quaretix.InShop.DataExchange
                 sql += " inner join master..sysdatabases on sysdatabases.dbid= sysprocesses.dbid ";
                 sql += " where sysdatabases.[name] = '" + sb.InitialCatalog.Replace("'", "''") + "' and program_name = 'inShopDataEchanger'";
 
-                using (SqlDataReader sqlDReader = _dbEngine.ExecuteReader(CommandType.Text, sql))
+                using (DbDataReader sqlDReader = _dbEngine.ExecuteReader(CommandType.Text, sql))
                 {
                     while (sqlDReader.Read())
                     {

@@ -1,5 +1,4 @@
 using Quaretix.InShop.DataConnectors;
-using Quaretix.InShop.DataConnectors.ConnectorParams;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Xml;

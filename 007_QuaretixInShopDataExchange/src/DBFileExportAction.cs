@@ -13,6 +13,9 @@ using System.Threading;
 
 
 using System.Data;
+
+
+using System.Data.Common;
 using System.Data.SqlClient;
 
 using Quaretix.InShop.Misc;
@@ -1299,7 +1302,7 @@ namespace Quaretix.InShop.DataExchange
                         else if (fileSize > 104857600)
                             chunk = 4194304;
 
-                        using (SqlDataReader dataReader2 = _Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "DSG_SQLFS_File_GetRawData", new SqlParameter[] { new SqlParameter("@guidID", new Guid(guid)) }))
+                        using (DbDataReader dataReader2 = _Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "DSG_SQLFS_File_GetRawData", new SqlParameter[] { new SqlParameter("@guidID", new Guid(guid)) }))
                         {
                             if (dataReader2.Read())
                             {
@@ -1392,7 +1395,7 @@ namespace Quaretix.InShop.DataExchange
                         else if (fileSize > 104857600)
                             chunk = 4194304;
 
-                        using (SqlDataReader dataReader2 = _Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "DSG_SQLFS_File_GetRawData", new SqlParameter[] { new SqlParameter("@guidID", new Guid(guid)) }))
+                        using (DbDataReader dataReader2 = _Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "DSG_SQLFS_File_GetRawData", new SqlParameter[] { new SqlParameter("@guidID", new Guid(guid)) }))
                         {
                             if (dataReader2.Read())
                             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Collections;
 using Quaretix.InShop.DataTransfer;
@@ -258,7 +259,7 @@ namespace Quaretix.InShop.DataExchange
             {
                 string _Sql = "SELECT blobData FROM [DSG_SQLFS_File] WHERE guidID = @guidID";
 
-                SqlDataReader _Dr = _Core.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, _Sql,
+                DbDataReader _Dr = _Core.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, _Sql,
                         new SqlParameter("@guidID", (object)guid ?? DBNull.Value));
                 try
                 {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Data.SqlClient;
 using System.Xml;
 using System.Data;
+using System.Data.Common;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
@@ -385,14 +386,14 @@ else
       dbVersion.MinorVersion = 0;
 
       bool bExistsVersionTable;
-      using (SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, "SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[APP_Version]') AND type in (N'U')"))
+      using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, "SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[APP_Version]') AND type in (N'U')"))
       {
         bExistsVersionTable = dr.Read();
       };
 
       if (bExistsVersionTable)
       {
-        using (SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, "SELECT * FROM [APP_Version] WHERE strKey = 'DB'"))
+        using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, "SELECT * FROM [APP_Version] WHERE strKey = 'DB'"))
         {
           if (dr.Read())
           {
@@ -772,7 +773,7 @@ else
       List<string> result = new List<string>();
 
       string sql = string.Format("USE [{0}]; Select intID from dbo.DSG_SQLFS_FilesDB order by intID", QuoteName(mainDBName));
-      using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql))
+      using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql))
       {
         while (reader.Read())
         {
@@ -918,7 +919,7 @@ else
       sql = string.Format(sql, EscapeLiteral(mainDB));
 
       List<string> result = new List<string>();
-      using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql))
+      using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, sql))
       {
         while (reader.Read())
         {
@@ -1277,7 +1278,7 @@ else
     /// </summary>
     private int getIntExecCommand(string condCmd)
     {
-      using (SqlDataReader sdr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, condCmd))
+      using (DbDataReader sdr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, condCmd))
       {
         if (sdr.Read())
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using Quaretix.InShop.DataTransfer;
 
@@ -106,7 +107,7 @@ namespace Quaretix.InShop.DataExchange
                 throw new Exception(string.Format("Web login : {0}", loginResult.Error));
 
             result = new List<string>(webMoneyConnect.GetServerMoneySvrGarbage());
-            using (SqlDataReader rd = businessCore.DBEngineMod.ExecuteReader(CommandType.Text, string.Format("SELECT strKey FROM SVR_GARBAGE WHERE strKey Like '{0}%'", DbPrefix)))
+            using (DbDataReader rd = businessCore.DBEngineMod.ExecuteReader(CommandType.Text, string.Format("SELECT strKey FROM SVR_GARBAGE WHERE strKey Like '{0}%'", DbPrefix)))
             {
                 while (rd.Read())
                 {

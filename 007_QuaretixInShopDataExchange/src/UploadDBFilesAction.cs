@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Windows.Forms;
 using System.IO;
 using System.IO.Win32;
@@ -346,7 +347,7 @@ namespace Quaretix.InShop.DataExchange
 				+ "from dbo.DSG_SQLFS_File where guidID=@guid";
 
 			// Ziska z DB prvni obrazek odpovidajici dodanym parametrum
-			using (SqlDataReader reader = core.DBEngineMod.ExecuteReaderTypedParams(
+			using (DbDataReader reader = core.DBEngineMod.ExecuteReaderTypedParams(
 					"Read_DSG_SQLFS_File",
 					CommandType.Text, SELECT, new SqlParameter[] { new SqlParameter("@guid", guid) }))
 			{
@@ -386,7 +387,7 @@ namespace Quaretix.InShop.DataExchange
 				+ "intSize, intType, intDataWidth, intDataHeight, intDataHashCode "
 				+ "from dbo.DSG_SQLFS_File where guidID=@guid";
 
-			using (SqlDataReader reader = await core.DBEngineMod.ExecuteReaderAsync(
+			using (DbDataReader reader = await core.DBEngineMod.ExecuteReaderAsync(
 				CommandType.Text, SELECT, 
 				new SqlParameter[] { new SqlParameter("@guid", guid) }))
 			{
@@ -730,7 +731,7 @@ namespace Quaretix.InShop.DataExchange
 			string SELECT =
 				"Select top 1 intUsedSpace from dbo.DSG_SQLFS_FilesDB "
 				+ "where bitIsClosed=0 order by intID desc";
-			using (SqlDataReader reader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, SELECT))
+			using (DbDataReader reader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, SELECT))
 			{
 				// 1.Precti prvni polozku
 				if (reader.Read())
@@ -751,7 +752,7 @@ namespace Quaretix.InShop.DataExchange
 			string SELECT =
 				"Select top 1 intUsedSpace from dbo.DSG_SQLFS_FilesDB "
 				+ "where bitIsClosed=0 order by intID desc";
-			using (SqlDataReader reader = await dbEngine.ExecuteReaderAsync(
+			using (DbDataReader reader = await dbEngine.ExecuteReaderAsync(
 				CommandType.Text, SELECT))
 			{
 				// 1.Precti prvni polozku

@@ -20,7 +20,29 @@ namespace Quaretix.InShop.DataExchange
     ABORT,
     SKIPPED,
     CANCELLED,
-    BROKEN_LICENCE
+    BROKEN_LICENCE,
+    /// <summary>
+    /// An action or sub-action still running (the state a sub-action starts with).
+    /// </summary>
+    PROGRESS,
+
+    // The names the callers use for the same states.
+    None = UNDEFINED, NONE = UNDEFINED, NotSet = UNDEFINED, Unknown = UNDEFINED, Undefined = UNDEFINED, fsNone = UNDEFINED,
+    BreakWithoutError = UNDEFINED,
+    OK = SUCCESS, Success = SUCCESS, ESSUCCESS = SUCCESS, DONE = SUCCESS, Finished = SUCCESS, FINISHED = SUCCESS,
+    Finish = SUCCESS, Completed = SUCCESS, Normal = SUCCESS, AllActionsDone = SUCCESS, ALL_SUCCESS = SUCCESS,
+    FS_ALLOK = SUCCESS, CompletedToLocalFile = SUCCESS,
+    WITH_ERRORS = WITHERRORS, Warning = WITHERRORS, WARNING = WITHERRORS, FINISHED_WITH_ERROR = WITHERRORS,
+    FinishedWithErrors = WITHERRORS, CompleteWithErrors = WITHERRORS, CompleteWithWarnings = WITHERRORS,
+    CompletedWithWarnings = WITHERRORS, SUCCESS_WITH_ERRORS = WITHERRORS, OKWithErrors = WITHERRORS,
+    PartialSuccess = WITHERRORS, FailWarning = WITHERRORS,
+    Error = ABORT, ERROR = ABORT, Fail = ABORT, FAIL = ABORT, Failed = ABORT, FAILED = ABORT, FS_FAILURE = ABORT,
+    ABORTED_ERROR = ABORT, FAILCRITICAL = ABORT, FAILINTERRUPT = ABORT, BREAK = ABORT, Break = ABORT,
+    ConnectionSecurityError = ABORT, AlreadyRunningError = ABORT,
+    Cancelled = CANCELLED, Canceled = CANCELLED, CANCELED = CANCELLED, CANCEL = CANCELLED, Cancel = CANCELLED,
+    ESCANCEL = CANCELLED, Stopped = CANCELLED, USERBREAK = CANCELLED,
+    Skipped = SKIPPED, Skiped = SKIPPED, SKIP = SKIPPED, FS_SKIPPED = SKIPPED, NOACTION = SKIPPED, NOTPOSSIBLE = SKIPPED,
+    Progress = PROGRESS, ESDOING = PROGRESS
   }
 
   public enum ExportPhase
@@ -83,7 +105,19 @@ namespace Quaretix.InShop.DataExchange
     /// <summary>
     /// UNKNOWN is fixed at 1000, apart from the sequential range.
     /// </summary>
-    UNKNOWN = 1000
+    UNKNOWN = 1000,
+
+    // The names MainExchanger uses for the same methods.
+    DataSynchronisation = SYNCHRONISATION, UploadToRemote = UPLOADTOSERVERFROMDB, DownloadFromRemote = DOWNLOADFROMSERVERTODB,
+    TestConnection = TESTCONNECTION, LocalExportAction = ONLYEXPORT, LocalImportToDBAction = ONLYIMPORT,
+    CompleteMalling = COMPLETEMAILING, NewMailingToServer = SENDNEWMAILING, SendMailingConfig = MAILINGCONFIG,
+    DataTransformation = DATATRANSFORMATION, DownloadPageContents = DOWNLOADPAGES, ImportFromESToInshop = IMPORTFROMESTOINSHOP,
+    ExportFromInShopFromES = EXPORTFROMINSHOPTOES, ServerDataConsistencyCheck = DATACHECK, UploadAuctions = UPLOADAUCTIONS,
+    DownloadAuctions = DOWNLOADAUCTIONS, UploadStoreToServer = UPLOAD_STORE, FillDemoData = FILLDEMODATA, TestFTP = TESTFTP,
+    DownloadPasswordHashes = DOWNLOADPASSWORDHASHES, CreateDeliveringParcels = CREATEDELIVERINGPARCELSFORORDERS,
+    UploadDeliveringParcels = UPLOADDELIVERINGPARCELS, CancelDeliveringParcels = CANCELDELIVERINGPARCELSFORORDERS,
+    UploadAndOrderDeliveringParcelSets = UPLOADANDORDERPARCELSETS, CancelDeliveringParcel = CANCELDELIVERINGPARCEL,
+    DownloadOrder = DOWNLOADORDER
   }
 #endregion
 

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Xsl;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 
 using Quaretix.InShop.BusinessLayer;
@@ -223,7 +224,7 @@ namespace Quaretix.InShop.DataExchange
 
 					// The reader must return a row. Read() is not checked, so an empty result
 					// makes GetDateTime throw.
-					using (SqlDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "sp_prepare_changeobjects_client_ex", pars))
+					using (DbDataReader reader = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "sp_prepare_changeobjects_client_ex", pars))
 					{
 						reader.Read();	//pokud nevraci nic, je to chyba
 						_LastModifiedDate = reader.GetDateTime(0);
@@ -242,7 +243,7 @@ namespace Quaretix.InShop.DataExchange
 			DateTime exchDt = DateTime.MinValue;
 
 			string sql = "Select top 1 datDateTime, datExportedTo from EXCH_Exchange where strExchangeID=@strExchangeID";
-			using (SqlDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(
+			using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(
 				CommandType.Text, sql, new SqlParameter("@strExchangeID", this.ExchangeID)))
 			{
 				if (dr.Read())

@@ -22,6 +22,7 @@ using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.Utils;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
+using StaticFunctions = Quaretix.InShop.Misc.General.StaticFunctions;
 
 namespace Quaretix.InShop.DataExchange
 {

@@ -6,6 +6,7 @@ using Quaretix.InShop.DataConnectors.Relations;
 using Quaretix.InShop.DatabaseLayer;
 using System.Data.SqlClient;
 using System.Data;
+using System.Data.Common;
 using System.Security.Cryptography;
 
 namespace Quaretix.InShop.DataExchange.DataConnectors

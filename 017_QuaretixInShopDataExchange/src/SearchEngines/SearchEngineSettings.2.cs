@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
 using System.Threading.Tasks;
@@ -598,7 +599,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 typeIDs += ((int)itype).ToString();
             }
             string cmd = "Select TOP 1 datChangedOn, intIDISObjectType from ISObject where intIDISObjectType in ("+typeIDs+") order by  datChangedOn DESC";
-            using (SqlDataReader odr = await core.DBEngineMod.ExecuteReaderAsync(CommandType.Text, cmd))
+            using (DbDataReader odr = await core.DBEngineMod.ExecuteReaderAsync(CommandType.Text, cmd))
             {
                 if (odr.Read())
                 {
