@@ -71,7 +71,15 @@ namespace Quaretix.InShop.BusinessLayer
 			/// <summary>
 			/// disable all changes without elevated permissions - cannot ever be turned off
 			/// </summary>
-			DISABLE_ALLCHANGES_EVER = 1000
+			DISABLE_ALLCHANGES_EVER = 1000,
+
+			// The protection levels the exchange import tells apart when it deletes objects.
+			NoSave = 4,
+			NoUpdate = 5,
+			NoUpdateNoDelete = 6,
+			NoUpdateNoDeleteForbiddenExchange = 7,
+			NoDeleteNoSaveNoStamp = 8,
+			Locked = 9
 		}
 
 		#region properties

@@ -347,7 +347,9 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		ProductAction = 0,
 		IsNew,
-		InStore
+		InStore,
+		TopProducts,
+		Bestsellers
 	}
 	public enum EnumGenericGroupType : int
 	{
@@ -406,7 +408,8 @@ namespace Quaretix.InShop.BusinessLayer
 		CATEGORIZATION = 2,
 		DEPARTMENT = 3,
 		ROOT = 4,
-		UNASSIGNED = 0
+		UNASSIGNED = 0,
+		Categorization = CATEGORIZATION, Department = DEPARTMENT, Root = ROOT
 	}
 	public enum EnumLogRecordType : int
 	{

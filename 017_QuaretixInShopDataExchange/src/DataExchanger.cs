@@ -58,7 +58,8 @@ namespace Quaretix.InShop.DataExchange
   {
     UPLOAD,
     DOWNLOAD,
-    SYNCHRONISATION
+    SYNCHRONISATION,
+    Upload = UPLOAD, Download = DOWNLOAD
   }
 
   public enum EnumExchangeAction

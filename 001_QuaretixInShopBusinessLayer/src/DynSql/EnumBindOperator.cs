@@ -11,7 +11,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         OrNot,
 
         AND = And, and = And, opAnd = And,
-        OR = Or, BO_OR = Or, BindOr = Or, opOr = Or,
+        OR = Or, BO_OR = Or, BindOr = Or, opOr = Or, rbOr = Or,
         OR_NOT = OrNot
     }
 }

@@ -22,6 +22,8 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         BitAnd,
         /// <summary>The constraint is one of the values of a list.</summary>
         InOr,
+        /// <summary>Differs from the value or is NULL.</summary>
+        NotEqualOrNull,
 
         Equals = Equal, EQUAL = Equal, EQ = Equal, eq = Equal, equal = Equal, IsEqual = Equal, CO_EQUAL = Equal, coOpEqual = Equal, opEqual = Equal,
         NOTEQUAL = NotEqual, NOT_EQUAL = NotEqual, NE = NotEqual, notEqual = NotEqual, IsNotEqual = NotEqual, DIFFERENT = NotEqual,
@@ -32,6 +34,12 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         LIKE = Like, like = Like, LK = Like,
         notLike = NotLike,
         isnull = IsNull, IsEmpty = IsNull, opIs = IsNull,
-        IsNotEmpty = NotNull
+        IsNotEmpty = NotNull,
+        rbEqual = Equal, EqualTo = Equal,
+        rbIsNot = NotEqual, DifferentFrom = NotEqual, NotEqualTo = NotEqual, neq = NotEqual,
+        rbGreater = Greater, gt = Greater,
+        rbNotLess = GreaterOrEqual, rbHigherOrEqualValue = GreaterOrEqual, GreaterThanOrEqual = GreaterOrEqual,
+        rbNotHigherValue = LessOrEqual,
+        NotEqualToOrNull = NotEqualOrNull
     }
 }

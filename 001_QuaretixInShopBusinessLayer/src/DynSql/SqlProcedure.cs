@@ -385,6 +385,8 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             string name = AddParameter(parameters, value);
             if (op == EnumCompareOperator.BitAnd)
                 return "(" + expression + " & " + name + ") <> 0";
+            if (op == EnumCompareOperator.NotEqualOrNull)
+                return "(" + expression + " <> " + name + " OR " + expression + " IS NULL)";
             return expression + " " + (op == EnumCompareOperator.InOr ? "=" : WhereFilterValue.GetSqlOperator(op)) + " " + name;
         }
 

@@ -84,6 +84,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             switch (op)
             {
                 case EnumCompareOperator.NotEqual:
+                case EnumCompareOperator.NotEqualOrNull:
                     return "<>";
                 case EnumCompareOperator.Greater:
                     return ">";

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Xml;
 
 namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
 {
@@ -35,7 +37,9 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
             ALWAYS = Standard,
             INSERTONLY = InsertOnly,
             BYNOTNULLVALUE = NotWhenEmpty,
-            NEVER = NoChanges
+            NEVER = NoChanges,
+            Append = InsertOnly,
+            Disabled = NoChanges
         }
 
         /// <summary>
@@ -97,6 +101,51 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
         public string KeySelection { get; set; }
 
         public ProtectionLevel Protection { get; set; }
+
+        /// <summary>
+        /// The item an exchange config element describes: the property is the element's name (or its
+        /// Property attribute), an attribute named like a settable property sets it (enums by name,
+        /// without regard to case), and each child element is a child item.
+        /// </summary>
+        public static ExchConfigItem FromXml(XmlNode node)
+        {
+            ExchConfigItem item = new ExchConfigItem();
+            item.Property = node.Name;
+            SetFromAttributes(item, node);
+            List<ExchConfigItem> children = new List<ExchConfigItem>();
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                if (child.NodeType == XmlNodeType.Element)
+                    children.Add(FromXml(child));
+            }
+            item.ChildItems = children.ToArray();
+            return item;
+        }
+
+        /// <summary>
+        /// Sets the settable properties of target named like the node's attributes.
+        /// </summary>
+        public static void SetFromAttributes(object target, XmlNode node)
+        {
+            if (node.Attributes == null) return;
+            foreach (XmlAttribute attribute in node.Attributes)
+            {
+                PropertyInfo property = target.GetType().GetProperty(attribute.Name,
+                    BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (property == null || !property.CanWrite) continue;
+                Type type = property.PropertyType;
+                object value;
+                if (type.IsEnum)
+                    value = Enum.Parse(type, attribute.Value, true);
+                else if (type == typeof(bool))
+                    value = attribute.Value == "1" || attribute.Value.Equals("true", StringComparison.OrdinalIgnoreCase);
+                else if (type == typeof(string))
+                    value = attribute.Value;
+                else
+                    value = Convert.ChangeType(attribute.Value, type, System.Globalization.CultureInfo.InvariantCulture);
+                property.SetValue(target, value, null);
+            }
+        }
 
         /// <summary>
         /// The children that give a default value.
