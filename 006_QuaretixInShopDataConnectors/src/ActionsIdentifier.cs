@@ -12,6 +12,10 @@ namespace Quaretix.InShop.DataConnectors
         Import = 0x03,
         TransformData = 0x04,
         DataProviderSelectData = 0x05,
-        DataProviderUpdateData = 0x06
+        DataProviderUpdateData = 0x06,
+        DCExportDoOperationAction = Export,
+        DCImportDoOperationAction = Import,
+        DCImportPrepareAction = DataProviderSelectData,
+        DCExportPrepareSameVersionAction = DataProviderUpdateData
     }
 }

@@ -13,6 +13,9 @@ namespace Quaretix.InShop.DataConnectors
         Failed = 0x05,
         Ignored = 0x06,
         Cancelled = 0x07,
-        UnReadable = 0x08
+        UnReadable = 0x08,
+        CompleteWithSuccess = Success,
+        CompleteWithWarnings = SuccessWithWarnings,
+        CompleteWithError = WithErrors
     }
 }
