@@ -951,7 +951,7 @@ namespace Quaretix.InShop.BusinessLayer {
             return obj;
         }
 
-        public virtual bool SignedAsDeleted(bool ForceDelete) {
+        public virtual bool SignedAsDeleted(bool ForceDelete = false) {
             // The object is prepared for update before the state changes. Deletion is only a mark
             // until the next save; ResetDeleted reverts it to UNCHANGED.
             PrepareForUpdate();

@@ -32,6 +32,10 @@ namespace Quaretix.InShop.BusinessLayer
 		ORDEREDPRODUCT = 24,
 		ORDERPAYMENTMETHOD = 25,
 		DECIDEDPRODUCTPROPERTY = 26,
+		/// <summary>
+		/// The association of products with properties, imported in parts (the exchange's partial reader).
+		/// </summary>
+		PRODUCTPROPERTYASSOC = 27,
 		AUCTION_PROVIDER = 28,
 		PACKINGBOX = 32,
 		NEWS = 40,

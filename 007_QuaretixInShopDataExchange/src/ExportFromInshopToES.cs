@@ -61,12 +61,12 @@ namespace Quaretix.InShop.DataExchange
         {
             switch (e.ActionIdentifier)
             {
-                case DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
                     // The export operation opens with state None and the import operation with OK,
                     // so the sub-step before the import closes as successful.
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.None, out _Cancel);
                     break;
-                case DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.OK, out _Cancel);
                     break;
             }
@@ -83,9 +83,9 @@ namespace Quaretix.InShop.DataExchange
             {
                 // Only these two actions can finish with warnings; error and warning states both
                 // map to a warning sub-step.
-                case DataConnectors.ActionsIdentifier.DCExportPrepareSameVersionAction:
-                case DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
-                    if (e.State == DataConnectors.States.CompleteWithError || e.State == DataConnectors.States.CompleteWithWarnings)
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCExportPrepareSameVersionAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
+                    if (e.State == Quaretix.InShop.DataConnectors.States.CompleteWithError || e.State == Quaretix.InShop.DataConnectors.States.CompleteWithWarnings)
                         RunFinishSubAction(EnumFinishState.CompleteWithWarnings);
                     else
                         RunFinishSubAction(EnumFinishState.OK);
@@ -97,7 +97,7 @@ namespace Quaretix.InShop.DataExchange
 
             if (e.IsExecuteCompleted)
             {
-                if (e.State == DataConnectors.States.CompleteWithSuccess)
+                if (e.State == Quaretix.InShop.DataConnectors.States.CompleteWithSuccess)
                 {
                     // Last export times are stored only after full success; keys are upper-cased,
                     // so the dictionary must hold upper-case keys or the lookup fails.
@@ -113,13 +113,13 @@ namespace Quaretix.InShop.DataExchange
 
                 switch (e.State)
                 {
-                    case DataConnectors.States.CompleteWithSuccess:
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithSuccess:
                         state = EnumFinishState.OK;
                         break;
-                    case DataConnectors.States.CompleteWithWarnings:
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithWarnings:
                         state = EnumFinishState.CompleteWithWarnings;
                         break;
-                    case DataConnectors.States.CompleteWithError:
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithError:
                         state = EnumFinishState.CompleteWithErrors;
                         break;
                     default:

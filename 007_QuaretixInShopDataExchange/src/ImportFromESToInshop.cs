@@ -60,10 +60,10 @@ namespace Quaretix.InShop.DataExchange
             {
                 // Only these two begin events open a progress step; the others go through without
                 // adding steps.
-                case DataConnectors.ActionsIdentifier.DCImportPrepareAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCImportPrepareAction:
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.None, out _Cancel);
                     break;
-                case DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.OK, out _Cancel);
                     break;
             }

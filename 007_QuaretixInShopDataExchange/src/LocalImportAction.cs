@@ -612,12 +612,12 @@ namespace Quaretix.InShop.DataExchange
                 if (string.IsNullOrEmpty(_Data.SpecialImportData.DepartmentTextID))
                 { _Core.SpecialProductImport.MainLevel = _Core.GetLevel(_Data.SpecialImportData.Department, false); }
                 else
-                { _Core.SpecialProductImport.MainLevel = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)EnumISObjectType.IsotLevel), _Data.SpecialImportData.DepartmentTextID); }
+                { _Core.SpecialProductImport.MainLevel = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)ISObjectTypeEnum.LEVEL), _Data.SpecialImportData.DepartmentTextID); }
                 
                 if (string.IsNullOrEmpty(_Data.SpecialImportData.CategorizationTextID))
                 { _Core.SpecialProductImport.MainLevelForCategories = _Core.GetLevel(_Data.SpecialImportData.Categorization, false); }
                 else
-                { _Core.SpecialProductImport.MainLevelForCategories = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)EnumISObjectType.IsotLevel), _Data.SpecialImportData.CategorizationTextID); }
+                { _Core.SpecialProductImport.MainLevelForCategories = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)ISObjectTypeEnum.LEVEL), _Data.SpecialImportData.CategorizationTextID); }
             }
             else if (_Data.SpecialImportData.SpecialWay == 2)
             {//zarazeni podle kategorie
@@ -628,13 +628,13 @@ namespace Quaretix.InShop.DataExchange
                 }
                 else
                 {
-                    _Core.SpecialProductImport.MainLevel = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)EnumISObjectType.IsotLevel), _Data.SpecialImportData.LevelTextID);
-                    _Core.SpecialProductImport.MainLevelForCategories = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)EnumISObjectType.IsotLevel), _Data.SpecialImportData.LevelTextID);
+                    _Core.SpecialProductImport.MainLevel = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)ISObjectTypeEnum.LEVEL), _Data.SpecialImportData.LevelTextID);
+                    _Core.SpecialProductImport.MainLevelForCategories = (Level)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)ISObjectTypeEnum.LEVEL), _Data.SpecialImportData.LevelTextID);
                 }
             }
             if (!string.IsNullOrEmpty(_Data.SpecialImportData.SupplierTextID))
             {
-                _Core.SpecialProductImport.Supplier = (Supplier)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)EnumISObjectType.IsotSupplier), _Data.SpecialImportData.SupplierTextID, true);
+                _Core.SpecialProductImport.Supplier = (Supplier)_Core.GetISObjectByExternalID(_Core.GetISObjectType((int)ISObjectTypeEnum.SUPPLIER), _Data.SpecialImportData.SupplierTextID, true);
                 _Core.SpecialProductImport.WriteSupplier = _Data.SpecialImportData.WriteSupplierToProduct;
             }
             _Core.SpecialProductImport.PreserveEndPrices = _Data.SpecialImportData.PreserveEndPrices;

@@ -18,6 +18,8 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.DataExchange.Properties;
+using Quaretix.InShop.BusinessLayer.BusinessConfig;
 namespace Quaretix.InShop.DataExchange
 {
 	internal class UploadDBFilesAction: BaseExchangeAction
@@ -214,7 +216,7 @@ namespace Quaretix.InShop.DataExchange
 							myParams[7] = new SqlParameter("@intDataHashCode", SqlDbType.BigInt);
 							// The hash is taken from buffer, which by now holds the thumbnail
 							// bytes when one was made and the file bytes otherwise.
-							myParams[7].Value = SQLFile.evalHashCode(buffer);
+							myParams[7].Value = Document.evalHashCode(buffer);
                    		}
 					}
 					finally
@@ -309,7 +311,7 @@ namespace Quaretix.InShop.DataExchange
 							myParams[7] = new SqlParameter("@intDataHashCode", SqlDbType.BigInt);
 							// Same as the synchronous update: the hash covers the thumbnail when
 							// present, else the file data.
-							long dataHash = SQLFile.evalHashCode(buffer);
+							long dataHash = Document.evalHashCode(buffer);
 							myParams[7].Value = dataHash;
 
 							// Unless a forced update is configured, the row is written only when
@@ -521,7 +523,7 @@ namespace Quaretix.InShop.DataExchange
 							else
 								myParams[11].Value = DBNull.Value;
 
-							long hashCode = SQLFile.evalHashCode(buffer);
+							long hashCode = Document.evalHashCode(buffer);
 							myParams[12] = new SqlParameter("@intDataHashCode", hashCode);
 							#endregion
 						}
@@ -634,7 +636,7 @@ namespace Quaretix.InShop.DataExchange
 							else
 								myParams[11].Value = DBNull.Value;
 
-							long hashCode = SQLFile.evalHashCode(buffer);
+							long hashCode = Document.evalHashCode(buffer);
 							myParams[12] = new SqlParameter("@intDataHashCode", hashCode);
 							#endregion
 						}
@@ -1149,14 +1151,14 @@ namespace Quaretix.InShop.DataExchange
 							int IDOwner = insert.PrimaryKey;
 							int? idISObjectType = null;
 
-							SQLLevels pictureLevel = (SQLLevels) insert.GetPictureLevel(
+							EnumPictureLevel pictureLevel = (EnumPictureLevel) insert.GetPictureLevel(
 								infos[pathsIter].Property);
 
 							if(pictureLevel
-								== SQLLevels.ISOBJECTHASMANYSQLFILES
+								== EnumPictureLevel.ISOBJECTHASMANYSQLFILES
 								|| pictureLevel
-									== SQLLevels.ISOBJECTHASONESQLFILE
-								|| pictureLevel == SQLLevels.APPLICATION)
+									== EnumPictureLevel.ISOBJECTHASONESQLFILE
+								|| pictureLevel == EnumPictureLevel.APPLICATION)
 							{
 								idISObjectType =
 									infos[pathsIter].IDISObjectType;
@@ -1549,14 +1551,14 @@ namespace Quaretix.InShop.DataExchange
 						int IDOwner = insert.PrimaryKey;
 						int? idISObjectType = null;
 
-						SQLLevels pictureLevel = (SQLLevels) insert.GetPictureLevel(
+						EnumPictureLevel pictureLevel = (EnumPictureLevel) insert.GetPictureLevel(
 							pictInfo.Property);
 
 						// For these levels the file is owned by the ISObject record, not by the
 						// typed object's primary key, and the object type is stored with it.
-						if(pictureLevel == SQLLevels.ISOBJECTHASMANYSQLFILES
-							|| pictureLevel == SQLLevels.ISOBJECTHASONESQLFILE
-							|| pictureLevel == SQLLevels.APPLICATION)
+						if(pictureLevel == EnumPictureLevel.ISOBJECTHASMANYSQLFILES
+							|| pictureLevel == EnumPictureLevel.ISOBJECTHASONESQLFILE
+							|| pictureLevel == EnumPictureLevel.APPLICATION)
 						{
 							idISObjectType = pictInfo.IDISObjectType;
 							IDOwner = insert.IDISObject;

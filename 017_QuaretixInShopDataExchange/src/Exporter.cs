@@ -1140,7 +1140,7 @@ from ISObject
 
 									}
 									else if (busObject is ISObject && (!(busObject as ISObject).IsDeleted) &&
-										(busObject as ISObject).IDISObjectType == (int)StaticFuncs.EnumISObjectType.PRODUCT)
+										(busObject as ISObject).IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 									{
 										// Runs the one-time catalogue-number update at most once
 										// per process, because the flag is static.

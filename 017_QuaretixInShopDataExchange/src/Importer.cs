@@ -908,7 +908,7 @@ namespace Quaretix.InShop.DataExchange
 					// Object caching is enabled for PRODUCTPROPERTIES, and for product imports
 					// with a fixed set of lookup types only.
 					_BusinessCore.ISObjectCachingEnabled = _BusinessCore.ISObjectCachingEnabled || _ActionName.ToUpper() == "PRODUCTPROPERTIES";
-					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT)
+					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 					{
 						_BusinessCore.ISObjectCachingEnabled = true;
 						_BusinessCore.CacheableISObjects = new Type[] { typeof(Language), typeof(Currency), typeof(PriceList), typeof(Quaretix.InShop.BusinessLayer.Property), typeof(Storeroom) };
@@ -1031,7 +1031,7 @@ namespace Quaretix.InShop.DataExchange
 					await (reader as IImportItems).ReadObjectInfoAsync(DuplicateNodesMergeMode);
 					(reader as IImportItems).OnReadIdentities -= new Quaretix.InShop.DataExchange.ReadIdentities(CatchReadIdentities);
 					_BusinessCore.ISObjectCachingEnabled = _BusinessCore.ISObjectCachingEnabled || _ActionName.ToUpper() == "PRODUCTPROPERTIES";
-					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT)
+					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 					{
 						_BusinessCore.ISObjectCachingEnabled = true;
 						_BusinessCore.CacheableISObjects = new Type[] { typeof(Language), typeof(Currency), typeof(PriceList), typeof(Quaretix.InShop.BusinessLayer.Property), typeof(Storeroom) };
@@ -1071,7 +1071,7 @@ namespace Quaretix.InShop.DataExchange
 			string collRootNode = this.CollectionRootNode;
 			if (string.IsNullOrEmpty(collRootNode))
 				collRootNode = this.ActionName;
-			if (isObjectType.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT && this.BatchChangeReaderEnabled)
+			if (isObjectType.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT && this.BatchChangeReaderEnabled)
 			{
 				reader = new BatchChangeItemReader(isObjectType.IDISObjectType, MoreCollectionsInXML, collRootNode, _BusinessCore, Data);
 			}
@@ -1083,7 +1083,7 @@ namespace Quaretix.InShop.DataExchange
 			}
 			else
 			{
-				if (isObjectType.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCTPROPERTYASSOC)
+				if (isObjectType.IDISObjectType == (int)ISObjectTypeEnum.PRODUCTPROPERTYASSOC)
 				{
 					// Product-property associations above the limit use the partial reader.
 					reader = new PartialItemsReaderForImport(isObjectType.PrimaryKey, _BusinessCore, Data, props);
@@ -1373,7 +1373,7 @@ namespace Quaretix.InShop.DataExchange
 				AllItemsReader aiReader = dataReader as AllItemsReader;
 				cntQuery = aiReader.Collection.UsedQuery;
 			}
-			bool isProductImport = ((int)ISObjectType.ISObjectTypeID.PRODUCT) == isobjecttype.IDISObjectType;
+			bool isProductImport = ((int)ISObjectTypeEnum.PRODUCT) == isobjecttype.IDISObjectType;
 			int IDMainStoreroom = 0;
 			Storeroom mainStoreroom = null;
 			if (isProductImport)
@@ -2573,7 +2573,7 @@ namespace Quaretix.InShop.DataExchange
                 cntQuery = aiReader.Collection.UsedQuery;
             }
 
-            bool isProductImport = ((int)ISObjectType.ISObjectTypeID.PRODUCT) == isobjecttype.IDISObjectType;
+            bool isProductImport = ((int)ISObjectTypeEnum.PRODUCT) == isobjecttype.IDISObjectType;
             int IDMainStoreroom = 0;
             Storeroom mainStoreroom = null;
             if (isProductImport)

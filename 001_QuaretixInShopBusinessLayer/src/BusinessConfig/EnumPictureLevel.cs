@@ -7,6 +7,14 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig
 	{
 		DEFAULT_LEVEL = 0,
 		ISOBJECTHASMANYSQLFILES = 1,
-		MANUFACTURERLOGO = 2
+		MANUFACTURERLOGO = 2,
+		/// <summary>
+		/// One file per ISObject (stored, like ISOBJECTHASMANYSQLFILES, under the ISObject record).
+		/// </summary>
+		ISOBJECTHASONESQLFILE = 3,
+		/// <summary>
+		/// Files of the application itself, stored under an ISObject record.
+		/// </summary>
+		APPLICATION = 4
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -96,6 +97,52 @@ namespace Quaretix.InShop.Misc.General
                 }
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// Replaces the placeholders &lt;NAME&gt; of the text by their values in the table.
+        /// </summary>
+        public static string Format(string text, IDictionary<string, string> values)
+        {
+            return Format(text, "<", ">", values, false);
+        }
+
+        /// <summary>
+        /// Replaces each placeholder (a name between the start and end marks) by its value in the
+        /// table (names as the table compares them); a name not in the table stays as written, or
+        /// is removed with removeUnknown.
+        /// </summary>
+        public static string Format(string text, string start, string end, IDictionary<string, string> values, bool removeUnknown)
+        {
+            if (string.IsNullOrEmpty(text)) return text;
+            StringBuilder result = new StringBuilder();
+            int pos = 0;
+            while (pos < text.Length)
+            {
+                int open = text.IndexOf(start, pos, StringComparison.Ordinal);
+                int close = open < 0 ? -1 : text.IndexOf(end, open + start.Length, StringComparison.Ordinal);
+                if (close < 0)
+                {
+                    result.Append(text, pos, text.Length - pos);
+                    break;
+                }
+                string name = text.Substring(open + start.Length, close - open - start.Length);
+                string value;
+                result.Append(text, pos, open - pos);
+                if (values.TryGetValue(name, out value))
+                {
+                    result.Append(value);
+                    pos = close + end.Length;
+                }
+                else if (removeUnknown)
+                    pos = close + end.Length;
+                else
+                {
+                    result.Append(start);
+                    pos = open + start.Length;
+                }
+            }
+            return result.ToString();
         }
     }
 }

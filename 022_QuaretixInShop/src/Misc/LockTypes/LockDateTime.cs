@@ -10,6 +10,10 @@ namespace Quaretix.InShop.Misc.LockTypes
     {
         private long _ticks;
 
+        public LockDateTime()
+        {
+        }
+
         public LockDateTime(DateTime value)
         {
             _ticks = value.ToBinary();

@@ -7,7 +7,11 @@ namespace Quaretix.InShop.Misc.LockTypes
     /// </summary>
     public class LockLong
     {
-        private long _value;
+        protected long _value;
+
+        public LockLong()
+        {
+        }
 
         public LockLong(long value)
         {
@@ -17,6 +21,17 @@ namespace Quaretix.InShop.Misc.LockTypes
         public long Long
         {
             get { return Interlocked.Read(ref _value); }
+            set { Interlocked.Exchange(ref _value, value); }
+        }
+
+        public int Int
+        {
+            get { return (int)Long; }
+        }
+
+        public long Add(long value)
+        {
+            return Interlocked.Add(ref _value, value);
         }
 
         public long Inc()

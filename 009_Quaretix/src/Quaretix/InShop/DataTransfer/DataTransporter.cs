@@ -664,6 +664,11 @@ namespace Quaretix.InShop.DataTransfer
         /// Provede predani nejake akce na webserver
         /// </summary>
         /// <param name="action">Provedena akce</param>
+        public RequestResult SendWWWRequest(EnumWWWAction action)
+        {
+            return SendWWWRequest(action, null);
+        }
+
         public RequestResult SendWWWRequest(EnumWWWAction action, Hashtable requestParams)
         {
             object temp;
@@ -1247,7 +1252,29 @@ namespace Quaretix.InShop.DataTransfer
             PARCELS_CANCELDELIVERINGPARCELSFORORDER,
             PARCELS_CANCELDELIVERINGPARCELS,
             PARCELS_EDITDELIVERINGPARCEL,
-            PARCELS_ORDERDELIVERINGPARCELSETS
+            PARCELS_ORDERDELIVERINGPARCELSETS,
+
+            // The names the exchange actions use for the same requests.
+            Login = SHOPLOGIN, LOGIN = SHOPLOGIN, GetServerVersion = SHOPLOGIN,
+            WwwLogin = SIMPLELOGIN, VALIDATE = SIMPLELOGIN,
+            InitImport = INITIMPORT, DataReceiving = INITIMPORT,
+            EndImport = UNPACKINGDATA,
+            Import = IMPORTDATA, REQ_ISIMPORT = IMPORTDATA,
+            ImportStatus = GETIMPORTDTATUS, REQ_END2ISIMPORT = GETIMPORTDTATUS,
+            FinishUpload = FINISHUPLOAD,
+            ExportData = EXPORTDATA, ExportSystem = EXPORTDATA, ExportFiles = EXPORTDATA,
+            WwwPackingData = PACKFOLDER,
+            GetSynchroFromDate = GETLASTSUCCESSEXPORT,
+            FinishDownload = FINISHEXPORTFROMSERVER,
+            UNPACK = UNPACKINGDATAEX, ImportFiles = UNPACKINGDATAEX,
+            UnZip = UNPACKFILE,
+            WwwSendMailing = SENDMAILING, WwwSendMailingAccountGroup = SENDPERSONALIZEMAILING,
+            WwwSendMailingTest = TESTSENDMAILING, WwwCompleteMailing = COMPLETEMAILING,
+            CreateParcelForOrder = PARCELS_CREATEDELIVERINGPARCELSFORORDER,
+            cancelydeliveringparcelsfororder = PARCELS_CANCELDELIVERINGPARCELSFORORDER,
+            cancelydeliveringparcel = PARCELS_CANCELDELIVERINGPARCELS,
+            RegisterParcel = PARCELS_EDITDELIVERINGPARCEL,
+            OrderDeliveringParcelSet = PARCELS_ORDERDELIVERINGPARCELSETS
         }
         #endregion
     }
