@@ -6,6 +6,7 @@ namespace Quaretix.InShop.DataConnectors
     public enum EnumExchangeInvokeType
     {
         MANUAL = 0,
-        SCHEDULED = 1
+        SCHEDULED = 1,
+        Scheduled = SCHEDULED
     }
 }
