@@ -748,7 +748,7 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 
-		public virtual PictureInfo[] GetPictureInfos(EnumPictureInfoSource? source)
+		public virtual PictureInfo[] GetPictureInfos(EnumPictureInfoSource? source = null)
 		{
 			return null;
 		}

@@ -291,6 +291,8 @@ namespace Quaretix.InShop.BusinessLayer
             CHANGEPROTECTION = 4, //can change protection of synchronize settings on ordinates
 
             OVERRIDEPROTECTION = 8, //change protection settings on ordinates
+
+            ENCODING = 16, //objects protected against update may be deleted (the exchange's import)
         }
 
         public enum EnumProductPicture

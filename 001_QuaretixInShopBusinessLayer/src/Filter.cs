@@ -53,6 +53,19 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
     /// <summary>
+    /// Restricts the collection's query by this filter: its conditions and parameter conditions
+    /// are added as one more group of each root (so both the collection's own and these hold).
+    /// </summary>
+    public void ApplyFilter(BasicCollection collection, BusinessCore core)
+    {
+      DynSql.DynSql sql = collection.DynamicSql;
+      if (_FilterRoot != null && _FilterRoot.ChildItems.Count > 0)
+        _FilterRoot.CopyChildrenTo(sql.FilterRoot.AddFilterOperator(EnumBindOperator.And));
+      if (_ParamFilterRoot != null && _ParamFilterRoot.ChildItems.Count > 0)
+        _ParamFilterRoot.CopyChildrenTo(sql.ParamsFilterRoot.AddFilterOperator(EnumBindOperator.And));
+    }
+
+    /// <summary>
     /// Replaces all parts with copies taken from the DynSql, so later changes to either side do not
     /// affect the other. RandomCount and SqlParameters are not copied.
     /// </summary>

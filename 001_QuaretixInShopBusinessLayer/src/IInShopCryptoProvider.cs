@@ -12,5 +12,9 @@ namespace Quaretix.InShop.BusinessLayer
 		object DecryptProperty(BaseBusinessObject obj, string property, string value);
 		void PasswordChanged(Account account);
 		void RegisterAccount(Account account);
+		/// <summary>
+		/// Called once by the program that loads the provider (e.g. the exchange), with itself as host.
+		/// </summary>
+		void Initialize(BusinessCore core, object host);
 	}
 }

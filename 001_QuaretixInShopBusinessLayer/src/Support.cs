@@ -12,7 +12,8 @@ namespace Quaretix.InShop.BusinessLayer
 		NONE,
 		FULL,
 		EMPTYBYNONEMPTYONLY,
-		NONEMPTYWITHCHILDNODES
+		NONEMPTYWITHCHILDNODES,
+		None = NONE, MergeInShops = FULL, OverwriteEmpty = EMPTYBYNONEMPTYONLY, MergeNodes = NONEMPTYWITHCHILDNODES
 	}
 	/// <summary>
 	/// Positive values mean progress, with SUCCESS at 100. Negative values are failure kinds, from
@@ -570,7 +571,8 @@ namespace Quaretix.InShop.BusinessLayer
 	public enum EnumPictureInfoSource : int
 	{
 		SELF = 1,
-		URLREFERENCES
+		URLREFERENCES,
+		ProductPictures = SELF, PICTURESFORPRODUCT = SELF
 	}
 	public enum EnumPriceAdjustOrderCondition : int
 	{
@@ -701,7 +703,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		LOGICAL = 1, NUMERIC = 2, DATETIME = 3, STRING = 4, NUMERICINTERVAL = 5, DATETIMEINTERVAL = 6, VALUELIST = 7, DATE = 8, INT = 9,
 		BOOLEAN = LOGICAL, BOOL = LOGICAL, Bool = LOGICAL, DOUBLE = NUMERIC, Float = NUMERIC, Int = INT, DateTime = DATE, DateAndTime = DATETIME,
-		ENUM = STRING, Text = STRING, List = VALUELIST
+		ENUM = STRING, Text = STRING, List = VALUELIST, ValueFromList = VALUELIST
 	}
 	public enum EnumPropertyWriteLimitation : int
 	{

@@ -866,7 +866,7 @@ namespace Quaretix.InShop.DataExchange
                     _Transfer.SendWWWRequest(DataTransfer.DataTransporter.EnumWWWAction.ExportData, outerParms);
                     // The sub-action is closed as Finished after the request returns, whatever the
                     // row's count and position.
-                    RunFinishSubAction(Quaretix.InShop.Misc.General.EnumFinishState.Finished);
+                    RunFinishSubAction(EnumFinishState.Finished);
                     _UserData.IncExportedFilesCount();
                 }
                 else
@@ -875,7 +875,7 @@ namespace Quaretix.InShop.DataExchange
                     // to keep the table in step with the node order.
                     _Cursor++;
                     _CurrentGuid = _Table[_Cursor].guid;
-                    RunFinishSubAction(Quaretix.InShop.Misc.General.EnumFinishState.Skipped);
+                    RunFinishSubAction(EnumFinishState.Skipped);
                     // A node left "temp" by an earlier run is enabled again after being skipped
                     // once.
                     if (getIsTempDisabledNode(node))

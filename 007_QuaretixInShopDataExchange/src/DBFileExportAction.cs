@@ -409,7 +409,7 @@ namespace Quaretix.InShop.DataExchange
             // errors come back through the ref list.
             if (_Transfer.SendFiles(fspath,target,
                 _UserData.ContinueOnFilesUploadError,
-                ref exceptions))
+                out exceptions))
                 RunFinishSubAction(EnumFinishState.Success);
             else
             {
@@ -950,7 +950,7 @@ namespace Quaretix.InShop.DataExchange
                 var dir = string.Empty;
 
                 dir = Win32.PathFunctions.GetDirectoryName(result, _UserData.AllowLongPathNames);
-                if (Win32.FileFunctions.IsValidPath(dir, _UserData.AllowLongPathNames, ref exception))
+                if (Win32.FileFunctions.IsValidPath(dir, _UserData.AllowLongPathNames, out exception))
                 {
                     try
                     {
@@ -966,7 +966,7 @@ namespace Quaretix.InShop.DataExchange
                     }
                 }
 
-                if (Win32.FileFunctions.IsValidPath(result, _UserData.AllowLongPathNames, ref exception))
+                if (Win32.FileFunctions.IsValidPath(result, _UserData.AllowLongPathNames, out exception))
                 {
                     SaveFileData(result, _Files[i].PictureID);
                     if (raiseProgress)
@@ -1031,9 +1031,9 @@ namespace Quaretix.InShop.DataExchange
                 var dir = string.Empty;
 
                 dir = Win32.PathFunctions.GetDirectoryName(result, _UserData.AllowLongPathNames);
-                Win32.FileFunctions.IsValidPath(dir, _UserData.AllowLongPathNames, ref exception);
+                Win32.FileFunctions.IsValidPath(dir, _UserData.AllowLongPathNames, out exception);
 
-                if (Win32.FileFunctions.IsValidPath(result, _UserData.AllowLongPathNames, ref exception))
+                if (Win32.FileFunctions.IsValidPath(result, _UserData.AllowLongPathNames, out exception))
                 {
                     SaveFileDataToStream(result, info.PictureID, outputStream);
                     if (raiseProgress)
@@ -1279,7 +1279,7 @@ namespace Quaretix.InShop.DataExchange
                     String strSQL = "SELECT intSize FROM [DSG_SQLFS_File] WHERE guidID = '" + new Guid(guid).ToString() + "'";
                     // The size is read first so a missing row or a NULL or negative size is
                     // reported as its own exception before any content is streamed.
-                    using (SqlDataReader dataReader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, strSQL, CommandBehavior.SingleRow | CommandBehavior.SequentialAccess))
+                    using (DbDataReader dataReader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, strSQL, CommandBehavior.SingleRow | CommandBehavior.SequentialAccess))
                     {
                         if (!dataReader.Read())
                             throw new FileNotFoundInSQLFSException(guid);
@@ -1374,7 +1374,7 @@ namespace Quaretix.InShop.DataExchange
                 try
                 {
                     String strSQL = "SELECT intSize FROM [DSG_SQLFS_File] WHERE guidID = '" + new Guid(guid).ToString() + "'";
-                    using (SqlDataReader dataReader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, strSQL, CommandBehavior.SingleRow | CommandBehavior.SequentialAccess))
+                    using (DbDataReader dataReader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, strSQL, CommandBehavior.SingleRow | CommandBehavior.SequentialAccess))
                     {
                         if (!dataReader.Read())
                             throw new FileNotFoundInSQLFSException(guid);

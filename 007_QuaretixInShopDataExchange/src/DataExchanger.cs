@@ -123,7 +123,7 @@ namespace Quaretix.InShop.DataExchange
         protected override void GetObjectType()
         {
 
-            List<ISOBJECT.DefaultProps> pom = null;
+            List<DefaultProps> pom = null;
             // The object type is taken from the element name when the type attribute is absent.
             // The type's configuration entry is looked up by its upper-cased config name.
             ISObjectType ISType = StaticFuncs.GetIsObjectType(this._Core, StaticFunctions.GetAttributeValue(this.XmlNode, ISOBJECTTYPE_ATTR, typeof(string), this.XmlNode.Name) as string, out pom);

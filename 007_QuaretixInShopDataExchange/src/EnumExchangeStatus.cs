@@ -25,5 +25,6 @@ namespace Quaretix.InShop.DataExchange
         /// App After action was not closed
         /// </summary>
         ERROR = -2,
+        FAILED = ANYITEMSERROR,
     }
 }

@@ -273,7 +273,7 @@ namespace Quaretix.InShop.DataExchange
             }
         }
 
-        private void SaveBlobToStream(SqlDataReader dr, int colIndex, String filename)
+        private void SaveBlobToStream(DbDataReader dr, int colIndex, String filename)
         {
             // Reads the blob in 32 KB chunks; e.g. 70000 bytes gives writes of 32768, 32768 and
             // 4464.

@@ -276,7 +276,7 @@ namespace Quaretix.InShop.DataExchange
             // Taken before the export, so records changed during the export fall after this
             // timestamp.
             _Data.LastModifiedDate = DateTime.Now;
-            exporter.OnInitExport += new MainExchanger.Exporter.InitExport(OnInitExport);
+            exporter.OnInitExport += new Exporter.InitExport(OnInitExport);
             exporter.TemplatePrecompileRequired = false;
 
             exporter.PicturesDomain = GetDomainWithProtocol(_Data.ConfigTable.WWWAddress);
@@ -292,7 +292,7 @@ namespace Quaretix.InShop.DataExchange
             if (_Data.Filter != null)
                 exporter.AppliedFilter = true;
 
-            exporter.OnExport += new MainExchanger.Exporter.Export(Export);
+            exporter.OnExport += new Exporter.Export(Export);
 
             // For the ES exchange, preparation happens later per object type with its own last
             // export date.

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Quaretix.InShop.BusinessLayer;
 
 namespace Quaretix.InShop.DataExchange
 {
     /// <summary>
     /// Saves the imported products whose catalogue number collided with another imported product's
-    /// old number (two products swapping numbers, or a longer ring): each of them is first saved
-    /// under a temporary number of its own, which frees all the old numbers, and then under the
-    /// number it was imported with. ResolveCircularReferences does this for the products added so
-    /// far, FinalizeCircularReferences for those added after it.
+    /// old number (two products swapping numbers, or a longer ring): ResolveCircularReferences
+    /// saves each of them under a temporary number of its own, which frees all the old numbers,
+    /// and FinalizeCircularReferences then saves each under the number it was imported with.
     /// </summary>
     public class CircularProductsUpdateResolver
     {
@@ -29,6 +29,10 @@ namespace Quaretix.InShop.DataExchange
                 item.Key.CatalogueNumber = "~" + item.Key.PrimaryKey + "~" + item.Value;
                 item.Key.Save();
             }
+        }
+
+        public void FinalizeCircularReferences()
+        {
             foreach (KeyValuePair<Product, string> item in _products)
             {
                 item.Key.CatalogueNumber = item.Value;
@@ -37,9 +41,14 @@ namespace Quaretix.InShop.DataExchange
             _products.Clear();
         }
 
-        public void FinalizeCircularReferences()
+        public async Task FinalizeCircularReferencesAsync()
         {
-            ResolveCircularReferences();
+            foreach (KeyValuePair<Product, string> item in _products)
+            {
+                item.Key.CatalogueNumber = item.Value;
+                await item.Key.SaveAsync();
+            }
+            _products.Clear();
         }
     }
 }

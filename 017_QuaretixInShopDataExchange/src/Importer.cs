@@ -635,7 +635,9 @@ namespace Quaretix.InShop.DataExchange
 				{
 					st = e.UserState as string;
 				}
-				OnPreloading(e.ProgressPercentage, e.MaxCount, st, out e.Cancel);
+				bool cancel;
+				OnPreloading(e.ProgressPercentage, e.MaxCount, st, out cancel);
+				e.Cancel = cancel;
 			}
 		}
 

@@ -89,6 +89,31 @@ namespace LumenWorks.Framework.IO.Csv
             }
         }
 
+        /// <summary>
+        /// The field of the current record under the header name.
+        /// </summary>
+        public string this[string field]
+        {
+            get
+            {
+                int index = Array.IndexOf(GetFieldHeaders(), field);
+                if (index < 0)
+                    throw new ArgumentException(string.Format("No field '{0}'.", field), "field");
+                return this[index];
+            }
+        }
+
+        /// <summary>
+        /// Copies the fields of the current record into the array, from its start.
+        /// </summary>
+        public void CopyCurrentRecordTo(string[] array)
+        {
+            if (_fields == null)
+                throw new InvalidOperationException("No current record.");
+            for (int i = 0; i < array.Length; i++)
+                array[i] = i < _fields.Length ? _fields[i] : (MissingFieldAction == MissingFieldAction.ReplaceByEmpty ? string.Empty : null);
+        }
+
         public bool ReadNextRecord()
         {
             if (!_started)

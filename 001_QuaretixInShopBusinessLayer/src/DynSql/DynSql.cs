@@ -64,6 +64,33 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
 
         public BusinessCollectionConfig CollConfig { get; private set; }
 
+        private string[] _InStrArgs;
+        private WhereFilterValue _InStrFilter;
+
+        /// <summary>
+        /// The unique ids (constraint UniqueID of the query) the items are read for; null reads
+        /// without this restriction.
+        /// </summary>
+        public string[] InStrArgs
+        {
+            get { return _InStrArgs; }
+            set
+            {
+                if (_InStrFilter != null)
+                {
+                    _FilterRoot.RemoveFilterValue(_InStrFilter);
+                    _InStrFilter = null;
+                }
+                _InStrArgs = value;
+                if (value != null)
+                {
+                    _InStrFilter = _FilterRoot.AddFilterValue(new ConstraintDef("UniqueID", null, null));
+                    _InStrFilter.CompareOperator = EnumCompareOperator.InOr;
+                    _InStrFilter.Value = value;
+                }
+            }
+        }
+
         public int IDAccount { get; private set; }
 
         public int IDOwner { get; set; }

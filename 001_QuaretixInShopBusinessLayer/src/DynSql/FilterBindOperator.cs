@@ -139,7 +139,7 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         /// <summary>
         /// A copy of the group and everything below it, without links to this tree.
         /// </summary>
-        protected void CopyChildrenTo(FilterBindOperator target)
+        protected internal void CopyChildrenTo(FilterBindOperator target)
         {
             target.EnumOperator = EnumOperator;
             target.FullTextSearchInGroup = FullTextSearchInGroup;

@@ -12,6 +12,12 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             Constraint = constraint;
         }
 
+        public Ordering(ConstraintDef constraint, bool isDesc)
+            : this(constraint)
+        {
+            IsDesc = isDesc;
+        }
+
         public ConstraintDef Constraint { get; private set; }
 
         public bool IsDesc { get; set; }

@@ -262,7 +262,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
         public Record GetRecordByInShopID(string inShopID, string table)
         {
             Record result = null;
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
 
             // The cache is checked first, so a cached hit never reaches the database.
             result = LastUsedRecords.getByInshopId(inShopID, table);
@@ -299,7 +299,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
             if (result != null)
                 return result;
 
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
             try
             {
                 // Reads with nolock, so it may see rows from transactions that are not yet
@@ -397,7 +397,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
         public IEnumerable<Record> GetRecordsFromTable(string table)
         {
             List<Record> result = new List<Record>();
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
             try
             {
 
@@ -449,7 +449,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
             if (result != null)
                 return result;
 
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
             try
             {
                 reader = dbEngine.ExecuteReader(CommandType.Text, "SELECT InShopID,ExternalID,Updated FROM DataConnectorRelationDatabase WHERE RelationTable = @RelationTable AND InShopID = @InShopID AND ExternalID = @ExternalID AND ConnectorName = @ConnectorName", GetSqlParameters(inShopID, externalID, table));
@@ -518,7 +518,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
         {
             List<string> result = new List<string>();
 
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
             try
             {
                 // Only @ConnectorName is used here; the empty strings fill parameters that the

@@ -132,9 +132,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             filtr.Value = 1;
             filtr.CompareOperator = EnumCompareOperator.DifferentFrom;
 
-			BusinessConfig.ConstraintDef cDepth = _Core.Config.GetConstraint( "LevelDepth" );
+			BusinessLayer.BusinessConfig.ConstraintDef cDepth = _Core.Config.GetConstraint( "LevelDepth" );
 			ret.ViewFilter.SelectedFields.Add( cDepth );
-            BusinessConfig.ConstraintDef cProductTimestamp = _Core.Config.GetConstraint( "ProductLastModification" );
+            BusinessLayer.BusinessConfig.ConstraintDef cProductTimestamp = _Core.Config.GetConstraint( "ProductLastModification" );
             ret.ViewFilter.SelectedFields.Add( cProductTimestamp );
 
 

@@ -50,6 +50,18 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
+        /// An engine of a program (creationReason names it), with the password of the personal-data
+        /// key and the program's log; no performance counters are kept here.
+        /// </summary>
+        public DBEngine(string connectionString, string personalDataKeyPassword, Quaretix.InShop.Misc.Logging.LogObject logObject,
+            Quaretix.InShop.Misc.Monitoring.PerformanceCounterProvider performanceCounters, string creationReason)
+            : this(connectionString)
+        {
+            PersonalDataKeyPassword = personalDataKeyPassword;
+            CreationReason = creationReason;
+        }
+
+        /// <summary>
         /// The connection string as given, Provider key included, so a new engine can be built from it.
         /// </summary>
         public string ConnectionString { get; private set; }
@@ -130,6 +142,42 @@ namespace Quaretix.InShop.DatabaseLayer
             {
                 _connection.Dispose();
                 _connection = null;
+            }
+        }
+
+        /// <summary>
+        /// Opens the engine's connection now (it is otherwise opened by the first command).
+        /// </summary>
+        public void OpenConnection()
+        {
+            GetConnection();
+        }
+
+        /// <summary>
+        /// Closes and releases the connection; a later command opens a new one.
+        /// </summary>
+        public void DisposeConnection()
+        {
+            Dispose();
+        }
+
+        /// <summary>
+        /// Whether a connection can be opened with the connection string (in the engine's form,
+        /// Provider key included); else the error's message.
+        /// </summary>
+        public bool CheckConnectionString(string connectionString, out string errorMessage)
+        {
+            errorMessage = null;
+            try
+            {
+                using (DBEngine engine = new DBEngine(connectionString))
+                    engine.OpenConnection();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMessage = ex.Message;
+                return false;
             }
         }
 
@@ -288,6 +336,35 @@ namespace Quaretix.InShop.DatabaseLayer
             return ExecuteReaderWithTimeout(commandType, commandText, 0, parameters);
         }
 
+        /// <summary>
+        /// The result sets of the command, one table each.
+        /// </summary>
+        public DataSet ExecuteDataset(CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            DataSet result = new DataSet();
+            using (DbDataReader reader = ExecuteReader(commandType, commandText, parameters))
+            {
+                // Load moves the reader on to the next result set, and closes it after the last.
+                while (!reader.IsClosed)
+                {
+                    DataTable table = new DataTable();
+                    table.Load(reader);
+                    result.Tables.Add(table);
+                }
+            }
+            return result;
+        }
+
+        public DataSet ExecuteDataset(string name, CommandType commandType, string commandText, params SqlParameter[] parameters)
+        {
+            return ExecuteDataset(commandType, commandText, parameters);
+        }
+
+        public DbDataReader ExecuteReader(CommandType commandType, string commandText, CommandBehavior behavior, params SqlParameter[] parameters)
+        {
+            return ExecuteReader(null, commandType, commandText, behavior, parameters);
+        }
+
         public DbDataReader ExecuteReader(string name, CommandType commandType, string commandText, CommandBehavior behavior, params SqlParameter[] parameters)
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
@@ -350,6 +427,17 @@ namespace Quaretix.InShop.DatabaseLayer
             using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
             {
                 return await cmd.ExecuteNonQueryAsync();
+            }
+        }
+
+        /// <summary>
+        /// The first value the procedure returns, its parameters given in order.
+        /// </summary>
+        public object ExecuteScalar(string procedureName, params object[] values)
+        {
+            using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
+            {
+                return cmd.ExecuteScalar();
             }
         }
 

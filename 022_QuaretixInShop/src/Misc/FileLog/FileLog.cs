@@ -49,6 +49,16 @@ namespace Quaretix.InShop.Misc.FileLog
             Write(message + Environment.NewLine + exception, LoggingPriority.HIGH);
         }
 
+        public void LogException(Exception exception)
+        {
+            Write(exception.Message, exception);
+        }
+
+        public void LogException(Exception exception, string message)
+        {
+            Write(message, exception);
+        }
+
         public void Write(string message, LoggingPriority priority)
         {
             if (priority < _priority)
@@ -84,8 +94,17 @@ namespace Quaretix.InShop.Misc.FileLog
 
         public void Dispose()
         {
+            Dispose(true);
+        }
+
+        /// <summary>
+        /// Stops the timer; with flush the cached lines are written first.
+        /// </summary>
+        public void Dispose(bool flush)
+        {
             _timer.Dispose();
-            Flush();
+            if (flush)
+                Flush();
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Quaretix.InShop.Misc.Logging
         WARNING,
         INFORMATION,
         InfoMsg = INFORMATION,
+        Error = ltError,
         InformationShort = INFORMATION
     }
 }

@@ -28,6 +28,15 @@ namespace Quaretix.InShop.Misc.Xml
         }
 
         /// <summary>
+        /// Like Format, but null (and DBNull) give null instead of an empty string.
+        /// </summary>
+        public static string FormatWithNull(object value)
+        {
+            if (value == null || value == DBNull.Value) return null;
+            return Format(value);
+        }
+
+        /// <summary>
         /// null gives null; empty text gives "" for a string and null for other types.
         /// </summary>
         public static object Parse(string value, Type type)

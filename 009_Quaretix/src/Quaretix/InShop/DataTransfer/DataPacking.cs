@@ -960,7 +960,7 @@ namespace Quaretix.InShop.DataTransfer
           totbytes += readbytes;
           while (readbytes > 0)
           {
-            crc.Update(buffer, 0, readbytes);
+            crc.Update(new ArraySegment<byte>(buffer, 0, readbytes));
             readbytes = fs.Read(buffer, 0, 16 * 4 * 1024);
             totbytes += readbytes;
           }

@@ -11,6 +11,7 @@ namespace Quaretix.InShop.DataTransfer
     using System.Xml;
     using global::DataTransfer.testinshop20;
     using Quaretix.InShop.DataExchange;
+    using Quaretix.InShop.Misc.General;
 
     public class WWWClient
     {
