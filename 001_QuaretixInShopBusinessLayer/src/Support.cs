@@ -729,6 +729,7 @@ namespace Quaretix.InShop.BusinessLayer
     {
         ADMINISTRATOR = 2,
         CUSTOMER = 1,
+        Customer = CUSTOMER,
         MERCHANT = 3,
 		PARTNER = 4
     }	

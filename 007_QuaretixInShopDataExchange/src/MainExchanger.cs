@@ -19,6 +19,8 @@ using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Configuration;
+using Quaretix.InShop.Misc.Monitoring;
+using Quaretix.InShop.Designer.FilesRemoving;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;

@@ -10,6 +10,7 @@ namespace Quaretix.InShop.DataExchange
 	using System.Data.SqlTypes;
 	using System.Threading.Tasks;
     using Xml = System.Xml;
+    using Quaretix.InShop.Misc.General;
 
     public class XmlFileUpdater
     {

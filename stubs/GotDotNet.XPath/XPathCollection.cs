@@ -9,5 +9,12 @@ namespace GotDotNet.XPath
     /// </summary>
     public class XPathCollection : List<string>
     {
+        /// <summary>
+        /// Removes the path at the index.
+        /// </summary>
+        public void Remove(int index)
+        {
+            RemoveAt(index);
+        }
     }
 }

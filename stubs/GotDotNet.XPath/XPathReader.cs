@@ -148,6 +148,13 @@ namespace GotDotNet.XPath
             return false;
         }
 
+        public string ReadElementContentAsString()
+        {
+            string text = _reader.ReadElementContentAsString();
+            Track();
+            return text;
+        }
+
         public string ReadOuterXml()
         {
             string xml = _reader.ReadOuterXml();

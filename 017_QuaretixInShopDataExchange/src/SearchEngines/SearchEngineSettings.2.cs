@@ -417,6 +417,16 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         }
 
         /// <summary>
+        /// The synchronous form of checkFullExportNeededAsync, with the age rules applied.
+        /// </summary>
+        bool checkFullExportNeeded(BusinessCore core, bool Force, DateTime lastChangeDate, bool smallChangeOnly, out string reason)
+        {
+            ResultWithReason result = Task.Run(() => checkFullExportNeededAsync(core, Force, lastChangeDate, smallChangeOnly, true)).GetAwaiter().GetResult();
+            reason = result.Reason;
+            return result.Result;
+        }
+
+        /// <summary>
         /// Checks run in a fixed order and the first match sets the reason. Force skips every
         /// check. The config time is checked first. The age rules (over 48 hours, or over 12 hours
         /// between 03:00 and 05:59) apply only when checkElapsedTime is set and it is not a

@@ -822,7 +822,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 {
                     core.PriceModule.ActiveCurrency = core.GetCurrency(currencyCode);
                     //nastavenie aj DefaultCurrency nijak nepomohlo (mozno preto ze z toho je pocitane defaultCurrency pre jazyk a toto je asi prepisane)
-                    if (!(core.PriceModule.ActiveCurrency != null && this.IsCurrencyEnabled(core, core.PriceModule.ActiveCurrency.IDCurrency)))
+                    if (!(core.PriceModule.ActiveCurrency != null && IsCurrencyEnabled(core, core.PriceModule.ActiveCurrency.IDCurrency)))
                     {
                         if (item.SkipOnCurencyMissing)
                             return false;
@@ -865,7 +865,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 try
                 {
                     core.ActiveLanguage = core.GetLanguageByExtID(langCode);
-                    if (!(core.ActiveLanguage != null && this.IsLanguageEnabled(core, core.ActiveLanguage.IDLanguage)))
+                    if (!(core.ActiveLanguage != null && IsLanguageEnabled(core, core.ActiveLanguage.IDLanguage)))
                     {
                         //prepise povodny, ktory bol im mozno nedostupny
                         item.LangCode = langCode;

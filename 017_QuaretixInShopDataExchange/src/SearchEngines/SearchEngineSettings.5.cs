@@ -11,6 +11,8 @@ using Quaretix.InShop.Modules;
 using Quaretix.InShop.Misc.Profiling;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;
+using DataExchangeConfig = Quaretix.InShop.BusinessLayer.DataExchangeConfig;
+using DynSql = Quaretix.InShop.BusinessLayer.DynSql;
 
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
@@ -230,7 +232,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     {
                         BasicCollection fullpc = GetProductCollection(core, root, item);
                         pc = GetProductCollection(core, root, item, lastExportDate);
-                        int maxChangedCountAllowed = core.getWebConfigValue<int>("XmlFeeds.DiffExport.MaxChangedCountAllowed", 5000);
+                        int maxChangedCountAllowed = core.getWebConfigValue("XmlFeeds.DiffExport.MaxChangedCountAllowed", 5000);
 
                         // Diff export is used only when the changed set is under half the full
                         // catalogue and under the configured cap. With 1000 products and 400
@@ -450,7 +452,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                         else if (fileLog != null) fileLog.Write(String.Format("..diff export possible, export template '{0}' was not changed (last at {1}) since last export: {2}",
                                 Path.GetFileName(item.ExportTemplate), item.LastExportTemplateChange, lastExportDate));
                     }
-                    int maxChangedCountAllowed = core.getWebConfigValue<int>("XmlFeeds.DiffExport.MaxChangedCountAllowed", 5000);
+                    int maxChangedCountAllowed = core.getWebConfigValue("XmlFeeds.DiffExport.MaxChangedCountAllowed", 5000);
                     bool logQueryEnabled = core.getWebConfigValue("XmlFeeds.LogQuery", false);
 
                     if (canUseDiff)

@@ -12,6 +12,7 @@ using GotDotNet.XPath;
 using System.Threading.Tasks;
 using System.Reflection;
 using Quaretix.InShop.Misc;
+using BusinessConfig = Quaretix.InShop.BusinessLayer.BusinessConfig;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {
@@ -951,7 +952,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = sr.ReadLine();
-                        string s1 = Quaretix.InShop.Misc.General.ExtendedHtmlUtility.RemoveDisabledChars(s);
+                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
                         if (s1.CompareTo(s) != 0)
                             isChange = true;
 
@@ -995,7 +996,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = await sr.ReadLineAsync();
-                        string s1 = Quaretix.InShop.Misc.General.ExtendedHtmlUtility.RemoveDisabledChars(s);
+                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
                         if (s1.CompareTo(s) != 0)
                             isChange = true;
 

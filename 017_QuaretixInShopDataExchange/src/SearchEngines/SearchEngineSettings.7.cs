@@ -8,6 +8,7 @@ using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.Misc.Logging;
+using BusinessConfig = Quaretix.InShop.BusinessLayer.BusinessConfig;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {
@@ -46,7 +47,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         /// <param name="item"></param>
         /// <param name="since">if defined, product are limited by last change since this time</param>
         /// <returns></returns>
-        SearchSelectedProductCollection GetProductCollection(BusinessCore core, Level root, SettingItem item, DateTime? since)
+        SearchSelectedProductCollection GetProductCollection(BusinessCore core, Level root, SettingItem item, DateTime? since = null)
         {
             // The view obtained here is what receives the filters; GetView is called again at the
             // end so the returned collection is built with all conditions, ordering and paging
@@ -55,7 +56,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             // Stored on the core before any filter is built, so later work done through the core
             // for this feed sees the same root level.
             core.LevelRootForSEO = root;
-            var filterRootRoot = result.ViewFilter.FilterRoot;
+            FilterBindOperator filterRootRoot = result.ViewFilter.FilterRoot;
 
             // With main products included, the root becomes an OR node, so the next two conditions
             // read "type is not Product OR type is MainProduct". Without it, only the "is not
@@ -65,13 +66,13 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
             var filterProduct = filterRootRoot.AddFilterValue(core.Config.GetConstraint("ProductType"));
             filterProduct.CompareOperator = EnumCompareOperator.rbIsNot;
-            filterProduct.Value = (int)BusinessLayer.ProductType.Product;
+            filterProduct.Value = (int)BusinessLayer.EnumProductType.MAINGROUPINGPRODUCT;
 
             if (item.IncludeMainProducts)
             {
                 filterProduct = filterRootRoot.AddFilterValue(core.Config.GetConstraint("ProductType"));
                 filterProduct.CompareOperator = EnumCompareOperator.rbEqual;
-                filterProduct.Value = (int)BusinessLayer.ProductType.MainProduct;
+                filterProduct.Value = (int)BusinessLayer.EnumProductType.MAINGROUPINGPRODUCT;
             }
 
             // Every condition below is added to the original filter root, not to the OR node, so
@@ -591,7 +592,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     // Any error while parsing or reading stops the rest of this file and returns
                     // false, but items already added stay in _Items.
                     if (fileLog != null)
-                        fileLog.Write(exc);
+                        fileLog.Write(exc.Message, exc);
                 }
             }
             else

@@ -74,7 +74,33 @@ namespace Quaretix.InShop.Misc.Cache
             CacheStateAndStatistics = new CacheStateAndStatistics();
         }
 
+        /// <summary>
+        /// A cache of the web application (its settings in section Shop.Cache): the names of the
+        /// disk and memory stages and the directory; this memory-only cache takes the memory name.
+        /// </summary>
+        public CacheManager(string diskImplementationName, string memoryImplementationName, string cacheDirectory)
+            : this(memoryImplementationName, diskImplementationName)
+        {
+            CacheDirectory = cacheDirectory;
+        }
+
         public string Name { get; private set; }
+
+        // The sizing and weighting settings of the section Shop.Cache; this memory-only cache keeps
+        // every entry until it is removed or expires, so they are kept as given.
+        public int MaxCacheMemoryCapacity { get; set; }
+        public int MaxCacheDiskCapacity { get; set; }
+        public int RemoveFactorMemory { get; set; }
+        public int RemoveFactorDisk { get; set; }
+        public int UsageWeight { get; set; }
+        public int PriorityWeight { get; set; }
+        public bool UseMemoryTableTypes { get; set; }
+        public bool UseDiskTableTypes { get; set; }
+
+        /// <summary>
+        /// Whether a cached collection keeps the query it was read with.
+        /// </summary>
+        public bool CollectionSaveUsedQuery { get; set; }
 
         public bool Enabled { get; set; }
 

@@ -10,6 +10,15 @@ namespace Quaretix.InShop.Modules {
         bool Enabled { get; }
         bool IsCategoryInProductUrl { get; }
         string GetTargetDomain();
+        /// <summary>
+        /// The domain the shop serves the given address on (its target domain); empty when it
+        /// has none of its own.
+        /// </summary>
+        string GetTargetDomain(string url);
+        /// <summary>
+        /// Whether the shop's pages on the domain are served over HTTPS only.
+        /// </summary>
+        bool IsRequiredHTTPS(string domain);
         void GenerateAutoFriendlyNames(BaseBusinessObject langAttrs);
         /// <summary>
         /// Builds the URL of obj into url; false when none can be built. The optional arguments
