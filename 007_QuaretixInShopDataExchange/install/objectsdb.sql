@@ -396,6 +396,27 @@ CREATE TABLE ErrorLog (
 );
 GO
 
+-- The data exchange (007, 017): the ISObject types by their config names (ISObjectType), and the
+-- exchange's procedures.
+CREATE TABLE ISObjectType (
+  intIDISObjectType int PRIMARY KEY,
+  strDescription text,
+  strConfigName text,
+  strConfigCollection text,
+  bitACCESSEnabled boolean,
+  bitREADEnabled boolean,
+  bitWRITEEnabled boolean,
+  bitCHANGEEnabled boolean,
+  bitDELETEEnabled boolean,
+  bitEXECUTEEnabled boolean,
+  bitCHANGERIGHTSEnabled boolean
+);
+GO
+-- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
+-- kept on the stand-in).
+CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
+GO
+
 -- The procedures the business layer calls by name.
 -- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
 CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;
@@ -466,6 +487,11 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (9, 'Country', 'COUNTRY', 'CountryCollection'),
+      (11, 'Language', 'LANGUAGE', 'LanguageCollection'), (14, 'Currency', 'CURRENCY', 'CurrencyCollection')) v(t, d, c, l);
 END
 $$ LANGUAGE plpgsql;
 GO

@@ -2208,11 +2208,14 @@ namespace Quaretix.InShop.DataExchange
         {
             // The application name is set so the SQL server can tell test-connection sessions from
             // exchange sessions.
-            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(ConnectionString);
+            // The engine's connection string names its provider (DBEngine); "Application Name" is
+            // a key of SqlClient and of Npgsql alike.
+            System.Data.Common.DbConnectionStringBuilder builder = new System.Data.Common.DbConnectionStringBuilder();
+            builder.ConnectionString = ConnectionString;
             if (exchMethod != EnumExchangeMethod.TestConnection && exchMethod != EnumExchangeMethod.TestFTP)
-                builder.ApplicationName = "inShopDataEchanger";
+                builder["Application Name"] = "inShopDataEchanger";
             else
-                builder.ApplicationName = "inShopTestConnection";
+                builder["Application Name"] = "inShopTestConnection";
             ConnectionString = builder.ConnectionString;
 
             LogObject log = new LogObject(true, LogDir);

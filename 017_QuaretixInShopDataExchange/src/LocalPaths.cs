@@ -93,11 +93,11 @@ namespace Quaretix.InShop.DataExchange
 
             // Cuts off the last path segment, so C:\ProgramData\Co\App\1.0 becomes
             // C:\ProgramData\Co\App and data is shared across program versions.
-            CommonAppData = localProgramData.Substring(0, localProgramData.LastIndexOf('\\'));
+            CommonAppData = localProgramData.Substring(0, localProgramData.LastIndexOf(Path.DirectorySeparatorChar));
 
             string localUserData = Application.LocalUserAppDataPath;
             // The same cut applied to the per-user local data path.
-            LocalUserData = localUserData.Substring(0, localUserData.LastIndexOf('\\'));
+            LocalUserData = localUserData.Substring(0, localUserData.LastIndexOf(Path.DirectorySeparatorChar));
 
             if (!multiUser)
             {

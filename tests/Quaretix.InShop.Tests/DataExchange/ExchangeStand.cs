@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Xml;
+using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.Tests.Database;
+
+namespace Quaretix.InShop.Tests.DataExchange
+{
+    /// <summary>
+    /// A folder with the exchange's configuration for the stand-in database (config.xml, storeroom 1,
+    /// its data folder and the exchange config index exchange.xml) and a way to run a job to its end.
+    /// </summary>
+    public class ExchangeStand : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-" + Guid.NewGuid().ToString("N"));
+
+        public ExchangeStand()
+        {
+            Directory.CreateDirectory(Dir);
+            string connection = StandIn.Settings["ConnectionString"];
+            File.WriteAllText(ConfigFile, "<config>"
+                + "<Shop.Exchange.Config><NestID>test-nest</NestID><AllowLongPathNames>false</AllowLongPathNames>"
+                + "<ConfigFile>" + Path.Combine(Dir, "exchange.xml") + "</ConfigFile><DataDir>" + Path.Combine(Dir, "data") + "</DataDir></Shop.Exchange.Config>"
+                + "<Shop.DatabaseLayer.ConnectionString.1><CS>" + Escape(connection) + "</CS><SQLSERVER>127.0.0.1</SQLSERVER>"
+                + "<DATABASENAME>inshop</DATABASENAME><ShopName>Test</ShopName></Shop.DatabaseLayer.ConnectionString.1>"
+                + "<Shop.Directories.BusinessCore><Config>" + StandIn.Settings["BusinessConfig"] + "</Config></Shop.Directories.BusinessCore>"
+                + "</config>");
+        }
+
+        public string ConfigFile
+        {
+            get { return Path.Combine(Dir, "config.xml"); }
+        }
+
+        /// <summary>
+        /// Writes the exchange config index with one exchange type and its config file.
+        /// </summary>
+        public void WriteExchangeConfig(string exchangeType, string configXml)
+        {
+            File.WriteAllText(Path.Combine(Dir, "exchange.xml"), "<EXCHANGE><" + exchangeType + " Path=\"" + exchangeType + ".xml\" /></EXCHANGE>");
+            File.WriteAllText(Path.Combine(Dir, exchangeType + ".xml"), configXml);
+        }
+
+        public MainExchanger Exchanger(EnumExchangeMethod method)
+        {
+            return new MainExchanger(ConfigFile, "1", StandIn.Settings["UserName"], StandIn.Settings["Password"], method);
+        }
+
+        /// <summary>
+        /// Starts the job and waits for its end; the result the exchanger reports.
+        /// </summary>
+        public static ResultData Run(MainExchanger exchanger, Action<MainExchanger> job)
+        {
+            ResultData result = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                exchanger.onExchangeCompleted += r => { result = r; done.Set(); };
+                job(exchanger);
+                if (!done.WaitOne(TimeSpan.FromMinutes(2)))
+                    throw new TimeoutException("The exchange did not finish.");
+            }
+            return result;
+        }
+
+        private static string Escape(string text)
+        {
+            return text.Replace("&", "&amp;").Replace("<", "&lt;");
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+}
