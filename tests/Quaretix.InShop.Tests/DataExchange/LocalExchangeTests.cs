@@ -1,6 +1,7 @@
 using System.IO;
 using System.Xml;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.DataExchange
@@ -11,7 +12,7 @@ namespace Quaretix.InShop.Tests.DataExchange
     public class LocalExchangeTests
     {
         [Fact]
-        public void OnlyExportFromDB_WritesTheLanguagesToXml()
+        public void OnlyExportFromDB_WritesTheLanguagesToXmlAndTransformsThem()
         {
             using (ExchangeStand stand = new ExchangeStand())
             {
@@ -20,6 +21,10 @@ namespace Quaretix.InShop.Tests.DataExchange
                 exchanger.UserData.ExportType = "EXPORT";
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 exchanger.UserData.DestDir = Path.Combine(stand.Dir, "export");
+                File.WriteAllText(Path.Combine(stand.Dir, "names.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
+                    + "<xsl:output method='text'/><xsl:template match='/'><xsl:for-each select='DATA/LANGUAGE'><xsl:value-of select='CODE'/>=<xsl:value-of select='NAME'/>;</xsl:for-each></xsl:template></xsl:stylesheet>");
+                exchanger.UserData.XslTransformationTemplatesDir = stand.Dir;
+                exchanger.UserData.XslTransformations = new XslTransformationList { new XslTransformationData("names", null, "LANGUAGE.xml", "names.xslt", "names.txt") };
 
                 ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyExportFromDB());
 
@@ -27,6 +32,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                 XmlDocument languages = new XmlDocument();
                 languages.Load(Path.Combine(stand.Dir, "export", "LANGUAGE.xml"));
                 Assert.Equal("Čeština", languages.SelectSingleNode("/DATA/LANGUAGE/NAME").InnerText);
+                Assert.Equal("CS=Čeština;", File.ReadAllText(Path.Combine(stand.Dir, "export", "names.txt")));
             }
         }
     }
