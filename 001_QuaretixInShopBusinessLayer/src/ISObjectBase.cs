@@ -443,18 +443,32 @@ namespace Quaretix.InShop.BusinessLayer
         #region Data exchange
 
         /// <summary>
+        /// An object of its own (not part of a parent) read from XML saves what changed, as the
+        /// importer expects of LoadFromXml.
+        /// </summary>
+        public override void LoadFromXml(XmlElement element, bool IsBind, ExchConfigItem exchConfigItem)
+        {
+            LoadFromXml(element, IsBind, true, exchConfigItem);
+        }
+
+        public override Task LoadFromXmlAsync(XmlElement element, bool IsBind, ExchConfigItem exchConfigItem)
+        {
+            return LoadFromXmlAsync(element, IsBind, true, exchConfigItem);
+        }
+
+        /// <summary>
         /// Loads the object from XML and, when it may be saved on its own, saves the changes.
         /// </summary>
         public void LoadFromXml(XmlElement element, bool IsBind, bool CanSave, ExchConfigItem exchConfigItem)
         {
-            LoadFromXml(element, IsBind, exchConfigItem);
+            base.LoadFromXml(element, IsBind, exchConfigItem);
             if (CanSave && GetTotalSaveState() != EnumSaveState.UNCHANGED)
                 Save();
         }
 
         public async Task LoadFromXmlAsync(XmlElement element, bool IsBind, bool CanSave, ExchConfigItem exchConfigItem)
         {
-            await LoadFromXmlAsync(element, IsBind, exchConfigItem);
+            await base.LoadFromXmlAsync(element, IsBind, exchConfigItem);
             if (CanSave && GetTotalSaveState() != EnumSaveState.UNCHANGED)
                 await SaveAsync();
         }

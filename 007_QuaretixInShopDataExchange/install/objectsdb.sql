@@ -416,6 +416,23 @@ GO
 -- kept on the stand-in).
 CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
 GO
+-- The error table of a client's import (ImportErrorTable), made anew for each import, and its rows.
+CREATE FUNCTION sp_create_import_table_client("name" text) RETURNS void AS $$
+BEGIN
+  DROP TABLE IF EXISTS tab_import_errors;
+  CREATE TABLE tab_import_errors (strExternalID text, intISObjectType int, intImportState int, strError text,
+    strErrorDescription text, strAction text, strExchangeID text, strProtocolIdentity text);
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION sp_insert_import_error_client("strExternalID" text, "intISObjectType" int, "importstate" int, "strError" text,
+  "strErrorDescription" text, "strAction" text, "ExchangeID" text, "ProtocolIdentity" text) RETURNS void AS $$
+BEGIN
+  INSERT INTO tab_import_errors VALUES ("strExternalID", "intISObjectType", "importstate", "strError", "strErrorDescription",
+    "strAction", "ExchangeID", "ProtocolIdentity");
+END
+$$ LANGUAGE plpgsql;
+GO
 
 -- The procedures the business layer calls by name.
 -- The data are not encrypted on the stand-in (no SQL Server certificates and keys).

@@ -58,7 +58,8 @@ namespace Quaretix.InShop.Tests.DataExchange
                 exchanger.onExchangeCompleted += r => { result = r; done.Set(); };
                 job(exchanger);
                 if (!done.WaitOne(TimeSpan.FromMinutes(2)))
-                    throw new TimeoutException("The exchange did not finish.");
+                    throw new TimeoutException("The exchange did not finish: "
+                        + (File.Exists(exchanger.UserData.ProtocolPath) ? File.ReadAllText(exchanger.UserData.ProtocolPath) : string.Empty));
             }
             return result;
         }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
+using Quaretix.InShop.Tests.Database;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.DataExchange
@@ -33,6 +34,37 @@ namespace Quaretix.InShop.Tests.DataExchange
                 languages.Load(Path.Combine(stand.Dir, "export", "LANGUAGE.xml"));
                 Assert.Equal("Čeština", languages.SelectSingleNode("/DATA/LANGUAGE/NAME").InnerText);
                 Assert.Equal("CS=Čeština;", File.ReadAllText(Path.Combine(stand.Dir, "export", "names.txt")));
+            }
+        }
+
+        [Fact]
+        public void OnlyImportToDB_ReadsALanguageFromXmlIntoTheDatabase()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                stand.WriteExchangeConfig("IMPORT", "<IMPORT><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /><Code /></LANGUAGE></IMPORT>");
+                string inDir = Path.Combine(stand.Dir, "in");
+                Directory.CreateDirectory(inDir);
+                File.WriteAllText(Path.Combine(inDir, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"T1\"><NAME>Testovací</NAME></LANGUAGE></DATA>");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ExportType = "IMPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+
+                ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
+
+                Assert.True(result.Result == EnumFinishState.SUCCESS, result.Result + " " + result.Error);
+                using (var db = StandIn.Open())
+                {
+                    try
+                    {
+                        Assert.Equal("Testovací", db.ExecuteScalar(System.Data.CommandType.Text,
+                            "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'T1'"));
+                    }
+                    finally
+                    {
+                        db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'T1'); DELETE FROM ISObject WHERE strExternalID = 'T1'");
+                    }
+                }
             }
         }
     }
