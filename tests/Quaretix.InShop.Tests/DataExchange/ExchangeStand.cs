@@ -25,7 +25,19 @@ namespace Quaretix.InShop.Tests.DataExchange
                 + "<Shop.DatabaseLayer.ConnectionString.1><CS>" + Escape(connection) + "</CS><SQLSERVER>127.0.0.1</SQLSERVER>"
                 + "<DATABASENAME>inshop</DATABASENAME><ShopName>Test</ShopName></Shop.DatabaseLayer.ConnectionString.1>"
                 + "<Shop.Directories.BusinessCore><Config>" + StandIn.Settings["BusinessConfig"] + "</Config></Shop.Directories.BusinessCore>"
+                + "<Shop.Connection.1><FtpAddress>" + Ftp.Authority + "</FtpAddress><FtpIsEnabled>1</FtpIsEnabled>"
+                + "<FtpUser>" + Ftp.UserInfo.Split(':')[0] + "</FtpUser><FtpPassword>" + Ftp.UserInfo.Split(':')[1] + "</FtpPassword>"
+                + "<PassiveMode>1</PassiveMode><WWWAddress>localhost</WWWAddress><ServerUser>admin</ServerUser><ServerPassword /></Shop.Connection.1>"
                 + "</config>");
+        }
+
+        /// <summary>
+        /// The FTP account of the shop: INSHOP_TEST_FTP, else the test FTP server on this machine
+        /// (vsftpd.conf beside this file; its user's home holds the folder inshop).
+        /// </summary>
+        public static Uri Ftp
+        {
+            get { return new Uri(Environment.GetEnvironmentVariable("INSHOP_TEST_FTP") ?? "ftp://inshopftp:inshopftp@127.0.0.1:2121"); }
         }
 
         public string ConfigFile
