@@ -14,6 +14,7 @@ namespace Quaretix.InShop.DataConnectors
         Ignored = 0x06,
         Cancelled = 0x07,
         UnReadable = 0x08,
+
         CompleteWithSuccess = Success,
         CompleteWithWarnings = SuccessWithWarnings,
         CompleteWithError = WithErrors
