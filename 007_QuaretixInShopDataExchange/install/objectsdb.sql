@@ -434,6 +434,86 @@ END
 $$ LANGUAGE plpgsql;
 GO
 
+-- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
+-- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
+-- procedures. The bit columns the given SQL sets to 1 are int here.
+CREATE SCHEMA IF NOT EXISTS sys;
+GO
+CREATE OR REPLACE VIEW sys.objects AS
+  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
+  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
+GO
+CREATE TABLE APP_Version (
+  strKey text PRIMARY KEY,
+  intMajorVersion int,
+  intMinorVersion int,
+  intSubVersion int,
+  bitDataSucces int DEFAULT 0
+);
+GO
+CREATE FUNCTION UpdateVersionInfo("MajorVersion" int, "MinorVersion" int, "SubVersion" int = NULL) RETURNS void AS $$
+  INSERT INTO APP_Version (strKey, intMajorVersion, intMinorVersion, intSubVersion)
+    VALUES ('DB', "MajorVersion", "MinorVersion", coalesce("SubVersion", 0))
+  ON CONFLICT (strKey) DO UPDATE SET intMajorVersion = EXCLUDED.intMajorVersion,
+    intMinorVersion = EXCLUDED.intMinorVersion, intSubVersion = EXCLUDED.intSubVersion;
+$$ LANGUAGE sql;
+GO
+CREATE TABLE EncryptionStatus (
+  intID int PRIMARY KEY,
+  bitKeysGenerated int DEFAULT 0,
+  strPasswordHelp text,
+  bitPasswordsRehashed int DEFAULT 0,
+  bitPasswordHashesDownloaded int DEFAULT 0,
+  intRemainingOldHashes int
+);
+INSERT INTO EncryptionStatus (intID) VALUES (1);
+GO
+CREATE TABLE EncryptionLog (
+  intID serial PRIMARY KEY,
+  datDateTime timestamp DEFAULT now(),
+  intType int,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The installer's data files (spInstall*: @xmltext, a root element whose child elements are the rows and their
+-- attributes the columns) into the table of that name; rows already there stay. Data of a table the stand-in
+-- lacks are not kept.
+CREATE FUNCTION spInstallRows("tableName" text, "xmltext" text) RETURNS void AS $$
+DECLARE r xml; j jsonb; n int; cols text;
+BEGIN
+  IF to_regclass(lower("tableName")) IS NULL THEN RETURN; END IF;
+  FOR r IN SELECT unnest(xpath('/*/*', "xmltext"::xml)) LOOP
+    n := (xpath('count(/*/@*)', r))[1]::text::int;
+    SELECT jsonb_object_agg(lower((xpath('name(/*/@*[' || i || '])', r))[1]::text), (xpath('string(/*/@*[' || i || '])', r))[1]::text)
+      INTO j FROM generate_series(1, n) i;
+    SELECT string_agg(quote_ident(k), ',') INTO cols FROM jsonb_object_keys(j) k;
+    EXECUTE format('INSERT INTO %I (%s) SELECT %s FROM jsonb_populate_record(NULL::%I, $1) ON CONFLICT DO NOTHING',
+      lower("tableName"), cols, cols, lower("tableName")) USING j;
+  END LOOP;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION spInstallISObjectType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''ISObjectType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallImageIdentifier("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_ImageIdentifier'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallTemplateUsageType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_TemplateUsageType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallPriceCalculationLevel("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''PriceCalculationLevel'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDiscountType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DiscountType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallStat_Config("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Config'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Views("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Views'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Reports("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Reports'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_SearchEngines("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_SearchEngines'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report_Options("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report_Options'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Grid'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid_Column("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_GridColumn'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConstraints("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Constraints'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFilters("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersLevels("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Levels'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConditions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Conditions'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallGlobalRestrictions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''Global_Restrictions'', $1)' LANGUAGE sql;
+GO
+
 -- The procedures the business layer calls by name.
 -- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
 CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;

@@ -412,7 +412,7 @@ else
             if (dr.FieldCount > 4)
             {
               if (!dr.IsDBNull(4))
-                dbVersion.DataSuccess = dr.GetBoolean(4);
+                dbVersion.DataSuccess = Convert.ToBoolean(dr.GetValue(4));
             }
             else
               dbVersion.DataSuccess = true;

@@ -204,14 +204,17 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private static readonly Regex BracketedName = new Regex(@"\[([A-Za-z_][A-Za-z0-9_]*)\]");
 
+        private static readonly Regex DboSchema = new Regex(@"\bdbo\.(?=[A-Za-z_])", RegexOptions.IgnoreCase);
+
         /// <summary>
-        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the one form of it on the stand-in's
-        /// paths that no object of its schema can take is a bracketed name ([Language]): the brackets
-        /// are dropped. (isNull and OBJECT_ID are functions of the stand-in's schema.)
+        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the forms of it on the stand-in's
+        /// paths that no object of its schema can take are a bracketed name ([Language]), whose brackets
+        /// are dropped, and the schema dbo, which is the stand-in's default schema: "dbo." is dropped.
+        /// (isNull and OBJECT_ID are functions of the stand-in's schema.)
         /// </summary>
         private static string BridgeTSql(string sql)
         {
-            return sql == null ? null : BracketedName.Replace(sql, "$1");
+            return sql == null ? null : DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty);
         }
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)

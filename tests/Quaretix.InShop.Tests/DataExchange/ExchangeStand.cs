@@ -9,7 +9,8 @@ namespace Quaretix.InShop.Tests.DataExchange
 {
     /// <summary>
     /// A folder with the exchange's configuration for the stand-in database (config.xml, storeroom 1,
-    /// its data folder and the exchange config index exchange.xml) and a way to run a job to its end.
+    /// its data folder, the installer's folder install and the exchange config index exchange.xml) and
+    /// a way to run a job to its end.
     /// </summary>
     public class ExchangeStand : IDisposable
     {
@@ -23,7 +24,8 @@ namespace Quaretix.InShop.Tests.DataExchange
                 + "<Shop.Exchange.Config><NestID>test-nest</NestID><AllowLongPathNames>false</AllowLongPathNames>"
                 + "<ConfigFile>" + Path.Combine(Dir, "exchange.xml") + "</ConfigFile><DataDir>" + Path.Combine(Dir, "data") + "</DataDir></Shop.Exchange.Config>"
                 + "<Shop.DatabaseLayer.ConnectionString.1><CS>" + Escape(connection) + "</CS><SQLSERVER>127.0.0.1</SQLSERVER>"
-                + "<DATABASENAME>inshop</DATABASENAME><ShopName>Test</ShopName></Shop.DatabaseLayer.ConnectionString.1>"
+                + "<DATABASENAME>inshop</DATABASENAME><ShopName>Test</ShopName><PersonalDataKeyPassword>test-key</PersonalDataKeyPassword></Shop.DatabaseLayer.ConnectionString.1>"
+                + "<Shop.Directories><UpgradeDB>" + Path.Combine(Dir, "install") + "</UpgradeDB></Shop.Directories>"
                 + "<Shop.Directories.BusinessCore><Config>" + StandIn.Settings["BusinessConfig"] + "</Config></Shop.Directories.BusinessCore>"
                 + "<Shop.Connection.1><FtpAddress>" + Ftp.Authority + "</FtpAddress><FtpIsEnabled>1</FtpIsEnabled>"
                 + "<FtpUser>" + Ftp.UserInfo.Split(':')[0] + "</FtpUser><FtpPassword>" + Ftp.UserInfo.Split(':')[1] + "</FtpPassword>"

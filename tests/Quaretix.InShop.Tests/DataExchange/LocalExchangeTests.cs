@@ -10,6 +10,7 @@ namespace Quaretix.InShop.Tests.DataExchange
     /// <summary>
     /// The exchange's jobs that run without the shop's server, against the stand-in database.
     /// </summary>
+    [Collection("Exchange")]
     public class LocalExchangeTests
     {
         [Fact]

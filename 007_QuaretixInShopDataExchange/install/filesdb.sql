@@ -1,0 +1,1 @@
+-- The installer's file databases (FilesDB): the stand-in keeps the files in its one database.

@@ -1,0 +1,1 @@
+-- The installer's full-text objects: the stand-in keeps no full-text catalog.

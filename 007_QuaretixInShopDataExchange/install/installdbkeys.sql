@@ -1,0 +1,2 @@
+-- The installer's personal-data keys: the stand-in holds no SQL Server keys and certificates (README);
+-- EncryptionStatus (objectsdb.sql) keeps bitKeysGenerated = 0, the data stay unencrypted (sp_read_IsDataEncrypted).

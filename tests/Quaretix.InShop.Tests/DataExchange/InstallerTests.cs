@@ -1,0 +1,54 @@
+using System;
+using System.Data;
+using System.IO;
+using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.Tests.Database;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.DataExchange
+{
+    /// <summary>
+    /// The installer (InshopInstaller) on the stand-in database. Its imports share the client's import
+    /// error table with the exchange's (collection "Exchange").
+    /// </summary>
+    [Collection("Exchange")]
+    public class InstallerTests
+    {
+        [Fact]
+        public void Upgrade_RunsTheNewerScriptsLoadsTheDataAndStampsTheVersion()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                string install = Path.Combine(stand.Dir, "install");
+                string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "install");
+                foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+                {
+                    string copy = Path.Combine(install, file.Substring(shipped.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+                File.WriteAllText(Path.Combine(install, "upgradedb_9_0_0.sql"), "CREATE TABLE UpgradeProbe (intID int)\nGO\nINSERT INTO UpgradeProbe VALUES (900)\nGO\n");
+                File.WriteAllText(Path.Combine(install, "upgradedb_9_0_1.sql"), "UPDATE UpgradeProbe SET intID = 901\nGO\n");
+                File.WriteAllText(Path.Combine(install, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"U1\"><NAME>Aktualizační</NAME></LANGUAGE></DATA>");
+                stand.WriteExchangeConfig("UPGRADE", "<UPGRADE><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /><Code /></LANGUAGE></UPGRADE>");
+                string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
+                try
+                {
+                    new InshopInstaller(stand.ConfigFile, "1", user, password).Upgrade(user, password, 9, 0, 1);
+
+                    Assert.Equal(901, db.ExecuteScalar(CommandType.Text, "SELECT intID FROM UpgradeProbe"));
+                    Assert.Equal("9.0.1.1", db.ExecuteScalar(CommandType.Text,
+                        "SELECT concat_ws('.', intMajorVersion, intMinorVersion, intSubVersion, bitDataSucces) FROM APP_Version WHERE strKey = 'DB'"));
+                    Assert.Equal("Aktualizační", db.ExecuteScalar(CommandType.Text,
+                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'U1'"));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(CommandType.Text, "DROP TABLE IF EXISTS UpgradeProbe; DELETE FROM APP_Version; "
+                        + "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'U1'); DELETE FROM ISObject WHERE strExternalID = 'U1'");
+                }
+            }
+        }
+    }
+}
