@@ -443,6 +443,20 @@ namespace Quaretix.InShop.BusinessLayer
         #region Data exchange
 
         /// <summary>
+        /// The object's element carries the attributes of its ISObject (UniqueID, VersionID, ...).
+        /// </summary>
+        internal override string getXmlElementAttributes(string elementName, bool includeISObjectType, bool allDetails)
+        {
+            return ISObject.getXmlElementAttributes(elementName, includeISObjectType, allDetails);
+        }
+
+        public override void ToXml(XmlElement element, ExchConfigItem cfgItem, int level)
+        {
+            base.ToXml(element, cfgItem, level);
+            ISObject.ToXml(element, cfgItem, level, true);
+        }
+
+        /// <summary>
         /// An object of its own (not part of a parent) read from XML saves what changed, as the
         /// importer expects of LoadFromXml.
         /// </summary>

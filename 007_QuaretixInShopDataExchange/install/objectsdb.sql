@@ -289,6 +289,41 @@ CREATE TABLE Level (
   intIDISObject int
 );
 GO
+-- The levels' texts in each language (LevelLangAttrs).
+CREATE TABLE LevelLangAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDLanguage int,
+  bitDisabled boolean,
+  strName text,
+  strDescription text,
+  strEnhancedDescription text,
+  strFriendlyName text,
+  strAutoFriendlyName text,
+  strOldUrl text,
+  strTitle text,
+  strKeywords text,
+  strPageDescription text,
+  strBanner text,
+  strIDBanner text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text
+);
+GO
+-- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
+CREATE TABLE Inlevels (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDProduct int,
+  bitInherited boolean,
+  bitHidden boolean,
+  bitSaleForbidden boolean,
+  bitIsMain boolean
+);
+GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
   strName text,
@@ -411,6 +446,22 @@ CREATE TABLE ISObjectType (
   bitEXECUTEEnabled boolean,
   bitCHANGERIGHTSEnabled boolean
 );
+GO
+-- Values the server and the exchange keep by key (SVR_Garbage: dates of the last feeds and imports ...).
+CREATE TABLE SVR_Garbage (
+  strKey text PRIMARY KEY,
+  strValue text
+);
+GO
+CREATE FUNCTION SVR_Insert_Garbage("strKey" text, "strValue" text) RETURNS void AS $$
+  INSERT INTO SVR_Garbage (strKey, strValue) VALUES ("strKey", "strValue")
+  ON CONFLICT (strKey) DO UPDATE SET strValue = EXCLUDED.strValue;
+$$ LANGUAGE sql;
+GO
+-- The search engines' feeds (SearchEngineSettings): when they were last generated.
+CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS void AS $$
+  SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
+$$ LANGUAGE sql;
 GO
 -- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
 -- kept on the stand-in).

@@ -1040,7 +1040,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
             fv = levelCollection.ViewFilter.FilterRoot.AddFilterValue(core.Config.GetConstraint("EmptyLevel"));
             fv.Value = 1;
-            fv.CompareOperator = EnumCompareOperator.eq;
+            fv.CompareOperator = EnumCompareOperator.neq;
 
             BusinessConfig.ConstraintDef c = core.Config.GetConstraint("ProductLastModification");
             levelCollection.ViewFilter.SelectedFields.Add(c);
