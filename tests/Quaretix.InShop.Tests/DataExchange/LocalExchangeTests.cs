@@ -1,4 +1,5 @@
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
@@ -66,6 +67,50 @@ namespace Quaretix.InShop.Tests.DataExchange
                         db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'T1'); DELETE FROM ISObject WHERE strExternalID = 'T1'");
                     }
                 }
+            }
+        }
+
+        [Fact]
+        public void FillDemoData_ImportsTheDemoDataOfTheMachine()
+        {
+            string demo = Path.Combine(Application.CommonAppDataPath, "demodata");
+            Directory.CreateDirectory(Path.Combine(demo, "FILES"));
+            File.WriteAllText(Path.Combine(demo, "activeimport.xml"), "<IMPORT><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /></LANGUAGE></IMPORT>");
+            File.WriteAllText(Path.Combine(demo, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"D1\"><NAME>Ukázkový</NAME></LANGUAGE></DATA>");
+            File.WriteAllText(Path.Combine(demo, "FILES", "fileinfos.xml"), "<FILEINFOS />");
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.FillDemoData());
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, result.Result + " " + result.Error);
+                    Assert.Equal("Ukázkový", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'D1'"));
+                }
+                finally
+                {
+                    Directory.Delete(demo, true);
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'D1'); DELETE FROM ISObject WHERE strExternalID = 'D1'");
+                }
+            }
+        }
+
+        [Fact]
+        public void DataConsistencyCheck_RunsTheConfiguredCheckers()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+
+                ResultData result = ExchangeStand.Run(exchanger, e => e.DataConsistencyCheck(true));
+
+                Assert.True(result.Result == EnumFinishState.SUCCESS, result.Result + " " + result.Error);
+                Assert.Contains("MoneyStamps", File.ReadAllText(exchanger.UserData.ProtocolPath));
             }
         }
     }
