@@ -617,12 +617,12 @@ GO
 CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
 BEGIN
   INSERT INTO Nest (strTextID) VALUES ('Server');
-  -- the ISObjects 1..12 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
+  -- the ISObjects 1..13 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
   -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
-      (12, 5000, 'DEFAULTPROFILE')) v(n, t, x) ORDER BY n;
+      (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
@@ -635,6 +635,11 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
+  INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
+  INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
   -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)

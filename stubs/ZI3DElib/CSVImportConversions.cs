@@ -17,10 +17,11 @@ namespace ZI3DElib
 		public ZI3Context Context { get; private set; }
 
 		/// <summary>
-		/// The column's value as it stands.
+		/// The column's value as it stands; an empty value leaves the element out.
 		/// </summary>
 		public object getField(string fieldName, string propertyName, object value, System.Type subType, ref bool skipEmpty)
 		{
+			skipEmpty = value == null || value.ToString().Length == 0;
 			return value;
 		}
 	}

@@ -78,6 +78,18 @@ namespace Quaretix.InShop.Tests.DataExchange
             return result;
         }
 
+        /// <summary>
+        /// The result, its error and the rows of its error table, for an assertion's message.
+        /// </summary>
+        public static string Describe(ResultData result)
+        {
+            string text = result.Result + " " + result.Error;
+            if (result.Errors != null)
+                foreach (System.Data.DataRow row in result.Errors.Rows)
+                    text += "\n" + string.Join(" | ", row.ItemArray);
+            return text;
+        }
+
         private static string Escape(string text)
         {
             return text.Replace("&", "&amp;").Replace("<", "&lt;");

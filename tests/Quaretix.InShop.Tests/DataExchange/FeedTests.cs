@@ -44,7 +44,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                 using (core.DBEngineMod)
                 {
                     // the shop's anonymous account, which exports the feeds; under the root level L1 with a product and
-                    // the empty L2; the price module's default country, when the first-login data lack it
+                    // the empty L2
                     core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, datChangedOn)"
                         + " VALUES (1, 'GUEST', 1, now()), (12, 'ROOT', 1, now()), (12, 'L1', 1, now()), (12, 'L2', 1, now()), (4, 'P1', 1, now());"
                         + " INSERT INTO Account (strUsername, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)"
@@ -53,14 +53,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                         + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, currval('level_intidlevel_seq') FROM ISObject WHERE strExternalID IN ('L1', 'L2');"
                         + " INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName) SELECT l.intIDLevel, 1, 'Kategorie ' || o.strExternalID FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject;"
                         + " INSERT INTO Product (intIDISObject) SELECT intIDISObject FROM ISObject WHERE strExternalID = 'P1';"
-                        + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT l.intIDLevel, currval('product_intidproduct_seq') FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'L1';"
-                        + " DO $$ DECLARE s int; b int; BEGIN IF NOT EXISTS (SELECT 1 FROM GlobalSettSection WHERE strSectionCode = 'PRICESETTINGS') THEN"
-                        + " INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (16, 'PRICESETTINGS', 1);"
-                        + " INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, lastval()) RETURNING intIDGlobalSettSection INTO s;"
-                        + " INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (s, 'BASIC') RETURNING intIDGlobalSettSubSection INTO b;"
-                        + " INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled) VALUES (b, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);"
-                        + " END IF; END $$");
-                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"levels\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"levels.xslt\""
+                        + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT l.intIDLevel, currval('product_intidproduct_seq') FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'L1'");                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"levels\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"levels.xslt\""
                         + " OutputFile=\"levels.txt\" LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" /></items>");
                     File.WriteAllText(Path.Combine(dir, "levels.xml"), "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /></LEVEL></EXPORT>");
                     File.WriteAllText(Path.Combine(dir, "levels.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
