@@ -125,6 +125,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                 File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\n");
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                Directory.CreateDirectory(exchanger.UserData.DestDir);
                 exchanger.UserData.ExportFileType = 1;
                 exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
                 exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
@@ -147,6 +148,45 @@ namespace Quaretix.InShop.Tests.DataExchange
                     db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'C1');"
                         + " DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
                         + " DELETE FROM ISObject WHERE strExternalID = 'C1' OR strExternalID LIKE 'PRICELIST_GROUP_'");
+                }
+            }
+        }
+
+        [Fact]
+        public void OnlyExportFromDB_ConvertsTheExportToCsv()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                stand.WriteExchangeConfig("EXPORT", "<EXPORT><LANGUAGE ISObjectType=\"LANGUAGE\" ExchangeMode=\"ALL\"><Name /></LANGUAGE></EXPORT>");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYEXPORT);
+                exchanger.UserData.ExportType = "EXPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                exchanger.UserData.DestDir = Path.Combine(stand.Dir, "export");
+                Directory.CreateDirectory(exchanger.UserData.DestDir);
+                exchanger.UserData.ExportFileType = 1;
+                exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
+
+                // the exchange client's templates beside the program, here the test host (the build puts them beside
+                // the program's own folder)
+                string templates = Path.Combine(InshopInstaller.GetRoot(), "ExchangeClient");
+                bool installed = !Directory.Exists(templates);
+                if (installed)
+                {
+                    Directory.CreateDirectory(templates);
+                    foreach (string file in Directory.GetFiles(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
+                        File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
+                }
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyExportFromDB());
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("\"UniqueID\";\"NAME\"" + System.Environment.NewLine + "\"CS\";\"Čeština\"" + System.Environment.NewLine, File.ReadAllText(Path.Combine(stand.Dir, "export", "language.csv")));
+                }
+                finally
+                {
+                    if (installed)
+                        Directory.Delete(templates, true);
                 }
             }
         }
