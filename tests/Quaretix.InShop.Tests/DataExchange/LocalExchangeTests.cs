@@ -125,7 +125,6 @@ namespace Quaretix.InShop.Tests.DataExchange
                 File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\n");
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
-                Directory.CreateDirectory(exchanger.UserData.DestDir);
                 exchanger.UserData.ExportFileType = 1;
                 exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
                 exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
