@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataTransfer;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -32,7 +31,7 @@ namespace Quaretix.InShop.DataExchange
             _Transfer.OnDownloadingFiles += new DataTransporter.DownloadingFiles(_Transfer_OnDownloadingFiles);
         }
 
-        protected override BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override EnumFinishState ProcessAction()
         {
             // With no configuration entries or no exported files, the download is skipped and the
             // skip is recorded on the user data.

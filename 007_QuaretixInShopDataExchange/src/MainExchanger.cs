@@ -17,13 +17,13 @@ using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.Log.File;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Designer.FilesRemoving;
 using Quaretix.InShop.Misc;
-using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Configuration;
+using Quaretix.InShop.Misc.Monitoring;
+using Quaretix.InShop.Designer.FilesRemoving;
+using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.Misc.Monitoring;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -2208,11 +2208,14 @@ namespace Quaretix.InShop.DataExchange
         {
             // The application name is set so the SQL server can tell test-connection sessions from
             // exchange sessions.
-            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(ConnectionString);
+            // The engine's connection string names its provider (DBEngine); "Application Name" is
+            // a key of SqlClient and of Npgsql alike.
+            System.Data.Common.DbConnectionStringBuilder builder = new System.Data.Common.DbConnectionStringBuilder();
+            builder.ConnectionString = ConnectionString;
             if (exchMethod != EnumExchangeMethod.TestConnection && exchMethod != EnumExchangeMethod.TestFTP)
-                builder.ApplicationName = "inShopDataEchanger";
+                builder["Application Name"] = "inShopDataEchanger";
             else
-                builder.ApplicationName = "inShopTestConnection";
+                builder["Application Name"] = "inShopTestConnection";
             ConnectionString = builder.ConnectionString;
 
             LogObject log = new LogObject(true, LogDir);

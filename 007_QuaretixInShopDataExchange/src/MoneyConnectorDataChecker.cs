@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using Quaretix.InShop.DataTransfer;
 
@@ -94,19 +95,19 @@ namespace Quaretix.InShop.DataExchange
             if (string.IsNullOrEmpty(userData.ConfigTable.WWWAddress) || userData.ConfigTable.WWWAddress == "http://")
                 return result;
 
-            WebServices.MoneyConnectorConvertor webMoneyConnect = new Quaretix.InShop.DataExchange.WebServices.MoneyConnectorConvertor();
+            global::DataTransfer.DataConnectorConvertors.MoneyConnectorConvertor webMoneyConnect = new global::DataTransfer.DataConnectorConvertors.MoneyConnectorConvertor();
             // Timeout in milliseconds: 7200000 ms is two hours.
             webMoneyConnect.Timeout = 7200000;
             // A cookie container keeps the login session for the calls that follow.
             webMoneyConnect.CookieContainer = new System.Net.CookieContainer();
             webMoneyConnect.Proxy = userData.ConfigTable.ProxySettings.WWWProxy;
-            webMoneyConnect.Url = userData.ConfigTable.getWebServiceUrl("MoneyConectorConvertor.asmx");
-            Quaretix.InShop.DataExchange.WebServices.RequestResult loginResult = webMoneyConnect.Login(userData.ServerUser, userData.ServerPassword);
+            webMoneyConnect.Url = userData.ConfigTable.getWebServiceUrl("MoneyConnectorConvertor.asmx");
+            global::DataTransfer.DataConnectorConvertors.RequestResult loginResult = webMoneyConnect.Login(userData.ServerUser, userData.ServerPassword);
             if (!string.IsNullOrEmpty(loginResult.Error))
                 throw new Exception(string.Format("Web login : {0}", loginResult.Error));
 
             result = new List<string>(webMoneyConnect.GetServerMoneySvrGarbage());
-            using (SqlDataReader rd = businessCore.DBEngineMod.ExecuteReader(CommandType.Text, string.Format("SELECT strKey FROM SVR_GARBAGE WHERE strKey Like '{0}%'", DbPrefix)))
+            using (DbDataReader rd = businessCore.DBEngineMod.ExecuteReader(CommandType.Text, string.Format("SELECT strKey FROM SVR_GARBAGE WHERE strKey Like '{0}%'", DbPrefix)))
             {
                 while (rd.Read())
                 {

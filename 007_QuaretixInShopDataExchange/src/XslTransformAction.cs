@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.DataTransfer;
-using ZoneLogging;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -115,7 +114,7 @@ namespace Quaretix.InShop.DataExchange
 
         void Worker_AfterTransformation(object sender, AfterTransformationEventArgs args)
         {
-            RunFinishSubAction(args.State);
+            RunFinishSubAction(args.Result);
         }
     }
 }

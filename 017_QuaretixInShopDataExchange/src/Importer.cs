@@ -22,6 +22,7 @@ using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.Logging;
 using Quaretix.InShop.Utils;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
+using StaticFunctions = Quaretix.InShop.Misc.General.StaticFunctions;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -634,7 +635,9 @@ namespace Quaretix.InShop.DataExchange
 				{
 					st = e.UserState as string;
 				}
-				OnPreloading(e.ProgressPercentage, e.MaxCount, st, out e.Cancel);
+				bool cancel;
+				OnPreloading(e.ProgressPercentage, e.MaxCount, st, out cancel);
+				e.Cancel = cancel;
 			}
 		}
 
@@ -907,7 +910,7 @@ namespace Quaretix.InShop.DataExchange
 					// Object caching is enabled for PRODUCTPROPERTIES, and for product imports
 					// with a fixed set of lookup types only.
 					_BusinessCore.ISObjectCachingEnabled = _BusinessCore.ISObjectCachingEnabled || _ActionName.ToUpper() == "PRODUCTPROPERTIES";
-					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT)
+					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 					{
 						_BusinessCore.ISObjectCachingEnabled = true;
 						_BusinessCore.CacheableISObjects = new Type[] { typeof(Language), typeof(Currency), typeof(PriceList), typeof(Quaretix.InShop.BusinessLayer.Property), typeof(Storeroom) };
@@ -1030,7 +1033,7 @@ namespace Quaretix.InShop.DataExchange
 					await (reader as IImportItems).ReadObjectInfoAsync(DuplicateNodesMergeMode);
 					(reader as IImportItems).OnReadIdentities -= new Quaretix.InShop.DataExchange.ReadIdentities(CatchReadIdentities);
 					_BusinessCore.ISObjectCachingEnabled = _BusinessCore.ISObjectCachingEnabled || _ActionName.ToUpper() == "PRODUCTPROPERTIES";
-					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT)
+					if (!_BusinessCore.ISObjectCachingEnabled && isobjecttype.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
 					{
 						_BusinessCore.ISObjectCachingEnabled = true;
 						_BusinessCore.CacheableISObjects = new Type[] { typeof(Language), typeof(Currency), typeof(PriceList), typeof(Quaretix.InShop.BusinessLayer.Property), typeof(Storeroom) };
@@ -1070,7 +1073,7 @@ namespace Quaretix.InShop.DataExchange
 			string collRootNode = this.CollectionRootNode;
 			if (string.IsNullOrEmpty(collRootNode))
 				collRootNode = this.ActionName;
-			if (isObjectType.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCT && this.BatchChangeReaderEnabled)
+			if (isObjectType.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT && this.BatchChangeReaderEnabled)
 			{
 				reader = new BatchChangeItemReader(isObjectType.IDISObjectType, MoreCollectionsInXML, collRootNode, _BusinessCore, Data);
 			}
@@ -1082,7 +1085,7 @@ namespace Quaretix.InShop.DataExchange
 			}
 			else
 			{
-				if (isObjectType.IDISObjectType == (int)ISObjectType.ISObjectTypeID.PRODUCTPROPERTYASSOC)
+				if (isObjectType.IDISObjectType == (int)ISObjectTypeEnum.PRODUCTPROPERTYASSOC)
 				{
 					// Product-property associations above the limit use the partial reader.
 					reader = new PartialItemsReaderForImport(isObjectType.PrimaryKey, _BusinessCore, Data, props);
@@ -1235,7 +1238,7 @@ namespace Quaretix.InShop.DataExchange
 		}
 		public bool DisableChangeMark { get; set; }
 
-		public UniqueList MissingOrderUIDs = new UniqueList();
+		public SearchEngines.SearchEngineSettings.UniqueList MissingOrderUIDs = new SearchEngines.SearchEngineSettings.UniqueList();
 
 		public ILogger Logger { get; set; }
 		/// <summary>
@@ -1372,7 +1375,7 @@ namespace Quaretix.InShop.DataExchange
 				AllItemsReader aiReader = dataReader as AllItemsReader;
 				cntQuery = aiReader.Collection.UsedQuery;
 			}
-			bool isProductImport = ((int)ISObjectType.ISObjectTypeID.PRODUCT) == isobjecttype.IDISObjectType;
+			bool isProductImport = ((int)ISObjectTypeEnum.PRODUCT) == isobjecttype.IDISObjectType;
 			int IDMainStoreroom = 0;
 			Storeroom mainStoreroom = null;
 			if (isProductImport)
@@ -2572,7 +2575,7 @@ namespace Quaretix.InShop.DataExchange
                 cntQuery = aiReader.Collection.UsedQuery;
             }
 
-            bool isProductImport = ((int)ISObjectType.ISObjectTypeID.PRODUCT) == isobjecttype.IDISObjectType;
+            bool isProductImport = ((int)ISObjectTypeEnum.PRODUCT) == isobjecttype.IDISObjectType;
             int IDMainStoreroom = 0;
             Storeroom mainStoreroom = null;
             if (isProductImport)

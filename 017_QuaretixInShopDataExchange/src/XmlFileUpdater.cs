@@ -7,10 +7,10 @@ namespace Quaretix.InShop.DataExchange
     using GotDotNet.XPath;
     using IO = System.IO;
     using Math = System.Math;
-    using Misc.General;
 	using System.Data.SqlTypes;
 	using System.Threading.Tasks;
     using Xml = System.Xml;
+    using Quaretix.InShop.Misc.General;
 
     public class XmlFileUpdater
     {

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
 using System.Threading.Tasks;
 
-using Quaretix.InShop.Misc.Collections;
-using Quaretix.InShop.Misc.Db;
 using Quaretix.InShop.Misc.Cache;
 using Quaretix.InShop.Misc.General;
+using Quaretix.InShop.Misc.LockTypes;
 using Quaretix.InShop.Misc.FileLog;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.Profiling;
@@ -417,6 +417,16 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         }
 
         /// <summary>
+        /// The synchronous form of checkFullExportNeededAsync, with the age rules applied.
+        /// </summary>
+        bool checkFullExportNeeded(BusinessCore core, bool Force, DateTime lastChangeDate, bool smallChangeOnly, out string reason)
+        {
+            ResultWithReason result = Task.Run(() => checkFullExportNeededAsync(core, Force, lastChangeDate, smallChangeOnly, true)).GetAwaiter().GetResult();
+            reason = result.Reason;
+            return result.Result;
+        }
+
+        /// <summary>
         /// Checks run in a fixed order and the first match sets the reason. Force skips every
         /// check. The config time is checked first. The age rules (over 48 hours, or over 12 hours
         /// between 03:00 and 05:59) apply only when checkElapsedTime is set and it is not a
@@ -599,7 +609,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 typeIDs += ((int)itype).ToString();
             }
             string cmd = "Select TOP 1 datChangedOn, intIDISObjectType from ISObject where intIDISObjectType in ("+typeIDs+") order by  datChangedOn DESC";
-            using (SqlDataReader odr = await core.DBEngineMod.ExecuteReaderAsync(CommandType.Text, cmd))
+            using (DbDataReader odr = await core.DBEngineMod.ExecuteReaderAsync(CommandType.Text, cmd))
             {
                 if (odr.Read())
                 {

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Misc.Helpers;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.DataExchange.SearchEngines.Helpers;
-using Quaretix.InShop.BusinessLayer.OnDemandBC;
 using System.Xml.XPath;
-using Logging;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {
@@ -102,7 +98,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         /// <summary>
         /// Seznam
         /// </summary>
-        internal class UniqueList : List<string>
+        public class UniqueList : List<string>
         {
             /// <summary>
             /// Duplicates are detected case-insensitively under the current culture, so "Abc" and

@@ -1,69 +1,110 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
+using System.Threading;
+using Quaretix.InShop.Misc.Logging;
 
 namespace Quaretix.InShop.Misc.FileLog
 {
     /// <summary>
-    /// A text log file: Write caches time-stamped lines and appends them to the file once
-    /// MaxCachedLines are cached or flushInterval milliseconds have passed since the last flush. A file
-    /// grown past maxLogSize bytes is moved aside to "&lt;file&gt;.old" and started afresh. A Windows
-    /// path ("app\Logs\x.log") is taken in this system's form.
+    /// A text log file: each line gets its time; lines below the log's priority are dropped. Lines
+    /// are cached and written every flush interval, when more than MaxCachedLines wait, and on
+    /// Flush/Dispose. A file grown past its maximum size is moved to "&lt;name&gt;.old" and started
+    /// anew.
     /// </summary>
-    public class FileLog
+    public class FileLog : ILogger, IDisposable
     {
-        public const int DEF_MAX_LOG_SIZE = 10 * 1024 * 1024;
+        public const long DEF_MAX_LOG_SIZE = 5000000;
 
-        private readonly object _lock = new object();
+        private readonly string _path;
+        private readonly LoggingPriority _priority;
+        private readonly long _maxSize;
         private readonly List<string> _lines = new List<string>();
-        private readonly string _fileName;
-        private readonly int _flushInterval;
-        private readonly int _maxLogSize;
-        private DateTime _lastFlush = DateTime.Now;
+        private readonly Timer _timer;
 
-        public FileLog(string fileName, int flushInterval, LoggingPriority priority, int maxLogSize)
+        public int MaxCachedLines = 100;
+
+        /// <param name="path">the log file</param>
+        /// <param name="flushInterval">milliseconds between writes of the cached lines</param>
+        /// <param name="priority">the least priority written</param>
+        /// <param name="maxSize">the size in bytes past which the file is started anew</param>
+        public FileLog(string path, int flushInterval, LoggingPriority priority, long maxSize)
         {
-            _fileName = fileName.Replace('\\', Path.DirectorySeparatorChar);
-            _flushInterval = flushInterval;
-            Priority = priority;
-            _maxLogSize = maxLogSize;
-            MaxCachedLines = 1;
+            _path = path;
+            _priority = priority;
+            _maxSize = maxSize;
+            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+            if (!Directory.Exists(dir))
+                Directory.CreateDirectory(dir);
+            _timer = new Timer(state => Flush(), null, flushInterval, flushInterval);
         }
-
-        public LoggingPriority Priority { get; private set; }
-
-        public int MaxCachedLines { get; set; }
 
         public void Write(string message)
         {
-            lock (_lock)
+            Write(message, LoggingPriority.HIGH);
+        }
+
+        public void Write(string message, Exception exception)
+        {
+            Write(message + Environment.NewLine + exception, LoggingPriority.HIGH);
+        }
+
+        public void LogException(Exception exception)
+        {
+            Write(exception.Message, exception);
+        }
+
+        public void LogException(Exception exception, string message)
+        {
+            Write(message, exception);
+        }
+
+        public void Write(string message, LoggingPriority priority)
+        {
+            if (priority < _priority)
+                return;
+            bool flush;
+            lock (_lines)
             {
-                _lines.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "\t" + Priority + "\t" + message);
-                if (_lines.Count >= MaxCachedLines || (DateTime.Now - _lastFlush).TotalMilliseconds >= _flushInterval)
-                    Flush();
+                _lines.Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + "\t" + message);
+                flush = _lines.Count > MaxCachedLines;
             }
+            if (flush)
+                Flush();
         }
 
         public void Flush()
         {
-            lock (_lock)
+            lock (_lines)
             {
-                _lastFlush = DateTime.Now;
                 if (_lines.Count == 0)
                     return;
-                string dir = Path.GetDirectoryName(_fileName);
-                if (!string.IsNullOrEmpty(dir))
-                    Directory.CreateDirectory(dir);
-                FileInfo file = new FileInfo(_fileName);
-                if (file.Exists && file.Length > _maxLogSize)
+                FileInfo file = new FileInfo(_path);
+                if (_maxSize > 0 && file.Exists && file.Length > _maxSize)
                 {
-                    File.Delete(_fileName + ".old");
-                    File.Move(_fileName, _fileName + ".old");
+                    string old = _path + ".old";
+                    if (File.Exists(old))
+                        File.Delete(old);
+                    File.Move(_path, old);
                 }
-                File.AppendAllText(_fileName, string.Join(Environment.NewLine, _lines) + Environment.NewLine, Encoding.UTF8);
+                File.AppendAllLines(_path, _lines);
                 _lines.Clear();
             }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        /// <summary>
+        /// Stops the timer; with flush the cached lines are written first.
+        /// </summary>
+        public void Dispose(bool flush)
+        {
+            _timer.Dispose();
+            if (flush)
+                Flush();
         }
     }
 }

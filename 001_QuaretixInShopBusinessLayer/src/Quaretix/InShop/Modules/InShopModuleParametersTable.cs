@@ -1,32 +1,30 @@
 using System;
-using System.Collections.Generic;
-using Quaretix.InShop.Misc.General;
+using System.Collections;
 
 namespace Quaretix.InShop.Modules
 {
     /// <summary>
-    /// The named parameters of a module's tag or action (names in any case).
+    /// Named parameters handed to a shop module (a tag's or an action's parameters, a domain's
+    /// start-up conditions); names are compared without regard to case.
     /// </summary>
-    public class InShopModuleParametersTable : Dictionary<string, object>
+    public class InShopModuleParametersTable : Hashtable
     {
-        public InShopModuleParametersTable() : base(StringComparer.OrdinalIgnoreCase) { }
+        public InShopModuleParametersTable()
+            : base(StringComparer.OrdinalIgnoreCase)
+        {
+        }
 
         /// <summary>
-        /// The parameter converted to type; defaultValue when it is missing, null or not convertible.
+        /// The parameter converted to the type, or defaultValue when it is missing or empty.
         /// </summary>
         public object GetValue(string name, Type type, object defaultValue)
         {
-            object value;
-            if (!TryGetValue(name, out value) || value == null || value == DBNull.Value)
+            object value = this[name];
+            if (value == null || value == DBNull.Value || (value is string && ((string)value).Length == 0))
                 return defaultValue;
-            try
-            {
-                return StaticFunctions.ConvertToSystemType(value, type);
-            }
-            catch (Exception)
-            {
-                return defaultValue;
-            }
+            if (type.IsInstanceOfType(value))
+                return value;
+            return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -4,10 +4,8 @@ using System.IO;
 using System.Threading;
 
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
-using Quaretix.Util;
+using ICSharpCode.SharpZipLib.Checksum;
 
-using Quaretix.Util.Import;
 
 using System.Security.Permissions;
 using System.IO.Win32;
@@ -962,7 +960,7 @@ namespace Quaretix.InShop.DataTransfer
           totbytes += readbytes;
           while (readbytes > 0)
           {
-            crc.Update(buffer, 0, readbytes);
+            crc.Update(new ArraySegment<byte>(buffer, 0, readbytes));
             readbytes = fs.Read(buffer, 0, 16 * 4 * 1024);
             totbytes += readbytes;
           }

@@ -1,0 +1,193 @@
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
+using Quaretix.InShop.Tests.Database;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.DataExchange
+{
+    /// <summary>
+    /// The exchange's jobs that run without the shop's server, against the stand-in database.
+    /// </summary>
+    [Collection("Exchange")]
+    public class LocalExchangeTests
+    {
+        [Fact]
+        public void OnlyExportFromDB_WritesTheLanguagesToXmlAndTransformsThem()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                stand.WriteExchangeConfig("EXPORT", "<EXPORT><LANGUAGE ISObjectType=\"LANGUAGE\" ExchangeMode=\"ALL\"><Name /><Code /></LANGUAGE></EXPORT>");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYEXPORT);
+                exchanger.UserData.ExportType = "EXPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                exchanger.UserData.DestDir = Path.Combine(stand.Dir, "export");
+                File.WriteAllText(Path.Combine(stand.Dir, "names.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
+                    + "<xsl:output method='text'/><xsl:template match='/'><xsl:for-each select='DATA/LANGUAGE'><xsl:value-of select='CODE'/>=<xsl:value-of select='NAME'/>;</xsl:for-each></xsl:template></xsl:stylesheet>");
+                exchanger.UserData.XslTransformationTemplatesDir = stand.Dir;
+                exchanger.UserData.XslTransformations = new XslTransformationList { new XslTransformationData("names", null, "LANGUAGE.xml", "names.xslt", "names.txt") };
+
+                ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyExportFromDB());
+
+                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                XmlDocument languages = new XmlDocument();
+                languages.Load(Path.Combine(stand.Dir, "export", "LANGUAGE.xml"));
+                Assert.Equal("Čeština", languages.SelectSingleNode("/DATA/LANGUAGE/NAME").InnerText);
+                Assert.Equal("CS=Čeština;", File.ReadAllText(Path.Combine(stand.Dir, "export", "names.txt")));
+            }
+        }
+
+        [Fact]
+        public void OnlyImportToDB_ReadsALanguageFromXmlIntoTheDatabase()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                stand.WriteExchangeConfig("IMPORT", "<IMPORT><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /><Code /></LANGUAGE></IMPORT>");
+                string inDir = Path.Combine(stand.Dir, "in");
+                Directory.CreateDirectory(inDir);
+                File.WriteAllText(Path.Combine(inDir, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"T1\"><NAME>Testovací</NAME></LANGUAGE></DATA>");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ExportType = "IMPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+
+                ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
+
+                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                using (var db = StandIn.Open())
+                {
+                    try
+                    {
+                        Assert.Equal("Testovací", db.ExecuteScalar(System.Data.CommandType.Text,
+                            "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'T1'"));
+                    }
+                    finally
+                    {
+                        db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'T1'); DELETE FROM ISObject WHERE strExternalID = 'T1'");
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void FillDemoData_ImportsTheDemoDataOfTheMachine()
+        {
+            string demo = Path.Combine(Application.CommonAppDataPath, "demodata");
+            Directory.CreateDirectory(Path.Combine(demo, "FILES"));
+            File.WriteAllText(Path.Combine(demo, "activeimport.xml"), "<IMPORT><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /></LANGUAGE></IMPORT>");
+            File.WriteAllText(Path.Combine(demo, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"D1\"><NAME>Ukázkový</NAME></LANGUAGE></DATA>");
+            File.WriteAllText(Path.Combine(demo, "FILES", "fileinfos.xml"), "<FILEINFOS />");
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.FillDemoData());
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("Ukázkový", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'D1'"));
+                }
+                finally
+                {
+                    Directory.Delete(demo, true);
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'D1'); DELETE FROM ISObject WHERE strExternalID = 'D1'");
+                }
+            }
+        }
+
+        [Fact]
+        public void DataConsistencyCheck_RunsTheConfiguredCheckers()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+
+                ResultData result = ExchangeStand.Run(exchanger, e => e.DataConsistencyCheck(true));
+
+                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                Assert.Contains("MoneyStamps", File.ReadAllText(exchanger.UserData.ProtocolPath));
+            }
+        }
+
+        [Fact]
+        public void OnlyImportToDB_ReadsALanguageFromCsvThroughItsSchema()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                string inDir = Path.Combine(stand.Dir, "in");
+                Directory.CreateDirectory(inDir);
+                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\n");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                exchanger.UserData.ExportFileType = 1;
+                exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
+                exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
+                exchanger.UserData.ImportCSVSchema = new XmlDocument();
+                exchanger.UserData.ImportCSVSchema.LoadXml("<IMPORT><LANGUAGE ImportFile=\"jazyky.csv\" ImportField=\"Kod\" XmlFile=\"jazyky.xml\"><Name ImportField=\"Nazev\" /></LANGUAGE></IMPORT>");
+                // the dealers' price lists A..D, which the CSV conversions are handed
+                db.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
+                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
+                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("Z CSV; druhý", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'C1'"));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'C1');"
+                        + " DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
+                        + " DELETE FROM ISObject WHERE strExternalID = 'C1' OR strExternalID LIKE 'PRICELIST_GROUP_'");
+                }
+            }
+        }
+
+        [Fact]
+        public void OnlyExportFromDB_ConvertsTheExportToCsv()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                stand.WriteExchangeConfig("EXPORT", "<EXPORT><LANGUAGE ISObjectType=\"LANGUAGE\" ExchangeMode=\"ALL\"><Name /></LANGUAGE></EXPORT>");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYEXPORT);
+                exchanger.UserData.ExportType = "EXPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                exchanger.UserData.DestDir = Path.Combine(stand.Dir, "export");
+                Directory.CreateDirectory(exchanger.UserData.DestDir);
+                exchanger.UserData.ExportFileType = 1;
+                exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
+
+                // the exchange client's templates beside the program, here the test host (the build puts them beside
+                // the program's own folder)
+                string templates = Path.Combine(InshopInstaller.GetRoot(), "ExchangeClient");
+                bool installed = !Directory.Exists(templates);
+                if (installed)
+                {
+                    Directory.CreateDirectory(templates);
+                    foreach (string file in Directory.GetFiles(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
+                        File.Copy(file, Path.Combine(templates, Path.GetFileName(file)));
+                }
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyExportFromDB());
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("\"UniqueID\";\"NAME\"" + System.Environment.NewLine + "\"CS\";\"Čeština\"" + System.Environment.NewLine, File.ReadAllText(Path.Combine(stand.Dir, "export", "language.csv")));
+                }
+                finally
+                {
+                    if (installed)
+                        Directory.Delete(templates, true);
+                }
+            }
+        }
+    }
+}
