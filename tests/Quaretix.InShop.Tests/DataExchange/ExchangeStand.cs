@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Xml;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.Misc.Configuration;
 using Quaretix.InShop.Tests.Database;
 
 namespace Quaretix.InShop.Tests.DataExchange
@@ -20,17 +21,23 @@ namespace Quaretix.InShop.Tests.DataExchange
         {
             Directory.CreateDirectory(Dir);
             string connection = StandIn.Settings["ConnectionString"];
-            File.WriteAllText(ConfigFile, "<config>"
-                + "<Shop.Exchange.Config><NestID>test-nest</NestID><AllowLongPathNames>false</AllowLongPathNames>"
-                + "<ConfigFile>" + Path.Combine(Dir, "exchange.xml") + "</ConfigFile><DataDir>" + Path.Combine(Dir, "data") + "</DataDir></Shop.Exchange.Config>"
-                + "<Shop.DatabaseLayer.ConnectionString.1><CS>" + Escape(connection) + "</CS><SQLSERVER>127.0.0.1</SQLSERVER>"
-                + "<DATABASENAME>inshop</DATABASENAME><ShopName>Test</ShopName><PersonalDataKeyPassword>test-key</PersonalDataKeyPassword></Shop.DatabaseLayer.ConnectionString.1>"
-                + "<Shop.Directories><UpgradeDB>" + Path.Combine(Dir, "install") + "</UpgradeDB></Shop.Directories>"
-                + "<Shop.Directories.BusinessCore><Config>" + StandIn.Settings["BusinessConfig"] + "</Config></Shop.Directories.BusinessCore>"
-                + "<Shop.Connection.1><FtpAddress>" + Ftp.Authority + "</FtpAddress><FtpIsEnabled>1</FtpIsEnabled>"
-                + "<FtpUser>" + Ftp.UserInfo.Split(':')[0] + "</FtpUser><FtpPassword>" + Ftp.UserInfo.Split(':')[1] + "</FtpPassword>"
-                + "<PassiveMode>1</PassiveMode><WWWAddress>localhost</WWWAddress><ServerUser>admin</ServerUser><ServerPassword /></Shop.Connection.1>"
-                + "</config>");
+            ConfigManager config = new ConfigManager();
+            Write(config, "Shop.Exchange.Config", "NestID", "test-nest", "AllowLongPathNames", "false",
+                "ConfigFile", Path.Combine(Dir, "exchange.xml"), "DataDir", Path.Combine(Dir, "data"));
+            Write(config, "Shop.DatabaseLayer.ConnectionString.1", "CS", connection, "SQLSERVER", "127.0.0.1",
+                "DATABASENAME", "inshop", "ShopName", "Test", "PersonalDataKeyPassword", "test-key");
+            Write(config, "Shop.Directories", "UpgradeDB", Path.Combine(Dir, "install"));
+            Write(config, "Shop.Directories.BusinessCore", "Config", StandIn.Settings["BusinessConfig"]);
+            Write(config, "Shop.Connection.1", "FtpAddress", Ftp.Authority, "FtpIsEnabled", "1",
+                "FtpUser", Ftp.UserInfo.Split(':')[0], "FtpPassword", Ftp.UserInfo.Split(':')[1],
+                "PassiveMode", "1", "WWWAddress", "localhost", "ServerUser", "admin", "ServerPassword", "");
+            config.SaveConfig(ConfigFile);
+        }
+
+        static void Write(ConfigManager config, string section, params string[] keysAndValues)
+        {
+            for (int i = 0; i < keysAndValues.Length; i += 2)
+                config.WriteValue(section, keysAndValues[i], keysAndValues[i + 1]);
         }
 
         /// <summary>
@@ -88,11 +95,6 @@ namespace Quaretix.InShop.Tests.DataExchange
                 foreach (System.Data.DataRow row in result.Errors.Rows)
                     text += "\n" + string.Join(" | ", row.ItemArray);
             return text;
-        }
-
-        private static string Escape(string text)
-        {
-            return text.Replace("&", "&amp;").Replace("<", "&lt;");
         }
 
         public void Dispose()
