@@ -1,5 +1,5 @@
 using System;
-using System.Data.SqlClient;
+using System.Data.Common;
 using Quaretix.InShop.BusinessLayer;
 
 namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
@@ -10,7 +10,7 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
         /// The reader must be on a current row with all these columns; intIDRow and datChangedOn
         /// must not be DBNull, since Convert throws on it.
         /// </summary>
-        public TagPropertiesChangeLog(BusinessCore core, SqlDataReader reader)
+        public TagPropertiesChangeLog(BusinessCore core, DbDataReader reader)
         {
             IDRow = Convert.ToInt64(reader["intIDRow"]);
             ChangedOn = Convert.ToDateTime(reader["datChangedOn"]);

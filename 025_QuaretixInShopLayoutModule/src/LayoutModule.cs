@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Quaretix.InShop.BusinessLayer;
@@ -55,6 +56,22 @@ namespace Quaretix.InShop.LayoutModule
             object id = _dbEngine.ExecuteScalar(CommandType.Text, "SELECT intIDUserText FROM UserText WHERE strUserTextIdentifier = @strUserTextIdentifier",
                 new SqlParameter("@strUserTextIdentifier", identifier));
             return id == null || id == DBNull.Value ? null : new UserText(_core, Convert.ToInt32(id));
+        }
+
+        /// <summary>
+        /// The user texts of the group: those whose identifier starts with id and a dot, by
+        /// identifier.
+        /// </summary>
+        public TextGroup GetTextGroup(string id)
+        {
+            List<int> ids = new List<int>();
+            using (var reader = _dbEngine.ExecuteReader(CommandType.Text, "SELECT intIDUserText FROM UserText WHERE strUserTextIdentifier LIKE @prefix ORDER BY strUserTextIdentifier",
+                new SqlParameter("@prefix", id + ".%")))
+            {
+                while (reader.Read())
+                    ids.Add(Convert.ToInt32(reader[0]));
+            }
+            return new TextGroup(id, ids.ConvertAll(textID => new UserText(_core, textID)));
         }
     }
 }

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Threading.Tasks;
 using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties;
 using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.LayoutModule
@@ -57,6 +62,22 @@ namespace Quaretix.InShop.LayoutModule
                     _Tags = new TagCollection(_BusinessCore, "Tags", this);
                 return _Tags;
             }
+        }
+
+        /// <summary>
+        /// The logged changes of the values of the group's tag properties, newest first.
+        /// </summary>
+        public async Task<List<IChangeLogItem>> ReadChangesLogAsync()
+        {
+            List<IChangeLogItem> result = new List<IChangeLogItem>();
+            string cmd = "SELECT l.* FROM TagPropertiesChangeLog l JOIN TagProperties p ON p.intIDTagProperties = l.intIDTagProperties"
+                + " JOIN Tag t ON t.intIDTag = p.intIDTag WHERE t.intIDTagGroups = @intIDTagGroups ORDER BY l.intIDRow DESC";
+            using (var reader = await _BusinessCore.DBEngineMod.ExecuteReaderAsync(CommandType.Text, cmd, new SqlParameter("@intIDTagGroups", IDTagGroups)))
+            {
+                while (await reader.ReadAsync())
+                    result.Add(new TagPropertiesChangeLog(_BusinessCore, reader));
+            }
+            return result;
         }
 
         protected override void SaveAttrs(bool CheckVersion)
