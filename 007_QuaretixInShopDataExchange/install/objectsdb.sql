@@ -195,6 +195,34 @@ CREATE TABLE ProductBase (
   datDate3 timestamp
 );
 GO
+-- The products' texts in each language (ProductBaseLangAttrs: Product.Name, read by the gift module's products).
+CREATE TABLE ProductBaseLangAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDProductBase int,
+  intIDLanguage int,
+  bitDisabled boolean,
+  strName text,
+  strEnhancedName text,
+  strDescription text,
+  strEnhancedDescription text,
+  strFriendlyName text,
+  strAutoFriendlyName text,
+  strOldUrl text,
+  strTitle text,
+  strKeywords text,
+  strPageDescription text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text,
+  strText6 text,
+  strText7 text,
+  strText8 text,
+  strText9 text,
+  strText10 text
+);
+GO
 CREATE TABLE Product (
   intIDProduct serial PRIMARY KEY,
   intIDProductBase int,
@@ -336,6 +364,33 @@ CREATE TABLE GlobalSettValue (
 );
 GO
 
+-- The gift module (OrderGifts): the price ranges of the order with their gifts (products chosen by hand, or by
+-- level and price limits), and the products chosen by hand; its settings are the section ORDERGIFTMODULE.
+CREATE TABLE OrderGiftRange (
+  intIDOrderGiftRange serial PRIMARY KEY,
+  numMinOrderPriceWithVat float8,
+  intSelectionType smallint,
+  bitEnabled boolean,
+  numMaxProductPriceWithVat float8,
+  numMinProductPriceWithVat float8,
+  intIDLevel int,
+  bitIncludeHidden boolean,
+  bitIncludeForbidden boolean,
+  strOrdering text,
+  bitIsDesc boolean,
+  intMaxCount int,
+  bitRandom boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE OrderGiftProduct (
+  intIDRow serial PRIMARY KEY,
+  intIDOrderGiftRange int,
+  intIDProduct int,
+  intOrdering int
+);
+GO
+
 -- Filters of the products a rights holder sees: levels, manufacturers and a tree of select conditions.
 CREATE TABLE FilterForRightsHolder (
   intIDFilter serial PRIMARY KEY,
@@ -427,6 +482,38 @@ CREATE TABLE ProfileLanguage (
   intIDProfile int,
   intIDLanguage int
 );
+GO
+-- The changes of the tag properties' values (TagGroups.ReadChangesLogAsync), written by the trigger below: the
+-- previous and new value of an added or changed value.
+CREATE TABLE TagPropertiesChangeLog (
+  intIDRow serial PRIMARY KEY,
+  intIDTagProperties int,
+  intIDProfile int,
+  datChangedOn timestamp,
+  intChangeType int,
+  intSourceType int,
+  strPCUser text,
+  strPCName text,
+  bitInExchange boolean,
+  strPrevValue text,
+  strNewValue text,
+  intIDAccount int,
+  intIDLanguage int
+);
+GO
+CREATE FUNCTION trTagPropertiesValuesLog() RETURNS trigger AS $$
+BEGIN
+  IF TG_OP = 'INSERT' OR NEW.strValue IS DISTINCT FROM OLD.strValue THEN
+    INSERT INTO TagPropertiesChangeLog (intIDTagProperties, intIDProfile, datChangedOn, intChangeType, strPrevValue, strNewValue)
+      VALUES (NEW.intIDTagProperties, NEW.intIDProfile, now(), CASE TG_OP WHEN 'INSERT' THEN 1 ELSE 0 END,
+        CASE TG_OP WHEN 'INSERT' THEN NULL ELSE OLD.strValue END, NEW.strValue);
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER TagPropertiesValuesLog AFTER INSERT OR UPDATE ON TagPropertiesValues
+  FOR EACH ROW EXECUTE FUNCTION trTagPropertiesValuesLog();
 GO
 -- The kinds of shop objects (ISObjectType: the config name of an object of each intIDISObjectType) and the URL
 -- references (links and files) of shop objects.
@@ -632,6 +719,28 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the gift module's settings, every key OrderGiftSetting.Load reads (the module is off)
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ORDERGIFTMODULE', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ORDERGIFTMODULE', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, c FROM s, (VALUES ('BASIC'), ('LIMITATIONS')) v(c) RETURNING intIDGlobalSettSubSection, strSubSectionCode)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, k, v, t, false FROM b JOIN (VALUES
+      ('BASIC', 'ModuleEnabled', 'false', 'System.Boolean'), ('BASIC', 'EnableGiftFromPreviousRange', 'false', 'System.Boolean'),
+      ('BASIC', 'ShowPrevRanges', 'DISABLED', 'Quaretix.InShop.BusinessLayer.OrderGifts.EnumShowRangesMode'),
+      ('BASIC', 'ShowNextRanges', 'DISABLED', 'Quaretix.InShop.BusinessLayer.OrderGifts.EnumShowRangesMode'),
+      ('BASIC', 'UnionCurrentAndPrevRanges', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'OnlyForMarkedProducts', 'false', 'System.Boolean'), ('LIMITATIONS', 'EnablingSign', '', 'System.String'),
+      ('LIMITATIONS', 'DisableForMarkedProducts', 'false', 'System.Boolean'), ('LIMITATIONS', 'DisablingSign', '', 'System.String'),
+      ('LIMITATIONS', 'DisableForProductsWithDiscount', 'false', 'System.Boolean'), ('LIMITATIONS', 'MaxProductDiscount', '3', 'System.Double'),
+      ('LIMITATIONS', 'ProductsWithSignNotInLimit', 'false', 'System.Boolean'), ('LIMITATIONS', 'ProductSignNotInLimit', '', 'System.String'),
+      ('LIMITATIONS', 'ProductsWithDiscountNotInLimit', 'false', 'System.Boolean'), ('LIMITATIONS', 'MaxProductDiscountForLimit', '3', 'System.Double'),
+      ('LIMITATIONS', 'DisableForDealers', 'false', 'System.Boolean'), ('LIMITATIONS', 'DisableForCustomersWithDiscount', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'MaxPersonalDiscount', '3', 'System.Double'), ('LIMITATIONS', 'DisableForAccountGroups', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'ExcludeAccountGroups', '', 'System.String'), ('LIMITATIONS', 'OnlyForManufacturers', '', 'System.String')
+    ) x(c, k, v, t) ON c = strSubSectionCode;
 END
 $$ LANGUAGE plpgsql;
 GO
