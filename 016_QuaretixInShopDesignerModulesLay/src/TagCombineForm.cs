@@ -17,22 +17,6 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
         public DesignerInfrastructure Infrastructure { get; set; }
 
         /// <summary>
-        /// The control of the tag group's settings.
-        /// </summary>
-        public TagGroupControl userControl
-        {
-            get { return tagGroupControl1; }
-        }
-
-        /// <summary>
-        /// The control of the texts.
-        /// </summary>
-        public TextGroupControl textControl
-        {
-            get { return textGroupControl1; }
-        }
-
-        /// <summary>
         /// The tags of tagGroup with the texts of textGroup; a non-empty caption replaces the
         /// default title.
         /// </summary>

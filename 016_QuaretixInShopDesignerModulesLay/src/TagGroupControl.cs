@@ -63,14 +63,6 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
         }
 
         /// <summary>
-        /// The tag whose properties are shown; null when none is.
-        /// </summary>
-        public Layout.Tag SelectedTag
-        {
-            get { return lstTags.SelectedItem as Layout.Tag; }
-        }
-
-        /// <summary>
         /// Loads the group named TagGroupID (null when there is none) and lists its tags; the first
         /// one is shown.
         /// </summary>
@@ -146,7 +138,7 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
 
         private void lstTags_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ShowTag(SelectedTag);
+            ShowTag(lstTags.SelectedItem as Layout.Tag);
         }
 
         /// <summary>

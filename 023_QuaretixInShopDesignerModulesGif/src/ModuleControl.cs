@@ -83,17 +83,9 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
         /// <summary>
         /// The settings and ranges have been read (LoadData).
         /// </summary>
-        public bool IsLoaded
+        internal bool IsLoaded
         {
             get { return _setting != null; }
-        }
-
-        /// <summary>
-        /// Something was changed since the last load or save.
-        /// </summary>
-        public bool DataChanged
-        {
-            get { return _dataChanged; }
         }
 
         private BusinessCore Core
@@ -115,7 +107,7 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
         /// Reads the settings, the ranges with their products, the lists the conditions choose from,
         /// and the module's tags and texts.
         /// </summary>
-        public void LoadData()
+        internal void LoadData()
         {
             _loading = true;
             try
@@ -153,7 +145,7 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
         /// Saves the settings, the ranges with their products (removed ones are deleted) and the
         /// texts.
         /// </summary>
-        public void SaveData()
+        private void SaveData()
         {
             dgRanges.EndEdit();
             foreach (DataGridViewRow row in dgRanges.Rows)

@@ -35,6 +35,9 @@ namespace Quaretix.InShop.Tests.Gifts
 
         public static MainForm Open()
         {
+            // the module keeps its page for the process (as for the Designer's one window): the page
+            // of an earlier test's window is let go
+            new OrderGiftsModule().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");

@@ -1,6 +1,7 @@
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer.OrderGifts;
 using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules.Gifts;
@@ -42,6 +43,35 @@ namespace Quaretix.InShop.Tests.Gifts
                 page = Reopen(window);
                 Assert.Equal(new[] { "G-2" }, Grid(page, "dgProducts").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
                 Assert.Equal(1L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM OrderGiftProduct"));
+            }
+        }
+
+        [Fact]
+        public void Settings_OfferedRangesAndConditions_AreSavedAndShownAgain()
+        {
+            using (MainForm window = GiftsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                window.Show();
+                Control page = GiftsDesigner.ShowGifts(window);
+                ((RadioButton)page.Controls.Find("rbShowAllPrevAndOnNext", true).Single()).Checked = true;
+                ((CheckBox)page.Controls.Find("chkDisableForMarkedProducts", true).Single()).Checked = true;
+                CheckedListBox signs = (CheckedListBox)page.Controls.Find("chklDisablingSigns", true).Single();
+                signs.SetItemChecked(0, false);
+                signs.SetItemChecked(2, true);
+                Click(page, "toolStrip1", "btnSaveChanges");
+
+                OrderGiftSetting saved = new OrderGiftSetting();
+                saved.Load(window.BusinessCore);
+                Assert.True(saved.EnableGiftFromPreviousRange);
+                Assert.Equal(EnumShowRangesMode.ALL, saved.ShowPrevRanges);
+                Assert.Equal(EnumShowRangesMode.ONE, saved.ShowNextRanges);
+                Assert.True(saved.DisableForMarkedProducts);
+                Assert.Equal("SIGN3", saved.DisablingSign);
+
+                page = Reopen(window);
+                Assert.True(((RadioButton)page.Controls.Find("rbShowAllPrevAndOnNext", true).Single()).Checked);
+                Assert.Equal("SIGN3", page.Controls.Find("lblDisablingSigns", true).Single().Text);
             }
         }
 
