@@ -88,6 +88,8 @@ namespace Quaretix.InShop.DataConnectors {
 
 		private bool isDataConnectorSetup = false;
 
+		private List<ExchangeEntity> _importEntites;
+
 		/// <summary>
 		/// These Mode properties are filled from channel entities by ApplyMappers before each run.
 		/// </summary>
@@ -205,8 +207,11 @@ namespace Quaretix.InShop.DataConnectors {
 			return new DataConnectorTransformator(this.Configuration, GetRelationDatabase(), this.AbortableAction);
 		}
 
+		/// <summary>
+		/// The relation database the connector was given, else the configuration's.
+		/// </summary>
 		protected virtual IRelationDatabase GetRelationDatabase() {
-			return this.Configuration.DefaultRelationDatabase;
+			return this.relationDatabase ?? this.Configuration.DefaultRelationDatabase;
 		}
 
 		#endregion
@@ -528,6 +533,19 @@ namespace Quaretix.InShop.DataConnectors {
 
 		protected void debugMessage(string msg) {
 			OnDebugEvent(new DebugEventArgs { Message = msg });
+		}
+
+		/// <summary>
+		/// Applies a connector's own switches (its conversion, code lists ...), each named after
+		/// import entities: a switch not None runs only the import entities of its name and its
+		/// mode; with every switch None the import runs the entities of no switch's name.
+		/// </summary>
+		protected void SelectImportEntites(IDictionary<string, Mode> switches) {
+			if (_importEntites == null) _importEntites = Configuration.Channels.Import.Entites.ToList();
+			bool switched = switches.Values.Any(mode => mode != Mode.None);
+			Configuration.Channels.Import.Entites = _importEntites.Where(entity => switched
+				? switches.ContainsKey(entity.Name) && switches[entity.Name] != Mode.None && switches[entity.Name] == entity.Mode
+				: !switches.ContainsKey(entity.Name)).ToList();
 		}
 		#endregion
 

@@ -14,6 +14,14 @@ namespace Quaretix.InShop.DataConnectors
         AllMirror = 0x05,
         OnlyChangeMirror = 0x06,
         AllWithFilesMirror = 0x07,
-        OnlyChangeWithFilesMirror = 0x08
+        OnlyChangeWithFilesMirror = 0x08,
+
+        // The values a connector's own switches take (its conversion, code lists, accounting
+        // units): a switch not None runs the connector's import entities of that switch's name
+        // and mode only.
+        Enabled = 0x09,
+        Export = 0x0A,
+        Active = 0x0B,
+        XMLData = 0x0C
     }
 }

@@ -213,6 +213,14 @@ namespace Quaretix.InShop.MoneySxConnectors
         public List<SqlParameter> SqlListParameters { get => _SqlListParameters; set => _SqlListParameters = value; }
         public Dictionary<string, string> SqlQueryFormatedData { get => _SqlQueryFormatedData; set => _SqlQueryFormatedData = value; }
 
+        /// <summary>
+        /// Every command of the provider gets the query parameters (SqlListParameters).
+        /// </summary>
+        protected override IEnumerable<SqlParameter> CommandParameters()
+        {
+            return (IEnumerable<SqlParameter>)_SqlListParameters ?? base.CommandParameters();
+        }
+
         #endregion
     }
 }

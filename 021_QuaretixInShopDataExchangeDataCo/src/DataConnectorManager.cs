@@ -13,6 +13,7 @@ using System.Xml;
 using System.IO;
 using Quaretix.InShop.DataConnectors.Log.File;
 using System.Xml.XPath;
+using Quaretix.inShop.DatabaseLayer.DBEngine;
 
 
 namespace Quaretix.InShop.DataExchange.DataConnectors
@@ -74,6 +75,8 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
             // Infrastructure.SQLConfig.
             if (infrastructure == null) { throw new ArgumentNullException("infrastructure"); }
             _infrastructure = infrastructure;
+            // The managers' settings are kept in the Designer's settings in the database.
+            SqlSettingsProvider.SQLConfig = infrastructure.SQLConfig;
             _schemaSetuper = new SchemaSetuper(Infrastructure.SQLConfig);
             _exportSchemaSetuper = new ExportSchemaSetuper(Infrastructure.SQLConfig);
             _warehouseSubdir = WarehouseSubdir;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Quaretix.InShop.DataConnectors.DataExchangeLayer;
 using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.Designer.Modules;
 
 namespace Quaretix.InShop.DataExchange.DataConnectors
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -47,7 +48,7 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 					debugMessage("Select " + entity.Name);
 					string file = Path.Combine(channel.Locations.SourceDataLocation, route.SourceDataFile);
 					using (XmlWriter writer = XmlWriter.Create(file, new XmlWriterSettings { Indent = true }))
-					using (DbDataReader reader = DBEngine.ExecuteReader(CommandType.Text, sql.Value)) {
+					using (DbDataReader reader = DBEngine.ExecuteReader(CommandType.Text, sql.Value, CommandParameters().ToArray())) {
 						writer.WriteStartElement("records");
 						while (reader.Read()) {
 							writer.WriteStartElement("record");
@@ -80,7 +81,8 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 					document.Load(Path.Combine(channel.Locations.TargetDataLocation, route.TargetDataFile));
 					foreach (XmlElement record in document.SelectNodes("//record")) {
 						SqlParameter[] parameters = record.Attributes.OfType<XmlAttribute>().Select(a => new SqlParameter("@" + a.LocalName, a.Value))
-							.Concat(record.ChildNodes.OfType<XmlElement>().Select(e => new SqlParameter("@" + XmlConvert.DecodeName(e.LocalName), e.InnerText))).ToArray();
+							.Concat(record.ChildNodes.OfType<XmlElement>().Select(e => new SqlParameter("@" + XmlConvert.DecodeName(e.LocalName), e.InnerText)))
+							.Concat(CommandParameters()).ToArray();
 						DBEngine.ExecuteNonQuery(CommandType.Text, sql.Value, parameters);
 					}
 				}
@@ -89,6 +91,13 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 				return;
 			}
 			OnUpdateCompleted(States.Success);
+		}
+
+		/// <summary>
+		/// Parameters every command of the provider gets (none here).
+		/// </summary>
+		protected virtual IEnumerable<SqlParameter> CommandParameters() {
+			return Enumerable.Empty<SqlParameter>();
 		}
 
 		private string ValueText(object value) {

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Web;
 using Quaretix.InShop.Designer.Modules;
-using Quaretix.InShop.DataExchange.Coding;
-using Quaretix.InShop.DataExchange.Logging;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 using File = System.IO.File;
 using Quaretix.InShop.ExternalShopConnectors;

@@ -1,7 +1,6 @@
 using System;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
-using Quaretix.InShop.Designer.Controls.ConfigurationExchangeSchemaControl;
 using System.IO;
 using Quaretix.InShop.DataConnectors.DataExchangeLayer;
 using Quaretix.InShop.DataConnectors.Configurations;

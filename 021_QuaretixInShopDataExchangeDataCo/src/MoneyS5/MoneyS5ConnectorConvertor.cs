@@ -3,9 +3,6 @@ using System.Xml;
 using System.Data.SqlClient;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataConnectors;
-using Quaretix.InShop.ConfigManager;
-using Quaretix.InShop.BusinessEntities;
-using Quaretix.InShop.DataConnectors.Data;
 using Quaretix.InShop.MoneyS5Connectors;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 

@@ -4,8 +4,6 @@ using System.IO;
 using System.Web;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules;
-using Quaretix.InShop.DataExchange.Coding;
-using Quaretix.InShop.DataExchange.Logging;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 using Quaretix.InShop.MoneyS5Connectors;
 using File = System.IO.File;
@@ -33,7 +31,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneyS5
 
 			// Deploying before the schema paths are set means the setuper exists by the time any
 			// other member runs; every override below dereferences Setuper without a null check.
-			Setuper = this.DataConnectorDeployer.Deploy<MoneyS5Setuper>(typeof(MoneyS5Connector), ScheduleWarehouseSubdir);
+			Setuper = DataConnectorDeployer.Deploy<MoneyS5Setuper>(typeof(MoneyS5Connector), ScheduleWarehouseSubdir);
 
 			// All schema files sit under ApplicationRoot\exchangeclient; the MoneyS5 variants
 			// carry the "_moneyS5" suffix so they do not collide with the other connectors' files.

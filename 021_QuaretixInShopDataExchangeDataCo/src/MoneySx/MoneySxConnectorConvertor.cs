@@ -120,5 +120,30 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneySx
 
 			RelationDatabaseUpdate(stringUID, uid.Value, "Customers");
 		}
+
+		/// <summary>
+		/// Orders are not paired (the conversion reads customers and products only).
+		/// </summary>
+		public void ConvertOrder(XmlNode node)
+		{
+			throw new NotImplementedException();
+		}
+
+		// The conversion reads the connector's records node by node (IXmlNodeConnectorConvertor),
+		// never through an XmlReader.
+		protected override void ConvertProduct(XmlReader reader)
+		{
+			throw new NotImplementedException();
+		}
+
+		protected override void ConvertOrder(XmlReader reader)
+		{
+			throw new NotImplementedException();
+		}
+
+		protected override void ConvertCustomer(XmlReader reader)
+		{
+			throw new NotImplementedException();
+		}
 	}
 }

@@ -5,9 +5,7 @@ using Quaretix.InShop.MoneySxConnectors;
 using System.IO;
 using System.Linq;
 using Quaretix.InShop.DataConnectors.Configurations;
-using Quaretix.InShop.DataConnectors.Configurations.Core;
 using Quaretix.InShop.DataConnectors.Exceptions;
-using Quaretix.InShop.DataConnectors.Schemes;
 using Quaretix.InShop.BusinessLayer;
 namespace Quaretix.InShop.DataExchange.DataConnectors.MoneySx
 {

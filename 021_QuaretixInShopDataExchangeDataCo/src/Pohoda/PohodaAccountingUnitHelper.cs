@@ -104,7 +104,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
 
                 PohodaConnectors.PohodaConnector connector =
                     new PohodaConnectors.PohodaConnector(configuration,
-                        new Configurations.Relations.XmlRelationDatabase(), null);
+                        new Quaretix.InShop.DataConnectors.Relations.XmlRelationDatabase(), null);
 
                 connector.ListAccountingUnit = Mode.Enabled;
 

@@ -42,7 +42,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
 
                 PohodaConnectors.PohodaConnector connector =
                     new PohodaConnectors.PohodaConnector(configuration,
-                        new Configurations.Relations.XmlRelationDatabase(), null);
+                        new Quaretix.InShop.DataConnectors.Relations.XmlRelationDatabase(), null);
 
                 // This connector run only imports code lists.
                 connector.ImportCodebooks = Mode.Enabled;

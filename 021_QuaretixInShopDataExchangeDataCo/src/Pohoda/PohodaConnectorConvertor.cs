@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Xml;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.DataBase;
 using Quaretix.InShop.DataConnectors;
 using Configurations = Quaretix.InShop.DataConnectors.Configurations;
 
@@ -38,7 +37,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
 
             PohodaConnectors.PohodaConnector connector =
                 new PohodaConnectors.PohodaConnector(configuration,
-                    new Configurations.Relations.XmlRelationDatabase(), null);
+                    new Quaretix.InShop.DataConnectors.Relations.XmlRelationDatabase(), null);
 
             // Puts the connector in conversion mode, which matches existing records rather than
             // importing them.

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Quaretix.InShop.BusinessConfig;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.DataBaseEngine;
 using Quaretix.InShop.DataConnectors.Configurations;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 using Quaretix.InShop.DataTransfer;
-using Quaretix.InShop.Designer.Infrastructure;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.MoneyConnectors;
 using Quaretix.InShop.PohodaConnectors;
-using Quaretix.InShop.ProviderBuilder.DataFramework;
 
 namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
 {

@@ -5,7 +5,7 @@ using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.Configurations;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 using Quaretix.InShop.DataConnectors.Relations;
-using Quaretix.InShop.PohodaConnectors;
+using Quaretix.InShop.UniversalXMLConnectors;
 
 
 namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
@@ -27,7 +27,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
             set { _UniqueIdConectionKey = value; }
         }
 
-        public UniversalXMLConnectorConvertor(BusinessCore businessCore, UniversalXMLConnectorManager connectorManager) : base(businessCore, "PohodaConnector") 
+        public UniversalXMLConnectorConvertor(BusinessCore businessCore, UniversalXMLConnectorManager connectorManager) : base(businessCore, "UniversalXMLConnector") 
         {
             this.connectorManager = connectorManager;
         }
@@ -42,7 +42,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
 
             Configuration config = ConfigurationManager.Load(((BaseSetuper)connectorManager.Setuper).ConfigurationPath);
 
-            PohodaConnector conn = new PohodaConnector(config, new XmlRelationDatabase(), null);
+            UniversalXMLConnector conn = new UniversalXMLConnector(config, new XmlRelationDatabase(), null);
             conn.Conversion = Mode.Enabled;
             return conn;
         }

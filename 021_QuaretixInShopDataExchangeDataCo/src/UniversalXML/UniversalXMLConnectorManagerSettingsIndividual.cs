@@ -1,5 +1,4 @@
 using System;
-using Quaretix.InShop.BaseExchanger;
 
 namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
 {

@@ -1,8 +1,11 @@
 namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 	/// <summary>
-	/// A row of a code list of the external system: its identifier and the code shown.
+	/// A row of a code list of the external system: its identifier and the code shown (lists of
+	/// them are kept as XML by XmlSerializer).
 	/// </summary>
 	public class DatabaseRow {
+		public DatabaseRow() { }
+
 		public DatabaseRow(string id) : this(id, id) { }
 
 		public DatabaseRow(string id, string code) {
@@ -10,8 +13,8 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 			Code = code;
 		}
 
-		public string ID { get; private set; }
-		public string Code { get; private set; }
+		public string ID { get; set; }
+		public string Code { get; set; }
 
 		public override string ToString() {
 			return Code;

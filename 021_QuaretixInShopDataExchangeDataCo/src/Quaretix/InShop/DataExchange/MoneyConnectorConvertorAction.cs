@@ -110,7 +110,7 @@ namespace Quaretix.InShop.DataExchange
             service.Url = userData.ConfigTable.getWebServiceUrl("MoneyConnectorConvertor.asmx");
 
             RequestResult result = new RequestResult();
-            Next("Kontaktování obchodu", 1, EnumFinishState.Normal, ref _Cancel);
+            Next("Kontaktování obchodu", 1, EnumFinishState.Normal, out _Cancel);
             result = service.Login(userData.ServerUser, userData.ServerPassword);
             if (!String.IsNullOrEmpty(result.Error))
                 throw new Exception(String.Format("{0} : {1}", "Přihlášení do obchodu selhalo.", result.Error));
@@ -150,7 +150,7 @@ namespace Quaretix.InShop.DataExchange
                 throw new Exception(String.Format("Selhal export dat z Money - {0} : {1}", e.Message, (e.Exception != null ? e.Exception.ToString() : String.Empty)));
             };            
             connector.ExecuteCompleted += new EventHandler<ExecutedCompletedEventArgs>(connector_ExecuteCompleted);
-            Next("Spouštění Money.", 3, EnumFinishState.Normal, ref _Cancel);
+            Next("Spouštění Money.", 3, EnumFinishState.Normal, out _Cancel);
             connector.ExecuteImport();
         }
 
@@ -200,7 +200,7 @@ namespace Quaretix.InShop.DataExchange
             FtpClient client = new FtpClient(userData);
             client.OnFinishUploadFile += new FtpClient.FinishUploadFile(ftpClient_OnFinishUploadFile);
 
-            Next("Náhrávání konverzních dat na server", 4, EnumFinishState.Normal, ref _Cancel);
+            Next("Náhrávání konverzních dat na server", 4, EnumFinishState.Normal, out _Cancel);
             // Relative to the FTP login directory; the server conversion reads the file from here
             // under the same name.
             string path = "../inshop_data/in/MoneyConnectorConvertorAction/";
@@ -223,7 +223,7 @@ namespace Quaretix.InShop.DataExchange
         private void ftpClient_OnFinishUploadFile()
         {
             RunFinishSubAction(EnumFinishState.Normal);
-            Next("Konvertování serverových dat.", 5, EnumFinishState.Normal, ref _Cancel);
+            Next("Konvertování serverových dat.", 5, EnumFinishState.Normal, out _Cancel);
             RequestResult result = service.ServerConvert(agenda, convertData);
             if (!String.IsNullOrEmpty(result.Error))
                 throw new Exception(String.Format("{0} : {1}", "Konvertování serverových dat selhalo.", result.Error));
@@ -232,7 +232,7 @@ namespace Quaretix.InShop.DataExchange
             service.LogOut();
 
             RunFinishSubAction(EnumFinishState.Normal);            
-            Next("Konvertování lokálních dat.", 5, EnumFinishState.Normal, ref _Cancel);
+            Next("Konvertování lokálních dat.", 5, EnumFinishState.Normal, out _Cancel);
             this.ConvertData();
         }
 
@@ -347,7 +347,7 @@ namespace Quaretix.InShop.DataExchange
         {
             List<string> result = new List<string>();
             // Lists the marker keys of all agendas converted so far.
-            using (SqlDataReader reader = businessCore.DBEngineMod.ExecuteReader(CommandType.Text,
+            using (System.Data.Common.DbDataReader reader = businessCore.DBEngineMod.ExecuteReader(CommandType.Text,
                                                                "SELECT strKey FROM SVR_GARBAGE WHERE strKey Like 'MONEYCONNECTORCONVERTOR_%'"))
             {
                 while (reader.Read())
