@@ -463,6 +463,17 @@ CREATE TABLE ProfileLanguage (
   intIDLanguage int
 );
 GO
+-- The shop profiles' default price lists, as the business layer reads them without an active profile
+-- (BusinessCore.ImportEndPriceList and the like; the connector managers): its queries compare bitIsDefault to 1.
+CREATE TABLE LAY_Profile (
+  intIDProfile serial PRIMARY KEY,
+  intIDISObject int,
+  bitIsDefault smallint,
+  intDefaultPriceList int,
+  intDefBuyingPriceListID int,
+  intDefRecPriceListID int
+);
+GO
 -- The kinds of shop objects (ISObjectType: the config name of an object of each intIDISObjectType) and the URL
 -- references (links and files) of shop objects.
 CREATE TABLE ISObjectType (
@@ -756,7 +767,7 @@ BEGIN
   -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
-      (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
+      (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'VATRATE_STANDARD'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
@@ -781,6 +792,8 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the default profile's end-customer price list
+  INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');

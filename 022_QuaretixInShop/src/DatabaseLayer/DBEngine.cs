@@ -189,7 +189,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = commandType == CommandType.Text && !_isSqlClient ? BridgeTSql(commandText) : commandText;
+            cmd.CommandText = !_isSqlClient ? BridgeTSql(commandText) : commandText;
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -209,10 +209,10 @@ namespace Quaretix.InShop.DatabaseLayer
         private static readonly Regex DboSchema = new Regex(@"\bdbo\.(?=[A-Za-z_])", RegexOptions.IgnoreCase);
 
         /// <summary>
-        /// PostgreSQL stand-in only. The given SQL texts are T-SQL; the forms of it on the stand-in's
-        /// paths that no object of its schema can take are a bracketed name ([Language]), whose
-        /// brackets are dropped, the schema dbo, which is the stand-in's default schema ("dbo." is
-        /// dropped), and a one-line "if cond select a else select b", which becomes
+        /// PostgreSQL stand-in only. The given SQL texts and procedure names are T-SQL; the forms of it
+        /// on the stand-in's paths that no object of its schema can take are a bracketed name
+        /// ([Language], [SVR_Insert_Garbage]), whose brackets are dropped, the schema dbo, which is
+        /// the stand-in's default schema ("dbo." is dropped), and a one-line "if cond select a else select b", which becomes
         /// "SELECT CASE WHEN cond THEN a ELSE b END". (isNull and OBJECT_ID are functions of the
         /// stand-in's schema.)
         /// </summary>
