@@ -16,7 +16,8 @@ namespace Quaretix.InShop.DataConnectors.Engine {
 	/// after the entity. Select runs it and writes the rows as
 	/// records/record[@type=entity]/column elements to the source file of the entity's first
 	/// route; Update runs it once per record of the target file of each entity's last route,
-	/// with the record's attributes and child elements as @parameters.
+	/// with the record's attributes and child elements as @parameters. Every command also gets the
+	/// provider's CommandParameters.
 	/// </summary>
 	public class SQLDataProvider : DataProvider {
 		public SQLDataProvider() { }
