@@ -193,6 +193,16 @@ namespace Quaretix.InShop.BusinessLayer
 		ITEM_CODE = PERSONAL,
 		NOTSPECIFIED = PERSONAL,
 		ACCOUNT = SPECIAL,
+		/// <summary>
+		/// The margins the settings' price rules name: to the buying price, to the recommended
+		/// price and the minimal margin to the buying price.
+		/// </summary>
+		BUYING = MARGINTOBUYINGPRICE,
+		clBuyingPrice = MARGINTOBUYINGPRICE,
+		RECOMMPRICE = MARGINTORECOMMENDEDPRICE,
+		clRecommendedPrice = MARGINTORECOMMENDEDPRICE,
+		MINBUYING = MINIMALMARGINTOBUYINGPRICE,
+		clMinBuyingPrice = MINIMALMARGINTOBUYINGPRICE,
 		
 		/// <summary>
 		/// Extra pay slots are kept apart at 101 to 105, clear of the ordinary discount types.
@@ -725,7 +735,11 @@ namespace Quaretix.InShop.BusinessLayer
         ADMINISTRATOR = 2,
         CUSTOMER = 1,
         MERCHANT = 3,
-		PARTNER = 4
+		PARTNER = 4,
+		/// <summary>
+		/// The shop's managers (the Designer's users): the administrators.
+		/// </summary>
+		Manager = ADMINISTRATOR
     }	
 	public enum EnumSearchOperator : int
 	{

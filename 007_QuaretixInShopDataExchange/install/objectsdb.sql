@@ -515,6 +515,109 @@ CREATE TABLE Rights (
 );
 GO
 
+-- The settings module (019): the rights holders of the accounts and roles, the roles, the discounts of a rights
+-- holder (the price rules' margins per level).
+CREATE TABLE RightsHolder (
+  intIDRightsHolder serial PRIMARY KEY,
+  intHolderType smallint
+);
+GO
+CREATE TABLE Role (
+  intIDRole serial PRIMARY KEY,
+  intIDRightsHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Discount (
+  intIDDiscount serial PRIMARY KEY,
+  intDiscountType smallint,
+  intIDLevel int,
+  bitIsAbsolute boolean,
+  numValue float8,
+  numValueWithVat float8,
+  numMinimumAmount float8,
+  numMaximumAmount float8,
+  numMinimumPrice float8,
+  numMaximumPrice float8,
+  datValidSince timestamp,
+  datValidThru timestamp,
+  intAmountDiscountApplicationRule smallint,
+  intIDISObject int
+);
+GO
+CREATE TABLE DiscountForRightsHolder (
+  intIDRow serial PRIMARY KEY,
+  intIDRightsHolder int,
+  intIDDiscount int
+);
+GO
+-- the GDPR processing reason kinds (their defaults and own values; the settings of new accounts are kept in them)
+CREATE TABLE ProcessingReasonKind (
+  intIDProcessingReasonKind serial PRIMARY KEY,
+  intIDProcessingReason int,
+  intDefIDLegalTitle int,
+  intIDLegalTitle int,
+  intTargetType smallint,
+  intOrdering int,
+  intIDAccountProcessingReason int,
+  intDefIDAccountProcessingReason int,
+  intDependencyMode smallint,
+  intDefDependencyMode smallint,
+  bitLocked boolean,
+  bitDefEnabled boolean,
+  bitEnabled boolean,
+  bitEnabledIsValid boolean,
+  bitDefAssignOnEventEnabled boolean,
+  bitAssignOnEventEnabled boolean,
+  bitAssignOnEventEnabledIsValid boolean,
+  bitDefUserConsentRequired boolean,
+  bitUserConsentRequiredIsValid boolean,
+  bitUserConsentRequired boolean,
+  intIDConsentLanguageDependant int,
+  bitDefEmailVerificationRequired boolean,
+  bitEmailVerificationRequired boolean,
+  bitEmailVerificationRequiredIsValid boolean,
+  bitIsConsentImplicit boolean,
+  bitDefIsConsentImplicit boolean,
+  bitIsConsentImplicitIsValid boolean,
+  strFormConsentName text,
+  strDefFormConsentName text,
+  bitSetDefaultExpiration boolean,
+  bitDefSetDefaultExpiration boolean,
+  bitSetDefaultExpirationIsValid boolean,
+  intExpirationUnit smallint,
+  intDefExpirationUnit smallint,
+  intDefaultExpiration int,
+  intDefDefaultExpiration int,
+  datExpiresOn timestamp,
+  datDefExpiresOn timestamp,
+  intFinishingMode smallint,
+  intDefFinishingMode smallint,
+  intAutoAssignment smallint,
+  intDefAutoAssignment smallint,
+  bitImplicitConsentOnAutoAssignment boolean,
+  bitDefImplicitConsentOnAutoAssignment boolean,
+  bitImplicitConsentOnAutoAssignmentIsValid boolean,
+  bitVisible boolean,
+  bitDefVisible boolean,
+  bitVisibleIsValid boolean,
+  intForCustomerType smallint,
+  intDefForCustomerType smallint,
+  intForRegistered smallint,
+  intDefForRegistered smallint,
+  intForAutoRegistered smallint,
+  intDefForAutoRegistered smallint,
+  intForAccountUsage smallint,
+  intDefForAccountUsage smallint,
+  intForSendNews smallint,
+  intDefForSendNews smallint,
+  intForPublicAddress smallint,
+  intDefForPublicAddress smallint,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+
 -- The Designer's settings (its SQLConfig): values by section and key.
 CREATE TABLE DesignerConfig (
   strSection text,
@@ -632,6 +735,38 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the settings module (019): the rights holders of the administrator's account (1, its rights above) and of the
+  -- roles customer and administrator; the root level; the settings' sections and the tag groups the pages write to
+  INSERT INTO RightsHolder (intHolderType) VALUES (1), (2), (2);
+  INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+    SELECT t, 1, x, true, false, now(), now() FROM (VALUES (8, 'CUSTOMER'), (8, 'ADMINISTRATOR'), (12, 'ROOT'),
+      (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR')) v(t, x);
+  INSERT INTO Role (intIDRole, intIDRightsHolder, intIDISObject)
+    SELECT r, h, (SELECT intIDISObject FROM ISObject WHERE intIDISObjectType = 8 AND strExternalID = x) FROM (VALUES (1, 2, 'CUSTOMER'), (2, 3, 'ADMINISTRATOR')) v(r, h, x);
+  INSERT INTO Level (intIDParentLevel, intType, intOrdering, bitHidden, bitSaleForbidden, intIDISObject)
+    SELECT NULL, 0, 0, false, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 12 AND strExternalID = 'ROOT';
+  INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+    SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16 AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR');
+  INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+    SELECT intIDGlobalSettSection, c FROM GlobalSettSection JOIN (VALUES ('PRICESETTINGS', 'AMOUNTPRICES'), ('ORDERSETTINGS', 'GENERAL'),
+      ('ORDERSETTINGS', 'PREORDER'), ('SEOSETTINGS', 'FRIENDLYURL'), ('GDPR', 'BASIC')) v(s, c) ON strSectionCode = s;
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, k, v, t, false FROM GlobalSettSubSection JOIN (VALUES ('GENERAL', 'EXPIRATIONTIME', '7', 'System.Int32'),
+      ('GENERAL', 'USERFIELD1', '', 'System.String'), ('GENERAL', 'USERFIELD2', '', 'System.String'), ('GENERAL', 'USERFIELD3', '', 'System.String'),
+      ('PREORDER', 'NOTINSTORE', 'false', 'System.Boolean'), ('PREORDER', 'PREPARING', 'false', 'System.Boolean')) v(c, k, v, t) ON strSubSectionCode = c;
+  INSERT INTO TagGroups (guidGuid, strName) VALUES (gen_random_uuid(), 'FRIENDLY_URL'), ('E3B725FC-3476-4C6D-B6AB-17559C01321C', 'MailSetting');
+  INSERT INTO Tag (intIDTagGroups, strName, strDescription)
+    SELECT intIDTagGroups, t, '' FROM TagGroups JOIN (VALUES ('FRIENDLY_URL', 'FriendlyURLDomains'), ('MailSetting', 'MailChangeOrderStateToCustomer')) v(g, t) ON strName = g;
+  INSERT INTO TagProperties (intIDTag, strName, strType, strTextID, strDescription, strDefaultValue)
+    SELECT intIDTag, p, y, p, '', d FROM Tag JOIN (VALUES ('DomainRedirection', 'System.Int32', '0'), ('TargetDomain', 'System.String', '')) v(p, y, d)
+      ON strName = 'FriendlyURLDomains';
+  INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+    SELECT 12002, 1, 'REASONKIND_' || x, true, false, now(), now() FROM unnest(ARRAY['USERREGISTRATION', 'USERREGISTRATION_IMPL',
+      'USERREGISTRATION_AUTO', 'DEALER', 'FIRM', 'USERORDERHISTORY', 'ACCOUNT_TEMP', 'ACCOUNT_SENDNEWS', 'ACCOUNT_SENDNEWS_IMPL',
+      'ACCOUNT_PUBLIC', 'ACCOUNT_PUBLIC_IMPL']) x;
+  INSERT INTO ProcessingReasonKind (intTargetType, bitDefEnabled, bitEnabled, bitEnabledIsValid, intOrdering, intIDISObject)
+    SELECT 1, strExternalID NOT LIKE '%\_IMPL' AND strExternalID <> 'REASONKIND_ACCOUNT_TEMP', false, false, intIDISObject, intIDISObject
+    FROM ISObject WHERE intIDISObjectType = 12002;
 END
 $$ LANGUAGE plpgsql;
 GO

@@ -11,6 +11,7 @@ using Quaretix.InShop.Designer.Languages;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.Modules.Settings.SettingsControls;
 
 namespace Quaretix.InShop.Designer.Modules.Settings
 {
@@ -185,10 +186,6 @@ namespace Quaretix.InShop.Designer.Modules.Settings
         }
 
         // The tabs listed here get a SaveTextEvent handler, which saves and then clears the cache.
-        if (tabID == (int)ESettingsTab.ServerComunication && activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.ServerComunicationSettings) {
-          (activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.ServerComunicationSettings).SaveTextEvent += new Quaretix.InShop.Designer.Modules.Settings.SettingsControls.ServerComunicationSettings.SaveTextEventHandler(ModuleControl_SaveTextEvent);
-        }
-
         if (tabID == (int)ESettingsTab.SeoSettings && activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.SeoSettings) {
           (activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.SeoSettings).SaveTextEvent += new Quaretix.InShop.Designer.Modules.Settings.SettingsControls.SeoSettings.SaveTextEventHandler(ModuleControl_SaveTextEvent);
         }
@@ -199,14 +196,6 @@ namespace Quaretix.InShop.Designer.Modules.Settings
 
         if (tabID == (int)ESettingsTab.GlobalSetSectionSettings_PayRules && activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings) {
           (activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings).SaveTextEvent += new Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings.SaveTextEventHandler(ModuleControl_SaveTextEvent);
-        }
-
-        if (tabID == (int)ESettingsTab.T2InfoSettings && activeSettingsTab is ESSetting) {
-          (activeSettingsTab as ESSetting).SaveTextEvent += new ESSetting.SaveTextEventHandler(ModuleControl_SaveTextEvent);
-        }
-
-        if (tabID == (int)ESettingsTab.DataStockPile && activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.DataExchangeSettings) {
-          (activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.DataExchangeSettings).SaveTextEvent += new Quaretix.InShop.Designer.Modules.Settings.SettingsControls.DataExchangeSettings.SaveTextEventHandler(ModuleControl_SaveTextEvent);
         }
 
         #region toolstrip
@@ -265,7 +254,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings
       // nothing was saved.
       SaveSettings();
       try {
-        InstanceInfo.Infrastructure.CacheManager.ClearCache();
+        InstanceInfo.Infrastructure.CacheManager.Clear();
       } catch (Exception ex) {
         ProtocolSender.Instance.LogException(ex, InstanceInfo.Infrastructure);
       }
@@ -341,7 +330,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings
 
         btnSaveChanges.Enabled = false;
         try {
-          InstanceInfo.Infrastructure.CacheManager.ClearCache();
+          InstanceInfo.Infrastructure.CacheManager.Clear();
         } catch (Exception ex) {
           ProtocolSender.Instance.LogException(ex, InstanceInfo.Infrastructure);
         }

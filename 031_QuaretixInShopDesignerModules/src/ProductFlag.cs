@@ -28,6 +28,19 @@ namespace Quaretix.InShop.Designer.Modules {
         FreeShipping,
         FreeShippingForOrder,
         Forbidden,
-        XmlForbidden
+        XmlForbidden,
+        /// <summary>
+        /// The further flags the settings' reservation rules name: item or service, to be stocked,
+        /// to be restocked, packaging, prescription, maximum amount per purchase, sound
+        /// permission of a trailer, the shop's tag flag.
+        /// </summary>
+        prpiece,
+        prmainstore,
+        prstock,
+        pkgprod,
+        Prescription,
+        MaxPackinsInPurch,
+        Trailer_SoundPermission,
+        WebTag1
     }
 }

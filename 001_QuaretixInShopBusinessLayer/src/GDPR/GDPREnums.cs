@@ -24,7 +24,14 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         INIT_LEGACY,
         MAIN,
         LEGACY_MAIN,
-        INIT_LEGACY_MAIN
+        INIT_LEGACY_MAIN,
+        /// <summary>
+        /// The GDPR settings' names: assigned automatically (with or without the e-mail's
+        /// verification, which EmailVerificationRequired tells) or only by hand.
+        /// </summary>
+        AUTO = NORMAL,
+        AUTO_WITHVERIFICATION = NORMAL,
+        MANUAL_WITHVERIFICATION = NONE
     }
 
     /// <summary>
@@ -109,7 +116,12 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         ALL,
         ENDCUSTOMER_ONLY,
         FIRM_ONLY,
-        DEALER_ONLY
+        DEALER_ONLY,
+        /// <summary>
+        /// The existing customers the consent is assumed for: the selected ones, or all.
+        /// </summary>
+        CRM_FORSELECT,
+        CRM_FORALLEXISTING
     }
 
     /// <summary>

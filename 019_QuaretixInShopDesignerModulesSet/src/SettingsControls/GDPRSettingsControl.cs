@@ -3,15 +3,13 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.GDPR;
-using Quaretix.InShop.Designer.Server;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.LanguageManager.Interface;
 
 namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 {
     [TabID(900200)]
-    public partial class GDPRSettingsControl : UserControl, Quaretix.InShop.Designer.Modules.Settings.SettingsControls.ISettingsInterface, Common.GUI.IReportsChanges
+    public partial class GDPRSettingsControl : UserControl, Quaretix.InShop.Designer.Modules.Settings.SettingsControls.ISettingsInterface, IReportsChanges
     {
         public partial class GDPRNewAccountSetting
         {

@@ -7,8 +7,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.Modules.Settings.Forms;
-using Quaretix.InShop.Version;
 
 #endregion Usings
 
@@ -136,7 +134,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             value = priceSettings.SetValue("INTERNATIONAL", "NO_VAT_TO_REGISTERED_FOR_VAT_IN_EU", this.chkAllowNoVatToRegisteredInEU.Checked);
 
             // IGNORE is kept when no verification level is selected.
-            EnumTaxPayerVerificationLevel iVerificationLevel = EnumTaxPayerVerificationLevel.IGNORE;
+            EnumTaxPayerVerificationLevel iVerificationLevel = EnumTaxPayerVerificationLevel.NONE;
             if (cbVATRegistrationVerificationLevel.SelectedIndex != -1)
                 iVerificationLevel = comboIndexToVerificationLevel(cbVATRegistrationVerificationLevel.SelectedIndex);
 

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
     using Quaretix.InShop.Designer.Codebooks;
-    using Quaretix.InShop.Designer.Common;
-using Quaretix.InShop.BusinessLayer.GUI;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Modules.PriceModule;
@@ -129,9 +127,9 @@ using Quaretix.InShop.Modules.PriceModule;
 			// must match the enum values minus one, since GetRoundingPreview maps index + 1 back
 			// to the enum.
 			ArrayList rndTypes = new ArrayList();
-			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1646), CalcPrice.EnumRoundType.rtUp));
-			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1647), CalcPrice.EnumRoundType.rtDown));
-			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1648), CalcPrice.EnumRoundType.rtNearClosest));
+			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1646), CalcPrice.EnumRoundType.CEILING));
+			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1647), CalcPrice.EnumRoundType.FLOOR));
+			rndTypes.Add(new ComboItem(InstanceInfo.Infrastructure.LanguageManager.GetString(1648), CalcPrice.EnumRoundType.ROUND));
 			if (this.cmbPriceRoundingType.Items.Count == 0)
 			{
 				this.cmbPriceRoundingType.Items.AddRange(rndTypes.ToArray());
@@ -260,7 +258,7 @@ using Quaretix.InShop.Modules.PriceModule;
 			// The period is stored as its enum name in a string. When missing it defaults to
 			// daily.
 			if (value != null && value is string) this.cbAutoUpdatePeriod.SelectedItem = StaticFunctions.ConvertTo<PriceModule.EnumRepeatPeriod>(value);
-			else this.cbAutoUpdatePeriod.SelectedItem = PriceModule.EnumRepeatPeriod.rpDaily; 
+			else this.cbAutoUpdatePeriod.SelectedItem = PriceModule.EnumRepeatPeriod.DAY; 
 
 			value = priceSettings.FindValue("INTERNATIONAL", "VATMODE");
 			if (value != null && value is int)  
@@ -319,10 +317,10 @@ using Quaretix.InShop.Modules.PriceModule;
 				// A value that cannot be parsed, and CheckNotValid, are both shown as
 				// CheckLocalPlease. A missing value selects index 0.
 				if (!Enum.TryParse(mode, out verificationLevelSettingValue))
-					verificationLevelSettingValue = EnumTaxPayerVerificationLevel.CheckLocalPlease;
-				if (verificationLevelSettingValue == EnumTaxPayerVerificationLevel.CheckNotValid)
+					verificationLevelSettingValue = EnumTaxPayerVerificationLevel.MANUAL;
+				if (verificationLevelSettingValue == EnumTaxPayerVerificationLevel.REJECTED)
                 {
-					verificationLevelSettingValue = EnumTaxPayerVerificationLevel.CheckLocalPlease;
+					verificationLevelSettingValue = EnumTaxPayerVerificationLevel.MANUAL;
                 }
 				index = this.verificationLevelToComboIndex(verificationLevelSettingValue);
 			}
@@ -445,9 +443,9 @@ using Quaretix.InShop.Modules.PriceModule;
         {
 			switch (verificationLevel)
             {
-				case EnumTaxPayerVerificationLevel.CheckCountry: return 0;
-				case EnumTaxPayerVerificationLevel.CheckFormat: return 1;
-				case EnumTaxPayerVerificationLevel.CheckLocalPlease: return 2;
+				case EnumTaxPayerVerificationLevel.AUTO_PARTIAL: return 0;
+				case EnumTaxPayerVerificationLevel.AUTO_FULL: return 1;
+				case EnumTaxPayerVerificationLevel.MANUAL: return 2;
 				default: return -1;
             }
         }

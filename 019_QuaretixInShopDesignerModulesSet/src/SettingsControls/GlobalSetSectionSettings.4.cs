@@ -1,6 +1,5 @@
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.TempProductReservations;
-using Quaretix.InShop.BusinessLayer.Utils;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs.ModuleDialogs;
@@ -651,7 +650,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             switch (flag)
             {
                 //Akční cena
-                case ProductFlag.pracce:
+                case ProductFlag.Action:
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(670);
                     break;
                 //Polozka | sluzba
@@ -659,11 +658,11 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(672);
                     break;
                 //Nove
-                case ProductFlag.prnew:
+                case ProductFlag.New:
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(671);
                     break;
                 //Nedostupne
-                case ProductFlag.prnavail:
+                case ProductFlag.NotInStore:
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(673);
                     break;
                 //Naskladnit
@@ -675,24 +674,24 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(675);
                     break;
                 //Doprodat
-                case ProductFlag.prsell:
+                case ProductFlag.Sale:
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(676);
                     break;
                 //Neprodejne
-                case ProductFlag.previewonly:
+                case ProductFlag.SaleForbidden:
                     flagname = InstanceInfo.Infrastructure.LanguageManager.GetString(677);
                     break;
                 //Priznak 1..10
-                case ProductFlag.prown1:
-                case ProductFlag.prown2:
-                case ProductFlag.prown3:
-                case ProductFlag.prown4:
-                case ProductFlag.prown5:
-                case ProductFlag.prown6:
-                case ProductFlag.prown7:
-                case ProductFlag.prown8:
-                case ProductFlag.prown9:
-                case ProductFlag.prown10:
+                case ProductFlag.Sign1:
+                case ProductFlag.Sign2:
+                case ProductFlag.Sign3:
+                case ProductFlag.Sign4:
+                case ProductFlag.Sign5:
+                case ProductFlag.Sign6:
+                case ProductFlag.Sign7:
+                case ProductFlag.Sign8:
+                case ProductFlag.Sign9:
+                case ProductFlag.Sign10:
                     //text priznaku se uklada do databaze
                     string fkey = flag.ToString();
                     // Everything after the "prown" prefix is the flag number, so "prown10" gives

@@ -303,7 +303,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
         #region OrderStates
         private void showOrderStates()
         {
-            showOrderStates((short)EnumOrderState.New);
+            showOrderStates((short)EnumOrderState.ISSUED);
         }
 
         private void showOrderStates(short selectState)
@@ -435,31 +435,31 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             // share a colour element with another state.
             switch (enumOrderState)
             {
-                case EnumOrderState.Accepted:
+                case EnumOrderState.ACCEPTED:
                     return ColorElement.OrderStateAccepted;
-                case EnumOrderState.CancelOrder:
+                case EnumOrderState.CANCELLED:
                     return ColorElement.OrderStateCancelOrder;
-                case EnumOrderState.ExecutedOrder:
+                case EnumOrderState.FINISHED:
                     return ColorElement.OrderStateExecutedOrder;
-                case EnumOrderState.New:
+                case EnumOrderState.ISSUED:
                     return ColorElement.OrderStateNew;
-                case EnumOrderState.PartiallyExecutedOrder:
+                case EnumOrderState.PARTIALLY_EXECUTED:
                     return ColorElement.OrderStateRejected;
-                case EnumOrderState.Outstanding:
+                case EnumOrderState.PROCESSING:
                     return ColorElement.OrderStateOutstanding;
-                case EnumOrderState.ShippedOrder:
+                case EnumOrderState.SHIPPED:
                     return ColorElement.OrderStateShippedOrder;
-                case EnumOrderState.UnExecutableOrder:
+                case EnumOrderState.UNEXECUTABLE:
                     return ColorElement.OrderStateUnExecutableOrder;
-                case EnumOrderState.ReactionOrder:
+                case EnumOrderState.REACTION:
                     return ColorElement.OrderStateReactionOrder;
-                case EnumOrderState.SuccessfullyDeliveredOrder:
+                case EnumOrderState.SUCCESSFULLY_DELIVERED:
                     return ColorElement.OrderStateExecutedOrder;
-                case EnumOrderState.UndeliveredOrder:
+                case EnumOrderState.UNDELIVERED:
                     return ColorElement.OrderStateReactionOrder;
-                case EnumOrderState.ReturnedInTrialPeriodOrder:
+                case EnumOrderState.RETURNED_TRIALPERIOD:
                     return ColorElement.OrderStateReactionOrder;
-                case EnumOrderState.ReturnedAsComplaintOrder:
+                case EnumOrderState.RETURNED_COMPLAINT:
                     return ColorElement.OrderStateReactionOrder;
                 default:
                     return null;
@@ -540,28 +540,28 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
         {
             switch (state)
             {
-                case EnumOrderState.Accepted:
+                case EnumOrderState.ACCEPTED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_Accepted);
-                case EnumOrderState.CancelOrder:
+                case EnumOrderState.CANCELLED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_CancelOrder);
-                case EnumOrderState.ExecutedOrder:
+                case EnumOrderState.FINISHED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_ExecutedOrder);
-                case EnumOrderState.New:
+                case EnumOrderState.ISSUED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_New);
-                case EnumOrderState.PartiallyExecutedOrder:
+                case EnumOrderState.PARTIALLY_EXECUTED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_Rejected);
-                case EnumOrderState.Outstanding:
+                case EnumOrderState.PROCESSING:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_Outstanding);
-                case EnumOrderState.ShippedOrder:
+                case EnumOrderState.SHIPPED:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_ShippedOrder);
-                case EnumOrderState.UnExecutableOrder:
+                case EnumOrderState.UNEXECUTABLE:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_UnExecutableOrder);
-                case EnumOrderState.ReactionOrder:
+                case EnumOrderState.REACTION:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderStatus_ReactionOrder);
-                case EnumOrderState.SuccessfullyDeliveredOrder:
-                case EnumOrderState.UndeliveredOrder:
-                case EnumOrderState.ReturnedInTrialPeriodOrder:
-                case EnumOrderState.ReturnedAsComplaintOrder:
+                case EnumOrderState.SUCCESSFULLY_DELIVERED:
+                case EnumOrderState.UNDELIVERED:
+                case EnumOrderState.RETURNED_TRIALPERIOD:
+                case EnumOrderState.RETURNED_COMPLAINT:
                     return InstanceInfo.Infrastructure.LanguageManager.GetString("OrdersCodebook.OrderState." + state.ToString());
             }
             return InstanceInfo.Infrastructure.LanguageManager.GetString((int)TranslateJSOC.OrderUnknownState);
@@ -624,31 +624,31 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             {
                 switch ((EnumOrderState)state)
                 {
-                    case EnumOrderState.Accepted:
+                    case EnumOrderState.ACCEPTED:
                         return "SendMailToCustomer_AcceptedOrder";
-                    case EnumOrderState.New:
+                    case EnumOrderState.ISSUED:
                         return string.Empty;
-                    case EnumOrderState.CancelOrder:
+                    case EnumOrderState.CANCELLED:
                         return "SendMailToCustomer_CancelOrder";
-                    case EnumOrderState.Outstanding:
+                    case EnumOrderState.PROCESSING:
                         return "SendMailToCustomer_ProcessingOrder";
-                    case EnumOrderState.PartiallyExecutedOrder:
+                    case EnumOrderState.PARTIALLY_EXECUTED:
                         return "SendMailToCustomer_PartiallyExecutedOrder";
-                    case EnumOrderState.ExecutedOrder:
+                    case EnumOrderState.FINISHED:
                         return "SendMailToCustomer_ExecutedOrder";
-                    case EnumOrderState.ReactionOrder:
+                    case EnumOrderState.REACTION:
                         return "SendMailToCustomer_ReactionOrder";
-                    case EnumOrderState.ShippedOrder:
+                    case EnumOrderState.SHIPPED:
                         return "SendMailToCustom_ShippedOrder";
-                    case EnumOrderState.UnExecutableOrder:
+                    case EnumOrderState.UNEXECUTABLE:
                         return "SendMailToCustomer_UnExecutebaleOrder";
-                    case EnumOrderState.SuccessfullyDeliveredOrder:
+                    case EnumOrderState.SUCCESSFULLY_DELIVERED:
                         return "SendMailToCustom_SuccessfullyDeliveredOrder";
-                    case EnumOrderState.UndeliveredOrder:
+                    case EnumOrderState.UNDELIVERED:
                         return "SendMailToCustomer_UndeliveredOrder";
-                    case EnumOrderState.ReturnedInTrialPeriodOrder:
+                    case EnumOrderState.RETURNED_TRIALPERIOD:
                         return "SendMailToCustomer_ReturnedInTrialPeriodOrder";
-                    case EnumOrderState.ReturnedAsComplaintOrder:
+                    case EnumOrderState.RETURNED_COMPLAINT:
                         return "SendMailToCustomer_ReturnedAsComplaintOrder";                    
                     default:
                         return string.Empty;

@@ -712,7 +712,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
         /// </summary>
         private void chkReservationsEnabled_CheckedChanged(object sender, EventArgs e) {
             dgProductReservations.Enabled = chkReservationsEnabled.Checked;
-            TempProductReservations.TempProductReservationsSettings settings = InstanceInfo.Infrastructure.BusinessCore.TempProductReservationsSettings;
+            BusinessLayer.TempProductReservations.TempProductReservationsSettings settings = InstanceInfo.Infrastructure.BusinessCore.TempProductReservationsSettings;
             if (enableEvents) {
                 settings.Enabled = chkReservationsEnabled.Checked;
                 RaiseDataChanged();
@@ -731,16 +731,6 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
 
                 if (DataChangedEvent != null) DataChangedEvent(sender);
             }
-        }
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        protected override void Dispose(bool disposing) {
-            if (disposing && (components != null)) {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
     }
 }

@@ -5,13 +5,8 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.LayoutModule;
-using Quaretix.InShop.DesignerGUI.Helpers;
-using Quaretix.InShop.Backups;
-using Quaretix.Util;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Quaretix.InShop.Designer.Modules.FriendlyURLs;
-using Quaretix.InShop.DesignerGUI.Dialogs;
 
 namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 {

@@ -154,6 +154,51 @@ namespace Quaretix.InShop.DatabaseLayer
             return cmd;
         }
 
+        /// <summary>
+        /// PostgreSQL stand-in only. In a transaction, SQL Server rolls back a failed statement
+        /// alone, while PostgreSQL fails the rest of the transaction: there each statement runs
+        /// after a savepoint and a failed one is rolled back to it.
+        /// </summary>
+        private T RunStatement<T>(Func<T> execute)
+        {
+            if (_transaction == null || _isSqlClient) return execute();
+            setSavepoint("SAVEPOINT statement");
+            try
+            {
+                return execute();
+            }
+            catch (DbException)
+            {
+                setSavepoint("ROLLBACK TO SAVEPOINT statement");
+                throw;
+            }
+        }
+
+        private async Task<T> RunStatementAsync<T>(Func<Task<T>> execute)
+        {
+            if (_transaction == null || _isSqlClient) return await execute();
+            setSavepoint("SAVEPOINT statement");
+            try
+            {
+                return await execute();
+            }
+            catch (DbException)
+            {
+                setSavepoint("ROLLBACK TO SAVEPOINT statement");
+                throw;
+            }
+        }
+
+        private void setSavepoint(string sql)
+        {
+            using (DbCommand cmd = GetConnection().CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.Transaction = _transaction;
+                cmd.ExecuteNonQuery();
+            }
+        }
+
         private static readonly Regex BracketedName = new Regex(@"\[([A-Za-z_][A-Za-z0-9_]*)\]");
 
         private static readonly Regex IfSelectElseSelect = new Regex(@"^\s*if\s+(.+?)\s+select\s+(.+?)\s+else\s+select\s+(.+?)\s*;?\s*$", RegexOptions.IgnoreCase);
@@ -207,7 +252,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                int result = cmd.ExecuteNonQuery();
+                int result = RunStatement(() => cmd.ExecuteNonQuery());
                 CopyOutputValues(cmd, parameters);
                 return result;
             }
@@ -225,7 +270,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                int result = await cmd.ExecuteNonQueryAsync();
+                int result = await RunStatementAsync(() => cmd.ExecuteNonQueryAsync());
                 CopyOutputValues(cmd, parameters);
                 return result;
             }
@@ -253,7 +298,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                object result = cmd.ExecuteScalar();
+                object result = RunStatement(() => cmd.ExecuteScalar());
                 CopyOutputValues(cmd, parameters);
                 return result == DBNull.Value ? null : result;
             }
@@ -276,7 +321,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                object result = await cmd.ExecuteScalarAsync();
+                object result = await RunStatementAsync(() => cmd.ExecuteScalarAsync());
                 CopyOutputValues(cmd, parameters);
                 return result == DBNull.Value ? null : result;
             }
@@ -299,7 +344,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return cmd.ExecuteReader(behavior);
+                return RunStatement(() => cmd.ExecuteReader(behavior));
             }
         }
 
@@ -328,7 +373,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return cmd.ExecuteReader();
+                return RunStatement(() => cmd.ExecuteReader());
             }
         }
 
@@ -336,7 +381,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await cmd.ExecuteReaderAsync();
+                return await RunStatementAsync(() => cmd.ExecuteReaderAsync());
             }
         }
 

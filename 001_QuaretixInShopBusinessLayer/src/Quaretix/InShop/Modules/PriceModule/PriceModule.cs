@@ -1993,7 +1993,8 @@ namespace Quaretix.InShop.Modules.PriceModule
 		{
 			DAY,
 			HOUR,
-			WEEK
+			WEEK,
+			MONTH
 		}
 
 		private string _AutoUpdatedCurrencyRatesProvider = null;

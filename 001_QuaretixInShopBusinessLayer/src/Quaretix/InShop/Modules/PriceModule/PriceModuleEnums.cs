@@ -67,7 +67,15 @@ namespace Quaretix.InShop.Modules.PriceModule
 		ONLYCOMPONENT = 0,
 		COMPONENTPRODUCT = 1,
 		GROUPPRODUCT = 2,
-		ALL = 3
+		ALL = 3,
+		/// <summary>
+		/// The ways the settings page offers (stored as 1 to 4): the parent product's discount,
+		/// the lesser or the greater of the two, or the component's own.
+		/// </summary>
+		Parent,
+		Lesser,
+		Greater,
+		Custom
 	}
 
 	/// <summary>
