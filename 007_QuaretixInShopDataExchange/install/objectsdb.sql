@@ -764,9 +764,11 @@ BEGIN
     SELECT 12002, 1, 'REASONKIND_' || x, true, false, now(), now() FROM unnest(ARRAY['USERREGISTRATION', 'USERREGISTRATION_IMPL',
       'USERREGISTRATION_AUTO', 'DEALER', 'FIRM', 'USERORDERHISTORY', 'ACCOUNT_TEMP', 'ACCOUNT_SENDNEWS', 'ACCOUNT_SENDNEWS_IMPL',
       'ACCOUNT_PUBLIC', 'ACCOUNT_PUBLIC_IMPL']) x;
-  INSERT INTO ProcessingReasonKind (intTargetType, bitDefEnabled, bitEnabled, bitEnabledIsValid, intOrdering, intIDISObject)
-    SELECT 1, strExternalID NOT LIKE '%\_IMPL' AND strExternalID <> 'REASONKIND_ACCOUNT_TEMP', false, false, intIDISObject, intIDISObject
+  INSERT INTO ProcessingReasonKind (intTargetType, bitDefEnabled, bitEnabled, bitEnabledIsValid, intOrdering, intIDLanguageDependant, intIDISObject)
+    SELECT 1, strExternalID NOT LIKE '%\_IMPL' AND strExternalID <> 'REASONKIND_ACCOUNT_TEMP', false, false, intIDISObject,
+      nextval(pg_get_serial_sequence('languagedependant', 'intidlanguagedependant')), intIDISObject
     FROM ISObject WHERE intIDISObjectType = 12002;
+  INSERT INTO LanguageDependant (intIDLanguageDependant) SELECT intIDLanguageDependant FROM ProcessingReasonKind;
 END
 $$ LANGUAGE plpgsql;
 GO

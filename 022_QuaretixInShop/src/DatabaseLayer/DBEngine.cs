@@ -174,19 +174,14 @@ namespace Quaretix.InShop.DatabaseLayer
             }
         }
 
-        private async Task<T> RunStatementAsync<T>(Func<Task<T>> execute)
+        /// <summary>
+        /// In a transaction on the stand-in the statement runs synchronously (execute): its
+        /// failure is rolled back before any other statement of the caller's thread can follow.
+        /// </summary>
+        private async Task<T> RunStatementAsync<T>(Func<Task<T>> executeAsync, Func<T> execute)
         {
-            if (_transaction == null || _isSqlClient) return await execute();
-            setSavepoint("SAVEPOINT statement");
-            try
-            {
-                return await execute();
-            }
-            catch (DbException)
-            {
-                setSavepoint("ROLLBACK TO SAVEPOINT statement");
-                throw;
-            }
+            if (_transaction == null || _isSqlClient) return await executeAsync();
+            return RunStatement(execute);
         }
 
         private void setSavepoint(string sql)
@@ -270,7 +265,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                int result = await RunStatementAsync(() => cmd.ExecuteNonQueryAsync());
+                int result = await RunStatementAsync(() => cmd.ExecuteNonQueryAsync(), () => cmd.ExecuteNonQuery());
                 CopyOutputValues(cmd, parameters);
                 return result;
             }
@@ -321,7 +316,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                object result = await RunStatementAsync(() => cmd.ExecuteScalarAsync());
+                object result = await RunStatementAsync(() => cmd.ExecuteScalarAsync(), () => cmd.ExecuteScalar());
                 CopyOutputValues(cmd, parameters);
                 return result == DBNull.Value ? null : result;
             }
@@ -381,7 +376,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await RunStatementAsync(() => cmd.ExecuteReaderAsync());
+                return await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader());
             }
         }
 

@@ -23,13 +23,14 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         /// <summary>
-        /// The whole data when it is of the given type, else null.
+        /// The whole data when it is of the given type, else null (a DataList as the caller's own
+        /// copy, see CacheManager.OwnCopy).
         /// </summary>
         public object GetTypeData(Type type)
         {
             if (DataDeleted) return null;
             object data = _entry.Touch(DateTime.Now);
-            return type.IsInstanceOfType(data) ? data : null;
+            return type.IsInstanceOfType(data) ? CacheManager.OwnCopy(data) : null;
         }
 
         /// <summary>

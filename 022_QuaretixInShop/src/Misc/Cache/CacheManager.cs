@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Quaretix.InShop.MicroCore;
 
 namespace Quaretix.InShop.Misc.Cache
 {
@@ -150,7 +151,22 @@ namespace Quaretix.InShop.Misc.Cache
         public object Get(string objectType, string id, string ownerID, int userID, int languageID, int userRoleID, int userGroupID, int sessionID)
         {
             CacheEntry entry = GetEntry(objectType, id, ownerID, userID, languageID, userRoleID, userGroupID, sessionID);
-            return entry == null ? null : entry.Touch(DateTime.Now);
+            return entry == null ? null : OwnCopy(entry.Touch(DateTime.Now));
+        }
+
+        /// <summary>
+        /// A DataList (a collection's rows) is kept and handed out as a copy of the list, its rows
+        /// shared: a collection that adds or removes items in its own list changes neither the
+        /// cached list nor the lists of other collections read from it.
+        /// </summary>
+        internal static object OwnCopy(object data)
+        {
+            DataList list = data as DataList;
+            if (list == null) return data;
+            DataList copy = new DataList { ColumnMapping = list.ColumnMapping, DataLoadedFromDBTime = list.DataLoadedFromDBTime,
+                UsedQuery = list.UsedQuery, IDLanguage = list.IDLanguage, ReadAll = list.ReadAll };
+            copy.AddRange(list);
+            return copy;
         }
 
         /// <summary>
@@ -185,7 +201,7 @@ namespace Quaretix.InShop.Misc.Cache
                 ObjectType = objectType,
                 ID = id ?? string.Empty,
                 OwnerID = ownerID ?? string.Empty,
-                Data = data,
+                Data = OwnCopy(data),
                 AbsoluteExpiration = absoluteExpiration,
                 SlidingExpiration = slidingExpiration,
                 LastAccess = now
