@@ -199,7 +199,10 @@ namespace Quaretix.InShop.BusinessLayer
         {
             STANDARD = 1,
             PRICEACCOUNT = 2,
-            ACCESSGROUP = 3
+            ACCESSGROUP = 3,
+            /// <summary>Groups of private customers and of companies (the Designer's list names them).</summary>
+            PRIVATE = 4,
+            COMPANY = 5
         }
 
         #region Slevy

@@ -264,6 +264,17 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
+        /// Makes the next save write the object again, though unchanged; with markAsSend it is
+        /// also marked as changed for the exchange.
+        /// </summary>
+        public void AssignForUpdate(bool markAsSend)
+        {
+            PrepareForUpdate();
+            if (markAsSend)
+                MarkAsSend();
+        }
+
+        /// <summary>
         /// The next saves do not mark the ISObject as changed (imports that must not be sent
         /// back).
         /// </summary>

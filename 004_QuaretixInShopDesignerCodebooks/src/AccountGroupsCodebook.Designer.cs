@@ -34,17 +34,17 @@ namespace Quaretix.InShop.Designer.Codebooks
     {
       try
       {
-        Restrictions.MSRestrictions.Instance.TryLoadData();
+        MSRestrictions.Instance.TryLoadData();
 
-        if(Restrictions.MSRestrictions.Instance.IsDemo)
+        if(MSRestrictions.Instance.IsDemo)
         {
           base.AddItem();
         }
         else
         {
-          if(Restrictions.MSRestrictions.Instance.Loaded && Restrictions.MSRestrictions.Instance.RestrictionProxyList != null)
+          if(MSRestrictions.Instance.Loaded && MSRestrictions.Instance.RestrictionProxyList != null)
           {
-            foreach(Restrictions.MSRestrictionProxy restriction in Restrictions.MSRestrictions.Instance.RestrictionProxyList)
+            foreach(MSRestrictionProxy restriction in MSRestrictions.Instance.RestrictionProxyList)
             {
               if(restriction.Key == "accountgroup_count")
               {
@@ -57,7 +57,7 @@ namespace Quaretix.InShop.Designer.Codebooks
                   else
                   {
                     GUI.Dialogs.StandardHTMLDialog.Show(Infrastructure.LanguageManager.GetString(0),
-                                                        string.Format(Infrastructure.LanguageManager.GetString(3792), Infrastructure.LanguageManager.GetString(3793), DataCollection.Count, restriction.Value, Restrictions.MSRestrictions.Instance.Licence, restriction.Licence),
+                                                        string.Format(Infrastructure.LanguageManager.GetString(3792), Infrastructure.LanguageManager.GetString(3793), DataCollection.Count, restriction.Value, MSRestrictions.Instance.Licence, restriction.Licence),
                                                         MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                   }
@@ -79,17 +79,17 @@ namespace Quaretix.InShop.Designer.Codebooks
     {
       try
       {
-        Restrictions.MSRestrictions.Instance.TryLoadData();
+        MSRestrictions.Instance.TryLoadData();
 
-        if(Restrictions.MSRestrictions.Instance.IsDemo)
+        if(MSRestrictions.Instance.IsDemo)
         {
           return;
         }
         else
         {
-          if(Restrictions.MSRestrictions.Instance.Loaded && Restrictions.MSRestrictions.Instance.RestrictionProxyList != null)
+          if(MSRestrictions.Instance.Loaded && MSRestrictions.Instance.RestrictionProxyList != null)
           {
-            foreach(Restrictions.MSRestrictionProxy restriction in Restrictions.MSRestrictions.Instance.RestrictionProxyList)
+            foreach(MSRestrictionProxy restriction in MSRestrictions.Instance.RestrictionProxyList)
             {
               if(restriction.Key == "accountgroup_count")
               {
@@ -105,7 +105,7 @@ namespace Quaretix.InShop.Designer.Codebooks
                 if(accountsGroupCount > allowedGroupCount)
                 {
                   GUI.Dialogs.StandardHTMLDialog.Show(Infrastructure.LanguageManager.GetString(0),
-                                                      string.Format(Infrastructure.LanguageManager.GetString(3792), Infrastructure.LanguageManager.GetString(3793), accountsGroupCount, allowedGroupCount, Restrictions.MSRestrictions.Instance.Licence, restriction.Licence),
+                                                      string.Format(Infrastructure.LanguageManager.GetString(3792), Infrastructure.LanguageManager.GetString(3793), accountsGroupCount, allowedGroupCount, MSRestrictions.Instance.Licence, restriction.Licence),
                                                       MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 }
@@ -175,13 +175,13 @@ namespace Quaretix.InShop.Designer.Codebooks
         {
           switch(((BusinessLayer.AccountGroup)DataCollection[e.RowIndex]).Type)
           {
-            case (int)BusinessLayer.EnumAccountGroupType.PRIVATE:
+            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.PRIVATE:
               e.Value = Infrastructure.LanguageManager.GetString(418);
               break;
-            case (int)BusinessLayer.EnumAccountGroupType.COMPANY:
+            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.COMPANY:
               e.Value = Infrastructure.LanguageManager.GetString(419);
               break;
-            case (int)BusinessLayer.EnumAccountGroupType.ACCESSGROUP:
+            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.ACCESSGROUP:
               e.Value = this.getText("EnumAccountGroupType.ACCESSGROUP");
               break;
           }

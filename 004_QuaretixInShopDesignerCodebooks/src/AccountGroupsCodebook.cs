@@ -2,15 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Quaretix.InShop.Call;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.Parameters;
-using Quaretix.InShop.DesignerSharedUtils;
-using Quaretix.Restrictions;
-using WaitWindow = Quaretix.InShop.Designer.GUI_IS_Compatibility.WaitWindow;
 
 namespace Quaretix.InShop.Designer.Codebooks
 {

@@ -8,20 +8,16 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.UserFilters;
+using Filter = Quaretix.InShop.UserFilters.Filter;
+using SelectCondition = Quaretix.InShop.UserFilters.SelectCondition;
+using EnumSearchOperator = Quaretix.InShop.UserFilters.EnumSearchOperator;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.BusinessConfig;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using System.Drawing.Imaging;
-using Quaretix.ShopServer.General.Modules;
-using Quaretix.InShop.Designer.Misc;
 
-using Quaretix.InShop.Designer.Codebooks.Design.Classic;
-using Quaretix.InShop.Designer.Codebooks.Design.Office2007Blue;
-using Quaretix.InShop.Designer.Codebooks.Design.Office2007Black;
-using Quaretix.InShop.Designer.Codebooks.Design.Office2007Silver;
-using Quaretix.InShop.Designer.Codebooks.Design.Office2007Aqua;
 
 namespace Quaretix.InShop.Designer.Codebooks
 {

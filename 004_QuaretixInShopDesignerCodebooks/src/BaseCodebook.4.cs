@@ -8,20 +8,18 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Constants;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.PanelUserFilters;
 using Quaretix.InShop.Designer.Printing;
-using Quaretix.InShop.ImageViewer;
-using Quaretix.InShop.Interfaces;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Misc.Utilities;
 using Quaretix.InShop.Modules;
-using Quaretix.InShop.Output;
-using Quaretix.InShop.Protocol;
 using Quaretix.InShop.UserFilters;
+using Filter = Quaretix.InShop.UserFilters.Filter;
+using SelectCondition = Quaretix.InShop.UserFilters.SelectCondition;
+using EnumSearchOperator = Quaretix.InShop.UserFilters.EnumSearchOperator;
 using Quaretix.InShop.Utils;
 
 namespace Quaretix.InShop.Designer.Codebooks

@@ -11,28 +11,12 @@ using System.Web.Services;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 
-using Quaretix.Debug;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Designer.UserFilters;
-using FilterToolbar;
-using Quaretix.InShop.Designer.Misc;
-using Quaretix.InShop.Designer.WebServices.WebImportExport;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
-using Quaretix.InShop.Printing.Core;
-using Quaretix.InShop.Designer.GUI.Toolbar;
-using Quaretix.InShop.Designer.GUI.DataPaging;
-using Quaretix.InShop.Designer.Filters;
-using Quaretix.InShop.Designer.MRUForm;
-using Quaretix.InShop.Designer.Modules.SyncForm;
 using Quaretix.InShop.Designer.Codebooks.Properties;
-using Quaretix.InShop.Designer.Misc.ExportImport;
-using Quaretix.Misc.Settings;
 using System.Drawing.Text;
-using Quaretix.Core.Component;
-using Quaretix.Core.Utils;
-using Quaretix.InShop.Core.Utils;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using System.Runtime.CompilerServices;
 #endregion

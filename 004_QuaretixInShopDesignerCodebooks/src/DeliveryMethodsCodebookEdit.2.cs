@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Constants;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Helpers;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Modules;
 namespace Quaretix.InShop.Designer.Codebooks {

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.QueryParameters;
-using Quaretix.InShop.ConfigManager;
 using Quaretix.InShop.Utils;
 
 using Quaretix.InShop.Designer.Codebooks.FilteringControls;

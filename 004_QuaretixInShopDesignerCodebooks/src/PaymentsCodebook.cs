@@ -5,13 +5,10 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules;
 using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using LayoutClasses;
 using Quaretix.InShop.Designer.Codebooks.Properties;
 using System.Drawing;
 using System.Management;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Codebooks;
-using Quaretix.InShop.Designer.Misc;
 
 namespace Quaretix.InShop.Designer.Codebooks
 {
@@ -110,7 +107,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -159,7 +156,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -221,7 +218,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -303,7 +300,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -337,7 +334,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -444,7 +441,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -559,7 +556,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
 
@@ -570,7 +567,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             catch (Exception ex)
             {
-                Misc.ProtocolSender.Instance.LogException(ex, Infrastructure);
+                ProtocolSender.Instance.LogException(ex, Infrastructure);
             }
         }
         #endregion

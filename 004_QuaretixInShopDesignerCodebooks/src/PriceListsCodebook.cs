@@ -7,11 +7,9 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules;
-using Quaretix.InShop.Constants;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 
-using SysUtils = Quaretix.InShop.Designer.Modules.SysUtils;
 
 namespace Quaretix.InShop.Designer.Codebooks
 {

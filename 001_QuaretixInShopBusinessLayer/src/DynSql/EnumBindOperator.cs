@@ -9,6 +9,8 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         And,
         Or,
         OrNot,
+        /// <summary>A group of its own (the user filters' OR level sits in one); its items join by AND.</summary>
+        OrGroup,
 
         AND = And, and = And, opAnd = And,
         OR = Or, BO_OR = Or, BindOr = Or, opOr = Or,

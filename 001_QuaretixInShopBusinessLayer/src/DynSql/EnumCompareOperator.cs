@@ -23,14 +23,15 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
         /// <summary>The constraint is one of the values of a list.</summary>
         InOr,
 
-        Equals = Equal, EQUAL = Equal, EQ = Equal, eq = Equal, equal = Equal, IsEqual = Equal, CO_EQUAL = Equal, coOpEqual = Equal, opEqual = Equal,
+        Equals = Equal, IEqual = Equal, EQUAL = Equal, EQ = Equal, eq = Equal, equal = Equal, IsEqual = Equal, CO_EQUAL = Equal, coOpEqual = Equal, opEqual = Equal,
         NOTEQUAL = NotEqual, NOT_EQUAL = NotEqual, NE = NotEqual, notEqual = NotEqual, IsNotEqual = NotEqual, DIFFERENT = NotEqual,
-        GT = Greater, GreaterThen = Greater, BIGGER = Greater, LARGE = Greater, coOpGreaterThan = Greater,
-        GE = GreaterOrEqual, GreaterEqual = GreaterOrEqual, GreaterThanEqual = GreaterOrEqual, IsGreaterThanOrEqual = GreaterOrEqual, LARGE_EQUAL = GreaterOrEqual,
+        GT = Greater, More = Greater, GreaterThen = Greater, BIGGER = Greater, LARGE = Greater, coOpGreaterThan = Greater,
+        GE = GreaterOrEqual, MoreEqual = GreaterOrEqual, GreaterEqual = GreaterOrEqual, GreaterThanEqual = GreaterOrEqual, IsGreaterThanOrEqual = GreaterOrEqual, LARGE_EQUAL = GreaterOrEqual,
         LT = Less, LESS = Less, LessThan = Less, LessThen = Less,
         LE = LessOrEqual, le = LessOrEqual, LESS_EQUAL = LessOrEqual, LessEqual = LessOrEqual, LessThanEqual = LessOrEqual, IsLessThanOrEqual = LessOrEqual, LowerOrEqual = LessOrEqual,
         LIKE = Like, like = Like, LK = Like,
         notLike = NotLike,
+        Has = BitAnd,
         isnull = IsNull, IsEmpty = IsNull, opIs = IsNull,
         IsNotEmpty = NotNull
     }

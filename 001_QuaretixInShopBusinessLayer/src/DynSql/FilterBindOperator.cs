@@ -52,6 +52,24 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             return value;
         }
 
+        /// <summary>
+        /// A condition on constraint that holds together with the other conditions: they are put in
+        /// one group joined by AND.
+        /// </summary>
+        public WhereFilterValue AddFilterValueWithAnotherConditions(ConstraintDef constraint, List<WhereFilterValue> anotherConditions)
+        {
+            FilterBindOperator group = AddFilterOperator(EnumBindOperator.And);
+            WhereFilterValue value = group.AddFilterValue(constraint);
+            if (anotherConditions != null)
+                foreach (WhereFilterValue other in anotherConditions)
+                {
+                    other.Parent = group;
+                    group._ChildItems.Add(other);
+                }
+            OnChanged();
+            return value;
+        }
+
         public FilterBindOperator AddFilterOperator(EnumBindOperator op)
         {
             FilterBindOperator group = new FilterBindOperator(op);

@@ -21,6 +21,17 @@ namespace Quaretix.InShop.BusinessLayer.DynSql
             ConstraintConfig = constraint;
         }
 
+        /// <summary>
+        /// A condition that holds only together with the other conditions given (null: none).
+        /// </summary>
+        public WhereFilterValue(ConstraintDef constraint, List<WhereFilterValue> anotherConditions)
+            : this(constraint)
+        {
+            AnotherConditions = anotherConditions;
+        }
+
+        public List<WhereFilterValue> AnotherConditions { get; private set; }
+
         public ConstraintDef ConstraintConfig { get; private set; }
 
         public FilterBindOperator Parent { get; set; }

@@ -86,7 +86,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         CHECKED,
         UNCHECKED,
-        BOTH
+        BOTH,
+
+        All = BOTH, NoValue = UNKNOWN
     }
 
     /// <summary>
@@ -97,7 +99,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         REGISTERED_ONLY,
         UNREGISTERED_ONLY,
-        BOTH
+        BOTH,
+
+        All = BOTH
     }
 
     /// <summary>
@@ -109,7 +113,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         ALL,
         ENDCUSTOMER_ONLY,
         FIRM_ONLY,
-        DEALER_ONLY
+        DEALER_ONLY,
+
+        All = ALL, NoValue = UNKNOWN
     }
 
     /// <summary>
@@ -120,7 +126,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         USED_ONLY,
         UNUSED_ONLY,
-        BOTH
+        BOTH,
+
+        All = BOTH, NoValue = UNKNOWN
     }
 
     /// <summary>

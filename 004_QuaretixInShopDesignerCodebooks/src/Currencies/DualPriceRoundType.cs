@@ -1,4 +1,4 @@
-using Quaretix.InShop.Modules.PriceModule.CalcPrice;
+using static Quaretix.InShop.Modules.PriceModule.CalcPrice;
 
 namespace Quaretix.InShop.Designer.Codebooks.Currencies
 {

@@ -6,13 +6,10 @@ using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.GDPR;
-using Quaretix.InShop.Designer.GUI.Components.BOInfoPanel;
-using Quaretix.InShop.Designer.GUI.Components.BOInfoPanel.ContentProvider;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Misc;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.Util;
 
 namespace Quaretix.InShop.Designer.Codebooks.GDPR
 {    

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks.Properties;
-using Quaretix.InShop.Designer.Codebooks.Sorting;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules;

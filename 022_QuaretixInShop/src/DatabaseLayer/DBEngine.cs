@@ -360,6 +360,19 @@ namespace Quaretix.InShop.DatabaseLayer
             }
         }
 
+        /// <summary>
+        /// Runs a stored procedure with its input parameters given in declaration order and
+        /// returns its scalar result (null for no row or NULL).
+        /// </summary>
+        public object ExecuteScalar(string procedureName, params object[] values)
+        {
+            using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
+            {
+                object result = cmd.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
         public int ExecuteSPWithTimeout(string procedureName, int timeout, params object[] values)
         {
             using (DbCommand cmd = CreatePositionalCommand(procedureName, timeout, values))

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.Utils;
-using Quaretix.InShop.Designer.Collections;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 namespace Quaretix.InShop.Designer.Codebooks.Payments.BuiltInPayments
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Quaretix.InShop.Designer.Collections;
 using Quaretix.InShop.Designer.Codebooks.Properties;
 using Quaretix.InShop.Designer.Modules;
 

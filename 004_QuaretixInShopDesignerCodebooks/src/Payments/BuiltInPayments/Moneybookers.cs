@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Components;
 using System.Text.RegularExpressions;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Collections;
-using Quaretix.InShop.Designer.Global;
 using Quaretix.InShop.Designer.Modules;
 using System.Drawing;
 using Quaretix.InShop.Designer.Codebooks.Properties;

@@ -356,6 +356,20 @@ namespace Quaretix.InShop.Misc.Cache
             RemoveAllByObjectTypes(GetObjectTypes(type));
         }
 
+        /// <summary>
+        /// Every entry of the object type as the cache names it ("$$__name__"; any case).
+        /// </summary>
+        public void RemoveAllByObjectType(string objectType)
+        {
+            RemoveAllByObjectTypes(new string[] { objectType });
+        }
+
+        public void RemoveAllByObjectTypes(Type[] types)
+        {
+            foreach (Type type in types)
+                RemoveAllByObjectType(type);
+        }
+
         public void RemoveAllByObjectTypeAndID(Type type, long id)
         {
             HashSet<string> types = new HashSet<string>(GetObjectTypes(type), StringComparer.OrdinalIgnoreCase);

@@ -5,10 +5,15 @@ namespace Quaretix.InShop.Designer.Modules
     /// <summary>
     /// The items of a list screen over a business collection (a collection with a MaxCount stops
     /// at that many items; IsLastPage tells whether more may follow). SortingEnabled
-    /// is off when the database orders the rows and the list must not reorder them.
+    /// is off when the database orders the rows and the list must not reorder them. With a
+    /// PageLength the list shows one page of the items (CurrentPage, from 1): Count and the
+    /// indexer are the page's, FullCount all the items'.
     /// </summary>
     public class SortedCollection
     {
+        private int pageLength;
+        private int currentPage = 1;
+
         public SortedCollection(BasicCollection basicCollection)
         {
             BasicCollection = basicCollection;
@@ -19,14 +24,56 @@ namespace Quaretix.InShop.Designer.Modules
 
         public bool SortingEnabled { get; set; }
 
-        public object this[int index]
+        /// <summary>Items on a page; 0 shows all items on one page.</summary>
+        public int PageLength
         {
-            get { return BasicCollection[index]; }
+            get { return pageLength; }
+            set { pageLength = value < 0 ? 0 : value; }
+        }
+
+        /// <summary>The page shown, from 1 (kept within the pages there are).</summary>
+        public int CurrentPage
+        {
+            get { return pageLength > 0 ? System.Math.Min(System.Math.Max(1, currentPage), PageCount) : 1; }
+            set { currentPage = value; }
+        }
+
+        private int Offset
+        {
+            get { return pageLength > 0 ? (CurrentPage - 1) * pageLength : 0; }
+        }
+
+        public BaseBusinessObject this[int index]
+        {
+            get { return (BaseBusinessObject)BasicCollection[Offset + index]; }
+        }
+
+        /// <summary>
+        /// The collection could not be read (its query failed).
+        /// </summary>
+        public bool IsError
+        {
+            get
+            {
+                try
+                {
+                    return BasicCollection.Count < 0;
+                }
+                catch (System.Exception)
+                {
+                    return true;
+                }
+            }
         }
 
         public int Count
         {
-            get { return BasicCollection.Count; }
+            get
+            {
+                if (pageLength <= 0)
+                    return BasicCollection.Count;
+                return System.Math.Max(0, System.Math.Min(pageLength, BasicCollection.Count - Offset));
+            }
         }
 
         /// <summary>
@@ -34,7 +81,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         public int FullCount
         {
-            get { return Count; }
+            get { return BasicCollection.Count; }
         }
 
         /// <summary>
@@ -46,19 +93,30 @@ namespace Quaretix.InShop.Designer.Modules
         }
 
         /// <summary>
-        /// False when the collection stopped at its MaxCount, so further items may exist.
+        /// False when the collection stopped at its MaxCount, so further items may exist, or when
+        /// pages follow the one shown.
         /// </summary>
         public bool IsLastPage
         {
-            get { return BasicCollection.MaxCount <= 0 || Count < BasicCollection.MaxCount; }
+            get
+            {
+                if (pageLength > 0 && CurrentPage < PageCount)
+                    return false;
+                return BasicCollection.MaxCount <= 0 || BasicCollection.Count < BasicCollection.MaxCount;
+            }
         }
 
         /// <summary>
-        /// The pages (of the collection's PageSize) the items are read in; 1 without paging.
+        /// The pages the items are shown in (of PageLength, else of the collection's PageSize it
+        /// reads them in); 1 without paging.
         /// </summary>
         public int PageCount
         {
-            get { return BasicCollection.PageSize > 0 ? System.Math.Max(1, (Count + BasicCollection.PageSize - 1) / BasicCollection.PageSize) : 1; }
+            get
+            {
+                int size = pageLength > 0 ? pageLength : BasicCollection.PageSize;
+                return size > 0 ? System.Math.Max(1, (BasicCollection.Count + size - 1) / size) : 1;
+            }
         }
 
         public void Refresh()
@@ -71,6 +129,11 @@ namespace Quaretix.InShop.Designer.Modules
             BasicCollection.SaveCollection();
         }
 
+        public void SaveCollection(bool checkVersion)
+        {
+            BasicCollection.SaveCollection(checkVersion);
+        }
+
         /// <summary>
         /// Whether both lists show the same collection (same query).
         /// </summary>
@@ -81,7 +144,7 @@ namespace Quaretix.InShop.Designer.Modules
 
         public bool isObjectInstantiated(int index)
         {
-            return BasicCollection.IsObjectInstantiated(index);
+            return BasicCollection.IsObjectInstantiated(Offset + index);
         }
     }
 }

@@ -75,6 +75,35 @@ namespace Quaretix.InShop.Designer.GUI.Components
             AddItem(key, caption, number, leftMargin);
         }
 
+        public void AddStringPropertyItem(string key, string caption, string value, bool readOnly, int leftMargin)
+        {
+            TextBox box = new TextBox();
+            box.ReadOnly = readOnly;
+            box.BorderStyle = BorderStyle.None;
+            box.Text = value ?? string.Empty;
+            AddItem(key, caption, box, leftMargin);
+        }
+
+        public void AddBooleanPropertyItem(string key, string caption, bool value, bool readOnly, int leftMargin)
+        {
+            CheckBox box = new CheckBox();
+            box.Checked = value;
+            box.Enabled = !readOnly;
+            AddItem(key, caption, box, leftMargin);
+        }
+
+        /// <summary>Removes all rows.</summary>
+        public void Clear()
+        {
+            foreach (Panel row in rows)
+            {
+                Controls.Remove(row);
+                row.Dispose();
+            }
+            rows.Clear();
+            items.Clear();
+        }
+
         private void AddItem(string key, string caption, Control component, int leftMargin)
         {
             Label label = new Label();

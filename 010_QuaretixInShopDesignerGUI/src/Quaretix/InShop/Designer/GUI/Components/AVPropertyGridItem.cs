@@ -4,7 +4,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
 {
     /// <summary>
     /// One row of an AVPropertyGrid: its key, caption and the control editing its value
-    /// (a TextBox, a CurrencyEdit for numbers; none for a header).
+    /// (a TextBox, a CurrencyEdit for numbers, a CheckBox for yes or no; none for a header).
     /// </summary>
     public class AVPropertyGridItem
     {
@@ -29,6 +29,8 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 CurrencyEdit number = Component as CurrencyEdit;
                 if (number != null)
                     return number.Value;
+                if (Component is CheckBox)
+                    return ((CheckBox)Component).Checked;
                 return Component == null ? null : Component.Text;
             }
             set
@@ -36,6 +38,8 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 CurrencyEdit number = Component as CurrencyEdit;
                 if (number != null)
                     number.Value = value == null ? CurrencyEdit.EmptyValue : System.Convert.ToDouble(value);
+                else if (Component is CheckBox)
+                    ((CheckBox)Component).Checked = value != null && System.Convert.ToBoolean(value);
                 else if (Component != null)
                     Component.Text = value == null ? string.Empty : value.ToString();
             }

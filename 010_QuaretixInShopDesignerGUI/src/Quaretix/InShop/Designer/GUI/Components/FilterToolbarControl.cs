@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Components.FilteringControls;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Modules.Actions;
+using Quaretix.InShop.UserFilters;
 
 namespace Quaretix.InShop.Designer.GUI.Components
 {
@@ -77,6 +78,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
         private readonly ToolStripSeparator sepSearch = new ToolStripSeparator();
         private readonly ToolStripTextBox tbSearch = new ToolStripTextBox();
         private readonly ToolStripButton btnSearch = new ToolStripButton();
+        private readonly ToolStripComboBox cbFastFilters = new ToolStripComboBox();
         private readonly ToolStripTextBox tbFastFilterValue = new ToolStripTextBox();
         private readonly ToolStripButton btnEditFastFilter = new ToolStripButton();
         private readonly ToolStripButton btnDeleteFastFilter = new ToolStripButton();
@@ -98,6 +100,8 @@ namespace Quaretix.InShop.Designer.GUI.Components
         private Color activeFilterColor = Color.Empty;
         private bool userFiltersDisabled;
         private bool constraintExists = true;
+        private List<FastFilter> fastFilters;
+        private FastFilter activeFastFilter;
         private bool raising = true;
 
         public FilterToolbarControl()
@@ -138,7 +142,25 @@ namespace Quaretix.InShop.Designer.GUI.Components
             toolBar.Items.Add(tbSearch);
             Init(btnSearch, "btnSearch", delegate { DoSearch(); });
 
+            cbFastFilters.Name = "cbFastFilters";
+            cbFastFilters.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbFastFilters.SelectedIndexChanged += delegate
+            {
+                if (!raising)
+                    return;
+                SelectedFastFilter = activeFastFilter = cbFastFilters.SelectedIndex > 0 ? fastFilters[cbFastFilters.SelectedIndex - 1] : null;
+                UpdateFastFilterButtons();
+            };
+            toolBar.Items.Add(cbFastFilters);
             tbFastFilterValue.Name = "tbFastFilterValue";
+            tbFastFilterValue.KeyDown += delegate(object sender, KeyEventArgs e)
+            {
+                if (e.KeyCode == Keys.Enter)
+                {
+                    e.SuppressKeyPress = true;
+                    DoSearch();
+                }
+            };
             toolBar.Items.Add(tbFastFilterValue);
             Init(btnEditFastFilter, "btnEditFastFilter", delegate { Raise(OnFastFilterEditClicked); });
             Init(btnDeleteFastFilter, "btnDeleteFastFilter", delegate { Raise(OnFastFilterDeleteClicked); });
@@ -179,6 +201,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
             Controls.Add(toolBar);
             Height = toolBar.Height;
             UpdateFilterButtons();
+            UpdateFastFilterButtons();
         }
 
         private void Init(ToolStripButton button, string name, EventHandler click)
@@ -322,6 +345,81 @@ namespace Quaretix.InShop.Designer.GUI.Components
         {
             get { return tbFastFilterValue.Text; }
             set { tbFastFilterValue.Text = value ?? string.Empty; }
+        }
+
+        /// <summary>
+        /// The module's fast filters, offered in a list beside their value (the first entry of the
+        /// list is none). UpdateFastFilters shows a change of this list.
+        /// </summary>
+        public List<FastFilter> FastFilters
+        {
+            get { return fastFilters; }
+            set
+            {
+                fastFilters = value;
+                UpdateFastFilters();
+            }
+        }
+
+        /// <summary>The fast filter chosen in the list (for its edit and delete buttons).</summary>
+        public FastFilter SelectedFastFilter { get; set; }
+
+        /// <summary>The fast filter applied with FastFilterValue, null when none.</summary>
+        public FastFilter ActiveFastFilter
+        {
+            get { return activeFastFilter; }
+            set
+            {
+                activeFastFilter = value;
+                SelectedFastFilter = value;
+                int index = value == null || fastFilters == null ? -1 : fastFilters.IndexOf(value);
+                Silently(delegate { cbFastFilters.SelectedIndex = index < 0 ? (cbFastFilters.Items.Count > 0 ? 0 : -1) : index + 1; });
+                UpdateFastFilterButtons();
+            }
+        }
+
+        /// <summary>
+        /// The active fast filter with FastFilterValue as the value of its conditions; null when
+        /// no fast filter is active or its value is empty.
+        /// </summary>
+        public Filter FastFilter
+        {
+            get
+            {
+                if (activeFastFilter == null || activeFastFilter.Filter == null || string.IsNullOrEmpty(FastFilterValue))
+                    return null;
+                activeFastFilter.Filter.SetValue(FastFilterValue);
+                return activeFastFilter.Filter;
+            }
+        }
+
+        /// <summary>Shows the fast filters again after a change of the list or of a name.</summary>
+        public void UpdateFastFilters()
+        {
+            if (activeFastFilter != null && (fastFilters == null || !fastFilters.Contains(activeFastFilter)))
+                activeFastFilter = null;
+            if (SelectedFastFilter != null && (fastFilters == null || !fastFilters.Contains(SelectedFastFilter)))
+                SelectedFastFilter = null;
+            Silently(delegate
+            {
+                cbFastFilters.Items.Clear();
+                if (fastFilters != null && fastFilters.Count > 0)
+                {
+                    cbFastFilters.Items.Add(string.Empty);
+                    foreach (FastFilter filter in fastFilters)
+                        cbFastFilters.Items.Add(filter.Name ?? string.Empty);
+                    cbFastFilters.SelectedIndex = activeFastFilter == null ? 0 : fastFilters.IndexOf(activeFastFilter) + 1;
+                }
+            });
+            UpdateFastFilterButtons();
+        }
+
+        private void UpdateFastFilterButtons()
+        {
+            bool any = fastFilters != null && fastFilters.Count > 0;
+            cbFastFilters.Visible = tbFastFilterValue.Visible = any;
+            btnEditFastFilter.Visible = btnDeleteFastFilter.Visible = any;
+            btnEditFastFilter.Enabled = btnDeleteFastFilter.Enabled = SelectedFastFilter != null && !SelectedFastFilter.BuiltIn;
         }
 
         /// <summary>The first characters offered by the first-character filter, one per character.</summary>

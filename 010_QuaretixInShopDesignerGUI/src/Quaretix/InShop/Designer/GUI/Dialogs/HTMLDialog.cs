@@ -55,6 +55,9 @@ namespace Quaretix.InShop.Designer.GUI.Dialogs
 
         public MessageBoxIcon MessageBoxIcon { get; set; }
 
+        /// <summary>An image shown instead of the MessageBoxIcon's (null: the icon's).</summary>
+        public Image IconImage { get; set; }
+
         /// <summary>Captions of the buttons by result, for those not given by ButtonTextYes/No.</summary>
         internal Func<DialogResult, string> ButtonText { get; set; }
 
@@ -80,8 +83,8 @@ namespace Quaretix.InShop.Designer.GUI.Dialogs
                 case MessageBoxIcon.Question: systemIcon = SystemIcons.Question; break;
                 case MessageBoxIcon.Information: systemIcon = SystemIcons.Information; break;
             }
-            icon.Image = systemIcon == null ? null : systemIcon.ToBitmap();
-            icon.Visible = systemIcon != null;
+            icon.Image = IconImage ?? (systemIcon == null ? null : systemIcon.ToBitmap());
+            icon.Visible = icon.Image != null;
         }
 
         private static DialogResult[] ResultsOf(MessageBoxButtons messageButtons)

@@ -25,9 +25,24 @@ namespace Quaretix.InShop.Designer.GUI.Dialogs
 
         public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, MessageBoxIcon icon, LanguageManager languageManager)
         {
+            return Show(caption, message, buttons, icon, null, languageManager);
+        }
+
+        /// <summary>
+        /// The dialog with the first image of images as its icon.
+        /// </summary>
+        public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, ImageList images, LanguageManager languageManager)
+        {
+            return Show(caption, message, buttons, MessageBoxIcon.None, images != null && images.Images.Count > 0 ? images.Images[0] : null, languageManager);
+        }
+
+        private static DialogResult Show(string caption, string message, MessageBoxButtons buttons, MessageBoxIcon icon, System.Drawing.Image image, LanguageManager languageManager)
+        {
             using (HTMLDialog dialog = new HTMLDialog())
             {
                 dialog.MessageBoxIcon = icon;
+                if (image != null)
+                    dialog.IconImage = image;
                 if (languageManager != null)
                     dialog.ButtonText = delegate(DialogResult result)
                     {
