@@ -93,7 +93,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         CHECKED,
         UNCHECKED,
-        BOTH
+        BOTH,
+
+        All = BOTH, NoValue = UNKNOWN
     }
 
     /// <summary>
@@ -104,7 +106,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         REGISTERED_ONLY,
         UNREGISTERED_ONLY,
-        BOTH
+        BOTH,
+
+        All = BOTH
     }
 
     /// <summary>
@@ -121,7 +125,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// The existing customers the consent is assumed for: the selected ones, or all.
         /// </summary>
         CRM_FORSELECT,
-        CRM_FORALLEXISTING
+        CRM_FORALLEXISTING,
+
+        All = ALL, NoValue = UNKNOWN
     }
 
     /// <summary>
@@ -132,7 +138,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         UNKNOWN = 0,
         USED_ONLY,
         UNUSED_ONLY,
-        BOTH
+        BOTH,
+
+        All = BOTH, NoValue = UNKNOWN
     }
 
     /// <summary>
