@@ -15,6 +15,9 @@ using System.Drawing;
 
 namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 {
+    // LayoutModule is the layout module's namespace (the Designer's Modules.LayoutModule namespace of 016 stands nearer)
+    using LayoutModule = Quaretix.InShop.LayoutModule;
+
     public partial class GlobalSetSectionSettings :
         UserControl,
         ISettingsInterface, IReportsChanges
