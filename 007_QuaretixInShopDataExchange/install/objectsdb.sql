@@ -704,6 +704,41 @@ CREATE TABLE ProcessingReasonKind (
   intIDISObject int
 );
 GO
+-- a kind's rules (by order state) and the events it is assigned on
+CREATE TABLE ProcessingReasonRule (
+  intIDRule serial PRIMARY KEY,
+  intIDProcessingReasonKind int,
+  guidGUID uuid,
+  bitBuiltIn boolean,
+  intRuleType smallint,
+  intOrderState smallint,
+  bitSetExpiration boolean,
+  bitDefSetExpiration boolean,
+  bitSetExpirationIsValid boolean,
+  intExpirationBorder smallint,
+  intDefExpirationBorder smallint,
+  intExpirationUnit smallint,
+  intDefExpirationUnit smallint,
+  intExpiration int,
+  intDefExpiration int,
+  bitChangeLegalTitle boolean,
+  bitDefChangeLegalTitle boolean,
+  bitChangeLegalTitleIsValid boolean,
+  intIDNewLegalTitle int,
+  intDefIDNewLegalTitle int,
+  intIDNewLegalTitle2 int,
+  intDefIDNewLegalTitle2 int,
+  strOtherConditions text,
+  strDefOtherConditions text
+);
+GO
+CREATE TABLE ProcessingReasonKindToEvent (
+  intIDRow serial PRIMARY KEY,
+  intEvent smallint,
+  intIDProcessingReasonKind int,
+  bitBuiltIn boolean
+);
+GO
 
 -- The Designer's settings (its SQLConfig): values by section and key.
 CREATE TABLE DesignerConfig (

@@ -25,11 +25,17 @@ namespace Quaretix.InShop.Designer.Codebooks
         public ChangeLogControl()
         {
             colChangedOn.Name = "colChangedOn";
+            colChangedOn.HeaderText = "Změněno";
             colAccount.Name = "colAccount";
+            colAccount.HeaderText = "Uživatel";
             colMessage.Name = "colMessage";
+            colMessage.HeaderText = "Změna";
             colLanguage.Name = "colLanguage";
+            colLanguage.HeaderText = "Jazyk";
             colPrevValue.Name = "colPrevValue";
+            colPrevValue.HeaderText = "Původní hodnota";
             colNewValue.Name = "colNewValue";
+            colNewValue.HeaderText = "Nová hodnota";
             dgLog.Name = "dgLog";
             dgLog.Dock = DockStyle.Fill;
             dgLog.ReadOnly = true;
