@@ -133,7 +133,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             value = priceSettings.SetValue("INTERNATIONAL", "NO_VAT_OUTSIDE_EU", this.chkNoVATOutsideEU.Checked);
             value = priceSettings.SetValue("INTERNATIONAL", "NO_VAT_TO_REGISTERED_FOR_VAT_IN_EU", this.chkAllowNoVatToRegisteredInEU.Checked);
 
-            // IGNORE is kept when no verification level is selected.
+            // NONE is kept when no verification level is selected.
             EnumTaxPayerVerificationLevel iVerificationLevel = EnumTaxPayerVerificationLevel.NONE;
             if (cbVATRegistrationVerificationLevel.SelectedIndex != -1)
                 iVerificationLevel = comboIndexToVerificationLevel(cbVATRegistrationVerificationLevel.SelectedIndex);

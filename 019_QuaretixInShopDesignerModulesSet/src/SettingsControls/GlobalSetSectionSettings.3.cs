@@ -314,8 +314,8 @@ using Quaretix.InShop.Modules.PriceModule;
 			if (value != null && value is string)
             {
 				mode = value.ToString().ToUpper();
-				// A value that cannot be parsed, and CheckNotValid, are both shown as
-				// CheckLocalPlease. A missing value selects index 0.
+				// A value that cannot be parsed, and REJECTED, are both shown as
+				// MANUAL. A missing value selects index 0.
 				if (!Enum.TryParse(mode, out verificationLevelSettingValue))
 					verificationLevelSettingValue = EnumTaxPayerVerificationLevel.MANUAL;
 				if (verificationLevelSettingValue == EnumTaxPayerVerificationLevel.REJECTED)

@@ -694,7 +694,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 case ProductFlag.Sign10:
                     //text priznaku se uklada do databaze
                     string fkey = flag.ToString();
-                    // Everything after the "prown" prefix is the flag number, so "prown10" gives
+                    // Everything after the "Sign" prefix is the flag number, so "Sign10" gives
                     // "10".
                     string parno = fkey.Substring(4);
                     string suffix = String.Format(getText("ownsignsuffix"), parno);
@@ -712,7 +712,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                     if (String.IsNullOrEmpty(flagname))
                     {
                         // "#1" in the text becomes "#{0}" so String.Format puts the flag's own
-                        // number there, for example "#7" for prown7.
+                        // number there, for example "#7" for Sign7.
                         string fmt = InstanceInfo.Infrastructure.LanguageManager.GetString(734).Replace("#1", "#{0}");
                         flagname = String.Format(fmt, parno);
                     }

@@ -599,7 +599,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 layoutModule = new LayoutModule.LayoutModule( InstanceInfo.Infrastructure.DbEngine, InstanceInfo.Infrastructure.LogObject, InstanceInfo.Infrastructure.CacheManager, InstanceInfo.Infrastructure.BusinessCore );
 
             string configName = getMailConfigName(state);
-            // An empty config name (New, or an unlisted built-in state) means nothing is stored.
+            // An empty config name (ISSUED, or an unlisted built-in state) means nothing is stored.
             // The state then always reads back as not sending mail.
             if (!string.IsNullOrEmpty(configName))
             {
