@@ -194,6 +194,16 @@ namespace Quaretix.InShop.BusinessLayer
 		ITEM_CODE = PERSONAL,
 		NOTSPECIFIED = PERSONAL,
 		ACCOUNT = SPECIAL,
+		/// <summary>
+		/// The margins the settings' price rules name: to the buying price, to the recommended
+		/// price and the minimal margin to the buying price.
+		/// </summary>
+		BUYING = MARGINTOBUYINGPRICE,
+		clBuyingPrice = MARGINTOBUYINGPRICE,
+		RECOMMPRICE = MARGINTORECOMMENDEDPRICE,
+		clRecommendedPrice = MARGINTORECOMMENDEDPRICE,
+		MINBUYING = MINIMALMARGINTOBUYINGPRICE,
+		clMinBuyingPrice = MINIMALMARGINTOBUYINGPRICE,
 		
 		/// <summary>
 		/// Extra pay slots are kept apart at 101 to 105, clear of the ordinary discount types.
@@ -731,7 +741,11 @@ namespace Quaretix.InShop.BusinessLayer
         CUSTOMER = 1,
         Customer = CUSTOMER,
         MERCHANT = 3,
-		PARTNER = 4
+		PARTNER = 4,
+		/// <summary>
+		/// The shop's managers (the Designer's users): the administrators.
+		/// </summary>
+		Manager = ADMINISTRATOR
     }	
 	public enum EnumSearchOperator : int
 	{

@@ -202,6 +202,46 @@ namespace Quaretix.InShop.DatabaseLayer
             return cmd;
         }
 
+        /// <summary>
+        /// PostgreSQL stand-in only. In a transaction, SQL Server rolls back a failed statement
+        /// alone, while PostgreSQL fails the rest of the transaction: there each statement runs
+        /// after a savepoint and a failed one is rolled back to it.
+        /// </summary>
+        private T RunStatement<T>(Func<T> execute)
+        {
+            if (_transaction == null || _isSqlClient) return execute();
+            setSavepoint("SAVEPOINT statement");
+            try
+            {
+                return execute();
+            }
+            catch (DbException)
+            {
+                setSavepoint("ROLLBACK TO SAVEPOINT statement");
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// In a transaction on the stand-in the statement runs synchronously (execute): its
+        /// failure is rolled back before any other statement of the caller's thread can follow.
+        /// </summary>
+        private async Task<T> RunStatementAsync<T>(Func<Task<T>> executeAsync, Func<T> execute)
+        {
+            if (_transaction == null || _isSqlClient) return await executeAsync();
+            return RunStatement(execute);
+        }
+
+        private void setSavepoint(string sql)
+        {
+            using (DbCommand cmd = GetConnection().CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.Transaction = _transaction;
+                cmd.ExecuteNonQuery();
+            }
+        }
+
         private static readonly Regex BracketedName = new Regex(@"\[([A-Za-z_][A-Za-z0-9_]*)\]");
 
         private static readonly Regex IfSelectElseSelect = new Regex(@"^\s*if\s+(.+?)\s+select\s+(.+?)\s+else\s+select\s+(.+?)\s*;?\s*$", RegexOptions.IgnoreCase);
@@ -258,7 +298,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                int result = cmd.ExecuteNonQuery();
+                int result = RunStatement(() => cmd.ExecuteNonQuery());
                 CopyOutputValues(cmd, parameters);
                 return result;
             }
@@ -276,7 +316,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                int result = await cmd.ExecuteNonQueryAsync();
+                int result = await RunStatementAsync(() => cmd.ExecuteNonQueryAsync(), () => cmd.ExecuteNonQuery());
                 CopyOutputValues(cmd, parameters);
                 return result;
             }
@@ -304,7 +344,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                object result = cmd.ExecuteScalar();
+                object result = RunStatement(() => cmd.ExecuteScalar());
                 CopyOutputValues(cmd, parameters);
                 return result == DBNull.Value ? null : result;
             }
@@ -327,7 +367,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                object result = await cmd.ExecuteScalarAsync();
+                object result = await RunStatementAsync(() => cmd.ExecuteScalarAsync(), () => cmd.ExecuteScalar());
                 CopyOutputValues(cmd, parameters);
                 return result == DBNull.Value ? null : result;
             }
@@ -379,7 +419,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return cmd.ExecuteReader(behavior);
+                return RunStatement(() => cmd.ExecuteReader(behavior));
             }
         }
 
@@ -408,7 +448,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return cmd.ExecuteReader();
+                return RunStatement(() => cmd.ExecuteReader());
             }
         }
 
@@ -416,7 +456,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await cmd.ExecuteReaderAsync();
+                return await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader());
             }
         }
 
@@ -441,13 +481,15 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
-        /// The first value the procedure returns, its parameters given in order.
+        /// Runs a stored procedure with its input parameters given in declaration order and
+        /// returns its scalar result (null for no row or NULL).
         /// </summary>
         public object ExecuteScalar(string procedureName, params object[] values)
         {
             using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
             {
-                return cmd.ExecuteScalar();
+                object result = cmd.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
             }
         }
 
