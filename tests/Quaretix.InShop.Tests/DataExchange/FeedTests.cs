@@ -43,14 +43,14 @@ namespace Quaretix.InShop.Tests.DataExchange
             {
                 using (core.DBEngineMod)
                 {
-                    // the shop's anonymous account, which exports the feeds; under the root level L1 with a product and
-                    // the empty L2
+                    // the shop's anonymous account, which exports the feeds; under the seeded root level L1 with a product
+                    // and the empty L2
                     core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, datChangedOn)"
-                        + " VALUES (1, 'GUEST', 1, now()), (12, 'ROOT', 1, now()), (12, 'L1', 1, now()), (12, 'L2', 1, now()), (4, 'P1', 1, now());"
+                        + " VALUES (1, 'GUEST', 1, now()), (12, 'L1', 1, now()), (12, 'L2', 1, now()), (4, 'P1', 1, now());"
                         + " INSERT INTO Account (strUsername, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)"
                         + " SELECT 'GUEST', false, 1, 1, 1, intIDISObject FROM ISObject WHERE strExternalID = 'GUEST';"
-                        + " INSERT INTO Level (intIDISObject, intType) SELECT intIDISObject, 1 FROM ISObject WHERE strExternalID = 'ROOT';"
-                        + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, currval('level_intidlevel_seq') FROM ISObject WHERE strExternalID IN ('L1', 'L2');"
+                        + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, (SELECT intIDLevel FROM Level WHERE intIDParentLevel IS NULL)"
+                        + " FROM ISObject WHERE strExternalID IN ('L1', 'L2');"
                         + " INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName) SELECT l.intIDLevel, 1, 'Kategorie ' || o.strExternalID FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject;"
                         + " INSERT INTO Product (intIDISObject) SELECT intIDISObject FROM ISObject WHERE strExternalID = 'P1';"
                         + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT l.intIDLevel, currval('product_intidproduct_seq') FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'L1'");                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"levels\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"levels.xslt\""
