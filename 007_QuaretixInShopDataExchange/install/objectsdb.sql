@@ -428,6 +428,15 @@ CREATE TABLE ProfileLanguage (
   intIDLanguage int
 );
 GO
+-- The shop profiles (LayoutModule.Profile, ISObjectType 5000: BusinessCore.ActiveProfile) and the default language
+-- among a profile's languages.
+CREATE TABLE LAY_Profile (
+  intIDProfile serial PRIMARY KEY,
+  intIDISObject int
+);
+GO
+ALTER TABLE ProfileLanguage ADD COLUMN bitIsDefault boolean;
+GO
 -- The kinds of shop objects (ISObjectType: the config name of an object of each intIDISObjectType) and the URL
 -- references (links and files) of shop objects.
 CREATE TABLE ISObjectType (
@@ -599,13 +608,16 @@ CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
 BEGIN
   INSERT INTO Nest (strTextID) VALUES ('Server');
   -- the ISObjects 1..13 of the objects below (intIDISObjectType as ISObjectTypeEnum), built in, in nest 1;
-  -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
+  -- 12 is the default profile (GetDefaultProfile, the layout module's Profile)
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
+  -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
+  INSERT INTO LAY_Profile (intIDISObject) VALUES (12);
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);

@@ -20,5 +20,6 @@ namespace Quaretix.InShop.LayoutModule
         public int IDProfileLanguage = int.MinValue;
         public int IDProfile = int.MinValue;
         public int IDLanguage = int.MinValue;
+        public bool IsDefault;
     }
 }

@@ -69,7 +69,8 @@ namespace Quaretix.InShop.Designer
         /// Creates the business layer over settings["ConnectionString"] (its Provider key names the
         /// database provider) and the business config of settings["BusinessConfig"], logs in as
         /// settings["UserName"] with settings["Password"] in the nest "Server" and makes the default
-        /// language the active one. Folders are relative to the program's folder (or absolute).
+        /// language and the default shop profile the active ones. Folders are relative to the
+        /// program's folder (or absolute).
         /// </summary>
         public static BusinessCore Login(NameValueCollection settings)
         {
@@ -82,6 +83,7 @@ namespace Quaretix.InShop.Designer
             Session session = core.Login(settings["UserName"], settings["Password"]);
             session.UserNest = core.GetNest("Server");
             core.ActiveLanguage = core.GetDefaultLanguage();
+            core.ActiveProfile = core.GetDefaultProfile();
             return core;
         }
 
