@@ -14,7 +14,8 @@ namespace Quaretix.InShop.Designer
     /// area filling the rest and the bottom panel (for the status bar module). A selected tree item
     /// creates its module's instance, hands the module the item ("ContentTreeNodeSelected") and
     /// shows the module's ClientInstance in the content area. The modules reach the window as
-    /// "ContentPanel" (ShowTreeItem, ShowFirstTreeItem).
+    /// "ContentPanel" (ShowTreeItem, ShowFirstTreeItem). The modules are told the session's user,
+    /// shop and database (the status bar shows them).
     /// </summary>
     public class MainForm : Form
     {
@@ -44,6 +45,11 @@ namespace Quaretix.InShop.Designer
                 if (module.LayoutType == DesignerModuleLayoutType.BottomPanel && module.CreatingInstance())
                     module.Show(_bottom);
             }
+            // the session's user, shop and database, for the module that shows them (the status bar)
+            InterModuleMethodInvoker invoker = infrastructure.InterModuleMethodInvoker;
+            invoker.InvokeModuleMethod(InterModuleMethodInvoker.ModuleBroadcast, "UpdateStatusLabelUserName", BusinessCore.UserSession.UserAccount.Username);
+            invoker.InvokeModuleMethod(InterModuleMethodInvoker.ModuleBroadcast, "UpdateStatusLabelShopName", infrastructure.WarehouseInfo.ShopName);
+            invoker.InvokeModuleMethod(InterModuleMethodInvoker.ModuleBroadcast, "UpdateStatusLabelWarehouse", infrastructure.WarehouseInfo.DBName);
             ShowTree(treeItems.Items);
             ModuleTree.AfterSelect += (sender, e) => ShowModule((TreeItemInfo)e.Node.Tag);
             FormClosed += (sender, e) => _modules.ForEach(module => { if (module.ClientInstance != null) module.DisposingInstance(); });
