@@ -481,6 +481,13 @@ CREATE TABLE AccountGroup (
   intIDISObject int
 );
 GO
+-- The members of the account groups (the access groups give the users with access, AccountWithAccessCollection).
+CREATE TABLE AccountInAccountGroup (
+  intIDRow serial PRIMARY KEY,
+  intIDAccount int,
+  intIDAccountGroup int
+);
+GO
 -- The licence restrictions (Global.Restrictions); no row is shipped: without demo_state the licence is a demo.
 CREATE TABLE Global_Restrictions (
   KeyName text PRIMARY KEY,
