@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using TreeItemInfo = Quaretix.InShop.Designer.Modules.Menu.TreeItemInfo;
-using Quaretix.InShop.Designer.LanguageManagement;
+using DockPanelInfo = Quaretix.InShop.Designer.Modules.Menu.DockPanelInfo;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Codebooks.Properties_;
 using Quaretix.InShop.Designer.Codebooks.GDPR;
@@ -87,6 +87,11 @@ namespace Quaretix.InShop.Designer.Modules
                     InstanceInfo.Instance.ShowDeliveryMethodsCodebook();
                     break;
                 #endregion
+                #region Packing boxes
+                case 600000210:
+                    InstanceInfo.Instance.ShowGivenCodebook(typeof(PackingBoxesCodebook), String.Empty);
+                    break;
+                #endregion
                 /* ###--------------------------###
                  * ###  Products                ###
                  * ###--------------------------### */
@@ -110,6 +115,11 @@ namespace Quaretix.InShop.Designer.Modules
                 #region Component groups
                 case 200001:
                     InstanceInfo.Instance.ShowComponentGroupsCodebook();
+                    break;
+                #endregion
+                #region Users with access
+                case 111007:
+                    InstanceInfo.Instance.ShowGivenCodebook(typeof(UsersWithAccessCodebook), String.Empty);
                     break;
                 #endregion
                 /* ###--------------------------###

@@ -6,11 +6,7 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Codebooks.GDPR;
-using Quaretix.InShop.Designer.Controls;
-using Quaretix.InShop.Designer.Data;
-using Quaretix.InShop.Designer.Language;
 using Quaretix.InShop.Designer.Modules.Menu;
-using Quaretix.InShop.Designer.ProgressDialog;
 
 namespace Quaretix.InShop.Designer.Modules {
 	/// <summary>
@@ -356,7 +352,7 @@ namespace Quaretix.InShop.Designer.Modules {
 		/// applied only when the codebook is first created; a later call with the same type and
 		/// context reuses it and ignores them.
 		/// </summary>
-		public void ShowGivenCodebook(Type codebookType, string context, CodebookParameter[] parameters) {
+		public void ShowGivenCodebook(Type codebookType, string context, params CodebookParameter[] parameters) {
 			BaseCodebook codebook = FindCodebook(codebookType, context);
 
 			if (codebook == null) {

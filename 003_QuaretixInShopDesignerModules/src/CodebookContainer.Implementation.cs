@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using Quaretix.InShop.Designer.Modules.Menu;
-using Quaretix.InShop.Interfaces.Security;
 
 namespace Quaretix.InShop.Designer.Modules
 {
