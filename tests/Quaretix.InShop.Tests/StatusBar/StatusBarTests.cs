@@ -136,7 +136,10 @@ namespace Quaretix.InShop.Tests.StatusBar
             return dir;
         }
 
-        static NameValueCollection Settings()
+        /// <summary>
+        /// The stand-in's settings, the test language and the status bar module.
+        /// </summary>
+        internal static NameValueCollection Settings()
         {
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", LanguageFolder);
