@@ -14,7 +14,7 @@ namespace Quaretix.InShop.Designer.Codebooks
     /// The editor of one item of a list in a MasterEditForm: a caption and an edit control for each
     /// field (a property of the item, a dotted path: text, number, check box, or a list of an
     /// enum's values). It shows the item's values, and on save checks the required fields, writes
-    /// the values into the item and saves it. A list's editor names its fields (AddField) and
+    /// the values that changed into the item and saves it. A list's editor names its fields (AddField) and
     /// makes its new item (NewItem).
     /// </summary>
     public abstract class CodebookEditControl : UserControl, IMasterEditControl
@@ -42,12 +42,13 @@ namespace Quaretix.InShop.Designer.Codebooks
 
         protected CodebookEditControl()
         {
-            layout.Dock = DockStyle.Fill;
+            layout.Dock = DockStyle.Top;
+            layout.AutoSize = true;
             layout.ColumnCount = 2;
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 160));
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             layout.Padding = new Padding(8);
-            layout.AutoScroll = true;
+            AutoScroll = true;
             Controls.Add(layout);
             Size = new Size(480, 320);
         }
@@ -101,6 +102,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             field.Control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
             field.Control.Enabled = PropertyCanWrite(ItemType, property);
             layout.RowCount = fields.Count + 1;
+            layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             layout.Controls.Add(field.Label, 0, fields.Count);
             layout.Controls.Add(field.Control, 1, fields.Count);
             fields.Add(field);
@@ -160,8 +162,16 @@ namespace Quaretix.InShop.Designer.Codebooks
             if (item == null)
                 return;
             PropertyInfo property = Property(item.GetType(), parts[parts.Length - 1]);
-            if (property != null && property.CanWrite)
+            if (property == null || !property.CanWrite)
+                return;
+            try
+            {
                 property.SetValue(item, value, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
         }
 
         private void Field_Changed(object sender, EventArgs e)
@@ -359,7 +369,12 @@ namespace Quaretix.InShop.Designer.Codebooks
         {
             foreach (EditField field in fields)
                 if (field.Control.Enabled)
-                    SetValue(item, field.Property, ReadValue(field));
+                {
+                    object value = ReadValue(field);
+                    object current = GetValue(item, field.Property);
+                    if (!Equals(current, value) && !(field.EnumType != null && current != null && value != null && Convert.ToInt64(current) == Convert.ToInt64(value)))
+                        SetValue(item, field.Property, value);
+                }
         }
 
         public void DataChanged()

@@ -8,7 +8,8 @@ using Quaretix.InShop.Designer.GUI.Components;
 namespace Quaretix.InShop.Designer.Codebooks
 {
     /// <summary>
-    /// The editor of a payment method in the list's edit form: its code, name, identifier, price,
+    /// The editor of a payment method in the list's edit form: its code, name, unique identifier (of a
+    /// new method: the gateway it uses), price,
     /// order and whether it is offered; and, for the payment gateway built in for its identifier
     /// (an IPaymentInterface of this assembly whose PaymentID is the method's PaymentIdent), the
     /// gateway's settings in a property grid, kept with the method as its payment attributes.
@@ -23,7 +24,7 @@ namespace Quaretix.InShop.Designer.Codebooks
         {
             AddField("TextID", true);
             AddField("Name", true);
-            AddField("PaymentIdent", false);
+            AddField("ISObject.ExternalID", false);
             AddField("PaymentPrice", false);
             AddField("Ordering", false);
             AddField("UsageEnabled", false);

@@ -524,6 +524,407 @@ CREATE TABLE DesignerConfig (
 );
 GO
 
+-- The Designer's lists (004): the columns of their grids (grid "CODEBOOK_GRID_<list>": the column's name, the item's
+-- property it shows, its place and width), the modules' user filters (a filter's levels and conditions) and what the
+-- filters of a module may test.
+CREATE TABLE DSG_GridColumn (
+  intIDGridColumn serial PRIMARY KEY,
+  strGridName text,
+  strName text,
+  strPropertyFullName text,
+  intOrdering int,
+  intWidth int
+);
+GO
+-- the lists' grids: a column per row (a list's CellValueNeeded fills the columns it names itself)
+INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
+  ('CODEBOOK_GRID_AccountGroupsCodebook', 'name', 'Name', 1, 220),
+  ('CODEBOOK_GRID_AccountGroupsCodebook', 'textid', 'TextID', 2, 120),
+  ('CODEBOOK_GRID_AccountGroupsCodebook', 'type', 'Type', 3, 120),
+  ('CODEBOOK_GRID_AccountGroupsCodebook', 'pricelist', 'IDPriceList', 4, 150),
+  ('CODEBOOK_GRID_AccountGroupsCodebook', 'discount', 'AccountGroupDiscount', 5, 90),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'textid', 'TextID', 1, 150),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'code', 'Code', 2, 100),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'groupname', 'IDGenericGroup', 3, 130),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'sizecategory', 'SizeCategory', 4, 80),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'strengthcategory', 'StrengthCategory', 5, 100),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'length', 'Length', 6, 70),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'width', 'Width', 7, 70),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'height', 'Height', 8, 70),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'weight', 'Weight', 9, 70),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'maxweight', 'MaxWeight', 10, 80),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'price', 'Price', 11, 80),
+  ('CODEBOOK_GRID_PackingBoxesCodebook', 'ordering', 'Ordering', 12, 70),
+  ('CODEBOOK_GRID_PriceListsCodebook', 'name', 'TextID', 1, 220),
+  ('CODEBOOK_GRID_PriceListsCodebook', 'description', 'Description', 2, 250),
+  ('CODEBOOK_GRID_PriceListsCodebook', 'type', 'Type', 3, 80),
+  ('CODEBOOK_GRID_PriceListsCodebook', 'supplier', 'IDSupplier', 4, 150),
+  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'name', 'Name', 1, 220),
+  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'textid', 'TextID', 2, 150),
+  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'description', 'Description', 3, 300),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'name', 'Name', 1, 220),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'ident', 'PaymentIdent', 2, 130),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'usageenabled', 'UsageEnabled', 3, 70),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'price', 'PaymentPrice', 4, 90),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'pricewithvat', 'PaymentPriceWithVat', 5, 90),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'currency', 'IDCurrency', 6, 90),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'ordering', 'Ordering', 7, 70),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'enabledcurrencies', 'IDCurrency', 8, 110),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'enableddomains', 'IDCurrency', 9, 110),
+  ('CODEBOOK_GRID_PaymentsCodebook', 'enabledcountries', 'IDCurrency', 10, 110),
+  ('CODEBOOK_GRID_LegalTitleCodebook', 'name', 'Name', 1, 250),
+  ('CODEBOOK_GRID_LegalTitleCodebook', 'textid', 'TextID', 2, 150),
+  ('CODEBOOK_GRID_LegalTitleCodebook', 'code', 'Code', 3, 100),
+  ('CODEBOOK_GRID_LegalTitleCodebook', 'userconsentrequired', 'UserConsentRequired', 4, 120),
+  ('CODEBOOK_GRID_ProcessingReasonCodebook', 'name', 'Name', 1, 250),
+  ('CODEBOOK_GRID_ProcessingReasonCodebook', 'textid', 'TextID', 2, 150),
+  ('CODEBOOK_GRID_ProcessingReasonCodebook', 'code', 'Code', 3, 100),
+  ('CODEBOOK_GRID_ProcessingReasonCodebook', 'ordering', 'Ordering', 4, 70),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'rownumber', 'Ordering', 1, 50),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'name', 'Name', 2, 220),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'targettype', 'TargetType', 3, 110),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'enabled', 'Enabled', 4, 70),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'autoassignphase', 'AutoAssignPhase', 5, 90),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'eventslist', 'Ordering', 6, 200),
+  ('CODEBOOK_GRID_ProcessingReasonKindCodebook', 'conditions', 'Ordering', 7, 200);
+GO
+CREATE TABLE DSG_Filters (
+  intIDFilter serial PRIMARY KEY,
+  guidModuleID uuid,
+  intIDAccount int,
+  strName text,
+  bitIsFast boolean
+);
+GO
+CREATE TABLE DSG_Filters_Levels (
+  intIDFilterLevel serial PRIMARY KEY,
+  intIDFilter int,
+  intIDParentLevel int,
+  intLogicalOperator int
+);
+GO
+CREATE TABLE DSG_Filters_Conditions (
+  intIDFilterCondition serial PRIMARY KEY,
+  intIDFilterLevel int,
+  intIDFilterConstraint int,
+  intSearchOperator int,
+  strValue text,
+  strPropertyUID text
+);
+GO
+CREATE TABLE DSG_Filters_Constraints (
+  intIDFilterConstraint serial PRIMARY KEY,
+  guidModuleID uuid,
+  strConstraintName text,
+  strDataType text,
+  strCaption text,
+  bitParamSearch boolean
+);
+GO
+-- 1 when the module's filters have something to test, else 0
+CREATE FUNCTION DSG_Filters_ModuleConstraintsExists("guidModuleID" uuid) RETURNS int AS $$
+  SELECT CASE WHEN EXISTS (SELECT 1 FROM DSG_Filters_Constraints WHERE guidModuleID = "guidModuleID") THEN 1 ELSE 0 END;
+$$ LANGUAGE sql STABLE;
+GO
+
+-- The business objects the Designer's lists show (004): packing boxes and their groups, property groups, payment
+-- methods and their attributes, the GDPR legal titles, processing reasons and their kinds, suppliers, delivery methods,
+-- properties, storerooms, component groups (columns: the Attributes fields with their type prefixes).
+-- whom rights and filters belong to (an account's or a group's), made with a new account group
+CREATE TABLE RightsHolder (
+  intIDRightsHolder serial PRIMARY KEY,
+  intHolderType int
+);
+GO
+CREATE TABLE PackingBox (
+  intIDPackingBox serial PRIMARY KEY,
+  strCode text,
+  bitUsageEnabled boolean,
+  intSizeCategory smallint,
+  intStrengthCategory smallint,
+  strRemark text,
+  bigIDGenericGroup bigint,
+  numLength float8,
+  numWidth float8,
+  numHeight float8,
+  numInnerLength float8,
+  numInnerWidth float8,
+  numInnerHeight float8,
+  numWeight float8,
+  numMaxWeight float8,
+  numPrice float8,
+  numPriceWithVat float8,
+  intIDCurrency int,
+  bitKeepUpSide boolean,
+  intOrdering int,
+  intIDSettingHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE GenericGroup (
+  bigIDGenericGroup bigserial PRIMARY KEY,
+  intGenericGroupType smallint,
+  strCode text,
+  bigIDParentGroup bigint,
+  bitIsEnabled boolean,
+  intOrdering int,
+  numNumber1 float8,
+  numNumber2 float8,
+  numNumber3 float8,
+  intInt1 int,
+  intInt2 int,
+  intInt3 int,
+  bitSign1 boolean,
+  bitSign2 boolean,
+  bitSign3 boolean,
+  bitSign4 boolean,
+  bitSign5 boolean,
+  strInvText1 text,
+  strInvText2 text,
+  strInvText3 text,
+  strInvText4 text,
+  strInvText5 text,
+  intIDSettingHolder int,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE PropertyGroup (
+  intIDPropertyGroup serial PRIMARY KEY,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE PaymentMethod (
+  intIDPaymentMethod serial PRIMARY KEY,
+  intIDParentPayment int,
+  intPaymentType smallint,
+  intAccountType smallint,
+  intOrdering int,
+  bitUsageEnabled boolean,
+  intIDCurrency int,
+  intIDVATRate int,
+  numPaymentPrice float8,
+  numPaymentPriceWithVat float8,
+  numPaymentDiscount float8,
+  numMinPrice float8,
+  numMaxPrice float8,
+  bitMinMaxPriceWithVat boolean,
+  bitQueryForPaymentState boolean,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE PaymentMethodPaymentAttrs (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDPaymentMethod int
+);
+GO
+CREATE TABLE PaymentMethodMerchantAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDPaymentMethod int,
+  strName text,
+  strValue text
+);
+GO
+CREATE TABLE PaymentMethodForcedAttrs (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDPaymentMethod int
+);
+GO
+CREATE TABLE LegalTitle (
+  intIDLegalTitle serial PRIMARY KEY,
+  strCode text,
+  bitUserConsentRequired boolean,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE ProcessingReason (
+  intIDProcessingReason serial PRIMARY KEY,
+  strCode text,
+  intIDConsentLanguageDependant int,
+  intOrdering int,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE ProcessingReasonKind (
+  intIDProcessingReasonKind serial PRIMARY KEY,
+  intIDProcessingReason int,
+  intDefIDLegalTitle int,
+  intIDLegalTitle int,
+  intTargetType smallint,
+  intOrdering int,
+  intIDAccountProcessingReason int,
+  intDefIDAccountProcessingReason int,
+  intDependencyMode smallint,
+  intDefDependencyMode smallint,
+  bitLocked boolean,
+  bitDefEnabled boolean,
+  bitEnabled boolean,
+  bitEnabledIsValid boolean,
+  bitDefAssignOnEventEnabled boolean,
+  bitAssignOnEventEnabled boolean,
+  bitAssignOnEventEnabledIsValid boolean,
+  bitDefUserConsentRequired boolean,
+  bitUserConsentRequiredIsValid boolean,
+  bitUserConsentRequired boolean,
+  intIDConsentLanguageDependant int,
+  bitDefEmailVerificationRequired boolean,
+  bitEmailVerificationRequired boolean,
+  bitEmailVerificationRequiredIsValid boolean,
+  bitIsConsentImplicit boolean,
+  bitDefIsConsentImplicit boolean,
+  bitIsConsentImplicitIsValid boolean,
+  strFormConsentName text,
+  strDefFormConsentName text,
+  bitSetDefaultExpiration boolean,
+  bitDefSetDefaultExpiration boolean,
+  bitSetDefaultExpirationIsValid boolean,
+  intExpirationUnit smallint,
+  intDefExpirationUnit smallint,
+  intDefaultExpiration int,
+  intDefDefaultExpiration int,
+  datExpiresOn timestamp,
+  datDefExpiresOn timestamp,
+  intFinishingMode smallint,
+  intDefFinishingMode smallint,
+  intAutoAssignment smallint,
+  intDefAutoAssignment smallint,
+  bitImplicitConsentOnAutoAssignment boolean,
+  bitDefImplicitConsentOnAutoAssignment boolean,
+  bitImplicitConsentOnAutoAssignmentIsValid boolean,
+  bitVisible boolean,
+  bitDefVisible boolean,
+  bitVisibleIsValid boolean,
+  intForCustomerType smallint,
+  intDefForCustomerType smallint,
+  intForRegistered smallint,
+  intDefForRegistered smallint,
+  intForAutoRegistered smallint,
+  intDefForAutoRegistered smallint,
+  intForAccountUsage smallint,
+  intDefForAccountUsage smallint,
+  intForSendNews smallint,
+  intDefForSendNews smallint,
+  intForPublicAddress smallint,
+  intDefForPublicAddress smallint,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE ProcessingReasonKindToEvent (
+  intIDRow serial PRIMARY KEY,
+  intEvent smallint,
+  intIDProcessingReasonKind int,
+  bitBuiltIn boolean
+);
+GO
+CREATE TABLE Supplier (
+  intIDSupplier serial PRIMARY KEY,
+  strName text,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveryMethod (
+  intIDDeliveryMethod serial PRIMARY KEY,
+  intIDParentDelivery int,
+  intDeliveryType smallint,
+  intAccountType smallint,
+  intOrdering int,
+  bitUsageEnabled boolean,
+  intIDPostageCurrency int,
+  intIDPostageVATRate int,
+  intIDPackingCurrency int,
+  intIDPackingVATRate int,
+  intPostageIntervalsBy smallint,
+  intPackingIntervalsBy smallint,
+  intIntervalBordersType smallint,
+  bitPostageByParcels boolean,
+  bitAlwaysUsePostageLumpPrice boolean,
+  bitAlwaysUsePackingLumpPrice boolean,
+  numPackingLumpPrice float8,
+  numPackingLumpPriceWithVAT float8,
+  bitMustSetPostageAndPackingPrices boolean,
+  numMinWeight float8,
+  numMaxWeight float8,
+  numMinSize float8,
+  numMaxSize float8,
+  intMinMaxSizeType smallint,
+  intUsageWithProductKinds smallint,
+  intAllowedForProductKinds int,
+  intAllowedForProductKindsMode smallint,
+  intDisabledForProductKinds int,
+  intDisabledForProductKindsMode smallint,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Property (
+  intIDProperty serial PRIMARY KEY,
+  intType smallint,
+  intKind smallint,
+  strUnit text,
+  intPriority int,
+  bitMustChoose boolean,
+  bitAllowOwnTextValue boolean,
+  bitWriteToOrder boolean,
+  intIDDefaultPropertyTextValue int,
+  bitDefaultBool boolean,
+  numDefaultNumber float8,
+  datDefaultDate timestamp,
+  numNumberFrom float8,
+  numNumberTo float8,
+  numNumberStep float8,
+  datDateFrom timestamp,
+  datDateTo timestamp,
+  numDateStep float8,
+  bitFulltextSearch boolean,
+  intFulltextMode smallint,
+  strFulltextOptions text,
+  intParamSearchControlType smallint,
+  bitParamSearchDisabled boolean,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Storeroom (
+  intIDStoreroom serial PRIMARY KEY,
+  strCode text,
+  bitIsMain boolean,
+  intType smallint,
+  intPriority int,
+  intOrdering int,
+  intIDParentStoreroom int,
+  intIDAddToStoreroom int,
+  intIDCountry int,
+  bitAddToSum boolean,
+  bitHidden boolean,
+  intIDSettingHolder int,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE ComponentGroup (
+  intIDComponentGroup serial PRIMARY KEY,
+  intIDComponentGroupName int,
+  strDescription text,
+  intIDLanguageDependant int,
+  intIDISObject int
+);
+GO
+CREATE TABLE PropertyInPropertyGroup (
+  intIDRow serial PRIMARY KEY,
+  intIDPropertyGroup int,
+  intIDProperty int
+);
+GO
+
 -- Errors the business layer writes to the database (BusinessCore.LogError).
 CREATE TABLE ErrorLog (
   intID serial PRIMARY KEY,
