@@ -305,9 +305,12 @@ namespace Quaretix.InShop.Designer.Codebooks
             get { return dataCollection; }
             set
             {
+                // the same collection given again (a list keeps one, e.g. a supplier's price lists) is read again
+                bool again = value != null && dataCollection != null && value.BasicCollection == dataCollection.BasicCollection
+                    && !value.BasicCollection.ManuallyFilled;
                 dataCollection = value;
                 if (value != null && infrastructure != null)
-                    ApplyFilters(value);
+                    ApplyFilters(value, again);
                 ShowDataCollection();
             }
         }
@@ -686,10 +689,10 @@ namespace Quaretix.InShop.Designer.Codebooks
         /// <summary>
         /// Applies the filters and the sorting to the collection just set (see DataCollection).
         /// </summary>
-        private void ApplyFilters(SortedCollection collection)
+        private void ApplyFilters(SortedCollection collection, bool refresh)
         {
             BasicCollection basic = collection.BasicCollection;
-            bool applied = false;
+            bool applied = refresh;
             if (!ftcFilter.UserFiltersDisabled && ftcFilter.ActivateFilterButtonState && filters != null
                 && ftcFilter.SelectedFilter >= 0 && ftcFilter.SelectedFilter < filters.Count)
             {

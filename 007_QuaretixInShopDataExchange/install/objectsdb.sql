@@ -636,6 +636,31 @@ CREATE TABLE RightsHolder (
   intHolderType int
 );
 GO
+-- a rights holder's discounts (a new account group's personal discount)
+CREATE TABLE DiscountForRightsHolder (
+  intIDRow serial PRIMARY KEY,
+  intIDRightsHolder int,
+  intIDDiscount int
+);
+GO
+CREATE TABLE Discount (
+  intIDDiscount serial PRIMARY KEY,
+  intDiscountType smallint,
+  intIDLevel int,
+  bitIsAbsolute boolean,
+  numValue float8,
+  numValueWithVat float8,
+  numMinimumAmount float8,
+  numMaximumAmount float8,
+  numMinimumPrice float8,
+  numMaximumPrice float8,
+  datValidSince timestamp,
+  datValidThru timestamp,
+  intAmountDiscountApplicationRule smallint,
+  intIDISObject int
+);
+GO
+
 CREATE TABLE PackingBox (
   intIDPackingBox serial PRIMARY KEY,
   strCode text,
@@ -736,6 +761,14 @@ CREATE TABLE PaymentMethodForcedAttrs (
   intIDPaymentMethod int
 );
 GO
+-- which delivery methods a payment method goes with
+CREATE TABLE PaymentDeliveryCombo (
+  intIDRow serial PRIMARY KEY,
+  intIDPaymentMethod int,
+  intIDDeliveryMethod int
+);
+GO
+
 CREATE TABLE LegalTitle (
   intIDLegalTitle serial PRIMARY KEY,
   strCode text,
