@@ -59,14 +59,23 @@ namespace Quaretix.InShop.Tests.CodebookTree
             using (MainForm window = Program.CreateMainWindow(Settings()))
             using (window.BusinessCore.DBEngineMod)
             {
+                window.BusinessCore.DBEngineMod.BeginTransaction();
                 window.Show();
-                window.ModuleTree.SelectedNode = Node(window, 2001);
+                try
+                {
+                    window.ModuleTree.SelectedNode = Node(window, 2001);
 
-                BaseCodebook list = OpenList(window);
-                Assert.IsType<LanguagesCodebook>(list);
-                Assert.Equal(new[] { "Čeština" }, Enumerable.Range(0, list.DataCollection.Count).Select(i => ((Language)list.DataCollection[i]).Name));
-                // one record: the status bar's text 45
-                Assert.Equal("#45 {0}", StatusInfo(window).Text);
+                    BaseCodebook list = OpenList(window);
+                    Assert.IsType<LanguagesCodebook>(list);
+                    Assert.Equal(new[] { "Čeština" }, Enumerable.Range(0, list.DataCollection.Count).Select(i => ((Language)list.DataCollection[i]).Name));
+                    // one record: the status bar's text 45
+                    Assert.Equal("#45 {0}", StatusInfo(window).Text);
+                }
+                finally
+                {
+                    // closed as the Designer closes: the modules drop their instances (and save their grids, rolled back)
+                    window.Close();
+                }
             }
         }
 
@@ -76,22 +85,29 @@ namespace Quaretix.InShop.Tests.CodebookTree
             using (MainForm window = Program.CreateMainWindow(Settings()))
             using (window.BusinessCore.DBEngineMod)
             {
-                window.Show();
-                window.ModuleTree.SelectedNode = Node(window, 600000210);
-                Assert.IsType<PackingBoxesCodebook>(OpenList(window));
-
-                // a merchant, a member of an access group, a member of another group and a customer
                 window.BusinessCore.DBEngineMod.BeginTransaction();
-                window.BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text,
-                    "INSERT INTO Account (strUsername, intIDRole) VALUES ('merchant', 3), ('clerk', 1), ('buyer', 1), ('customer', 1);"
-                    + " INSERT INTO AccountGroup (intType) VALUES (3), (1);"
-                    + " INSERT INTO AccountInAccountGroup (intIDAccount, intIDAccountGroup) SELECT a.intIDAccount, g.intIDAccountGroup FROM Account a, AccountGroup g"
-                    + "  WHERE (a.strUsername = 'clerk' AND g.intType = 3) OR (a.strUsername = 'buyer' AND g.intType = 1)");
-                window.ModuleTree.SelectedNode = Node(window, 111007);
+                window.Show();
+                try
+                {
+                    window.ModuleTree.SelectedNode = Node(window, 600000210);
+                    Assert.IsType<PackingBoxesCodebook>(OpenList(window));
 
-                BaseCodebook list = OpenList(window);
-                Assert.IsType<UsersWithAccessCodebook>(list);
-                Assert.Equal(new[] { "clerk", "merchant" }, Enumerable.Range(0, list.DataCollection.Count).Select(i => ((Account)list.DataCollection[i]).Username).OrderBy(name => name));
+                    // a merchant, a member of an access group, a member of another group and a customer
+                    window.BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text,
+                        "INSERT INTO Account (strUsername, intIDRole) VALUES ('merchant', 3), ('clerk', 1), ('buyer', 1), ('customer', 1);"
+                        + " INSERT INTO AccountGroup (intType) VALUES (3), (1);"
+                        + " INSERT INTO AccountInAccountGroup (intIDAccount, intIDAccountGroup) SELECT a.intIDAccount, g.intIDAccountGroup FROM Account a, AccountGroup g"
+                        + "  WHERE (a.strUsername = 'clerk' AND g.intType = 3) OR (a.strUsername = 'buyer' AND g.intType = 1)");
+                    window.ModuleTree.SelectedNode = Node(window, 111007);
+
+                    BaseCodebook list = OpenList(window);
+                    Assert.IsType<UsersWithAccessCodebook>(list);
+                    Assert.Equal(new[] { "clerk", "merchant" }, Enumerable.Range(0, list.DataCollection.Count).Select(i => ((Account)list.DataCollection[i]).Username).OrderBy(name => name));
+                }
+                finally
+                {
+                    window.Close();
+                }
             }
         }
 
