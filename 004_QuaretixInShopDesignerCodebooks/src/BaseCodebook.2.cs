@@ -786,7 +786,8 @@ namespace Quaretix.InShop.Designer.Codebooks
         }
 
         /// <summary>
-        /// Case-insensitive variants other than IEqual map to their plain operators. Unknown
+        /// Case-insensitive variants other than IEqual map to their plain operators; Contains and
+        /// StartsWith compare with the pattern ApplyConditionToFilterValue makes (LIKE). Unknown
         /// operators map to Equal.
         /// </summary>
         private EnumCompareOperator GetEnumCompareOperator(EnumSearchOperator searchOperator)
@@ -804,6 +805,8 @@ namespace Quaretix.InShop.Designer.Codebooks
                 case EnumSearchOperator.ILessEqual: { return EnumCompareOperator.LessEqual; }
                 case EnumSearchOperator.IMoreEqual: { return EnumCompareOperator.MoreEqual; }
                 case EnumSearchOperator.HasMask: { return EnumCompareOperator.Has; }
+                case EnumSearchOperator.Contains: { return EnumCompareOperator.Like; }
+                case EnumSearchOperator.StartsWith: { return EnumCompareOperator.Like; }
                 default: { return EnumCompareOperator.Equal; }
             }
         }

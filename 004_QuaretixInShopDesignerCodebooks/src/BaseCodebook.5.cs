@@ -223,7 +223,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             ftcFilter.OnDateFilterChanged += FilterToolbarControl_OnDateFilterChanged;
             ftcFilter.OnLoadFirstChar += delegate { LoadFirstChars(); };
             tsRecord.DropDownOpening += delegate { updateMenuMoveUpDownEnabled(); };
-            moduleID = GetType().GUID;
+            moduleID = TypeModuleID(GetType());
             tsPaging.Visible = false;
             UpdatePagingModeMenu();
             timSelectionChanged.Tick += delegate
@@ -277,8 +277,18 @@ namespace Quaretix.InShop.Designer.Codebooks
         }
 
         /// <summary>
+        /// The id a list type has as a module of its own (filters, settings): made from its full
+        /// name, the same on every machine.
+        /// </summary>
+        public static Guid TypeModuleID(Type codebookType)
+        {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(codebookType.FullName)));
+        }
+
+        /// <summary>
         /// The module the list works for: its filters, settings and menu items are the module's
-        /// (the list type's own GUID until the module is set).
+        /// (the list type's own id, TypeModuleID, until the module is set).
         /// </summary>
         public Guid ModuleID
         {
