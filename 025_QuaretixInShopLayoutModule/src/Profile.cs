@@ -13,6 +13,9 @@ namespace Quaretix.InShop.LayoutModule
     {
         private ProfileAttributes _Attributes = new ProfileAttributes();
         private ProfileLanguageCollection _ProfileLanguages;
+        private PriceList _DefaultPriceList;
+        private PriceList _DefBuyingPriceList;
+        private PriceList _DefRecPriceList;
 
         protected override BaseAttributes Attributes
         {
@@ -29,6 +32,52 @@ namespace Quaretix.InShop.LayoutModule
         public int IDProfile
         {
             get { return _Attributes.IDProfile; }
+        }
+
+        /// <summary>
+        /// The price lists of the profile's shop (read as ActiveProfile.GetValue("DefaultPriceListID")
+        /// and the like): end customers' prices, buying prices and recommended prices.
+        /// </summary>
+        public int DefaultPriceListID
+        {
+            get
+            {
+                CheckAttributes("DefaultPriceList");
+                return _Attributes.DefaultPriceList;
+            }
+        }
+
+        public PriceList DefaultPriceList
+        {
+            get { return _DefaultPriceList = (PriceList)GetPropertyValue("DefaultPriceList", _DefaultPriceList, DefaultPriceListID); }
+        }
+
+        public int DefBuyingPriceListID
+        {
+            get
+            {
+                CheckAttributes("DefBuyingPriceListID");
+                return _Attributes.DefBuyingPriceListID;
+            }
+        }
+
+        public PriceList DefBuyingPriceList
+        {
+            get { return _DefBuyingPriceList = (PriceList)GetPropertyValue("DefBuyingPriceList", _DefBuyingPriceList, DefBuyingPriceListID); }
+        }
+
+        public int DefRecPriceListID
+        {
+            get
+            {
+                CheckAttributes("DefRecPriceListID");
+                return _Attributes.DefRecPriceListID;
+            }
+        }
+
+        public PriceList DefRecPriceList
+        {
+            get { return _DefRecPriceList = (PriceList)GetPropertyValue("DefRecPriceList", _DefRecPriceList, DefRecPriceListID); }
         }
 
         /// <summary>

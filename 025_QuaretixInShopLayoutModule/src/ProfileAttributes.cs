@@ -18,5 +18,8 @@ namespace Quaretix.InShop.LayoutModule
         }
 
         public int IDProfile = int.MinValue;
+        public int DefaultPriceList = int.MinValue;
+        public int DefBuyingPriceListID = int.MinValue;
+        public int DefRecPriceListID = int.MinValue;
     }
 }
