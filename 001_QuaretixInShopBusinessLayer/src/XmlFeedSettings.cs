@@ -159,7 +159,7 @@ namespace Quaretix.InShop.BusinessLayer
 
     public string RootLevelTextID { get; private set; }
 
-    public enum EnumLevelInclude { ALWAYS, IFMORE, NEVER }
+    public enum EnumLevelInclude { ALWAYS, IFMORE, NEVER, Always = ALWAYS, IfMore = IFMORE, Never = NEVER }
 
     public bool IncludeNullPrice
     {
