@@ -2,12 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Designer.Infrastructure;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.BusinessLayer.Operations;
-using Quaretix.InShop.PluginsManagement;
-using Quaretix.Util;
 using System.Web;
 
 

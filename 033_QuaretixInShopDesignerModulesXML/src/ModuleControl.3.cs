@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
-using Quaretix.InShop.Designer.GUI.Contract;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Dialogs;
 using System.Windows.Forms;
-using Quaretix.InShop.Designer.LanguageManager;
 using Quaretix.InShop.BusinessLayer;
 using System.Drawing;
 using System.IO;
 using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Misc;
-using Lib.Cache;
 using System.Net;
-using Quaretix.InShop.Designer.Misc;
-using Quaretix.InShop.Designer.Localization;
 using System.Threading;
 
 namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule

@@ -80,15 +80,5 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
                     return value.ToString();
                 }
             }
-
-        public enum EnumRegZboziCZStatus
-            {
-            NOTREGISTERED,
-            REGISTERED,
-            DATACHANGED,
-            XMLNOTFOUND,
-            DOMAINEMPTY,
-            INVALIDDOMAIN
-            }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
 using Quaretix.InShop.Designer.Languages;
-using Quaretix.InShop.Designer.GUI.Foundations;
 using Quaretix.InShop.Misc.General;
 using System.Linq;
 using System.ComponentModel;
