@@ -12,7 +12,8 @@ namespace Quaretix.InShop.BusinessLayer
 		NONE,
 		FULL,
 		EMPTYBYNONEMPTYONLY,
-		NONEMPTYWITHCHILDNODES
+		NONEMPTYWITHCHILDNODES,
+		None = NONE, MergeInShops = FULL, OverwriteEmpty = EMPTYBYNONEMPTYONLY, MergeNodes = NONEMPTYWITHCHILDNODES
 	}
 	/// <summary>
 	/// Positive values mean progress, with SUCCESS at 100. Negative values are failure kinds, from
@@ -347,7 +348,9 @@ namespace Quaretix.InShop.BusinessLayer
 	{
 		ProductAction = 0,
 		IsNew,
-		InStore
+		InStore,
+		TopProducts,
+		Bestsellers
 	}
 	public enum EnumGenericGroupType : int
 	{
@@ -406,7 +409,8 @@ namespace Quaretix.InShop.BusinessLayer
 		CATEGORIZATION = 2,
 		DEPARTMENT = 3,
 		ROOT = 4,
-		UNASSIGNED = 0
+		UNASSIGNED = 0,
+		Categorization = CATEGORIZATION, Department = DEPARTMENT, Root = ROOT
 	}
 	public enum EnumLogRecordType : int
 	{
@@ -567,7 +571,8 @@ namespace Quaretix.InShop.BusinessLayer
 	public enum EnumPictureInfoSource : int
 	{
 		SELF = 1,
-		URLREFERENCES
+		URLREFERENCES,
+		ProductPictures = SELF, PICTURESFORPRODUCT = SELF
 	}
 	public enum EnumPriceAdjustOrderCondition : int
 	{
@@ -698,7 +703,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		LOGICAL = 1, NUMERIC = 2, DATETIME = 3, STRING = 4, NUMERICINTERVAL = 5, DATETIMEINTERVAL = 6, VALUELIST = 7, DATE = 8, INT = 9,
 		BOOLEAN = LOGICAL, BOOL = LOGICAL, Bool = LOGICAL, DOUBLE = NUMERIC, Float = NUMERIC, Int = INT, DateTime = DATE, DateAndTime = DATETIME,
-		ENUM = STRING, Text = STRING, List = VALUELIST
+		ENUM = STRING, Text = STRING, List = VALUELIST, ValueFromList = VALUELIST
 	}
 	public enum EnumPropertyWriteLimitation : int
 	{
@@ -724,6 +729,7 @@ namespace Quaretix.InShop.BusinessLayer
     {
         ADMINISTRATOR = 2,
         CUSTOMER = 1,
+        Customer = CUSTOMER,
         MERCHANT = 3,
 		PARTNER = 4
     }	

@@ -299,6 +299,41 @@ CREATE TABLE Level (
   intIDISObject int
 );
 GO
+-- The levels' texts in each language (LevelLangAttrs).
+CREATE TABLE LevelLangAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDLanguage int,
+  bitDisabled boolean,
+  strName text,
+  strDescription text,
+  strEnhancedDescription text,
+  strFriendlyName text,
+  strAutoFriendlyName text,
+  strOldUrl text,
+  strTitle text,
+  strKeywords text,
+  strPageDescription text,
+  strBanner text,
+  strIDBanner text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text
+);
+GO
+-- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
+CREATE TABLE Inlevels (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDProduct int,
+  bitInherited boolean,
+  bitHidden boolean,
+  bitSaleForbidden boolean,
+  bitIsMain boolean
+);
+GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
   strName text,
@@ -572,6 +607,125 @@ CREATE TABLE ErrorLog (
 );
 GO
 
+-- The data exchange (007, 017) and its procedures (ISObjectType is defined with the layout module's tables above).
+-- Values the server and the exchange keep by key (SVR_Garbage: dates of the last feeds and imports ...).
+CREATE TABLE SVR_Garbage (
+  strKey text PRIMARY KEY,
+  strValue text
+);
+GO
+CREATE FUNCTION SVR_Insert_Garbage("strKey" text, "strValue" text) RETURNS void AS $$
+  INSERT INTO SVR_Garbage (strKey, strValue) VALUES ("strKey", "strValue")
+  ON CONFLICT (strKey) DO UPDATE SET strValue = EXCLUDED.strValue;
+$$ LANGUAGE sql;
+GO
+-- The search engines' feeds (SearchEngineSettings): when they were last generated.
+CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS void AS $$
+  SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
+$$ LANGUAGE sql;
+GO
+-- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
+-- kept on the stand-in).
+CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
+GO
+-- The error table of a client's import (ImportErrorTable), made anew for each import, and its rows.
+CREATE FUNCTION sp_create_import_table_client("name" text) RETURNS void AS $$
+BEGIN
+  DROP TABLE IF EXISTS tab_import_errors;
+  CREATE TABLE tab_import_errors (strExternalID text, intISObjectType int, intImportState int, strError text,
+    strErrorDescription text, strAction text, strExchangeID text, strProtocolIdentity text);
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION sp_insert_import_error_client("strExternalID" text, "intISObjectType" int, "importstate" int, "strError" text,
+  "strErrorDescription" text, "strAction" text, "ExchangeID" text, "ProtocolIdentity" text) RETURNS void AS $$
+BEGIN
+  INSERT INTO tab_import_errors VALUES ("strExternalID", "intISObjectType", "importstate", "strError", "strErrorDescription",
+    "strAction", "ExchangeID", "ProtocolIdentity");
+END
+$$ LANGUAGE plpgsql;
+GO
+
+-- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
+-- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
+-- procedures. The bit columns the given SQL sets to 1 are int here.
+CREATE SCHEMA IF NOT EXISTS sys;
+GO
+CREATE OR REPLACE VIEW sys.objects AS
+  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
+  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
+GO
+CREATE TABLE APP_Version (
+  strKey text PRIMARY KEY,
+  intMajorVersion int,
+  intMinorVersion int,
+  intSubVersion int,
+  bitDataSucces int DEFAULT 0
+);
+GO
+CREATE FUNCTION UpdateVersionInfo("MajorVersion" int, "MinorVersion" int, "SubVersion" int = NULL) RETURNS void AS $$
+  INSERT INTO APP_Version (strKey, intMajorVersion, intMinorVersion, intSubVersion)
+    VALUES ('DB', "MajorVersion", "MinorVersion", coalesce("SubVersion", 0))
+  ON CONFLICT (strKey) DO UPDATE SET intMajorVersion = EXCLUDED.intMajorVersion,
+    intMinorVersion = EXCLUDED.intMinorVersion, intSubVersion = EXCLUDED.intSubVersion;
+$$ LANGUAGE sql;
+GO
+CREATE TABLE EncryptionStatus (
+  intID int PRIMARY KEY,
+  bitKeysGenerated int DEFAULT 0,
+  strPasswordHelp text,
+  bitPasswordsRehashed int DEFAULT 0,
+  bitPasswordHashesDownloaded int DEFAULT 0,
+  intRemainingOldHashes int
+);
+INSERT INTO EncryptionStatus (intID) VALUES (1);
+GO
+CREATE TABLE EncryptionLog (
+  intID serial PRIMARY KEY,
+  datDateTime timestamp DEFAULT now(),
+  intType int,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The installer's data files (spInstall*: @xmltext, a root element whose child elements are the rows and their
+-- attributes the columns) into the table of that name; rows already there stay. Data of a table the stand-in
+-- lacks are not kept.
+CREATE FUNCTION spInstallRows("tableName" text, "xmltext" text) RETURNS void AS $$
+DECLARE r xml; j jsonb; n int; cols text;
+BEGIN
+  IF to_regclass(lower("tableName")) IS NULL THEN RETURN; END IF;
+  FOR r IN SELECT unnest(xpath('/*/*', "xmltext"::xml)) LOOP
+    n := (xpath('count(/*/@*)', r))[1]::text::int;
+    SELECT jsonb_object_agg(lower((xpath('name(/*/@*[' || i || '])', r))[1]::text), (xpath('string(/*/@*[' || i || '])', r))[1]::text)
+      INTO j FROM generate_series(1, n) i;
+    SELECT string_agg(quote_ident(k), ',') INTO cols FROM jsonb_object_keys(j) k;
+    EXECUTE format('INSERT INTO %I (%s) SELECT %s FROM jsonb_populate_record(NULL::%I, $1) ON CONFLICT DO NOTHING',
+      lower("tableName"), cols, cols, lower("tableName")) USING j;
+  END LOOP;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION spInstallISObjectType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''ISObjectType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallImageIdentifier("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_ImageIdentifier'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallTemplateUsageType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_TemplateUsageType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallPriceCalculationLevel("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''PriceCalculationLevel'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDiscountType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DiscountType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallStat_Config("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Config'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Views("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Views'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Reports("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Reports'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_SearchEngines("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_SearchEngines'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report_Options("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report_Options'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Grid'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid_Column("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_GridColumn'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConstraints("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Constraints'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFilters("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersLevels("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Levels'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConditions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Conditions'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallGlobalRestrictions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''Global_Restrictions'', $1)' LANGUAGE sql;
+GO
+
 -- The procedures the business layer calls by name.
 -- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
 CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;
@@ -668,6 +822,11 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (9, 'Country', 'COUNTRY', 'CountryCollection'),
+      (11, 'Language', 'LANGUAGE', 'LanguageCollection'), (14, 'Currency', 'CURRENCY', 'CurrencyCollection')) v(t, d, c, l);
 END
 $$ LANGUAGE plpgsql;
 GO

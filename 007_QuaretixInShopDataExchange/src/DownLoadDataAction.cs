@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataTransfer;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -35,7 +34,7 @@ namespace Quaretix.InShop.DataExchange
             base.Load(); 
         }
 
-        protected override BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override EnumFinishState ProcessAction()
         {
             // When the exchange configuration has no child nodes, nothing is done and the result
             // is OK.

@@ -5,7 +5,6 @@ using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.DataConnectors;
 using Quaretix.InShop.DataConnectors.Exceptions;
 using System.Threading;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -23,7 +22,7 @@ namespace Quaretix.InShop.DataExchange
         DataConnector _DataConnector = null;
 
         private bool Completed = false;
-        BaseExchangeAction.EnumFinishState state = BaseExchangeAction.EnumFinishState.None;
+        EnumFinishState state = EnumFinishState.None;
 
         public ExportFromInshopToES(UserData data, ExchangeConfig exchCfg, BusinessCore Core)
         {
@@ -44,7 +43,7 @@ namespace Quaretix.InShop.DataExchange
             base.Load();
         }
 
-        protected override  BaseExchangeAction.EnumFinishState ProcessAction()
+        protected override  EnumFinishState ProcessAction()
         {
             _DataConnector.ExecuteExport();
 
@@ -62,12 +61,12 @@ namespace Quaretix.InShop.DataExchange
         {
             switch (e.ActionIdentifier)
             {
-                case DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCExportDoOperationAction:
                     // The export operation opens with state None and the import operation with OK,
                     // so the sub-step before the import closes as successful.
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.None, out _Cancel);
                     break;
-                case DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
                     Next("DC_" + e.ActionIdentifier, 1, EnumFinishState.OK, out _Cancel);
                     break;
             }
@@ -84,21 +83,21 @@ namespace Quaretix.InShop.DataExchange
             {
                 // Only these two actions can finish with warnings; error and warning states both
                 // map to a warning sub-step.
-                case DataConnectors.ActionsIdentifier.DCExportPrepareSameVersionAction:
-                case DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
-                    if (e.State == DataConnectors.States.CompleteWithError || e.State == DataConnectors.States.CompleteWithWarnings)
-                        RunFinishSubAction(BaseExchangeAction.EnumFinishState.CompleteWithWarnings);
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCExportPrepareSameVersionAction:
+                case Quaretix.InShop.DataConnectors.ActionsIdentifier.DCImportDoOperationAction:
+                    if (e.State == Quaretix.InShop.DataConnectors.States.CompleteWithError || e.State == Quaretix.InShop.DataConnectors.States.CompleteWithWarnings)
+                        RunFinishSubAction(EnumFinishState.CompleteWithWarnings);
                     else
-                        RunFinishSubAction(BaseExchangeAction.EnumFinishState.OK);
+                        RunFinishSubAction(EnumFinishState.OK);
                         break;
                 default:
-                    RunFinishSubAction(BaseExchangeAction.EnumFinishState.OK);
+                    RunFinishSubAction(EnumFinishState.OK);
                     break;            	
             }
 
             if (e.IsExecuteCompleted)
             {
-                if (e.State == DataConnectors.States.CompleteWithSuccess)
+                if (e.State == Quaretix.InShop.DataConnectors.States.CompleteWithSuccess)
                 {
                     // Last export times are stored only after full success; keys are upper-cased,
                     // so the dictionary must hold upper-case keys or the lookup fails.
@@ -114,17 +113,17 @@ namespace Quaretix.InShop.DataExchange
 
                 switch (e.State)
                 {
-                    case DataConnectors.States.CompleteWithSuccess:
-                        state = BaseExchangeAction.EnumFinishState.OK;
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithSuccess:
+                        state = EnumFinishState.OK;
                         break;
-                    case DataConnectors.States.CompleteWithWarnings:
-                        state = BaseExchangeAction.EnumFinishState.CompleteWithWarnings;
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithWarnings:
+                        state = EnumFinishState.CompleteWithWarnings;
                         break;
-                    case DataConnectors.States.CompleteWithError:
-                        state = BaseExchangeAction.EnumFinishState.CompleteWithErrors;
+                    case Quaretix.InShop.DataConnectors.States.CompleteWithError:
+                        state = EnumFinishState.CompleteWithErrors;
                         break;
                     default:
-                        state = BaseExchangeAction.EnumFinishState.None;
+                        state = EnumFinishState.None;
                         break;
                 }
                 DataConnectorLogerClient.LogRecord(_DataConnector, _Data.ConfigTable.WWWAddress, "Export", e);
@@ -136,7 +135,7 @@ namespace Quaretix.InShop.DataExchange
             Completed = true;
             // A storno exception means the user cancelled, so it maps to Stopped rather than
             // errors.
-            state = e.Exception is ExecutedStornoException ? BaseExchangeAction.EnumFinishState.Stopped : BaseExchangeAction.EnumFinishState.CompleteWithErrors;
+            state = e.Exception is ExecutedStornoException ? EnumFinishState.Stopped : EnumFinishState.CompleteWithErrors;
             RunFinishSubAction(state);
         }
 

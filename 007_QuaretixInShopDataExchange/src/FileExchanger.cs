@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using Quaretix.InShop.BusinessLayer;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Collections;
 using Quaretix.InShop.DataTransfer;
-using InShopModuleInterface;
 
 namespace Quaretix.InShop.DataExchange
 {
@@ -259,7 +259,7 @@ namespace Quaretix.InShop.DataExchange
             {
                 string _Sql = "SELECT blobData FROM [DSG_SQLFS_File] WHERE guidID = @guidID";
 
-                SqlDataReader _Dr = _Core.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, _Sql,
+                DbDataReader _Dr = _Core.DBEngineMod.ExecuteReader(System.Data.CommandType.Text, _Sql,
                         new SqlParameter("@guidID", (object)guid ?? DBNull.Value));
                 try
                 {
@@ -273,7 +273,7 @@ namespace Quaretix.InShop.DataExchange
             }
         }
 
-        private void SaveBlobToStream(SqlDataReader dr, int colIndex, String filename)
+        private void SaveBlobToStream(DbDataReader dr, int colIndex, String filename)
         {
             // Reads the blob in 32 KB chunks; e.g. 70000 bytes gives writes of 32768, 32768 and
             // 4464.

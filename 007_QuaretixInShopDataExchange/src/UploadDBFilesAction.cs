@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Windows.Forms;
 using System.IO;
 using System.IO.Win32;
@@ -18,7 +19,7 @@ using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.DataExchange.Properties;
-using Quaretix.InShop.Designer.SQLFS;
+using Quaretix.InShop.BusinessLayer.BusinessConfig;
 namespace Quaretix.InShop.DataExchange
 {
 	internal class UploadDBFilesAction: BaseExchangeAction
@@ -215,7 +216,7 @@ namespace Quaretix.InShop.DataExchange
 							myParams[7] = new SqlParameter("@intDataHashCode", SqlDbType.BigInt);
 							// The hash is taken from buffer, which by now holds the thumbnail
 							// bytes when one was made and the file bytes otherwise.
-							myParams[7].Value = SQLFile.evalHashCode(buffer);
+							myParams[7].Value = Document.evalHashCode(buffer);
                    		}
 					}
 					finally
@@ -310,7 +311,7 @@ namespace Quaretix.InShop.DataExchange
 							myParams[7] = new SqlParameter("@intDataHashCode", SqlDbType.BigInt);
 							// Same as the synchronous update: the hash covers the thumbnail when
 							// present, else the file data.
-							long dataHash = SQLFile.evalHashCode(buffer);
+							long dataHash = Document.evalHashCode(buffer);
 							myParams[7].Value = dataHash;
 
 							// Unless a forced update is configured, the row is written only when
@@ -348,7 +349,7 @@ namespace Quaretix.InShop.DataExchange
 				+ "from dbo.DSG_SQLFS_File where guidID=@guid";
 
 			// Ziska z DB prvni obrazek odpovidajici dodanym parametrum
-			using (SqlDataReader reader = core.DBEngineMod.ExecuteReaderTypedParams(
+			using (DbDataReader reader = core.DBEngineMod.ExecuteReaderTypedParams(
 					"Read_DSG_SQLFS_File",
 					CommandType.Text, SELECT, new SqlParameter[] { new SqlParameter("@guid", guid) }))
 			{
@@ -388,7 +389,7 @@ namespace Quaretix.InShop.DataExchange
 				+ "intSize, intType, intDataWidth, intDataHeight, intDataHashCode "
 				+ "from dbo.DSG_SQLFS_File where guidID=@guid";
 
-			using (SqlDataReader reader = await core.DBEngineMod.ExecuteReaderAsync(
+			using (DbDataReader reader = await core.DBEngineMod.ExecuteReaderAsync(
 				CommandType.Text, SELECT, 
 				new SqlParameter[] { new SqlParameter("@guid", guid) }))
 			{
@@ -522,7 +523,7 @@ namespace Quaretix.InShop.DataExchange
 							else
 								myParams[11].Value = DBNull.Value;
 
-							long hashCode = SQLFile.evalHashCode(buffer);
+							long hashCode = Document.evalHashCode(buffer);
 							myParams[12] = new SqlParameter("@intDataHashCode", hashCode);
 							#endregion
 						}
@@ -635,7 +636,7 @@ namespace Quaretix.InShop.DataExchange
 							else
 								myParams[11].Value = DBNull.Value;
 
-							long hashCode = SQLFile.evalHashCode(buffer);
+							long hashCode = Document.evalHashCode(buffer);
 							myParams[12] = new SqlParameter("@intDataHashCode", hashCode);
 							#endregion
 						}
@@ -732,7 +733,7 @@ namespace Quaretix.InShop.DataExchange
 			string SELECT =
 				"Select top 1 intUsedSpace from dbo.DSG_SQLFS_FilesDB "
 				+ "where bitIsClosed=0 order by intID desc";
-			using (SqlDataReader reader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, SELECT))
+			using (DbDataReader reader = _Core.DBEngineMod.ExecuteReader(CommandType.Text, SELECT))
 			{
 				// 1.Precti prvni polozku
 				if (reader.Read())
@@ -753,7 +754,7 @@ namespace Quaretix.InShop.DataExchange
 			string SELECT =
 				"Select top 1 intUsedSpace from dbo.DSG_SQLFS_FilesDB "
 				+ "where bitIsClosed=0 order by intID desc";
-			using (SqlDataReader reader = await dbEngine.ExecuteReaderAsync(
+			using (DbDataReader reader = await dbEngine.ExecuteReaderAsync(
 				CommandType.Text, SELECT))
 			{
 				// 1.Precti prvni polozku
@@ -1150,14 +1151,14 @@ namespace Quaretix.InShop.DataExchange
 							int IDOwner = insert.PrimaryKey;
 							int? idISObjectType = null;
 
-							SQLLevels pictureLevel = (SQLLevels) insert.GetPictureLevel(
+							EnumPictureLevel pictureLevel = (EnumPictureLevel) insert.GetPictureLevel(
 								infos[pathsIter].Property);
 
 							if(pictureLevel
-								== SQLLevels.ISOBJECTHASMANYSQLFILES
+								== EnumPictureLevel.ISOBJECTHASMANYSQLFILES
 								|| pictureLevel
-									== SQLLevels.ISOBJECTHASONESQLFILE
-								|| pictureLevel == SQLLevels.APPLICATION)
+									== EnumPictureLevel.ISOBJECTHASONESQLFILE
+								|| pictureLevel == EnumPictureLevel.APPLICATION)
 							{
 								idISObjectType =
 									infos[pathsIter].IDISObjectType;
@@ -1550,14 +1551,14 @@ namespace Quaretix.InShop.DataExchange
 						int IDOwner = insert.PrimaryKey;
 						int? idISObjectType = null;
 
-						SQLLevels pictureLevel = (SQLLevels) insert.GetPictureLevel(
+						EnumPictureLevel pictureLevel = (EnumPictureLevel) insert.GetPictureLevel(
 							pictInfo.Property);
 
 						// For these levels the file is owned by the ISObject record, not by the
 						// typed object's primary key, and the object type is stored with it.
-						if(pictureLevel == SQLLevels.ISOBJECTHASMANYSQLFILES
-							|| pictureLevel == SQLLevels.ISOBJECTHASONESQLFILE
-							|| pictureLevel == SQLLevels.APPLICATION)
+						if(pictureLevel == EnumPictureLevel.ISOBJECTHASMANYSQLFILES
+							|| pictureLevel == EnumPictureLevel.ISOBJECTHASONESQLFILE
+							|| pictureLevel == EnumPictureLevel.APPLICATION)
 						{
 							idISObjectType = pictInfo.IDISObjectType;
 							IDOwner = insert.IDISObject;

@@ -14,11 +14,10 @@ using Quaretix.InShop.Misc.Logging;
 using System.Threading.Tasks;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using Quaretix.InShop.DataExchange.Helpers;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Misc.XmlSchema;
 using System.Linq;
 using System.Data.SqlClient;
+using PropertyCollection = Quaretix.InShop.BusinessLayer.PropertyCollection;
 
 namespace Quaretix.InShop.DataExchange.SearchEngines
 {
@@ -133,9 +132,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             filtr.Value = 1;
             filtr.CompareOperator = EnumCompareOperator.DifferentFrom;
 
-			BusinessConfig.ConstraintDef cDepth = _Core.Config.GetConstraint( "LevelDepth" );
+			BusinessLayer.BusinessConfig.ConstraintDef cDepth = _Core.Config.GetConstraint( "LevelDepth" );
 			ret.ViewFilter.SelectedFields.Add( cDepth );
-            BusinessConfig.ConstraintDef cProductTimestamp = _Core.Config.GetConstraint( "ProductLastModification" );
+            BusinessLayer.BusinessConfig.ConstraintDef cProductTimestamp = _Core.Config.GetConstraint( "ProductLastModification" );
             ret.ViewFilter.SelectedFields.Add( cProductTimestamp );
 
 

@@ -1,14 +1,10 @@
-using DynSql;
 using System;
 using System.Xml;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.Debugging;
-using Quaretix.InShop.DataConnector.DataSrc;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml.Xsl;
 using Quaretix.InShop.DataTransfer;
-using QuaretixBusinessConfig;
 using System.Text;
 using Quaretix.InShop.Misc.General;
 using System.Web;
@@ -826,7 +822,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 {
                     core.PriceModule.ActiveCurrency = core.GetCurrency(currencyCode);
                     //nastavenie aj DefaultCurrency nijak nepomohlo (mozno preto ze z toho je pocitane defaultCurrency pre jazyk a toto je asi prepisane)
-                    if (!(core.PriceModule.ActiveCurrency != null && this.IsCurrencyEnabled(core, core.PriceModule.ActiveCurrency.IDCurrency)))
+                    if (!(core.PriceModule.ActiveCurrency != null && IsCurrencyEnabled(core, core.PriceModule.ActiveCurrency.IDCurrency)))
                     {
                         if (item.SkipOnCurencyMissing)
                             return false;
@@ -869,7 +865,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 try
                 {
                     core.ActiveLanguage = core.GetLanguageByExtID(langCode);
-                    if (!(core.ActiveLanguage != null && this.IsLanguageEnabled(core, core.ActiveLanguage.IDLanguage)))
+                    if (!(core.ActiveLanguage != null && IsLanguageEnabled(core, core.ActiveLanguage.IDLanguage)))
                     {
                         //prepise povodny, ktory bol im mozno nedostupny
                         item.LangCode = langCode;
