@@ -375,6 +375,14 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         /// <summary>
+        /// Removes every entry (the Designer's modules clear the cache after saving settings).
+        /// </summary>
+        public void ClearCache()
+        {
+            RemoveWhere(e => true);
+        }
+
+        /// <summary>
         /// Every entry of the type's objects and of its collections, whatever their ids.
         /// </summary>
         public void RemoveAllByObjectType(Type type)
