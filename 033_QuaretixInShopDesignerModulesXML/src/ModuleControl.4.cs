@@ -4,7 +4,7 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule {
     using System.Windows.Forms;
 
     using Quaretix.InShop.Designer.Codebooks;
-    using Quaretix.InShop.Designer.Codebooks.cz.inshop.www;
+    using global::DataTransfer.testinshop20;
     using Quaretix.InShop.Designer.GUI.Components;
 
     public partial class ModuleControl: UserControl {

@@ -9,9 +9,8 @@ using System.ComponentModel;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Codebooks.ChangeLogging;
-using Quaretix.InShop.Designer.Codebooks.cz.inshop.www;
+using DataTransfer.testinshop20;
 using System.Drawing;
-using Quaretix.InShop.Designer.Dialogs.XmlFeed;
 using System.Threading.Tasks;
 
 namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule

@@ -6,7 +6,7 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Languages;
 using Quaretix.InShop.Designer.Modules.XMLFeedsModule;
 
-namespace Quaretix.InShop.Designer.Dialogs.XmlFeed
+namespace Quaretix.InShop.Designer.Dialogs
 {
     /// <summary>
     /// Maps the shop's delivery methods to the delivery codes of a feed: one row per delivery method
