@@ -441,13 +441,15 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
-        /// The first value the procedure returns, its parameters given in order.
+        /// Runs a stored procedure with its input parameters given in declaration order and
+        /// returns its scalar result (null for no row or NULL).
         /// </summary>
         public object ExecuteScalar(string procedureName, params object[] values)
         {
             using (DbCommand cmd = CreatePositionalCommand(procedureName, 0, values))
             {
-                return cmd.ExecuteScalar();
+                object result = cmd.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
             }
         }
 
