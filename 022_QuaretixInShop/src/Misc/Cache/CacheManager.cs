@@ -375,11 +375,11 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         /// <summary>
-        /// Removes every entry (the Designer's modules clear the cache after saving settings).
+        /// Clear under the name the Designer's modules call after saving settings.
         /// </summary>
         public void ClearCache()
         {
-            RemoveWhere(e => true);
+            Clear();
         }
 
         /// <summary>
