@@ -345,42 +345,6 @@ CREATE TABLE Manufacturer (
 );
 GO
 
--- The shop's delivery methods (BusinessCore.GetDeliveryMethods; the XML feeds map them to the feeds' delivery codes).
-CREATE TABLE DeliveryMethod (
-  intIDDeliveryMethod serial PRIMARY KEY,
-  intIDParentDelivery int,
-  intDeliveryType smallint,
-  intAccountType smallint,
-  intOrdering int,
-  bitUsageEnabled boolean,
-  intIDPostageCurrency int,
-  intIDPostageVATRate int,
-  intIDPackingCurrency int,
-  intIDPackingVATRate int,
-  intPostageIntervalsBy smallint,
-  intPackingIntervalsBy smallint,
-  intIntervalBordersType smallint,
-  bitPostageByParcels boolean,
-  bitAlwaysUsePostageLumpPrice boolean,
-  bitAlwaysUsePackingLumpPrice boolean,
-  numPackingLumpPrice float8,
-  numPackingLumpPriceWithVAT float8,
-  bitMustSetPostageAndPackingPrices boolean,
-  numMinWeight float8,
-  numMaxWeight float8,
-  numMinSize float8,
-  numMaxSize float8,
-  intMinMaxSizeType smallint,
-  intUsageWithProductKinds smallint,
-  intAllowedForProductKinds int,
-  intAllowedForProductKindsMode smallint,
-  intDisabledForProductKinds int,
-  intDisabledForProductKindsMode smallint,
-  intIDLanguageDependant int,
-  intIDISObject int
-);
-GO
-
 -- Settings: sections of subsections of named values (BusinessCore.GetGlobalSettSection ...).
 CREATE TABLE GlobalSettSection (
   intIDGlobalSettSection serial PRIMARY KEY,
