@@ -44,9 +44,10 @@ namespace Quaretix.InShop.Designer.Dialogs
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(560, 420);
             MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            AutoScroll = true;
 
-            _rows.Dock = DockStyle.Fill;
-            _rows.AutoScroll = true;
+            _rows.Dock = DockStyle.Top;
+            _rows.AutoSize = true;
             _rows.ColumnCount = 2;
             _rows.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
             _rows.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
@@ -79,6 +80,7 @@ namespace Quaretix.InShop.Designer.Dialogs
             _rows.RowCount = deliveries.Count;
             for (int i = 0; i < deliveries.Count; i++)
             {
+                _rows.RowStyles.Add(new RowStyle(SizeType.AutoSize));
                 DeliveryMethod delivery = deliveries[i];
                 ComboBox codes = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill, Name = "cbDelivery" + i };
                 codes.Items.Add(new CodeItem { Code = null, Text = string.Empty });
