@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Specialized;
+using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
@@ -27,9 +29,21 @@ namespace Quaretix.InShop.Tests.XmlFeeds
     /// works on its own connection, so what it saves is committed; the tests remove it again.
     /// </summary>
     [Xunit.Collection("WinForms")]
-    public class XmlFeedsModuleTests : IFriendlyURLManagerProvider, IFriendlyURLManager
+    public class XmlFeedsModuleTests : IFriendlyURLManagerProvider, IFriendlyURLManager, IDisposable
     {
         const string Delivery = "XMLFEEDS-TEST-PPL";
+
+        // Mono: the first use of System.Web's runtime (here by the module's exchange client, a SOAP proxy)
+        // makes System.Web's configuration the process's, which reads no section of the test host's config
+        // (the data exchange's checkers); the test host's is put back for the other tests.
+        static readonly FieldInfo ConfigSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+        readonly object _configSystem = ConfigurationManager.AppSettings != null && ConfigSystem != null ? ConfigSystem.GetValue(null) : null;
+
+        public void Dispose()
+        {
+            if (_configSystem != null && ConfigSystem.GetValue(null) != _configSystem)
+                typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { _configSystem });
+        }
 
         [Fact]
         public void SavedSettingsAndDeliveryMappingShowOnReopenAndReachTheFeed()
