@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
 using Quaretix.InShop.Designer.Languages;
-using Quaretix.InShop.Designer.GUI.Foundations;
 using Quaretix.InShop.Misc.General;
 using System.Linq;
 using System.ComponentModel;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Codebooks.ChangeLogging;
-using Quaretix.InShop.Designer.Codebooks.cz.inshop.www;
+using DataTransfer.testinshop20;
 using System.Drawing;
-using Quaretix.InShop.Designer.Dialogs.XmlFeed;
 using System.Threading.Tasks;
 
 namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
