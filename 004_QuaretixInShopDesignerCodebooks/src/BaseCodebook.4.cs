@@ -256,12 +256,32 @@ namespace Quaretix.InShop.Designer.Codebooks
                             }
                         }
                     }
+                    CheckBoxCellValue(e);
                 }
 
             }
             catch (Exception)
             { }
         }
+        /// <summary>
+        /// A bool property's column is a check box column (AVDataGrid); a list that gives the cell a
+        /// text (yes/no) or a cached text gets the item's bool there instead.
+        /// </summary>
+        private void CheckBoxCellValue(DataGridViewCellValueEventArgs e)
+        {
+            if (e.Value is bool || !(dgGrid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn))
+                return;
+            bool cached;
+            if (e.Value is string && bool.TryParse((string)e.Value, out cached))
+            {
+                e.Value = cached;
+                return;
+            }
+            IInShopItem item = GetItemFromCollection(e.RowIndex);
+            object o = item == null ? null : item.GetValue(dgGrid.GridDefinition.Columns[e.ColumnIndex].PropertyFullName);
+            e.Value = o is bool ? o : null;
+        }
+
         private void timSelectionChanged_Tick(object sender, EventArgs e)
         {
             try

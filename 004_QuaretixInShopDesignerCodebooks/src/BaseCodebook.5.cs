@@ -226,6 +226,10 @@ namespace Quaretix.InShop.Designer.Codebooks
             moduleID = TypeModuleID(GetType());
             tsPaging.Visible = false;
             UpdatePagingModeMenu();
+            // the detail area is shown by the lists that ask for it; an empty auto-hiding warning bar stays hidden
+            ShowDetailClientArea = false;
+            if (warningPanel.AutoHide && warningPanel.Items.Count == 0)
+                warningPanel.Visible = false;
             timSelectionChanged.Tick += delegate
             {
                 if (ShowDetailClientArea)
