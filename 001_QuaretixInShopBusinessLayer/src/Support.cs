@@ -110,7 +110,8 @@ namespace Quaretix.InShop.BusinessLayer
 ///Interval evaluated by product of size dimensions.
 ///</summary>
 		SUMOFSIZES,
-		BALIKYCOUNT = PIECES, HMOTNOST = WEIGHT, MOC = PRICE, WITHVAT = PRICEWITHVAT
+		BALIKYCOUNT = PIECES, HMOTNOST = WEIGHT, MOC = PRICE, WITHVAT = PRICEWITHVAT,
+		byItemQuantity = PIECES, byParcelWeigth = WEIGHT, byParcelSum = PRICE, byMaxParcelDimension = MAXSIZE
 	}
 	/// <summary>
 	/// NoTDEFINED is 0, the default. DELIVERED is 4, and the states in between run in order.
@@ -136,8 +137,7 @@ namespace Quaretix.InShop.BusinessLayer
 		///Product is picked up at warehouse or executing department.
 		///</summary>
 		PERSONALPICKUP,
-		
-		
+		Mailing = DELIVERYTOADDRESS
 	}
 	public enum EnumDisabledForProductKindsMode : int
 	{
@@ -808,7 +808,8 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS = 1,
 		FOROTHERKINDS_DISABLEDFORELECTRONICGOODS = 2,
-		FORELECTRONICGOODSONLY = 3, FORALLKINDS = 4, SPECIALSETTING = 99
+		FORELECTRONICGOODSONLY = 3, FORALLKINDS = 4, SPECIALSETTING = 99,
+		AllKinds = FORALLKINDS, SpecialValues = SPECIALSETTING
 	}
 	public enum EnumUserDiscountType : int
 	{

@@ -1,10 +1,12 @@
+using System.Windows.Forms;
 using Quaretix.InShop.Designer.Modules;
 
 namespace Quaretix.InShop.Designer.Codebooks
 {
     /// <summary>
-    /// The list of the delivery methods (BusinessCore.GetDeliveryMethods): shown, paged, filtered and deleted from with the
-    /// right MANAGER.SETTING.CHANGE; it has no editor of its own.
+    /// The list of the delivery methods (BusinessCore.GetDeliveryMethods): shown, paged, filtered,
+    /// added to, edited (DeliveryMethodsCodebookEdit) and deleted from with the right
+    /// MANAGER.SETTING.CHANGE.
     /// </summary>
     public class DeliveryMethodsCodebook : BaseCodebook
     {
@@ -20,14 +22,30 @@ namespace Quaretix.InShop.Designer.Codebooks
             DataCollection = new SortedCollection(Infrastructure.BusinessCore.GetDeliveryMethods(false));
         }
 
-        public override bool SupportAdd()
+        /// <summary>
+        /// The edit form with a DeliveryMethodsCodebookEdit; a method already open is brought to
+        /// front instead (null).
+        /// </summary>
+        public override MasterEditForm GetMasterEditFormForEdit(EditorModes editorMode, int index)
         {
-            return false;
-        }
-
-        public override bool SupportEdit()
-        {
-            return false;
+            if (editorMode == EditorModes.Edit)
+            {
+                MasterEditForm form = GetOpenedMasterForm(DataCollection[index].PrimaryKey);
+                if (form != null)
+                {
+                    if (form.WindowState == FormWindowState.Minimized)
+                        form.WindowState = FormWindowState.Normal;
+                    form.Activate();
+                    return null;
+                }
+            }
+            MasterEditForm masterForm = new MasterEditForm(GetType().Name, Infrastructure, Infrastructure.InterModuleMethodInvoker, editorMode);
+            masterForm.Codebook = this;
+            masterForm.DataCollection = DataCollection;
+            if (editorMode != EditorModes.Insert)
+                masterForm.Index = index;
+            masterForm.ClientUserControl = new DeliveryMethodsCodebookEdit();
+            return masterForm;
         }
 
         public override string ModalWindowCaption

@@ -787,14 +787,14 @@ namespace Quaretix.InShop.Designer.Codebooks {
                     }
 
                     // This handler is shared by the three customer-type checkboxes, and the sender
-                    // chooses which EnumDeliveryMethodUsage bit to change.
+                    // chooses which EnumAccountType bit to change.
                     short value = 0;
                     if (sender == chbEndCustomer)
-                        value = (short)EnumDeliveryMethodUsage.EndCustomer;
+                        value = (short)EnumAccountType.ENDCUSTOMER;
                     else if (sender == chbFirm)
-                        value = (short)EnumDeliveryMethodUsage.Firm;
+                        value = (short)EnumAccountType.COMPANY;
                     else if (sender == chbDealer)
-                        value = (short)EnumDeliveryMethodUsage.Dealer;
+                        value = (short)EnumAccountType.DEALER;
 
                     // The bit is changed only when its state actually differs. This keeps the
                     // subtraction below from removing a bit that is not set, which would otherwise

@@ -572,6 +572,11 @@ INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrderi
   ('CODEBOOK_GRID_PaymentsCodebook', 'enabledcurrencies', 'IDCurrency', 8, 110),
   ('CODEBOOK_GRID_PaymentsCodebook', 'enableddomains', 'IDCurrency', 9, 110),
   ('CODEBOOK_GRID_PaymentsCodebook', 'enabledcountries', 'IDCurrency', 10, 110),
+  ('CODEBOOK_GRID_DeliveryMethodsCodebook', 'name', 'Name', 1, 250),
+  ('CODEBOOK_GRID_DeliveryMethodsCodebook', 'usageenabled', 'UsageEnabled', 2, 70),
+  ('CODEBOOK_GRID_DeliveryMethodsCodebook', 'deliverytype', 'DeliveryType', 3, 90),
+  ('CODEBOOK_GRID_DeliveryMethodsCodebook', 'maxweight', 'MaxWeight', 4, 90),
+  ('CODEBOOK_GRID_DeliveryMethodsCodebook', 'ordering', 'Ordering', 5, 70),
   ('CODEBOOK_GRID_LegalTitleCodebook', 'name', 'Name', 1, 250),
   ('CODEBOOK_GRID_LegalTitleCodebook', 'textid', 'TextID', 2, 150),
   ('CODEBOOK_GRID_LegalTitleCodebook', 'code', 'Code', 3, 100),
@@ -896,6 +901,79 @@ CREATE TABLE DeliveryMethod (
   intDisabledForProductKindsMode smallint,
   intIDLanguageDependant int,
   intIDISObject int
+);
+GO
+-- a delivery method's postage and packing intervals (a postage interval's prices by weight and by country), the
+-- countries it does not deliver to and its merchant and forced attributes
+CREATE TABLE PostageInterval (
+  intIDPostageInterval serial PRIMARY KEY,
+  numMinimum float8,
+  numMaximum float8,
+  bitAlwaysUseLumpPrice boolean,
+  intIDDeliveryMethod int,
+  intIDSettingHolder int,
+  numDefaultPrice float8,
+  numDefaultPriceWithVAT float8
+);
+GO
+CREATE TABLE PackingInterval (
+  intIDPackingInterval serial PRIMARY KEY,
+  numMinimum float8,
+  numMaximum float8,
+  bitAlwaysUseLumpPrice boolean,
+  numLumpPrice float8,
+  numLumpPriceWithVAT float8,
+  numSinglePackagePrice float8,
+  numSinglePackagePriceWithVAT float8,
+  numSingleUnitPrice float8,
+  numSingleUnitPriceWithVAT float8,
+  intIDDeliveryMethod int
+);
+GO
+CREATE TABLE WeightInterval (
+  intIDWeightInterval serial PRIMARY KEY,
+  numMinimum float8,
+  numMaximum float8,
+  intIDPostageInterval int,
+  numDefaultPrice float8,
+  numDefaultPriceWithVAT float8
+);
+GO
+CREATE TABLE PostageIntervalLumpPriceToCountry (
+  intIDRow serial PRIMARY KEY,
+  numPrice float8,
+  numPriceWithVAT float8,
+  intIDCountry int,
+  intIDPostageInterval int
+);
+GO
+CREATE TABLE WeightIntervalPriceToCountry (
+  intIDRow serial PRIMARY KEY,
+  numPrice float8,
+  numPriceWithVAT float8,
+  intIDWeightInterval int,
+  intIDCountry int
+);
+GO
+CREATE TABLE CountryForbiddenDeliveryMethod (
+  intIDRow serial PRIMARY KEY,
+  intIDDeliveryMethod int,
+  intIDCountry int
+);
+GO
+CREATE TABLE DeliveryMethodMerchantAttrs (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDDeliveryMethod int,
+  bitVisible boolean
+);
+GO
+CREATE TABLE DeliveryMethodForcedAttrs (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDDeliveryMethod int
 );
 GO
 CREATE TABLE Property (

@@ -82,7 +82,9 @@ namespace Quaretix.InShop.Tests.Codebooks
         /// <summary>Types the text into the editor's field of the property.</summary>
         public static void Fill(MasterEditForm form, string property, string text)
         {
-            Control field = form.ClientUserControl.Controls.Find("fld" + property.Replace(".", ""), true).Single();
+            // a field of a CodebookEditControl ("fld" + property), else a control of that name
+            Control field = form.ClientUserControl.Controls.Find("fld" + property.Replace(".", ""), true).SingleOrDefault()
+                ?? form.ClientUserControl.Controls.Find(property, true).Single();
             if (field is ComboBox)
                 ((ComboBox)field).SelectedIndex = int.Parse(text);
             else if (field is CheckBox)

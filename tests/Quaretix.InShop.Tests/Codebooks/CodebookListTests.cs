@@ -121,6 +121,14 @@ namespace Quaretix.InShop.Tests.Codebooks
         }
 
         [Fact]
+        public void DeliveryMethods()
+        {
+            using (CodebookHost host = new CodebookHost())
+                AddEditDelete(host, host.Open(new DeliveryMethodsCodebook()), new[] { new[] { "cbEnableUse", "true" } },
+                    "leName", "leName", o => ((DeliveryMethod)o).Name);
+        }
+
+        [Fact]
         public void LegalTitles()
         {
             using (CodebookHost host = new CodebookHost())

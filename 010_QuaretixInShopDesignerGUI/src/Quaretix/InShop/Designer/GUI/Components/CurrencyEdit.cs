@@ -55,6 +55,14 @@ namespace Quaretix.InShop.Designer.GUI.Components
             }
         }
 
+        /// <summary>
+        /// Shows the Value again (formatted, or as typed while the box is being edited).
+        /// </summary>
+        public void UpdateValue()
+        {
+            ShowValue();
+        }
+
         public string NullString
         {
             get { return nullString; }
