@@ -536,6 +536,75 @@ CREATE TABLE ErrorLog (
 );
 GO
 
+-- The scheduler (Quaretix.InShop.Modules.Scheduler): tasks, their timings, the planned tasks and their runs.
+CREATE TABLE SCHED_TaskBase (
+  intIDTaskBase serial PRIMARY KEY,
+  strTaskIdent text,
+  intNum1 int,
+  intNum2 int,
+  intNum3 int,
+  strStr1 text,
+  strStr2 text,
+  strStr3 text
+);
+GO
+CREATE TABLE SCHED_TaskTiming (
+  intIDTaskTiming serial PRIMARY KEY,
+  datBaseDateTime timestamp,
+  bitEnabled boolean,
+  intPeriodUnit int,
+  intPeriod int,
+  intTimingType int,
+  datRestrictedFrom timestamp,
+  datRestrictedTo timestamp
+);
+GO
+CREATE TABLE SCHED_ScheduledTask (
+  intIDScheduledTask serial PRIMARY KEY,
+  intIDTaskBase int,
+  intIDTaskTiming int,
+  strName text,
+  datLastRunTime timestamp,
+  datNextPlannedTime timestamp,
+  intLastResult int
+);
+GO
+CREATE TABLE SCHED_ScheduledTaskRun (
+  intIDScheduledTaskRun serial PRIMARY KEY,
+  intIDScheduledTask int,
+  datRun timestamp,
+  datFinished timestamp,
+  intTaskResult int
+);
+GO
+-- The shop's orders and EET providers, as far as the dashboard's server (stubs/ShopServer) reads them.
+CREATE TABLE "Order" (
+  intIDOrder serial PRIMARY KEY,
+  intOrderState smallint,
+  datCreatedOn timestamp,
+  numMerchantPrice float8,
+  numMerchantPriceWithVAT float8,
+  bitCancelRequested boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE EetProvider (
+  intIDEETProvider serial PRIMARY KEY,
+  bitActive boolean,
+  strCode text,
+  strName text,
+  bitForAllCountries boolean,
+  datCertChanged timestamp,
+  intIDISObject int
+);
+GO
+-- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
+CREATE TABLE SVR_Garbage (
+  strKey text PRIMARY KEY,
+  strValue text
+);
+GO
+
 -- The procedures the business layer calls by name.
 -- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
 CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;

@@ -1,0 +1,10 @@
+namespace Quaretix.InShop.Modules.Scheduler
+{
+    /// <summary>
+    /// The unit of a task timing's period.
+    /// </summary>
+    public enum PeriodUnitEnum
+    {
+        Minute
+    }
+}
