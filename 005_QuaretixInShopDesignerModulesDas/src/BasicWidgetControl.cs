@@ -56,6 +56,10 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             lblError = new Label();
             refreshTimer = new Timer();
 
+            mainPanel.Name = "mainPanel";
+            pbLoading.Name = "pbLoading";
+            pnlError.Name = "pnlError";
+            lblError.Name = "lblError";
             mainPanel.Dock = DockStyle.Fill;
             mainPanel.DrawLeftLine = true;
             mainPanel.DrawRightLine = true;

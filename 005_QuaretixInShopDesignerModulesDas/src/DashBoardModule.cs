@@ -11,7 +11,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
     /// </summary>
     public class DashBoardModule : IDesignerModule
     {
-        public const int TreeItemID = 1;
+        public const int TreeItemID = 100;
 
         #region IDesignerModule Members
 

@@ -6,7 +6,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
     /// <summary>
     /// The dashboard's messages: the warnings the tiles show (BasicWidgetControl.showWarning), one
     /// at a time, each with its button; the button opens the place the warning's key names
-    /// (InterModuleMethodInvoker.FollowLink). Hidden while there is no warning.
+    /// (InterModuleMethodInvoker.FollowLink). The warnings' bar is hidden while it has none.
     /// </summary>
     public class MessagesWidgetControl : BasicWidgetControl
     {
@@ -17,6 +17,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             Size = new System.Drawing.Size(590, 48);
             warningPanel.Dock = DockStyle.Fill;
             warningPanel.AutoHide = true;
+            warningPanel.Visible = false;
             warningPanel.CanClose = false;
             warningPanel.OnActionButtonClick += delegate (object sender, WarningButtonEventArgs e)
             {

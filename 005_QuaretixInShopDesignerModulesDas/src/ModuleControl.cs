@@ -49,7 +49,21 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
                     (position == WidgetPosition.TopRight ? pnlTopRight : pnlWidgets).Controls.Add(tile);
                 }
             }
-            VisibleChanged += delegate { ShowDashboard(Visible); };
+        }
+
+        /// <summary>
+        /// Shown the first time: the tiles load their data.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            ShowDashboard(true);
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Created) ShowDashboard(Visible);
         }
 
         /// <summary>

@@ -7,7 +7,11 @@ namespace Quaretix.InShop.Modules.Scheduler
     /// </summary>
     public class ScheduledTaskCollection : BasicCollection
     {
-        public ScheduledTaskCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName) { }
+        public ScheduledTaskCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName)
+        {
+            // the scheduler's service writes them: each read goes to the database
+            CacheEnabled = false;
+        }
 
         public new ScheduledTask this[int index]
         {

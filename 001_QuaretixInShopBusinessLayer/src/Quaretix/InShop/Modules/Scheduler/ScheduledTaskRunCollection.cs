@@ -8,7 +8,11 @@ namespace Quaretix.InShop.Modules.Scheduler
     /// </summary>
     public class ScheduledTaskRunCollection : BasicCollection, IEnumerable<ScheduledTaskRun>
     {
-        public ScheduledTaskRunCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName) { }
+        public ScheduledTaskRunCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName)
+        {
+            // the scheduler's service writes them: each read goes to the database
+            CacheEnabled = false;
+        }
 
         public new ScheduledTaskRun this[int index]
         {
