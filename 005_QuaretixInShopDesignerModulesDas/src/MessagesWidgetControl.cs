@@ -27,14 +27,6 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
         }
 
         /// <summary>
-        /// The warnings shown.
-        /// </summary>
-        public WarningPanel Warnings
-        {
-            get { return warningPanel; }
-        }
-
-        /// <summary>
         /// Shows the warning (strong: as a strong one) in place of the one with the same key.
         /// </summary>
         public void ShowWarning(string text, bool strong, string buttonText, string key, string group)

@@ -67,14 +67,6 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
         }
 
         /// <summary>
-        /// The dashboard's tiles.
-        /// </summary>
-        public List<IDashBoardWidget> Widgets
-        {
-            get { return _widgets; }
-        }
-
-        /// <summary>
         /// The messages tile, where the tiles show their warnings.
         /// </summary>
         public MessagesWidgetControl Messages
