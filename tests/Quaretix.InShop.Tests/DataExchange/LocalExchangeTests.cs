@@ -93,8 +93,8 @@ namespace Quaretix.InShop.Tests.DataExchange
                 }
                 finally
                 {
-                    Directory.Delete(demo, true);
                     db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'D1'); DELETE FROM ISObject WHERE strExternalID = 'D1'");
+                    Directory.Delete(demo, true);
                 }
             }
         }
