@@ -524,6 +524,30 @@ CREATE TABLE DesignerConfig (
 );
 GO
 
+-- Files kept in the database (the Designer's SQLFS: pictures and thumbnails of products, files of shop objects),
+-- by level and sub level (for product pictures level 2 and the IDProduct).
+CREATE TABLE DSG_SQLFS_File (
+  guidID uuid PRIMARY KEY,
+  intLevelID int,
+  intSubLevelID int,
+  intIDOwner int,
+  intIDISObject int,
+  intIDISObjectType int,
+  strOriginalFileName text,
+  strOriginalExtension text,
+  strOriginalPath text,
+  strDescription text,
+  intSize int,
+  intDataWidth int,
+  intDataHeight int,
+  intType int,
+  intDataHashCode bigint,
+  blobThumbnail bytea,
+  blobData bytea,
+  datChangedOn timestamp
+);
+GO
+
 -- Errors the business layer writes to the database (BusinessCore.LogError).
 CREATE TABLE ErrorLog (
   intID serial PRIMARY KEY,

@@ -8,8 +8,7 @@ using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules.Properties;
 using Quaretix.InShop.Modules;
 using System.Drawing;
-using Quaretix.InShop.Plugins;
-using Quaretix.InShop.Designer.Modules.ProductsCodebookEdit;
+using static Quaretix.InShop.Designer.Modules.ProductsCodebookEdit;
 
 namespace Quaretix.InShop.Designer.Modules
 {

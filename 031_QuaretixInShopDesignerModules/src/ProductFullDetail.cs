@@ -8,28 +8,11 @@ using System.Text;
 using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Codebooks;
-using Quaretix.InShop.Constants;
-using Quaretix.InShop.Interfaces;
-using Quaretix.InShop.Modules.URLReferences;
-using Quaretix.InShop.SharedUtils.Objects;
-using Quaretix.Util.ConfigManager;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.GUI.Components.Extensions;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Categories;
-using Quaretix.InShop.Designer.Common;
-using Quaretix.InShop.DesignerUtilities;
-using Quaretix.InShop.Designer.Dialogs;
-using Quaretix.InShop.Constants.Layout;
 using Quaretix.InShop.Designer.Modules.Properties;
 using Quaretix.InShop.Designer.SQLFS;
-using Quaretix.InShop.Designer.CSSParser;
-using Quaretix.InShop.Designer.DynSql;
 using Quaretix.InShop.Designer.Languages;
-using Quaretix.InShop.Modules.Aukro.Data;
-using Quaretix.InShop.Designer.Modules.UserFilters;
-using Quaretix.InShop.Modules.Aukro;
 
 namespace Quaretix.InShop.Designer.Modules
 {
@@ -180,11 +163,6 @@ namespace Quaretix.InShop.Designer.Modules
         private System.Windows.Forms.Label lAukroState;
         private System.Windows.Forms.Button btnMoreParameters;
         private System.Windows.Forms.Timer timer1;
-
-        /// <summary>
-        /// infrastuctura designeru.
-        /// </summary>
-        public DesignerInfrastructure Infrastructure { get; set; }
 
         /// <summary>
         /// Nastavení pozic profilů. (jednořádkové oproti víceřádkovým jsou v jiné pozici)

@@ -8,12 +8,10 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Modules.FilteringControls;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.WaitForm;
-using Quaretix.InShop.Misc.Config;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Modules.PriceModule;
@@ -22,12 +20,9 @@ using Quaretix.InShop.Designer.GUI.Components.FilteringControls;
 using Quaretix.InShop.UserFilters;
 using Collection = Quaretix.InShop.Modules.InShopCollection;
 using Quaretix.InShop.Designer.Modules.PropertiesSettings;
-using Quaretix.InShop.Modules.Aukro;
-using Quaretix.InShop.Designer.DynSql;
 using Quaretix.InShop.Designer.Modules.Properties;
 using Quaretix.InShop.Misc.Xml;
 using Quaretix.InShop.Utils;
-using Quaretix.InShop.Designer.Codebooks.DgvRows;
 
 namespace Quaretix.InShop.Designer.Modules {
 	public class ProductsCodebook : BaseCodebook {

@@ -9,10 +9,7 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.GUI.Components.TilesGallery;
-using Quaretix.InShop.Designer.GUI.Components.TilesGallery.Design;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Designer.Utils;
 
 namespace Quaretix.InShop.Designer.Modules
 {

@@ -9,26 +9,8 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.UrlReferences;
-using Quaretix.InShop.Designer.Utils;
-using Quaretix.InShop.Designer.Utils.FilterBuilder;
-using Quaretix.InShop.Infrastructure;
-using Quaretix.InShop.Infrastructure.GlobalContext;
-using Quaretix.InShop.Infrastructure.Shared;
-using Quaretix.Util;
-using Modules;
-using DotNetUtils;
-using DotNetInfrastructure;
-using Quaretix.InShop.BusinessLayer.URLReference;
-using Modules.SqlImageSelectorModule;
-using Quaretix.InShop.Designer.Modules.FilterConfiguration;
-using Quaretix.InShop.Designer.Modules.FilterConfiguration.NameFiltering.ProductList;
 using Quaretix.InShop.Modules;
-using Quaretix.Util.Collections;
-using Quaretix.InShop.Common.Designer.GUI;
-using Quaretix.InShop.Designer.Client.Infrastructure;
-using Quaretix.InShop.Common.Designer.Infrastructure.Config;
-using Quaretix.InShop.Common.Designer.GUI.Common;
+using static Quaretix.InShop.BusinessLayer.URLReference;
 
 namespace Quaretix.InShop.Designer.Modules {
     public partial class ProductsCodebookEdit : UserControl, IAcceptIntegratedModuleEditor, IMasterEditControl, IChangesListener {

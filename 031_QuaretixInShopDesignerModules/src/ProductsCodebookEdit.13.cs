@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Constants = Quaretix.InShop.BusinessLayer.Constants;
 using Quaretix.InShop.Designer.Modules.webadmin;
 using Quaretix.InShop.Utils.Pdf;
-using Quaretix.InShop.Utils.Drawing;
 
 namespace Quaretix.InShop.Designer.Modules
 {

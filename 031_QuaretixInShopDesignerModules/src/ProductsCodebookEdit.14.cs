@@ -4,15 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.Attributes;
-using Quaretix.InShop.Designer.Modules.Aukro;
-using ZPlatform.Internationalization;
-using Quaretix.Windows.Shared.Helpers;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Codebooks.Filtering;
-using Quaretix.InShop.Designer.Modules.AukroSold;
-using Quaretix.InShop.BusinessLayer.ShopEngine.Sources.Filters;
-using Quaretix.InShop.BusinessLayer.ShopEngine.Sources.Filters.Attribute;
 
 namespace Quaretix.InShop.Designer.Modules
 {

@@ -1,32 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using Quaretix.InShop.Objects;
-using Quaretix.InShop.Objects.Config;
 using System.Windows.Forms;
 using System.ServiceModel;
  using System.Collections.Concurrent;
-using Quaretix.InShop.Client.ProxyLayer;
-using Quaretix.InShop.Objects.Product;
-using Quaretix.InShop.Objects.Products;
-using Quaretix.InShop.Client.Exceptions;
-using Quaretix.InShop.Client.Products;
-using Quaretix.InShop.ServicesCommon;
-using Quaretix.InShop.Client.Config;
-using Quaretix.InShop.Common;
 using System.Transactions;
 using System.Web;
 using System.Xml.Serialization;
-using Quaretix.InShop.Designer.Dialogs;
-using Quaretix.InShop.Client.Codebooks;
 using Quaretix.InShop.Utils;
-using Quaretix.InShop.Client.Aukro;
-using Quaretix.InShop.Designer.GUI.Products.Aukro;
-using Quaretix.InShop.Designer.Utilities;
-using Quaretix.InShop.Client.ProxyLayer.Utilities;
 using Quaretix.InShop.Designer.Modules.Properties;
-using Quaretix.InShop.Client.DynSQL;
-using Quaretix.InShop.Designer.GUI.Products;
 
 namespace Quaretix.InShop.Designer.Modules
 {

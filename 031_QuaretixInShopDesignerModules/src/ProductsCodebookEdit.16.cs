@@ -4,17 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Quaretix.Interfaces;
-using Quaretix.InShop.BussinesLayer;
-using Quaretix.InShop.Categories;
-using Quaretix.InShop.CSSParser;
-using Quaretix.InShop.DBEngine;
-using Quaretix.InShop.Designer.BusinessConfig.ZSBData;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules.Properties;
-using Quaretix.InShop.Designer.Utilities;
-using Quaretix.InShop.WaitForm;
 
 namespace Quaretix.InShop.Designer.Modules
 {

@@ -1,9 +1,4 @@
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.Messages;
-using Quaretix.InShop.Common.Lib;
-using Quaretix.InShop.DataLayer;
-using Quaretix.InShop.DataLayer.Aukro;
-using Quaretix.InShop.ServiceLayer.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,30 +8,10 @@ using System.Drawing.Imaging;
 using System.Drawing.Design;
 using System.Timers;
 using System.Windows.Forms;
-using Quaretix.Rtf;
-using Quaretix.InShop.Designer.Common;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.Common.Table;
-using Quaretix.InShop.Designer.Categories;
-using Quaretix.InShop.Designer.Common.DataObjects;
-using Crownwood.Magic.Common;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Dialogs;
-using Quaretix.InShop.Designer.Properties;
-using Quaretix.InShop.Translations;
 using Microsoft.Win32;
-using Quaretix.InShop.ServiceLayer.ServicesV2.BusinessLayer.Validation.Messages;
-using Quaretix.InShop.ServiceLayer.ServicesV2.BusinessLayerServices;
-using Quaretix.InShop.ServiceLayer.ServicesV2.Handlers;
-using Quaretix.InShop.ServiceLayer.MainServices;
-using Quaretix.InShop.Common.Constants;
-using Quaretix.InShop.Designer.ImageViewer;
-using Quaretix.InShop.Designer.CSSParser;
-using Quaretix.InShop.ServiceLayer.ServicesV2.UrlReferences;
 using System.Diagnostics.CodeAnalysis;
-using Quaretix.Dedup.Common;
-using Quaretix.InShop.ServiceLayer.Config;
-using Quaretix.InShop.Designer.Common.Table.CellEditors;
 
 
 namespace Quaretix.InShop.Designer.Modules
@@ -47,12 +22,6 @@ namespace Quaretix.InShop.Designer.Modules
 	public partial class ProductsCodebookEdit : UserControl, IAcceptIntegratedModuleEditor, IMasterEditControl, IChangesListener
 	{
 		#region Definice
-
-		private class DisabledCategoryCheckResult
-		{
-			public bool IsInHiddenCategory;
-			public bool IsInSaleForbiddenCategory;
-		}
 
 		// Porovnavac pro ProductAssemblies. Kvuli zachovani pozic pri mazani
 		// a rychlosteni musi metoda Compare pracovat pouze nad daty,

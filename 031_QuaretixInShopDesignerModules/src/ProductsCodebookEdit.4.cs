@@ -6,14 +6,9 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Components;
-using Quaretix.InShop.Designer.GUI.Components.DataGridEvents;
-using Quaretix.InShop.Designer.GUI.GridColumns;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
-using Quaretix.InShop.Designer.ProductCategories;
-using Quaretix.InShop.Designer.GUI.Drawing;
 using Quaretix.InShop.Modules;
 
 namespace Quaretix.InShop.Designer.Modules {

@@ -9,11 +9,8 @@ using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.DesignerUtilities;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.Dialogs;
 using Quaretix.InShop.Designer.GUI;
-using Quaretix.InShop.Designer.ISServiceReference;
 
 
 namespace Quaretix.InShop.Designer.Modules

@@ -15,14 +15,11 @@ namespace Quaretix.InShop.Designer.Modules
     using Quaretix.InShop.Misc.Exceptions;
 
 	using Quaretix.InShop.Utils;
-	using Quaretix.Util;
 	using Quaretix.InShop.BusinessLayer;
 
 	using Quaretix.InShop.Utils;
 
-	using Quaretix.InShop.Designer.InstantHelp;
 	using Quaretix.InShop.Designer.Codebooks;
-	using Quaretix.InShop.Designer.ImageSelector;
     using Quaretix.InShop.Designer.GUI.Components;
     using Quaretix.InShop.Designer.GUI.Dialogs;
 	using Quaretix.InShop.Designer.SQLFS;

@@ -6,23 +6,13 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Categories;
-using Quaretix.InShop.Designer.FilterToolbar;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Auction;
 using Quaretix.InShop.Designer.SQLFS;
-using Quaretix.InShop.Designer.Dialogs;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Misc;
-using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.GUI.Components;
 
-using Quaretix.InShop.Designer.ImageViewer;
-using Quaretix.InShop.Designer.Modules.WarehouseModule;
-using Quaretix.InShop.Designer.Modules.PriceModule;
-using PU = Quaretix.InShop.Designer.Modules.PriceModule;
 
 namespace Quaretix.InShop.Designer.Modules {
 	public partial class ProductsCodebookEdit : System.Windows.Forms.UserControl, IAcceptIntegratedModuleEditor, IMasterEditControl, IChangesListener {

@@ -6,10 +6,7 @@ using System.Data;
 using System.Windows.Forms;
 
 
-using Quaretix.InShop.Designer.Misc;
-using Quaretix.InShop.Designer.Misc.Searching;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.GUI.Forms;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc;

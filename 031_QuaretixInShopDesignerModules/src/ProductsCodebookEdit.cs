@@ -5,37 +5,13 @@ using System.IO.Compression;
 using System.Windows.Forms;
 
 using Quaretix;
-using Quaretix.Util;
-using Quaretix.ADONETWrapInterface;
 using Quaretix.InShop;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Designer.Modules;
-using Quaretix.InShop.Designer.WysiwygEditor;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Utilities;
-using Quaretix.InShop.Infrastructure;
-using Quaretix.Collections;
-using Quaretix.InShop.Designer.Collections;
-using Quaretix.InShop.Codebooks;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Categories;
-using Quaretix.InShop.Designer.FilterToolbar;
-using Quaretix.Collections.Trees;
-using Quaretix.Dialogs;
-using Quaretix.InShop.BusinessLayer.Aukro;
-using Quaretix.InShop.BusinessLayer.SQL;
-using Quaretix.InShop.Designer.UrlReferences;
-using Quaretix.InShop.Designer.Components;
-using Quaretix.InShop.MainUI;
-using Quaretix.InShop.MainUI.Base;
-using Quaretix.InShop.Designer.Commands;
-using Quaretix.InShop.Data.Database;
-using Generals;
-using Quaretix.InShop.WaitForm;
-using Quaretix.InShop.Language;
-using Quaretix.InShop.Controls.Messages;
 using Quaretix.InShop.Designer;
 
 namespace Quaretix.InShop.Designer.Modules

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 using System.Windows.Forms;
-using BussinesLayer;
-using Quaretix.Cots.UICommon;
-using Quaretix.InShop.Designer.Common;
-using Quaretix.InShop.Designer.Common.LanguageManager;
 using Quaretix.InShop.Designer.Modules.Products;
 
 namespace Quaretix.InShop.Designer.Modules

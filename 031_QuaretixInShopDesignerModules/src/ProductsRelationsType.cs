@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 
-using SharedUtils;
-using SharedUtils.DatabaseUtils;
 using Quaretix.InShop.BusinessLayer;
 
 namespace Quaretix.InShop.Designer.Modules

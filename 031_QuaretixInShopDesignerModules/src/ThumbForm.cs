@@ -1,4 +1,3 @@
-using Crownwood.Magic.Common;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.BusinessObjects.ConfigurableProperties;
 using Currency = Quaretix.InShop.BusinessLayer.Currency;
 
 namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Constants=Quaretix.InShop.BusinessLayer.Constants;
-using Quaretix.InShop.Components;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules.Properties;
 

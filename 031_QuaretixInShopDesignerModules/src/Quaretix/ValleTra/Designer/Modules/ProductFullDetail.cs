@@ -4,20 +4,16 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Quaretix.ValleTra.BusinessLayer;
-using Quaretix.ValleTra.Designer.Codebooks;
-using Quaretix.ValleTra.Designer.Dialogs;
-using Quaretix.ValleTra.Designer.DynSql;
-using Quaretix.ValleTra.Designer.GUI.Components;
-using Quaretix.ValleTra.Designer.ImageViewer;
-using Quaretix.ValleTra.Designer.Infrastructure;
-using Quaretix.ValleTra.Designer.Interfaces;
-using Quaretix.ValleTra.Designer.LanguageManager;
-using Quaretix.ValleTra.Designer.Modules.Properties;
-using Quaretix.ValleTra.Designer.SQLFS;
-using Quaretix.ValleTra.Designer.Utils;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.BusinessLayer.DynSql;
+using Quaretix.InShop.Designer.GUI.Components;
+using Quaretix.InShop.Designer.Languages;
+using Quaretix.InShop.Designer.Modules.Properties;
+using Quaretix.InShop.Designer.SQLFS;
 
-namespace Quaretix.ValleTra.Designer.Modules
+namespace Quaretix.InShop.Designer.Modules
 {
     public partial class ProductFullDetail : UserControl
     {
@@ -38,7 +34,7 @@ namespace Quaretix.ValleTra.Designer.Modules
                 lbCategories.Tag = new List<bool>();
 
                 bool mainCategory = false;
-                Quaretix.ValleTra.BusinessLayer.Level pLevel = null;
+                Quaretix.InShop.BusinessLayer.Level pLevel = null;
                 // Product-line levels are held back and added after the loop, so the product line
                 // always comes last in the list. If several product-line levels exist, only the
                 // last one seen is shown.
@@ -95,7 +91,7 @@ namespace Quaretix.ValleTra.Designer.Modules
         /// selected language, and false when the name falls back to the default language; with
         /// neither, Name stays null and the caller drops the entry.
         /// </summary>
-        private ProductCategory getProductCategory(Quaretix.ValleTra.BusinessLayer.Level Level)
+        private ProductCategory getProductCategory(Quaretix.InShop.BusinessLayer.Level Level)
         {
             ProductCategory result = new ProductCategory();
 
@@ -128,7 +124,7 @@ namespace Quaretix.ValleTra.Designer.Modules
         /// Returns null at the top of the tree or when the parent is a product line, so product
         /// lines never appear inside a category path.
         /// </summary>
-        private ProductCategory getProductCategoryParents(Quaretix.ValleTra.BusinessLayer.Level level)
+        private ProductCategory getProductCategoryParents(Quaretix.InShop.BusinessLayer.Level level)
         {
             if (level.ParentLevel == null || level.ParentLevel.Type == (int)LevelTypes.ProductLines)
                 return null;
