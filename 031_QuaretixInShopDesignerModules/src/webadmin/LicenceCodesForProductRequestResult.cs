@@ -1,0 +1,21 @@
+namespace Quaretix.InShop.Designer.Modules.webadmin {
+
+    /// <summary>
+    /// One page of a product's licence codes on the shop: the page (PageIndex from 1, PageSize),
+    /// its codes and the count of all codes that match.
+    /// </summary>
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
+    public partial class LicenceCodesForProductRequestResult {
+
+        public bool Result;
+
+        public int PageIndex;
+
+        public int PageSize;
+
+        public int Count;
+
+        public LicenceCodeForProduct[] Codes;
+    }
+}
