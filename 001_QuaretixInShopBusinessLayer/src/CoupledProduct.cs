@@ -18,7 +18,9 @@ namespace Quaretix.InShop.BusinessLayer
             SPECIALLYRECOMMENDED = 4,
             ALTERNATIVE = 5,
             GROUPED = 6,
-            AUTOGROUPED = 7
+            AUTOGROUPED = 7,
+            COMPLICATION = 2,
+            ComlicationAfterSale = COMPLICATION
         }
 
         /// <summary>

@@ -338,12 +338,14 @@ namespace Quaretix.InShop.BusinessLayer
 			ALWAYS = 0,
 			INSTORE = 1,
 			NOTINSTORE = 2,
+			Always = ALWAYS, InStoreOnly = INSTORE, NotInStoreOnly = NOTINSTORE
 		}
 
 		public enum NotInStoreDetectionEnum : int {
 			FLAG = 0,
 			AMOUNT = 1,
 			COMBINE = 2,
+			Flag = FLAG, Amount = AMOUNT, Combine = COMBINE
 		}
 
 		/// <summary>

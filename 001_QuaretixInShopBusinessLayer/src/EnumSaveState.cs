@@ -18,6 +18,6 @@ namespace Quaretix.InShop.BusinessLayer
 		New = INSERTED, ADDED = INSERTED, Inserted = INSERTED, enNewRecord = INSERTED,
 		CHANGED = UPDATED, MODIFIED = UPDATED, Modified = UPDATED, Updated = UPDATED, EDITED = UPDATED, Edited = UPDATED,
 		enChanged = UPDATED, Dirty = UPDATED, ALTERED = UPDATED, CHANGED_IN_CHILD = UPDATED, ATTRIBUTES = UPDATED, SERIALIZED = UPDATED,
-		EMPTY = UNREAD, Clean = UNCHANGED, ssDataReallyNotModified = UNCHANGED
+		EMPTY = UNREAD, Clean = UNCHANGED, ssDataReallyNotModified = UNCHANGED, NotSaved = UPDATED
 	}
 }

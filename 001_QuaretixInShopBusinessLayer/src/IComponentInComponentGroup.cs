@@ -5,5 +5,6 @@ namespace Quaretix.InShop.BusinessLayer
 	/// </summary>
 	public interface IComponentInComponentGroup
 	{
+		Product Product { get; }
 	}
 }

@@ -240,6 +240,19 @@ namespace Quaretix.InShop.BusinessLayer
             set { ISObject.OtherUrlReferences = value; }
         }
 
+        public URLReferenceCollection ProtectedUrlReferences
+        {
+            get { return ISObject.ProtectedUrlReferences; }
+        }
+
+        /// <summary>
+        /// Every URL reference of the object.
+        /// </summary>
+        public URLReferenceCollection AllUrlReferences
+        {
+            get { return ISObject.UrlReferences; }
+        }
+
         public bool OtherUrlReferencesFilled
         {
             get { return _ISObject != null && _ISObject.OtherUrlReferencesFilled; }

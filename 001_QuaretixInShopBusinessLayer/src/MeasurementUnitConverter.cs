@@ -17,7 +17,8 @@ namespace Quaretix.InShop.BusinessLayer
 			m2 = 0,
 			cm2,
 			mm2,
-			km2
+			km2,
+			dm2
 		}
 
 		public enum LengthUnitEnum
@@ -64,7 +65,9 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			m3 = 0,
 			cm3,
-			mm3
+			mm3,
+			l,
+			ml
 		}
 
 		public enum WeightUnitEnum
@@ -72,7 +75,8 @@ namespace Quaretix.InShop.BusinessLayer
 			kg = 0,
 			g,
 			mg,
-			t
+			t,
+			dag
 		}
 		#endregion
 
@@ -106,6 +110,7 @@ namespace Quaretix.InShop.BusinessLayer
 			items.Add(WeightUnitEnum.g, 0.001M);
 			items.Add(WeightUnitEnum.mg, 0.000001M);
 			items.Add(WeightUnitEnum.t, 1000.0M);
+			items.Add(WeightUnitEnum.dag, 0.01M);
 			return items;
 		}
 
@@ -138,6 +143,7 @@ namespace Quaretix.InShop.BusinessLayer
 			items.Add(AreaUnitEnum.mm2, 0.000001M);
 			// One km2 is 1000 m by 1000 m, hence 1,000,000 rather than 1000.
 			items.Add(AreaUnitEnum.km2, 1000000);
+			items.Add(AreaUnitEnum.dm2, 0.01M);
 			return items;
 		}
 
@@ -148,6 +154,8 @@ namespace Quaretix.InShop.BusinessLayer
 			items.Add(VolumeM3UnitEnum.cm3, 0.000001M);
 			// One mm3 is 0.001 m cubed, so 1e-9.
 			items.Add(VolumeM3UnitEnum.mm3, 0.000000001M);
+			items.Add(VolumeM3UnitEnum.l, 0.001M);
+			items.Add(VolumeM3UnitEnum.ml, 0.000001M);
 			return items;
 		}
 		#endregion
@@ -293,7 +301,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// Returns the factor that turns an amount in fromUnit into toUnit, or null when both names
 		/// are not units of the same quantity, for example kg to l. Order of checks matters only
-		/// for names shared by several enums; none are shared now.
+		/// for names shared by several enums: l and ml are litre units before cubic-metre ones.
 		/// </summary>
 		public static decimal? GetConversionCoefficient(string fromUnit, string toUnit)
 		{

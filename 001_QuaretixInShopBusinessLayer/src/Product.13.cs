@@ -475,6 +475,51 @@ namespace Quaretix.InShop.BusinessLayer
             get { return FindBuiltinComponentGroup(false); }
         }
 
+        /// <summary>
+        /// The product's link to the group (a new one when it has none).
+        /// </summary>
+        public ComponentGroupForProduct AddComponentGroup(ComponentGroup group)
+        {
+            ComponentGroupForProduct item = ComponentGroupForProducts.FindByComponentGroup(group.IDComponentGroup);
+            if (item == null)
+            {
+                item = new ComponentGroupForProduct(_BusinessCore, this, group, true);
+                ComponentGroupForProducts.Add(item);
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// An assembly gets its link to the built-in group of fixed components when it lacks one.
+        /// </summary>
+        public void EnsureFixedComponentsGroup()
+        {
+            EnsureBuiltinComponentGroup(true);
+        }
+
+        /// <summary>
+        /// An assembly gets its link to the built-in group of optional components when it lacks one.
+        /// </summary>
+        public void EnsureOptionalComponentsGroup()
+        {
+            EnsureBuiltinComponentGroup(false);
+        }
+
+        private void EnsureBuiltinComponentGroup(bool fixedGroup)
+        {
+            if (!IsAssembly || FindBuiltinComponentGroup(fixedGroup) != null)
+                return;
+            ComponentGroupCollection groups = _BusinessCore.GetComponentGroups();
+            for (int i = 0; i < groups.Count; i++)
+            {
+                if (fixedGroup ? groups[i].IsDefaultFixed : groups[i].IsDefaultOptional)
+                {
+                    AddComponentGroup(groups[i]);
+                    return;
+                }
+            }
+        }
+
         [ExchangeAttrs(false, "Product")]
         [DefaultPropertyValueAttribute("Significance", (short)CoupledProduct.EnumCoupledSignficance.GROUPED)]
         public GroupedProductCollection GroupedProducts

@@ -683,6 +683,14 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
+        /// <summary>
+        /// The product's texts by language (those of its ProductBase).
+        /// </summary>
+        public ProductBaseLangAttrsCollection LanguageAttrs
+        {
+            get { return ProductBase.ProductBaseLangAttrs; }
+        }
+
         /// <summary>Popisný objekt </summary>
         /// <remarks>
         /// <para>Popisný objekt obsahující popisné atributy a vztahy</para>

@@ -18,6 +18,14 @@ namespace Quaretix.InShop.BusinessLayer
     public partial class Product : ISObjectBaseWithSetting, ISaveAsyncBusinessObject
     {
         /// <summary>
+        /// Kinds of product by the value of Type (EnumProductType).
+        /// </summary>
+        public enum Types
+        {
+            Product = (int)EnumProductType.STANDARDPRODUCT
+        }
+
+        /// <summary>
         /// dalsi soukrome promenne
         /// </summary>
         #region Private fields

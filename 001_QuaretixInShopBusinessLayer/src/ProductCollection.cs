@@ -28,7 +28,8 @@ namespace Quaretix.InShop.BusinessLayer {
       name,
       description,
       picture,
-      price
+      price,
+      udAll = all, udName = name, udDescription = description, udPicture = picture, udPrice = price
     }
 
     private int _IDQueryLanguage = int.MinValue;

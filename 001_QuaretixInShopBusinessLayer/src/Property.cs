@@ -13,6 +13,20 @@ namespace Quaretix.InShop.BusinessLayer
     public class Property : ISObjectBase
     {
         /// <summary>
+        /// The values of Type (EnumPropertyType) under the names of the property kinds.
+        /// </summary>
+        public enum EnumType : short
+        {
+            PTLOGIC = EnumPropertyType.LOGICAL,
+            PTNUMERIC = EnumPropertyType.NUMERIC,
+            PTDATETIME = EnumPropertyType.DATETIME,
+            PTTEXT = EnumPropertyType.STRING,
+            PTINTERVALNUMERIC = EnumPropertyType.NUMERICINTERVAL,
+            PTINTERVALDATETIME = EnumPropertyType.DATETIMEINTERVAL,
+            PTCTEXTVALUE = EnumPropertyType.VALUELIST
+        }
+
+        /// <summary>
         /// The 'new' field hides the base _Attributes, and the Attributes override returns this
         /// instance, so base logic reads and writes the property-specific attribute set.
         /// </summary>

@@ -610,7 +610,7 @@ namespace Quaretix.InShop.BusinessLayer
 	public enum EnumProductType : int
 	{
 		STANDARDPRODUCT = 0, ASSEMBLY, CONFIGURABLEASSEMBLY, ASSEMBLYCOMPONENT, MAINGROUPINGPRODUCT, COMMENT,
-		ASSEMFIXED = ASSEMBLY
+		ASSEMFIXED = ASSEMBLY, Set = ASSEMBLY, Composition = CONFIGURABLEASSEMBLY, ptComposed = CONFIGURABLEASSEMBLY
 	}
 	public enum EnumPropertyFulltextMode : int
 	{
@@ -698,7 +698,10 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		LOGICAL = 1, NUMERIC = 2, DATETIME = 3, STRING = 4, NUMERICINTERVAL = 5, DATETIMEINTERVAL = 6, VALUELIST = 7, DATE = 8, INT = 9,
 		BOOLEAN = LOGICAL, BOOL = LOGICAL, Bool = LOGICAL, DOUBLE = NUMERIC, Float = NUMERIC, Int = INT, DateTime = DATE, DateAndTime = DATETIME,
-		ENUM = STRING, Text = STRING, List = VALUELIST
+		ENUM = STRING, Text = STRING, List = VALUELIST,
+		Boolean = LOGICAL, Numeric = NUMERIC, Date = DATE, DateInterval = DATETIMEINTERVAL, DateRange = DATETIMEINTERVAL,
+		enInterval = NUMERICINTERVAL, FloatRange = NUMERICINTERVAL, TextValue = STRING, PT_TEXT = STRING,
+		TextValueList = VALUELIST, PT_COMBO_VALUES = VALUELIST, SelectionFromList = VALUELIST
 	}
 	public enum EnumPropertyWriteLimitation : int
 	{

@@ -28,6 +28,16 @@ namespace Quaretix.InShop.Designer.Modules {
         FreeShipping,
         FreeShippingForOrder,
         Forbidden,
-        XmlForbidden
+        XmlForbidden,
+        Flag11,
+        Flag12,
+        Flag13,
+        Flag14,
+        Flag15,
+        Flag16,
+        Flag17,
+        Flag18,
+        Flag19,
+        Flag20
     }
 }

@@ -13,6 +13,7 @@ using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Modules.Properties;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.Languages;
+using Quaretix.InShop.Modules.Aukro;
 
 namespace Quaretix.InShop.Designer.Modules
 {

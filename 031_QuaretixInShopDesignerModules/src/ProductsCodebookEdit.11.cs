@@ -404,15 +404,15 @@ namespace Quaretix.InShop.Designer.Modules {
         /// </summary>
         private void EnsurePrevDescriptionImages(HtmlImageHelper imgHelper) {
             if (_prevDescriptionImages == null) {
-                _prevDescriptionImages = imgHelper.getDescriptionFiles(EnumUrlReferenceType.ImageProductLongDescription, tbLangAttrs.Languages);
-                _prevEnhDescriptionImages = imgHelper.getDescriptionFiles(EnumUrlReferenceType.ImageProductLongDescriptionEx2, tbLangAttrs.Languages);
+                _prevDescriptionImages = imgHelper.getDescriptionFiles(EnumUrlReferenceType.DESCRIPTIONFILES, tbLangAttrs.Languages);
+                _prevEnhDescriptionImages = imgHelper.getDescriptionFiles(EnumUrlReferenceType.ENHDESCRIPTIONFILES, tbLangAttrs.Languages);
             }
         }
 
 
         private string getXhtmlBody(WYSIWYGEditor editor) {
-            EnumUrlReferenceType refType = EnumUrlReferenceType.ImageProductLongDescription;
-            if (editor == weEnhancedDescription) refType = EnumUrlReferenceType.ImageProductLongDescriptionEx2;
+            EnumUrlReferenceType refType = EnumUrlReferenceType.DESCRIPTIONFILES;
+            if (editor == weEnhancedDescription) refType = EnumUrlReferenceType.ENHDESCRIPTIONFILES;
             return getXhtmlBody(editor, refType);
         }
 

@@ -446,7 +446,7 @@ namespace Quaretix.InShop.Designer.Modules
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 100, Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 10, Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
-                    cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.ton });
+                    cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.t });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 100, Unit = MeasurementUnitConverter.WeightUnitEnum.kg });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 10, Unit = MeasurementUnitConverter.WeightUnitEnum.kg });
                     if(currentUnit != null && currentUnit.Unit is MeasurementUnitConverter.WeightUnitEnum) {

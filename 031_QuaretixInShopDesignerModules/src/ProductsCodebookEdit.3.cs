@@ -309,7 +309,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private bool IsFlagAffectedBySaveRules(ProductFlag flag, out SaveRule saveRule)
         {
-            SaveRulesList list = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.Product);
+            SaveRulesList list = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.PRODUCT);
             saveRule = null;
             if (list.Count > 0)
             {

@@ -542,17 +542,17 @@ namespace Quaretix.InShop.Designer.Modules
             switch (relType)
             {
                 case ProductsRelationsType.AlternativeProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.AlternativeProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
                 case ProductsRelationsType.BandedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.BandedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.BANDED;
                 case ProductsRelationsType.GroupedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SetComponents;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.GROUPED;
                 case ProductsRelationsType.RecommendedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RECOMMENDED;
                 case ProductsRelationsType.SpeciallyRecommendedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SpeciallyRecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SPECIALLYRECOMMENDED;
                 default:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RECOMMENDED;
             }
         }
 

@@ -366,23 +366,23 @@ namespace Quaretix.InShop.Designer.Modules
 		CoupledProduct.EnumCoupledSignficance getCurrentSignificance()
 		{
 			// Banded is only the starting value. Every known relation type overrides it below.
-			CoupledProduct.EnumCoupledSignficance relSignificance = CoupledProduct.EnumCoupledSignficance.Banded;
+			CoupledProduct.EnumCoupledSignficance relSignificance = CoupledProduct.EnumCoupledSignficance.BANDED;
 			switch(getCurrentRelationsType())
 			{
 				case ProductsRelationsType.BandedProducts:
-					relSignificance = CoupledProduct.EnumCoupledSignficance.Banded;
+					relSignificance = CoupledProduct.EnumCoupledSignficance.BANDED;
 					break;
 				case ProductsRelationsType.GroupedProducts:
-					relSignificance = CoupledProduct.EnumCoupledSignficance.Grouped;
+					relSignificance = CoupledProduct.EnumCoupledSignficance.GROUPED;
 					break;
 				case ProductsRelationsType.RecommendedProducts:
-					relSignificance = CoupledProduct.EnumCoupledSignficance.Recommended;
+					relSignificance = CoupledProduct.EnumCoupledSignficance.RECOMMENDED;
 					break;
 				case ProductsRelationsType.SpeciallyRecommendedProducts:
-					relSignificance = CoupledProduct.EnumCoupledSignficance.SpeciallyRecommended;
+					relSignificance = CoupledProduct.EnumCoupledSignficance.SPECIALLYRECOMMENDED;
 					break;
 				case ProductsRelationsType.AlternativeProducts:
-					relSignificance = CoupledProduct.EnumCoupledSignficance.Alternative;
+					relSignificance = CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
 					break;
 			}
 			return relSignificance;

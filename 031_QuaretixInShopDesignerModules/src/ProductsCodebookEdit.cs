@@ -518,7 +518,7 @@ namespace Quaretix.InShop.Designer.Modules
         //nastaví checked flag ve vysouvacím seznamu flagů
         private void showFlags()
         {
-            SaveRulesList flags = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.Árucikk);
+            SaveRulesList flags = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.PRODUCT);
             // The warning button shows only when save rules for products exist and any of them
             // concern flags.
             btnRuleOnSignsWarning.Visible = flags != null && flags.Count > 0 && flags.ContainsFlags();

@@ -97,5 +97,31 @@ namespace Quaretix.InShop.Misc.General
             }
             return sb.ToString();
         }
+
+        /// <summary>
+        /// Splits a text such as "10 x 20 cm" into its leading number, the text after it, the next
+        /// number and the rest (10, " x ", 20, " cm"); a missing number is 0, a missing text empty.
+        /// A decimal point or comma belongs to the number.
+        /// </summary>
+        public static Tuple<double, string, double, string> SplitNumberTextNumber(string text)
+        {
+            text = text ?? string.Empty;
+            int pos = 0;
+            double first = ReadNumber(text, ref pos);
+            int textStart = pos;
+            while (pos < text.Length && !char.IsDigit(text[pos])) pos++;
+            string middle = text.Substring(textStart, pos - textStart);
+            double second = ReadNumber(text, ref pos);
+            return Tuple.Create(first, middle, second, text.Substring(pos));
+        }
+
+        private static double ReadNumber(string text, ref int pos)
+        {
+            int start = pos;
+            while (pos < text.Length && (char.IsDigit(text[pos]) || (pos > start && (text[pos] == '.' || text[pos] == ',') && pos + 1 < text.Length && char.IsDigit(text[pos + 1]))))
+                pos++;
+            double value;
+            return double.TryParse(text.Substring(start, pos - start).Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : 0;
+        }
     }
 }
