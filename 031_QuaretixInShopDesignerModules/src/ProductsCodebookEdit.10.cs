@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using PropertyCollection = Quaretix.InShop.BusinessLayer.PropertyCollection;
 using System.Drawing;
 using System.Linq;
 using System.Text;

@@ -9,6 +9,7 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI;
 using Quaretix.InShop.Designer.GUI.Components;
+using Quaretix.InShop.Designer.UrlReferences;
 using Quaretix.InShop.Modules;
 using static Quaretix.InShop.BusinessLayer.URLReference;
 

@@ -11,8 +11,10 @@ using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.SQLFS;
+using Quaretix.InShop.Designer.UrlReferences;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.Modules;
 
@@ -155,9 +157,9 @@ namespace Quaretix.InShop.Designer.Modules
 				if (!CheckAmountPrices(showMessage: true)) return false;
 
 				if (this.weDescription != null && this.weDescription.IsCodeChanged)
-					UpdateDescriptionByEditor(forceSubLevelIDUpdate: false);
+					UpdateDescriptionByEditor(raiseEvent: false);
 				if (this.weEnhancedDescription != null && this.weEnhancedDescription.IsCodeChanged)
-					UpdateEnhancedDescriptionByEditor(forceSubLevelIDUpdate: false);
+					UpdateEnhancedDescriptionByEditor(raiseEvent: false);
 
 				if (this.prodExtraPay != null)
 					prodExtraPay.UpdateObject();

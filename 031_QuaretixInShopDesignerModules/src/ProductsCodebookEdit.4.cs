@@ -129,9 +129,9 @@ namespace Quaretix.InShop.Designer.Modules {
           try {
             currName = currs[i].SelectedLangAttrs.Name;
           } catch {
-            for (int j = 0; j < currs[i].LanguageDependant.LanguageAttrs.Count; j++)
-              if (currs[i].LanguageDependant.LanguageAttrs[j].IDLanguage == infrastructure.DefaultLanguage.IDLanguage) {
-                currName = currs[i].LanguageDependant.LanguageAttrs[j].Name;
+            for (int j = 0; j < currs[i].LanguageDependant.LangAttributes.Count; j++)
+              if (currs[i].LanguageDependant.LangAttributes[j].IDLanguage == infrastructure.DefaultLanguage.IDLanguage) {
+                currName = currs[i].LanguageDependant.LangAttributes[j].Name;
                 break;
               }
             if (currName == string.Empty) currName = currs[i].ISObject.TextID;

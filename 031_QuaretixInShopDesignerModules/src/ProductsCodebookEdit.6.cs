@@ -23,6 +23,7 @@ namespace Quaretix.InShop.Designer.Modules
     using Quaretix.InShop.Designer.GUI.Components;
     using Quaretix.InShop.Designer.GUI.Dialogs;
 	using Quaretix.InShop.Designer.SQLFS;
+	using Quaretix.InShop.Designer.ImageSelector;
 
 	using Quaretix.InShop.Modules;
 	using System.Data;

@@ -11,6 +11,7 @@ using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.GUI.Components;
 
 
@@ -193,13 +194,13 @@ namespace Quaretix.InShop.Designer.Modules {
 							// The VAT rate comes from the product's own VAT rate in the active VAT
 							// country, so the preview shows both net and gross amounts under that
 							// rate.
-							CountryVATRate vatRate = this.InstanceInfo.Infrastructure.BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(((actualItem as Product).IDVATRate));
+							CountryVATRate vatRate = InstanceInfo.Infrastructure.BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(((actualItem as Product).IDVATRate));
 							CalcPrice cp = new CalcPrice(InstanceInfo.Infrastructure.BusinessCore, currentPrice.Currency, vatRate);
 							cp.Value = currentPrice.Value;
 							cp.ValueWithVat = currentPrice.ValueWithVat;
 							cp.CalculatePricesForVat(vatRate);
 
-							lPrice.Text = string.Format(this.InstanceInfo.Infrastructure.LanguageManager.GetString(2227), currentPrice.Currency.FormatPrice(cp.Value), currentPrice.Currency.FormatPrice(cp.ValueWithVat));
+							lPrice.Text = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(2227), currentPrice.Currency.FormatPrice(cp.Value), currentPrice.Currency.FormatPrice(cp.ValueWithVat));
 						}
 						else {
 							lPrice.Visible = false;

@@ -473,7 +473,7 @@ namespace Quaretix.InShop.Designer.Modules
                             // because adding the selectable property does not add them.
                             ProductPropertyRefinement producPropertyRefinement = this.ActualItemObject.AddNewSelectableProperty((Property)bbolist[i]);
                             // kvuli myslence, ze pokud je poprve pridavana vlastnost vyberova s typem Text, tak se do selectable nepridaly automaticky propertytext => pridat
-                            if (producPropertyRefinement.Property.Type == (int)PropertyRefinement.Types.Text)
+                            if (producPropertyRefinement.Property.Type == (int)Property.EnumType.PTTEXT)
                             {
                                 for (int j = 0; j < producPropertyRefinement.Property.PropertyTextValues.Count; j++)
                                 {

@@ -12,6 +12,7 @@ using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.UrlReferences;
 using Quaretix.InShop.Designer;
 
 namespace Quaretix.InShop.Designer.Modules

@@ -10,6 +10,7 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
 using Quaretix.InShop.Designer.GUI.Components;
+using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.WaitForm;
 

@@ -2,7 +2,8 @@ namespace Quaretix.InShop.Designer.Modules.webadmin {
 
     /// <summary>
     /// One page of a product's licence codes on the shop: the page (PageIndex from 1, PageSize),
-    /// its codes and the count of all codes that match.
+    /// its codes, the count of the codes that match (Count) and the count the pages are made of
+    /// (FullCount).
     /// </summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
@@ -15,6 +16,8 @@ namespace Quaretix.InShop.Designer.Modules.webadmin {
         public int PageSize;
 
         public int Count;
+
+        public int FullCount;
 
         public LicenceCodeForProduct[] Codes;
     }

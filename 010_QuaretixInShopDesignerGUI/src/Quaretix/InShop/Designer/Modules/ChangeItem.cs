@@ -18,5 +18,10 @@ namespace Quaretix.InShop.Designer.Modules
         public Type Type { get; private set; }
         public int Key { get; private set; }
         public EnumSaveState ActionState { get; private set; }
+
+        /// <summary>
+        /// The key of the item the changed one belongs to (a text value's property).
+        /// </summary>
+        public int ParentID { get; set; }
     }
 }

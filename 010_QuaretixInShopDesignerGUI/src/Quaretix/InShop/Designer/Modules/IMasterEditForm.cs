@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 
 namespace Quaretix.InShop.Designer.Modules
@@ -11,6 +12,11 @@ namespace Quaretix.InShop.Designer.Modules
         /// Whether the new item is made from a copy of another one.
         /// </summary>
         bool AddingByTemplate { get; }
+
+        /// <summary>
+        /// The form's button that accepts (saves) the item.
+        /// </summary>
+        IButtonControl AcceptButton { get; }
 
         /// <summary>
         /// Told by the editor that its data changed.

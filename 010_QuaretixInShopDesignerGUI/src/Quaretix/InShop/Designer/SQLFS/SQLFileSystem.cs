@@ -138,6 +138,14 @@ namespace Quaretix.InShop.Designer.SQLFS
         }
 
         /// <summary>
+        /// Deletes the stored file of that id at once.
+        /// </summary>
+        public void DeleteFileImmediately(Guid id)
+        {
+            _dbEngine.ExecuteNonQuery(CommandType.Text, "DELETE FROM DSG_SQLFS_File WHERE guidID = @guidID", new SqlParameter("@guidID", id));
+        }
+
+        /// <summary>
         /// Gives the stored files of those ids the owner.
         /// </summary>
         public void UpdateIDOwner(List<Guid> ids, int idOwner)

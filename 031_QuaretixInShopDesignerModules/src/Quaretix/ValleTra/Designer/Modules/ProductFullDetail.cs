@@ -41,7 +41,7 @@ namespace Quaretix.InShop.Designer.Modules
                 for (int i = 0; i <= product.Inlevels.Count - 1; i++)
                 {
                     Inlevels inlevel = product.Inlevels[i];
-                    if (inlevel.Level.Type == (int)LevelTypes.ProductLines)
+                    if (inlevel.Level.Type == (int)EnumLevelType.DEPARTMENT)
                     {
                         pLevel = inlevel.Level;
                         mainCategory = inlevel.IsMain;
@@ -126,7 +126,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private ProductCategory getProductCategoryParents(Quaretix.InShop.BusinessLayer.Level level)
         {
-            if (level.ParentLevel == null || level.ParentLevel.Type == (int)LevelTypes.ProductLines)
+            if (level.ParentLevel == null || level.ParentLevel.Type == (int)EnumLevelType.DEPARTMENT)
                 return null;
 
             ProductCategory result = getProductCategory(level.ParentLevel);

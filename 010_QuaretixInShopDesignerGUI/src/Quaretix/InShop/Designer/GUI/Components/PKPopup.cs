@@ -17,6 +17,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
         private readonly Control content;
         private readonly ToolStripControlHost host;
         private bool resizable;
+        private bool closeDisabled;
         private Point resizeStart = Point.Empty;
         private Size resizeStartSize;
 
@@ -82,6 +83,27 @@ namespace Quaretix.InShop.Designer.GUI.Components
             base.OnOpened(e);
             if (FocusOnOpen)
                 content.Focus();
+        }
+
+        /// <summary>
+        /// While disabled (a drop-down of its content is open) the popup does not close on a
+        /// click outside it; Close still closes it.
+        /// </summary>
+        public void DisableClose()
+        {
+            closeDisabled = true;
+        }
+
+        public void EnableClose()
+        {
+            closeDisabled = false;
+        }
+
+        protected override void OnClosing(ToolStripDropDownClosingEventArgs e)
+        {
+            if (closeDisabled && e.CloseReason != ToolStripDropDownCloseReason.CloseCalled)
+                e.Cancel = true;
+            base.OnClosing(e);
         }
 
         protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
