@@ -6,6 +6,22 @@ namespace Quaretix.InShop.Designer.DesignerGlobalConstants
     public static class Constants
     {
         /// <summary>
+        /// How the size of a thumbnail is given: in pixels, or in percent of the picture.
+        /// </summary>
+        public enum EnumPictureSize
+        {
+            Absolute,
+            Percentual
+        }
+
+        /// <summary>
+        /// A licence a restriction comes with: the rank of the restriction (Global_Restrictions.Rank).
+        /// </summary>
+        public enum EnumLicence
+        {
+        }
+
+        /// <summary>
         /// The part of an item an editor opens on (BaseCodebook.EditItemProperties, MasterEditForm.SwitchTab).
         /// </summary>
         public enum EnumEditItemProperty

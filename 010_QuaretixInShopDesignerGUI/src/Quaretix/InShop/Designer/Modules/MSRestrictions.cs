@@ -61,6 +61,24 @@ namespace Quaretix.InShop.Designer.Modules
             }
         }
 
+        /// <summary>
+        /// The number the restriction of the key (any case) allows, and the licence it comes with;
+        /// null when there is no such restriction (no limit).
+        /// </summary>
+        public int? GetIntRestrictionValue(string key, out DesignerGlobalConstants.Constants.EnumLicence licence)
+        {
+            TryLoadData();
+            licence = default(DesignerGlobalConstants.Constants.EnumLicence);
+            foreach (KeyValuePair<string, RestrictionValue> pair in Restrictions.Table)
+            {
+                if (!string.Equals(pair.Key, key, System.StringComparison.OrdinalIgnoreCase) || pair.Value.Value == null)
+                    continue;
+                licence = (DesignerGlobalConstants.Constants.EnumLicence)(pair.Value.Rank ?? 0);
+                return System.Convert.ToInt32(pair.Value.Value);
+            }
+            return null;
+        }
+
         /// <summary>The restriction of the key (any case), null when there is none.</summary>
         public static MSRestrictionProxy FindRestrictionProxy(string key)
         {

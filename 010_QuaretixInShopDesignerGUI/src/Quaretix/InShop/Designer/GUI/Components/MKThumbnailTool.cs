@@ -99,6 +99,12 @@ namespace Quaretix.InShop.Designer.GUI.Components
             get { return chkPercentual.Checked; }
         }
 
+        /// <summary>Whether the width and height are pixels (Absolute) or percent of the original.</summary>
+        public DesignerGlobalConstants.Constants.EnumPictureSize PictureSize
+        {
+            get { return Percentual ? DesignerGlobalConstants.Constants.EnumPictureSize.Percentual : DesignerGlobalConstants.Constants.EnumPictureSize.Absolute; }
+        }
+
         public bool IsWidthLastChanged { get; set; }
 
         /// <summary>Shows a new picture, its thumbnail made with the current settings.</summary>
@@ -120,6 +126,29 @@ namespace Quaretix.InShop.Designer.GUI.Components
                     updating = false;
                 }
             }
+            Regenerate();
+        }
+
+        /// <summary>
+        /// Shows a new picture with the size settings given (width and height in pixels, or in
+        /// percent with Percentual) and its thumbnail made with them.
+        /// </summary>
+        public void UpdateGuiData(Image original, int width, int height, bool proportional, bool fixedWidth, DesignerGlobalConstants.Constants.EnumPictureSize pictureSize)
+        {
+            updating = true;
+            try
+            {
+                chkPercentual.Checked = pictureSize == DesignerGlobalConstants.Constants.EnumPictureSize.Percentual;
+                chkProportional.Checked = proportional;
+                IsWidthLastChanged = fixedWidth;
+                numWidth.Value = Math.Max(numWidth.Minimum, Math.Min(numWidth.Maximum, width));
+                numHeight.Value = Math.Max(numHeight.Minimum, Math.Min(numHeight.Maximum, height));
+            }
+            finally
+            {
+                updating = false;
+            }
+            originalImage = original;
             Regenerate();
         }
 
