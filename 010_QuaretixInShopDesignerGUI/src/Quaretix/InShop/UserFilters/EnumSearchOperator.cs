@@ -20,6 +20,8 @@ namespace Quaretix.InShop.UserFilters
         StartsWith,
         HasMask,
         LastDays,
-        LastMonths
+        LastMonths,
+        MoreOrEqual = MoreEqual,
+        LessOrEqual = LessEqual
     }
 }

@@ -59,6 +59,60 @@ namespace Quaretix.InShop.UserFilters
         /// <summary>
         /// Gives every condition of the filter the value (the fast filter's value from the search box).
         /// </summary>
+        /// <summary>
+        /// Reads a range typed by the user: "a-b" (op "between", value1 a, value2 b), "&gt;a",
+        /// "&gt;=a", "&lt;a", "&lt;=a", "=a", "&lt;&gt;a" (op and value1 a) or "a" (op "=").
+        /// </summary>
+        public static void SplitRange(string text, ref string value1, ref string value2, ref string op)
+        {
+            text = (text ?? string.Empty).Trim();
+            foreach (string prefix in new[] { ">=", "<=", "<>", "!=", ">", "<", "=" })
+            {
+                if (text.StartsWith(prefix, StringComparison.Ordinal))
+                {
+                    op = prefix;
+                    value1 = text.Substring(prefix.Length).Trim();
+                    value2 = string.Empty;
+                    return;
+                }
+            }
+            int dash = text.IndexOf('-', 1 < text.Length ? 1 : 0);
+            if (dash > 0)
+            {
+                op = "between";
+                value1 = text.Substring(0, dash).Trim();
+                value2 = text.Substring(dash + 1).Trim();
+                return;
+            }
+            op = "=";
+            value1 = text;
+            value2 = string.Empty;
+        }
+
+        /// <summary>
+        /// The search operator of a comparison sign ("=", "&lt;&gt;", "&lt;", "&lt;=", "&gt;", "&gt;="); Equal for
+        /// any other text.
+        /// </summary>
+        public static EnumSearchOperator StringToSearchOperator(string op)
+        {
+            switch ((op ?? string.Empty).Trim())
+            {
+                case "<>":
+                case "!=":
+                    return EnumSearchOperator.NotEqual;
+                case "<":
+                    return EnumSearchOperator.Less;
+                case "<=":
+                    return EnumSearchOperator.LessEqual;
+                case ">":
+                    return EnumSearchOperator.More;
+                case ">=":
+                    return EnumSearchOperator.MoreEqual;
+                default:
+                    return EnumSearchOperator.Equal;
+            }
+        }
+
         public void SetValue(object value)
         {
             foreach (FilterLevel level in levels)
