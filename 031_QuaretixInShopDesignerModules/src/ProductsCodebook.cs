@@ -20,6 +20,10 @@ using Quaretix.InShop.Designer.GUI.Components.FilteringControls;
 using Quaretix.InShop.UserFilters;
 using Collection = Quaretix.InShop.Modules.InShopCollection;
 using Filter = Quaretix.InShop.UserFilters.Filter;
+using SelectCondition = Quaretix.InShop.UserFilters.SelectCondition;
+using EnumSearchOperator = Quaretix.InShop.UserFilters.EnumSearchOperator;
+using Constraint = Quaretix.InShop.UserFilters.Constraint;
+using StringUtils = Quaretix.InShop.Misc.General.StringUtils;
 using Quaretix.InShop.Designer.Modules.PropertiesSettings;
 using Quaretix.InShop.Modules.Aukro;
 using Quaretix.InShop.Designer.Modules.Properties;
@@ -2179,7 +2183,7 @@ namespace Quaretix.InShop.Designer.Modules {
 								}
 							}
 							if(enableFilter) {
-								switch(property.Type) {
+								switch((EnumPropertyType)property.Type) {
 									case EnumPropertyType.Bool:
 										// Convert throws on a value of the wrong type. The outer
 										// catch then shows a generic error, and the rows changed

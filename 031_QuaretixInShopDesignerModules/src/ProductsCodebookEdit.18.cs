@@ -67,7 +67,7 @@ namespace Quaretix.InShop.Designer.Modules
         private List<UserControl> selectablePropertySettings = new List<UserControl>();
 
         private Discount actionDiscount;
-        private bool PictureRead;
+        internal bool PictureRead;
         private bool onlyRefreshPrice;
         private bool disableAssemblyEvents;
         private bool disableCategoryCheckEvent;
@@ -197,6 +197,14 @@ namespace Quaretix.InShop.Designer.Modules
         public Level SourceLevel
         {
             get { return sourceLevel; }
+        }
+
+        /// <summary>
+        /// The files of the product the editor changes (written when it saves).
+        /// </summary>
+        public SQLFileSystem SqlFileSystem
+        {
+            get { return sqlFileSystem; }
         }
 
         private bool eventsDisabled

@@ -126,9 +126,9 @@ namespace Quaretix.InShop.Designer.Modules.Products
             BasicCollection Res = InstanceInfo.Infrastructure.BusinessCore.GetEmptyCollection(typeof(ProductCollection));
             Res.ManuallyFilled = true;
             Res.Add(Product);
-            Pom.DataCollection = new Quaretix.InShop.Misc.General.SortedCollection(Res);
+            Pom.DataCollection = new SortedCollection(Res);
             Pom.ClientUserControl = new ProductsCodebookEdit(InstanceInfo.Infrastructure.BusinessCore.GetLevelRoot());
-            ((Misc.General.IMasterEditControl)Pom.ClientUserControl).ActualItem = Product;
+            ((IMasterEditControl)Pom.ClientUserControl).ActualItem = Product;
             Pom.ShowDialog();
         }
 
