@@ -76,6 +76,24 @@ namespace Quaretix.InShop.Designer.SQLFS
 
         internal bool IsNew { get; set; }
 
+        /// <summary>
+        /// Takes the data, thumbnail and what is known of the original from another file (a copy).
+        /// </summary>
+        public void AssignFromSqlFile(SQLFile source)
+        {
+            OriginalFileName = source.OriginalFileName;
+            OriginalExtension = source.OriginalExtension;
+            OriginalPath = source.OriginalPath;
+            FileDescription = source.FileDescription;
+            Size = source.Size;
+            DataWidth = source.DataWidth;
+            DataHeight = source.DataHeight;
+            ImageType = source.ImageType;
+            DataAssigned = source.DataAssigned;
+            Data = source.Data;
+            Thumbnail = source.Thumbnail;
+        }
+
         public void AssignDataFromFile(string fileName)
         {
             OriginalImage = File.ReadAllBytes(fileName);
