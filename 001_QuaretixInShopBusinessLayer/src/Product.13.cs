@@ -227,6 +227,9 @@ namespace Quaretix.InShop.BusinessLayer
                     new BaseBusinessObject[] { ProductBase, inLanguage });
                 ProductBase.ProductBaseLangAttrs.Add(attrs);
             }
+            // the texts in the active language are the selected ones (Name and the others write to them)
+            if (_BusinessCore.ActiveLanguage != null && inLanguage.IDLanguage == _BusinessCore.ActiveLanguage.IDLanguage)
+                ProductBase.SelectedProductLangAttrs = attrs;
             return attrs;
         }
 

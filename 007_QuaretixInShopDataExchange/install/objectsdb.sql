@@ -195,6 +195,34 @@ CREATE TABLE ProductBase (
   datDate3 timestamp
 );
 GO
+-- The products' texts in each language (ProductBaseLangAttrs: Product.Name, read by the gift module's products).
+CREATE TABLE ProductBaseLangAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDProductBase int,
+  intIDLanguage int,
+  bitDisabled boolean,
+  strName text,
+  strEnhancedName text,
+  strDescription text,
+  strEnhancedDescription text,
+  strFriendlyName text,
+  strAutoFriendlyName text,
+  strOldUrl text,
+  strTitle text,
+  strKeywords text,
+  strPageDescription text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text,
+  strText6 text,
+  strText7 text,
+  strText8 text,
+  strText9 text,
+  strText10 text
+);
+GO
 CREATE TABLE Product (
   intIDProduct serial PRIMARY KEY,
   intIDProductBase int,
@@ -299,6 +327,41 @@ CREATE TABLE Level (
   intIDISObject int
 );
 GO
+-- The levels' texts in each language (LevelLangAttrs).
+CREATE TABLE LevelLangAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDLanguage int,
+  bitDisabled boolean,
+  strName text,
+  strDescription text,
+  strEnhancedDescription text,
+  strFriendlyName text,
+  strAutoFriendlyName text,
+  strOldUrl text,
+  strTitle text,
+  strKeywords text,
+  strPageDescription text,
+  strBanner text,
+  strIDBanner text,
+  strText1 text,
+  strText2 text,
+  strText3 text,
+  strText4 text,
+  strText5 text
+);
+GO
+-- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
+CREATE TABLE Inlevels (
+  intIDRow serial PRIMARY KEY,
+  intIDLevel int,
+  intIDProduct int,
+  bitInherited boolean,
+  bitHidden boolean,
+  bitSaleForbidden boolean,
+  bitIsMain boolean
+);
+GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
   strName text,
@@ -333,6 +396,33 @@ CREATE TABLE GlobalSettValue (
   strDefaultValue text,
   strValueType text,
   bitExchangeDisabled boolean
+);
+GO
+
+-- The gift module (OrderGifts): the price ranges of the order with their gifts (products chosen by hand, or by
+-- level and price limits), and the products chosen by hand; its settings are the section ORDERGIFTMODULE.
+CREATE TABLE OrderGiftRange (
+  intIDOrderGiftRange serial PRIMARY KEY,
+  numMinOrderPriceWithVat float8,
+  intSelectionType smallint,
+  bitEnabled boolean,
+  numMaxProductPriceWithVat float8,
+  numMinProductPriceWithVat float8,
+  intIDLevel int,
+  bitIncludeHidden boolean,
+  bitIncludeForbidden boolean,
+  strOrdering text,
+  bitIsDesc boolean,
+  intMaxCount int,
+  bitRandom boolean,
+  intIDISObject int
+);
+GO
+CREATE TABLE OrderGiftProduct (
+  intIDRow serial PRIMARY KEY,
+  intIDOrderGiftRange int,
+  intIDProduct int,
+  intOrdering int
 );
 GO
 
@@ -426,6 +516,49 @@ CREATE TABLE ProfileLanguage (
   intIDProfileLanguage serial PRIMARY KEY,
   intIDProfile int,
   intIDLanguage int
+);
+GO
+-- The changes of the tag properties' values (TagGroups.ReadChangesLogAsync), written by the trigger below: the
+-- previous and new value of an added or changed value.
+CREATE TABLE TagPropertiesChangeLog (
+  intIDRow serial PRIMARY KEY,
+  intIDTagProperties int,
+  intIDProfile int,
+  datChangedOn timestamp,
+  intChangeType int,
+  intSourceType int,
+  strPCUser text,
+  strPCName text,
+  bitInExchange boolean,
+  strPrevValue text,
+  strNewValue text,
+  intIDAccount int,
+  intIDLanguage int
+);
+GO
+CREATE FUNCTION trTagPropertiesValuesLog() RETURNS trigger AS $$
+BEGIN
+  IF TG_OP = 'INSERT' OR NEW.strValue IS DISTINCT FROM OLD.strValue THEN
+    INSERT INTO TagPropertiesChangeLog (intIDTagProperties, intIDProfile, datChangedOn, intChangeType, strPrevValue, strNewValue)
+      VALUES (NEW.intIDTagProperties, NEW.intIDProfile, now(), CASE TG_OP WHEN 'INSERT' THEN 1 ELSE 0 END,
+        CASE TG_OP WHEN 'INSERT' THEN NULL ELSE OLD.strValue END, NEW.strValue);
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER TagPropertiesValuesLog AFTER INSERT OR UPDATE ON TagPropertiesValues
+  FOR EACH ROW EXECUTE FUNCTION trTagPropertiesValuesLog();
+GO
+-- The shop profiles' default price lists, as the business layer reads them without an active profile
+-- (BusinessCore.ImportEndPriceList and the like; the connector managers): its queries compare bitIsDefault to 1.
+CREATE TABLE LAY_Profile (
+  intIDProfile serial PRIMARY KEY,
+  intIDISObject int,
+  bitIsDefault smallint,
+  intDefaultPriceList int,
+  intDefBuyingPriceListID int,
+  intDefRecPriceListID int
 );
 GO
 -- The kinds of shop objects (ISObjectType: the config name of an object of each intIDISObjectType) and the URL
@@ -548,6 +681,32 @@ CREATE TABLE DSG_SQLFS_File (
 );
 GO
 
+-- The products module (031): the products of a category (the root's: every product; a category's: those in
+-- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
+CREATE FUNCTION DSG_ProductIDsInLevel("intIDLevel" int) RETURNS SETOF int AS $$
+  SELECT p.intIDProduct FROM Product p JOIN ISObject o ON o.intIDISObject = p.intIDISObject
+  WHERE NOT coalesce(o.bitIsDeleted, false)
+    AND (EXISTS (SELECT 1 FROM Level WHERE intIDLevel = "intIDLevel" AND intIDParentLevel IS NULL)
+      OR p.intIDProduct IN (SELECT intIDProduct FROM Inlevels WHERE intIDLevel = "intIDLevel"));
+$$ LANGUAGE sql STABLE;
+GO
+CREATE FUNCTION DSG_SelectFirstChars_Products("intIDAccount" int, "intIDLevel" int, "intIDLanguage" int, "intIDDefaultLanguage" int)
+  RETURNS TABLE ("strChar" text) AS $$
+  SELECT DISTINCT upper(left(coalesce(a.strName, d.strName), 1)) FROM Product p
+    LEFT JOIN ProductBaseLangAttrs a ON a.intIDProductBase = p.intIDProductBase AND a.intIDLanguage = "intIDLanguage"
+    LEFT JOIN ProductBaseLangAttrs d ON d.intIDProductBase = p.intIDProductBase AND d.intIDLanguage = "intIDDefaultLanguage"
+  WHERE p.intIDProduct IN (SELECT DSG_ProductIDsInLevel("intIDLevel")) ORDER BY 1;
+$$ LANGUAGE sql STABLE;
+GO
+
+-- a product's catalogue number is another's: the save fails (Product.CheckCatalogueNumberDuplicity's query)
+CREATE FUNCTION DSG_DuplicateCatalogueNumber("strCatalogueNumber" text) RETURNS int AS $$
+BEGIN
+  RAISE EXCEPTION 'Catalogue number % already exists', "strCatalogueNumber" USING ERRCODE = 'unique_violation';
+END
+$$ LANGUAGE plpgsql;
+GO
+
 -- Errors the business layer writes to the database (BusinessCore.LogError).
 CREATE TABLE ErrorLog (
   intID serial PRIMARY KEY,
@@ -558,6 +717,125 @@ CREATE TABLE ErrorLog (
   strAction text,
   strError text
 );
+GO
+
+-- The data exchange (007, 017) and its procedures (ISObjectType is defined with the layout module's tables above).
+-- Values the server and the exchange keep by key (SVR_Garbage: dates of the last feeds and imports ...).
+CREATE TABLE SVR_Garbage (
+  strKey text PRIMARY KEY,
+  strValue text
+);
+GO
+CREATE FUNCTION SVR_Insert_Garbage("strKey" text, "strValue" text) RETURNS void AS $$
+  INSERT INTO SVR_Garbage (strKey, strValue) VALUES ("strKey", "strValue")
+  ON CONFLICT (strKey) DO UPDATE SET strValue = EXCLUDED.strValue;
+$$ LANGUAGE sql;
+GO
+-- The search engines' feeds (SearchEngineSettings): when they were last generated.
+CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS void AS $$
+  SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
+$$ LANGUAGE sql;
+GO
+-- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
+-- kept on the stand-in).
+CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
+GO
+-- The error table of a client's import (ImportErrorTable), made anew for each import, and its rows.
+CREATE FUNCTION sp_create_import_table_client("name" text) RETURNS void AS $$
+BEGIN
+  DROP TABLE IF EXISTS tab_import_errors;
+  CREATE TABLE tab_import_errors (strExternalID text, intISObjectType int, intImportState int, strError text,
+    strErrorDescription text, strAction text, strExchangeID text, strProtocolIdentity text);
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION sp_insert_import_error_client("strExternalID" text, "intISObjectType" int, "importstate" int, "strError" text,
+  "strErrorDescription" text, "strAction" text, "ExchangeID" text, "ProtocolIdentity" text) RETURNS void AS $$
+BEGIN
+  INSERT INTO tab_import_errors VALUES ("strExternalID", "intISObjectType", "importstate", "strError", "strErrorDescription",
+    "strAction", "ExchangeID", "ProtocolIdentity");
+END
+$$ LANGUAGE plpgsql;
+GO
+
+-- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
+-- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
+-- procedures. The bit columns the given SQL sets to 1 are int here.
+CREATE SCHEMA IF NOT EXISTS sys;
+GO
+CREATE OR REPLACE VIEW sys.objects AS
+  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
+  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
+GO
+CREATE TABLE APP_Version (
+  strKey text PRIMARY KEY,
+  intMajorVersion int,
+  intMinorVersion int,
+  intSubVersion int,
+  bitDataSucces int DEFAULT 0
+);
+GO
+CREATE FUNCTION UpdateVersionInfo("MajorVersion" int, "MinorVersion" int, "SubVersion" int = NULL) RETURNS void AS $$
+  INSERT INTO APP_Version (strKey, intMajorVersion, intMinorVersion, intSubVersion)
+    VALUES ('DB', "MajorVersion", "MinorVersion", coalesce("SubVersion", 0))
+  ON CONFLICT (strKey) DO UPDATE SET intMajorVersion = EXCLUDED.intMajorVersion,
+    intMinorVersion = EXCLUDED.intMinorVersion, intSubVersion = EXCLUDED.intSubVersion;
+$$ LANGUAGE sql;
+GO
+CREATE TABLE EncryptionStatus (
+  intID int PRIMARY KEY,
+  bitKeysGenerated int DEFAULT 0,
+  strPasswordHelp text,
+  bitPasswordsRehashed int DEFAULT 0,
+  bitPasswordHashesDownloaded int DEFAULT 0,
+  intRemainingOldHashes int
+);
+INSERT INTO EncryptionStatus (intID) VALUES (1);
+GO
+CREATE TABLE EncryptionLog (
+  intID serial PRIMARY KEY,
+  datDateTime timestamp DEFAULT now(),
+  intType int,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The installer's data files (spInstall*: @xmltext, a root element whose child elements are the rows and their
+-- attributes the columns) into the table of that name; rows already there stay. Data of a table the stand-in
+-- lacks are not kept.
+CREATE FUNCTION spInstallRows("tableName" text, "xmltext" text) RETURNS void AS $$
+DECLARE r xml; j jsonb; n int; cols text;
+BEGIN
+  IF to_regclass(lower("tableName")) IS NULL THEN RETURN; END IF;
+  FOR r IN SELECT unnest(xpath('/*/*', "xmltext"::xml)) LOOP
+    n := (xpath('count(/*/@*)', r))[1]::text::int;
+    SELECT jsonb_object_agg(lower((xpath('name(/*/@*[' || i || '])', r))[1]::text), (xpath('string(/*/@*[' || i || '])', r))[1]::text)
+      INTO j FROM generate_series(1, n) i;
+    SELECT string_agg(quote_ident(k), ',') INTO cols FROM jsonb_object_keys(j) k;
+    EXECUTE format('INSERT INTO %I (%s) SELECT %s FROM jsonb_populate_record(NULL::%I, $1) ON CONFLICT DO NOTHING',
+      lower("tableName"), cols, cols, lower("tableName")) USING j;
+  END LOOP;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE FUNCTION spInstallISObjectType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''ISObjectType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallImageIdentifier("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_ImageIdentifier'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallTemplateUsageType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''LAY_TemplateUsageType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallPriceCalculationLevel("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''PriceCalculationLevel'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDiscountType("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DiscountType'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallStat_Config("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Config'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Views("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Views'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_Reports("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_Reports'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_SearchEngines("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_SearchEngines'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallSTAT_View_Report_Options("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''STAT_View_Report_Options'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Grid'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGGrid_Column("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_GridColumn'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConstraints("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Constraints'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFilters("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersLevels("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Levels'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallDSGFiltersConditions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''DSG_Filters_Conditions'', $1)' LANGUAGE sql;
+CREATE FUNCTION spInstallGlobalRestrictions("xmltext" text) RETURNS void AS 'SELECT spInstallRows(''Global_Restrictions'', $1)' LANGUAGE sql;
 GO
 
 -- The procedures the business layer calls by name.
@@ -626,7 +904,7 @@ BEGIN
   -- 12 is the default profile (GetDefaultProfile), whose own class and table (layout module) are not in the tree
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
-      (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'BASIC'), (11, 10, 'DEFAULT'),
+      (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'VATRATE_STANDARD'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
   INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
@@ -651,11 +929,52 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the default profile's end-customer price list
+  INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (9, 'Country', 'COUNTRY', 'CountryCollection'),
+      (11, 'Language', 'LANGUAGE', 'LanguageCollection'), (14, 'Currency', 'CURRENCY', 'CurrencyCollection')) v(t, d, c, l);
+  -- the gift module's settings, every key OrderGiftSetting.Load reads (the module is off)
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ORDERGIFTMODULE', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ORDERGIFTMODULE', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, c FROM s, (VALUES ('BASIC'), ('LIMITATIONS')) v(c) RETURNING intIDGlobalSettSubSection, strSubSectionCode)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, k, v, t, false FROM b JOIN (VALUES
+      ('BASIC', 'ModuleEnabled', 'false', 'System.Boolean'), ('BASIC', 'EnableGiftFromPreviousRange', 'false', 'System.Boolean'),
+      ('BASIC', 'ShowPrevRanges', 'DISABLED', 'Quaretix.InShop.BusinessLayer.OrderGifts.EnumShowRangesMode'),
+      ('BASIC', 'ShowNextRanges', 'DISABLED', 'Quaretix.InShop.BusinessLayer.OrderGifts.EnumShowRangesMode'),
+      ('BASIC', 'UnionCurrentAndPrevRanges', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'OnlyForMarkedProducts', 'false', 'System.Boolean'), ('LIMITATIONS', 'EnablingSign', '', 'System.String'),
+      ('LIMITATIONS', 'DisableForMarkedProducts', 'false', 'System.Boolean'), ('LIMITATIONS', 'DisablingSign', '', 'System.String'),
+      ('LIMITATIONS', 'DisableForProductsWithDiscount', 'false', 'System.Boolean'), ('LIMITATIONS', 'MaxProductDiscount', '3', 'System.Double'),
+      ('LIMITATIONS', 'ProductsWithSignNotInLimit', 'false', 'System.Boolean'), ('LIMITATIONS', 'ProductSignNotInLimit', '', 'System.String'),
+      ('LIMITATIONS', 'ProductsWithDiscountNotInLimit', 'false', 'System.Boolean'), ('LIMITATIONS', 'MaxProductDiscountForLimit', '3', 'System.Double'),
+      ('LIMITATIONS', 'DisableForDealers', 'false', 'System.Boolean'), ('LIMITATIONS', 'DisableForCustomersWithDiscount', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'MaxPersonalDiscount', '3', 'System.Double'), ('LIMITATIONS', 'DisableForAccountGroups', 'false', 'System.Boolean'),
+      ('LIMITATIONS', 'ExcludeAccountGroups', '', 'System.String'), ('LIMITATIONS', 'OnlyForManufacturers', '', 'System.String')
+    ) x(c, k, v, t) ON c = strSubSectionCode;
+  -- the products module (031): the root of the category tree (EnumLevelType.ROOT, ISObjectTypeEnum.LEVEL) named
+  -- after the shop, and the name of the currency (Currency.Name: its LanguageDependant)
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 12, 1, 'ROOTLEVEL', true, false, now(), now() WHERE NOT EXISTS (SELECT 1 FROM Level WHERE intIDParentLevel IS NULL)
+      RETURNING intIDISObject),
+    l AS (INSERT INTO Level (intIDParentLevel, intType, intOrdering, bitHidden, bitSaleForbidden, bitShowLeafProducts, intIDISObject)
+      SELECT NULL, 4, 0, false, false, true, intIDISObject FROM o RETURNING intIDLevel)
+  INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName, bitDisabled) SELECT intIDLevel, 1, 'Katalog', false FROM l;
+  WITH d AS (INSERT INTO LanguageDependant DEFAULT VALUES RETURNING intIDLanguageDependant),
+    a AS (INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
+      SELECT intIDLanguageDependant, 1, 'Česká koruna', '', false FROM d)
+  UPDATE Currency SET intIDLanguageDependant = d.intIDLanguageDependant FROM d WHERE strCode = 'CZK';
 END
 $$ LANGUAGE plpgsql;
 GO

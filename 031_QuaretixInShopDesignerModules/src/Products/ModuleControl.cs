@@ -8,14 +8,14 @@ namespace Quaretix.InShop.Designer.Modules.Products
 {
     /// <summary>
     /// The products module's view: the category tree on the left, the products of the selected
-    /// category (ProductsCodebook) on the right and the detail of the selected product
-    /// (ProductFullDetail) under them. Selecting a category shows its products; selecting a
+    /// category (ProductsCodebook) in the middle and the detail of the selected product
+    /// (ProductFullDetail) on the right. Selecting a category shows its products; selecting a
     /// product shows its detail. The splitter positions are kept in the module's settings.
     /// </summary>
     public class ModuleControl : UserControl
     {
         private const string TreeWidthKey = "CategoryTreeWidth";
-        private const string DetailHeightKey = "DetailHeight";
+        private const string DetailWidthKey = "DetailWidth";
 
         private readonly CategoryTreeViewControl categoryTreeViewControl = new CategoryTreeViewControl();
         private readonly ProductsCodebook productsCodebook = new ProductsCodebook();
@@ -48,20 +48,22 @@ namespace Quaretix.InShop.Designer.Modules.Products
             lblHeader.Height = 20;
             lblHeader.Font = new System.Drawing.Font(Font, System.Drawing.FontStyle.Bold);
 
-            fullDetail.Dock = DockStyle.Bottom;
-            fullDetail.Height = 220;
+            // the detail panel is laid out tall (its parts one under the other): it stands at the right
+            fullDetail.Dock = DockStyle.Right;
+            fullDetail.Width = 420;
             Splitter detailSplitter = new Splitter();
-            detailSplitter.Dock = DockStyle.Bottom;
+            detailSplitter.Dock = DockStyle.Right;
             pnlCodebook.Dock = DockStyle.Fill;
 
             Panel right = new Panel();
             right.Dock = DockStyle.Fill;
             right.Controls.Add(pnlCodebook);
-            right.Controls.Add(detailSplitter);
-            right.Controls.Add(fullDetail);
             right.Controls.Add(lblHeader);
 
             Controls.Add(right);
+            Controls.Add(detailSplitter);
+            Controls.Add(fullDetail);
+
             Controls.Add(treeSplitter);
             Controls.Add(categoryTreeViewControl);
 
@@ -134,8 +136,8 @@ namespace Quaretix.InShop.Designer.Modules.Products
             string section = InstanceInfo.GetSQLConfigModuleSectionName();
             if (config.ValueExists(section, TreeWidthKey))
                 categoryTreeViewControl.Width = config.ReadInteger(section, TreeWidthKey);
-            if (config.ValueExists(section, DetailHeightKey))
-                fullDetail.Height = config.ReadInteger(section, DetailHeightKey);
+            if (config.ValueExists(section, DetailWidthKey))
+                fullDetail.Width = config.ReadInteger(section, DetailWidthKey);
         }
 
         public void SaveSettings()
@@ -143,7 +145,7 @@ namespace Quaretix.InShop.Designer.Modules.Products
             SQLConfig config = InstanceInfo.Infrastructure.SQLConfig;
             string section = InstanceInfo.GetSQLConfigModuleSectionName();
             config.WriteValue(section, TreeWidthKey, categoryTreeViewControl.Width);
-            config.WriteValue(section, DetailHeightKey, fullDetail.Height);
+            config.WriteValue(section, DetailWidthKey, fullDetail.Width);
             productsCodebook.SaveSettings();
             config.ApplyChanges();
         }

@@ -467,7 +467,8 @@ namespace Quaretix.InShop.Designer.GUI.Components
 
         /// <summary>
         /// Fills AvailableCharFilters from the first column of the rows a stored procedure returns
-        /// (its parameters given in order), then raises OnLoadFirstChar.
+        /// (its parameters given in order). OnLoadFirstChar is the bar asking its owner to call this (the
+        /// owner loads its letters in its handler), so it is not raised here.
         /// </summary>
         public void LoadCharsFromDB(string procedureName, params object[] values)
         {
@@ -485,7 +486,6 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 }
             }
             AvailableCharFilters = chars.ToString();
-            Raise(OnLoadFirstChar);
         }
 
         public bool DateToolbarVisible
