@@ -681,6 +681,60 @@ CREATE TABLE DSG_SQLFS_File (
 );
 GO
 
+-- The products module (031): a product's prices (in a currency, in a price list, from an amount); the discount
+-- types (the extra pays of a product, those above 100; none installed here).
+CREATE TABLE Price (
+  intIDPrice serial PRIMARY KEY,
+  intIDProduct int,
+  intIDCurrency int,
+  intIDPriceList int,
+  numMinAmount float8,
+  numValue float8,
+  numValueWithVat float8
+);
+GO
+CREATE TABLE DiscountType (
+  intIDDiscountType smallint PRIMARY KEY,
+  intPriority int,
+  intIDPriceCalculationLevel int,
+  strDescription text,
+  strEnumName text
+);
+GO
+-- discounts (a product's action discount, margins and extra pays) and the products they apply to
+CREATE TABLE Discount (
+  intIDDiscount serial PRIMARY KEY,
+  intDiscountType smallint,
+  intIDLevel int,
+  bitIsAbsolute boolean,
+  numValue float8,
+  numValueWithVat float8,
+  numMinimumAmount float8,
+  numMaximumAmount float8,
+  numMinimumPrice float8,
+  numMaximumPrice float8,
+  datValidSince timestamp,
+  datValidThru timestamp,
+  intAmountDiscountApplicationRule smallint,
+  intIDISObject int
+);
+GO
+CREATE TABLE ProductInDiscount (
+  intIDRow serial PRIMARY KEY,
+  intIDDiscount int,
+  intIDProduct int
+);
+GO
+-- when a part of a shop object's data last changed (a product's save writes the parts it changed)
+CREATE TABLE ISObjectPartialUpdateState (
+  bigID bigserial PRIMARY KEY,
+  intIDISObject int,
+  intDataPart smallint,
+  datChangedOn timestamp,
+  datServerUpdating timestamp,
+  strChange text
+);
+GO
 -- The products module (031): the products of a category (the root's: every product; a category's: those in
 -- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
 CREATE FUNCTION DSG_ProductIDsInLevel("intIDLevel" int) RETURNS SETOF int AS $$

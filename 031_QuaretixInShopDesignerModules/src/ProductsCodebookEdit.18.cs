@@ -127,11 +127,6 @@ namespace Quaretix.InShop.Designer.Modules
             ownfields.OnLangAttrsChanged += OwnFields_OnLangAttrsChanged;
             tbOwnFields.Controls.Add(ownfields);
 
-            prodExtraPay = new ProductExtraPay(infrastructure);
-            prodExtraPay.Dock = DockStyle.Fill;
-            prodExtraPay.OnDataChanged += delegate { DataChanged(); };
-            pExtraPay.Controls.Add(prodExtraPay);
-
             foreach (UserControl editor in new UserControl[] { new BooleanPropertySettings(), new DatePropertySettings(), new DateIntervalPropertySettings(),
                 new NumericPropertySettings(), new NumericIntervalPropertySettings(), new TextValuePropertySettings(), new ValueListPropertySettings() })
             {
@@ -163,6 +158,10 @@ namespace Quaretix.InShop.Designer.Modules
                 cbPriceRounding.Items.Add(getText("ComponentPriceRounding." + rounding));
             foreach (string name in Enum.GetNames(typeof(ComponentGroupForProduct.EnumChoosingMethod)))
                 cbChoosingType.Items.Add(getText("ChoosingMethod." + name));
+
+            ShowCurrencies();
+            LoadMeasurementUnits();
+            preparePricesTab();
 
             sqlFileSystem = new SQLFileSystem(infrastructure.DbEngine);
             amountInStorerooms.OnDataChanged += amountInStorerooms1_OnDataChanged_1;
@@ -264,8 +263,34 @@ namespace Quaretix.InShop.Designer.Modules
             _currentCodesPageIndex = 1;
             sqlFileSystem.Clear();
             removeUrlReferencesControls();
+            // the extra pays are shown (and saved) for the product whose discounts tab was shown
+            releaseProdExtraPay();
             dataChanged = false;
             UpdateGUI();
+        }
+
+        /// <summary>
+        /// The extra pays of the product are made when its discounts tab is first shown; the
+        /// editor saves them only then (a product whose tab was not shown keeps its own).
+        /// </summary>
+        private void ensureProdExtraPay()
+        {
+            if (prodExtraPay != null)
+                return;
+            prodExtraPay = new ProductExtraPay(infrastructure);
+            prodExtraPay.Dock = DockStyle.Fill;
+            prodExtraPay.ReadOnly = ReadOnly;
+            prodExtraPay.OnDataChanged += delegate { DataChanged(); };
+            pExtraPay.Controls.Add(prodExtraPay);
+        }
+
+        private void releaseProdExtraPay()
+        {
+            if (prodExtraPay == null)
+                return;
+            pExtraPay.Controls.Remove(prodExtraPay);
+            prodExtraPay.Dispose();
+            prodExtraPay = null;
         }
 
         public void ActiveLanguageChanged()

@@ -385,6 +385,7 @@ namespace Quaretix.InShop.Designer.Modules
                                 ShowDiscountToRecommendedPrice();
                                 ShowMinimalMarginToBuyingPrice();
                                 ShowMarginToBuyingPrice();
+                                ensureProdExtraPay();
                                 prodExtraPay.ActualProduct = ActualItemObject;
                             }
                             break;

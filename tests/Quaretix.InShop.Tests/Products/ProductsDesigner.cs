@@ -41,6 +41,37 @@ namespace Quaretix.InShop.Tests.Products
         static ProductsDesigner()
         {
             Application.ThreadException += (sender, e) => WindowErrors.Add(e.Exception);
+            // a modal dialog no test answers within 3 seconds (a message the tested code shows) is
+            // closed, its texts kept as a window error, so that the test goes on and fails
+            Timer watchdog = new Timer { Interval = 500 };
+            System.Collections.Generic.Dictionary<Form, DateTime> seen = new System.Collections.Generic.Dictionary<Form, DateTime>();
+            watchdog.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                {
+                    if (!seen.ContainsKey(form))
+                        seen[form] = DateTime.Now;
+                    else if (DateTime.Now - seen[form] > TimeSpan.FromSeconds(3))
+                    {
+                        seen.Remove(form);
+                        WindowErrors.Add(new InvalidOperationException("Unanswered dialog " + form.GetType().Name + ": " + form.Text + " | "
+                            + string.Join(" | ", AllControls(form).Select(c => c.Text).Where(t => !string.IsNullOrEmpty(t)))));
+                        form.DialogResult = DialogResult.Cancel;
+                        form.Close();
+                    }
+                }
+            };
+            watchdog.Start();
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in AllControls(c))
+                    yield return d;
+            }
         }
 
         /// <summary>
@@ -84,11 +115,13 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         /// <summary>
-        /// A product with its catalogue number and name, in the category.
+        /// A product with its catalogue number and name, in the category (and the root, its price lists
+        /// and VAT rate the defaults, as the editor makes a new one).
         /// </summary>
         public static Product AddProduct(BusinessCore core, Level level, string catalogueNumber, string name)
         {
             Product product = core.CreateNewProduct();
+            product.PrefillValues();
             product.CatalogueNumber = catalogueNumber;
             product.Name = name;
             if (level != null)
@@ -129,6 +162,68 @@ namespace Quaretix.InShop.Tests.Products
             return Enumerable.Range(0, view.ProductsCodebook.DataCollection.Count)
                 .Select(i => (Product)view.ProductsCodebook.DataCollection[i])
                 .Select(p => p.CatalogueNumber + " " + p.Name).ToArray();
+        }
+
+        /// <summary>
+        /// Selects the product's row in the list and opens it (the list's edit command); the
+        /// editor in its window.
+        /// </summary>
+        public static ProductsCodebookEdit OpenProduct(Quaretix.InShop.Designer.Modules.Products.ModuleControl view, string catalogueNumber)
+        {
+            ProductsCodebook codebook = view.ProductsCodebook;
+            DataGridView grid = codebook.DataGrid;
+            int row = Enumerable.Range(0, codebook.DataCollection.Count).Single(i => ((Product)codebook.DataCollection[i]).CatalogueNumber == catalogueNumber);
+            grid.ClearSelection();
+            grid.Rows[row].Selected = true;
+            codebook.EditItem();
+            return Application.OpenForms.OfType<Quaretix.InShop.Designer.Codebooks.MasterEditForm>().Last()
+                .ClientUserControl as ProductsCodebookEdit;
+        }
+
+        /// <summary>
+        /// The editor's control of that name.
+        /// </summary>
+        public static T Field<T>(Control editor, string name) where T : Control
+        {
+            return (T)editor.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// Types into the editor's field: the field gets the focus, its text is set (the editor
+        /// takes it when the field loses the focus).
+        /// </summary>
+        public static void Type(Control editor, string name, string text)
+        {
+            Control field = Field<Control>(editor, name);
+            FocusOn(field);
+            field.Text = text;
+        }
+
+        /// <summary>
+        /// Clicks the editor window's OK (save and close): the button takes the focus first, as a
+        /// mouse click gives it.
+        /// </summary>
+        public static void Save(Control editor)
+        {
+            Button ok = (Button)editor.FindForm().Controls.Find("btnOK", true).Single();
+            FocusOn(ok);
+            ok.PerformClick();
+        }
+
+        static void FocusOn(Control control)
+        {
+            Form form = control.FindForm();
+            form.Activate();
+            Control inner = control;
+            while (inner.Controls.Count > 0 && !inner.CanSelect)
+                inner = inner.Controls[0];
+            inner.Focus();
+            Application.DoEvents();
+        }
+
+        public static object Scalar(BusinessCore core, string sql)
+        {
+            return core.DBEngineMod.ExecuteScalar(System.Data.CommandType.Text, sql);
         }
 
         static TreeNode FindNode(TreeNodeCollection nodes, Func<TreeItemInfo, bool> match)

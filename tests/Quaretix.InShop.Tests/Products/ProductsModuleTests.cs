@@ -58,5 +58,30 @@ namespace Quaretix.InShop.Tests.Products
                 Assert.Equal(new[] { "H-1 Má vlast" }, ProductsDesigner.ListedProducts(view));
             }
         }
+    
+        [Fact]
+        public void OpenedProduct_ChangedNameAndPrice_AreSaved()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babicka");
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                Assert.Equal("Babicka", ProductsDesigner.Field<Control>(editor, "leProductName").Text);
+                ProductsDesigner.Type(editor, "leProductName", "Babička");
+                ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.CurrencyEdit>(editor, "ceEndPrice").Value = 299;
+                ProductsDesigner.Save(editor);
+
+                Assert.Equal("Babička", ProductsDesigner.Scalar(core, "SELECT a.strName FROM ProductBaseLangAttrs a JOIN Product p USING (intIDProductBase) WHERE p.intIDProduct = " + product.IDProduct));
+                Assert.Equal(299.0, ProductsDesigner.Scalar(core, "SELECT numValue FROM Price WHERE intIDProduct = " + product.IDProduct + " AND intIDPriceList = 1"));
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
     }
 }
