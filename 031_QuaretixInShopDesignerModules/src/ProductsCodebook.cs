@@ -1510,6 +1510,9 @@ namespace Quaretix.InShop.Designer.Modules {
 		}
 		private void loadFirstChars() {
 			WriteDebug("LoadFirstChars start");
+			// Marked as loaded first: the bar raises OnLoadFirstChar when it has the letters, and the
+			// base codebook answers that with LoadFirstChars, which must then not load them again.
+			_firstCharsLoaded = true;
 			FilterToolbarControl.LoadCharsFromDB("DSG_SelectFirstChars_Products", Infrastructure.BusinessCore.UserSession.IDAccount, sourceLevel.PrimaryKey,
 				Infrastructure.BusinessCore.ActiveLanguage.PrimaryKey,
 				Infrastructure.BusinessCore.GetDefaultLanguageID());

@@ -238,6 +238,16 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         /// <summary>
+        /// The next question the tested code asks (an HTMLDialog) is answered with the button of
+        /// that result.
+        /// </summary>
+        public static void AnswerNextQuestion(DialogResult answer)
+        {
+            WhenShown<Quaretix.InShop.Designer.GUI.Dialogs.HTMLDialog>(dialog =>
+                AllControls(dialog).OfType<Button>().First(b => b.DialogResult == answer).PerformClick());
+        }
+
+        /// <summary>
         /// Once a form of type T is shown (a modal dialog the next call opens), answer runs with it.
         /// </summary>
         public static void WhenShown<T>(Action<T> answer) where T : Form

@@ -76,6 +76,9 @@ namespace Quaretix.InShop.Tests.Products
                 Assert.Equal("Babicka", ProductsDesigner.Field<Control>(editor, "leProductName").Text);
                 ProductsDesigner.Type(editor, "leProductName", "Babička");
                 ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.CurrencyEdit>(editor, "ceEndPrice").Value = 299;
+                // OK asks whether to save the changes (the editor asks it whenever it is told to save
+                // a changed product with messages)
+                ProductsDesigner.AnswerNextQuestion(DialogResult.Yes);
                 ProductsDesigner.Save(editor);
 
                 Assert.Equal("Babička", ProductsDesigner.Scalar(core, "SELECT a.strName FROM ProductBaseLangAttrs a JOIN Product p USING (intIDProductBase) WHERE p.intIDProduct = " + product.IDProduct));

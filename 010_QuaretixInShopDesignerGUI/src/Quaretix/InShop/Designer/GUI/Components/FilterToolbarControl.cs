@@ -467,8 +467,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
 
         /// <summary>
         /// Fills AvailableCharFilters from the first column of the rows a stored procedure returns
-        /// (its parameters given in order). OnLoadFirstChar is the bar asking its owner to call this (the
-        /// owner loads its letters in its handler), so it is not raised here.
+        /// (its parameters given in order), then raises OnLoadFirstChar.
         /// </summary>
         public void LoadCharsFromDB(string procedureName, params object[] values)
         {
@@ -486,6 +485,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 }
             }
             AvailableCharFilters = chars.ToString();
+            Raise(OnLoadFirstChar);
         }
 
         public bool DateToolbarVisible
