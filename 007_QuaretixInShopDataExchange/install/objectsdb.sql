@@ -1229,6 +1229,70 @@ CREATE TABLE ISObjectPartialUpdateState (
   strChange text
 );
 GO
+-- a product's parameters (values of properties), stocks in storerooms, coupled products (banded, recommended,
+-- alternative, grouped ...), component groups of an assembly and categories of outside services
+CREATE TABLE ProductPropertyRefinement (
+  intIDProductPropertyRefinement serial PRIMARY KEY,
+  intIDProduct int,
+  intIDProperty int,
+  intOrdering int,
+  bitSelectable boolean,
+  bitMustChoose boolean,
+  intIDDefaultPropertyTextValue int,
+  bitDefaultBool boolean,
+  numDefaultNumber float8,
+  datDefaultDate timestamp,
+  numNumberFrom float8,
+  numNumberTo float8,
+  numNumberStep float8,
+  datDateFrom timestamp,
+  datDateTo timestamp,
+  numDateStep float8,
+  numInitialCharge float8,
+  numIntervalStep float8,
+  numIntervalStepExtraCharge float8
+);
+GO
+CREATE TABLE ProductInStoreroom (
+  bigIDRow bigserial PRIMARY KEY,
+  intIDStoreroom int,
+  intIDProduct int,
+  numAmount float8,
+  datAmountValidOn timestamp,
+  datAmountSetOn timestamp,
+  numReservedAmount float8,
+  numProcessingOrdersAmount float8,
+  strIDES2 text
+);
+GO
+CREATE TABLE CoupledProduct (
+  intIDRow serial PRIMARY KEY,
+  intSignificance smallint,
+  intIDProduct int,
+  intIDCoupledProduct int,
+  intOrdering smallint,
+  bitAutocreated boolean
+);
+GO
+CREATE TABLE ComponentGroupForProduct (
+  intIDComponentGroupForProduct serial PRIMARY KEY,
+  intIDProductAssembly int,
+  intIDComponentGroup int,
+  intGroupOrdering int,
+  bitRequired boolean,
+  bitCanChooseMoreParts boolean,
+  bitCanChooseDifferentAmountThanDefault boolean,
+  numDefaultAmount float8,
+  intChoosingMethod smallint
+);
+GO
+CREATE TABLE ExternalCategoryForProduct (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intExternalService smallint,
+  strExternalCategory text
+);
+GO
 -- The products module (031): the products of a category (the root's: every product; a category's: those in
 -- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
 CREATE FUNCTION DSG_ProductIDsInLevel("intIDLevel" int) RETURNS SETOF int AS $$

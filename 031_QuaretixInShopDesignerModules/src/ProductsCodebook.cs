@@ -1127,6 +1127,7 @@ namespace Quaretix.InShop.Designer.Modules {
 
 			if(!ReadOnly) {
 				ToolStripItem tsCopyItem = RecordMenu.DropDownItems.Add(Infrastructure.LanguageManager.GetString(2371), Resources.ico_copy_item);
+				tsCopyItem.Name = "tsCopyItem";
 				tsCopyItem.Click += new EventHandler(menu_Clone);
 				tsCopyItem.Visible = !ReadOnly;
 

@@ -64,7 +64,7 @@ namespace Quaretix.InShop.Tests.Products
             watchdog.Start();
         }
 
-        static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
+        public static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
         {
             foreach (Control c in parent.Controls)
             {
@@ -226,6 +226,26 @@ namespace Quaretix.InShop.Tests.Products
             return core.DBEngineMod.ExecuteScalar(System.Data.CommandType.Text, sql);
         }
 
+        /// <summary>
+        /// Selects the rows of the products (by catalogue number) in the list.
+        /// </summary>
+        public static void SelectProducts(Quaretix.InShop.Designer.Modules.Products.ModuleControl view, params string[] catalogueNumbers)
+        {
+            ProductsCodebook codebook = view.ProductsCodebook;
+            codebook.DataGrid.ClearSelection();
+            for (int i = 0; i < codebook.DataCollection.Count; i++)
+                if (catalogueNumbers.Contains(((Product)codebook.DataCollection[i]).CatalogueNumber))
+                    codebook.DataGrid.Rows[i].Selected = true;
+        }
+
+        /// <summary>
+        /// The editor of the window the last command opened.
+        /// </summary>
+        public static ProductsCodebookEdit OpenedEditor()
+        {
+            return Application.OpenForms.OfType<Quaretix.InShop.Designer.Codebooks.MasterEditForm>().Last().ClientUserControl as ProductsCodebookEdit;
+        }
+
         static TreeNode FindNode(TreeNodeCollection nodes, Func<TreeItemInfo, bool> match)
         {
             foreach (TreeNode node in nodes)
@@ -235,6 +255,34 @@ namespace Quaretix.InShop.Tests.Products
                     return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The next questions the tested code asks (HTMLDialogs) are answered in turn with the
+        /// buttons of those results; the list gets each question's message as it is answered.
+        /// </summary>
+        public static System.Collections.Generic.List<string> AnswerQuestions(params DialogResult[] answers)
+        {
+            System.Collections.Generic.List<string> asked = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.HashSet<Form> answered = new System.Collections.Generic.HashSet<Form>();
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.OfType<Quaretix.InShop.Designer.GUI.Dialogs.HTMLDialog>().FirstOrDefault(f => f.Visible && !answered.Contains(f));
+                if (dialog == null)
+                    return;
+                answered.Add(dialog);
+                asked.Add(string.Join(" ", AllControls(dialog).OfType<TextBox>().Select(t => t.Text)));
+                DialogResult answer = answers[asked.Count - 1];
+                if (asked.Count == answers.Length)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                }
+                AllControls(dialog).OfType<Button>().First(b => b.DialogResult == answer).PerformClick();
+            };
+            timer.Start();
+            return asked;
         }
 
         /// <summary>
