@@ -1311,6 +1311,16 @@ CREATE FUNCTION DSG_SelectFirstChars_Products("intIDAccount" int, "intIDLevel" i
 $$ LANGUAGE sql STABLE;
 GO
 
+-- the product list's columns (catalogue number, name, added on, in store, hidden, new; their names are the ones the
+-- list sorts by)
+INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
+  ('CODEBOOK_GRID_ProductsCodebook', 'cataloguenumber', 'CatalogueNumber', 1, 110),
+  ('CODEBOOK_GRID_ProductsCodebook', 'name', 'Name', 2, 260),
+  ('CODEBOOK_GRID_ProductsCodebook', 'addedon', 'AddedOn', 3, 110),
+  ('CODEBOOK_GRID_ProductsCodebook', 'amountinstore', 'AmountInStore', 4, 80),
+  ('CODEBOOK_GRID_ProductsCodebook', 'hidden', 'Hidden', 5, 60),
+  ('CODEBOOK_GRID_ProductsCodebook', 'new', 'New', 6, 60);
+GO
 -- a product's catalogue number is another's: the save fails (Product.CheckCatalogueNumberDuplicity's query)
 CREATE FUNCTION DSG_DuplicateCatalogueNumber("strCatalogueNumber" text) RETURNS int AS $$
 BEGIN
