@@ -38,7 +38,7 @@ namespace Quaretix.InShop.Designer.Modules.Products
             DesignerInfrastructure infrastructure = InstanceInfo.Infrastructure;
 
             categoryTreeViewControl.Dock = DockStyle.Left;
-            categoryTreeViewControl.Width = 250;
+            categoryTreeViewControl.Width = 180;
             categoryTreeViewControl.CategoryTreeView.Infrastructure = infrastructure;
             categoryTreeViewControl.CategoryTreeView.AfterSelect += CategoryTreeView_AfterSelect;
             Splitter treeSplitter = new Splitter();
@@ -50,7 +50,7 @@ namespace Quaretix.InShop.Designer.Modules.Products
 
             // the detail panel is laid out tall (its parts one under the other): it stands at the right
             fullDetail.Dock = DockStyle.Right;
-            fullDetail.Width = 420;
+            fullDetail.Width = 330;
             Splitter detailSplitter = new Splitter();
             detailSplitter.Dock = DockStyle.Right;
             pnlCodebook.Dock = DockStyle.Fill;
