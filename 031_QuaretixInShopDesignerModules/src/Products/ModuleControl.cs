@@ -71,6 +71,8 @@ namespace Quaretix.InShop.Designer.Modules.Products
             productsCodebook.OnReloadDetailNeeded += ProductsCodebook_OnReloadDetailNeeded;
             fullDetail.EditProductProperty += delegate { productsCodebook.EditItem(); };
             fullDetail.Infrastructure = infrastructure;
+            foreach (Control part in fullDetail.Controls)
+                part.Visible = false;
             fullDetail.aukroProvider = productsCodebook.AukroProvider;
 
             CodebookHelper.InstantiateCodebook(pnlCodebook, true, productsCodebook, false, infrastructure, InstanceInfo.Invoker, null);
@@ -171,6 +173,9 @@ namespace Quaretix.InShop.Designer.Modules.Products
                 if (index < productsCodebook.DataCollection.Count)
                     product = productsCodebook.DataCollection[index] as Product;
             }
+            // without a selected product the detail panel shows nothing (its designer's texts stay hidden)
+            foreach (Control part in fullDetail.Controls)
+                part.Visible = product != null;
             fullDetail.ShowProductInfo(product);
         }
 
