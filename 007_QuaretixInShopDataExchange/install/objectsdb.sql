@@ -917,6 +917,51 @@ GO
 -- properties, storerooms, component groups (columns: the Attributes fields with their type prefixes).
 -- whom rights and filters belong to (an account's or a group's), made with a new account group
 -- a rights holder's discounts (a new account group's personal discount)
+-- Files kept in the database (the Designer's SQLFS: pictures and thumbnails of products, files of shop objects),
+-- by level and sub level (for product pictures level 2 and the IDProduct).
+CREATE TABLE DSG_SQLFS_File (
+  guidID uuid PRIMARY KEY,
+  intLevelID int,
+  intSubLevelID int,
+  intIDOwner int,
+  intIDISObject int,
+  intIDISObjectType int,
+  strOriginalFileName text,
+  strOriginalExtension text,
+  strOriginalPath text,
+  strDescription text,
+  intSize int,
+  intDataWidth int,
+  intDataHeight int,
+  intType int,
+  intDataHashCode bigint,
+  blobThumbnail bytea,
+  blobData bytea,
+  datChangedOn timestamp
+);
+GO
+
+-- The products module (031): a product's prices (in a currency, in a price list, from an amount); the discount
+-- types (the extra pays of a product, those above 100; none installed here).
+CREATE TABLE Price (
+  intIDPrice serial PRIMARY KEY,
+  intIDProduct int,
+  intIDCurrency int,
+  intIDPriceList int,
+  numMinAmount float8,
+  numValue float8,
+  numValueWithVat float8
+);
+GO
+CREATE TABLE DiscountType (
+  intIDDiscountType smallint PRIMARY KEY,
+  intPriority int,
+  intIDPriceCalculationLevel int,
+  strDescription text,
+  strEnumName text
+);
+GO
+-- discounts (a product's action discount, margins and extra pays) and the products they apply to
 
 CREATE TABLE PackingBox (
   intIDPackingBox serial PRIMARY KEY,
@@ -1214,6 +1259,121 @@ CREATE TABLE PropertyInPropertyGroup (
   intIDPropertyGroup int,
   intIDProperty int
 );
+GO
+CREATE TABLE ProductInDiscount (
+  intIDRow serial PRIMARY KEY,
+  intIDDiscount int,
+  intIDProduct int
+);
+GO
+-- when a part of a shop object's data last changed (a product's save writes the parts it changed)
+CREATE TABLE ISObjectPartialUpdateState (
+  bigID bigserial PRIMARY KEY,
+  intIDISObject int,
+  intDataPart smallint,
+  datChangedOn timestamp,
+  datServerUpdating timestamp,
+  strChange text
+);
+GO
+-- a product's parameters (values of properties), stocks in storerooms, coupled products (banded, recommended,
+-- alternative, grouped ...), component groups of an assembly and categories of outside services
+CREATE TABLE ProductPropertyRefinement (
+  intIDProductPropertyRefinement serial PRIMARY KEY,
+  intIDProduct int,
+  intIDProperty int,
+  intOrdering int,
+  bitSelectable boolean,
+  bitMustChoose boolean,
+  intIDDefaultPropertyTextValue int,
+  bitDefaultBool boolean,
+  numDefaultNumber float8,
+  datDefaultDate timestamp,
+  numNumberFrom float8,
+  numNumberTo float8,
+  numNumberStep float8,
+  datDateFrom timestamp,
+  datDateTo timestamp,
+  numDateStep float8,
+  numInitialCharge float8,
+  numIntervalStep float8,
+  numIntervalStepExtraCharge float8
+);
+GO
+CREATE TABLE ProductInStoreroom (
+  bigIDRow bigserial PRIMARY KEY,
+  intIDStoreroom int,
+  intIDProduct int,
+  numAmount float8,
+  datAmountValidOn timestamp,
+  datAmountSetOn timestamp,
+  numReservedAmount float8,
+  numProcessingOrdersAmount float8,
+  strIDES2 text
+);
+GO
+CREATE TABLE CoupledProduct (
+  intIDRow serial PRIMARY KEY,
+  intSignificance smallint,
+  intIDProduct int,
+  intIDCoupledProduct int,
+  intOrdering smallint,
+  bitAutocreated boolean
+);
+GO
+CREATE TABLE ComponentGroupForProduct (
+  intIDComponentGroupForProduct serial PRIMARY KEY,
+  intIDProductAssembly int,
+  intIDComponentGroup int,
+  intGroupOrdering int,
+  bitRequired boolean,
+  bitCanChooseMoreParts boolean,
+  bitCanChooseDifferentAmountThanDefault boolean,
+  numDefaultAmount float8,
+  intChoosingMethod smallint
+);
+GO
+CREATE TABLE ExternalCategoryForProduct (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intExternalService smallint,
+  strExternalCategory text
+);
+GO
+-- The products module (031): the products of a category (the root's: every product; a category's: those in
+-- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
+CREATE FUNCTION DSG_ProductIDsInLevel("intIDLevel" int) RETURNS SETOF int AS $$
+  SELECT p.intIDProduct FROM Product p JOIN ISObject o ON o.intIDISObject = p.intIDISObject
+  WHERE NOT coalesce(o.bitIsDeleted, false)
+    AND (EXISTS (SELECT 1 FROM Level WHERE intIDLevel = "intIDLevel" AND intIDParentLevel IS NULL)
+      OR p.intIDProduct IN (SELECT intIDProduct FROM Inlevels WHERE intIDLevel = "intIDLevel"));
+$$ LANGUAGE sql STABLE;
+GO
+CREATE FUNCTION DSG_SelectFirstChars_Products("intIDAccount" int, "intIDLevel" int, "intIDLanguage" int, "intIDDefaultLanguage" int)
+  RETURNS TABLE ("strChar" text) AS $$
+  SELECT DISTINCT upper(left(coalesce(a.strName, d.strName), 1)) FROM Product p
+    LEFT JOIN ProductBaseLangAttrs a ON a.intIDProductBase = p.intIDProductBase AND a.intIDLanguage = "intIDLanguage"
+    LEFT JOIN ProductBaseLangAttrs d ON d.intIDProductBase = p.intIDProductBase AND d.intIDLanguage = "intIDDefaultLanguage"
+  WHERE p.intIDProduct IN (SELECT DSG_ProductIDsInLevel("intIDLevel")) ORDER BY 1;
+$$ LANGUAGE sql STABLE;
+GO
+
+-- the product list's columns (catalogue number, name, added on, in store, hidden, new; their names are the ones the
+-- list sorts by)
+INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
+  ('CODEBOOK_GRID_ProductsCodebook', 'cataloguenumber', 'CatalogueNumber', 1, 110),
+  ('CODEBOOK_GRID_ProductsCodebook', 'name', 'Name', 2, 260),
+  ('CODEBOOK_GRID_ProductsCodebook', 'addedon', 'AddedOn', 3, 110),
+  ('CODEBOOK_GRID_ProductsCodebook', 'amountinstore', 'AmountInStore', 4, 80),
+  ('CODEBOOK_GRID_ProductsCodebook', 'hidden', 'Hidden', 5, 60),
+  ('CODEBOOK_GRID_ProductsCodebook', 'new', 'New', 6, 60);
+GO
+-- a product's catalogue number is another's: the save fails (Product.CheckCatalogueNumberDuplicity's query)
+CREATE FUNCTION DSG_DuplicateCatalogueNumber("strCatalogueNumber" text) RETURNS int AS $$
+BEGIN
+  RAISE EXCEPTION 'Catalogue number % already exists', "strCatalogueNumber" USING ERRCODE = 'unique_violation';
+END
+$$ LANGUAGE plpgsql;
 GO
 
 -- Errors the business layer writes to the database (BusinessCore.LogError).
@@ -1516,15 +1676,13 @@ BEGIN
     SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (9, 'Country', 'COUNTRY', 'CountryCollection'),
       (11, 'Language', 'LANGUAGE', 'LanguageCollection'), (14, 'Currency', 'CURRENCY', 'CurrencyCollection')) v(t, d, c, l);
   -- the settings module (019): the rights holders of the administrator's account (1, its rights above) and of the
-  -- roles customer and administrator; the root level; the settings' sections and the tag groups the pages write to
+  -- roles customer and administrator; the settings' sections and the tag groups the pages write to
   INSERT INTO RightsHolder (intHolderType) VALUES (1), (2), (2);
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
-    SELECT t, 1, x, true, false, now(), now() FROM (VALUES (8, 'CUSTOMER'), (8, 'ADMINISTRATOR'), (12, 'ROOT'),
+    SELECT t, 1, x, true, false, now(), now() FROM (VALUES (8, 'CUSTOMER'), (8, 'ADMINISTRATOR'),
       (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR')) v(t, x);
   INSERT INTO Role (intIDRole, intIDRightsHolder, intIDISObject)
     SELECT r, h, (SELECT intIDISObject FROM ISObject WHERE intIDISObjectType = 8 AND strExternalID = x) FROM (VALUES (1, 2, 'CUSTOMER'), (2, 3, 'ADMINISTRATOR')) v(r, h, x);
-  INSERT INTO Level (intIDParentLevel, intType, intOrdering, bitHidden, bitSaleForbidden, intIDISObject)
-    SELECT NULL, 0, 0, false, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 12 AND strExternalID = 'ROOT';
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
     SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16 AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR');
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
@@ -1571,6 +1729,18 @@ BEGIN
       ('LIMITATIONS', 'MaxPersonalDiscount', '3', 'System.Double'), ('LIMITATIONS', 'DisableForAccountGroups', 'false', 'System.Boolean'),
       ('LIMITATIONS', 'ExcludeAccountGroups', '', 'System.String'), ('LIMITATIONS', 'OnlyForManufacturers', '', 'System.String')
     ) x(c, k, v, t) ON c = strSubSectionCode;
+  -- the products module (031): the root of the category tree (EnumLevelType.ROOT, ISObjectTypeEnum.LEVEL) named
+  -- after the shop, and the name of the currency (Currency.Name: its LanguageDependant)
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 12, 1, 'ROOTLEVEL', true, false, now(), now() WHERE NOT EXISTS (SELECT 1 FROM Level WHERE intIDParentLevel IS NULL)
+      RETURNING intIDISObject),
+    l AS (INSERT INTO Level (intIDParentLevel, intType, intOrdering, bitHidden, bitSaleForbidden, bitShowLeafProducts, intIDISObject)
+      SELECT NULL, 4, 0, false, false, true, intIDISObject FROM o RETURNING intIDLevel)
+  INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName, bitDisabled) SELECT intIDLevel, 1, 'Katalog', false FROM l;
+  WITH d AS (INSERT INTO LanguageDependant DEFAULT VALUES RETURNING intIDLanguageDependant),
+    a AS (INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
+      SELECT intIDLanguageDependant, 1, 'Česká koruna', '', false FROM d)
+  UPDATE Currency SET intIDLanguageDependant = d.intIDLanguageDependant FROM d WHERE strCode = 'CZK';
 END
 $$ LANGUAGE plpgsql;
 GO

@@ -41,6 +41,16 @@ namespace Quaretix.InShop.Designer.Modules {
         Prescription,
         MaxPackinsInPurch,
         Trailer_SoundPermission,
-        WebTag1
+        WebTag1,
+        Flag11,
+        Flag12,
+        Flag13,
+        Flag14,
+        Flag15,
+        Flag16,
+        Flag17,
+        Flag18,
+        Flag19,
+        Flag20
     }
 }

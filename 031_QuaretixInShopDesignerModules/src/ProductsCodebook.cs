@@ -8,12 +8,10 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Modules.FilteringControls;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.WaitForm;
-using Quaretix.InShop.Misc.Config;
 using Quaretix.InShop.Misc.Exceptions;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Modules.PriceModule;
@@ -21,13 +19,16 @@ using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Components.FilteringControls;
 using Quaretix.InShop.UserFilters;
 using Collection = Quaretix.InShop.Modules.InShopCollection;
+using Filter = Quaretix.InShop.UserFilters.Filter;
+using SelectCondition = Quaretix.InShop.UserFilters.SelectCondition;
+using EnumSearchOperator = Quaretix.InShop.UserFilters.EnumSearchOperator;
+using Constraint = Quaretix.InShop.UserFilters.Constraint;
+using StringUtils = Quaretix.InShop.Misc.General.StringUtils;
 using Quaretix.InShop.Designer.Modules.PropertiesSettings;
 using Quaretix.InShop.Modules.Aukro;
-using Quaretix.InShop.Designer.DynSql;
 using Quaretix.InShop.Designer.Modules.Properties;
 using Quaretix.InShop.Misc.Xml;
 using Quaretix.InShop.Utils;
-using Quaretix.InShop.Designer.Codebooks.DgvRows;
 
 namespace Quaretix.InShop.Designer.Modules {
 	public class ProductsCodebook : BaseCodebook {
@@ -1126,6 +1127,7 @@ namespace Quaretix.InShop.Designer.Modules {
 
 			if(!ReadOnly) {
 				ToolStripItem tsCopyItem = RecordMenu.DropDownItems.Add(Infrastructure.LanguageManager.GetString(2371), Resources.ico_copy_item);
+				tsCopyItem.Name = "tsCopyItem";
 				tsCopyItem.Click += new EventHandler(menu_Clone);
 				tsCopyItem.Visible = !ReadOnly;
 
@@ -1509,6 +1511,9 @@ namespace Quaretix.InShop.Designer.Modules {
 		}
 		private void loadFirstChars() {
 			WriteDebug("LoadFirstChars start");
+			// Marked as loaded first: the bar raises OnLoadFirstChar when it has the letters, and the
+			// base codebook answers that with LoadFirstChars, which must then not load them again.
+			_firstCharsLoaded = true;
 			FilterToolbarControl.LoadCharsFromDB("DSG_SelectFirstChars_Products", Infrastructure.BusinessCore.UserSession.IDAccount, sourceLevel.PrimaryKey,
 				Infrastructure.BusinessCore.ActiveLanguage.PrimaryKey,
 				Infrastructure.BusinessCore.GetDefaultLanguageID());
@@ -2182,7 +2187,7 @@ namespace Quaretix.InShop.Designer.Modules {
 								}
 							}
 							if(enableFilter) {
-								switch(property.Type) {
+								switch((EnumPropertyType)property.Type) {
 									case EnumPropertyType.Bool:
 										// Convert throws on a value of the wrong type. The outer
 										// catch then shows a generic error, and the rows changed

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using PropertyCollection = Quaretix.InShop.BusinessLayer.PropertyCollection;
 using System.Drawing;
 using System.Linq;
 using System.Text;
@@ -9,10 +10,7 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.GUI.Components.TilesGallery;
-using Quaretix.InShop.Designer.GUI.Components.TilesGallery.Design;
 using Quaretix.InShop.Misc.Exceptions;
-using Quaretix.InShop.Designer.Utils;
 
 namespace Quaretix.InShop.Designer.Modules
 {

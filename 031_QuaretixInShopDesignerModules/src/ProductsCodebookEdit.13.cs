@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Constants = Quaretix.InShop.BusinessLayer.Constants;
 using Quaretix.InShop.Designer.Modules.webadmin;
 using Quaretix.InShop.Utils.Pdf;
-using Quaretix.InShop.Utils.Drawing;
 
 namespace Quaretix.InShop.Designer.Modules
 {
@@ -448,7 +446,7 @@ namespace Quaretix.InShop.Designer.Modules
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 100, Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 10, Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.dag });
-                    cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.ton });
+                    cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Unit = MeasurementUnitConverter.WeightUnitEnum.t });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 100, Unit = MeasurementUnitConverter.WeightUnitEnum.kg });
                     cbUseContentUnit.Items.Add(new ContentUnitWithAmount { Amount = 10, Unit = MeasurementUnitConverter.WeightUnitEnum.kg });
                     if(currentUnit != null && currentUnit.Unit is MeasurementUnitConverter.WeightUnitEnum) {
