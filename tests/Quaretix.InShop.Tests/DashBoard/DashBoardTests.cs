@@ -49,7 +49,7 @@ namespace Quaretix.InShop.Tests.DashBoard
                 Assert.Equal("3", Text(tile, "lblAllUnexecutedCount"));
                 Assert.Equal(1700d.ToString("C0"), Text(tile, "lblAllUnexecutedPrice"));
                 // EET is not set up in the shop: the link to its settings shows
-                Assert.True(tile.Controls.Find("linkLblSetupEET", true)[0].Visible);
+                WaitFor(() => tile.Controls.Find("linkLblSetupEET", true)[0].Visible);
                 // the EET responsibility is not accepted: its warning stands in the messages tile
                 WaitFor(() => Warnings(window).Contains("eet"));
             });
