@@ -33,6 +33,8 @@ namespace ShopServer
             ConfigPath = configPath;
             _listener.Prefixes.Add(prefix);
             _handlers["dashboardservices.asmx"] = new DashBoardServicesHandler(this);
+            _handlers["Exchange.asmx"] = new ExchangeHandler(this);
+            _handlers["MoneyConnectorConvertor.asmx"] = new MoneyConnectorConvertorHandler(this);
         }
 
         public string Prefix { get; private set; }
@@ -40,6 +42,12 @@ namespace ShopServer
         public string ConnectionString { get; private set; }
 
         public string ConfigPath { get; private set; }
+
+        /// <summary>
+        /// The shop's FTP account, its folder the web's root (ftp://user:password@host:port/folder):
+        /// where the exchange's files come and go.
+        /// </summary>
+        public string FtpAddress { get; set; }
 
         public void Start()
         {

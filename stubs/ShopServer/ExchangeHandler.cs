@@ -1,0 +1,318 @@
+// Stand-in for the shop's web server (see ShopServer.cs): its Exchange.asmx, the server side of the
+// data exchange (DataTransfer.testinshop20.ExchangeLogin is the client).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Xml;
+using DataTransfer.testinshop20;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.Misc.Cache;
+using Quaretix.InShop.Misc.Exceptions;
+using Quaretix.InShop.Misc.Logging;
+
+namespace ShopServer
+{
+    /// <summary>
+    /// Exchange.asmx. A login (Login, SimpleLogin, TestWebService) checks the shop's account through
+    /// the business layer and opens a session; the other calls need one (else the answer carries
+    /// EUserNotLogin, and the client logs in again). What the client uploads by FTP is unpacked and
+    /// imported into the shop's database by the exchange's own import (ImportDataAsynchronously,
+    /// GetAsyncActionState, GetImportStatus); what it downloads is exported from there by the
+    /// exchange's own export (ExportData, GetExportState), packed and put on the FTP (PackingData,
+    /// PackingAddingFiles, PackFolder). The shop's own regenerations (levels, price ordering,
+    /// friendly URLs, templates) have nothing to work on here: the stand-in serves no pages. Mails
+    /// are not sent (no mail server): the mailing requests are kept (Mailings). The parcel carriers'
+    /// services cannot be reached: the parcel calls are refused.
+    /// </summary>
+    public class ExchangeHandler : AsmxHandler
+    {
+        public const string ParcelServiceNotReachable = "The parcel service is not reachable.";
+
+        private readonly Dictionary<string, BusinessCore> _sessions = new Dictionary<string, BusinessCore>();
+        private readonly Dictionary<string, ServerExchange> _exchanges = new Dictionary<string, ServerExchange>();
+        private readonly Dictionary<string, ServerImport> _imports = new Dictionary<string, ServerImport>();
+        private readonly CacheManager _cache = new CacheManager("ShopServer", null);
+        private ShopFtp _ftp;
+
+        public ExchangeHandler(ShopServer server) : base(server, "http://tempuri.org/")
+        {
+            Mailings = new List<string>();
+        }
+
+        /// <summary>
+        /// The mailings asked for (what, when), in order.
+        /// </summary>
+        public List<string> Mailings { get; private set; }
+
+        private ShopFtp Ftp
+        {
+            get { return _ftp ?? (_ftp = new ShopFtp(Server.FtpAddress)); }
+        }
+
+        protected override void Answer(HttpListenerContext context, string method, XmlElement call, XmlWriter result)
+        {
+            switch (method)
+            {
+                case "Login":
+                case "SimpleLogin":
+                case "TestWebService":
+                    SoapValues.Write(result, Login(context, method, call), ServiceNamespace);
+                    return;
+                case "ImportDataAsynchronously":
+                    result.WriteString(StartImport(context, call));
+                    return;
+                case "GetAsyncActionState":
+                    SoapValues.Write(result, Import(Parameter(call, "asyncActionId")).State(int.Parse(Parameter(call, "maxWaitTime"))), ServiceNamespace);
+                    return;
+                case "GetExportState":
+                    Exchange(context, Parameter(call, "ExchangeID")).ExportState().WriteTo(result);
+                    return;
+            }
+            RequestResult answer;
+            BusinessCore core = SessionCore(context);
+            if (core == null)
+                answer = Failure(new EUserNotLogin());
+            else
+            {
+                try
+                {
+                    answer = Call(context, method, call, core);
+                }
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine(ex);
+                    answer = Failure(ex);
+                }
+            }
+            SoapValues.Write(result, answer, ServiceNamespace);
+        }
+
+        private RequestResult Call(HttpListenerContext context, string method, XmlElement call, BusinessCore core)
+        {
+            string exchangeID = Parameter(call, "ExchangeID") ?? Parameter(call, "ExchangerID");
+            switch (method)
+            {
+                case "SetExchangeEncryptionKey":
+                    Exchange(context, exchangeID).EncryptionKey = Convert.FromBase64String(Parameter(call, "key"));
+                    break;
+                case "GetLastExport":
+                    return new LastDownloadRequest { Result = true, LastDownload = core.readSVRGarbageDate(LastExportKey(Parameter(call, "ExchangeType")), DateTime.MinValue) };
+                case "InitImport":
+                    Exchange(context, exchangeID);
+                    break;
+                case "UnPackingData":
+                    Exchange(context, exchangeID).UnpackUpload();
+                    break;
+                case "GetImportStatus":
+                    return new ImportStateResult { Result = true, Data = Exchange(context, exchangeID).ImportStatus() };
+                case "FinishExchange":
+                    Exchange(context, exchangeID).FinishUpload();
+                    break;
+                case "ExportData":
+                    Exchange(context, exchangeID).Export(int.Parse(Parameter(call, "Mode")), SoapValues.Node(call, "Config"),
+                        XmlConvert.ToDateTime(Parameter(call, "DateFrom"), XmlDateTimeSerializationMode.RoundtripKind), XmlConvert.ToBoolean(Parameter(call, "WithPictures")), null);
+                    break;
+                case "ExportSelectedData":
+                    Exchange(context, exchangeID).Export((int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED, SoapValues.Node(call, "Config"),
+                        DateTime.MinValue, XmlConvert.ToBoolean(Parameter(call, "WithPictures")), SoapValues.Strings(call, "uids"));
+                    break;
+                case "PackingData":
+                    Exchange(context, exchangeID).PackExport();
+                    break;
+                case "PackingAddingFiles":
+                    Exchange(context, exchangeID).PackFiles();
+                    break;
+                case "PackFolder":
+                    Exchange(context, exchangeID).PackWebFolder(Parameter(call, "Folder"));
+                    break;
+                case "UnPackingDataEx":
+                case "UnPackFile":
+                    Exchange(context, exchangeID).UnpackIntoWeb(Parameter(call, "Source"), Parameter(call, "Dest"), method == "UnPackFile");
+                    break;
+                case "FinishExportFromServer":
+                    FinishExport(exchangeID, int.Parse(Parameter(call, "State")));
+                    break;
+                case "ClearCacheEx2":
+                    _cache.Clear();
+                    break;
+                case "GenerateInLevels":
+                case "GenerateOrderingQByPrice":
+                case "GenerateFriendlyUrl":
+                case "PrecompileTemplatesEx":
+                    return new RequestResult { Result = true, Message = "The stand-in serves no pages: nothing to regenerate." };
+                case "SendInfoMail":
+                case "CompleteInfoMailSending":
+                    AddMailing(method);
+                    break;
+                case "SendPersonalizeInfoMail":
+                    AddMailing(method + " " + string.Join(",", SoapValues.Strings(call, "AccountGroups")));
+                    break;
+                case "TestSendInfoMail":
+                    AddMailing(method + " " + Parameter(call, "recipients"));
+                    break;
+                case "SendMailAboutOrderStateChangesEx":
+                    AddMailing(method + " " + call["ActionParameters", call.NamespaceURI].InnerText);
+                    break;
+                case "PARCEL_PrepareOrderForParcelService":
+                case "PARCEL_CancelParcelsForOrder":
+                case "PARCEL_CancelParcelsForOrder2":
+                case "PARCEL_CancelParcel":
+                case "PARCEL_EditParcel":
+                case "PARCEL_OrderParcelSet":
+                    return new RequestResult { Result = false, Error = ParcelServiceNotReachable };
+                default:
+                    throw new InvalidOperationException("Exchange.asmx has no method " + method);
+            }
+            return new RequestResult { Result = true };
+        }
+
+        /// <summary>
+        /// Logs the account in (in the nest "Server"): on success a session, and for Login the
+        /// exchange with its folders on the FTP.
+        /// </summary>
+        private RequestResult Login(HttpListenerContext context, string method, XmlElement call)
+        {
+            string user = Parameter(call, method == "TestWebService" ? "UserName" : "UserID");
+            BusinessCore core;
+            try
+            {
+                core = NewCore(user, Parameter(call, "Password"));
+            }
+            catch (Exception ex)
+            {
+                return Failure(ex);
+            }
+            string session = Server.OpenSession(user);
+            lock (_sessions)
+                _sessions[session] = core;
+            context.Response.Cookies.Add(new Cookie(ShopServer.SessionCookie, session, "/"));
+            if (method == "Login")
+            {
+                string id = Parameter(call, "ExchangeID");
+                ServerExchange exchange;
+                lock (_exchanges)
+                {
+                    if (!_exchanges.TryGetValue(id, out exchange))
+                        _exchanges[id] = exchange = new ServerExchange(id, core, Ftp);
+                }
+                exchange.Mode = int.Parse(Parameter(call, "ExchangeMode"));
+                exchange.Direct = int.Parse(Parameter(call, "ExchangeDirect"));
+                exchange.ExchangeType = Parameter(call, "ExchangeType");
+                try
+                {
+                    exchange.MakeFolders();
+                }
+                catch (Exception ex)
+                {
+                    return Failure(ex);
+                }
+            }
+            return new RequestResult { Result = true, ClientIP = context.Request.RemoteEndPoint.Address.ToString() };
+        }
+
+        private BusinessCore NewCore(string user, string password)
+        {
+            LogObject log = new LogObject(true, Path.Combine(Path.GetTempPath(), "ShopServer-logs"));
+            BusinessCore core = new BusinessCore(new DBEngine(Server.ConnectionString), log, _cache, new Hashtable { { "ConfigPath", Server.ConfigPath } });
+            core.ForExchange = true;
+            try
+            {
+                core.Login(user, password).UserNest = core.GetNest("Server");
+            }
+            catch
+            {
+                core.DBEngineMod.DisposeConnection();
+                throw;
+            }
+            return core;
+        }
+
+        private BusinessCore SessionCore(HttpListenerContext context)
+        {
+            Cookie cookie = context.Request.Cookies[ShopServer.SessionCookie];
+            BusinessCore core = null;
+            lock (_sessions)
+            {
+                if (cookie != null)
+                    _sessions.TryGetValue(cookie.Value, out core);
+            }
+            return core;
+        }
+
+        /// <summary>
+        /// The exchange of that id; a session's call for an exchange not begun by Login (a page
+        /// download after a simple login) begins it with the session's core.
+        /// </summary>
+        private ServerExchange Exchange(HttpListenerContext context, string id)
+        {
+            BusinessCore core = SessionCore(context);
+            if (core == null)
+                throw new EUserNotLogin();
+            lock (_exchanges)
+            {
+                ServerExchange exchange;
+                if (!_exchanges.TryGetValue(id, out exchange))
+                    _exchanges[id] = exchange = new ServerExchange(id, core, Ftp);
+                return exchange;
+            }
+        }
+
+        private string StartImport(HttpListenerContext context, XmlElement call)
+        {
+            ServerImport import = Exchange(context, Parameter(call, "ExchangerID")).StartImport(SoapValues.Node(call, "config"), Parameter(call, "DataFile"));
+            lock (_imports)
+                _imports[import.ID] = import;
+            return import.ID;
+        }
+
+        private ServerImport Import(string id)
+        {
+            lock (_imports)
+            {
+                ServerImport import;
+                if (!_imports.TryGetValue(id, out import))
+                    throw new ArgumentException("No asynchronous action " + id);
+                return import;
+            }
+        }
+
+        /// <summary>
+        /// Ends a download: after a successful one its time is the export type's last export (the
+        /// date a later exchange of changes starts from).
+        /// </summary>
+        private void FinishExport(string id, int state)
+        {
+            ServerExchange exchange;
+            lock (_exchanges)
+            {
+                if (!_exchanges.TryGetValue(id, out exchange))
+                    return;
+                _exchanges.Remove(id);
+            }
+            if (state == (int)EnumExchangeStatus.SUCCESS)
+                exchange.Core.writeSVRGarbage(LastExportKey(exchange.ExchangeType), exchange.Started);
+            exchange.FinishDownload();
+        }
+
+        private static string LastExportKey(string exchangeType)
+        {
+            return "LASTEXPORT_" + (exchangeType ?? string.Empty).ToUpper();
+        }
+
+        private void AddMailing(string mailing)
+        {
+            lock (Mailings)
+                Mailings.Add(DateTime.Now.ToString("s") + " " + mailing);
+            Console.WriteLine("Mailing: " + mailing);
+        }
+
+        private static RequestResult Failure(Exception ex)
+        {
+            return new RequestResult { Result = false, Error = ex.GetType().FullName + ": " + ex.Message };
+        }
+    }
+}
