@@ -696,6 +696,31 @@ BEGIN
 END
 $$ LANGUAGE plpgsql;
 GO
+-- The objects an upload brought to the server (FinishUploadAction), kept per exchange (@table): those the server
+-- imported and those it reported errors for; the imported ones without an error get the upload's time and are
+-- at the server's version.
+CREATE TABLE exch_temp_import (
+  strTable text,
+  strExternalID text,
+  intISObjectType int,
+  intDataPart smallint,
+  bitError boolean
+);
+GO
+CREATE FUNCTION exch_sp_create_temp_import_errors("table" text) RETURNS void AS
+  'DELETE FROM exch_temp_import WHERE strTable = $1' LANGUAGE sql;
+CREATE FUNCTION exch_sp_insert_temp_import_errors("ExternalID" text, "ISObjectType" int, "table" text) RETURNS void AS
+  'INSERT INTO exch_temp_import (strTable, strExternalID, intISObjectType, bitError) VALUES ($3, $1, $2, true)' LANGUAGE sql;
+CREATE FUNCTION exch_sp_insert_temp_import("ExternalID" text, "ISObjectType" int, "dataPart" smallint, "table" text) RETURNS void AS
+  'INSERT INTO exch_temp_import (strTable, strExternalID, intISObjectType, intDataPart, bitError) VALUES ($4, $1, $2, $3, false)' LANGUAGE sql;
+CREATE FUNCTION exch_update_isobjectversion_client("datServerUpdating" timestamp, "table" text) RETURNS void AS $$
+  UPDATE ISObject o SET datServerUpdating = $1, intServerVersionID = o.intVersionID FROM exch_temp_import t
+    WHERE t.strTable = $2 AND NOT t.bitError AND t.strExternalID = o.strExternalID AND t.intISObjectType = o.intIDISObjectType
+      AND NOT EXISTS (SELECT 1 FROM exch_temp_import e WHERE e.strTable = $2 AND e.bitError
+        AND e.strExternalID = t.strExternalID AND e.intISObjectType = t.intISObjectType);
+  DELETE FROM exch_temp_import WHERE strTable = $2 AND NOT bitError;
+$$ LANGUAGE sql;
+GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
 -- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data

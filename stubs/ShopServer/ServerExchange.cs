@@ -78,14 +78,18 @@ namespace ShopServer
         }
 
         /// <summary>
-        /// Makes the exchange's folders on the FTP: the client uploads into in\&lt;id&gt;\zip and
-        /// in\&lt;id&gt;\FILES, and downloads from out\&lt;id&gt;\zip.
+        /// Makes the exchange's folders on the FTP for its direction: the client uploads into
+        /// in\&lt;id&gt;\zip and in\&lt;id&gt;\FILES, and downloads from out\&lt;id&gt;\zip.
         /// </summary>
         public void MakeFolders()
         {
-            _ftp.MakeDirectories(RemoteInDir + "\\zip");
-            _ftp.MakeDirectories(RemoteInDir + "\\FILES");
-            _ftp.MakeDirectories(RemoteOutDir + "\\zip");
+            if (Direct != (int)EnumExchangeDirect.Download)
+            {
+                _ftp.MakeDirectories(RemoteInDir + "\\zip");
+                _ftp.MakeDirectories(RemoteInDir + "\\FILES");
+            }
+            if (Direct != (int)EnumExchangeDirect.Upload)
+                _ftp.MakeDirectories(RemoteOutDir + "\\zip");
         }
 
         /// <summary>
@@ -155,7 +159,7 @@ namespace ShopServer
         public void FinishUpload()
         {
             _importErrors.Destroy();
-            DeleteLocal(InDir);
+            DeleteLocal(_workDir);
             _ftp.Delete(RemoteInDir);
         }
 

@@ -1262,7 +1262,7 @@ namespace Quaretix.InShop.DataTransfer
             Import = IMPORTDATA, REQ_ISIMPORT = IMPORTDATA,
             ImportStatus = GETIMPORTDTATUS, REQ_END2ISIMPORT = GETIMPORTDTATUS,
             FinishUpload = FINISHUPLOAD,
-            ExportData = EXPORTDATA, ExportSystem = EXPORTDATA, ExportFiles = EXPORTDATA,
+            ExportData = EXPORTDATA, ExportSystem = PACKINGDATA, ExportFiles = PACKINGADDINGFILES,
             WwwPackingData = PACKFOLDER,
             GetSynchroFromDate = GETLASTSUCCESSEXPORT,
             FinishDownload = FINISHEXPORTFROMSERVER,
