@@ -175,7 +175,7 @@ namespace ShopServer
             data.ExchangeDirect = (int)EnumExchangeDirect.Download;
             data.ExchangeMode = (EnumExchangeMode)mode;
             data.WithPictures = withPictures;
-            data.DateChanged = data.From = dateFrom;
+            data.DateChanged = dateFrom;
             if (selectedUIDs != null)
                 data.SelectedUIDs = selectedUIDs.ToArray();
             XmlElement state;

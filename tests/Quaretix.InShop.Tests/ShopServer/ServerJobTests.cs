@@ -27,7 +27,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.TestConnection);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
 
-                ResultData result = ExchangeStand.Run(exchanger, e => e.TestConnection());
+                ResultData result = ShopServerStand.Run(exchanger, e => e.TestConnection());
 
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                 Assert.Contains("ClientIP=127.0.0.1", File.ReadAllText(exchanger.UserData.ProtocolPath));
@@ -49,7 +49,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 try
                 {
-                    ResultData result = ExchangeStand.Run(exchanger, e => e.UploadToServer(false));
+                    ResultData result = ShopServerStand.Run(exchanger, e => e.UploadToServer(false));
 
                     Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                     Assert.Equal("Nahraný", LanguageName(shop, "UP1"));
@@ -78,7 +78,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 try
                 {
-                    ResultData result = ExchangeStand.Run(exchanger, e => e.DownloadFromServer(false));
+                    ResultData result = ShopServerStand.Run(exchanger, e => e.DownloadFromServer(false));
 
                     Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                     Assert.Equal("Stažený", LanguageName(client, "DN1"));
@@ -87,6 +87,39 @@ namespace Quaretix.InShop.Tests.ShopServer
                 {
                     DeleteLanguage(client, "DN1");
                     DeleteLanguage(shop, "DN1");
+                }
+            }
+        }
+
+        [Fact]
+        public void SynchronisationData_UploadsTheClientsChangesAndDownloadsTheShops()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            using (DBEngine client = StandIn.Open())
+            using (DBEngine shop = ShopServerStand.OpenShop())
+            {
+                ShopServerStand.Connect(stand);
+                stand.WriteExchangeConfig("SYNC", "<SYNC><LANGUAGE ISObjectType=\"LANGUAGE\"><Name /></LANGUAGE></SYNC>");
+                AddLanguage(client, "SY1", "Z klienta");
+                AddLanguage(shop, "SY2", "Z obchodu");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.DataSynchronisation);
+                exchanger.UserData.ExportType = "SYNC";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                try
+                {
+                    ResultData result = ShopServerStand.Run(exchanger, e => e.SynchronisationData());
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("Z klienta", LanguageName(shop, "SY1"));
+                    Assert.Equal("Z obchodu", LanguageName(client, "SY2"));
+                }
+                finally
+                {
+                    foreach (DBEngine db in new[] { client, shop })
+                    {
+                        DeleteLanguage(db, "SY1");
+                        DeleteLanguage(db, "SY2");
+                    }
                 }
             }
         }

@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.Misc.Configuration;
 using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.DataExchange;
@@ -48,6 +49,16 @@ namespace Quaretix.InShop.Tests.ShopServer
             config.WriteValue("Shop.Connection.1", "ServerUser", StandIn.Settings["UserName"]);
             config.WriteValue("Shop.Connection.1", "ServerPassword", password ?? StandIn.Settings["Password"]);
             config.SaveConfig(stand.ConfigFile);
+        }
+
+        /// <summary>
+        /// Runs the job to its end as ExchangeStand.Run does, each action's start acknowledged as the
+        /// exchange's window does (else each waits two seconds for it).
+        /// </summary>
+        public static ResultData Run(MainExchanger exchanger, Action<MainExchanger> job)
+        {
+            exchanger.OnInitAction += args => args.InitFinishedSignal.Set();
+            return ExchangeStand.Run(exchanger, job);
         }
 
         public static DBEngine OpenShop()
