@@ -1175,6 +1175,13 @@ namespace Quaretix.InShop.DataExchange
         {
             ExchangeConfig exchCfg = new ExchangeConfig(_UserData.ExportXmlDocument);
 
+            _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
+            _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
+            _UserData.ZipOutputDir = Path.Combine(_UserData.OutputDir, "zip");
+
+            _UserData.RemoteInDir = Path.Combine(GetRemoteInDir(), _UserData.ExchangerID);
+            _UserData.RemoteZipInDir = _UserData.RemoteInDir + "\\zip";
+
 
             List<BaseExchangeAction> ActionList = GetActionList(EnumExchangeMethod.SendMailingConfig, exchCfg);
 

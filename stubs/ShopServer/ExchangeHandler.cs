@@ -32,7 +32,10 @@ namespace ShopServer
     {
         public const string ParcelServiceNotReachable = "The parcel service is not reachable.";
 
-        private readonly Dictionary<string, BusinessCore> _sessions = new Dictionary<string, BusinessCore>();
+        /// <summary>
+        /// The accounts of the open sessions (user, password), by session id.
+        /// </summary>
+        private readonly Dictionary<string, string[]> _sessions = new Dictionary<string, string[]>();
         private readonly Dictionary<string, ServerExchange> _exchanges = new Dictionary<string, ServerExchange>();
         private readonly Dictionary<string, ServerImport> _imports = new Dictionary<string, ServerImport>();
         private readonly CacheManager _cache = new CacheManager("ShopServer", null);
@@ -44,7 +47,7 @@ namespace ShopServer
         }
 
         /// <summary>
-        /// The mailings asked for (what, when), in order.
+        /// The mailings asked for (when, what), in order.
         /// </summary>
         public List<string> Mailings { get; private set; }
 
@@ -63,24 +66,28 @@ namespace ShopServer
                     SoapValues.Write(result, Login(context, method, call), ServiceNamespace);
                     return;
                 case "ImportDataAsynchronously":
-                    result.WriteString(StartImport(context, call));
+                    ServerImport import = Exchange(Account(context), Parameter(call, "ExchangerID")).StartImport(SoapValues.Node(call, "config"), Parameter(call, "DataFile"));
+                    lock (_imports)
+                        _imports[import.ID] = import;
+                    result.WriteString(import.ID);
                     return;
                 case "GetAsyncActionState":
                     SoapValues.Write(result, Import(Parameter(call, "asyncActionId")).State(int.Parse(Parameter(call, "maxWaitTime"))), ServiceNamespace);
                     return;
                 case "GetExportState":
-                    Exchange(context, Parameter(call, "ExchangeID")).ExportState().WriteTo(result);
+                    Exchange(Account(context), Parameter(call, "ExchangeID")).ExportState().WriteTo(result);
                     return;
             }
             RequestResult answer;
-            BusinessCore core = SessionCore(context);
-            if (core == null)
+            // the unpacking calls carry the account, the others need a session
+            string[] account = method == "UnPackingDataEx" || method == "UnPackFile" ? new[] { Parameter(call, "UserID"), Parameter(call, "Password") } : Account(context);
+            if (account == null)
                 answer = Failure(new EUserNotLogin());
             else
             {
                 try
                 {
-                    answer = Call(context, method, call, core);
+                    answer = Call(method, call, account);
                 }
                 catch (Exception ex)
                 {
@@ -91,50 +98,60 @@ namespace ShopServer
             SoapValues.Write(result, answer, ServiceNamespace);
         }
 
-        private RequestResult Call(HttpListenerContext context, string method, XmlElement call, BusinessCore core)
+        private RequestResult Call(string method, XmlElement call, string[] account)
         {
             string exchangeID = Parameter(call, "ExchangeID") ?? Parameter(call, "ExchangerID");
             switch (method)
             {
                 case "SetExchangeEncryptionKey":
-                    Exchange(context, exchangeID).EncryptionKey = Convert.FromBase64String(Parameter(call, "key"));
+                    Exchange(account, exchangeID).EncryptionKey = Convert.FromBase64String(Parameter(call, "key"));
                     break;
                 case "GetLastExport":
-                    return new LastDownloadRequest { Result = true, LastDownload = core.readSVRGarbageDate(LastExportKey(Parameter(call, "ExchangeType")), DateTime.MinValue) };
+                    using (DBEngine db = new DBEngine(Server.ConnectionString))
+                        return new LastDownloadRequest { Result = true, LastDownload = BusinessCore.readSVRGarbageDate(db, LastExportKey(Parameter(call, "ExchangeType")), DateTime.MinValue) };
                 case "InitImport":
-                    Exchange(context, exchangeID);
+                    Exchange(account, exchangeID);
                     break;
                 case "UnPackingData":
-                    Exchange(context, exchangeID).UnpackUpload();
+                    Exchange(account, exchangeID).UnpackUpload();
                     break;
                 case "GetImportStatus":
-                    return new ImportStateResult { Result = true, Data = Exchange(context, exchangeID).ImportStatus() };
+                    return new ImportStateResult { Result = true, Data = Exchange(account, exchangeID).ImportStatus() };
                 case "FinishExchange":
-                    Exchange(context, exchangeID).FinishUpload();
+                    FinishUpload(account, exchangeID);
                     break;
                 case "ExportData":
-                    Exchange(context, exchangeID).Export(int.Parse(Parameter(call, "Mode")), SoapValues.Node(call, "Config"),
+                    Exchange(account, exchangeID).Export(int.Parse(Parameter(call, "Mode")), SoapValues.Node(call, "Config"),
                         XmlConvert.ToDateTime(Parameter(call, "DateFrom"), XmlDateTimeSerializationMode.RoundtripKind), XmlConvert.ToBoolean(Parameter(call, "WithPictures")), null);
                     break;
                 case "ExportSelectedData":
-                    Exchange(context, exchangeID).Export((int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED, SoapValues.Node(call, "Config"),
+                    Exchange(account, exchangeID).Export((int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED, SoapValues.Node(call, "Config"),
                         DateTime.MinValue, XmlConvert.ToBoolean(Parameter(call, "WithPictures")), SoapValues.Strings(call, "uids"));
                     break;
                 case "PackingData":
-                    Exchange(context, exchangeID).PackExport();
+                    Exchange(account, exchangeID).PackExport();
                     break;
                 case "PackingAddingFiles":
-                    Exchange(context, exchangeID).PackFiles();
+                    Exchange(account, exchangeID).PackFiles();
                     break;
                 case "PackFolder":
-                    Exchange(context, exchangeID).PackWebFolder(Parameter(call, "Folder"));
+                    Exchange(account, exchangeID).PackWebFolder(Parameter(call, "Folder"));
                     break;
                 case "UnPackingDataEx":
                 case "UnPackFile":
-                    Exchange(context, exchangeID).UnpackIntoWeb(Parameter(call, "Source"), Parameter(call, "Dest"), method == "UnPackFile");
+                    ServerExchange exchange = Exchange(account, exchangeID);
+                    // the call's account logs in
+                    BusinessCore core = NewCore(account);
+                    if (!exchange.UseCore(core))
+                        core.DBEngineMod.DisposeConnection();
+                    if (method == "UnPackFile")
+                        // the zip named in the exchange's in folder
+                        exchange.UnpackIntoWeb(exchange.RemoteInDir + "\\" + Parameter(call, "Source"), Parameter(call, "Dest"), true);
+                    else
+                        exchange.UnpackIntoWeb(Parameter(call, "Source"), Parameter(call, "Dest"), false);
                     break;
                 case "FinishExportFromServer":
-                    FinishExport(exchangeID, int.Parse(Parameter(call, "State")));
+                    FinishDownload(exchangeID, int.Parse(Parameter(call, "State")));
                     break;
                 case "ClearCacheEx2":
                     _cache.Clear();
@@ -172,56 +189,47 @@ namespace ShopServer
 
         /// <summary>
         /// Logs the account in (in the nest "Server"): on success a session, and for Login the
-        /// exchange with its folders on the FTP.
+        /// exchange (its direction, type) with its folders on the FTP.
         /// </summary>
         private RequestResult Login(HttpListenerContext context, string method, XmlElement call)
         {
-            string user = Parameter(call, method == "TestWebService" ? "UserName" : "UserID");
-            BusinessCore core;
+            string[] account = { Parameter(call, method == "TestWebService" ? "UserName" : "UserID"), Parameter(call, "Password") };
             try
             {
-                core = NewCore(user, Parameter(call, "Password"));
+                BusinessCore core = NewCore(account);
+                ServerExchange exchange = method == "Login" ? Exchange(account, Parameter(call, "ExchangeID")) : null;
+                if (exchange == null || !exchange.UseCore(core))
+                    core.DBEngineMod.DisposeConnection();
+                if (exchange != null)
+                {
+                    exchange.Mode = int.Parse(Parameter(call, "ExchangeMode"));
+                    exchange.Direct = int.Parse(Parameter(call, "ExchangeDirect"));
+                    exchange.ExchangeType = Parameter(call, "ExchangeType");
+                    exchange.MakeFolders();
+                }
             }
             catch (Exception ex)
             {
                 return Failure(ex);
             }
-            string session = Server.OpenSession(user);
+            string session = Server.OpenSession(account[0]);
             lock (_sessions)
-                _sessions[session] = core;
+                _sessions[session] = account;
             context.Response.Cookies.Add(new Cookie(ShopServer.SessionCookie, session, "/"));
-            if (method == "Login")
-            {
-                string id = Parameter(call, "ExchangeID");
-                ServerExchange exchange;
-                lock (_exchanges)
-                {
-                    if (!_exchanges.TryGetValue(id, out exchange))
-                        _exchanges[id] = exchange = new ServerExchange(id, core, Ftp);
-                }
-                exchange.Mode = int.Parse(Parameter(call, "ExchangeMode"));
-                exchange.Direct = int.Parse(Parameter(call, "ExchangeDirect"));
-                exchange.ExchangeType = Parameter(call, "ExchangeType");
-                try
-                {
-                    exchange.MakeFolders();
-                }
-                catch (Exception ex)
-                {
-                    return Failure(ex);
-                }
-            }
             return new RequestResult { Result = true, ClientIP = context.Request.RemoteEndPoint.Address.ToString() };
         }
 
-        private BusinessCore NewCore(string user, string password)
+        /// <summary>
+        /// A business core of the shop logged in as the account, in the nest "Server".
+        /// </summary>
+        private BusinessCore NewCore(string[] account)
         {
             LogObject log = new LogObject(true, Path.Combine(Path.GetTempPath(), "ShopServer-logs"));
             BusinessCore core = new BusinessCore(new DBEngine(Server.ConnectionString), log, _cache, new Hashtable { { "ConfigPath", Server.ConfigPath } });
             core.ForExchange = true;
             try
             {
-                core.Login(user, password).UserNest = core.GetNest("Server");
+                core.Login(account[0], account[1]).UserNest = core.GetNest("Server");
             }
             catch
             {
@@ -231,42 +239,37 @@ namespace ShopServer
             return core;
         }
 
-        private BusinessCore SessionCore(HttpListenerContext context)
+        /// <summary>
+        /// The account of the request's session; null without one.
+        /// </summary>
+        private string[] Account(HttpListenerContext context)
         {
             Cookie cookie = context.Request.Cookies[ShopServer.SessionCookie];
-            BusinessCore core = null;
+            string[] account = null;
             lock (_sessions)
             {
                 if (cookie != null)
-                    _sessions.TryGetValue(cookie.Value, out core);
+                    _sessions.TryGetValue(cookie.Value, out account);
             }
-            return core;
+            return account;
         }
 
         /// <summary>
-        /// The exchange of that id; a session's call for an exchange not begun by Login (a page
-        /// download after a simple login) begins it with the session's core.
+        /// The exchange of that id; one not begun yet (by Login, or by a call that comes first: a
+        /// page download after a simple login, files unpacked before the data's upload) begins,
+        /// its core logged in as the account when it needs one.
         /// </summary>
-        private ServerExchange Exchange(HttpListenerContext context, string id)
+        private ServerExchange Exchange(string[] account, string id)
         {
-            BusinessCore core = SessionCore(context);
-            if (core == null)
+            if (account == null)
                 throw new EUserNotLogin();
             lock (_exchanges)
             {
                 ServerExchange exchange;
                 if (!_exchanges.TryGetValue(id, out exchange))
-                    _exchanges[id] = exchange = new ServerExchange(id, core, Ftp);
+                    _exchanges[id] = exchange = new ServerExchange(id, () => NewCore(account), Ftp);
                 return exchange;
             }
-        }
-
-        private string StartImport(HttpListenerContext context, XmlElement call)
-        {
-            ServerImport import = Exchange(context, Parameter(call, "ExchangerID")).StartImport(SoapValues.Node(call, "config"), Parameter(call, "DataFile"));
-            lock (_imports)
-                _imports[import.ID] = import;
-            return import.ID;
         }
 
         private ServerImport Import(string id)
@@ -281,21 +284,39 @@ namespace ShopServer
         }
 
         /// <summary>
-        /// Ends a download: after a successful one its time is the export type's last export (the
-        /// date a later exchange of changes starts from).
+        /// Ends an upload; an exchange that only uploads ends with it.
         /// </summary>
-        private void FinishExport(string id, int state)
+        private void FinishUpload(string[] account, string id)
+        {
+            ServerExchange exchange = Exchange(account, id);
+            exchange.FinishUpload();
+            if (exchange.Direct == (int)EnumExchangeDirect.Upload)
+                End(exchange);
+        }
+
+        /// <summary>
+        /// Ends a download and its exchange: after a successful one its start is the export type's
+        /// last export (the date a later exchange of changes starts from).
+        /// </summary>
+        private void FinishDownload(string id, int state)
         {
             ServerExchange exchange;
             lock (_exchanges)
             {
                 if (!_exchanges.TryGetValue(id, out exchange))
                     return;
-                _exchanges.Remove(id);
             }
             if (state == (int)EnumExchangeStatus.SUCCESS)
                 exchange.Core.writeSVRGarbage(LastExportKey(exchange.ExchangeType), exchange.Started);
             exchange.FinishDownload();
+            End(exchange);
+        }
+
+        private void End(ServerExchange exchange)
+        {
+            lock (_exchanges)
+                _exchanges.Remove(exchange.ID);
+            exchange.Close();
         }
 
         private static string LastExportKey(string exchangeType)

@@ -22,18 +22,19 @@ namespace ShopServer
     {
         private readonly ShopFtp _ftp;
         private readonly string _workDir;
-        private readonly ImportErrorTable _importErrors;
+        private readonly Func<BusinessCore> _newCore;
+        private BusinessCore _core;
+        private ImportErrorTable _importErrors;
         private readonly DataTable _imported = new DataTable("Objects");
         private readonly XmlDocument _exportState = new XmlDocument();
 
-        public ServerExchange(string id, BusinessCore core, ShopFtp ftp)
+        /// <param name="newCore">makes the exchange's business core when it first needs one</param>
+        public ServerExchange(string id, Func<BusinessCore> newCore, ShopFtp ftp)
         {
             ID = id;
-            Core = core;
-            Core.ExchangeID = id;
+            _newCore = newCore;
             _ftp = ftp;
             _workDir = Path.Combine(Path.GetTempPath(), "ShopServer", id);
-            _importErrors = new ImportErrorTable(core, id);
             _imported.Columns.Add("strExternalID", typeof(string));
             _imported.Columns.Add("intISObjectType", typeof(int));
             _imported.Columns.Add("intDataPart", typeof(short));
@@ -43,11 +44,54 @@ namespace ShopServer
         public string ID { get; private set; }
 
         /// <summary>
-        /// When the exchange began (the client's first login with it).
+        /// When the exchange began (the client's first call of it).
         /// </summary>
         public DateTime Started { get; private set; } = DateTime.Now;
 
-        public BusinessCore Core { get; private set; }
+        /// <summary>
+        /// The shop's business core of the exchange (logged in as the client's server user).
+        /// </summary>
+        public BusinessCore Core
+        {
+            get
+            {
+                lock (_imported)
+                {
+                    if (_core == null)
+                        UseCore(_newCore());
+                    return _core;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives the exchange a core when it has none yet; false when it has one (the core given is
+        /// not taken).
+        /// </summary>
+        public bool UseCore(BusinessCore core)
+        {
+            lock (_imported)
+            {
+                if (_core != null)
+                    return false;
+                _core = core;
+                _core.ExchangeID = ID;
+                _importErrors = new ImportErrorTable(core, ID);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Lets the core's connection go.
+        /// </summary>
+        public void Close()
+        {
+            lock (_imported)
+            {
+                if (_core != null)
+                    _core.DBEngineMod.DisposeConnection();
+            }
+        }
 
         public int Mode { get; set; }
 
@@ -78,16 +122,14 @@ namespace ShopServer
         }
 
         /// <summary>
-        /// Makes the exchange's folders on the FTP for its direction: the client uploads into
-        /// in\&lt;id&gt;\zip and in\&lt;id&gt;\FILES, and downloads from out\&lt;id&gt;\zip.
+        /// Makes the exchange's folders on the FTP for its direction: the client uploads its data
+        /// into in\&lt;id&gt;\zip and downloads from out\&lt;id&gt;\zip (the folder for files,
+        /// in\&lt;id&gt;\FILES, the client's file export makes itself).
         /// </summary>
         public void MakeFolders()
         {
             if (Direct != (int)EnumExchangeDirect.Download)
-            {
                 _ftp.MakeDirectories(RemoteInDir + "\\zip");
-                _ftp.MakeDirectories(RemoteInDir + "\\FILES");
-            }
             if (Direct != (int)EnumExchangeDirect.Upload)
                 _ftp.MakeDirectories(RemoteOutDir + "\\zip");
         }
@@ -115,7 +157,8 @@ namespace ShopServer
             UserData data = NewUserData();
             data.LocalInDir = InDir;
             data.ExchangeDirect = (int)EnumExchangeDirect.Upload;
-            LocalImportAction action = new LocalImportAction(data, new ExchangeConfig(document), Core, _importErrors);
+            BusinessCore core = Core;
+            LocalImportAction action = new LocalImportAction(data, new ExchangeConfig(document), core, _importErrors);
             return new ServerImport(action, () => AddImported(Path.Combine(InDir, dataFile), (string)StaticFunctions.GetAttributeValue(config, "ISObjectType", typeof(string), config.Name)));
         }
 
@@ -146,6 +189,7 @@ namespace ShopServer
             DataSet status = new DataSet("ImportStatus");
             lock (_imported)
                 status.Tables.Add(_imported.Copy());
+            BusinessCore core = Core;
             _importErrors.Create();
             DataTable errors = _importErrors.ReadErrors().Copy();
             errors.TableName = "Errors";
@@ -158,8 +202,12 @@ namespace ShopServer
         /// </summary>
         public void FinishUpload()
         {
-            _importErrors.Destroy();
-            DeleteLocal(_workDir);
+            if (_importErrors != null)
+                _importErrors.Destroy();
+            DeleteLocal(InDir);
+            DeleteLocal(Path.Combine(_workDir, "inzip"));
+            if (Directory.Exists(_workDir) && Directory.GetFileSystemEntries(_workDir).Length == 0)
+                Directory.Delete(_workDir);
             _ftp.Delete(RemoteInDir);
         }
 

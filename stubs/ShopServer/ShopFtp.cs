@@ -95,11 +95,20 @@ namespace ShopServer
         }
 
         /// <summary>
-        /// Removes the folder with its files and its folders.
+        /// Removes the folder with its files and its folders (when it is there).
         /// </summary>
         public void Delete(string directory)
         {
-            foreach (string[] entry in List(directory))
+            List<string[]> entries;
+            try
+            {
+                entries = List(directory);
+            }
+            catch (WebException)
+            {
+                return;
+            }
+            foreach (string[] entry in entries)
             {
                 if (entry[0].StartsWith("d"))
                     Delete(directory + "/" + entry[8]);

@@ -1,7 +1,8 @@
 // Stand-in for the shop's web server (its ASP.NET web services under /inshop/webservices/, which are
 // not in the tree): an HTTP server on 127.0.0.1 that answers the SOAP 1.1 calls the Designer's client
-// proxies make, from the shop's database (the PostgreSQL stand-in). One handler per .asmx; so far
-// dashboardservices.asmx (DashBoardServicesHandler).
+// proxies make, from the shop's database (the PostgreSQL stand-in). One handler per .asmx:
+// dashboardservices.asmx (DashBoardServicesHandler), Exchange.asmx (ExchangeHandler),
+// MoneyConnectorConvertor.asmx (MoneyConnectorConvertorHandler).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,14 @@ namespace ShopServer
         /// where the exchange's files come and go.
         /// </summary>
         public string FtpAddress { get; set; }
+
+        /// <summary>
+        /// The handler of a service (by its .asmx name).
+        /// </summary>
+        public AsmxHandler Handler(string service)
+        {
+            return _handlers[service];
+        }
 
         public void Start()
         {

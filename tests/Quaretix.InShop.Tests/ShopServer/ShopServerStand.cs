@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Reflection;
 using System.Data;
 using System.IO;
 using System.Net;
@@ -27,6 +29,11 @@ namespace Quaretix.InShop.Tests.ShopServer
         public static global::ShopServer.ShopServer Server
         {
             get { return Started.Value; }
+        }
+
+        public static global::ShopServer.AsmxHandler Handler(string service)
+        {
+            return Server.Handler(service);
         }
 
         /// <summary>
@@ -68,6 +75,7 @@ namespace Quaretix.InShop.Tests.ShopServer
 
         static global::ShopServer.ShopServer Start()
         {
+            KeepApplicationConfiguration();
             LoadShop();
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -77,6 +85,26 @@ namespace Quaretix.InShop.Tests.ShopServer
             server.FtpAddress = ExchangeStand.Ftp.ToString().TrimEnd('/') + "/inshop";
             server.Start();
             return server;
+        }
+
+        /// <summary>
+        /// Mono's System.Web, which the SOAP client proxies use, puts its web configuration system in
+        /// the place of the process's own when it first reads its configuration
+        /// (WebConfigurationManager.Init); through that one the test host's sections
+        /// (dataExchange/dataCheckAction) read as missing from then on. The web configuration is set
+        /// up here once, and the process's own configuration put back.
+        /// </summary>
+        static void KeepApplicationConfiguration()
+        {
+            FieldInfo manager = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            FieldInfo settings = typeof(ConfigurationSettings).GetField("config", BindingFlags.Static | BindingFlags.NonPublic);
+            if (manager == null || settings == null)
+                return;
+            object managerSystem = manager.GetValue(null), settingsSystem = settings.GetValue(null);
+            Type.GetType("System.Web.Configuration.WebConfigurationManager, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true)
+                .GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
+            manager.SetValue(null, managerSystem);
+            settings.SetValue(null, settingsSystem);
         }
 
         static void LoadShop()

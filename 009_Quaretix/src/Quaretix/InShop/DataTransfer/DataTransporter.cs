@@ -1088,7 +1088,7 @@ namespace Quaretix.InShop.DataTransfer
                 {
                     string test = string.Empty;
                     if (requestParams != null)
-                        test = (string)requestParams["TestRecipient"];
+                        test = (string)requestParams["recipients"];
 
                     retrVal = _WWWClient.TestSendMailing(test);
                 }
