@@ -1435,9 +1435,11 @@ namespace Quaretix.InShop.DataExchange
                 // Imports run later through _Transfer and report through it.
                 _Transfer.OnProcessingWWWRequest += _Transfer_OnProcessingImportWWWRequest;
                 int unpackedZipCounter = 0;
-                // The loop runs until both the export and the packing are finished. Zips that
-                // close after the inner loop has drained are picked up on a later pass.
-                while (!_isExportFinished.Bool || !_isZipFinished.Bool)
+                // The loop runs until both the export and the packing are finished and every zip
+                // closed is imported. Zips that close after the inner loop has drained are picked
+                // up on a later pass; the task starts after the first unpack, when a small export
+                // may have finished already.
+                while (!_isExportFinished.Bool || !_isZipFinished.Bool || unpackedZipCounter < _zipFilesCounter.Int)
                 {
                     if (_isCancel.Bool || _isAbortOnError.Bool)
                         break;

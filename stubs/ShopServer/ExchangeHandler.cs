@@ -18,15 +18,18 @@ namespace ShopServer
 {
     /// <summary>
     /// Exchange.asmx. A login (Login, SimpleLogin, TestWebService) checks the shop's account through
-    /// the business layer and opens a session; the other calls need one (else the answer carries
+    /// the business layer and opens a session; the unpacking calls (UnPackingDataEx, UnPackFile) log
+    /// in with the account they carry; the other calls need a session (else the answer carries
     /// EUserNotLogin, and the client logs in again). What the client uploads by FTP is unpacked and
-    /// imported into the shop's database by the exchange's own import (ImportDataAsynchronously,
-    /// GetAsyncActionState, GetImportStatus); what it downloads is exported from there by the
-    /// exchange's own export (ExportData, GetExportState), packed and put on the FTP (PackingData,
-    /// PackingAddingFiles, PackFolder). The shop's own regenerations (levels, price ordering,
-    /// friendly URLs, templates) have nothing to work on here: the stand-in serves no pages. Mails
-    /// are not sent (no mail server): the mailing requests are kept (Mailings). The parcel carriers'
-    /// services cannot be reached: the parcel calls are refused.
+    /// imported into the shop's database by the exchange's own import (InitImport, UnPackingData,
+    /// ImportDataAsynchronously, GetAsyncActionState, GetImportStatus, FinishExchange); what it
+    /// downloads is exported from there by the exchange's own export (GetLastExport, ExportData,
+    /// GetExportState), packed and put on the FTP (PackingData, PackingAddingFiles, PackFolder,
+    /// FinishExportFromServer). ClearCacheEx2 clears the shop's cache; the shop's other
+    /// regenerations (levels, price ordering, friendly URLs, templates) have nothing to work on here:
+    /// the stand-in serves no pages. Mails are not sent (no mail server): the mailing requests are
+    /// kept (Mailings). The parcel carriers' services cannot be reached: the parcel calls are
+    /// refused.
     /// </summary>
     public class ExchangeHandler : AsmxHandler
     {
@@ -66,7 +69,7 @@ namespace ShopServer
                     SoapValues.Write(result, Login(context, method, call), ServiceNamespace);
                     return;
                 case "ImportDataAsynchronously":
-                    ServerImport import = Exchange(Account(context), Parameter(call, "ExchangerID")).StartImport(SoapValues.Node(call, "config"), Parameter(call, "DataFile"));
+                    ServerImport import = Exchange(Account(context) ?? throw new EUserNotLogin(), Parameter(call, "ExchangerID")).StartImport(SoapValues.Node(call, "config"), Parameter(call, "DataFile"));
                     lock (_imports)
                         _imports[import.ID] = import;
                     result.WriteString(import.ID);
@@ -75,13 +78,14 @@ namespace ShopServer
                     SoapValues.Write(result, Import(Parameter(call, "asyncActionId")).State(int.Parse(Parameter(call, "maxWaitTime"))), ServiceNamespace);
                     return;
                 case "GetExportState":
-                    Exchange(Account(context), Parameter(call, "ExchangeID")).ExportState().WriteTo(result);
+                    Exchange(Account(context) ?? throw new EUserNotLogin(), Parameter(call, "ExchangeID")).ExportState().WriteTo(result);
                     return;
             }
             RequestResult answer;
-            // the unpacking calls carry the account, the others need a session
+            // the unpacking calls carry the account; InitImport may come before the login (the
+            // catalogue's upload); the others need a session
             string[] account = method == "UnPackingDataEx" || method == "UnPackFile" ? new[] { Parameter(call, "UserID"), Parameter(call, "Password") } : Account(context);
-            if (account == null)
+            if (account == null && method != "InitImport")
                 answer = Failure(new EUserNotLogin());
             else
             {
@@ -256,18 +260,17 @@ namespace ShopServer
 
         /// <summary>
         /// The exchange of that id; one not begun yet (by Login, or by a call that comes first: a
-        /// page download after a simple login, files unpacked before the data's upload) begins,
-        /// its core logged in as the account when it needs one.
+        /// page download after a simple login, files unpacked before the data's upload, InitImport
+        /// before the login) begins, its core logged in as the account when it needs one (without
+        /// one: EUserNotLogin).
         /// </summary>
         private ServerExchange Exchange(string[] account, string id)
         {
-            if (account == null)
-                throw new EUserNotLogin();
             lock (_exchanges)
             {
                 ServerExchange exchange;
                 if (!_exchanges.TryGetValue(id, out exchange))
-                    _exchanges[id] = exchange = new ServerExchange(id, () => NewCore(account), Ftp);
+                    _exchanges[id] = exchange = new ServerExchange(id, () => NewCore(account ?? throw new EUserNotLogin()), Ftp);
                 return exchange;
             }
         }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Net;
 using System.Xml;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
@@ -61,6 +62,18 @@ namespace ShopServer
                         UseCore(_newCore());
                     return _core;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The error table of the exchange's imports (on its core).
+        /// </summary>
+        private ImportErrorTable ImportErrors
+        {
+            get
+            {
+                BusinessCore core = Core;
+                return _importErrors;
             }
         }
 
@@ -146,10 +159,21 @@ namespace ShopServer
 
         /// <summary>
         /// Starts the import of one collection of the upload (the client's config node, its data
-        /// file DataFile).
+        /// file DataFile: unpacked here, or by the client's UnPackFile into the exchange's in folder).
         /// </summary>
         public ServerImport StartImport(XmlElement config, string dataFile)
         {
+            if (!File.Exists(Path.Combine(InDir, dataFile)))
+            {
+                try
+                {
+                    _ftp.DownloadFile(RemoteInDir + "\\" + dataFile, Path.Combine(InDir, dataFile));
+                }
+                catch (WebException)
+                {
+                    // not uploaded: the import's config says whether it may be missing
+                }
+            }
             XmlDocument document = new XmlDocument();
             XmlElement node = (XmlElement)document.AppendChild(document.CreateElement("IMPORT")).AppendChild(document.ImportNode(config, true));
             if (!node.HasAttribute("XmlFile"))
@@ -157,8 +181,7 @@ namespace ShopServer
             UserData data = NewUserData();
             data.LocalInDir = InDir;
             data.ExchangeDirect = (int)EnumExchangeDirect.Upload;
-            BusinessCore core = Core;
-            LocalImportAction action = new LocalImportAction(data, new ExchangeConfig(document), core, _importErrors);
+            LocalImportAction action = new LocalImportAction(data, new ExchangeConfig(document), Core, ImportErrors);
             return new ServerImport(action, () => AddImported(Path.Combine(InDir, dataFile), (string)StaticFunctions.GetAttributeValue(config, "ISObjectType", typeof(string), config.Name)));
         }
 
@@ -189,9 +212,8 @@ namespace ShopServer
             DataSet status = new DataSet("ImportStatus");
             lock (_imported)
                 status.Tables.Add(_imported.Copy());
-            BusinessCore core = Core;
-            _importErrors.Create();
-            DataTable errors = _importErrors.ReadErrors().Copy();
+            ImportErrors.Create();
+            DataTable errors = ImportErrors.ReadErrors().Copy();
             errors.TableName = "Errors";
             status.Tables.Add(errors);
             return status;

@@ -63,15 +63,20 @@ namespace Quaretix.InShop.Tests.ShopServer
         }
 
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void UploadToServer_ImportsTheExportIntoTheShop(bool withPictures)
+        [InlineData(null, false)]
+        [InlineData(null, true)]
+        // a catalogue's whole upload: exported, packed, uploaded and imported zip by zip
+        [InlineData("CATALOGUE", false)]
+        public void UploadToServer_ImportsTheExportIntoTheShop(string exportType, bool withPictures)
         {
             using (ExchangeStand stand = new ExchangeStand())
             using (Languages languages = new Languages())
             {
                 languages.Add(languages.Client, "UP1", "Nahraný");
                 MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadToRemote, LanguagesConfig);
+                exchanger.UserData.ExportType = exportType;
+                if (exportType != null)
+                    exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
 
                 ResultData result = ShopServerStand.Run(exchanger, e => e.UploadToServer(withPictures));
 
@@ -89,7 +94,7 @@ namespace Quaretix.InShop.Tests.ShopServer
             {
                 // the client knows manufacturers, the shop does not
                 languages.Client.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection)"
-                    + " VALUES (25, 'Manufacturer', 'MANUFACTURER', 'ManufacturerCollection')");
+                    + " VALUES (13, 'Manufacturer', 'MANUFACTURER', 'ManufacturerCollection')");
                 try
                 {
                     MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadToRemote,
@@ -103,7 +108,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 }
                 finally
                 {
-                    languages.Client.ExecuteNonQuery(CommandType.Text, "DELETE FROM ISObjectType WHERE intIDISObjectType = 25");
+                    languages.Client.ExecuteNonQuery(CommandType.Text, "DELETE FROM ISObjectType WHERE intIDISObjectType = 13");
                 }
             }
         }
