@@ -330,8 +330,10 @@ namespace ShopServer
         public void PackWebFolder(string folder)
         {
             string local = Path.Combine(_workDir, "web");
+            DeleteLocal(local);
             _ftp.Download(folder.Replace('\\', '/'), local, true);
             Pack(local, Path.Combine(_workDir, "webzip"), RemoteOutDir + "\\zip", true);
+            DeleteLocal(_workDir);
         }
 
         /// <summary>
@@ -351,6 +353,8 @@ namespace ShopServer
                 new DataPacking { Directory = unpacked, Comprime = true }.UnPack(zips);
             Directory.CreateDirectory(unpacked);
             _ftp.Upload(unpacked, string.IsNullOrEmpty(destination) ? "." : destination.Replace('\\', '/'));
+            DeleteLocal(zips);
+            DeleteLocal(unpacked);
         }
 
         /// <summary>
