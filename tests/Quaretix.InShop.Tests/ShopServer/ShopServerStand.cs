@@ -92,19 +92,17 @@ namespace Quaretix.InShop.Tests.ShopServer
         /// the place of the process's own when it first reads its configuration
         /// (WebConfigurationManager.Init); through that one the test host's sections
         /// (dataExchange/dataCheckAction) read as missing from then on. The web configuration is set
-        /// up here once, and the process's own configuration put back.
+        /// up here once, and the process gets its own configuration system back.
         /// </summary>
-        static void KeepApplicationConfiguration()
+        public static void KeepApplicationConfiguration()
         {
-            FieldInfo manager = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-            FieldInfo settings = typeof(ConfigurationSettings).GetField("config", BindingFlags.Static | BindingFlags.NonPublic);
-            if (manager == null || settings == null)
+            FieldInfo system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            Type client = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            Type web = Type.GetType("System.Web.Configuration.WebConfigurationManager, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+            if (system == null || client == null || web == null)
                 return;
-            object managerSystem = manager.GetValue(null), settingsSystem = settings.GetValue(null);
-            Type.GetType("System.Web.Configuration.WebConfigurationManager, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true)
-                .GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
-            manager.SetValue(null, managerSystem);
-            settings.SetValue(null, settingsSystem);
+            web.GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
+            system.SetValue(null, Activator.CreateInstance(client, true));
         }
 
         static void LoadShop()
