@@ -107,10 +107,6 @@ namespace Quaretix.InShop.DataExchange
                     }
                 }
 
-                // Completed is set before the state below is assigned, so the waiting loop may
-                // return the state before it is updated.
-                Completed = true;
-
                 switch (e.State)
                 {
                     case Quaretix.InShop.DataConnectors.States.CompleteWithSuccess:
@@ -126,16 +122,18 @@ namespace Quaretix.InShop.DataExchange
                         state = EnumFinishState.None;
                         break;
                 }
+                // State is assigned before Completed so the waiting loop returns it.
+                Completed = true;
                 DataConnectorLogerClient.LogRecord(_DataConnector, _Data.ConfigTable.WWWAddress, "Export", e);
             }
         }
 
         private void DataConnector_ExecuteFailed(object sender, ExecutedFailEventArgs e)      
         {
-            Completed = true;
             // A storno exception means the user cancelled, so it maps to Stopped rather than
             // errors.
             state = e.Exception is ExecutedStornoException ? EnumFinishState.Stopped : EnumFinishState.CompleteWithErrors;
+            Completed = true;
             RunFinishSubAction(state);
         }
 

@@ -68,15 +68,21 @@ namespace Quaretix.InShop.Tests.ShopServer
             return ExchangeStand.Run(exchanger, job);
         }
 
+        static readonly Lazy<bool> ShopLoaded = new Lazy<bool>(LoadShop);
+
+        /// <summary>
+        /// An engine on the shop's database, its schema loaded.
+        /// </summary>
         public static DBEngine OpenShop()
         {
+            bool loaded = ShopLoaded.Value;
             return new DBEngine(ConnectionString);
         }
 
         static global::ShopServer.ShopServer Start()
         {
             KeepApplicationConfiguration();
-            LoadShop();
+            bool loaded = ShopLoaded.Value;
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -105,7 +111,7 @@ namespace Quaretix.InShop.Tests.ShopServer
             system.SetValue(null, Activator.CreateInstance(client, true));
         }
 
-        static void LoadShop()
+        static bool LoadShop()
         {
             string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "install", "objectsdb.sql"));
             string hash;
@@ -114,10 +120,10 @@ namespace Quaretix.InShop.Tests.ShopServer
             using (DBEngine db = StandIn.Open())
             {
                 if (hash.Equals(db.ExecuteScalar(CommandType.Text, "SELECT obj_description(oid, 'pg_namespace') FROM pg_namespace WHERE nspname = 'shop'")))
-                    return;
+                    return true;
                 db.ExecuteNonQuery(CommandType.Text, "DROP SCHEMA IF EXISTS shop CASCADE; CREATE SCHEMA shop");
             }
-            using (DBEngine db = OpenShop())
+            using (DBEngine db = new DBEngine(ConnectionString))
             {
                 foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                 {
@@ -127,6 +133,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 db.ExecuteNonQuery(CommandType.StoredProcedure, "spInsertBasicAppData");
                 db.ExecuteNonQuery(CommandType.Text, "COMMENT ON SCHEMA shop IS '" + hash + "'");
             }
+            return true;
         }
     }
 }
