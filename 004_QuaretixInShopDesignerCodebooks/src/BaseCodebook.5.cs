@@ -340,6 +340,23 @@ namespace Quaretix.InShop.Designer.Codebooks
             set { ftcFilter.FastFilters = value; }
         }
 
+        /// <summary>The colour the filter bar shows an active filter in.</summary>
+        public System.Drawing.Color ActiveFilterColor
+        {
+            get { return ftcFilter.ActiveFilterColor; }
+            set { ftcFilter.ActiveFilterColor = value; }
+        }
+
+        /// <summary>Whether several rows of the grid can be selected.</summary>
+        public bool MultiSelect
+        {
+            get { return dgGrid.MultiSelect; }
+            set { dgGrid.MultiSelect = value; }
+        }
+
+        /// <summary>Whether the list keeps its grid's rows between reloads (set by a list's designer code).</summary>
+        public bool UseGridCache { get; set; }
+
         /// <summary>The list's tool bar (add, edit, delete, export, import, record).</summary>
         public ToolStrip ToolStrip
         {

@@ -210,7 +210,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                     for (int i = 0; i < _ActualOrder.EETTransferRecords.Count; i++)
                     {
                         var rec = _ActualOrder.EETTransferRecords[i];
-                        if(rec.State == EetTransferRecordState.Success)
+                        if(rec.State == EetTransferRecordState.SUCCESS)
                         {
                             sumOver0 += rec.OriginalAmount;
                             sumLess0 += rec.PaidAmount;
@@ -231,7 +231,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 {
                     // With a single record, a repeat is assumed only when that record is a
                     // successful cancellation, which has a negative OriginalAmount.
-                    if (_ActualOrder.LastEETTransferRecord.OriginalAmount < 0 && _ActualOrder.LastEETTransferRecord.State == EetTransferRecordState.Success)
+                    if (_ActualOrder.LastEETTransferRecord.OriginalAmount < 0 && _ActualOrder.LastEETTransferRecord.State == EetTransferRecordState.SUCCESS)
                     {
                         string header = "Storno hlášení již bylo odesláno";
                         string mess = string.Format("Pro objednávku č. {0} již bylo storno hlášení o tržbě {1:n} odesláno. \nOpravdu si přejete znovu odeslat storno hlášení?", _ActualOrder.DocumentNumber, _ActualOrder.LastEETTransferRecord.PaidAmount);
@@ -376,7 +376,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                     for (int i = 0; i < _ActualOrder.EETTransferRecords.Count; i++)
                     {
                         var rec = _ActualOrder.EETTransferRecords[i];
-                        if (rec.State == EetTransferRecordState.Success)
+                        if (rec.State == EetTransferRecordState.SUCCESS)
                         {
                             sumOver0 += rec.OriginalAmount;
                             sumToPay += rec.PaidAmount;
@@ -397,7 +397,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 {
                     // This branch runs when a last record exists but the collection is empty. It
                     // asks only when that last record is a successful positive report.
-                    if (_ActualOrder.LastEETTransferRecord.OriginalAmount > 0 && _ActualOrder.LastEETTransferRecord.State == EetTransferRecordState.Success)
+                    if (_ActualOrder.LastEETTransferRecord.OriginalAmount > 0 && _ActualOrder.LastEETTransferRecord.State == EetTransferRecordState.SUCCESS)
                     {
                         string header = "Hlášení již bylo odesláno";
                         string mess = string.Format("Pro objednávku č. {0} již bylo hlášení o tržbě {1:n} odesláno. Opravdu si přejete znovu odeslat hlášení o tržbě?", _ActualOrder.DocumentNumber, _ActualOrder.LastEETTransferRecord.PaidAmount);
@@ -839,7 +839,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 return (EetTransferType)Enum.Parse(typeof(EetTransferType), val);
             }
             else
-                return EetTransferType.Undefined;
+                return EetTransferType.UNDEFINED;
         }
 
         private EnumEetInsertMethod convertInsertMethod(dashboardservices.EnumEetInsertMethod value)
@@ -850,7 +850,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 return (EnumEetInsertMethod)Enum.Parse(typeof(EnumEetInsertMethod), val);               
             }
             else
-                return EnumEetInsertMethod.Undefined;
+                return EnumEetInsertMethod.UNKNOWN;
         }
 
         /// <summary>
@@ -866,7 +866,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 return (EetTransferRecordState)Enum.Parse(typeof(EetTransferRecordState), val);
             }
             else
-                return EetTransferRecordState.Undefined;
+                return EetTransferRecordState.UNKNOWN;
         }
 
         #endregion

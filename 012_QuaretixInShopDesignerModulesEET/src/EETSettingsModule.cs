@@ -4,7 +4,6 @@ using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Infrastructure;
 using Quaretix.InShop.Designer.Modules.EETSettings.Properties;
 
 namespace Quaretix.InShop.Designer.Modules.EETSettings

@@ -5,6 +5,7 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Modules.EETSettings.Properties;
 using Quaretix.InShop.Designer.GUI.Components;
+using Quaretix.InShop.Modules;
 
 #pragma warning disable 1591
 namespace Quaretix.InShop.Designer.Modules.EETSettings
@@ -127,7 +128,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
             if (collection != null)
             {
-                this.DataCollection = new Quaretix.InShop.Designer.SortedCollection(collection);
+                this.DataCollection = new Quaretix.InShop.Designer.Modules.SortedCollection(collection);
                 // The column structure is loaded only on the first fill, so later reloads keep the
                 // user's column layout and headers.
                 if (this.DataGrid.Columns.Count <= 1)
@@ -339,19 +340,19 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
         private int getStatusImageIndex(EetTransferRecordState state, bool isPostponed)
         {
-            // Failed and FailWaitingForNext share red (6); Exception, NotSent and any unlisted
-            // state share violet (7). A sent record that was postponed shows light green instead
+            // CALL_FAILED and CALL_TIMEOUT share red (6); CREATION_FAILED, REQUEST_DENIED and any
+            // unlisted state share violet (7). A sent record that was postponed shows light green instead
             // of green.
-            return state == EetTransferRecordState.Pending ? 8 :
-                   state == EetTransferRecordState.Uninited ? 14 :
-                   state == EetTransferRecordState.Sent ? (isPostponed ? 9 : 3) :
-                   state == EetTransferRecordState.WaitingForLotApproval ? 0 :
-                   state == EetTransferRecordState.Exception ? 7 :
-                   state == EetTransferRecordState.FailWaitingForNext ? 6 :
-                   state == EetTransferRecordState.Failed ? 6 :
-                   state == EetTransferRecordState.AuditError ? 1 :
-                   state == EetTransferRecordState.NotSent ? 7 :
-                   state == EetTransferRecordState.NextSent ? 2 :
+            return state == EetTransferRecordState.INSERTED ? 8 :
+                   state == EetTransferRecordState.UNKNOWN ? 14 :
+                   state == EetTransferRecordState.SUCCESS ? (isPostponed ? 9 : 3) :
+                   state == EetTransferRecordState.WAITING ? 0 :
+                   state == EetTransferRecordState.CREATION_FAILED ? 7 :
+                   state == EetTransferRecordState.CALL_TIMEOUT ? 6 :
+                   state == EetTransferRecordState.CALL_FAILED ? 6 :
+                   state == EetTransferRecordState.RESULT_MISMATCH ? 1 :
+                   state == EetTransferRecordState.REQUEST_DENIED ? 7 :
+                   state == EetTransferRecordState.CANCELLED ? 2 :
                    7;
         }
         

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules.EETSettings.dashboardservices;
 
 namespace Quaretix.InShop.Designer.Modules.EETSettings

@@ -184,27 +184,22 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		{
 			switch (state)
 			{
-				case EetTransferRecordState.Created:
+				case EetTransferRecordState.INSERTED:
 					return Resources.status_gray;
-				case EetTransferRecordState.CannotCreate:
+				case EetTransferRecordState.CREATION_FAILED:
 					return Resources.status_red;
-				case EetTransferRecordState.MarkedToSend:
-				case EetTransferRecordState.Sending:
-				case EetTransferRecordState.ErrorInSending:
-				case EetTransferRecordState.CannotSend:
+				case EetTransferRecordState.WAITING:
+				case EetTransferRecordState.CALL_FAILED:
+				case EetTransferRecordState.CANCELLED:
 					return Resources.status_violet;
-				case EetTransferRecordState.ErrorInServer:
-				case EetTransferRecordState.ErrorInServerRetrying:
-				case EetTransferRecordState.NetworkError:
-				case EetTransferRecordState.ExchangeUserEmpty:
+				case EetTransferRecordState.REQUEST_DENIED:
+				case EetTransferRecordState.CALL_TIMEOUT:
 					return Resources.status_red;
-				case EetTransferRecordState.InternalSendError:
+				case EetTransferRecordState.INVALID_RESULT:
 					return Resources.status_yellow;
-				case EetTransferRecordState.Sent:
-					return Resources.status_blue;
-				case EetTransferRecordState.ServerConfirmed:
+				case EetTransferRecordState.RESULT_MISMATCH:
 					return Resources.status_dark_blue;
-				case EetTransferRecordState.TransferedToProductionEnvironment:
+				case EetTransferRecordState.SUCCESS:
 					return Resources.status_green;
 			}
 
@@ -220,7 +215,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		private string getText(string key, string defText)
 		{
 			// Returns defText when the language manager has no text for the key.
-			string k = Quaretix.InShop.Designer.InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
+			string k = InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
 			if (string.IsNullOrEmpty(k))
 				return defText;
 			else

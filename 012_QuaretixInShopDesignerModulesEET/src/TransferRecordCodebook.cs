@@ -5,13 +5,10 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.Enums;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules.EETSettings.dashboardservices;
 using Quaretix.InShop.Modules;
-using Quaretix.LanguageManager;
-using Quaretix.MicroCore;
 
 namespace Quaretix.InShop.Designer.Modules.EETSettings
 {

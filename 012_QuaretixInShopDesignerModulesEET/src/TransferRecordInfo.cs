@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.BusinessLayer.Enums;
 using Quaretix.InShop.Designer.Modules.EETSettings.dashboardservices;
 using Quaretix.InShop.MicroCore;
 using Quaretix.InShop.Modules;

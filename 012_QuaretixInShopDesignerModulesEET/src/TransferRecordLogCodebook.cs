@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Quaretix.Collections;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.Codebooks;

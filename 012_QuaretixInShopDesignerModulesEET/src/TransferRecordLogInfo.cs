@@ -1,4 +1,3 @@
-using Quaretix.Collections;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules.EETSettings.dashboardservices;
 using Quaretix.InShop.Misc;

@@ -1,0 +1,4 @@
+namespace Quaretix.InShop.Designer.Modules.EETSettings.dashboardservices
+{
+    public delegate void SimpleLoginCompletedEventHandler(object sender, SimpleLoginCompletedEventArgs e);
+}
