@@ -1452,6 +1452,149 @@ CREATE TABLE EetProvider (
   intIDISObject int
 );
 GO
+-- EET (the module 012 and the shop server's EET calls): the orders' columns the EET paths read (number, currency,
+-- price to pay, EET duty, domain), the orders' payments, the providers' attributes (name and value), the sales
+-- report records of the orders and their send attempts.
+ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intIDCurrency int,
+  ADD COLUMN numCustomerPriceAndPostagePackingWithVAT float8, ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text,
+  ADD COLUMN strDomain text;
+GO
+CREATE TABLE OrderPaymentMethod (
+  intIDOrderPaymentMethod serial PRIMARY KEY,
+  intIDOrder int,
+  intIDPaymentMethod int,
+  strNameForCust text,
+  strNameForMerch text,
+  numPriceExcludingFee float8,
+  numPriceExcludingFeeWithVAT float8,
+  numFee float8,
+  numFeeWithVAT float8,
+  numVATRate float8,
+  numPaidAmount float8,
+  datPaymentIssuedOn timestamp,
+  datPaymentAcceptedOn timestamp,
+  strVarSymbol text,
+  intPaymentState smallint,
+  intInnerPaymentState smallint,
+  bitIssuedByCustomer boolean,
+  bitRefused boolean,
+  strTransactionID text,
+  strTransactionParams text,
+  strToken text,
+  datTokenValidTo timestamp,
+  bitAdditionalPayment boolean,
+  strIDPaymentSubmethod text,
+  guidPaymentGUID uuid,
+  datPaymentAddedOn timestamp,
+  intIDISObject int
+);
+GO
+CREATE TABLE EetProviderBasicAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDEETProvider int,
+  strName text,
+  strValue text
+);
+GO
+CREATE TABLE EetProviderMerchantAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDEETProvider int,
+  strName text,
+  strValue text
+);
+GO
+CREATE TABLE EetTransferRecord (
+  intIDTransferRecord serial PRIMARY KEY,
+  intIDOrder int,
+  intIDOrderPaymentMethod int,
+  intIDEETProvider int,
+  guidguid uuid,
+  strUUID text,
+  datCreatedOn timestamp,
+  datTransferDate timestamp,
+  datSendOn timestamp,
+  datServerDate timestamp,
+  numPaidAmount float8,
+  intState smallint,
+  bitIsPostponed boolean,
+  bitIsTest boolean,
+  bitInPlaygroundMode boolean,
+  strSigningCode text,
+  strSigningCodeDigest text,
+  strTransferDocID text,
+  strReceivedTransferID text,
+  numAmountNoVAT float8,
+  numAmountVAT1 float8,
+  numVAT1 float8,
+  numAmountVAT2 float8,
+  numVAT2 float8,
+  numAmountVAT3 float8,
+  numVAT3 float8,
+  numUsedAmount1 float8,
+  numUsedAmount2 float8,
+  numUsedAmount3 float8,
+  numAmountForNextUse float8,
+  numNextUseAmount float8,
+  intMode smallint,
+  bitIsWarning boolean,
+  bitServerAsTest boolean,
+  strErrors text,
+  strWarnings text,
+  strDataHash text,
+  strCertHash text,
+  strStr1 text,
+  strStr2 text,
+  strStr3 text,
+  numOriginalAmount float8,
+  numRateToMainCurrency float8,
+  strOriginalCurrency text,
+  strRemark text,
+  bitRepeat boolean,
+  intTransferType smallint,
+  intInsertMethod smallint,
+  intReason smallint,
+  strInsertedBy text
+);
+GO
+CREATE TABLE EetTransferRecordLog (
+  intIDTransferRecordLog serial PRIMARY KEY,
+  intIDTransferRecord int,
+  strUUID text,
+  datCreatedOn timestamp,
+  datTransferDate timestamp,
+  datSendOn timestamp,
+  datAnsweredOn timestamp,
+  datServerDate timestamp,
+  numPaidAmount float8,
+  intState smallint,
+  bitIsPostponed boolean,
+  bitIsTest boolean,
+  strSigningCode text,
+  strSigningCodeDigest text,
+  strTransferDocID text,
+  strReceivedTransferID text,
+  numAmountNoVAT float8,
+  numAmountVAT1 float8,
+  numVAT1 float8,
+  numAmountVAT2 float8,
+  numVAT2 float8,
+  numAmountVAT3 float8,
+  numVAT3 float8,
+  numUsedAmount1 float8,
+  numUsedAmount2 float8,
+  numUsedAmount3 float8,
+  numAmountForNextUse float8,
+  numNextUseAmount float8,
+  intMode smallint,
+  bitIsWarning boolean,
+  strErrors text,
+  strWarnings text,
+  strResponse text,
+  strMessage text,
+  bitInPlaygroundMode boolean,
+  bitServerAsTest boolean
+);
+GO
 -- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
 CREATE TABLE SVR_Garbage (
   strKey text PRIMARY KEY,

@@ -87,7 +87,8 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             }
             catch (EdbItmNotExists)
             {
-                _provider = new EetProvider(core);
+                // a new provider, its shop object under the code
+                _provider = new EetProvider(core, ProviderCode, core.UserSession.UserNest.IDNest, false);
                 _provider.Code = ProviderCode;
                 _provider.Name = ProviderCode;
             }
