@@ -1452,12 +1452,34 @@ CREATE TABLE EetProvider (
   intIDISObject int
 );
 GO
--- EET (the module 012 and the shop server's EET calls): the orders' columns the EET paths read (number, currency,
--- price to pay, EET duty, domain), the orders' payments, the providers' attributes (name and value), the sales
--- report records of the orders and their send attempts.
-ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intIDCurrency int,
-  ADD COLUMN numCustomerPriceAndPostagePackingWithVAT float8, ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text,
-  ADD COLUMN strDomain text;
+-- EET (the module 012 and the shop server's EET calls): the rest of the order's columns (the business layer reads the
+-- Order with all of them; the EET paths use its number, currency, price to pay, EET duty, domain), the orders'
+-- payments, the providers' attributes (name and value), the sales report records of the orders and their send attempts.
+ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intInnerOrderState smallint,
+  ADD COLUMN intPreviousInnerOrderState smallint, ADD COLUMN datDateStateChanged timestamp,
+  ADD COLUMN datAcceptedOn timestamp, ADD COLUMN datExecutedOn timestamp, ADD COLUMN datExpiresOn timestamp,
+  ADD COLUMN datCancelPossibleTill timestamp, ADD COLUMN datChangedByMerchantOn timestamp,
+  ADD COLUMN bitIsChangedByMerchant boolean, ADD COLUMN bitCreatedByAdmin boolean,
+  ADD COLUMN intIDOrderingAccount int, ADD COLUMN intIDAccountPartner int, ADD COLUMN intIDInvoiceAddress int,
+  ADD COLUMN intIDDeliveryAddress int, ADD COLUMN intIDCurrency int, ADD COLUMN intIDRootCurrency int,
+  ADD COLUMN intIDVATCountry int, ADD COLUMN intIDMergingOrder int, ADD COLUMN intIDAuctionProvider int,
+  ADD COLUMN intIDAuctionTransaction int, ADD COLUMN intIDPersonalDataHolder int,
+  ADD COLUMN intIDAuxPersonalDataHolder int, ADD COLUMN bigIDVisit bigint,
+  ADD COLUMN numExchangeRateUsedForConversion float8, ADD COLUMN numCustomerPrice float8,
+  ADD COLUMN numCustomerPriceWithVAT float8, ADD COLUMN numCustomerPriceAndPayment float8,
+  ADD COLUMN numCustomerPriceAndPaymentWithVAT float8, ADD COLUMN numCustomerPriceAndPostagePacking float8,
+  ADD COLUMN numCustomerPriceAndPostagePackingWithVAT float8, ADD COLUMN numMerchantPriceAndPayment float8,
+  ADD COLUMN numMerchantPriceAndPaymentWithVAT float8, ADD COLUMN numMerchantPriceAndPostagePacking float8,
+  ADD COLUMN numMerchantPriceAndPostagePackingWithVAT float8, ADD COLUMN numVolumeDiscountValue float8,
+  ADD COLUMN numVolumeDiscountValueWithVat float8, ADD COLUMN numOtherDiscountsValue float8,
+  ADD COLUMN numOtherDiscountsValueWithVat float8, ADD COLUMN strExtraPay text, ADD COLUMN numGainedPoints float8,
+  ADD COLUMN numUsedPoints float8, ADD COLUMN bitVATFree boolean, ADD COLUMN strVATInfo text,
+  ADD COLUMN strSubjectInfo text, ADD COLUMN strComment text, ADD COLUMN strMessageForCustomer text,
+  ADD COLUMN strReport text, ADD COLUMN strDomain text, ADD COLUMN strLanguageCode text, ADD COLUMN strIPAddress text,
+  ADD COLUMN strCountryByIP text, ADD COLUMN strExternalOrderId text, ADD COLUMN bitPreOrder boolean,
+  ADD COLUMN bitAccounted boolean, ADD COLUMN bitCancelDueToMergeRequested boolean,
+  ADD COLUMN bitExecuteSequentially boolean, ADD COLUMN bitSequentialExecutionRequested boolean,
+  ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text;
 GO
 CREATE TABLE OrderPaymentMethod (
   intIDOrderPaymentMethod serial PRIMARY KEY,

@@ -20,9 +20,10 @@ namespace ShopServer
     /// table "Order": by creation day, the unexecuted ones, those created since the last download of
     /// orders (SVR_Garbage "LastOrdersDownloadDate"), those whose cancel is requested; sums of the
     /// merchant's prices) and GetEETStatus (DEACTIVATED without an active EET-CZ provider; the
-    /// stand-in does not classify an active provider's queue: UNKNOWN).
+    /// stand-in does not classify an active provider's queue: UNKNOWN); the EET calls in
+    /// DashBoardServicesHandler.EET.cs.
     /// </summary>
-    public class DashBoardServicesHandler : AsmxHandler
+    public partial class DashBoardServicesHandler : AsmxHandler
     {
         /// <summary>
         /// The states of an order not executed yet (neither executed, delivered or returned, nor
@@ -40,6 +41,8 @@ namespace ShopServer
                 SimpleLogin(context, Parameter(call, "userName"), Parameter(call, "password"), result);
                 return;
             }
+            if (AnswerEET(context, method, call, result))
+                return;
             if (method != "GetOrderDashBoardState" && method != "GetEETStatus")
                 throw new InvalidOperationException("dashboardservices.asmx has no method " + method);
             bool loggedIn = Server.IsLoggedIn(context.Request);

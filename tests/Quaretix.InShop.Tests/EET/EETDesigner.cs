@@ -1,14 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.Modules.EETSettings;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.Languages;
 using Quaretix.InShop.Tests.ShopServer;
+using Xunit;
 
 namespace Quaretix.InShop.Tests.EET
 {
@@ -87,6 +94,110 @@ namespace Quaretix.InShop.Tests.EET
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// An active Czech EET provider (EET-CZ) in the database.
+        /// </summary>
+        public static void ActivateEET(DBEngine db)
+        {
+            db.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, bitIsDraft) VALUES (10001, 'EET-CZ', 1, false)"
+                + " RETURNING intIDISObject) INSERT INTO EetProvider (bitActive, strCode, strName, bitForAllCountries, intIDISObject) SELECT true, 'EET-CZ', 'EET', true, intIDISObject FROM o");
+        }
+
+        /// <summary>
+        /// An order subject to EET (in CZK, its price to pay given) with its payment in the state
+        /// given; its id.
+        /// </summary>
+        public static int AddOrder(DBEngine db, string uniqueID, string documentNumber, double price, EnumPaymentState paymentState)
+        {
+            int order = Convert.ToInt32(db.ExecuteScalar(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, bitIsDraft)"
+                + " VALUES (5, @uid, 1, false) RETURNING intIDISObject) INSERT INTO \"Order\" (intOrderState, datCreatedOn, strDocumentNumber, intIDCurrency,"
+                + " numCustomerPriceAndPostagePackingWithVAT, bitIsEETDue, intIDISObject) SELECT 1, now(), @doc, 1, @price, true, intIDISObject FROM o RETURNING intIDOrder",
+                new SqlParameter("@uid", uniqueID), new SqlParameter("@doc", documentNumber), new SqlParameter("@price", price)));
+            db.ExecuteNonQuery(CommandType.Text, "INSERT INTO OrderPaymentMethod (intIDOrder, strNameForMerch, intPaymentState, bitRefused, bitAdditionalPayment, bitIssuedByCustomer)"
+                + " VALUES (@order, 'Převodem', @state, false, false, true)", new SqlParameter("@order", order), new SqlParameter("@state", (short)paymentState));
+            return order;
+        }
+
+        /// <summary>
+        /// Runs the test with the shop's database (committed: the server reads it) and removes the
+        /// orders, their EET records and the provider from it afterwards.
+        /// </summary>
+        public static void WithShop(Action<DBEngine> test)
+        {
+            bool started = ShopServerStand.Server != null;
+            using (DBEngine shop = ShopServerStand.OpenShop())
+            {
+                try
+                {
+                    test(shop);
+                }
+                finally
+                {
+                    shop.ExecuteNonQuery(CommandType.Text, "CREATE TEMP TABLE eet_test AS SELECT o.intIDOrder, o.intIDISObject FROM \"Order\" o"
+                        + " JOIN ISObject i ON i.intIDISObject = o.intIDISObject WHERE i.strExternalID LIKE 'EET-TEST-%';"
+                        + " DELETE FROM EetTransferRecordLog WHERE intIDTransferRecord IN (SELECT intIDTransferRecord FROM EetTransferRecord WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test));"
+                        + " DELETE FROM EetTransferRecord WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
+                        + " DELETE FROM OrderPaymentMethod WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
+                        + " DELETE FROM \"Order\" WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
+                        + " DELETE FROM ISObject WHERE intIDISObject IN (SELECT intIDISObject FROM eet_test UNION SELECT intIDISObject FROM EetProvider WHERE strCode = 'EET-CZ');"
+                        + " DELETE FROM EetProvider WHERE strCode = 'EET-CZ'; DROP TABLE eet_test");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs action, answering the modal windows it opens in turn (each answer gives the window's
+        /// result); gives each window's type, caption and texts.
+        /// </summary>
+        public static List<string> Answering(Action action, params Func<Form, DialogResult>[] answers)
+        {
+            List<string> shown = new List<string>();
+            List<Form> done = new List<Form>(Application.OpenForms.Cast<Form>());
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && !done.Contains(f));
+                if (form == null || shown.Count == answers.Length)
+                    return;
+                done.Add(form);
+                shown.Add(form.GetType().Name + ": " + form.Text + ": " + string.Join(" ", Texts(form)));
+                form.DialogResult = answers[shown.Count - 1](form);
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return shown;
+        }
+
+        static IEnumerable<string> Texts(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is TextBox)
+                    yield return child.Text;
+                foreach (string text in Texts(child))
+                    yield return text;
+            }
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         /// <summary>

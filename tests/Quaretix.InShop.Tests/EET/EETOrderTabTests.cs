@@ -1,0 +1,93 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.Modules.EETSettings;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.EET
+{
+    /// <summary>
+    /// The EET tab of an order's editor (EETOrderTab), hosted as the orders module's editor hosts
+    /// it (the orders module is not in the tree): the EET module gives it for the type Order
+    /// (IIntegratedModule.getItemEditorTab), the editor hands it the Designer's infrastructure and
+    /// the order (ActualItem, IndexChanged) and shows it in its window. Its reports go to the shop
+    /// server's stand-in; the order is in both databases under one unique ID.
+    /// </summary>
+    [Xunit.Collection("WinForms")]
+    public class EETOrderTabTests
+    {
+        const string OrderID = "EET-TEST-1";
+
+        [Fact]
+        public void SendNew_TheShopRecordsTheReportAndTheOrderGetsIt()
+        {
+            WithOrderTab(0, (window, tab, order, shop) =>
+            {
+                var shown = EETDesigner.Answering(() => Button(tab, "tsSendNew").PerformClick(),
+                    form => DialogResult.OK,
+                    form => { ((ComboBox)form.Controls.Find("cbReason", true)[0]).SelectedItem = EnumEetTransferReason.ORDERSUBMIT; return DialogResult.OK; },
+                    form => DialogResult.OK);
+
+                Assert.Equal(3, shown.Count);
+                Assert.StartsWith("FormQueryForReason", shown[1]);
+                Assert.StartsWith("HTMLDialog: Hlášení odesláno", shown[2]);
+                EETDesigner.WaitFor(() => order.EETTransferRecords.Count == 1);
+                EetTransferRecord record = order.EETTransferRecords[0];
+                Assert.Equal(EetTransferRecordState.SUCCESS, record.State);
+                Assert.Equal(EetTransferType.INCOMEFORORDER, record.TransferType);
+                Assert.Equal(1210, record.PaidAmount);
+                Assert.Equal((short)EnumEetTransferReason.ORDERSUBMIT, record.Reason);
+                // saved with the order, shown in the tab's list
+                Assert.Equal(1L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o AND intState = 100",
+                    new SqlParameter("@o", order.IDOrder)));
+                Assert.Equal(1, ((EetTransfersCodebook)tab.Controls.Find("_codebook", true)[0]).DataGrid.Rows.Count);
+                Assert.Equal(1L, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecordLog l JOIN EetTransferRecord r USING (intIDTransferRecord) WHERE r.guidguid = @g",
+                    new SqlParameter("@g", record.guid)));
+            });
+        }
+
+        /// <summary>
+        /// The order in both databases (the shop's with the reports given), the Designer with EET on,
+        /// and the order's EET tab in an editor window.
+        /// </summary>
+        static void WithOrderTab(int reportedSales, Action<MainForm, EETOrderTab, Order, DBEngine> test)
+        {
+            EETDesigner.WithShop(shop =>
+            {
+                EETDesigner.ActivateEET(shop);
+                int shopOrder = EETDesigner.AddOrder(shop, OrderID, "2024001", 1210, EnumPaymentState.ISSUED);
+                using (MainForm window = EETDesigner.Open())
+                using (window.BusinessCore.DBEngineMod)
+                {
+                    EETDesigner.ActivateEET(window.BusinessCore.DBEngineMod);
+                    int id = EETDesigner.AddOrder(window.BusinessCore.DBEngineMod, OrderID, "2024001", 1210, EnumPaymentState.ISSUED);
+                    window.Show();
+                    EETOrderTab tab = (EETOrderTab)EETDesigner.Module(window).getItemEditorTab(typeof(Order), null);
+                    Order order = new Order(window.BusinessCore, id);
+                    using (Form editor = new Form())
+                    {
+                        tab.Dock = DockStyle.Fill;
+                        editor.Controls.Add(tab);
+                        editor.Show();
+                        tab.Infrastructure = window.Infrastructure;
+                        tab.ActualItem = order;
+                        tab.IndexChanged();
+                        test(window, tab, order, shop);
+                    }
+                }
+            });
+        }
+
+        static ToolStripItem Button(EETOrderTab tab, string name)
+        {
+            return ((EetTransfersCodebook)tab.Controls.Find("_codebook", true)[0]).UserToolStrip.Items[name];
+        }
+    }
+}
