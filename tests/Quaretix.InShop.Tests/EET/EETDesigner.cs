@@ -115,8 +115,10 @@ namespace Quaretix.InShop.Tests.EET
                 + " VALUES (5, @uid, 1, false) RETURNING intIDISObject) INSERT INTO \"Order\" (intOrderState, datCreatedOn, strDocumentNumber, intIDCurrency,"
                 + " numCustomerPriceAndPostagePackingWithVAT, bitIsEETDue, intIDISObject) SELECT 1, now(), @doc, 1, @price, true, intIDISObject FROM o RETURNING intIDOrder",
                 new SqlParameter("@uid", uniqueID), new SqlParameter("@doc", documentNumber), new SqlParameter("@price", price)));
-            db.ExecuteNonQuery(CommandType.Text, "INSERT INTO OrderPaymentMethod (intIDOrder, strNameForMerch, intPaymentState, bitRefused, bitAdditionalPayment, bitIssuedByCustomer)"
-                + " VALUES (@order, 'Převodem', @state, false, false, true)", new SqlParameter("@order", order), new SqlParameter("@state", (short)paymentState));
+            db.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, bitIsDraft) VALUES (25, @uid || '-PAY', 1, false)"
+                + " RETURNING intIDISObject) INSERT INTO OrderPaymentMethod (intIDOrder, strNameForMerch, intPaymentState, bitRefused, bitAdditionalPayment, bitIssuedByCustomer, intIDISObject)"
+                + " SELECT @order, 'Převodem', @state, false, false, true, intIDISObject FROM o",
+                new SqlParameter("@uid", uniqueID), new SqlParameter("@order", order), new SqlParameter("@state", (short)paymentState));
             return order;
         }
 
@@ -139,6 +141,7 @@ namespace Quaretix.InShop.Tests.EET
                         + " JOIN ISObject i ON i.intIDISObject = o.intIDISObject WHERE i.strExternalID LIKE 'EET-TEST-%';"
                         + " DELETE FROM EetTransferRecordLog WHERE intIDTransferRecord IN (SELECT intIDTransferRecord FROM EetTransferRecord WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test));"
                         + " DELETE FROM EetTransferRecord WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
+                        + " DELETE FROM ISObject WHERE intIDISObject IN (SELECT intIDISObject FROM OrderPaymentMethod WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test));"
                         + " DELETE FROM OrderPaymentMethod WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
                         + " DELETE FROM \"Order\" WHERE intIDOrder IN (SELECT intIDOrder FROM eet_test);"
                         + " DELETE FROM ISObject WHERE intIDISObject IN (SELECT intIDISObject FROM eet_test UNION SELECT intIDISObject FROM EetProvider WHERE strCode = 'EET-CZ');"

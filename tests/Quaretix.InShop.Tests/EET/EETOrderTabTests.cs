@@ -53,6 +53,56 @@ namespace Quaretix.InShop.Tests.EET
             });
         }
 
+        [Fact]
+        public void SendCancel_OfTheShopsReportedSale_TheOrderGetsTheSaleAndItsCancel()
+        {
+            WithOrderTab(1, (window, tab, order, shop) =>
+            {
+                var shown = EETDesigner.Answering(() => Button(tab, "tsSendCancel").PerformClick(),
+                    form => DialogResult.OK,
+                    form => DialogResult.OK,
+                    form => DialogResult.OK);
+
+                Assert.True(shown[2].StartsWith("HTMLDialog: Storno hlášení odesláno"), shown[2]);
+                EETDesigner.WaitFor(() => order.EETTransferRecords.Count == 2);
+                Assert.Equal(new[] { EetTransferType.INCOMEFORORDER, EetTransferType.ORDERCANCEL }, new[] { order.EETTransferRecords[0].TransferType, order.EETTransferRecords[1].TransferType });
+                Assert.Equal(-1210, order.LastEETTransferRecord.OriginalAmount);
+                Assert.Equal(EetTransferRecordState.SUCCESS, order.LastEETTransferRecord.State);
+                Assert.Equal(2L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o", new SqlParameter("@o", order.IDOrder)));
+
+                // the sale is cancelled: a second cancel is refused by the shop
+                shown = EETDesigner.Answering(() => Button(tab, "tsSendCancel").PerformClick(),
+                    form => DialogResult.Yes,
+                    form => DialogResult.OK,
+                    form => DialogResult.OK);
+                Assert.StartsWith("HTMLDialog: Součet všech hlášení je nulový", shown[0]);
+                Assert.StartsWith("HTMLDialog: Chyba: Nelze odeslat storno hlášení o tržbě.", shown[2]);
+                Assert.Contains("No reported sale of the order to cancel.", shown[2]);
+            });
+        }
+
+        [Fact]
+        public void SendChange_WithTheAmountNotEntered_IsRefused()
+        {
+            WithOrderTab(0, (window, tab, order, shop) =>
+            {
+                // a shop that is no VAT payer: the report carries no VAT split (the split needs the order's items and delivery)
+                window.BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)"
+                    + " SELECT intIDGlobalSettSubSection, 'IAMTAXPAYER', 'False', 'System.Boolean', false FROM GlobalSettSubSection WHERE strSubSectionCode = 'BASIC'"
+                    + " AND intIDGlobalSettSection = (SELECT intIDGlobalSettSection FROM GlobalSettSection WHERE strSectionCode = 'PRICESETTINGS')");
+                Assert.False(window.BusinessCore.PriceModule.IAmTaxPayer);
+                // the report's window sent as it opens: its new amount not entered
+                var shown = EETDesigner.Answering(() => Button(tab, "tsSendChange").PerformClick(),
+                    form => { ((Button)form.Controls.Find("btnOK", true)[0]).PerformClick(); return DialogResult.OK; },
+                    form => DialogResult.OK);
+
+                Assert.StartsWith("FormEditTransfer", shown[0]);
+                Assert.StartsWith("HTMLDialog: Chyba: Nelze odeslat hlášení o tržbě.", shown[1]);
+                Assert.Contains("The amount is not entered.", shown[1]);
+                Assert.Equal(0L, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord"));
+            });
+        }
+
         /// <summary>
         /// The order in both databases (the shop's with the reports given), the Designer with EET on,
         /// and the order's EET tab in an editor window.
@@ -63,6 +113,10 @@ namespace Quaretix.InShop.Tests.EET
             {
                 EETDesigner.ActivateEET(shop);
                 int shopOrder = EETDesigner.AddOrder(shop, OrderID, "2024001", 1210, EnumPaymentState.ISSUED);
+                for (int i = 0; i < reportedSales; i++)
+                    shop.ExecuteNonQuery(CommandType.Text, "INSERT INTO EetTransferRecord (intIDOrder, intIDEETProvider, guidguid, datCreatedOn, datTransferDate, datSendOn,"
+                        + " intState, numPaidAmount, numOriginalAmount, intTransferType, strTransferDocID) SELECT @o, intIDEETProvider, @g, now() - interval '1 day',"
+                        + " now() - interval '1 day', now() - interval '1 day', 100, 1210, 1210, 1, '2024001/1' FROM EetProvider", new SqlParameter("@o", shopOrder), new SqlParameter("@g", Guid.NewGuid()));
                 using (MainForm window = EETDesigner.Open())
                 using (window.BusinessCore.DBEngineMod)
                 {
