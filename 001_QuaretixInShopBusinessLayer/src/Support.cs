@@ -420,7 +420,9 @@ namespace Quaretix.InShop.BusinessLayer
 		DEPARTMENT = 3,
 		ROOT = 4,
 		UNASSIGNED = 0,
-		Categorization = CATEGORIZATION, Department = DEPARTMENT, Root = ROOT
+		Categorization = CATEGORIZATION, Department = DEPARTMENT, Root = ROOT,
+		// the catalogue's categories (the accounting connectors' category selection)
+		eCatalogue = CATEGORY
 	}
 	public enum EnumLogRecordType : int
 	{

@@ -174,6 +174,24 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
             set { _storeStatesImportSchemaPath = value; }
         }
 
+        /// <summary>
+        /// The connector's settings (the manager's own Settings), for the screens the connectors'
+        /// modules share (ExchangeWizard, InfoForm); null for a manager without them.
+        /// </summary>
+        public virtual DataConnectorSettings ConnectorSettings
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The connector over the configuration GenerateConfig saved, for a data exchange (its own
+        /// relation database); null for a manager that does not make one.
+        /// </summary>
+        public virtual DataConnector CreateDataConnector()
+        {
+            return null;
+        }
+
         public DataStoreInfo getDataStore()
         {
             return new DataStoreInfo(Infrastructure.WarehouseInfo.DBServerName, Infrastructure.WarehouseInfo.DBName, Infrastructure.WarehouseInfo.ShopName);

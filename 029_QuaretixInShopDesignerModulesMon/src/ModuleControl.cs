@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.ThumbnailGenerator;
 using System.Drawing;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
 using Quaretix.InShop.DataConnectors.Exceptions;
 using Quaretix.InShop.DataExchange.DataConnectors;
 using Quaretix.InShop.DataExchange.DataConnectors.MoneyS5;
-using ZXD2WEB;
 
-using Quaretix.InShop.DataConnectors.Disks;
 using Quaretix.InShop.MoneyS5Connectors;
 using Quaretix.InShop.MoneyS5Connectors.Utils;
-using Quaretix.InShop.MoneyS5Connectors.Databases;
 using Quaretix.InShop.DataExchange;
 using System.Drawing.Drawing2D;
 using Quaretix.InShop.Designer.Codebooks;
@@ -65,37 +61,37 @@ namespace Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule
 					UIMappingHelper.CreateContextMenu(dgvLanguages, validLanguages);
 
 	                // Prevody DPH hladin
-	                UIMappingHelper.BuildDataGridViewRow<VATRate>(dgvVatRates, InstanceInfo.Infrastructure.BusinessCore.GetVatRates(), 
+	                UIMappingHelper.BuildDataGridViewRow(dgvVatRates, InstanceInfo.Infrastructure.BusinessCore.GetVatRates(), 
 	                    connectorManager.Settings.VatRateMapping, validVatRates, 
 	                    delegate(ISObjectBase o){ return ((VATRate) o).Description; });
 	
 	                // Prevody cenovych hladin
-	                UIMappingHelper.BuildDataGridViewRow<PriceList>(dgvPriceLists, InstanceInfo.Infrastructure.BusinessCore.GetPriceLists(), 
+	                UIMappingHelper.BuildDataGridViewRow(dgvPriceLists, InstanceInfo.Infrastructure.BusinessCore.GetPriceLists(), 
 	                    connectorManager.Settings.PriceListMapping, validPrices, 
 	                    delegate(ISObjectBase o){ return ((PriceList) o).Description; });
 	
 	                // Preovody zemí
-	                UIMappingHelper.BuildDataGridViewRow<Country>(dgvCountries, InstanceInfo.Infrastructure.BusinessCore.GetCountries(),
+	                UIMappingHelper.BuildDataGridViewRow(dgvCountries, InstanceInfo.Infrastructure.BusinessCore.GetCountries(),
 	                    connectorManager.Settings.CountryMapping, null,
 	                    delegate(ISObjectBase o){ return ((Country) o).Name; });
 	
 	                // Prevody měn
-	                UIMappingHelper.BuildDataGridViewRow<Currency>(dgvCurrencies, InstanceInfo.Infrastructure.BusinessCore.GetCurrencies(),
+	                UIMappingHelper.BuildDataGridViewRow(dgvCurrencies, InstanceInfo.Infrastructure.BusinessCore.GetCurrencies(),
 	                    connectorManager.Settings.CurrencyMapping, null,
 	                    delegate(ISObjectBase o){ return ((Currency) o).Code; });
 	
 	                // Prevody doprav
-	                UIMappingHelper.BuildDataGridViewRow<DeliveryMethod>(dgvDeliveryMethods, InstanceInfo.Infrastructure.BusinessCore.GetDeliveryMethods(false),
+	                UIMappingHelper.BuildDataGridViewRow(dgvDeliveryMethods, InstanceInfo.Infrastructure.BusinessCore.GetDeliveryMethods(false),
 	                    connectorManager.Settings.DeliveryMethodsMapping, validDeliveryMethods, 
 	                    delegate(ISObjectBase o){ return ((DeliveryMethod) o).Name; });
 	
 	                // Prevody plateb
-	                UIMappingHelper.BuildDataGridViewRow<PaymentMethod>(dgvPaymentMethods, InstanceInfo.Infrastructure.BusinessCore.GetPayments(false),
+	                UIMappingHelper.BuildDataGridViewRow(dgvPaymentMethods, InstanceInfo.Infrastructure.BusinessCore.GetPayments(false),
 	                    connectorManager.Settings.PaymentsMapping, validPaymentMethods, 
 	                    delegate(ISObjectBase o){ return ((PaymentMethod) o).Name; });
 	
 	                // Prevody jazyku
-	                UIMappingHelper.BuildDataGridViewRow<Language>(dgvLanguages, InstanceInfo.Infrastructure.BusinessCore.GetLanguages(),
+	                UIMappingHelper.BuildDataGridViewRow(dgvLanguages, InstanceInfo.Infrastructure.BusinessCore.GetLanguages(),
 	                    connectorManager.Settings.LanguagesMapping, validLanguages,
 	                    delegate(ISObjectBase o){ return ((Language) o).Name; });
 					

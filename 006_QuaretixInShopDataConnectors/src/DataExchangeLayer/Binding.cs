@@ -58,6 +58,18 @@ namespace Quaretix.InShop.DataConnectors.DataExchangeLayer {
 		}
 
 		/// <summary>
+		/// The parameters whose type attribute is typeName (the name of a typed parameter class of
+		/// a connector that this assembly does not know).
+		/// </summary>
+		public List<Parameter> GetParameterByType(string typeName) {
+			List<Parameter> result = new List<Parameter>();
+			foreach (XmlElement e in _element.SelectNodes("parameter")) {
+				if (e.GetAttribute("type") == typeName) result.Add(new Parameter(e));
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// The metadata entry of that type; an entry not yet in the configuration is added empty.
 		/// </summary>
 		public Metadata GetMetadata(MetadataTypes type) {

@@ -243,6 +243,16 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Money
 		{
 			return new MoneyConnectorConvertor(Infrastructure.BusinessCore, this);
 		}
+
+		public override DataConnectorSettings ConnectorSettings
+		{
+			get { return Settings; }
+		}
+
+		public override DataConnector CreateDataConnector()
+		{
+			return new MoneyConnector(ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
+		}
 	}
 
 	/// <summary>

@@ -152,6 +152,16 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneyS5
 		{
 			return new MoneyS5ConnectorConvertor(this.Infrastructure.BusinessCore, this);
 		}
+
+		public override DataConnectorSettings ConnectorSettings
+		{
+			get { return Settings; }
+		}
+
+		public override Quaretix.InShop.DataConnectors.DataConnector CreateDataConnector()
+		{
+			return new MoneyS5Connector(Quaretix.InShop.DataConnectors.Configurations.ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
+		}
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Quaretix.InShop.DataConnectors.DataExchangeLayer;
 
 namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
@@ -22,6 +23,14 @@ namespace Quaretix.InShop.DataConnectors.Configurations.Designer {
 		public string SQLDB { get { return GetBindingParameter(); } set { SetBindingParameter(value); } }
 		public string eShopGUID { get { return GetBindingParameter(); } set { SetBindingParameter(value); } }
 		public string eShopName { get { return GetBindingParameter(); } set { SetBindingParameter(value); } }
+
+		/// <summary>
+		/// The SQL commands of the configuration for direct reads of Money S5's database (the export
+		/// binding's parameters of type SQLAccess, each named after what it reads).
+		/// </summary>
+		public List<Parameter> SQLAccessCommands {
+			get { return Configuration.Channels.Export.Binding.GetParameterByType("SQLAccess"); }
+		}
 
 		/// <summary>
 		/// The log Money S5 writes (the MetadataSupported metadata of the export binding).

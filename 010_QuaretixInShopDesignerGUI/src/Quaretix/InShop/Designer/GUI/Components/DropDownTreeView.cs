@@ -93,6 +93,23 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 ValueChanged(this, new ValueChangedEventArgs(node, old, value));
         }
 
+        /// <summary>Sets the value of every node that takes one (a reset of the whole tree).</summary>
+        public void SetToAll(object value)
+        {
+            SetToAll(Nodes, value);
+        }
+
+        private void SetToAll(TreeNodeCollection nodes, object value)
+        {
+            foreach (TreeNode treeNode in nodes)
+            {
+                DropDownTreeNode node = treeNode as DropDownTreeNode;
+                if (node != null && !node.PatternNode.DropdownDisabled)
+                    SetupNodeValue(node, value);
+                SetToAll(treeNode.Nodes, value);
+            }
+        }
+
         private Rectangle ValueBounds(TreeNode node)
         {
             Rectangle b = node.Bounds;

@@ -1,0 +1,13 @@
+namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
+{
+    /// <summary>
+    /// The module's shared state: its one control and what the host handed it (InitInfrastructure).
+    /// </summary>
+    internal class InstanceInfo
+    {
+        public static ModuleControl Instance = null;
+        public static InterModuleMethodInvoker Invoker = null;
+        public static DesignerInfrastructure Infrastructure = null;
+        public static IDesignerModule ModuleInstance = null;
+    }
+}
