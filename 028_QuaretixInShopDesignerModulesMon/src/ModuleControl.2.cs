@@ -73,6 +73,8 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                 tbxDllFilePath.Text = settings.DllPath;
                 tbxDataPath.Text = settings.DataPath;
                 tbxDefaultMoneyPriceList.Text = settings.DefaultMoneyPriceList;
+                tbxSourceDataLocation.Text = settings.SourceDataLocation;
+                tbxTargetDataLocation.Text = settings.TargetDataLocation;
 
                 cbPriceWithVat.Checked = settings.UsePriceWithVat;
                 cbSetDeliveryAddressInOrder.Checked = settings.SetDeliveryAddressInOrder;
@@ -89,8 +91,10 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                 cmbExportOrderYears.SelectedItem = new UIMappingHelper.ItemObject(settings.UseAccountingYearFromMoney ? ExportOrderYear.AccountingYearFromMoney
                     : settings.UseAccountingYear ? ExportOrderYear.AccountingYear : ExportOrderYear.All);
                 // the accounting year's dates have no default: this year's until they are stored
-                dtpAccountingYearFrom.Value = settings["AccountingYearFrom"] as DateTime? ?? new DateTime(DateTime.Today.Year, 1, 1);
-                dtpAccountingYearTo.Value = settings["AccountingYearTo"] as DateTime? ?? new DateTime(DateTime.Today.Year, 12, 31);
+                DateTime yearFrom = settings["AccountingYearFrom"] as DateTime? ?? DateTime.MinValue;
+                DateTime yearTo = settings["AccountingYearTo"] as DateTime? ?? DateTime.MinValue;
+                dtpAccountingYearFrom.Value = yearFrom < dtpAccountingYearFrom.MinDate ? new DateTime(DateTime.Today.Year, 1, 1) : yearFrom;
+                dtpAccountingYearTo.Value = yearTo < dtpAccountingYearTo.MinDate ? new DateTime(DateTime.Today.Year, 12, 31) : yearTo;
                 tbxOrderStateExportDisable.Text = settings.OrderStateExportDisable;
                 tbxExternalHomeCurrency.Text = settings.HomeCurrency;
                 cbItemsInSetAsItemsInOrder.Checked = settings.ItemsInSetAsItemsInOrder;
@@ -119,7 +123,8 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                 cmbImportLanguage.SelectedItem = ((List<Language>)cmbImportLanguage.DataSource).FirstOrDefault(l => l.IDLanguage == settings.ImportWithSelectedLanguagueID);
                 aleCustomerMoneyCategory.Text = settings.CustomerMoneyCategory;
                 cbLogService.Checked = settings.LogServiceEnable;
-                tbxStylesheetTemplatesLocation.Text = settings.StylesheetLocation;
+                // no location stored: the connector's templates as it is deployed
+                tbxStylesheetTemplatesLocation.Text = String.IsNullOrEmpty(settings.StylesheetLocation) ? connectorManager.Setuper.ExportLocations.StylesheetLocation : settings.StylesheetLocation;
 
                 if (String.IsNullOrEmpty(settings.MoneyAppPath))
                     SetMoneyAppPath(true);
@@ -154,6 +159,8 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
             settings.DllPath = tbxDllFilePath.Text;
             settings.DataPath = tbxDataPath.Text;
             settings.DefaultMoneyPriceList = tbxDefaultMoneyPriceList.Text;
+            settings.SourceDataLocation = tbxSourceDataLocation.Text;
+            settings.TargetDataLocation = tbxTargetDataLocation.Text;
             MoneyAgenda agenda = cmbAgenda.SelectedItem as MoneyAgenda;
             settings.MoneyAgend = agenda != null ? agenda.Code : String.Empty;
             settings.MoneyYear = cmbYear.SelectedItem as string ?? String.Empty;

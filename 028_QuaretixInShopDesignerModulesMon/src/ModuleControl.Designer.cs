@@ -58,6 +58,10 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
             this.cmbIMoney = new System.Windows.Forms.ComboBox();
             this.lblDefaultMoneyPriceList = new System.Windows.Forms.Label();
             this.tbxDefaultMoneyPriceList = new System.Windows.Forms.TextBox();
+            this.lblSourceDataLocation = new System.Windows.Forms.Label();
+            this.tbxSourceDataLocation = new System.Windows.Forms.TextBox();
+            this.lblTargetDataLocation = new System.Windows.Forms.Label();
+            this.tbxTargetDataLocation = new System.Windows.Forms.TextBox();
             this.btnFindMoneyAppPath = new System.Windows.Forms.Button();
             this.btnErrorAgends = new System.Windows.Forms.Button();
             this.tpPreferenceSettings = new System.Windows.Forms.TabPage();
@@ -303,7 +307,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
             this.grCommunication.Name = "grCommunication";
             this.grCommunication.Text = "Nastavení komunikace";
             this.grCommunication.Location = new System.Drawing.Point(6, 6);
-            this.grCommunication.Size = new System.Drawing.Size(620, 290);
+            this.grCommunication.Size = new System.Drawing.Size(620, 340);
             this.grCommunication.Controls.Add(this.lblMoneyAppPath);
             this.grCommunication.Controls.Add(this.tbxMoneyS3AppPath);
             this.grCommunication.Controls.Add(this.lblPassword);
@@ -320,6 +324,10 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
             this.grCommunication.Controls.Add(this.cmbIMoney);
             this.grCommunication.Controls.Add(this.lblDefaultMoneyPriceList);
             this.grCommunication.Controls.Add(this.tbxDefaultMoneyPriceList);
+            this.grCommunication.Controls.Add(this.lblSourceDataLocation);
+            this.grCommunication.Controls.Add(this.tbxSourceDataLocation);
+            this.grCommunication.Controls.Add(this.lblTargetDataLocation);
+            this.grCommunication.Controls.Add(this.tbxTargetDataLocation);
             this.grCommunication.Controls.Add(this.btnFindMoneyAppPath);
             this.grCommunication.Controls.Add(this.btnErrorAgends);
             // 
@@ -438,6 +446,34 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
             this.tbxDefaultMoneyPriceList.Location = new System.Drawing.Point(205, 234);
             this.tbxDefaultMoneyPriceList.Size = new System.Drawing.Size(330, 22);
             this.tbxDefaultMoneyPriceList.TextChanged += new System.EventHandler(this.AnyValueChanged);
+            // 
+            // lblSourceDataLocation
+            // 
+            this.lblSourceDataLocation.Name = "lblSourceDataLocation";
+            this.lblSourceDataLocation.Text = "Složka dat z Money (XML)";
+            this.lblSourceDataLocation.Location = new System.Drawing.Point(10, 267);
+            this.lblSourceDataLocation.Size = new System.Drawing.Size(190, 18);
+            // 
+            // tbxSourceDataLocation
+            // 
+            this.tbxSourceDataLocation.Name = "tbxSourceDataLocation";
+            this.tbxSourceDataLocation.Location = new System.Drawing.Point(205, 264);
+            this.tbxSourceDataLocation.Size = new System.Drawing.Size(330, 22);
+            this.tbxSourceDataLocation.TextChanged += new System.EventHandler(this.AnyValueChanged);
+            // 
+            // lblTargetDataLocation
+            // 
+            this.lblTargetDataLocation.Name = "lblTargetDataLocation";
+            this.lblTargetDataLocation.Text = "Složka dat do Money (XML)";
+            this.lblTargetDataLocation.Location = new System.Drawing.Point(10, 297);
+            this.lblTargetDataLocation.Size = new System.Drawing.Size(190, 18);
+            // 
+            // tbxTargetDataLocation
+            // 
+            this.tbxTargetDataLocation.Name = "tbxTargetDataLocation";
+            this.tbxTargetDataLocation.Location = new System.Drawing.Point(205, 294);
+            this.tbxTargetDataLocation.Size = new System.Drawing.Size(330, 22);
+            this.tbxTargetDataLocation.TextChanged += new System.EventHandler(this.AnyValueChanged);
             // 
             // btnFindMoneyAppPath
             // 
@@ -1239,6 +1275,10 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
         private System.Windows.Forms.ComboBox cmbIMoney;
         private System.Windows.Forms.Label lblDefaultMoneyPriceList;
         private System.Windows.Forms.TextBox tbxDefaultMoneyPriceList;
+        private System.Windows.Forms.Label lblSourceDataLocation;
+        private System.Windows.Forms.TextBox tbxSourceDataLocation;
+        private System.Windows.Forms.Label lblTargetDataLocation;
+        private System.Windows.Forms.TextBox tbxTargetDataLocation;
         private System.Windows.Forms.Button btnFindMoneyAppPath;
         private System.Windows.Forms.Button btnErrorAgends;
         private System.Windows.Forms.TabPage tpPreferenceSettings;

@@ -13,7 +13,8 @@ namespace Quaretix.InShop.Designer.Modules.DataConnectorModuleLibrary
     /// The exchange with the accounting program through its connector (the manager's configuration,
     /// generated before the wizard opens): the user chooses what to import (customers, orders,
     /// catalogue, store states) or export (customers, orders), all records or the changes; the
-    /// choice is kept in the connector's settings. Start builds the shop's exchange schema from the
+    /// choice is kept in the connector's settings. A catalogue import without a price list mapped
+    /// asks first (the products come without prices). Start builds the shop's exchange schema from the
     /// connector's schemas and runs the data exchange (MainExchanger, as the logged-in user, over the
     /// Designer's configuration Config\config.xml) with the connector; its protocol is kept for the
     /// module's history (LogProtocolExplorer) and its result is shown. DataWereChanged: an import
@@ -107,6 +108,14 @@ namespace Quaretix.InShop.Designer.Modules.DataConnectorModuleLibrary
                     ? "Není co importovat. <br><br>Vyberte, prosím, co chcete importovat."
                     : "Není co exportovat. <br><br>Vyberte, prosím, co chcete exportovat.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
+            }
+            // the catalogue's prices come over only through the price lists' mapping
+            if (catalogue != Mode.None && (settings.PriceListMapping == null
+                || !settings.PriceListMapping.Exists(m => !String.IsNullOrEmpty(m) && !String.IsNullOrEmpty(DataConnectorManager.ParseMapping(m).ExternalCode))))
+            {
+                if (StandardHTMLDialog.Show(Text, "Nebylo provedeno mapování ceníků. Zboží se tedy bude importovat bez cen.",
+                    MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
+                    return;
             }
             SaveChoice();
 
