@@ -37,11 +37,14 @@ namespace Quaretix.InShop.Tests.MoneyModules
         readonly string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "config.xml");
         readonly string configCopy;
         public readonly List<string> Dialogs = new List<string>();
+        /// <summary>The messages of the message boxes answered.</summary>
+        public readonly List<string> Messages = new List<string>();
 
         public MoneyDesigner()
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ShellFolders))
                 key.SetValue("Common Documents", CommonDocuments);
+            KeepApplicationConfiguration();
             configCopy = File.ReadAllText(configFile);
             ConfigManager config = new ConfigManager();
             config.LoadConfig(configFile);
@@ -79,6 +82,8 @@ namespace Quaretix.InShop.Tests.MoneyModules
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
             {
                 Dialogs.Add(form.GetType().Name);
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (text != null) Messages.Add((string)text.GetValue(form));
                 int index = answers.FindIndex(a => a.Key.IsInstanceOfType(form));
                 if (index < 0)
                 {
@@ -148,6 +153,21 @@ namespace Quaretix.InShop.Tests.MoneyModules
                 System.Threading.Thread.Sleep(20);
             }
             return Find<Label>(wizard, "lblResult").Text;
+        }
+
+        /// <summary>
+        /// A data exchange (of an earlier test) sets up Mono's web configuration, which from then on
+        /// stands for the process's own: App.config's settings (MoneyDatabaseProvider) read as
+        /// missing. The process gets its own configuration system back.
+        /// </summary>
+        static void KeepApplicationConfiguration()
+        {
+            if (System.Configuration.ConfigurationManager.AppSettings["MoneyDatabaseProvider"] != null)
+                return;
+            FieldInfo system = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            Type client = typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            if (system != null && client != null)
+                system.SetValue(null, Activator.CreateInstance(client, true));
         }
 
         static string CreateModuleFolder()

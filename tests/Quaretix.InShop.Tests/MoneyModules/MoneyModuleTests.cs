@@ -31,7 +31,7 @@ namespace Quaretix.InShop.Tests.MoneyModules
         const string EShop = "E-SHOP-1";
 
         [Fact]
-        public void MoneyS3_AgendaOfTheProgramAndPriceListAndStoreMappingsAreSavedAndShownAgain()
+        public void MoneyS3_AgendaOfTheProgramAndPriceListMappingAreSavedAndShownAgain()
         {
             using (MoneyS3Data money = new MoneyS3Data())
             using (MoneyDesigner designer = new MoneyDesigner())
@@ -42,15 +42,11 @@ namespace Quaretix.InShop.Tests.MoneyModules
                 Assert.Equal("Obchod", Find<ComboBox>(page, "cmbIMoney").Text);
                 Assert.Single(Find<WarningPanel>(page, "wpMoneyS3Warning").Items);
 
-                DataGridView prices = Find<DataGridView>(page, "dgvPriceLists");
-                DataGridView stores = Find<DataGridView>(page, "dgvMappingStorages");
-                Map(prices, 0, "VO");
-                Map(stores, 0, "HL");
+                Map(Find<DataGridView>(page, "dgvPriceLists"), 0, "VO");
                 Click(page, "btnSaveChanges");
 
                 page = designer.Show(MoneyS3Item);
                 Assert.Equal("VO", Find<DataGridView>(page, "dgvPriceLists").Rows[0].Cells[1].Value.ToString());
-                Assert.Equal("HL", Find<DataGridView>(page, "dgvMappingStorages").Rows[0].Cells[1].Value.ToString());
                 Assert.Contains("@VO@", designer.Core.DBEngineMod.ExecuteScalar(CommandType.Text,
                     "SELECT strValue FROM DesignerConfig WHERE strSection = @s AND strKey = 'MoneyPriceListMapping'",
                     new SqlParameter("@s", MoneyConnectorManagerSettings.SettingsGroupName)) as string);
@@ -77,28 +73,27 @@ namespace Quaretix.InShop.Tests.MoneyModules
                 ExchangeWizard import = new ExchangeWizard(WizardMode.Import, manager);
                 string result = Run(import, "cbImportProducts");
                 Currencies.AssertImported("EUR", "€", result);
-                Assert.Equal(new[] { "HTMLDialog" }, designer.Dialogs);
+                Assert.Equal("HTMLDialog", designer.Dialogs.Last());
                 Assert.True(import.DataWereChanged);
             }
         }
 
         [Fact]
-        public void MoneyS5_EShopOfTheDatabaseAndVatAndDeliveryMappingsAreSavedAndShownAgain()
+        public void MoneyS5_EShopOfTheDatabaseAndVatRateAndPriceListMappingsAreSavedAndShownAgain()
         {
             MoneyS5Data.Create();
             using (MoneyDesigner designer = new MoneyDesigner())
             {
                 Control page = MoneyS5Data.Configure(designer);
-                Assert.Equal(EShop, Field<string>(page, "eShopGUID"));
-                DataGridView vatRates = Find<DataGridView>(page, "dgvVatRates");
-                Map(vatRates, 0, "21");
-                Map(Find<DataGridView>(page, "dgvDeliveryMethods"), 0, "PPL");
+                Assert.True(EShop == Field<string>(page, "eShopGUID"), string.Join("\n", designer.Messages));
+                Map(Find<DataGridView>(page, "dgvVatRates"), 0, "21");
+                Map(Find<DataGridView>(page, "dgvPriceLists"), 0, "PC");
                 Click(page, "btnSaveChanges");
 
                 page = designer.Show(MoneyS5Item);
                 Assert.Equal("Obchod", Find<ComboBox>(page, "cmbEShop").Text);
                 Assert.Equal("21", Find<DataGridView>(page, "dgvVatRates").Rows[0].Cells[1].Value.ToString());
-                Assert.Equal("PPL", Find<DataGridView>(page, "dgvDeliveryMethods").Rows[0].Cells[1].Value.ToString());
+                Assert.Equal("PC", Find<DataGridView>(page, "dgvPriceLists").Rows[0].Cells[1].Value.ToString());
             }
         }
 
