@@ -156,9 +156,10 @@ namespace Quaretix.InShop.Tests.MoneyModules
         }
 
         /// <summary>
-        /// A data exchange (of an earlier test) sets up Mono's web configuration, which from then on
-        /// stands for the process's own: App.config's settings (MoneyDatabaseProvider) read as
-        /// missing. The process gets its own configuration system back.
+        /// Mono's web configuration, once set up (by a test's exchange, this one's or an earlier one),
+        /// stands for the process's own from then on: App.config's settings (MoneyDatabaseProvider)
+        /// read as missing. The process gets its own configuration system back (before the test and
+        /// after it).
         /// </summary>
         static void KeepApplicationConfiguration()
         {
@@ -193,6 +194,7 @@ namespace Quaretix.InShop.Tests.MoneyModules
             using (window)
                 window.Close();
             File.WriteAllText(configFile, configCopy);
+            KeepApplicationConfiguration();
             if (Directory.Exists(CommonDocuments)) Directory.Delete(CommonDocuments, true);
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ShellFolders))
                 key.DeleteValue("Common Documents", false);
