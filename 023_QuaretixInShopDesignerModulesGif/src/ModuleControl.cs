@@ -6,9 +6,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.OrderGifts;
+using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Misc.Exceptions;
 
 namespace Quaretix.InShop.Designer.Modules.Gifts
 {
@@ -334,7 +333,7 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
         private void AddProductRow(OrderGiftProduct giftProduct)
         {
             Product product = giftProduct.Product;
-            int index = dgProducts.Rows.Add(product.CatalogueNumber, product.Name);
+            int index = dgProducts.Rows.Add(product.CatalogueNumber, product.Name, ProductPrice(product));
             dgProducts.Rows[index].Tag = giftProduct;
         }
 
@@ -364,6 +363,16 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
         #endregion
 
         #region Helpers
+
+        /// <summary>
+        /// The product's end price with VAT in the active currency, as the product editor reads it:
+        /// its price in its own end price list, else in the shop profile's default price list.
+        /// </summary>
+        private string ProductPrice(Product product)
+        {
+            Price price = ((ProductPriceCollection)product.Prices).FindBasePrice(Core.PriceModule.ActiveCurrency.IDCurrency, product.GetPriceListWithEndPrices());
+            return price == null ? string.Empty : FormatPrice(price.ValueWithVat);
+        }
 
         private string FormatPrice(double price)
         {
@@ -580,25 +589,17 @@ namespace Quaretix.InShop.Designer.Modules.Gifts
                 e.Value = text;
         }
 
+        /// <summary>
+        /// Adds the products picked in the products module's selection list (several at once).
+        /// </summary>
         private void tsBtnAddProduct_Click(object sender, EventArgs e)
         {
             if (CurrentRange == null)
                 return;
-            string catalogueNumber;
-            if (!InputQuery.Show(lblGiftsTitle.Text, lblGiftsTitle.Text, null, colCatalogueNumber.HeaderText, string.Empty, InstanceInfo.Infrastructure, out catalogueNumber)
-                || string.IsNullOrWhiteSpace(catalogueNumber))
-                return;
-            Product product;
-            try
-            {
-                product = new Product(Core, catalogueNumber.Trim(), false);
-            }
-            catch (EdbItmNotExists ex)
-            {
-                MessageBox.Show(this, ex.Message, lblGiftsTitle.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            AddGiftProduct(product);
+            List<BaseBusinessObject> selection = CodebookHelper.ShowCodebookForSelection(true, new ProductsCodebookForSelection(), InstanceInfo.Infrastructure,
+                InstanceInfo.Infrastructure.InterModuleMethodInvoker, new CodebookParameter("SourceLevel", Core.GetLevelRoot()));
+            foreach (Product product in selection.OfType<Product>())
+                AddGiftProduct(product);
         }
 
         private void tsBtnDeleteProduct_Click(object sender, EventArgs e)

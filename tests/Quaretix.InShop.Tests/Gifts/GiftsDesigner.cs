@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Specialized;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Modules.Gifts;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.Tests.Database;
@@ -14,9 +13,9 @@ using Quaretix.InShop.Tests.Languages;
 namespace Quaretix.InShop.Tests.Gifts
 {
     /// <summary>
-    /// The Designer with the gift module (its Modules folder holds only the module's assembly), on
-    /// the stand-in in a transaction that disposing the core's engine rolls back; and the answer to a
-    /// modal dialog the tested code opens.
+    /// The Designer with the gift module and the products module it picks products from (its Modules
+    /// folder holds their assemblies), on the stand-in in a transaction that disposing the core's
+    /// engine rolls back; and the answer to a modal dialog the tested code opens.
     /// </summary>
     public static class GiftsDesigner
     {
@@ -25,11 +24,14 @@ namespace Quaretix.InShop.Tests.Gifts
         static string CreateModuleFolder()
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GiftsModules");
-            string source = typeof(OrderGiftsModule).Assembly.Location;
-            string target = Path.Combine(dir, Path.GetFileName(source));
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (Type module in new[] { typeof(OrderGiftsModule), typeof(ProductsModule) })
+            {
+                string source = module.Assembly.Location;
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
@@ -46,18 +48,6 @@ namespace Quaretix.InShop.Tests.Gifts
             MainForm window = Program.CreateMainWindow(settings);
             window.BusinessCore.DBEngineMod.BeginTransaction();
             return window;
-        }
-
-        /// <summary>
-        /// A product with its catalogue number and its name in the default language.
-        /// </summary>
-        public static void AddProduct(BusinessCore core, string catalogueNumber, string name)
-        {
-            core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, bitIsDraft)"
-                + " VALUES (4, @cat, 1, false) RETURNING intIDISObject), b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES (@cat) RETURNING intIDProductBase),"
-                + " p AS (INSERT INTO Product (intIDProductBase, intIDISObject) SELECT intIDProductBase, intIDISObject FROM o, b)"
-                + " INSERT INTO ProductBaseLangAttrs (intIDProductBase, intIDLanguage, strName) SELECT intIDProductBase, 1, @name FROM b",
-                new System.Data.SqlClient.SqlParameter("@cat", catalogueNumber), new System.Data.SqlClient.SqlParameter("@name", name));
         }
 
         /// <summary>

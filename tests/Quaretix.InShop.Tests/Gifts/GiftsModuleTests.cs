@@ -1,10 +1,12 @@
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.OrderGifts;
 using Quaretix.InShop.Designer;
-using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Modules.Gifts;
+using Quaretix.InShop.Tests.Products;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.Gifts
@@ -12,7 +14,7 @@ namespace Quaretix.InShop.Tests.Gifts
     /// <summary>
     /// The gift module's page as the Designer shows it, on the stand-in.
     /// </summary>
-    [Collection("WinForms")]
+    [Xunit.Collection("WinForms")]
     public class GiftsModuleTests
     {
         [Fact]
@@ -21,20 +23,24 @@ namespace Quaretix.InShop.Tests.Gifts
             using (MainForm window = GiftsDesigner.Open())
             using (window.BusinessCore.DBEngineMod)
             {
-                GiftsDesigner.AddProduct(window.BusinessCore, "G-1", "Hrnek");
-                GiftsDesigner.AddProduct(window.BusinessCore, "G-2", "Tužka");
+                BusinessCore core = window.BusinessCore;
+                Product mug = ProductsDesigner.AddProduct(core, null, "G-1", "Hrnek");
+                mug.AddNewPrice(core.PriceModule.ActiveCurrency, mug.GetPriceListWithEndPricesEx()).ValueWithVat = 121;
+                mug.Save();
+                ProductsDesigner.AddProduct(core, null, "G-2", "Tužka");
+                ProductsDesigner.AddProduct(core, null, "G-3", "Guma");
                 window.Show();
                 Control page = GiftsDesigner.ShowGifts(window);
 
                 Click(page, "toolStrip2", "tsBtnAddRange");
-                AddProduct(page, "G-1");
-                AddProduct(page, "G-2");
+                AddProducts(page, "G-1", "G-2");
                 Click(page, "toolStrip1", "btnSaveChanges");
 
                 page = Reopen(window);
                 Assert.Equal(1, Grid(page, "dgRanges").Rows.Count);
                 DataGridView products = Grid(page, "dgProducts");
-                Assert.Equal(new[] { "G-1 Hrnek", "G-2 Tužka" }, products.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value));
+                Assert.Equal(new[] { "G-1 Hrnek " + 121.0.ToString("#,##0.00"), "G-2 Tužka " },
+                    products.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value + " " + r.Cells[2].Value));
 
                 products.CurrentCell = products.Rows[0].Cells[0];
                 Click(page, "toolStrip3", "tsBtnDeleteProduct");
@@ -86,14 +92,18 @@ namespace Quaretix.InShop.Tests.Gifts
         }
 
         /// <summary>
-        /// Adds a gift product by hand: the add button asks for its catalogue number.
+        /// Adds gift products by hand: the add button opens the products' selection list, their rows
+        /// are selected and the dialog's OK clicked.
         /// </summary>
-        static void AddProduct(Control page, string catalogueNumber)
+        static void AddProducts(Control page, params string[] catalogueNumbers)
         {
-            GiftsDesigner.WhenShown<InputQueryForm>(query =>
+            GiftsDesigner.WhenShown<MasterModalDialog>(dialog =>
             {
-                query.LabeledEdit.Text = catalogueNumber;
-                query.ButtonOK.PerformClick();
+                BaseCodebook list = dialog.Codebook;
+                list.DataGrid.ClearSelection();
+                for (int i = 0; i < list.DataCollection.Count; i++)
+                    list.DataGrid.Rows[i].Selected = catalogueNumbers.Contains(((Product)list.DataCollection[i]).CatalogueNumber);
+                ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick();
             });
             Click(page, "toolStrip3", "tsBtnAddProduct");
         }
