@@ -48,6 +48,11 @@ namespace Quaretix.InShop.BusinessLayer
 		GDPR_LEGALTITLE = 12001,
 		GDPR_PROCESSINGREASONKIND = 12002,
 		GDPR_PROCESSINGREASON = 12003,
-		Category = LEVEL, TaxClass = VATRATE
+		Category = LEVEL, TaxClass = VATRATE,
+
+		// The kinds the exchange module (011) names, with the numbers their constructors pass,
+		COUNTRY = 9, GLOBALSETTSECTION = 16, COMPONENTGROUP = 19, PROPERTYGROUP = 29, PROPERTYTEXTVALUE = 30, STOREROOM = 31,
+		// and the catalogue import's list of units of measure (no shop object of its own).
+		UNITMEASURES_LISTS = -1
 	}
 }

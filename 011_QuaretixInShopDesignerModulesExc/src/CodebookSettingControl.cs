@@ -161,7 +161,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             get
             {
                 // An Unknown type gives an empty state key rather than the text "Unknown".
-                if (ISObjectType == ISObjectTypeEnum.Unknown) return string.Empty;
+                if (ISObjectType == ISObjectTypeEnum.UNKNOWN) return string.Empty;
                 else return ISObjectType.ToString();
             }
         }
@@ -223,7 +223,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
             // Price, property and stock modes are read only for products. For other types they
             // keep the DatasetImportSetting defaults.
-            if (ISObjectType == ISObjectTypeEnum.Product)
+            if (ISObjectType == ISObjectTypeEnum.PRODUCT)
             {
                 result.OldPricesMode = (OldSubitemsModeEnum)cbOldPricesMode.SelectedItem;
                 result.OldProductPropertiesMode = (OldSubitemsModeEnum)cbOldPropertiesMode.SelectedItem;
@@ -242,7 +242,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 cbImportMode.SelectedItem = setting.ImportType;
                 chkRemoveOldItems.Checked = setting.RemoveOldEnabled;
                 cbOldLangAttrsMode.SelectedItem = setting.OldLangAttrsMode;
-                if (ISObjectType == ISObjectTypeEnum.Product)
+                if (ISObjectType == ISObjectTypeEnum.PRODUCT)
                 {
                     cbOldPricesMode.SelectedItem = setting.OldPricesMode;
                     cbOldPropertiesMode.SelectedItem = setting.OldProductPropertiesMode;
@@ -450,7 +450,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
             // Price, property and stock rows apply only to products, and only when old-subitem
             // modes are enabled.
-            bool showOldProductItems = OldSubitemsModesEnabled && (ISObjectType == ISObjectTypeEnum.Product);
+            bool showOldProductItems = OldSubitemsModesEnabled && (ISObjectType == ISObjectTypeEnum.PRODUCT);
 
             lblOldPrices.Top = lastbottom + 6;
             cbOldPricesMode.Top = lastbottom + 4;

@@ -452,7 +452,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             chkKeys.Items.Add(kn);
           }
 
-          if (keyType == ISObjectTypeEnum.otLanguage)
+          if (keyType == ISObjectTypeEnum.LANGUAGE)
           {
             //V sirce budu scitat i velikost zaskrtavaciho obdelniku
             Size size = TextRenderer.MeasureText(maxItem, chkKeys.Font);

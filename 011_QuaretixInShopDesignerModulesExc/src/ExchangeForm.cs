@@ -15,7 +15,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
     public EnumFinishState finishState;
 
     public ExchangeForm()
-      : this(Quaretix.InShop.DataExchange.EnumExchangeMethod.UNDEFINED) {
+      : this(Quaretix.InShop.DataExchange.EnumExchangeMethod.UNKNOWN) {
     }
 
 
@@ -43,7 +43,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
     }
 
     public ExchangeForm(DesignerInfrastructure infrastructure)
-      : this(infrastructure, EnumExchangeMethod.UNDEFINED) {
+      : this(infrastructure, EnumExchangeMethod.UNKNOWN) {
     }
 
     public ExchangeForm(DesignerInfrastructure infrastructure, EnumExchangeMethod exchMethod) {
@@ -65,7 +65,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 
     public DesignerInfrastructure Infrastructure {
       get {
-        return ((_Infrastructure != null) ? _Infrastructure : Quaretix.InShop.Designer.Codebooks.InstanceInfo.Infrastructure);
+        return ((_Infrastructure != null) ? _Infrastructure : InstanceInfo.Infrastructure);
       }
       set {
         _Infrastructure = value;

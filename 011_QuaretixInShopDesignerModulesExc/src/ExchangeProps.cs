@@ -17,9 +17,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 	public partial class ExchangeProps : Form
 	{
 
-		LayoutModule.LayoutModule layoutModule = null;
+		InShop.LayoutModule.LayoutModule layoutModule = null;
 		const string WWW_ADDRESS = "WWWAddress";
-		public enum EnumDataExchangeType { SYNC = 0, DOWNLOAD = 1, EXPORT = 2 };
+		public enum EnumDataExchangeType { SYNC = 0, DOWNLOAD = 1, EXPORT = 2, IMPORT_AND_EXPORT = SYNC };
 		/// <summary>
 		/// Any index outside 0 to 2, including -1 when nothing is selected, is treated as SYNC.
 		/// </summary>
@@ -43,7 +43,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 		{
 			InitializeComponent();
 
-			layoutModule = new LayoutModule.LayoutModule(InstanceInfo.Infrastructure.DbEngine,
+			layoutModule = new InShop.LayoutModule.LayoutModule(InstanceInfo.Infrastructure.DbEngine,
 				InstanceInfo.Infrastructure.LogObject, InstanceInfo.Infrastructure.CacheManager,
 				InstanceInfo.Infrastructure.BusinessCore);
 
@@ -88,16 +88,16 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 		{
 			switch (prop.ExchangeMethod)
 			{ 
-				case EnumExchangeMethod.EMSYNC: cbExchType.SelectedIndex = 0;
+				case EnumExchangeMethod.SYNCHRONISATION: cbExchType.SelectedIndex = 0;
 					break;
-				case DataExchange.EnumExchangeMethod.EMDOWNLOAD: cbExchType.SelectedIndex = 1;
+				case DataExchange.EnumExchangeMethod.DOWNLOADFROMSERVERTODB: cbExchType.SelectedIndex = 1;
 					break;
-				case DataExchange.EnumExchangeMethod.EMEXPORT: cbExchType.SelectedIndex = 2;
+				case DataExchange.EnumExchangeMethod.UPLOADTOSERVERFROMDB: cbExchType.SelectedIndex = 2;
 					break;
 			}
 			chkIgnoreConflicts.Visible = false;
-			chkIgnoreConflicts.Checked = ((prop.MasterMode & BusinessCore.EnumMasterMode.IgnoreConflictChange) == BusinessCore.EnumMasterMode.IgnoreConflictChange);
-			chkOverwriteServerSetting.Checked = ((prop.MasterMode & BusinessCore.EnumMasterMode.OverwriteServerSetting) == BusinessCore.EnumMasterMode.OverwriteServerSetting);
+			chkIgnoreConflicts.Checked = ((prop.MasterMode & BusinessCore.EnumMasterMode.IGNORECONFLICTS) == BusinessCore.EnumMasterMode.IGNORECONFLICTS);
+			chkOverwriteServerSetting.Checked = ((prop.MasterMode & BusinessCore.EnumMasterMode.REMOVESERVERSETTING) == BusinessCore.EnumMasterMode.REMOVESERVERSETTING);
 			// Unchecking runs in the order 0, 2, 1, 4, 5, 3. Item 1 comes after item 2 and item 3
 			// comes last, because ItemCheck refuses to uncheck them while a dependent item is
 			// still checked.
@@ -112,8 +112,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			if ((prop.ExchangeTypeNum | 1) == prop.ExchangeTypeNum)
 			{ 
 				cblExchAgends.SetItemChecked(0, true); 
-				if (prop.ExchangeMethod == EnumExchangeMethod.EMEXPORT ||
-						prop.ExchangeMethod == EnumExchangeMethod.EMSYNC)
+				if (prop.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB ||
+						prop.ExchangeMethod == EnumExchangeMethod.SYNCHRONISATION)
 					chkIgnoreConflicts.Visible = true;
 			}
 			if ((prop.ExchangeTypeNum | 2) == prop.ExchangeTypeNum) cblExchAgends.SetItemChecked(1, true);
@@ -197,15 +197,15 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 		{
 			PreExchange fres = new PreExchange();
 
-			fres.MasterMode = BusinessCore.EnumMasterMode.Normal;
+			fres.MasterMode = BusinessCore.EnumMasterMode.NONE;
 			fres.SendNewsLetter = false;
 			switch (cbExchType.SelectedIndex)
 			{
-				case 0: fres.ExchangeMethod = EnumExchangeMethod.EMSYNC;
+				case 0: fres.ExchangeMethod = EnumExchangeMethod.SYNCHRONISATION;
 					break;
-				case 1: fres.ExchangeMethod = EnumExchangeMethod.EMDOWNLOAD;
+				case 1: fres.ExchangeMethod = EnumExchangeMethod.DOWNLOADFROMSERVERTODB;
 					break;
-				case 2: fres.ExchangeMethod = EnumExchangeMethod.EMEXPORT;
+				case 2: fres.ExchangeMethod = EnumExchangeMethod.UPLOADTOSERVERFROMDB;
 					break;
 			}
 			fres.CheckImportCustAndOrders = this.cbExchCheckCusts.SelectedIndex;
@@ -235,14 +235,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				fres.ExchangeMode = 2;
 				fres.DateFrom = dtFrom.Value;
 			}
-			if (fres.ExchangeMethod == EnumExchangeMethod.EMEXPORT || fres.ExchangeMethod == EnumExchangeMethod.EMSYNC)
+			if (fres.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB || fres.ExchangeMethod == EnumExchangeMethod.SYNCHRONISATION)
 			{
 				// The ignore-conflicts flag is honoured only for export or sync, and only when the
 				// catalogue bit (1) is set.
-				if ((fres.SyncAgend & 1) == 1 && chkIgnoreConflicts.Checked) fres.MasterMode = BusinessCore.EnumMasterMode.IgnoreConflictChange; 
+				if ((fres.SyncAgend & 1) == 1 && chkIgnoreConflicts.Checked) fres.MasterMode = BusinessCore.EnumMasterMode.IGNORECONFLICTS; 
 			}
 			// OverwriteServerSetting is combined with any earlier flag, and only for export.
-			if (chkOverwriteServerSetting.Checked && fres.ExchangeMethod == EnumExchangeMethod.EMEXPORT) { fres.MasterMode = fres.MasterMode | BusinessCore.EnumMasterMode.OverwriteServerSetting; }
+			if (chkOverwriteServerSetting.Checked && fres.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB) { fres.MasterMode = fres.MasterMode | BusinessCore.EnumMasterMode.REMOVESERVERSETTING; }
 			fres.IsEncryption = chkEncryption.Checked;
 
 			return fres;

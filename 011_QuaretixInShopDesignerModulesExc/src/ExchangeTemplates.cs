@@ -4,10 +4,8 @@ using Quaretix.InShop.DataExchange;
 using System.Windows.Forms;
 using Quaretix.InShop.Misc.General;
 using System.Xml;
-using Quaretix.InShop.Misc.Config;
 using System.IO;
 using Quaretix.InShop.Misc.Logging;
-using Quaretix.InShop.LanguageManager;
 using Quaretix.InShop;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
@@ -163,7 +161,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						if (InstanceInfo.Infrastructure.SQLConfig.ValueExists(SCHEMA_EXPORT, SCHEMA_EXPORT_CSV) == true)
 							cfgData = InstanceInfo.Infrastructure.SQLConfig.ReadString(SCHEMA_EXPORT, SCHEMA_EXPORT_CSV);
 						break;
-					case EnumExchangeFile.XMLDoc:
+					case EnumExchangeFile.XML:
 						if (InstanceInfo.Infrastructure.SQLConfig.ValueExists(SCHEMA_EXPORT, SCHEMA_EXPORT_XML) == true)
 							cfgData = InstanceInfo.Infrastructure.SQLConfig.ReadString(SCHEMA_EXPORT, SCHEMA_EXPORT_XML);
 						break;
@@ -181,7 +179,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						if (InstanceInfo.Infrastructure.SQLConfig.ValueExists(SCHEMA_IMPORT, SCHEMA_IMPORT_CSV) == true)
 							cfgData = InstanceInfo.Infrastructure.SQLConfig.ReadString(SCHEMA_IMPORT, SCHEMA_IMPORT_CSV);
 						break;
-					case EnumExchangeFile.XMLDoc:
+					case EnumExchangeFile.XML:
 						if (InstanceInfo.Infrastructure.SQLConfig.ValueExists(SCHEMA_IMPORT, SCHEMA_IMPORT_XML) == true)
 							cfgData = InstanceInfo.Infrastructure.SQLConfig.ReadString(SCHEMA_IMPORT, SCHEMA_IMPORT_XML);
 						break;
@@ -219,7 +217,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 					case EnumExchangeFile.TXT:
 						InstanceInfo.Infrastructure.SQLConfig.WriteValue(SCHEMA_EXPORT, SCHEMA_EXPORT_CSV, cfgData);
 						break;
-					case EnumExchangeFile.XMLDoc:
+					case EnumExchangeFile.XML:
 						InstanceInfo.Infrastructure.SQLConfig.WriteValue(SCHEMA_EXPORT, SCHEMA_EXPORT_XML, cfgData);
 						break;
 				}
@@ -234,7 +232,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 					case EnumExchangeFile.TXT:
 						InstanceInfo.Infrastructure.SQLConfig.WriteValue(SCHEMA_IMPORT, SCHEMA_IMPORT_CSV, cfgData);
 						break;
-					case EnumExchangeFile.XMLDoc:
+					case EnumExchangeFile.XML:
 						InstanceInfo.Infrastructure.SQLConfig.WriteValue(SCHEMA_IMPORT, SCHEMA_IMPORT_XML, cfgData);
 						break;
 				}

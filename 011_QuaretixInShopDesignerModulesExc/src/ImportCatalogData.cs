@@ -3,10 +3,8 @@ using Quaretix.InShop.DataExchange;
 using System.Collections.Generic;
 using System.Xml;
 using Quaretix.InShop.Misc.General;
-using Quaretix.InShop.DataExchange.DataExchangerPlugins;
 using System;
 using Quaretix.InShop.Misc;
-using static Quaretix.InShop.DatabaseLayer.ViewConstants;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
 {
@@ -111,7 +109,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // The list holds the main codebooks plus these four lists, so each of them gets the
             // no-import check below.
             codbookTypes.AddRange(ImportCatalogPage1.AllMainCodebooks);
-            codbookTypes.AddRange(new ISObjectTypeEnum[] { ISObjectTypeEnum.COUNTRIES, ISObjectTypeEnum.CURRENCIES_LISTS, ISObjectTypeEnum.UNITMEASURES_LISTS, ISObjectTypeEnum.VAT_LISTS });
+            codbookTypes.AddRange(new ISObjectTypeEnum[] { ISObjectTypeEnum.COUNTRY, ISObjectTypeEnum.CURRENCY, ISObjectTypeEnum.UNITMEASURES_LISTS, ISObjectTypeEnum.VATRATE });
 
             foreach (ISObjectTypeEnum type in codbookTypes)
             {

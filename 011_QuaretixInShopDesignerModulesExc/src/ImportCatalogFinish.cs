@@ -3,9 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
-using Quaretix.InShop.Designer.Interfaces;
-using Quaretix.InShop.Designer.Common;
-using Quaretix.InShop.Designer.Filters;
 using Quaretix.InShop.Designer.Modules;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
@@ -13,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms.Design;
-using CSVReader;
 using Quaretix.InShop.DataTransfer;
 
 
@@ -127,16 +123,16 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 // old items is enabled.
                 if (_Data.UseCommonSetting)
                 {
-                    clientControl.ForcedImportType = EnumImportMode.ForceGlobalSetting;
+                    clientControl.ForcedImportType = EnumImportMode.ALL;
                     clientControl.InsertImportDisabled = _Data.CommonSetting.ImportType == ImportTypeEnum.UPDATEONLY;
                     clientControl.UpdateImportDisabled = _Data.CommonSetting.ImportType == ImportTypeEnum.ADDONLY;
                     clientControl.DeleteImportDisabled = !_Data.CommonSetting.RemoveOldEnabled;
                 }
                 clientControl.BusinessImportOptions = new ImportOptions();
                 clientControl.BusinessImportOptions.ISObjectsMappings = _Data.Mappings;
-                clientControl.BusinessImportOptions.CurrencyMissingMode = GetMissingKeyMode(settingsForDatasets, ISObjectTypeEnum.Currencies);
+                clientControl.BusinessImportOptions.CurrencyMissingMode = GetMissingKeyMode(settingsForDatasets, ISObjectTypeEnum.CURRENCY);
 
-                clientControl.ExchangeMethod = EnumExchangeMethod.LocalFile;
+                clientControl.ExchangeMethod = EnumExchangeMethod.ONLYIMPORT;
                 clientControl.WithFiles = _Data.WithFiles;
                 clientControl.CreateImportFileList = _Data.WithFiles;
                 clientControl.ImportFileInfoPath = Path.Combine(InshopInstaller.GetRoot(), @"ExchangeClient\importfileinfo.xml");
@@ -198,12 +194,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         {
             DatasetImportSetting setting = settingsForDataset.Find(item => item.ISObjectType == isObjectType);
             if (setting == null)
-                return MissingKeyImportMode.None;
+                return MissingKeyImportMode.ERROR;
             else
                 if (setting.AllowMissingKeys)
-                return MissingKeyImportMode.Create;
+                return MissingKeyImportMode.CREATENEW;
             else
-                return MissingKeyImportMode.None;
+                return MissingKeyImportMode.ERROR;
         }
 
         /// <summary>

@@ -6,12 +6,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using Quaretix.Shared.Data;
 using System.Data;
 using System.Data.Common;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.DataExchanger;
-using Quaretix.InShop.Utils;
+using Quaretix.InShop.Misc.General;
 using Quaretix.InShop.Designer.GUI.Components;
 
 
@@ -59,12 +57,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // Each Tag holds the codebook type for its menu item. hideItemsForExistingCodebooks
             // and showMappingCounts cast every item's Tag, so any new menu item needs a type set
             // here.
-            tsMapCountries.Tag = ISObjectTypeEnum.Country;
-            tsMapLanguages.Tag = ISObjectTypeEnum.Language;
-            tsMapPriceLists.Tag = ISObjectTypeEnum.PriceList;
-            tsMapCurrencies.Tag = ISObjectTypeEnum.Currency;
-            tsMapStorerooms.Tag = ISObjectTypeEnum.Storeroom;
-            tsMapVATRates.Tag = ISObjectTypeEnum.VATRate;
+            tsMapCountries.Tag = ISObjectTypeEnum.COUNTRY;
+            tsMapLanguages.Tag = ISObjectTypeEnum.LANGUAGE;
+            tsMapPriceLists.Tag = ISObjectTypeEnum.PRICELIST;
+            tsMapCurrencies.Tag = ISObjectTypeEnum.CURRENCY;
+            tsMapStorerooms.Tag = ISObjectTypeEnum.STOREROOM;
+            tsMapVATRates.Tag = ISObjectTypeEnum.VATRATE;
 
         }
 
@@ -194,7 +192,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 // chkAllowMissingKeys always sits under the last shown row.
                 int bottomPos = chkRemoveOldItems.Bottom;
 
-                bool hasPricesTree = _Data.AllDataLists.Exists(item => item.ISObjectType == ISObjectTypeEnum.ProductPrice);
+                bool hasPricesTree = _Data.AllDataLists.Exists(item => item.ISObjectType == ISObjectTypeEnum.PRICELIST);
                 bool hasLangAttrs = _Data.AllDataLists.Exists(item => item.HasLangAttrs) || _Data.AllMainCodebooks.Exists(item => item.HasLangAttrs);
 
                 lblOldLangAttrs.Visible = hasLangAttrs;
@@ -396,33 +394,33 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
         private void tsMapLanguages_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.Language);
+            ShowMapping(ISObjectTypeEnum.LANGUAGE);
         }
 
         private void tsMapCurrencies_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.Currency);
+            ShowMapping(ISObjectTypeEnum.CURRENCY);
         }
 
 
         private void tsMapCountries_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.Country);
+            ShowMapping(ISObjectTypeEnum.COUNTRY);
         }
 
         private void tsMapPriceLists_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.PriceList);
+            ShowMapping(ISObjectTypeEnum.PRICELIST);
         }
 
         private void tsMapVATRates_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.VATRate);
+            ShowMapping(ISObjectTypeEnum.VATRATE);
         }
 
         private void tsMapStorerooms_Click(object sender, EventArgs e)
         {
-            ShowMapping(ISObjectTypeEnum.Storeroom);
+            ShowMapping(ISObjectTypeEnum.STOREROOM);
         }
 
         /// <summary>
@@ -499,27 +497,27 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             string tag = string.Empty;
             switch (isObjectType)
             {
-                case ISObjectTypeEnum.PriceList:
+                case ISObjectTypeEnum.PRICELIST:
                     tag = "ALLPRICES|PRICES/PRICE/PRICELIST";
                     break;
-                case ISObjectTypeEnum.Currency:
+                case ISObjectTypeEnum.CURRENCY:
                     tag = "ALLPRICES|PRICES/PRICE/CURRENCY";
                     break;
-                case ISObjectTypeEnum.VATRate:
+                case ISObjectTypeEnum.VATRATE:
                     tag = "VATRATE";
                     break;
-                case ISObjectTypeEnum.Language:
+                case ISObjectTypeEnum.LANGUAGE:
                     tag = "ProductLangAttrs/ProductBaseLangAttr/LANGUAGE";
                     break;
-                case ISObjectTypeEnum.ProductParameter:
+                case ISObjectTypeEnum.PROPERTY:
                     tag = "ProductParameters/ProductPropertyRefinement/PROPERTY";
                     break;
 
-                case ISObjectTypeEnum.Country:
+                case ISObjectTypeEnum.COUNTRY:
                     // Countries are never collected from product nodes, so without a main codebook
                     // the mapping list for countries is always empty.
                     return externalIDs;
-                case ISObjectTypeEnum.Storeroom:
+                case ISObjectTypeEnum.STOREROOM:
                     // A ';' separates independent paths that are each searched per product. Here
                     // stores are read both from a direct Storeroom element and from the
                     // ProductInStorerooms list.

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer;
-using CSVReader;
 using Quaretix.InShop.BusinessLayer;
 
 
@@ -155,7 +154,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 else
                     control.Borders = Border3DSide.Bottom;
                 first = false;
-                control.MissingModeVisible = codebook != ISObjectTypeEnum.TaxRates;
+                control.MissingModeVisible = codebook != ISObjectTypeEnum.VATRATE;
                 control.DataChanged += Control_DataChanged;
                 panel1.Controls.Add(control);
                 control.Localize();
@@ -201,8 +200,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 control.IsInXML = true;
                 // Mapping is offered only for price infos and languages among the catalogue data
                 // lists.
-                control.MappingDisabled = dataset.ISObjectType != ISObjectTypeEnum.PriceInfos && dataset.ISObjectType != ISObjectTypeEnum.Languages;
-                control.MissingModeVisible = dataset.ISObjectType != ISObjectTypeEnum.ApplicationParams;
+                control.MappingDisabled = dataset.ISObjectType != ISObjectTypeEnum.PRICELIST && dataset.ISObjectType != ISObjectTypeEnum.LANGUAGE;
+                control.MissingModeVisible = dataset.ISObjectType != ISObjectTypeEnum.GLOBALSETTSECTION;
                 control.ExternalObjects = dataset.Items;
                 control.HasLangAttrs = dataset.HasLangAttrs;
                 control.DataChanged += Control_DataChanged;

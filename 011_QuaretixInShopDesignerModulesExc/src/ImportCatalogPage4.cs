@@ -6,12 +6,9 @@ using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using Quaretix.InShop.Designer.Dialogs;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules.Exchange.Properties;
-using Quaretix.InShop.SharedUtils;
-using Quaretix.InShop.SharedUtils.DataConfigApi;
-using Quaretix.InShop.Utils;
+using Quaretix.InShop.Misc.General;
 using JSKeysMode = Quaretix.InShop.BusinessLayer.DataExchangeConfig.ExchConfigItem.JSKeysMode;
 using EnumCollImportMode = Quaretix.InShop.BusinessLayer.DataExchangeConfig.ExchConfigItem.EnumCollImportMode;
 
@@ -99,7 +96,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			try
 			{
 				_helper = new ImportSchemaSetuperUIHelper(
-					SharedUtils.InstanceInfo.Infrastructure.LanguageManager, _Data.SchemaSettings, true);
+					InstanceInfo.Infrastructure.LanguageManager, _Data.SchemaSettings, true);
 
 				var allSettings = _Data.GetAllSettingsForDatasets();
 				// Builds the schema file from the imported XML name, the exchange name, the
@@ -117,7 +114,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				_helper.Options.SettingSection = "ImportSchema";
 				// Earlier settings are read only when an existing profile is edited, not when a
 				// new one is created.
-				_helper.Options.ReadSettingEnabled = _Data.ProfileSelection != EditProfileEnum.CreateNew;
+				_helper.Options.ReadSettingEnabled = _Data.ProfileSelection != ProfileSelectionEnum.CreateNew;
 				_helper.Options.HideDisabled = true;
 				_helper.Options.HasLangAttrsByISObjectType = getHasLangAttrsByISObjectType();
 				// Lets the tree tell which schema paths actually occur in the imported XML.
@@ -327,8 +324,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				PricesImportModeCondition cond = conditions as PricesImportModeCondition;
 
 				CollImportModeControl ctrl = new CollImportModeControl();
-				ctrl.KeyType1 = ISObjectTypeEnum.Pricelist;
-				ctrl.KeyType2 = ISObjectTypeEnum.Currency;
+				ctrl.KeyType1 = ISObjectTypeEnum.PRICELIST;
+				ctrl.KeyType2 = ISObjectTypeEnum.CURRENCY;
 				ctrl.TwoKeysMode = true;
 
 				SchemaSetuperItem sett = node.PatternNode.Tag as SchemaSetuperItem;
@@ -800,7 +797,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		string getText(string key)
 		{
-			return SharedUtils.InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
+			return InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
 		}
 
 		string getISObjectCodeOrName(BusinessCore core, ISObjectType isType, string uid)

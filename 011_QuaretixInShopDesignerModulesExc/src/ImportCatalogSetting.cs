@@ -99,7 +99,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				// properties and storerooms.
 				settings.Add(new DatasetImportSetting()
 					{
-					ISObjectType = ISObjectTypeEnum.CATEGORIES,
+					ISObjectType = ISObjectTypeEnum.LEVEL,
 					ImportType = importType,
 					OldLangAttrsMode = CommonSetting.OldLangAttrsMode,
 					OldPricesMode = CommonSetting.OldPricesMode,
@@ -110,7 +110,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 				settings.Add(new DatasetImportSetting()
 					{
-					ISObjectType = ISObjectTypeEnum.PRODUCTS,
+					ISObjectType = ISObjectTypeEnum.PRODUCT,
 					ImportType = importType,
 					OldLangAttrsMode = CommonSetting.OldLangAttrsMode,
 					RemoveOldEnabled = removeOldEnabled,
@@ -118,8 +118,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 				//list codebooks
 				List<ISObjectTypeEnum> codebooks = new List<ISObjectTypeEnum>(ImportCatalogPage1.AllMainCodebooks);
-				codebooks.Add(ISObjectTypeEnum.STOREROOMS);
-				codebooks.Add(ISObjectTypeEnum.BRANDS);
+				codebooks.Add(ISObjectTypeEnum.STOREROOM);
+				codebooks.Add(ISObjectTypeEnum.MANUFACTURER);
 
 				foreach (var objType in codebooks)
 					{

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Quaretix.InShop.BusinessLayer.DataExchangeConfig;
-using InstanceInfo = Quaretix.InShop.DataExchange.InstanceInfo;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Misc.General;
 using System.Xml;
-using Quaretix.InShop.Misc.BusinessLayerUtils;
 using System.IO;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
@@ -67,8 +65,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         }
 
         /// <summary>
-        /// Writes IMPORT/&lt;OBJECTTYPE upper-cased&gt; with ISObjectType and ImportFile
-        /// attributes, saves it as activeimport.xml in the local user folder and returns that path.
+        /// Writes IMPORT/&lt;OBJECTTYPE upper-cased&gt; with ISObjectType and XmlFile (the data
+        /// file the import reads) attributes, saves it as activeimport.xml in the local user
+        /// folder and returns that path.
         /// Every call overwrites the same file.
         /// </summary>
         public static string CreateXmlSchema(IExchangeData Data, string name, string objecttype, List<DatasetImportSetting> settingsForDatasets, Dictionary<ISObjectTypeEnum, ISObjectMappingList> mappings)
@@ -82,10 +81,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			// The root was created empty, so index 0 is the element just appended.
 			XmlNode mainNode = retXmlDocument.DocumentElement.ChildNodes[0];
 			mainNode.Attributes.Append(retXmlDocument.CreateAttribute("ISObjectType"));
-			// Attributes[0] and [1] depend on append order: ISObjectType first, ImportFile second.
+			// Attributes[0] and [1] depend on append order: ISObjectType first, XmlFile second.
 			mainNode.Attributes[0].Value = objecttype;
 
-		    mainNode.Attributes.Append(retXmlDocument.CreateAttribute("ImportFile"));
+		    mainNode.Attributes.Append(retXmlDocument.CreateAttribute("XmlFile"));
 		    mainNode.Attributes[1].Value = name;
 
 	        if (Data.ExchangeFileType == EnumExchangeFile.XML)
@@ -186,10 +185,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     {
                         // For LEAVEANOTHERKEYS, mappings must be non-null and must contain the
                         // needed type.
-                        if (mappings.ContainsKey(ISObjectTypeEnum.Language))
+                        if (mappings.ContainsKey(ISObjectTypeEnum.LANGUAGE))
                         {
                             // get mapped records
-                            ISObjectMappingList mappingsLanguages = mappings[ISObjectTypeEnum.Language];
+                            ISObjectMappingList mappingsLanguages = mappings[ISObjectTypeEnum.LANGUAGE];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXml = mappingsLanguages.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
@@ -224,9 +223,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         StaticFunctions.SetAttributeValue(ppNode, "CollectionImportMode", ExchConfigItem.EnumCollImportMode.LEAVEALL.ToString());
                     else if (setting.OldProductPropertiesMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS) {
                         // create the "keys" attribute !
-                        if (mappings.ContainsKey(ISObjectTypeEnum.Property)) {
+                        if (mappings.ContainsKey(ISObjectTypeEnum.PROPERTY)) {
                             // get mapped records
-                            ISObjectMappingList mappingsParams = mappings[ISObjectTypeEnum.Property];
+                            ISObjectMappingList mappingsParams = mappings[ISObjectTypeEnum.PROPERTY];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXml = mappingsParams.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
@@ -258,10 +257,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     else if (setting.OldProductPropertiesMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS)
                     {
                         // create the "keys" attribute !
-                        if (mappings.ContainsKey(ISObjectTypeEnum.Property))
+                        if (mappings.ContainsKey(ISObjectTypeEnum.PROPERTY))
                         {
                             // get mapped records
-                            ISObjectMappingList mappingsStorerooms = mappings[ISObjectTypeEnum.Property];
+                            ISObjectMappingList mappingsStorerooms = mappings[ISObjectTypeEnum.PROPERTY];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXml = mappingsStorerooms.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
@@ -297,19 +296,19 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                             // create the "keys" attribute !
 
                             // Pozn: klice Currency a PriceList jsou stejne pro vsechny node-kolekce
-                            if (!mappings.ContainsKey(ISObjectTypeEnum.Currency)) {
+                            if (!mappings.ContainsKey(ISObjectTypeEnum.CURRENCY)) {
                                 // These checks run only when at least one price node exists. A
                                 // missing mapping aborts before the file is saved.
                                 throw new Exception("Currencies mapping is missing! Restriction of prices cannot be set.");
                             }
-                            if (!mappings.ContainsKey(ISObjectTypeEnum.Pricelist)) {
+                            if (!mappings.ContainsKey(ISObjectTypeEnum.PRICELIST)) {
                                 throw new Exception("Pricelists mapping is missing! Restriction of prices cannot be set.");
                             }
                             // ==================================
                             // start of keys creation
                             // get mapped records
                             // currencies:
-                            ISObjectMappingList mappingsCurr = mappings[ISObjectTypeEnum.Currency];
+                            ISObjectMappingList mappingsCurr = mappings[ISObjectTypeEnum.CURRENCY];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXmlCurr = mappingsCurr.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
@@ -317,7 +316,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                             childNodeKeys = attrValueCurr;
 
                             // pricelists:
-                            ISObjectMappingList mappingsPricelists = mappings[ISObjectTypeEnum.Pricelist];
+                            ISObjectMappingList mappingsPricelists = mappings[ISObjectTypeEnum.PRICELIST];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXmlPricelist = mappingsPricelists.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
@@ -356,33 +355,33 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			{
                 case "PRODUCT":
 				case "PRODUCTS":
-					return ISObjectTypeEnum.Product;
+					return ISObjectTypeEnum.PRODUCT;
                     case "LEVEL":
 				case "LEVELS":
-					return ISObjectTypeEnum.Level;
+					return ISObjectTypeEnum.LEVEL;
 				case "MANUFACTURER":
 				case "MANUFACTURERS":
-					return ISObjectTypeEnum.Manufacturer;
+					return ISObjectTypeEnum.MANUFACTURER;
 				case "PROPERTY":
 				case "PROPERTIES":
-					return ISObjectTypeEnum.Property;
+					return ISObjectTypeEnum.PROPERTY;
 				case "COUNTRY":
 				case "COUNTRIES":
-					return ISObjectTypeEnum.Country;
+					return ISObjectTypeEnum.COUNTRY;
 				case "CURRENCY":
 				case "CURRENCIES":
-					return ISObjectTypeEnum.Currency;
+					return ISObjectTypeEnum.CURRENCY;
 				case "LANGUAGE":
 				case "LANGUAGES":
-					return ISObjectTypeEnum.Language;
+					return ISObjectTypeEnum.LANGUAGE;
 				case "VATRATE":
 				case "VATRATES":
-					return ISObjectTypeEnum.VATRate;
+					return ISObjectTypeEnum.VATRATE;
 				case "PRICELIST":
 				case "PRICELISTS":
-					return ISObjectTypeEnum.Pricelist;
+					return ISObjectTypeEnum.PRICELIST;
 				case "STOREROOM":
-					return ISObjectTypeEnum.Storeroom;
+					return ISObjectTypeEnum.STOREROOM;
 				default:
 					return null;
 			}

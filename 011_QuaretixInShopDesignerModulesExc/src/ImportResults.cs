@@ -82,23 +82,22 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         {
             switch (objecttype)
             {
-                case ISObjectTypeEnum.Product: return "Zboží";
-                case ISObjectTypeEnum.Level: return "Kategorie";
-                case ISObjectTypeEnum.Manufacturer: return "Výrobci";
-                case ISObjectTypeEnum.Pricelist: return "Ceníky";
-                case ISObjectTypeEnum.Property: return "Vlastnosti";
-                case ISObjectTypeEnum.PropertyGroup: return "Skupiny vlastností";
-                case ISObjectTypeEnum.PropertyValue: return "Hodnoty vlastností";
-                case ISObjectTypeEnum.Client: return "Zákazníci";
-                case ISObjectTypeEnum.Order: return "Objednávky";
-                case ISObjectTypeEnum.OrderItem: return "Položky objednávek";
-                case ISObjectTypeEnum.ClientGroup: return "Skupiny zákazníků";
-                case ISObjectTypeEnum.CompGroup: return "Skupiny komponent";
-                case ISObjectTypeEnum.CompOrder: return "Komponenty v objednávkách";
-                case ISObjectTypeEnum.Country: return "Země";
-                case ISObjectTypeEnum.Currency: return "Měny";
-                case ISObjectTypeEnum.Supplier: return "Dodavatelé";
-                case ISObjectTypeEnum.VATRate: return "Sazby DPH";
+                case ISObjectTypeEnum.PRODUCT: return "Zboží";
+                case ISObjectTypeEnum.LEVEL: return "Kategorie";
+                case ISObjectTypeEnum.MANUFACTURER: return "Výrobci";
+                case ISObjectTypeEnum.PRICELIST: return "Ceníky";
+                case ISObjectTypeEnum.PROPERTY: return "Vlastnosti";
+                case ISObjectTypeEnum.PROPERTYGROUP: return "Skupiny vlastností";
+                case ISObjectTypeEnum.PROPERTYTEXTVALUE: return "Hodnoty vlastností";
+                case ISObjectTypeEnum.ACCOUNT: return "Zákazníci";
+                case ISObjectTypeEnum.ORDER: return "Objednávky";
+                case ISObjectTypeEnum.ORDEREDPRODUCT: return "Položky objednávek";
+                case ISObjectTypeEnum.ACCOUNTGROUP: return "Skupiny zákazníků";
+                case ISObjectTypeEnum.COMPONENTGROUP: return "Skupiny komponent";
+                case ISObjectTypeEnum.COUNTRY: return "Země";
+                case ISObjectTypeEnum.CURRENCY: return "Měny";
+                case ISObjectTypeEnum.SUPPLIER: return "Dodavatelé";
+                case ISObjectTypeEnum.VATRATE: return "Sazby DPH";
                 // Types without a Czech default show the enum name.
                 default: return objecttype.ToString();
             }

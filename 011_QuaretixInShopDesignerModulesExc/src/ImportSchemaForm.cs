@@ -364,7 +364,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		private void ImportSchemaForm_Load(object sender, System.EventArgs e)
 		{
-			tpHeader.Text = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(LANGID.E_SCHEMAIMPORTFORMAT_HDR), SelSourceLabel);
+			tpHeader.Text = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(LangID.E_SCHEMAIMPORTFORMAT_HDR), SelSourceLabel);
 
 			cbSource.Items.Clear();
 			// Combo positions follow SourceCSV order, and that position is what Bind.ListIndex

@@ -274,7 +274,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 switch (schemaSetuperItem.Options.ToLower())
                 {
                     case "langsimportmode":
-                        conditions.Add(new CollectionImportModeCondition(schemaSetuperItem.CollectionImportMode, ISObjectTypeEnum.LANG_SET));
+                        conditions.Add(new CollectionImportModeCondition(schemaSetuperItem.CollectionImportMode, ISObjectTypeEnum.LANGUAGE));
                         break;
                     case "pricesimportmode":
                         conditions.Add(new PricesImportModeCondition(schemaSetuperItem.CollectionImportMode));
@@ -283,7 +283,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         conditions.Add(new CollectionImportModeCondition(schemaSetuperItem.CollectionImportMode, ISObjectTypeEnum.STOREROOM));
                         break;
                     case "propsimportmode":
-                        conditions.Add(new CollectionImportModeCondition(schemaSetuperItem.CollectionImportMode, ISObjectTypeEnum.PROP_SET));
+                        conditions.Add(new CollectionImportModeCondition(schemaSetuperItem.CollectionImportMode, ISObjectTypeEnum.PROPERTY));
                         break;
                 }
             }

@@ -132,7 +132,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     clientControl.IDSelectedlanguage = InstanceInfo.Infrastructure.BusinessCore.ActiveLanguage.IDLanguage;
 
                 clientControl.ForcedImportType = _Data.ImportMode;
-                clientControl.ExchangeMethod = EnumExchangeMethod.IMPORT_EXCHANGE;
+                clientControl.ExchangeMethod = EnumExchangeMethod.ONLYIMPORT;
                 clientControl.WithFiles = _Data.WithFiles;
                 // An import file list is built only when files are imported along with the data.
                 clientControl.CreateImportFileList = _Data.WithFiles;
@@ -144,7 +144,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 // For XML the schema is named after the file name without extension, e.g.
                 // "items.xml" gives "items". Special conditions get the exchange name as level
                 // import file only when SpecialWay is above zero.
-                if (_Data.ExchangeFileType == EnumExchangeFile.XML_FILE)
+                if (_Data.ExchangeFileType == EnumExchangeFile.XML)
                 {
                     clientControl.ImportXmlSchema =
                         ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportFile), _Data.ExchangeName);

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer;
-using Quaretix.InShop.Designer.Common;
-using Quaretix.InShop.Designer.Interfaces;
 using Quaretix.InShop.Designer.Modules;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange

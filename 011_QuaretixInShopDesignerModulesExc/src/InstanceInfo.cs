@@ -1,4 +1,3 @@
-using Quaretix.InShop.Designer.Modules.Package;
 using Quaretix.InShop.Designer.Modules.Actions;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange

@@ -148,7 +148,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 forcedFormat = StaticFunctions.ConvertTo<EnumExchangeFile>(asFormat);
             }
             WizzForm wizard = new WizzForm();
-            wizard.ExchangeDirect = EnumExchangeDirect.EXPORT;
+            wizard.ExchangeDirect = EnumExchangeDirect.UPLOAD;
             wizard.ExportData.ExportXmlSchema = new XmlDocument();
             wizard.ExportData.ExportName = ExportName;
             wizard.ExportData.ModuleGuid = Guid;
@@ -167,7 +167,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         public void ExportData(string ExportName)
         {
             WizzForm wizard = new WizzForm();
-            wizard.ExchangeDirect = EnumExchangeDirect.EXPORT;
+            wizard.ExchangeDirect = EnumExchangeDirect.UPLOAD;
             wizard.ExportData.ExportXmlSchema = new XmlDocument();
             wizard.ExportData.ExportName = ExportName;
             wizard.ExportData.ExportXmlSchema.AppendChild(
@@ -182,7 +182,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         /// <param name="ImportName">Unikatni jmeno importu, pouzivane pro nacteni konfigurace.</param>
         public void ImportXmlData(string ImportName)
         {
-            ImportData(ImportName, EnumExchangeFile.XML_FILE);
+            ImportData(ImportName, EnumExchangeFile.XML);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         /// <param name="ImportName">Unikatni jmeno importu, pouzivane pro nacteni konfigurace.</param>
         public void ImportCSVData(string ImportName)
         {
-            ImportData(ImportName, EnumExchangeFile.CSV_FILE);
+            ImportData(ImportName, EnumExchangeFile.CSV);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         /// </summary>
         public void RunExchangeFromAgend(string Type, bool AllItems, int method)
         {
-            RunExchangeFromAgend(Type, AllItems, method, BusinessCore.EnumMasterMode.none, string.Empty);
+            RunExchangeFromAgend(Type, AllItems, method, BusinessCore.EnumMasterMode.NONE, string.Empty);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         handler: null,
                         immediatelly: true,
                         silent: silent,
-                        masterMode: BusinessCore.EnumMasterMode.none,
+                        masterMode: BusinessCore.EnumMasterMode.NONE,
                         masterParams: string.Empty,
                         otherParams: string.Empty);
         }
@@ -237,7 +237,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         handler: handler,
                         immediatelly: true,
                         silent: silent,
-                        masterMode: BusinessCore.EnumMasterMode.none,
+                        masterMode: BusinessCore.EnumMasterMode.NONE,
                         masterParams: string.Empty,
                         otherParams: string.Empty);
         }
@@ -249,7 +249,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
         public void RunExchangeFromAgend(string Type, bool AllItems, int method, EventHandler<TransferEventArgs> handler, bool immediatelly, bool silent)
         {
-            RunExchangeFromAgendEx2(Type, AllItems, method, handler, immediatelly, silent, BusinessCore.EnumMasterMode.none, string.Empty, string.Empty);
+            RunExchangeFromAgendEx2(Type, AllItems, method, handler, immediatelly, silent, BusinessCore.EnumMasterMode.NONE, string.Empty, string.Empty);
         }
 
         public void RunExchangeFromAgendEx2(string Type, bool AllItems, int method, EventHandler<TransferEventArgs> handler, bool immediatelly, bool silent, BusinessCore.EnumMasterMode masterMode, string masterParams, string otherParams)
@@ -271,7 +271,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
             // The mode is left at its default for NORMAL_EXCHANGE. Otherwise it is 0 for all items
             // and 1 for a part, and given UIDs always make it 2.
-            if (exchange.ExchangeMethod != EnumExchangeMethod.NORMAL_EXCHANGE)
+            if (exchange.ExchangeMethod != EnumExchangeMethod.SYNCHRONISATION)
             {
                 exchange.ExchangeMode = (AllItems ? 0 : 1);
                 if (selectedUIDs != null && selectedUIDs.Length != 0)
@@ -336,7 +336,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             bool silent = false;
             PreExchange exchange = new PreExchange();
             exchange.ExchangeMethod = (EnumExchangeMethod)method;
-            if (exchange.ExchangeMethod != EnumExchangeMethod.NORMAL_EXCHANGE)
+            if (exchange.ExchangeMethod != EnumExchangeMethod.SYNCHRONISATION)
             {
                 exchange.ExchangeMode = (AllItems ? 0 : 1);
             }
@@ -444,7 +444,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 try
                 {
                     WizzForm wizard = new WizzForm();
-                    wizard.ExchangeDirect = EnumExchangeDirect.IMPORT;
+                    wizard.ExchangeDirect = EnumExchangeDirect.DOWNLOAD;
                     wizard.ImportData.ExchangeName = ImportName;
                     wizard.ImportData.ImportFileType = ImportFileType;
                     wizard.Initialize();
@@ -471,7 +471,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 try
                 {
                     WizzForm wizard = new WizzForm();
-                    wizard.ExchangeDirect = EnumExchangeDirect.IMPORT;
+                    wizard.ExchangeDirect = EnumExchangeDirect.DOWNLOAD;
                     // Full catalogue import sets no exchange name or file type; the wizard starts
                     // from FullCatalog alone.
                     wizard.FullCatalog = true;

@@ -6,6 +6,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Data;
+    using System.Data.Common;
     using System.Data.SqlClient;
     using System.Drawing;
     using System.Drawing.Drawing2D;
@@ -133,7 +134,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         /// Last transfer information.
         /// </summary>
         private TransferStatus lastTransferStatus = TransferStatus.Unknown;
-        private EnumExchangeMethod lastTransferMethod = EnumExchangeMethod.unknownValue;
+        private EnumExchangeMethod lastTransferMethod = EnumExchangeMethod.UNKNOWN;
         private string lastTransferProtocol = string.Empty;
 
         /// <summary>
@@ -366,7 +367,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // TestConnectionProtocol.xml. In that case only that file is read, and no _sec file is
             // checked. The list-files test never reaches here through ExchangeCompleted because it
             // skips UpdateLastExchangeStatusGUI.
-            if (!string.IsNullOrEmpty(this.lastTransferProtocol) && this.lastTransferProtocol != protoPath && this.lastTransferMethod == EnumExchangeMethod.ftp_connectionTest) {
+            if (!string.IsNullOrEmpty(this.lastTransferProtocol) && this.lastTransferProtocol != protoPath && this.lastTransferMethod == EnumExchangeMethod.TESTCONNECTION) {
                 // test connection
                 protoSecPath = string.Empty;
                 protoPath = this.lastTransferProtocol;
@@ -566,7 +567,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             }
 
             PreExchange pe = null;
-            EnumExchangeMethod exchangeMethod = EnumExchangeMethod.unknownValue;
+            EnumExchangeMethod exchangeMethod = EnumExchangeMethod.UNKNOWN;
             ExchangeProcessInfo exchangePI = new ExchangeProcessInfo();
             // Without a PreExchange the auto-sync settings are loaded, with the new process guid
             // as the exchange subdirectory name.
@@ -585,7 +586,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // Only real data exchanges replace MainExchangeProcess. A connection test or file-list
             // test runs beside it, so ExchangeRunning and CheckExchange keep reflecting the main
             // exchange.
-            if (exchangeMethod != EnumExchangeMethod.ftp_connectionTest && exchangeMethod != EnumExchangeMethod.fileDownloadListFilesOfShop)
+            if (exchangeMethod != EnumExchangeMethod.TESTCONNECTION && exchangeMethod != EnumExchangeMethod.TESTFTP)
             // connection tests do not run as the main exchange process
                 MainExchangeProcess = exchangePI;
             exchangePI.Autosync = AutoSync;
@@ -619,8 +620,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     if (!silent) exchangeForm.Show(this.ParentForm);
                     // Tests notify no module. An exchange whose type contains ORDERS notifies only
                     // the Orders module. Every other exchange is broadcast to all modules.
-                    if (!(preExchange.ExchangeMethod == EnumExchangeMethod.ftp_connectionTest 
-                          || preExchange.ExchangeMethod == EnumExchangeMethod.fileDownloadListFilesOfShop)) {
+                    if (!(preExchange.ExchangeMethod == EnumExchangeMethod.TESTCONNECTION 
+                          || preExchange.ExchangeMethod == EnumExchangeMethod.TESTFTP)) {
                         if (IsExchangeOf("ORDERS", preExchange.ExchangeType))
                             InstanceInfo.Infrastructure.ModuleManager.InvokeModuleMethod("Orders", true, "ExchangeStarted", new Object[] {
                             getExchangeInfo(preExchange.ExchangeMethod, preExchange.ExchangeType, exchangePI.CurrentExchangeMode, EnumFinishState.Unknown, null, null)});
@@ -674,9 +675,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // ExchangeCompleted is attached to each new form. It finds the matching process
             // through the UserState passed to RunActionAsync.
             exchangeForm.ExchangeClientControl.OnCompletedAction += new Quaretix.InShop.DataExchange.ExchangeClientControl.CompletedAction(ExchangeCompleted);
-            if (preExchange != null && preExchange.ExchangeMethod == EnumExchangeMethod.fileDownloadListFilesOfShop)
+            if (preExchange != null && preExchange.ExchangeMethod == EnumExchangeMethod.TESTFTP)
                 exchangeForm.ExchangeClientControl.ProtocolPath = System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "TestFTPProtocol.xml");
-            else  if (preExchange != null && preExchange.ExchangeMethod == EnumExchangeMethod.ftp_connectionTest)
+            else  if (preExchange != null && preExchange.ExchangeMethod == EnumExchangeMethod.TESTCONNECTION)
                 exchangeForm.ExchangeClientControl.ProtocolPath = System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "TestConnectionProtocol.xml");
             else {
                 string protPath = System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "ExchangeProtocol.xml");
@@ -704,7 +705,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
             // Encryption is set only for FTP, local-disc and selected-items transfers. For other
             // methods the control keeps its own value.
-            if (pe.ExchangeMethod == EnumExchangeMethod.fileExchangeViaFTP || pe.ExchangeMethod == EnumExchangeMethod.fileExchangeLocalDisc || pe.ExchangeMethod == EnumExchangeMethod.SelectedItemsTransfer)
+            if (pe.ExchangeMethod == EnumExchangeMethod.SYNCHRONISATION || pe.ExchangeMethod == EnumExchangeMethod.DOWNLOADFROMSERVERTODB || pe.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB)
                 exchangeForm.ExchangeClientControl.IsExchangeEncryption = pe.IsEncryption;
             exchangeForm.ExchangeClientControl.MasterMode = pe.MasterMode;
             exchangeForm.ExchangeClientControl.MasterParams = pe.MasterParams;
@@ -822,12 +823,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     case EnumFinishState.Finished:
                         lastTransferStatus = TransferStatus.Data_transfer_concluded_correctly;
                         break;
-                    case EnumFinishState.ConnectionSecurityError:
-                        lastTransferStatus = TransferStatus.Backup_server_connection_failed;
-                        break;
-                    case EnumFinishState.AlreadyRunningError:
-                        lastTransferStatus = TransferStatus.Data_transfer_block;
-                        break;
                 }
 
                 // These values are read before DisposeExchangeForm, which closes the form and
@@ -843,8 +838,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 RaiseOnExchangeFinished(lastTransferStatus, Args);
 
 
-                if (currMethod == EnumExchangeMethod.ftp_connectionTest ||
-                    currMethod == EnumExchangeMethod.fileDownloadListFilesOfShop) {
+                if (currMethod == EnumExchangeMethod.TESTCONNECTION ||
+                    currMethod == EnumExchangeMethod.TESTFTP) {
                     if (!currSilent) {
                         // The test result module receives two flags: success, and cancelled or
                         // connection failed.
@@ -858,10 +853,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     // backed up. Password-hash and selected-order downloads are not listed and get
                     // neither a backup nor a result dialog here.
                     switch (currMethod) {
-                        case EnumExchangeMethod.fileExchangeViaFTP:
-                        case EnumExchangeMethod.fileExchangeViaHTTP:
-                        case EnumExchangeMethod.fileExchangeLocalDisc:
-                        case EnumExchangeMethod.SelectedItemsTransfer:
+                        case EnumExchangeMethod.SYNCHRONISATION:
+                        case EnumExchangeMethod.UPLOAD_STORE:
+                        case EnumExchangeMethod.DOWNLOADFROMSERVERTODB:
+                        case EnumExchangeMethod.UPLOADTOSERVERFROMDB:
                         BackupServerExchangeProtocol(currMethod, protPath);
                         if (!exchangePI.Autosync) {
                             // The result dialog is shown only when no finish handler is attached.
@@ -884,14 +879,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 }
                 UpdateStatusGUI();
                 // After a file-list test the last-exchange panel is left as it was.
-                if (currMethod != EnumExchangeMethod.fileDownloadListFilesOfShop)  // no auto refresh
+                if (currMethod != EnumExchangeMethod.TESTFTP)  // no auto refresh
                     UpdateLastExchangeStatusGUI();
 
                 if (InstanceInfo.Instance != null) {
                     // Tests change no shop data, so the cache is kept and no module is asked to
                     // refresh.
-                    if (currMethod != EnumExchangeMethod.ftp_connectionTest &&
-                        currMethod != EnumExchangeMethod.fileDownloadListFilesOfShop) {
+                    if (currMethod != EnumExchangeMethod.TESTCONNECTION &&
+                        currMethod != EnumExchangeMethod.TESTFTP) {
                         InstanceInfo.Infrastructure.CacheManager.ClearCache();
                         InstanceInfo.Infrastructure.ModuleManager.InvokeModuleMethod("__$$ModuleBroadcast$_", false, "RefreshData", new object[] { });
                         InstanceInfo.Infrastructure.ModuleManager.InvokeModuleMethod("__$$ModuleBroadcast$_", false, "Refresh", new object[] { });
@@ -1214,13 +1209,13 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         }
         public void TestConnectionToServer(bool silent, EventHandler<TransferEventArgs> handler) {
             PreExchange pe = new PreExchange();
-            pe.ExchangeMethod = EnumExchangeMethod.ftp_connectionTest;
+            pe.ExchangeMethod = EnumExchangeMethod.TESTCONNECTION;
             StartExchange(false, silent, pe, handler);
         }
 
         public void TestFTP(bool silent, EventHandler<TransferEventArgs> handler) {
             PreExchange pe = new PreExchange();
-            pe.ExchangeMethod = EnumExchangeMethod.fileDownloadListFilesOfShop;
+            pe.ExchangeMethod = EnumExchangeMethod.TESTFTP;
             StartExchange(false, silent, pe, handler);
         }
 
@@ -1240,7 +1235,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.SendNewsLetter = false;
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
-            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.fileExchangeViaHTTP;
+            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.UPLOAD_STORE;
             exchangeForm.ExchangeClientControl.ExchangeMode = 1;
             exchangeForm.ExchangeClientControl.ExchangeType = "STORE";
             exchangeForm.ExchangeClientControl.WithFiles = false;
@@ -1480,7 +1475,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 string protPath = System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "ExchangeProtocol.xml");
                 string protSecPath = System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "ExchangeProtocol_sec.xml");
-                if (!string.IsNullOrEmpty(this.lastTransferProtocol) && this.lastTransferProtocol != protPath && this.lastTransferMethod == EnumExchangeMethod.ftp_connectionTest) {
+                if (!string.IsNullOrEmpty(this.lastTransferProtocol) && this.lastTransferProtocol != protPath && this.lastTransferMethod == EnumExchangeMethod.TESTCONNECTION) {
                     // test connection
                     protSecPath = string.Empty;
                     protPath = this.lastTransferProtocol;
@@ -1498,7 +1493,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 }
                 else
                 {
-                    SqlDataReader dr = InstanceInfo.Infrastructure.DbEngine.ExecuteReader(CommandType.StoredProcedure, "sp_Exch_Get_Last_protocol", null);
+                    DbDataReader dr = InstanceInfo.Infrastructure.DbEngine.ExecuteReader(CommandType.StoredProcedure, "sp_Exch_Get_Last_protocol", null);
                     try
                     {
                         if (dr.Read())
@@ -1539,42 +1534,15 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                ExportData data = new ExportData();
-                data.ExportName = "ORDER";
-                data.ExportXmlSchema = new XmlDocument();
-                data.ExportXmlSchema.AppendChild(data.ExportXmlSchema.CreateElement("EXPORT"));
-
-                FormList fl = new FormList(data);
-                ExportForm2 form2 = new ExportForm2();
-                form2.PreviousEnabled = false;
-                fl.Add(form2);
-                ExportForm1 form1 = new ExportForm1();
-                fl.Add(form1);
-                ExportForm3 form3 = new ExportForm3();
-                form3.PreviousEnabled = false;
-                form3.NextEnabled = false;
-                fl.Add(form3);
-                fl.ProcessWizzard();
-            }
-            catch (Exception ex)
-            {
-                Codebooks.ProtocolSender.Instance.LogException(ex, InstanceInfo.Infrastructure);
-            }
-        }
-
         private void Test_Click(object sender, EventArgs e)
         {
             try
             {
                 
                 WizzForm form = new WizzForm();
-                form.ExchangeDirect = EnumExchangeDirect.IMPORT;
+                form.ExchangeDirect = EnumExchangeDirect.DOWNLOAD;
                 form.ImportData.ExchangeName = "PRODUCT";
-                form.ImportData.ImportFileType = EnumExchangeFile.xml;
+                form.ImportData.ImportFileType = EnumExchangeFile.XML;
                 form.Initialize();
                 form.ShowDialog();
             }
@@ -1589,9 +1557,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             try
             {
                 WizzForm form = new WizzForm();
-                form.ExchangeDirect = EnumExchangeDirect.IMPORT;
+                form.ExchangeDirect = EnumExchangeDirect.DOWNLOAD;
                 form.ImportData.ExchangeName = "PRODUCT";
-                form.ImportData.ImportFileType = EnumExchangeFile.csv;
+                form.ImportData.ImportFileType = EnumExchangeFile.CSV;
                 form.Initialize();
                 form.ShowDialog();
             }
@@ -1678,7 +1646,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.SendNewsLetter = false;
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
-            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.fileExchangeViaHTTP_security;
+            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADPASSWORDHASHES;
             exchangeForm.ExchangeClientControl.ExchangeMode = 0;
             exchangeForm.ExchangeClientControl.ExchangeType = "PASSWORDS";
             exchangeForm.ExchangeClientControl.WithFiles = false;
@@ -1718,7 +1686,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.SendNewsLetter = false;
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
-            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.fileDownloadListFilesOfShipment;
+            exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADORDER;
             exchangeForm.ExchangeClientControl.ExchangeMode = 2;
             exchangeForm.ExchangeClientControl.ExchangeType = "ORDER";
             exchangeForm.ExchangeClientControl.WithFiles = false;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
-using Quaretix.InShop.BusinessLayer.BusinessCore;
+using static Quaretix.InShop.BusinessLayer.BusinessCore;
 using System.Windows.Forms;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
@@ -166,13 +166,13 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
         if (Attr != null) {
           // A direction of UNDEFINED makes both ##ISUPLOAD and ##ISDOWNLOAD "False".
           if (Attr.Value.ToString().ToUpper() == "##ISUPLOAD") {
-            if (direction == EnumExchangeDirect.EXPORT) {
+            if (direction == EnumExchangeDirect.UPLOAD) {
               Attr.Value = "True";
             }
             else Attr.Value = "False";
           }
           else if (Attr.Value.ToString().ToUpper() == "##ISDOWNLOAD") {
-            if (direction == EnumExchangeDirect.IMPORT) {
+            if (direction == EnumExchangeDirect.DOWNLOAD) {
               Attr.Value = "True";
             }
             else Attr.Value = "False";
@@ -222,10 +222,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
                   case "!ALLMODE": b1 = mode.Value != EnumExchangeMode.ALL; break;
                   case "CHANGESMODE": b1 = mode.Value == EnumExchangeMode.CHANGES; break;
                   case "!CHANGESMODE": b1 = mode.Value != EnumExchangeMode.CHANGES; break;
-                  case "ISUPLOAD": b1 = direction == EnumExchangeDirect.EXPORT; break;
-                  case "!ISUPLOAD": b1 = direction != EnumExchangeDirect.EXPORT; break;
-                  case "ISDOWNLOAD": b1 = direction == EnumExchangeDirect.IMPORT; break;
-                  case "!ISDOWNLOAD": b1 = direction != EnumExchangeDirect.IMPORT; break;
+                  case "ISUPLOAD": b1 = direction == EnumExchangeDirect.UPLOAD; break;
+                  case "!ISUPLOAD": b1 = direction != EnumExchangeDirect.UPLOAD; break;
+                  case "ISDOWNLOAD": b1 = direction == EnumExchangeDirect.DOWNLOAD; break;
+                  case "!ISDOWNLOAD": b1 = direction != EnumExchangeDirect.DOWNLOAD; break;
                 }
 
                 // pokud jsou hodnety oddely ',' nebo '|' je to OR a tam jsou nejspis parametry kompatibility
@@ -284,7 +284,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
       if (!Directory.Exists(s)) Directory.CreateDirectory(s);
 
       switch (_ExchangeMethod) {
-        case EnumExchangeMethod.SAVE_TO_DISC: {
+        case EnumExchangeMethod.SYNCHRONISATION: {
           _ExportTemplate = Path.Combine(s, XMLFILE_ACTIVE_EXPORT);
           _ExportXmlSchema.Save(_ExportTemplate);
           _ImportTemplate = Path.Combine(s, XMLFILE_ACTIVE_IMPORT);
@@ -294,14 +294,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
           
         // Only the export plan is written here; ImportTemplate keeps whatever value it already
         // had.
-        case EnumExchangeMethod.DIRECT_IMPORT_AND_EXPORT_WITH_SNAPSHOT: {
+        case EnumExchangeMethod.UPLOADTOSERVERFROMDB: {
           _ExportTemplate = Path.Combine(s, XMLFILE_ACTIVE_EXPORT);
           _ExportXmlSchema.Save(_ExportTemplate);
           break;
         }
           // The export schema is saved as the import template under the active export file name.
           // Both branches do the same thing.
-          case EnumExchangeMethod.DIRECT_IMPORT: {
+          case EnumExchangeMethod.DOWNLOADFROMSERVERTODB: {
           if (!RewriteAllOnClient) {
             _ImportTemplate = Path.Combine(s, XMLFILE_ACTIVE_EXPORT);
             _ExportXmlSchema.Save(_ImportTemplate);
@@ -329,7 +329,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
     /// cleared so GenerateXmlfiles rebuilds it only from those flags.
     /// </summary>
     public void PrepareExchangeForAutoSync(string SubDir) {
-      _ExchangeMethod = EnumExchangeMethod.SAVE_TO_DISC;
+      _ExchangeMethod = EnumExchangeMethod.SYNCHRONISATION;
       _ExchangeMode = (int)(EnumExchangeMode.CHANGES);
       _ExchangeTypeNum = SyncAgend;
       _ExchangeType = string.Empty;
@@ -368,8 +368,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
       if (_ExchangeType == null) _ExchangeType = string.Empty;
 
       // For a direct import, even the export schema is resolved with direction IMPORT.
-      bool AllModeDownload = (ExchangeMethod == EnumExchangeMethod.DIRECT_IMPORT);
-      bool AllModeUpload = (ExchangeMethod == EnumExchangeMethod.DIRECT_IMPORT_AND_EXPORT_WITH_SNAPSHOT);
+      bool AllModeDownload = (ExchangeMethod == EnumExchangeMethod.DOWNLOADFROMSERVERTODB);
+      bool AllModeUpload = (ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB);
 
       XmlDocument DocumentSource = new XmlDocument();
 
@@ -399,16 +399,16 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
         s2load = Path.Combine(ExchangeDir, XMLFILE_CATALOGUE_EXPORT);
         DocumentSource.Load(s2load);
         if (AllModeDownload)
-          ReadFromTemplate(DocumentSource, _ExportXmlSchema, XMLFILE_CATALOGUE_EXPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ExportXmlSchema, XMLFILE_CATALOGUE_EXPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
         else 
-          ReadFromTemplate(DocumentSource, _ExportXmlSchema, XMLFILE_CATALOGUE_EXPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ExportXmlSchema, XMLFILE_CATALOGUE_EXPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
 
         s2load = Path.Combine(ExchangeDir, XMLFILE_CATALOGUE_IMPORT);
         DocumentSource.Load(s2load);
         if (AllModeDownload)
-          ReadFromTemplate(DocumentSource, _ImportXmlSchema, XMLFILE_CATALOGUE_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ImportXmlSchema, XMLFILE_CATALOGUE_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
         else 
-          ReadFromTemplate(DocumentSource, _ImportXmlSchema, XMLFILE_CATALOGUE_IMPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ImportXmlSchema, XMLFILE_CATALOGUE_IMPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
       }
 
       if ((SyncAgend | 32) == SyncAgend) {
@@ -430,23 +430,23 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_CUSTOMERS_EXPORT));
           if (AllModeDownload)
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_CUSTOMERS_EXPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_CUSTOMERS_EXPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
           else 
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_CUSTOMERS_EXPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_CUSTOMERS_EXPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
 
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_CUSTOMERS_IMPORT));
-            ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema:" + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema:" + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
         } else {
           if (!_ExchangeType.Contains("CUSTOMERS")) _ExchangeType += (_ExchangeType == string.Empty ? "CUSTOMERS" : "_CUSTOMERS");
 
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_CUSTOMERS_IMPORT));
           //Export delame podle proklamace exportu s rw all, nechavame s jeho nastavenimi na zadani z tasku
           if (AllModeDownload)
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
           else 
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_CUSTOMERS_IMPORT));
-          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema:" + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema:" + XMLFILE_CUSTOMERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
         }
       }
       if ((SyncAgend | 16) == SyncAgend) {
@@ -456,20 +456,20 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
           // The import template is loaded first. When RewriteAllOnServer is set, the same loaded
           // document is also merged into the export schema.
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_ORDERS_IMPORT));
-          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
 
 
           if (RewriteAllOnServer) {
             if (AllModeDownload)
-              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
             else
-              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
           } else {
             DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_ORDERS_EXPORT));
             if (AllModeDownload)
-              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_EXPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_EXPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
             else 
-              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_EXPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+              ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_EXPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
           }
 
         } else {
@@ -479,11 +479,11 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_ORDERS_IMPORT));
           //Export delame podle proklamace exportu s rw all, nechavame s jeho nastavenimi na zadani z tasku
           if (AllModeDownload)
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema for download: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
           else 
-            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.EXPORT, eExchangeMode);
+            ReadFromTemplate(DocumentSource, _ExportXmlSchema, "ExportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.UPLOAD, eExchangeMode);
           DocumentSource.Load(Path.Combine(ExchangeDir, XMLFILE_ORDERS_IMPORT));
-          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.IMPORT, eExchangeMode);
+          ReadFromTemplate(DocumentSource, _ImportXmlSchema, "ImportXMLSchema: " + XMLFILE_ORDERS_IMPORT, EnumExchangeDirect.DOWNLOAD, eExchangeMode);
         }
       }
       // Layout, webconfig and delivering are merged without a mode, and no moded merge follows

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.Designer.Modules.Exchange;
-using Quaretix.InShop.Designer.GUI.Misc;
-using Quaretix.InShop.Designer.Misc;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.Modules;
 

@@ -10,9 +10,7 @@ using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using InstanceInfo=InShopInfrastructure;
 using Quaretix.InShop.Modules;
-using Quaretix.InShop.Infrastructure.Config.SQLConfig.Sections;
 namespace Quaretix.InShop.Designer.Modules.Exchange
 {
 	/// <summary>
@@ -112,8 +110,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			this.importData=ExchangeData as ImportData;
 			// The drop-way choice is shown only in Normal mode, but its index is still saved and
 			// passed on in the other modes.
-			this.cbDropWay.Visible=this.importData.ImportMode==EnumImportMode.Normal;
-			this.lDropWay.Visible=this.importData.ImportMode==EnumImportMode.Normal;
+			this.cbDropWay.Visible=this.importData.ImportMode==EnumImportMode.ALL;
+			this.lDropWay.Visible=this.importData.ImportMode==EnumImportMode.ALL;
 			if (FirstRun)
 			{
 				this.LoadSqlCfg();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Designer.GUI.Components.Editors;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.DataExchange;
 

@@ -9,7 +9,9 @@ using Quaretix.InShop.Designer.GUI.Components;
 using System.IO;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Misc;
+using General = Quaretix.InShop.Misc.General;
 
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
@@ -110,13 +112,13 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         // Csv and any unlisted type both use the CSV template file. Only Xml uses the XML one.
         switch (ExchangeData.ExchangeFileType)
         {
-          case EnumExchangeFile.Csv:
+          case EnumExchangeFile.CSV:
             XsdSchemaName = XML_EXPORT_CSV;
             break;
           default:
             XsdSchemaName = XML_EXPORT_CSV;
             break;
-          case EnumExchangeFile.Xml:
+          case EnumExchangeFile.XML:
             XsdSchemaName = XML_EXPORT_XML;
             break;
         }
@@ -539,7 +541,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         this.lTreeFieldName.Text = this.treeView1.SelectedNode.Text;
         XmlNode tag = this.treeView1.SelectedNode.Tag as XmlNode;
 
-        if (ExportData.ExportFile == EnumExchangeFile.Xml)
+        if (ExportData.ExportFile == EnumExchangeFile.XML)
         {
           this.lFieldName.Text = tag.Name;
         }

@@ -7,7 +7,6 @@ using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.UserFilters;
 using Quaretix.InShop.Designer;
-using Quaretix.InShop.Designer.GUI.Favorites;
 using System.Collections.Generic;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
@@ -90,8 +89,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
       // nasetovani exportniho modulu
       this.clientControl.InitCore(System.IO.Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.Config, @"Config\config.xml"), InstanceInfo.Infrastructure.BusinessCore.UserSession.IDSession, InstanceInfo.Infrastructure.WarehouseIndex.ToString(), "UserExport3.LoadConfig");
-      this.clientControl.ExchangeMethod = EnumExchangeMethod.LocalExport;
-      this.clientControl.ExchangeMode = EnumExchangeMode.Export;
+      this.clientControl.ExchangeMethod = EnumExchangeMethod.ONLYEXPORT;
+      this.clientControl.ExchangeMode = (int)EnumExchangeMode.ALL;
       this.clientControl.ProtocolPath = Path.Combine(InstanceInfo.Infrastructure.DesignerPaths.LocalUser, "ExportProtocol.xml");
       this.clientControl.ExportXmlSchema = xmlFile;
       this.clientControl.ExchangeType = wData.ExportName;
@@ -114,7 +113,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
       if (wData.OutputEncoding != null) this.clientControl.TxtExportAttrs.OutputEncoding = wData.OutputEncoding;
       this.clientControl.TxtExportAttrs.ColumnLabelsEnabled = wData.ColumnLabelsEnabled;
       this.clientControl.ExportTypeFile = wData.ExportFile;
-      this.clientControl.ExchangeMode = Quaretix.InShop.DataExchange.EnumExchangeMode.Export;
+      this.clientControl.ExchangeMode = (int)EnumExchangeMode.ALL;
 
       // načítání a nastavení transformací
       if (wData.UseXsltTransform && !string.IsNullOrEmpty(wData.XsltTemplate))
@@ -193,11 +192,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
       {
         case EnumFinishState.Cancelled:
           finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(1727);
-          finishControl.ShowProtocol();
-          break;
-
-        case EnumFinishState.Completed:
-          finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(1726);
           finishControl.ShowProtocol();
           break;
 

@@ -4,6 +4,7 @@ using System.Xml;
 using System.Windows.Forms;
 using Quaretix.InShop.UserFilters;
 using Quaretix.InShop.Designer.GUI.Dialogs;
+using Quaretix.InShop.Designer.PanelUserFilters;
 using Quaretix.InShop.DataExchange;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Quaretix.InShop.DataExchange;
-using Quaretix.InShop.Misc.General.Interfaces;
-using Quaretix.InShop.Designer.Modules.Package;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
 {

@@ -59,6 +59,10 @@ namespace Quaretix.InShop.DataExchange
     UPLOAD,
     DOWNLOAD,
     SYNCHRONISATION,
+    /// <summary>
+    /// No direction (the exchange module's templates then mark nothing as upload or download).
+    /// </summary>
+    UNDEFINED,
     Upload = UPLOAD, Download = DOWNLOAD
   }
 

@@ -40,6 +40,15 @@ namespace Quaretix.InShop.LayoutModule
         }
 
         /// <summary>
+        /// The tag group of that name ("EmailCommunication"); null when there is none.
+        /// </summary>
+        public TagGroups GetTagGroupsByName(string name)
+        {
+            object id = _dbEngine.ExecuteScalar(CommandType.Text, "SELECT intIDTagGroups FROM TagGroups WHERE strName = @strName", new SqlParameter("@strName", name));
+            return id == null || id == DBNull.Value ? null : new TagGroups(_core, Convert.ToInt32(id));
+        }
+
+        /// <summary>
         /// The tag of that name; null when there is none.
         /// </summary>
         public Tag GetTag(string name)

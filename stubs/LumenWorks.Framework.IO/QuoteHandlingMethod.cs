@@ -10,6 +10,12 @@ namespace LumenWorks.Framework.IO.Csv
         /// A field that starts with the quote is quoted (a doubled quote, or the escape character
         /// before a quote, stands for one quote inside); a quote anywhere else is plain text.
         /// </summary>
-        NoneOutsideQuotes
+        NoneOutsideQuotes,
+
+        /// <summary>
+        /// A quote inside a quoted field must be escaped (doubled, or the escape character before it):
+        /// quoted fields are read as with NoneOutsideQuotes.
+        /// </summary>
+        ForceToBeEscaped
     }
 }

@@ -13,16 +13,20 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
     {
         /// <summary>
         /// How a collection's items are imported: Synchronize adds, updates and deletes, Insert only adds,
-        /// Update only updates.
+        /// Update only updates, LEAVEALL adds and updates and leaves the items the source lacks.
         /// </summary>
         public enum EnumCollImportMode
         {
             Synchronize,
             Insert,
             Update,
+            LEAVEALL,
             COMPLETE = Synchronize,
             INSERTONLY = Insert,
-            UPDATEONLY = Update
+            UPDATEONLY = Update,
+            // the exchange module's names (011)
+            DEFAULT = Synchronize,
+            ADDONLY = Insert
         }
 
         /// <summary>
@@ -48,7 +52,11 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
         public enum JSKeysMode
         {
             Default,
-            All
+            All,
+            // the exchange module's names (011): the keys select the items, the others are left; all
+            // items are taken, so those the keys lack are removed
+            LeaveOthers = Default,
+            RemoveOthers = All
         }
 
         public string Property { get; set; }

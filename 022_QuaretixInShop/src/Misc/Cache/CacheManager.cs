@@ -375,6 +375,14 @@ namespace Quaretix.InShop.Misc.Cache
         }
 
         /// <summary>
+        /// Clear under the name the Designer's modules call after saving settings.
+        /// </summary>
+        public void ClearCache()
+        {
+            Clear();
+        }
+
+        /// <summary>
         /// Every entry of the type's objects and of its collections, whatever their ids.
         /// </summary>
         public void RemoveAllByObjectType(Type type)

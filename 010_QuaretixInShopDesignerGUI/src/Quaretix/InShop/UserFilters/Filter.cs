@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
+using System.Xml;
 
 namespace Quaretix.InShop.UserFilters
 {
@@ -71,6 +73,130 @@ namespace Quaretix.InShop.UserFilters
                 condition.Value = value;
             foreach (FilterLevel child in level.ChildLevels)
                 SetValue(child, value);
+        }
+
+        /// <summary>
+        /// The filter takes its conditions' value from outside (a fast filter: the search box, the
+        /// export wizard's value).
+        /// </summary>
+        public bool NeedValue
+        {
+            get { return IsFast; }
+        }
+
+        /// <summary>
+        /// The value given from outside (SetValueInConditions).
+        /// </summary>
+        public object ExternalValue { get; set; }
+
+        /// <summary>
+        /// The primary keys of the marked records the filter stands for (the export of marked
+        /// records); null for a filter of conditions.
+        /// </summary>
+        public int[] SelectedIDs { get; set; }
+
+        /// <summary>
+        /// The hint of the value field: the filter's name.
+        /// </summary>
+        public string ToolTip
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
+        /// Gives every condition the value; external: the value is kept as the filter's ExternalValue.
+        /// </summary>
+        public void SetValueInConditions(object value, bool external)
+        {
+            if (external)
+                ExternalValue = value;
+            SetValue(value);
+        }
+
+        /// <summary>
+        /// Makes target a copy of this filter with copies of its levels and conditions (so a value
+        /// set in the copy leaves this filter as it is).
+        /// </summary>
+        public void CopyTo(Filter target)
+        {
+            target.ID = ID;
+            target.ModuleID = ModuleID;
+            target.AccountID = AccountID;
+            target.Name = Name;
+            target.IsFast = IsFast;
+            target.ExternalValue = ExternalValue;
+            target.SelectedIDs = SelectedIDs == null ? null : (int[])SelectedIDs.Clone();
+            target.levels.Clear();
+            foreach (FilterLevel level in levels)
+                target.levels.Add(CopyLevel(level));
+        }
+
+        private static FilterLevel CopyLevel(FilterLevel level)
+        {
+            FilterLevel copy = new FilterLevel();
+            copy.LogicalOperator = level.LogicalOperator;
+            foreach (SelectCondition condition in level.SelectConditions)
+                copy.SelectConditions.Add(CopyCondition(condition));
+            foreach (FilterLevel child in level.ChildLevels)
+                copy.ChildLevels.Add(CopyLevel(child));
+            return copy;
+        }
+
+        private static SelectCondition CopyCondition(SelectCondition condition)
+        {
+            SelectCondition copy = new SelectCondition();
+            copy.Constraint = condition.Constraint;
+            copy.SearchOperator = condition.SearchOperator;
+            copy.Value = condition.Value;
+            copy.PropertyUID = condition.PropertyUID;
+            foreach (SelectCondition additional in condition.AdditionalConditions)
+                copy.AdditionalConditions.Add(CopyCondition(additional));
+            return copy;
+        }
+
+        /// <summary>
+        /// Writes which filter this is (its id, module and name), its outside value and the marked
+        /// records' keys under the node; its conditions stay with the saved filter (FilterManager).
+        /// </summary>
+        public void ToXml(XmlNode node)
+        {
+            AppendNode(node, "ID", ID.ToString(CultureInfo.InvariantCulture));
+            AppendNode(node, "ModuleID", ModuleID.ToString());
+            AppendNode(node, "Name", Name);
+            AppendNode(node, "IsFast", IsFast.ToString());
+            if (ExternalValue != null)
+                AppendNode(node, "ExternalValue", Convert.ToString(ExternalValue, CultureInfo.InvariantCulture));
+            if (SelectedIDs != null)
+                AppendNode(node, "SelectedIDs", string.Join(",", Array.ConvertAll(SelectedIDs, id => id.ToString(CultureInfo.InvariantCulture))));
+        }
+
+        /// <summary>
+        /// Reads what ToXml wrote.
+        /// </summary>
+        public void LoadFromXml(XmlNode node)
+        {
+            ID = Convert.ToInt32(NodeText(node, "ID") ?? "0", CultureInfo.InvariantCulture);
+            string moduleID = NodeText(node, "ModuleID");
+            ModuleID = string.IsNullOrEmpty(moduleID) ? Guid.Empty : new Guid(moduleID);
+            Name = NodeText(node, "Name");
+            IsFast = string.Equals(NodeText(node, "IsFast"), bool.TrueString, StringComparison.OrdinalIgnoreCase);
+            ExternalValue = NodeText(node, "ExternalValue");
+            string ids = NodeText(node, "SelectedIDs");
+            SelectedIDs = ids == null ? null : Array.ConvertAll(ids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries),
+                id => Convert.ToInt32(id, CultureInfo.InvariantCulture));
+        }
+
+        private static void AppendNode(XmlNode node, string name, string value)
+        {
+            XmlNode child = node.OwnerDocument.CreateElement(name);
+            child.InnerText = value ?? string.Empty;
+            node.AppendChild(child);
+        }
+
+        private static string NodeText(XmlNode node, string name)
+        {
+            XmlNode child = node.SelectSingleNode(name);
+            return child == null ? null : child.InnerText;
         }
     }
 }

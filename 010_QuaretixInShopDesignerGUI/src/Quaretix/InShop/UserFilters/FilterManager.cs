@@ -48,6 +48,16 @@ namespace Quaretix.InShop.UserFilters
             return ReadFilters(moduleID, true);
         }
 
+        /// <summary>
+        /// The module's filters the user sees, fast ones included (GetFilters, then GetFastFilters).
+        /// </summary>
+        public List<Filter> GetAllFilters(Guid moduleID)
+        {
+            List<Filter> result = GetFilters(moduleID);
+            result.AddRange(GetFastFilters(moduleID));
+            return result;
+        }
+
         private List<Filter> ReadFilters(Guid moduleID, bool fast)
         {
             List<Filter> result = new List<Filter>();

@@ -1,7 +1,7 @@
 namespace Quaretix.InShop.Designer.Modules
 {
     /// <summary>
-    /// Numbered texts of the modules' tree items (LanguageManager.GetString(int)).
+    /// Numbered texts of the modules (LanguageManager.GetString(int)).
     /// The numbered texts are not in the tree: the ids here name no text (GetString of any of
     /// them gives "", as for every numbered id), they only keep the callers apart.
     /// </summary>
@@ -9,5 +9,6 @@ namespace Quaretix.InShop.Designer.Modules
     {
         public const int PRODUCTS_MODULE_TREEITEMS_CATEGORIESITEM_LABEL = -1300;
         public const int PRODUCTS_MODULE_TREEITEMS_PRODUCTSITEM_LABEL = -1301;
+        public const int E_SCHEMAIMPORTFORMAT_HDR = -1302;
     }
 }

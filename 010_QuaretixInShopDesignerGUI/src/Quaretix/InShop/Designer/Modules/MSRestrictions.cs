@@ -28,6 +28,38 @@ namespace Quaretix.InShop.Designer.Modules
                 Restrictions.LoadData(DbEngine);
         }
 
+        /// <summary>
+        /// Reads the restrictions when they are not read yet, or again with reload, when a database
+        /// is set.
+        /// </summary>
+        public void TryLoadData(bool reload)
+        {
+            if (reload && DbEngine != null)
+                Restrictions.LoadData(DbEngine);
+            else
+                TryLoadData();
+        }
+
+        /// <summary>
+        /// The Designer's infrastructure the restrictions' messages are written for (the modules set it).
+        /// </summary>
+        public DesignerInfrastructure Infrastructure { get; set; }
+
+        /// <summary>
+        /// The broken restrictions, one line each ("&lt;BR&gt;" between them, for the HTML dialogs): the
+        /// restriction's own remark, or its key with the current and the allowed value.
+        /// </summary>
+        public string GetBrokenRestrictionsText(List<RestrictionChecker.RestrictionValidityInfo> invalidRestrictions)
+        {
+            List<string> lines = new List<string>();
+            foreach (RestrictionChecker.RestrictionValidityInfo info in invalidRestrictions)
+            {
+                string remark = info.GetViolationRemark();
+                lines.Add(string.IsNullOrEmpty(remark) ? string.Format("{0}: {1} / {2}", info.Key, info.CurrentValue, info.EnabledValue) : remark);
+            }
+            return string.Join("<BR>", lines);
+        }
+
         public bool Loaded
         {
             get { return Restrictions.Loaded; }

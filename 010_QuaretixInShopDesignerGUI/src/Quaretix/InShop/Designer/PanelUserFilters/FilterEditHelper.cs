@@ -52,6 +52,15 @@ namespace Quaretix.InShop.Designer.PanelUserFilters
             }
         }
 
+        /// <summary>
+        /// A new filter of the module (a fast one allowed), saved; null when the user cancels.
+        /// </summary>
+        public static Filter CreateFilter(DesignerInfrastructure infrastructure, Guid moduleID, int index)
+        {
+            bool enabled;
+            return CreateFilter(infrastructure, moduleID, index, true, out enabled);
+        }
+
         private static FilterManager GetManager(DesignerInfrastructure infrastructure)
         {
             FilterManager manager = (FilterManager)infrastructure.GetObjectFromHashtable(DesignerInfrastructure.ObjectIdentifier.FilterManager);

@@ -29,6 +29,14 @@ namespace Quaretix.InShop.Designer.GUI.Dialogs
         }
 
         /// <summary>
+        /// The dialog with the image as its icon.
+        /// </summary>
+        public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, System.Drawing.Image image)
+        {
+            return Show(caption, message, buttons, MessageBoxIcon.None, image, null);
+        }
+
+        /// <summary>
         /// The dialog with the first image of images as its icon.
         /// </summary>
         public static DialogResult Show(string caption, string message, MessageBoxButtons buttons, ImageList images, LanguageManager languageManager)
