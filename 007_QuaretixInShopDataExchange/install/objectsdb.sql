@@ -1219,6 +1219,34 @@ BEGIN
 END
 $$ LANGUAGE plpgsql;
 GO
+-- The exchange module (011): the exchanges' protocols kept in the database (MainExchanger.WriteProtocolToDB, with
+-- the job's EnumFinishState as its status), the last one (the module's protocol view when its file is gone) and
+-- the last one's state for the status page (1 correct, 2 with exceptions, 3 verify: the states SUCCESS,
+-- WITHERRORS and ABORT).
+CREATE TABLE Exch_Protocol (
+  intIDProtocol serial PRIMARY KEY,
+  strExchangeID text,
+  strProtocol text,
+  strProtocolSec text,
+  strDescription text,
+  intStatus int,
+  datCreatedOn timestamp DEFAULT now()
+);
+GO
+CREATE FUNCTION sp_Exch_create_protocol("strExchangeID" text, "strProtocol" text, "strProtocolSec" text, "strDescription" text,
+  "intStatus" int) RETURNS void AS $$
+  INSERT INTO Exch_Protocol (strExchangeID, strProtocol, strProtocolSec, strDescription, intStatus)
+    VALUES ("strExchangeID", "strProtocol", "strProtocolSec", "strDescription", "intStatus");
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch_Get_Last_protocol() RETURNS TABLE ("strProtocol" text, "strProtocolSec" text) AS $$
+  SELECT strProtocol, strProtocolSec FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch__getlastprotocolstatus() RETURNS int AS $$
+  SELECT CASE intStatus WHEN 1 THEN 1 WHEN 2 THEN 2 WHEN 3 THEN 3 END FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
 -- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data

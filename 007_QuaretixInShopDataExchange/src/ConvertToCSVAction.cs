@@ -32,7 +32,11 @@ namespace Quaretix.InShop.DataExchange
         private UserData _UserData = null;
         private BusinessCore _Core = null;
         private ExchangeConfig _ExchCfg = null;
-        private StringDictionary dicts = new StringDictionary();
+        /// <summary>
+        /// The generated stylesheets' paths with their exported files' names. The paths keep their
+        /// case (the stylesheets are read back by them, and the CSV files are named after them).
+        /// </summary>
+        private Dictionary<string, string> dicts = new Dictionary<string, string>();
 
         public ConvertToCSVAction(UserData UserData, ExchangeConfig ExchCfg, BusinessCore Core)
             : base()
@@ -123,7 +127,7 @@ namespace Quaretix.InShop.DataExchange
             // previous run's content.
             File.Delete(preXSL); //kvuli vznaeni odebirani accessories
             File.AppendAllText(preXSL, sbriches.ToString());
-            // StringDictionary.Add throws if this stylesheet path was already registered.
+            // Add throws if this stylesheet path was already registered.
             dicts.Add(preXSL, nodeObject);
         }
 

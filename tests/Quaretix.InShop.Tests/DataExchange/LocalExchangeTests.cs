@@ -180,7 +180,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                     ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyExportFromDB());
 
                     Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                    Assert.Equal("\"UniqueID\";\"NAME\"" + System.Environment.NewLine + "\"CS\";\"Čeština\"" + System.Environment.NewLine, File.ReadAllText(Path.Combine(stand.Dir, "export", "language.csv")));
+                    Assert.Equal("\"UniqueID\";\"NAME\"" + System.Environment.NewLine + "\"CS\";\"Čeština\"" + System.Environment.NewLine, File.ReadAllText(Path.Combine(stand.Dir, "export", "LANGUAGE.csv")));
                 }
                 finally
                 {

@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Modules.Exchange;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.ExchangeModule
+{
+    /// <summary>
+    /// The export wizard as a list's export button opens it (ExportData of the exchange module).
+    /// </summary>
+    [Collection("WinForms")]
+    public class ExportWizardTests
+    {
+        /// <summary>
+        /// Runs the export wizard through its pages to the folder: the settings, the template's
+        /// fields, no filter, the run; the wizard is closed once the export has finished.
+        /// </summary>
+        public static void Export(WizzForm wizard, string folder)
+        {
+            ExchangeDesigner.Find<TextBox>((Control)wizard.CurrentPage, "txFileName").Text = folder;
+            wizard.NextButton.PerformClick();
+            wizard.NextButton.PerformClick();
+            wizard.NextButton.PerformClick();
+            ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ExportFinished>().FirstOrDefault(), finished =>
+            {
+                Result = finished.Controls.Find("lbResult", true).Single().Text;
+                wizard.Close();
+            });
+        }
+
+        public static string Result;
+
+        [Fact]
+        public void ExportsTheProductsToXml()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Export(wizard, designer.Dir));
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, "XML");
+
+                    string file = Path.Combine(designer.Dir, "PRODUCT.xml");
+                    Assert.True(File.Exists(file), Result + " " + string.Join(", ", Directory.GetFiles(designer.Dir)));
+                    XmlDocument document = new XmlDocument();
+                    document.Load(file);
+                    XmlNode product = document.SelectSingleNode("/DATA/PRODUCT[@UniqueID='X-1']");
+                    Assert.Equal("Hrnek", product.SelectSingleNode("NAME").InnerText);
+                    Assert.Equal("123", product.SelectSingleNode("EAN").InnerText);
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
+        [Fact]
+        public void ExportsTheProductsToCsv()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Export(wizard, designer.Dir));
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, "CSV");
+
+                    Assert.Equal(new[] { "\"UniqueID\";\"CATALOGUENUMBER\";\"NAME\";\"EAN\"", "\"X-1\";\"X-1\";\"Hrnek\";\"123\"" },
+                        File.ReadAllLines(Path.Combine(designer.Dir, "PRODUCT.csv")));
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+    }
+}
