@@ -40,6 +40,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         readonly string originalConfig;
         readonly string templates = Path.Combine(InshopInstaller.GetRoot(), "ExchangeClient");
         readonly bool installedTemplates;
+        readonly bool addedRootLevel;
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-module-" + Guid.NewGuid().ToString("N"));
 
@@ -60,6 +61,13 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
                     File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
             }
+
+            // the catalogue's root level (the import's settings of products place them under it), as
+            // main's seed (019) has it
+            using (var db = StandIn.Open())
+                addedRootLevel = db.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted)"
+                    + " SELECT 12, 1, 'ROOT', true, false WHERE NOT EXISTS (SELECT 1 FROM Level WHERE intIDParentLevel IS NULL) RETURNING intIDISObject)"
+                    + " INSERT INTO Level (intIDParentLevel, intType, intOrdering, intIDISObject) SELECT NULL, 0, 0, intIDISObject FROM o") > 0;
 
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();
@@ -103,7 +111,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             using (var db = StandIn.Open())
             using (var reader = db.ExecuteReader(CommandType.Text, "SELECT b.strCatalogueNumber, a.strName, p.strEAN FROM Product p"
                 + " JOIN ProductBase b ON b.intIDProductBase = p.intIDProductBase LEFT JOIN ProductBaseLangAttrs a ON a.intIDProductBase = b.intIDProductBase"
-                + " JOIN ISObject o ON o.intIDISObject = p.intIDISObject WHERE NOT isNull(o.bitIsDeleted, false) ORDER BY b.strCatalogueNumber"))
+                + " JOIN ISObject o ON o.intIDISObject = p.intIDISObject WHERE NOT coalesce(o.bitIsDeleted, false) ORDER BY b.strCatalogueNumber"))
             {
                 var rows = new System.Collections.Generic.List<string>();
                 while (reader.Read())
@@ -165,6 +173,9 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             new Exchange().DisposingInstance();
             using (Window.BusinessCore.DBEngineMod)
                 Window.Dispose();
+            if (addedRootLevel)
+                using (var db = StandIn.Open())
+                    db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Level WHERE intIDParentLevel IS NULL; DELETE FROM ISObject WHERE intIDISObjectType = 12 AND strExternalID = 'ROOT'");
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
                 try { Directory.Delete(templates, true); } catch (IOException) { }

@@ -25,6 +25,10 @@ namespace Quaretix.InShop.DataExchange
         public event CompletedAction OnCompletedAction;
 
         private MainExchanger _Exchanger;
+        /// <summary>
+        /// The settings and results of the exchanger; they stay readable after DeInitCore.
+        /// </summary>
+        private UserData _UserData;
         private EnumExchangeMethod _ExchangeMethod = EnumExchangeMethod.UNKNOWN;
         private readonly XslTransformationList _XslTransformations = new XslTransformationList();
         private readonly Dictionary<Guid, ListViewItem> _Actions = new Dictionary<Guid, ListViewItem>();
@@ -76,7 +80,8 @@ namespace Quaretix.InShop.DataExchange
         {
             DeInitCore(caller);
             _Exchanger = new MainExchanger(configPath, storeroom, sessionID, exchMethod);
-            _Exchanger.UserData.XslTransformations = _XslTransformations;
+            _UserData = _Exchanger.UserData;
+            _UserData.XslTransformations = _XslTransformations;
             _Exchanger.OnBeforeAction += Exchanger_OnBeforeAction;
             _Exchanger.OnNextAction += Exchanger_OnNextAction;
             _Exchanger.OnProgressAction += Exchanger_OnProgressAction;
@@ -87,7 +92,8 @@ namespace Quaretix.InShop.DataExchange
         }
 
         /// <summary>
-        /// Lets the exchanger (and its connection) go; a later InitCore opens a new one.
+        /// Lets the exchanger (and its connection) go; a later InitCore opens a new one. The settings
+        /// and results stay readable.
         /// </summary>
         public void DeInitCore(string caller)
         {
@@ -117,8 +123,8 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public int ExchangeMode
         {
-            get { return (int)_Exchanger.UserData.ExchangeMode; }
-            set { _Exchanger.UserData.ExchangeMode = (EnumExchangeMode)value; }
+            get { return (int)_UserData.ExchangeMode; }
+            set { _UserData.ExchangeMode = (EnumExchangeMode)value; }
         }
 
         /// <summary>
@@ -127,20 +133,20 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public string ExchangeType
         {
-            get { return _Exchanger.UserData.ExportType; }
-            set { _Exchanger.UserData.ExportType = value; }
+            get { return _UserData.ExportType; }
+            set { _UserData.ExportType = value; }
         }
 
         public int ExchangeTypeNum
         {
-            get { return _Exchanger.UserData.ExportTypeNum; }
-            set { _Exchanger.UserData.ExportTypeNum = value; }
+            get { return _UserData.ExportTypeNum; }
+            set { _UserData.ExportTypeNum = value; }
         }
 
         public string ProtocolPath
         {
-            get { return _Exchanger.UserData.ProtocolPath; }
-            set { _Exchanger.UserData.ProtocolPath = value; }
+            get { return _UserData.ProtocolPath; }
+            set { _UserData.ProtocolPath = value; }
         }
 
         /// <summary>
@@ -148,8 +154,8 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public string ExportXmlSchema
         {
-            get { return _Exchanger.UserData.ExportXmlDocument; }
-            set { _Exchanger.UserData.ExportXmlDocument = value; }
+            get { return _UserData.ExportXmlDocument; }
+            set { _UserData.ExportXmlDocument = value; }
         }
 
         /// <summary>
@@ -157,8 +163,8 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public string ImportXmlSchema
         {
-            get { return _Exchanger.UserData.ImportXmlDocument; }
-            set { _Exchanger.UserData.ImportXmlDocument = value; }
+            get { return _UserData.ImportXmlDocument; }
+            set { _UserData.ImportXmlDocument = value; }
         }
 
         /// <summary>
@@ -166,8 +172,8 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public XmlDocument ImportCSVSchema
         {
-            get { return _Exchanger.UserData.ImportCSVSchema; }
-            set { _Exchanger.UserData.ImportCSVSchema = value; }
+            get { return _UserData.ImportCSVSchema; }
+            set { _UserData.ImportCSVSchema = value; }
         }
 
         /// <summary>
@@ -175,13 +181,13 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public EnumExchangeFile ExportTypeFile
         {
-            get { return (EnumExchangeFile)_Exchanger.UserData.ExportFileType; }
-            set { _Exchanger.UserData.ExportFileType = (int)value; }
+            get { return (EnumExchangeFile)_UserData.ExportFileType; }
+            set { _UserData.ExportFileType = (int)value; }
         }
 
         public TxtExportAttrs TxtExportAttrs
         {
-            get { return _Exchanger.UserData.TxtExportAttribs; }
+            get { return _UserData.TxtExportAttribs; }
         }
 
         public XslTransformationList XslTransformations
@@ -194,8 +200,8 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public string DestDir
         {
-            get { return _Exchanger.UserData.DestDir; }
-            set { _Exchanger.UserData.DestDir = value; }
+            get { return _UserData.DestDir; }
+            set { _UserData.DestDir = value; }
         }
 
         /// <summary>
@@ -205,8 +211,8 @@ namespace Quaretix.InShop.DataExchange
 
         public int IDSelectedlanguage
         {
-            get { return _Exchanger.UserData.IDSelectedLanguage; }
-            set { _Exchanger.UserData.IDSelectedLanguage = value; }
+            get { return _UserData.IDSelectedLanguage; }
+            set { _UserData.IDSelectedLanguage = value; }
         }
 
         /// <summary>
@@ -216,56 +222,56 @@ namespace Quaretix.InShop.DataExchange
 
         public bool WithFiles
         {
-            get { return _Exchanger.UserData.WithPictures; }
-            set { _Exchanger.UserData.WithPictures = value; }
+            get { return _UserData.WithPictures; }
+            set { _UserData.WithPictures = value; }
         }
 
         public bool ContinueOnFilesUploadError
         {
-            get { return _Exchanger.UserData.ContinueOnFilesUploadError; }
-            set { _Exchanger.UserData.ContinueOnFilesUploadError = value; }
+            get { return _UserData.ContinueOnFilesUploadError; }
+            set { _UserData.ContinueOnFilesUploadError = value; }
         }
 
         public bool OnlyChangedFiles
         {
-            get { return _Exchanger.UserData.OnlyChangedFiles; }
-            set { _Exchanger.UserData.OnlyChangedFiles = value; }
+            get { return _UserData.OnlyChangedFiles; }
+            set { _UserData.OnlyChangedFiles = value; }
         }
 
         public bool IsExchangeEncryption
         {
-            get { return _Exchanger.UserData.IsExchangeEncryption; }
-            set { _Exchanger.UserData.IsExchangeEncryption = value; }
+            get { return _UserData.IsExchangeEncryption; }
+            set { _UserData.IsExchangeEncryption = value; }
         }
 
         public BusinessCore.EnumMasterMode MasterMode
         {
-            get { return (BusinessCore.EnumMasterMode)_Exchanger.UserData.MasterMode; }
-            set { _Exchanger.UserData.MasterMode = (short)value; }
+            get { return (BusinessCore.EnumMasterMode)_UserData.MasterMode; }
+            set { _UserData.MasterMode = (short)value; }
         }
 
         public string MasterParams
         {
-            get { return _Exchanger.UserData.MasterParams; }
-            set { _Exchanger.UserData.MasterParams = value; }
+            get { return _UserData.MasterParams; }
+            set { _UserData.MasterParams = value; }
         }
 
         public string OtherExchangeParams
         {
-            get { return _Exchanger.UserData.OtherExchangeParams; }
-            set { _Exchanger.UserData.OtherExchangeParams = value; }
+            get { return _UserData.OtherExchangeParams; }
+            set { _UserData.OtherExchangeParams = value; }
         }
 
         public bool SendNewsLetter
         {
-            get { return _Exchanger.UserData.SendNewsLetter; }
-            set { _Exchanger.UserData.SendNewsLetter = value; }
+            get { return _UserData.SendNewsLetter; }
+            set { _UserData.SendNewsLetter = value; }
         }
 
         public bool ShowMailingPreview
         {
-            get { return _Exchanger.UserData.WithPreview; }
-            set { _Exchanger.UserData.WithPreview = value; }
+            get { return _UserData.WithPreview; }
+            set { _UserData.WithPreview = value; }
         }
 
         /// <summary>
@@ -273,86 +279,86 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public DateTime DateFrom
         {
-            get { return _Exchanger.UserData.From; }
-            set { _Exchanger.UserData.From = value; }
+            get { return _UserData.From; }
+            set { _UserData.From = value; }
         }
 
         public string[] SelectedUIDs
         {
-            get { return _Exchanger.UserData.SelectedUIDs; }
-            set { _Exchanger.UserData.SelectedUIDs = value; }
+            get { return _UserData.SelectedUIDs; }
+            set { _UserData.SelectedUIDs = value; }
         }
 
         public EnumImportMode ForcedImportType
         {
-            get { return (EnumImportMode)_Exchanger.UserData.ForcedImportType; }
-            set { _Exchanger.UserData.ForcedImportType = (int)value; }
+            get { return (EnumImportMode)_UserData.ForcedImportType; }
+            set { _UserData.ForcedImportType = (int)value; }
         }
 
         public bool InsertImportDisabled
         {
-            get { return _Exchanger.UserData.InsertDisabled; }
-            set { _Exchanger.UserData.InsertDisabled = value; }
+            get { return _UserData.InsertDisabled; }
+            set { _UserData.InsertDisabled = value; }
         }
 
         public bool UpdateImportDisabled
         {
-            get { return _Exchanger.UserData.UpdateDisabled; }
-            set { _Exchanger.UserData.UpdateDisabled = value; }
+            get { return _UserData.UpdateDisabled; }
+            set { _UserData.UpdateDisabled = value; }
         }
 
         public bool DeleteImportDisabled
         {
-            get { return _Exchanger.UserData.DeleteDisabled; }
-            set { _Exchanger.UserData.DeleteDisabled = value; }
+            get { return _UserData.DeleteDisabled; }
+            set { _UserData.DeleteDisabled = value; }
         }
 
         public bool CreateImportFileList
         {
-            get { return _Exchanger.UserData.CreateImportFileList; }
-            set { _Exchanger.UserData.CreateImportFileList = value; }
+            get { return _UserData.CreateImportFileList; }
+            set { _UserData.CreateImportFileList = value; }
         }
 
         public string ImportFileInfoPath
         {
-            get { return _Exchanger.UserData.ImportFileInfoPath; }
-            set { _Exchanger.UserData.ImportFileInfoPath = value; }
+            get { return _UserData.ImportFileInfoPath; }
+            set { _UserData.ImportFileInfoPath = value; }
         }
 
         public string ImportFileRootDir
         {
-            get { return _Exchanger.UserData.ImportFileRootDir; }
-            set { _Exchanger.UserData.ImportFileRootDir = value; }
+            get { return _UserData.ImportFileRootDir; }
+            set { _UserData.ImportFileRootDir = value; }
         }
 
         public SpecialImportProduct SpecialImportData
         {
-            get { return _Exchanger.UserData.SpecialImportData; }
-            set { _Exchanger.UserData.SpecialImportData = value; }
+            get { return _UserData.SpecialImportData; }
+            set { _UserData.SpecialImportData = value; }
         }
 
         public ImportOptions BusinessImportOptions
         {
-            get { return _Exchanger.UserData.BusinessImportOptions; }
-            set { _Exchanger.UserData.BusinessImportOptions = value; }
+            get { return _UserData.BusinessImportOptions; }
+            set { _UserData.BusinessImportOptions = value; }
         }
 
         public bool ResizeBigProductThumbs
         {
-            get { return _Exchanger.UserData.ResizeBigProductThumbs; }
-            set { _Exchanger.UserData.ResizeBigProductThumbs = value; }
+            get { return _UserData.ResizeBigProductThumbs; }
+            set { _UserData.ResizeBigProductThumbs = value; }
         }
 
         public int MaxThumbWidth
         {
-            get { return _Exchanger.UserData.MaxThumbWidth; }
-            set { _Exchanger.UserData.MaxThumbWidth = value; }
+            get { return _UserData.MaxThumbWidth; }
+            set { _UserData.MaxThumbWidth = value; }
         }
 
         public int MaxThumbHeight
         {
-            get { return _Exchanger.UserData.MaxThumbHeight; }
-            set { _Exchanger.UserData.MaxThumbHeight = value; }
+            get { return _UserData.MaxThumbHeight; }
+            set { _UserData.MaxThumbHeight = value; }
         }
 
         /// <summary>
@@ -360,7 +366,7 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public RecordCountsByObjectType RecordCounts
         {
-            get { return _Exchanger.UserData.RecordCounts; }
+            get { return _UserData.RecordCounts; }
         }
 
         /// <summary>
@@ -417,10 +423,10 @@ namespace Quaretix.InShop.DataExchange
                         _Exchanger.SynchronisationData();
                         break;
                     case EnumExchangeMethod.UPLOADTOSERVERFROMDB:
-                        _Exchanger.UploadToServer(_Exchanger.UserData.WithPictures);
+                        _Exchanger.UploadToServer(_UserData.WithPictures);
                         break;
                     case EnumExchangeMethod.DOWNLOADFROMSERVERTODB:
-                        _Exchanger.DownloadFromServer(_Exchanger.UserData.WithPictures);
+                        _Exchanger.DownloadFromServer(_UserData.WithPictures);
                         break;
                     case EnumExchangeMethod.TESTCONNECTION:
                         _Exchanger.TestConnection();
@@ -429,7 +435,7 @@ namespace Quaretix.InShop.DataExchange
                         _Exchanger.TestFTP();
                         break;
                     case EnumExchangeMethod.ONLYEXPORT:
-                        _Exchanger.UserData.Filter = ExportFilter();
+                        _UserData.Filter = ExportFilter();
                         _Exchanger.OnlyExportFromDB();
                         break;
                     case EnumExchangeMethod.ONLYIMPORT:
@@ -538,7 +544,7 @@ namespace Quaretix.InShop.DataExchange
             if (CancelPending && resultData.Result == EnumFinishState.SUCCESS)
                 resultData.Result = EnumFinishState.CANCELLED;
             if (resultData.MissingUIDs == null && _Exchanger != null)
-                resultData.MissingUIDs = _Exchanger.UserData.MissingOrderUIDs;
+                resultData.MissingUIDs = _UserData.MissingOrderUIDs;
             finishState = resultData.Result;
             ProgressState = 100;
             pbProgress.Value = 100;

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Modules.Exchange;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.ExchangeModule
+{
+    /// <summary>
+    /// The import wizard as a list's import buttons open it (ImportXmlData, ImportCSVData of the
+    /// exchange module), on the files the export wizard wrote.
+    /// </summary>
+    [Collection("WinForms")]
+    public class ImportWizardTests
+    {
+        /// <summary>
+        /// Runs the import wizard through its pages: the file, the kind's settings, the run; the
+        /// wizard is closed once the import has finished.
+        /// </summary>
+        public static void Import(WizzForm wizard, string file)
+        {
+            ((ImportUserControl)wizard.CurrentPage).SetFile(file);
+            for (int i = 0; i < wizard.Pages.Count && !(wizard.CurrentPage is ImportUserFinish); i++)
+                wizard.NextButton.PerformClick();
+            Stopped = wizard.CurrentPage.GetType().Name;
+            ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ImportFinished>().FirstOrDefault(), finished => wizard.Close());
+        }
+
+        static string Stopped;
+
+        static void RoundTrip(string format, string file)
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => ExportWizardTests.Export(wizard, designer.Dir));
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, format);
+                    ExchangeDesigner.RemoveProducts();
+
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Import(wizard, Path.Combine(designer.Dir, file)));
+                    designer.Invoke(format == "XML" ? "ImportXmlData" : "ImportCSVData", "PRODUCT");
+
+                    Assert.True(Stopped == "ImportUserFinish", Stopped);
+                    Assert.Equal(new[] { "X-1 Hrnek 123" }, ExchangeDesigner.Products());
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
+        [Fact]
+        public void ImportsTheExportedProductsFromXml()
+        {
+            RoundTrip("XML", "PRODUCT.xml");
+        }
+    }
+}
