@@ -1,4 +1,3 @@
-using Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,23 +6,13 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 using System.Xml.XPath;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Codebooks;
-using Quaretix.InShop.Constants;
 using Quaretix.InShop.Designer;
-using Quaretix.InShop.Designer.CSS.UI;
-using Quaretix.InShop.Designer.Categories;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.CSS;
-using Quaretix.InShop.Designer.DBEngine;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
-using Quaretix.InShop.Designer.DynSql;
-using Quaretix.InShop.Designer.FilterToolbar;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.GUI.Forms;
 using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.Modules;
-using Quaretix.InShop.Designer.Products;
 using Quaretix.InShop.Designer.SQLFS;
 using Quaretix.InShop.Designer.UrlReferences;
 using Quaretix.InShop.Misc.Exceptions;
@@ -168,9 +157,9 @@ namespace Quaretix.InShop.Designer.Modules
 				if (!CheckAmountPrices(showMessage: true)) return false;
 
 				if (this.weDescription != null && this.weDescription.IsCodeChanged)
-					UpdateDescriptionByEditor(forceSubLevelIDUpdate: false);
+					UpdateDescriptionByEditor(raiseEvent: false);
 				if (this.weEnhancedDescription != null && this.weEnhancedDescription.IsCodeChanged)
-					UpdateEnhancedDescriptionByEditor(forceSubLevelIDUpdate: false);
+					UpdateEnhancedDescriptionByEditor(raiseEvent: false);
 
 				if (this.prodExtraPay != null)
 					prodExtraPay.UpdateObject();

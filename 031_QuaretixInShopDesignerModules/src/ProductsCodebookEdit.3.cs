@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Codebooks;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
@@ -310,7 +309,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private bool IsFlagAffectedBySaveRules(ProductFlag flag, out SaveRule saveRule)
         {
-            SaveRulesList list = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.Product);
+            SaveRulesList list = InstanceInfo.Infrastructure.BusinessCore.GetSaveRules(ISObjectTypeEnum.PRODUCT);
             saveRule = null;
             if (list.Count > 0)
             {

@@ -6,14 +6,9 @@ using System.Windows.Forms;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Components;
-using Quaretix.InShop.Designer.GUI.Components.DataGridEvents;
-using Quaretix.InShop.Designer.GUI.GridColumns;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.DesignerGlobalConstants;
-using Quaretix.InShop.Designer.ProductCategories;
-using Quaretix.InShop.Designer.GUI.Drawing;
 using Quaretix.InShop.Modules;
 
 namespace Quaretix.InShop.Designer.Modules {
@@ -134,9 +129,9 @@ namespace Quaretix.InShop.Designer.Modules {
           try {
             currName = currs[i].SelectedLangAttrs.Name;
           } catch {
-            for (int j = 0; j < currs[i].LanguageDependant.LanguageAttrs.Count; j++)
-              if (currs[i].LanguageDependant.LanguageAttrs[j].IDLanguage == infrastructure.DefaultLanguage.IDLanguage) {
-                currName = currs[i].LanguageDependant.LanguageAttrs[j].Name;
+            for (int j = 0; j < currs[i].LanguageDependant.LangAttributes.Count; j++)
+              if (currs[i].LanguageDependant.LangAttributes[j].IDLanguage == infrastructure.DefaultLanguage.IDLanguage) {
+                currName = currs[i].LanguageDependant.LangAttributes[j].Name;
                 break;
               }
             if (currName == string.Empty) currName = currs[i].ISObject.TextID;

@@ -9,11 +9,8 @@ using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.DesignerUtilities;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.Designer.Dialogs;
 using Quaretix.InShop.Designer.GUI;
-using Quaretix.InShop.Designer.ISServiceReference;
 
 
 namespace Quaretix.InShop.Designer.Modules
@@ -545,17 +542,17 @@ namespace Quaretix.InShop.Designer.Modules
             switch (relType)
             {
                 case ProductsRelationsType.AlternativeProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.AlternativeProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
                 case ProductsRelationsType.BandedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.BandedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.BANDED;
                 case ProductsRelationsType.GroupedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SetComponents;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.GROUPED;
                 case ProductsRelationsType.RecommendedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RECOMMENDED;
                 case ProductsRelationsType.SpeciallyRecommendedProducts:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SpeciallyRecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.SPECIALLYRECOMMENDED;
                 default:
-                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RecommendedProducts;
+                    return Quaretix.InShop.BusinessLayer.CoupledProduct.EnumCoupledSignficance.RECOMMENDED;
             }
         }
 

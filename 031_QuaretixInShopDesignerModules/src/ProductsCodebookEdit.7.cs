@@ -6,23 +6,14 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Quaretix.InShop.Designer.Codebooks;
-using Quaretix.InShop.Designer.Categories;
-using Quaretix.InShop.Designer.FilterToolbar;
 using Quaretix.InShop.Modules;
 using Quaretix.InShop.Modules.PriceModule;
 using Quaretix.InShop.BusinessLayer;
-using Quaretix.InShop.Auction;
 using Quaretix.InShop.Designer.SQLFS;
-using Quaretix.InShop.Designer.Dialogs;
 using Quaretix.InShop.Designer.GUI.Dialogs;
-using Quaretix.InShop.Designer.Misc;
 using Quaretix.InShop.Designer.ImageSelector;
 using Quaretix.InShop.Designer.GUI.Components;
 
-using Quaretix.InShop.Designer.ImageViewer;
-using Quaretix.InShop.Designer.Modules.WarehouseModule;
-using Quaretix.InShop.Designer.Modules.PriceModule;
-using PU = Quaretix.InShop.Designer.Modules.PriceModule;
 
 namespace Quaretix.InShop.Designer.Modules {
 	public partial class ProductsCodebookEdit : System.Windows.Forms.UserControl, IAcceptIntegratedModuleEditor, IMasterEditControl, IChangesListener {
@@ -203,13 +194,13 @@ namespace Quaretix.InShop.Designer.Modules {
 							// The VAT rate comes from the product's own VAT rate in the active VAT
 							// country, so the preview shows both net and gross amounts under that
 							// rate.
-							CountryVATRate vatRate = this.InstanceInfo.Infrastructure.BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(((actualItem as Product).IDVATRate));
+							CountryVATRate vatRate = InstanceInfo.Infrastructure.BusinessCore.PriceModule.ActiveVatCountry.CountryVATRates.FindValueByVATRate(((actualItem as Product).IDVATRate));
 							CalcPrice cp = new CalcPrice(InstanceInfo.Infrastructure.BusinessCore, currentPrice.Currency, vatRate);
 							cp.Value = currentPrice.Value;
 							cp.ValueWithVat = currentPrice.ValueWithVat;
 							cp.CalculatePricesForVat(vatRate);
 
-							lPrice.Text = string.Format(this.InstanceInfo.Infrastructure.LanguageManager.GetString(2227), currentPrice.Currency.FormatPrice(cp.Value), currentPrice.Currency.FormatPrice(cp.ValueWithVat));
+							lPrice.Text = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(2227), currentPrice.Currency.FormatPrice(cp.Value), currentPrice.Currency.FormatPrice(cp.ValueWithVat));
 						}
 						else {
 							lPrice.Visible = false;

@@ -10,5 +10,22 @@ namespace Quaretix.InShop.Modules.Aukro
         public string UserName = string.Empty;
 
         public AuctionCollection Auctions = new AuctionCollection();
+
+        /// <summary>
+        /// Whether the account's login data are filled in.
+        /// </summary>
+        public bool CheckFillLoginData()
+        {
+            return !string.IsNullOrEmpty(UserName);
+        }
+
+        /// <summary>
+        /// The state of the product's auction; null: the product has no auction (none is known
+        /// here).
+        /// </summary>
+        public EnumAuctionState? GetAuctionStateOfProduct(int idProduct)
+        {
+            return null;
+        }
     }
 }
