@@ -40,7 +40,6 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         readonly string originalConfig;
         readonly string templates = Path.Combine(InshopInstaller.GetRoot(), "ExchangeClient");
         readonly bool installedTemplates;
-        readonly bool addedRootLevel;
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-module-" + Guid.NewGuid().ToString("N"));
 
@@ -62,12 +61,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
             }
 
-            // the catalogue's root level (the import's settings of products place them under it), as
-            // main's seed (019) has it
+            // the dealers' price lists, which the CSV conversions are handed (as DataExchange's tests make them)
             using (var db = StandIn.Open())
-                addedRootLevel = db.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted)"
-                    + " SELECT 12, 1, 'ROOT', true, false WHERE NOT EXISTS (SELECT 1 FROM Level WHERE intIDParentLevel IS NULL) RETURNING intIDISObject)"
-                    + " INSERT INTO Level (intIDParentLevel, intType, intOrdering, intIDISObject) SELECT NULL, 0, 0, intIDISObject FROM o") > 0;
+                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
+                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
+                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
 
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();
@@ -173,9 +171,9 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             new Exchange().DisposingInstance();
             using (Window.BusinessCore.DBEngineMod)
                 Window.Dispose();
-            if (addedRootLevel)
-                using (var db = StandIn.Open())
-                    db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Level WHERE intIDParentLevel IS NULL; DELETE FROM ISObject WHERE intIDISObjectType = 12 AND strExternalID = 'ROOT'");
+            using (var db = StandIn.Open())
+                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
+                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
                 try { Directory.Delete(templates, true); } catch (IOException) { }

@@ -59,5 +59,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         {
             RoundTrip("XML", "PRODUCT.xml");
         }
+
+        [Fact]
+        public void ImportsTheExportedProductsFromCsv()
+        {
+            RoundTrip("CSV", "PRODUCT.csv");
+        }
     }
 }
