@@ -239,7 +239,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             lockEvents();
             try
             {
-                cbImportMode.SelectedItem = setting.ImportType;
+                // A mode the list does not offer (a codebook not in the file offers NONE only)
+                // leaves the selection as it is (Mono's combo box would clear it).
+                if (cbImportMode.Items.Contains(setting.ImportType))
+                    cbImportMode.SelectedItem = setting.ImportType;
                 chkRemoveOldItems.Checked = setting.RemoveOldEnabled;
                 cbOldLangAttrsMode.SelectedItem = setting.OldLangAttrsMode;
                 if (ISObjectType == ISObjectTypeEnum.PRODUCT)

@@ -107,7 +107,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 foreach (XmlNode listNode in document.DocumentElement.ChildNodes)
                 {
-                    DatasetInXML dataset = ReadDataset(listNode);
+                    DatasetInXML dataset = ReadDataset(listNode, "import." + _Data.ExchangeName + "." + listNode.Name);
                     if (dataset == null) continue;
                     if (Array.IndexOf(AllMainCodebooks, dataset.ISObjectType) >= 0)
                         mainCodebooks.Add(dataset);
@@ -131,9 +131,11 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         /// <summary>
         /// The list of the element: its kind from its records' name (their ISObjectType attribute
         /// first), their count, ids and names (NAME, else the id), whether they carry language texts,
-        /// and the paths of the record's elements; null for an element that holds no known kind.
+        /// and the paths of the record's elements as the import schema's tree names them (listPath,
+        /// the list's path in it, and the fields below, dot-separated, lower case); null for an
+        /// element that holds no known kind.
         /// </summary>
-        private static DatasetInXML ReadDataset(XmlNode listNode)
+        private static DatasetInXML ReadDataset(XmlNode listNode, string listPath)
         {
             if (listNode.NodeType != XmlNodeType.Element) return null;
             List<XmlElement> records = new List<XmlElement>();
@@ -154,7 +156,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 item.ID = StaticFunctions.GetAttributeValue(record, "UniqueID", string.Empty);
                 item.Name = StaticFunctions.GetNodeValue(record, "NAME") ?? item.ID;
                 items.Add(item);
-                AddPaths(record, record.Name, paths);
+                AddPaths(record, listPath.ToLowerInvariant(), paths);
                 foreach (XmlNode child in record.ChildNodes)
                     if (child.Name.EndsWith("LANGATTRS", StringComparison.OrdinalIgnoreCase))
                         hasLangAttrs = true;
@@ -171,7 +173,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 paths.Add(path);
             foreach (XmlNode child in node.ChildNodes)
                 if (child is XmlElement)
-                    AddPaths(child, path + "/" + child.Name, paths);
+                    AddPaths(child, path + "." + child.Name.ToLowerInvariant(), paths);
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)

@@ -46,6 +46,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         _Data.SettingsForDatasets.Remove(setting);
                     _Data.SettingsForDatasets.Add(ctrl.Setting);
 
+                    // As on every change (Control_DataChanged): a list without mapping keeps
+                    // none (its control's empty list left every record of the list unmapped).
+                    if (ctrl.MappingDisabled) continue;
                     ISObjectMappingList mappings = ctrl.Mappings;
                     // The old mapping is always dropped; a null mapping from the control therefore
                     // removes the type's mapping instead of keeping the previous one.

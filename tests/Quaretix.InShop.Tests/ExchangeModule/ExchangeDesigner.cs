@@ -173,7 +173,9 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 Window.Dispose();
             using (var db = StandIn.Open())
                 db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
+                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_';"
+                    // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
+                    + " DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
                 try { Directory.Delete(templates, true); } catch (IOException) { }

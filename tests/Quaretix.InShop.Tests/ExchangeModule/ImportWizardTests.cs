@@ -65,5 +65,42 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         {
             RoundTrip("CSV", "PRODUCT.csv");
         }
+
+        /// <summary>
+        /// A CSV file without the column of the products' key (the field of their list): the wizard
+        /// says so and stays on the file's page.
+        /// </summary>
+        [Fact]
+        public void ReportsTheMissingColumnOfACsvFile()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            {
+                string file = Path.Combine(designer.Dir, "PRODUCT.csv");
+                File.WriteAllLines(file, new[] { "\"CATALOGUENUMBER\";\"NAME\";\"EAN\"", "\"X-1\";\"Hrnek\";\"123\"" });
+                string report = null;
+                ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                {
+                    ((ImportUserControl)wizard.CurrentPage).SetFile(file);
+                    ExchangeDesigner.WhenShown<Quaretix.InShop.Designer.GUI.Dialogs.HTMLDialog>(dialog =>
+                    {
+                        report = AllTexts(dialog);
+                        dialog.Close();
+                    });
+                    wizard.NextButton.PerformClick();
+                    Stopped = wizard.CurrentPage.GetType().Name;
+                    wizard.Close();
+                });
+                designer.Invoke("ImportCSVData", "PRODUCT");
+
+                Assert.Equal("ImportUserControl", Stopped);
+                Assert.Contains("chybí sloupec pole Výrobky", report);
+                Assert.Empty(ExchangeDesigner.Products());
+            }
+        }
+
+        static string AllTexts(Control control)
+        {
+            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllTexts));
+        }
     }
 }
