@@ -1407,6 +1407,12 @@ CREATE FUNCTION sp_Exch__getlastprotocolstatus() RETURNS int AS $$
   SELECT CASE intStatus WHEN 1 THEN 1 WHEN 2 THEN 2 WHEN 3 THEN 3 END FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
 $$ LANGUAGE sql;
 GO
+-- The files an exchange's end lets go (UploadDBFilesAction): those of a shop object no longer there.
+CREATE FUNCTION sp_delete_unreferenced_files() RETURNS void AS $$
+  DELETE FROM DSG_SQLFS_File f WHERE f.intIDISObject IS NOT NULL
+    AND NOT EXISTS (SELECT 1 FROM ISObject o WHERE o.intIDISObject = f.intIDISObject);
+$$ LANGUAGE sql;
+GO
 -- The objects an upload brought to the server (FinishUploadAction), kept per exchange (@table): those the server
 -- imported and those it reported errors for; the imported ones without an error get the upload's time and are
 -- at the server's version.
@@ -1620,6 +1626,9 @@ BEGIN
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
     VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
+  -- Account.IsAdmin
+  UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';
   -- the gift module's settings, every key OrderGiftSetting.Load reads (the module is off)
   WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
       VALUES (16, 1, 'ORDERGIFTMODULE', true, false, now(), now()) RETURNING intIDISObject),

@@ -40,10 +40,15 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         readonly string originalConfig;
         readonly string templates = Path.Combine(InshopInstaller.GetRoot(), "ExchangeClient");
         readonly bool installedTemplates;
+        readonly bool addedRoles;
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-module-" + Guid.NewGuid().ToString("N"));
 
-        public ExchangeDesigner()
+        /// <summary>
+        /// The Designer on the stand-in; with shopServer, its shop connection is the shop server
+        /// stand-in's (its address and the shop's account).
+        /// </summary>
+        public ExchangeDesigner(bool shopServer = false)
         {
             Directory.CreateDirectory(Dir);
             originalConfig = File.ReadAllText(configFile);
@@ -51,6 +56,12 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             config.LoadConfig(configFile);
             config.WriteValue("Shop.DatabaseLayer.ConnectionString.1", "CS", StandIn.ConnectionString);
             config.WriteValue("Shop.Directories.BusinessCore", "Config", StandIn.Settings["BusinessConfig"]);
+            if (shopServer)
+            {
+                config.WriteValue("Shop.Connection.1", "WWWAddress", ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
+                config.WriteValue("Shop.Connection.1", "ServerUser", StandIn.Settings["UserName"]);
+                config.WriteValue("Shop.Connection.1", "ServerPassword", StandIn.Settings["Password"]);
+            }
             config.SaveConfig(configFile);
 
             installedTemplates = !File.Exists(Path.Combine(templates, "exchange_templates.xml"));
@@ -60,6 +71,16 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
                     File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
             }
+
+            // the roles' table with the administrator's role, as main's seed (the settings module, 019) has them
+            if (shopServer)
+                using (var db = StandIn.Open())
+                {
+                    addedRoles = db.ExecuteScalar(CommandType.Text, "SELECT to_regclass('role')") == null;
+                    if (addedRoles)
+                        db.ExecuteNonQuery(CommandType.Text, "CREATE TABLE Role (intIDRole serial PRIMARY KEY, intIDRightsHolder int, intIDISObject int);"
+                            + " INSERT INTO Role (intIDRole) VALUES (2)");
+                }
 
             // the dealers' price lists, which the CSV conversions are handed (as DataExchange's tests make them)
             using (var db = StandIn.Open())
@@ -172,10 +193,14 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             using (Window.BusinessCore.DBEngineMod)
                 Window.Dispose();
             using (var db = StandIn.Open())
+            {
+                if (addedRoles)
+                    db.ExecuteNonQuery(CommandType.Text, "DROP TABLE Role");
                 db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
                     + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_';"
                     // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
                     + " DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
+            }
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
                 try { Directory.Delete(templates, true); } catch (IOException) { }

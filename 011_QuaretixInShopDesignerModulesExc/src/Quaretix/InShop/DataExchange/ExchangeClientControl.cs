@@ -83,6 +83,7 @@ namespace Quaretix.InShop.DataExchange
             _UserData = _Exchanger.UserData;
             _UserData.XslTransformations = _XslTransformations;
             _Exchanger.OnBeforeAction += Exchanger_OnBeforeAction;
+            _Exchanger.OnInitAction += Exchanger_OnInitAction;
             _Exchanger.OnNextAction += Exchanger_OnNextAction;
             _Exchanger.OnProgressAction += Exchanger_OnProgressAction;
             _Exchanger.OnFinishAction += Exchanger_OnFinishAction;
@@ -415,6 +416,9 @@ namespace Quaretix.InShop.DataExchange
             pbProgress.Value = 0;
             CancelPending = false;
             ActionRunning = true;
+            // an encrypted exchange's key, made for the run (the login hands it to the server)
+            if (_UserData.IsExchangeEncryption && _UserData.ExchangeEncryptionKey == null)
+                _UserData.ExchangeEncryptionKey = BusinessLayer.Encryption.AesEncryption.GenerateKey(BusinessLayer.Encryption.AesEncryption.GenerateRNGPassword(32));
             try
             {
                 switch (_ExchangeMethod)
@@ -495,6 +499,17 @@ namespace Quaretix.InShop.DataExchange
                 _Actions[guidActions[i]] = item;
                 lvActions.Items.Add(item);
             }
+        }
+
+        /// <summary>
+        /// An action reports its size before it runs and waits for the window to take it.
+        /// </summary>
+        private void Exchanger_OnInitAction(MainExchanger.InitActionArgs args)
+        {
+            ListViewItem item;
+            if (_Actions.TryGetValue(args.GuidAction, out item) && args.MaxValue > 0)
+                item.SubItems[1].Text = "0 / " + args.MaxValue;
+            args.InitFinishedSignal.Set();
         }
 
         private void Exchanger_OnNextAction(MainExchanger.NextActionArgs args)
