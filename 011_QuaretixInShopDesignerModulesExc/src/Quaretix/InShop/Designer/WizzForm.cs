@@ -256,7 +256,7 @@ namespace Quaretix.InShop.Designer
             this.pnlButtons.Controls.Add(this.btnNext);
             this.pnlButtons.Controls.Add(this.btnClose);
             this.pnlButtons.Dock = DockStyle.Bottom;
-            this.pnlButtons.Height = 40;
+            this.pnlButtons.Size = new System.Drawing.Size(614, 40);
             this.pnlButtons.Name = "pnlButtons";
             // 
             // btnOpenFileLoc
