@@ -1489,6 +1489,40 @@ BEGIN
 END
 $$ LANGUAGE plpgsql;
 GO
+-- The exchange module (011): the exchanges' protocols kept in the database (MainExchanger.WriteProtocolToDB, with
+-- the job's EnumFinishState as its status), the last one (the module's protocol view when its file is gone) and
+-- the last one's state for the status page (1 correct, 2 with exceptions, 3 verify: the states SUCCESS,
+-- WITHERRORS and ABORT).
+CREATE TABLE Exch_Protocol (
+  intIDProtocol serial PRIMARY KEY,
+  strExchangeID text,
+  strProtocol text,
+  strProtocolSec text,
+  strDescription text,
+  intStatus int,
+  datCreatedOn timestamp DEFAULT now()
+);
+GO
+CREATE FUNCTION sp_Exch_create_protocol("strExchangeID" text, "strProtocol" text, "strProtocolSec" text, "strDescription" text,
+  "intStatus" int) RETURNS void AS $$
+  INSERT INTO Exch_Protocol (strExchangeID, strProtocol, strProtocolSec, strDescription, intStatus)
+    VALUES ("strExchangeID", "strProtocol", "strProtocolSec", "strDescription", "intStatus");
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch_Get_Last_protocol() RETURNS TABLE ("strProtocol" text, "strProtocolSec" text) AS $$
+  SELECT strProtocol, strProtocolSec FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch__getlastprotocolstatus() RETURNS int AS $$
+  SELECT CASE intStatus WHEN 1 THEN 1 WHEN 2 THEN 2 WHEN 3 THEN 3 END FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
+-- The files an exchange's end lets go (UploadDBFilesAction): those of a shop object no longer there.
+CREATE FUNCTION sp_delete_unreferenced_files() RETURNS void AS $$
+  DELETE FROM DSG_SQLFS_File f WHERE f.intIDISObject IS NOT NULL
+    AND NOT EXISTS (SELECT 1 FROM ISObject o WHERE o.intIDISObject = f.intIDISObject);
+$$ LANGUAGE sql;
+GO
 -- The objects an upload brought to the server (FinishUploadAction), kept per exchange (@table): those the server
 -- imported and those it reported errors for; the imported ones without an error get the upload's time and are
 -- at the server's version.
@@ -1732,6 +1766,13 @@ BEGIN
       nextval(pg_get_serial_sequence('languagedependant', 'intidlanguagedependant')), intIDISObject
     FROM ISObject WHERE intIDISObjectType = 12002;
   INSERT INTO LanguageDependant (intIDLanguageDependant) SELECT intIDLanguageDependant FROM ProcessingReasonKind;
+  -- the exchange module (011): products in the exchange too (its wizards' export and import, the catalogue)
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
+  -- Account.IsAdmin
+  UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';
   -- the gift module's settings, every key OrderGiftSetting.Load reads (the module is off)
   WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
       VALUES (16, 1, 'ORDERGIFTMODULE', true, false, now(), now()) RETURNING intIDISObject),

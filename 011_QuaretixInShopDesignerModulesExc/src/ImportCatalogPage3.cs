@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.Designer.Modules;
 using Quaretix.InShop.Designer;
-using CSVReader;
 using Quaretix.InShop.BusinessLayer;
 
 
@@ -47,6 +46,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         _Data.SettingsForDatasets.Remove(setting);
                     _Data.SettingsForDatasets.Add(ctrl.Setting);
 
+                    // As on every change (Control_DataChanged): a list without mapping keeps
+                    // none (its control's empty list left every record of the list unmapped).
+                    if (ctrl.MappingDisabled) continue;
                     ISObjectMappingList mappings = ctrl.Mappings;
                     // The old mapping is always dropped; a null mapping from the control therefore
                     // removes the type's mapping instead of keeping the previous one.
@@ -155,7 +157,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 else
                     control.Borders = Border3DSide.Bottom;
                 first = false;
-                control.MissingModeVisible = codebook != ISObjectTypeEnum.TaxRates;
+                control.MissingModeVisible = codebook != ISObjectTypeEnum.VATRATE;
                 control.DataChanged += Control_DataChanged;
                 panel1.Controls.Add(control);
                 control.Localize();
@@ -201,8 +203,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 control.IsInXML = true;
                 // Mapping is offered only for price infos and languages among the catalogue data
                 // lists.
-                control.MappingDisabled = dataset.ISObjectType != ISObjectTypeEnum.PriceInfos && dataset.ISObjectType != ISObjectTypeEnum.Languages;
-                control.MissingModeVisible = dataset.ISObjectType != ISObjectTypeEnum.ApplicationParams;
+                control.MappingDisabled = dataset.ISObjectType != ISObjectTypeEnum.PRICELIST && dataset.ISObjectType != ISObjectTypeEnum.LANGUAGE;
+                control.MissingModeVisible = dataset.ISObjectType != ISObjectTypeEnum.GLOBALSETTSECTION;
                 control.ExternalObjects = dataset.Items;
                 control.HasLangAttrs = dataset.HasLangAttrs;
                 control.DataChanged += Control_DataChanged;
