@@ -1,7 +1,8 @@
 -- The PostgreSQL stand-in for the shop's SQL Server database: the tables the business objects
 -- use (columns = the *Attributes fields with their type prefix, see the business config), the
 -- procedures the code calls by name (as functions) and spInsertBasicAppData, the data of a first
--- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own).
+-- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own). What SQL Server has
+-- built in (sys.objects, OBJECT_ID, isNull) is the server's side: stubs/SqlServer/SqlServer.sql, run on the database first.
 
 CREATE TABLE Nest (
   intIDNest serial PRIMARY KEY,
@@ -1516,14 +1517,8 @@ $$ LANGUAGE sql;
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
--- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
--- procedures. The bit columns the given SQL sets to 1 are int here.
-CREATE SCHEMA IF NOT EXISTS sys;
-GO
-CREATE OR REPLACE VIEW sys.objects AS
-  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
-  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
-GO
+-- through the server's sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's
+-- data procedures. The bit columns the given SQL sets to 1 are int here.
 CREATE TABLE APP_Version (
   strKey text PRIMARY KEY,
   intMajorVersion int,
@@ -1638,18 +1633,6 @@ CREATE FUNCTION CheckRightsFunctionExecute("intIDAccount" int, "intIDFunctionCla
   SELECT coalesce((SELECT r.bitRight FROM Account a JOIN Rights r ON r.intIDRightsHolder = a.intIDRightsHolder
       WHERE a.intIDAccount = "intIDAccount" AND r.intIDFunctionClass = "intIDFunctionClass" AND r.intIDISObject IS NULL LIMIT 1),
     (SELECT bitDefaultRight FROM FunctionClass WHERE intIDFunctionClass = "intIDFunctionClass"), false);
-$$ LANGUAGE sql STABLE;
-GO
-
--- The T-SQL functions the business layer's SQL texts use, under their names.
--- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
-CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
-CREATE FUNCTION isNull(int, int) RETURNS int AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;
-GO
--- OBJECT_ID('dbo.name'): the table or function of that name, else NULL (BusinessCore.ExistsTable)
-CREATE FUNCTION OBJECT_ID(text) RETURNS oid AS $$
-  SELECT coalesce((SELECT oid FROM pg_class WHERE relname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1),
-    (SELECT oid FROM pg_proc WHERE proname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1));
 $$ LANGUAGE sql STABLE;
 GO
 

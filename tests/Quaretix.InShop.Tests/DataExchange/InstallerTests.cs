@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.Misc.Configuration;
 using Quaretix.InShop.Tests.Database;
 using Xunit;
 
@@ -15,19 +16,64 @@ namespace Quaretix.InShop.Tests.DataExchange
     public class InstallerTests
     {
         [Fact]
+        public void RunInstall_CreatesTheDatabase()
+        {
+            string schema = "install_" + Guid.NewGuid().ToString("N");
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                db.ExecuteNonQuery(CommandType.Text, "CREATE SCHEMA " + schema);
+                try
+                {
+                    ConfigManager config = new ConfigManager();
+                    config.LoadConfig(stand.ConfigFile);
+                    config.WriteValue("Shop.DatabaseLayer.ConnectionString.1", "CS", StandIn.ConnectionString + ";Search Path=" + schema + ",sys");
+                    config.SaveConfig(stand.ConfigFile);
+                    CopyInstall(stand);
+                    File.WriteAllText(Path.Combine(stand.Dir, "install", "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"U1\"><NAME>Instalační</NAME></LANGUAGE></DATA>");
+                    File.WriteAllText(Path.Combine(stand.Dir, "exchange.xml"), "<EXCHANGE><INSTALL Path=\"INSTALL.xml\" /><INSTALLOTHER Path=\"INSTALLOTHER.xml\" /></EXCHANGE>");
+                    File.WriteAllText(Path.Combine(stand.Dir, "INSTALL.xml"), "<INSTALL><LANGUAGE ISObjectType=\"LANGUAGE\" XmlFile=\"LANGUAGE.xml\"><Name /><Code /></LANGUAGE></INSTALL>");
+                    File.WriteAllText(Path.Combine(stand.Dir, "INSTALLOTHER.xml"), "<INSTALLOTHER />");
+                    string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
+                    InshopInstaller installer = new InshopInstaller(stand.ConfigFile, "1", user, password);
+
+                    // its last step, the password rehash, opens the personal-data key with T-SQL (SQL Server's keys, README):
+                    // the install stops there, everything before it done
+                    Exception error = Record.Exception(() => installer.RunInstall(user, password, 9, 0, 1));
+                    Assert.Contains("BusinessCore.OpenKey", error?.StackTrace);
+                    Assert.Equal("9.0.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', intMajorVersion, intMinorVersion, intSubVersion, bitDataSucces) FROM "
+                        + schema + ".APP_Version WHERE strKey = 'DB'"));
+                    Assert.Equal("admin", db.ExecuteScalar(CommandType.Text, "SELECT strUsername FROM " + schema + ".Account"));
+                    Assert.Equal("Instalační", db.ExecuteScalar(CommandType.Text, "SELECT l.strName FROM " + schema + ".Language l JOIN "
+                        + schema + ".ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'U1'"));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(CommandType.Text, "DROP SCHEMA " + schema + " CASCADE");
+                }
+            }
+        }
+
+        static void CopyInstall(ExchangeStand stand)
+        {
+            string install = Path.Combine(stand.Dir, "install");
+            string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "install");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(install, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+        }
+
+        [Fact]
         public void Upgrade_RunsTheNewerScriptsLoadsTheDataAndStampsTheVersion()
         {
             using (ExchangeStand stand = new ExchangeStand())
             using (var db = StandIn.Open())
             {
+                CopyInstall(stand);
                 string install = Path.Combine(stand.Dir, "install");
-                string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "install");
-                foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-                {
-                    string copy = Path.Combine(install, file.Substring(shipped.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                    File.Copy(file, copy);
-                }
                 File.WriteAllText(Path.Combine(install, "upgradedb_9_0_0.sql"), "CREATE TABLE UpgradeProbe (intID int)\nGO\nINSERT INTO UpgradeProbe VALUES (900)\nGO\n");
                 File.WriteAllText(Path.Combine(install, "upgradedb_9_0_1.sql"), "UPDATE UpgradeProbe SET intID = 901\nGO\n");
                 File.WriteAllText(Path.Combine(install, "LANGUAGE.xml"), "<DATA Mode=\"all\"><LANGUAGE UniqueID=\"U1\"><NAME>Aktualizační</NAME></LANGUAGE></DATA>");

@@ -13,8 +13,9 @@ namespace Quaretix.InShop.Tests.Database
 {
     /// <summary>
     /// The PostgreSQL stand-in of the shop's database (README): INSHOP_TEST_PG, else the local database
-    /// "inshop". The installer's script (objectsdb.sql, run batch by batch as InshopInstaller runs it)
-    /// and its first-login data (spInsertBasicAppData) are loaded once, and again when the script changes.
+    /// "inshop". The server's side (stubs/SqlServer/SqlServer.sql) is set up first; the installer's script
+    /// (objectsdb.sql, run batch by batch as InshopInstaller runs it) and its first-login data
+    /// (spInsertBasicAppData) are loaded once, and again when the script changes.
     /// </summary>
     public static class StandIn
     {
@@ -61,6 +62,9 @@ namespace Quaretix.InShop.Tests.Database
 
         static bool Load()
         {
+            // on a connection of its own: the pooled ones, opened after it, take the database's new search path
+            using (var server = new DBEngine(ConnectionString + ";Pooling=false"))
+                server.ExecuteNonQuery(CommandType.Text, File.ReadAllText(Path.Combine(Dir, "SqlServer.sql")));
             string script = File.ReadAllText(Path.Combine(Dir, "install", "objectsdb.sql"));
             string hash;
             using (SHA1 sha = SHA1.Create())
