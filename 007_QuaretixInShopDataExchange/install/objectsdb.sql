@@ -954,6 +954,19 @@ CREATE TABLE Price (
   numValueWithVat float8
 );
 GO
+-- The price module's calculation levels (EnumCalculationLevel, their rows in spInsertBasicAppData): rounding,
+-- discount application and outside modules of each level.
+CREATE TABLE PriceCalculationLevel (
+  intIDPriceCalculationLevel int PRIMARY KEY,
+  strDescription text,
+  intRoundingType smallint DEFAULT 0,
+  bitCheckBuyingPrice boolean DEFAULT false,
+  intDiscountApplicationType smallint DEFAULT 0,
+  strEnumName text,
+  intDiscountApplyWayOnPrice smallint DEFAULT 0,
+  strExternalModules text
+);
+GO
 CREATE TABLE DiscountType (
   intIDDiscountType smallint PRIMARY KEY,
   intPriority int,
@@ -1671,6 +1684,10 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price calculation levels, without rounding, discounts applied as the code defaults them
+  INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
+    'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
+    'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults

@@ -35,6 +35,24 @@ namespace Quaretix.InShop.Tests.DataExchange
         [Fact]
         public void ExportXml_WritesTheFeedOfTheCatalogueThroughItsTemplates()
         {
+            Assert.Equal("L1=Kategorie L1;", ExportFeed("level", "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /></LEVEL></EXPORT>",
+                "<xsl:for-each select='//LEVEL'><xsl:value-of select='@UniqueID'/>=<xsl:value-of select='NAME'/>;</xsl:for-each>"));
+        }
+
+        [Fact]
+        public void ExportXml_WritesTheProductFeed()
+        {
+            Assert.Equal("P1 Výrobek 1 100;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><Product><Name /></Product><RoundedCustomerPriceWithVat /></PRODUCTFORSEARCH></EXPORT>",
+                "<xsl:for-each select='//SELECTEDPRODUCT'><xsl:value-of select='concat(PRODUCT/@UniqueID, \" \", PRODUCT/NAME, \" \", ROUNDEDCUSTOMERPRICEWITHVAT)'/>;</xsl:for-each>"));
+        }
+
+        /// <summary>
+        /// Exports one forced feed of the given object type through its export template and the transformation of
+        /// its XML (the XSLT template's body) from the stand-in's catalogue: under the seeded root level L1 with the
+        /// product P1 (its name, a price of 100 in the default price list) and the empty L2. The feed's output file.
+        /// </summary>
+        string ExportFeed(string objectType, string exportTemplate, string transformation)
+        {
             string dir = Path.Combine(Path.GetTempPath(), "inshop-feed-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             BusinessCore core = StandIn.Login();
@@ -43,8 +61,7 @@ namespace Quaretix.InShop.Tests.DataExchange
             {
                 using (core.DBEngineMod)
                 {
-                    // the shop's anonymous account, which exports the feeds; under the seeded root level L1 with a product
-                    // and the empty L2
+                    // the shop's anonymous account, which exports the feeds
                     core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, datChangedOn)"
                         + " VALUES (1, 'GUEST', 1, now()), (12, 'L1', 1, now()), (12, 'L2', 1, now()), (4, 'P1', 1, now());"
                         + " INSERT INTO Account (strUsername, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)"
@@ -52,19 +69,23 @@ namespace Quaretix.InShop.Tests.DataExchange
                         + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, (SELECT intIDLevel FROM Level WHERE intIDParentLevel IS NULL)"
                         + " FROM ISObject WHERE strExternalID IN ('L1', 'L2');"
                         + " INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName) SELECT l.intIDLevel, 1, 'Kategorie ' || o.strExternalID FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject;"
-                        + " INSERT INTO Product (intIDISObject) SELECT intIDISObject FROM ISObject WHERE strExternalID = 'P1';"
-                        + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT l.intIDLevel, currval('product_intidproduct_seq') FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'L1'");                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"levels\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"levels.xslt\""
-                        + " OutputFile=\"levels.txt\" LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" /></items>");
-                    File.WriteAllText(Path.Combine(dir, "levels.xml"), "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /></LEVEL></EXPORT>");
-                    File.WriteAllText(Path.Combine(dir, "levels.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
-                        + "<xsl:output method='text'/><xsl:template match='/'><xsl:for-each select='//LEVEL'><xsl:value-of select='@UniqueID'/>=<xsl:value-of select='NAME'/>;</xsl:for-each></xsl:template></xsl:stylesheet>");
+                        + " INSERT INTO ProductBase (strCatalogueNumber) VALUES ('P-1');"
+                        + " INSERT INTO ProductBaseLangAttrs (intIDProductBase, intIDLanguage, strName) VALUES (currval('productbase_intidproductbase_seq'), 1, 'Výrobek 1');"
+                        + " INSERT INTO Product (intIDProductBase, bitForbidden, intIDISObject) SELECT currval('productbase_intidproductbase_seq'), false, intIDISObject FROM ISObject WHERE strExternalID = 'P1';"
+                        + " INSERT INTO Price (intIDProduct, intIDCurrency, intIDPriceList, numValue) VALUES (currval('product_intidproduct_seq'), 1, 1, 100);"
+                        + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT l.intIDLevel, currval('product_intidproduct_seq') FROM Level l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'L1'");
+                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"feed\" ObjectType=\"" + objectType + "\" ExportTemplate=\"feed.xml\" TransformTemplate=\"feed.xslt\""
+                        + " OutputFile=\"feed.txt\" LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" /></items>");
+                    File.WriteAllText(Path.Combine(dir, "feed.xml"), exportTemplate);
+                    File.WriteAllText(Path.Combine(dir, "feed.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
+                        + "<xsl:output method='text'/><xsl:template match='/'>" + transformation + "</xsl:template></xsl:stylesheet>");
                     string robots = Directory.CreateDirectory(Path.Combine(dir, "robots")).FullName;
 
                     SearchEngineSettings settings = new SearchEngineSettings(dir, robots);
                     EnumFinishState result = settings.ExportXml(core, true);
 
                     Assert.True(result == EnumFinishState.SUCCESS, result + " " + settings.LastException);
-                    Assert.Equal("L1=Kategorie L1;", File.ReadAllText(Path.Combine(robots, "levels.txt")));
+                    return File.ReadAllText(Path.Combine(robots, "feed.txt"));
                 }
             }
             finally
