@@ -1,7 +1,8 @@
 -- The PostgreSQL stand-in for the shop's SQL Server database: the tables the business objects
 -- use (columns = the *Attributes fields with their type prefix, see the business config), the
 -- procedures the code calls by name (as functions) and spInsertBasicAppData, the data of a first
--- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own).
+-- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own). What SQL Server has
+-- built in (sys.objects, OBJECT_ID, isNull) is the server's side: stubs/SqlServer/SqlServer.sql, run on the database first.
 
 CREATE TABLE Nest (
   intIDNest serial PRIMARY KEY,
@@ -953,6 +954,19 @@ CREATE TABLE Price (
   numValueWithVat float8
 );
 GO
+-- The price module's calculation levels (EnumCalculationLevel, their rows in spInsertBasicAppData): rounding,
+-- discount application and outside modules of each level.
+CREATE TABLE PriceCalculationLevel (
+  intIDPriceCalculationLevel int PRIMARY KEY,
+  strDescription text,
+  intRoundingType smallint DEFAULT 0,
+  bitCheckBuyingPrice boolean DEFAULT false,
+  intDiscountApplicationType smallint DEFAULT 0,
+  strEnumName text,
+  intDiscountApplyWayOnPrice smallint DEFAULT 0,
+  strExternalModules text
+);
+GO
 CREATE TABLE DiscountType (
   intIDDiscountType smallint PRIMARY KEY,
   intPriority int,
@@ -1550,14 +1564,8 @@ $$ LANGUAGE sql;
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
--- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
--- procedures. The bit columns the given SQL sets to 1 are int here.
-CREATE SCHEMA IF NOT EXISTS sys;
-GO
-CREATE OR REPLACE VIEW sys.objects AS
-  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
-  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
-GO
+-- through the server's sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's
+-- data procedures. The bit columns the given SQL sets to 1 are int here.
 CREATE TABLE APP_Version (
   strKey text PRIMARY KEY,
   intMajorVersion int,
@@ -1675,18 +1683,6 @@ CREATE FUNCTION CheckRightsFunctionExecute("intIDAccount" int, "intIDFunctionCla
 $$ LANGUAGE sql STABLE;
 GO
 
--- The T-SQL functions the business layer's SQL texts use, under their names.
--- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
-CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
-CREATE FUNCTION isNull(int, int) RETURNS int AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;
-GO
--- OBJECT_ID('dbo.name'): the table or function of that name, else NULL (BusinessCore.ExistsTable)
-CREATE FUNCTION OBJECT_ID(text) RETURNS oid AS $$
-  SELECT coalesce((SELECT oid FROM pg_class WHERE relname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1),
-    (SELECT oid FROM pg_proc WHERE proname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1));
-$$ LANGUAGE sql STABLE;
-GO
-
 -- The data of a first login. Run once, on the new tables: the keys below are the order of the inserts.
 CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
 BEGIN
@@ -1722,6 +1718,10 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price calculation levels, without rounding, discounts applied as the code defaults them
+  INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
+    'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
+    'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
