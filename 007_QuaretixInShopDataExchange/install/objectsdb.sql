@@ -1,7 +1,8 @@
 -- The PostgreSQL stand-in for the shop's SQL Server database: the tables the business objects
 -- use (columns = the *Attributes fields with their type prefix, see the business config), the
 -- procedures the code calls by name (as functions) and spInsertBasicAppData, the data of a first
--- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own).
+-- login. Batches are separated by lines reading GO (InshopInstaller runs each on its own). What SQL Server has
+-- built in (sys.objects, OBJECT_ID, isNull) is the server's side: stubs/SqlServer/SqlServer.sql, run on the database first.
 
 CREATE TABLE Nest (
   intIDNest serial PRIMARY KEY,
@@ -953,6 +954,19 @@ CREATE TABLE Price (
   numValueWithVat float8
 );
 GO
+-- The price module's calculation levels (EnumCalculationLevel, their rows in spInsertBasicAppData): rounding,
+-- discount application and outside modules of each level.
+CREATE TABLE PriceCalculationLevel (
+  intIDPriceCalculationLevel int PRIMARY KEY,
+  strDescription text,
+  intRoundingType smallint DEFAULT 0,
+  bitCheckBuyingPrice boolean DEFAULT false,
+  intDiscountApplicationType smallint DEFAULT 0,
+  strEnumName text,
+  intDiscountApplyWayOnPrice smallint DEFAULT 0,
+  strExternalModules text
+);
+GO
 CREATE TABLE DiscountType (
   intIDDiscountType smallint PRIMARY KEY,
   intPriority int,
@@ -1654,6 +1668,40 @@ BEGIN
 END
 $$ LANGUAGE plpgsql;
 GO
+-- The exchange module (011): the exchanges' protocols kept in the database (MainExchanger.WriteProtocolToDB, with
+-- the job's EnumFinishState as its status), the last one (the module's protocol view when its file is gone) and
+-- the last one's state for the status page (1 correct, 2 with exceptions, 3 verify: the states SUCCESS,
+-- WITHERRORS and ABORT).
+CREATE TABLE Exch_Protocol (
+  intIDProtocol serial PRIMARY KEY,
+  strExchangeID text,
+  strProtocol text,
+  strProtocolSec text,
+  strDescription text,
+  intStatus int,
+  datCreatedOn timestamp DEFAULT now()
+);
+GO
+CREATE FUNCTION sp_Exch_create_protocol("strExchangeID" text, "strProtocol" text, "strProtocolSec" text, "strDescription" text,
+  "intStatus" int) RETURNS void AS $$
+  INSERT INTO Exch_Protocol (strExchangeID, strProtocol, strProtocolSec, strDescription, intStatus)
+    VALUES ("strExchangeID", "strProtocol", "strProtocolSec", "strDescription", "intStatus");
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch_Get_Last_protocol() RETURNS TABLE ("strProtocol" text, "strProtocolSec" text) AS $$
+  SELECT strProtocol, strProtocolSec FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
+CREATE FUNCTION sp_Exch__getlastprotocolstatus() RETURNS int AS $$
+  SELECT CASE intStatus WHEN 1 THEN 1 WHEN 2 THEN 2 WHEN 3 THEN 3 END FROM Exch_Protocol ORDER BY intIDProtocol DESC LIMIT 1;
+$$ LANGUAGE sql;
+GO
+-- The files an exchange's end lets go (UploadDBFilesAction): those of a shop object no longer there.
+CREATE FUNCTION sp_delete_unreferenced_files() RETURNS void AS $$
+  DELETE FROM DSG_SQLFS_File f WHERE f.intIDISObject IS NOT NULL
+    AND NOT EXISTS (SELECT 1 FROM ISObject o WHERE o.intIDISObject = f.intIDISObject);
+$$ LANGUAGE sql;
+GO
 -- The objects an upload brought to the server (FinishUploadAction), kept per exchange (@table): those the server
 -- imported and those it reported errors for; the imported ones without an error get the upload's time and are
 -- at the server's version.
@@ -1681,14 +1729,8 @@ $$ LANGUAGE sql;
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
--- through sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's data
--- procedures. The bit columns the given SQL sets to 1 are int here.
-CREATE SCHEMA IF NOT EXISTS sys;
-GO
-CREATE OR REPLACE VIEW sys.objects AS
-  SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
-  FROM pg_class c WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v');
-GO
+-- through the server's sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's
+-- data procedures. The bit columns the given SQL sets to 1 are int here.
 CREATE TABLE APP_Version (
   strKey text PRIMARY KEY,
   intMajorVersion int,
@@ -1806,18 +1848,6 @@ CREATE FUNCTION CheckRightsFunctionExecute("intIDAccount" int, "intIDFunctionCla
 $$ LANGUAGE sql STABLE;
 GO
 
--- The T-SQL functions the business layer's SQL texts use, under their names.
--- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
-CREATE FUNCTION isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
-CREATE FUNCTION isNull(int, int) RETURNS int AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;
-GO
--- OBJECT_ID('dbo.name'): the table or function of that name, else NULL (BusinessCore.ExistsTable)
-CREATE FUNCTION OBJECT_ID(text) RETURNS oid AS $$
-  SELECT coalesce((SELECT oid FROM pg_class WHERE relname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1),
-    (SELECT oid FROM pg_proc WHERE proname = lower(regexp_replace($1, '^dbo\.', '', 'i')) LIMIT 1));
-$$ LANGUAGE sql STABLE;
-GO
-
 -- The data of a first login. Run once, on the new tables: the keys below are the order of the inserts.
 CREATE FUNCTION spInsertBasicAppData() RETURNS void AS $$
 BEGIN
@@ -1853,6 +1883,10 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price calculation levels, without rounding, discounts applied as the code defaults them
+  INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
+    'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
+    'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
@@ -1897,6 +1931,13 @@ BEGIN
       nextval(pg_get_serial_sequence('languagedependant', 'intidlanguagedependant')), intIDISObject
     FROM ISObject WHERE intIDISObjectType = 12002;
   INSERT INTO LanguageDependant (intIDLanguageDependant) SELECT intIDLanguageDependant FROM ProcessingReasonKind;
+  -- the exchange module (011): products in the exchange too (its wizards' export and import, the catalogue)
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
+  -- Account.IsAdmin
+  UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';
   -- the gift module's settings, every key OrderGiftSetting.Load reads (the module is off)
   WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
       VALUES (16, 1, 'ORDERGIFTMODULE', true, false, now(), now()) RETURNING intIDISObject),
