@@ -112,7 +112,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             }
             else
             {
-                IInShopItem item = (IInShopItem)this.DataCollection[e.RowIndex];
+                IInShopItem item = (IInShopItem)this.DataCollection.BasicCollection[e.RowIndex];
                 // An unknown column name makes GetValue return null, which shows as a dash.
                 object val = item.GetValue(DataGrid.GridDefinition.Columns[e.ColumnIndex].Name);
 

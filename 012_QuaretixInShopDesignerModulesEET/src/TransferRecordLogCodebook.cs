@@ -137,7 +137,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             }
             else
             {
-                IInShopItem item = (IInShopItem)DataCollection[e.RowIndex];
+                IInShopItem item = (IInShopItem)DataCollection.BasicCollection[e.RowIndex];
                 object val = item.GetValue(DataGrid.GridDefinition.Columns[e.ColumnIndex].Name);
 
                 // Null and DateTime.MinValue show as a dash, and Int32.MinValue, also when stored

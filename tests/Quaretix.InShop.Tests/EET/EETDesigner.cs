@@ -123,6 +123,17 @@ namespace Quaretix.InShop.Tests.EET
         }
 
         /// <summary>
+        /// A successful sales report of the order (sent a day ago).
+        /// </summary>
+        public static void AddReportedSale(DBEngine db, int order, double amount, string transferDocID)
+        {
+            db.ExecuteNonQuery(CommandType.Text, "INSERT INTO EetTransferRecord (intIDOrder, intIDEETProvider, guidguid, datCreatedOn, datTransferDate, datSendOn,"
+                + " intState, numPaidAmount, numOriginalAmount, intTransferType, strTransferDocID) SELECT @o, intIDEETProvider, @g, now() - interval '1 day',"
+                + " now() - interval '1 day', now() - interval '1 day', 100, @amount, @amount, 1, @doc FROM EetProvider",
+                new SqlParameter("@o", order), new SqlParameter("@g", Guid.NewGuid()), new SqlParameter("@amount", amount), new SqlParameter("@doc", transferDocID));
+        }
+
+        /// <summary>
         /// Runs the test with the shop's database (committed: the server reads it) and removes the
         /// orders, their EET records and the provider from it afterwards.
         /// </summary>
@@ -152,12 +163,14 @@ namespace Quaretix.InShop.Tests.EET
 
         /// <summary>
         /// Runs action, answering the modal windows it opens in turn (each answer gives the window's
-        /// result); gives each window's type, caption and texts.
+        /// result; an answer's error closes the window and is thrown); gives each window's type,
+        /// caption and texts.
         /// </summary>
         public static List<string> Answering(Action action, params Func<Form, DialogResult>[] answers)
         {
             List<string> shown = new List<string>();
             List<Form> done = new List<Form>(Application.OpenForms.Cast<Form>());
+            Exception error = null;
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
@@ -166,7 +179,16 @@ namespace Quaretix.InShop.Tests.EET
                     return;
                 done.Add(form);
                 shown.Add(form.GetType().Name + ": " + form.Text + ": " + string.Join(" ", Texts(form)));
-                form.DialogResult = answers[shown.Count - 1](form);
+                try
+                {
+                    form.DialogResult = answers[shown.Count - 1](form);
+                }
+                catch (Exception e)
+                {
+                    // the window is closed, the test fails with the answer's error
+                    error = e;
+                    form.DialogResult = DialogResult.Cancel;
+                }
             };
             timer.Start();
             try
@@ -178,6 +200,8 @@ namespace Quaretix.InShop.Tests.EET
                 timer.Stop();
                 timer.Dispose();
             }
+            if (error != null)
+                throw error;
             return shown;
         }
 
@@ -201,24 +225,6 @@ namespace Quaretix.InShop.Tests.EET
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }
-        }
-
-        /// <summary>
-        /// Once a form of type T is shown (a modal dialog the next call opens), answer runs with it.
-        /// </summary>
-        public static void WhenShown<T>(Action<T> answer) where T : Form
-        {
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (sender, e) =>
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form == null)
-                    return;
-                timer.Stop();
-                timer.Dispose();
-                answer(form);
-            };
-            timer.Start();
         }
     }
 }

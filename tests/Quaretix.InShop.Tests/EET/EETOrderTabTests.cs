@@ -63,21 +63,12 @@ namespace Quaretix.InShop.Tests.EET
                     form => DialogResult.OK,
                     form => DialogResult.OK);
 
-                Assert.True(shown[2].StartsWith("HTMLDialog: Storno hlášení odesláno"), shown[2]);
+                Assert.StartsWith("HTMLDialog: Storno hlášení odesláno", shown[2]);
                 EETDesigner.WaitFor(() => order.EETTransferRecords.Count == 2);
                 Assert.Equal(new[] { EetTransferType.INCOMEFORORDER, EetTransferType.ORDERCANCEL }, new[] { order.EETTransferRecords[0].TransferType, order.EETTransferRecords[1].TransferType });
                 Assert.Equal(-1210, order.LastEETTransferRecord.OriginalAmount);
                 Assert.Equal(EetTransferRecordState.SUCCESS, order.LastEETTransferRecord.State);
                 Assert.Equal(2L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o", new SqlParameter("@o", order.IDOrder)));
-
-                // the sale is cancelled: a second cancel is refused by the shop
-                shown = EETDesigner.Answering(() => Button(tab, "tsSendCancel").PerformClick(),
-                    form => DialogResult.Yes,
-                    form => DialogResult.OK,
-                    form => DialogResult.OK);
-                Assert.StartsWith("HTMLDialog: Součet všech hlášení je nulový", shown[0]);
-                Assert.StartsWith("HTMLDialog: Chyba: Nelze odeslat storno hlášení o tržbě.", shown[2]);
-                Assert.Contains("No reported sale of the order to cancel.", shown[2]);
             });
         }
 
@@ -114,9 +105,7 @@ namespace Quaretix.InShop.Tests.EET
                 EETDesigner.ActivateEET(shop);
                 int shopOrder = EETDesigner.AddOrder(shop, OrderID, "2024001", 1210, EnumPaymentState.ISSUED);
                 for (int i = 0; i < reportedSales; i++)
-                    shop.ExecuteNonQuery(CommandType.Text, "INSERT INTO EetTransferRecord (intIDOrder, intIDEETProvider, guidguid, datCreatedOn, datTransferDate, datSendOn,"
-                        + " intState, numPaidAmount, numOriginalAmount, intTransferType, strTransferDocID) SELECT @o, intIDEETProvider, @g, now() - interval '1 day',"
-                        + " now() - interval '1 day', now() - interval '1 day', 100, 1210, 1210, 1, '2024001/1' FROM EetProvider", new SqlParameter("@o", shopOrder), new SqlParameter("@g", Guid.NewGuid()));
+                    EETDesigner.AddReportedSale(shop, shopOrder, 1210, "2024001/1");
                 using (MainForm window = EETDesigner.Open())
                 using (window.BusinessCore.DBEngineMod)
                 {

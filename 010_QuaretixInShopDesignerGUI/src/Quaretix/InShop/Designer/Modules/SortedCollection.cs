@@ -43,9 +43,14 @@ namespace Quaretix.InShop.Designer.Modules
             get { return pageLength > 0 ? (CurrentPage - 1) * pageLength : 0; }
         }
 
+        /// <summary>
+        /// The item as a business object; null for an item of another kind (a list filled by hand
+        /// with IInShopItems, such as the EET module's records of the shop server: BasicCollection
+        /// gives those).
+        /// </summary>
         public BaseBusinessObject this[int index]
         {
-            get { return (BaseBusinessObject)BasicCollection[Offset + index]; }
+            get { return BasicCollection[Offset + index] as BaseBusinessObject; }
         }
 
         /// <summary>
