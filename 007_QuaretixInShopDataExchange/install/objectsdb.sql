@@ -1751,12 +1751,16 @@ BEGIN
     SELECT intIDGlobalSettSubSection, k, v, t, false FROM GlobalSettSubSection JOIN (VALUES ('GENERAL', 'EXPIRATIONTIME', '7', 'System.Int32'),
       ('GENERAL', 'USERFIELD1', '', 'System.String'), ('GENERAL', 'USERFIELD2', '', 'System.String'), ('GENERAL', 'USERFIELD3', '', 'System.String'),
       ('PREORDER', 'NOTINSTORE', 'false', 'System.Boolean'), ('PREORDER', 'PREPARING', 'false', 'System.Boolean')) v(c, k, v, t) ON strSubSectionCode = c;
-  INSERT INTO TagGroups (guidGuid, strName) VALUES (gen_random_uuid(), 'FRIENDLY_URL'), ('E3B725FC-3476-4C6D-B6AB-17559C01321C', 'MailSetting');
+  -- (EmailCommunication: the shop's e-mail addresses, which the exchange's options ask for before a sync)
+  INSERT INTO TagGroups (guidGuid, strName) VALUES (gen_random_uuid(), 'FRIENDLY_URL'), ('E3B725FC-3476-4C6D-B6AB-17559C01321C', 'MailSetting'),
+    (gen_random_uuid(), 'EmailCommunication');
   INSERT INTO Tag (intIDTagGroups, strName, strDescription)
-    SELECT intIDTagGroups, t, '' FROM TagGroups JOIN (VALUES ('FRIENDLY_URL', 'FriendlyURLDomains'), ('MailSetting', 'MailChangeOrderStateToCustomer')) v(g, t) ON strName = g;
+    SELECT intIDTagGroups, t, '' FROM TagGroups JOIN (VALUES ('FRIENDLY_URL', 'FriendlyURLDomains'), ('MailSetting', 'MailChangeOrderStateToCustomer'),
+      ('EmailCommunication', 'MailBasic')) v(g, t) ON strName = g;
   INSERT INTO TagProperties (intIDTag, strName, strType, strTextID, strDescription, strDefaultValue)
-    SELECT intIDTag, p, y, p, '', d FROM Tag JOIN (VALUES ('DomainRedirection', 'System.Int32', '0'), ('TargetDomain', 'System.String', '')) v(p, y, d)
-      ON strName = 'FriendlyURLDomains';
+    SELECT intIDTag, p, y, p, '', d FROM Tag JOIN (VALUES ('FriendlyURLDomains', 'DomainRedirection', 'System.Int32', '0'),
+      ('FriendlyURLDomains', 'TargetDomain', 'System.String', ''), ('MailBasic', 'RecipientAddress', 'System.String', ''),
+      ('MailBasic', 'SenderAddress', 'System.String', '')) v(g, p, y, d) ON strName = g;
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT 12002, 1, 'REASONKIND_' || x, true, false, now(), now() FROM unnest(ARRAY['USERREGISTRATION', 'USERREGISTRATION_IMPL',
       'USERREGISTRATION_AUTO', 'DEALER', 'FIRM', 'USERORDERHISTORY', 'ACCOUNT_TEMP', 'ACCOUNT_SENDNEWS', 'ACCOUNT_SENDNEWS_IMPL',
