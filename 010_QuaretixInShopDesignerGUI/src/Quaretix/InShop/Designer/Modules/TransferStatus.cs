@@ -16,7 +16,7 @@ namespace Quaretix.InShop.Designer.Modules
         Potential_data_transfer_error__verify,
         Backup_server_connection_failed,
         Stopped,
-        Success,
+        Success = Data_transfer_concluded_correctly,
 
         /// <summary>The transfer has ended (without errors).</summary>
         Finished = Data_transfer_concluded_correctly
