@@ -31,6 +31,8 @@ namespace Quaretix.InShop.Designer.GUI.Components
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.DoubleBuffer, false);
             Padding = Margin = Padding.Empty;
             host = new ToolStripControlHost(content);
+            // the content may be laid out hidden on its form until it pops up; Mono's host leaves it hidden
+            content.Visible = true;
             host.Padding = host.Margin = Padding.Empty;
             host.AutoSize = false;
             Size = content.Size;
