@@ -45,7 +45,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
 
         /// <summary>
         /// The Designer on the stand-in; with shopServer, its shop connection is the shop server
-        /// stand-in's (its address and the shop's account).
+        /// stand-in's (its host and port, the address without scheme as the exchange's options read
+        /// it, and the shop's account).
         /// </summary>
         public ExchangeDesigner(bool shopServer = false)
         {
@@ -57,7 +58,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             config.WriteValue("Shop.Directories.BusinessCore", "Config", StandIn.Settings["BusinessConfig"]);
             if (shopServer)
             {
-                config.WriteValue("Shop.Connection.1", "WWWAddress", ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
+                config.WriteValue("Shop.Connection.1", "WWWAddress", new Uri(ShopServer.ShopServerStand.Server.Prefix).Authority);
                 config.WriteValue("Shop.Connection.1", "ServerUser", StandIn.Settings["UserName"]);
                 config.WriteValue("Shop.Connection.1", "ServerPassword", StandIn.Settings["Password"]);
             }

@@ -1,9 +1,12 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Quaretix.InShop.DatabaseLayer;
-using Quaretix.InShop.Designer.Modules;
+using Quaretix.InShop.Designer.GUI.Components;
+using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules.Exchange;
 using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.ShopServer;
@@ -12,14 +15,16 @@ using Xunit;
 namespace Quaretix.InShop.Tests.ExchangeModule
 {
     /// <summary>
-    /// A sync with the shop's server (the stand-in) as another module starts it
-    /// (RunExchangeFromAgend of the exchange module), and its protocol on the module's page.
+    /// A sync with the shop's server (the stand-in) as the user runs it on the module's page (tree
+    /// item 990100): "Okamžitě spustit výměnu dat", the exchange's options (the shop's e-mails
+    /// entered through the popup of their warning, the connection test passed, the catalogue
+    /// chosen), "Spustit"; then its protocol ("Přenosový protokol").
     /// </summary>
     [Collection("WinForms")]
     public class SyncTests
     {
         [Fact]
-        public void SynchronisesTheCatalogueWithTheShopAndShowsItsProtocol()
+        public void SynchronisesTheCatalogueFromTheModulesPageAndShowsItsProtocol()
         {
             using (ExchangeDesigner designer = new ExchangeDesigner(true))
             using (DBEngine client = StandIn.Open())
@@ -29,14 +34,46 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 AddLanguage(shop, "SY2", "Z obchodu");
                 try
                 {
-                    TransferEventArgs finished = null;
-                    designer.Invoke("RunExchangeFromAgend", "CATALOGUE", true, 0,
-                        (EventHandler<TransferEventArgs>)((sender, e) => finished = e), true, false);
-                    for (DateTime end = DateTime.Now.AddMinutes(2); finished == null && DateTime.Now < end; )
+                    designer.Window.ShowTreeItem(new Exchange().ModuleUniqueID, 990100);
+                    string options = null;
+                    ExchangeDesigner.WhenShown<ExchangeProps>(props =>
+                    {
+                        WarningPanel warnings = ExchangeDesigner.Find<WarningPanel>(props, "warningPanel1");
+                        AVLabeledEdit recipient = ExchangeDesigner.Find<AVLabeledEdit>(props, "leRecipientAddress");
+                        AVLabeledEdit sender = ExchangeDesigner.Find<AVLabeledEdit>(props, "leSenderAddress");
+                        Button save = ExchangeDesigner.Find<Button>(props, "btnSaveAddresses"), run = ExchangeDesigner.Find<Button>(props, "btnRun");
+                        warnings.SelectedIndex = warnings.Items.IndexOf(warnings.Items.First(w => w.Key == "InsertEmails"));
+                        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(warnings.Controls.OfType<LinkLabel>().Single(), new object[] { new LinkLabelLinkClickedEventArgs(null) });
+                        recipient.Text = "obchod@example.com";
+                        sender.Text = "manager@example.com";
+                        save.PerformClick();
+                        ExchangeDesigner.When(() => props.ConnectionTestResult != null ? props : null, tested =>
+                        {
+                            options = run.Enabled + " " + string.Join(" | ", warnings.Items.Select(w => w.Text));
+                            CheckedListBox agendas = ExchangeDesigner.Find<CheckedListBox>(props, "cblExchAgends");
+                            foreach (int item in new[] { 1, 4, 5 })
+                                agendas.SetItemChecked(item, false);
+                            if (run.Enabled)
+                                run.PerformClick();
+                            else
+                                props.Close();
+                        });
+                    });
+                    ExchangeDesigner.Find<Button>(InstanceInfo.Instance, "button1").PerformClick();
+                    string result = null;
+                    ExchangeDesigner.WhenShown<HTMLDialog>(dialog =>
+                    {
+                        result = string.Join(" ", dialog.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Select(b => b.DialogResult));
+                        dialog.Close();
+                    });
+                    for (DateTime end = DateTime.Now.AddMinutes(2); result == null && DateTime.Now < end; )
                         Application.DoEvents();
 
-                    Assert.True(finished != null && finished.Status == TransferStatus.Data_transfer_concluded_correctly,
-                        finished == null ? "not finished" : finished.Status + " " + finished.Error);
+                    Assert.Equal("True ", options);
+                    Assert.Equal("obchod@example.com manager@example.com", Emails(client));
+                    // the result of a run without errors: OK alone
+                    Assert.Equal("OK", result);
                     Assert.Equal("Z klienta", Name(shop, "SY1"));
                     Assert.Equal("Z obchodu", Name(client, "SY2"));
 
@@ -46,17 +83,21 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                         protocol = form.Protocol;
                         form.Close();
                     });
-                    designer.Invoke("ShowProtocol");
+                    ExchangeDesigner.Find<Button>(InstanceInfo.Instance, "btnProtocol").PerformClick();
                     Assert.Contains("<METHOD>SYNCHRONISATION</METHOD>", protocol);
                 }
                 finally
                 {
                     foreach (DBEngine db in new[] { client, shop })
                         db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('SY1', 'SY2'));"
-                            + " DELETE FROM ISObject WHERE strExternalID IN ('SY1', 'SY2')");
+                            + " DELETE FROM ISObject WHERE strExternalID IN ('SY1', 'SY2');"
+                            + " DELETE FROM TagPropertiesChangeLog WHERE intIDTagProperties IN (" + MailBasic + ");"
+                            + " DELETE FROM TagPropertiesValues WHERE intIDTagProperties IN (" + MailBasic + ")");
                 }
             }
         }
+
+        const string MailBasic = "SELECT p.intIDTagProperties FROM TagProperties p JOIN Tag t ON t.intIDTag = p.intIDTag WHERE t.strName = 'MailBasic'";
 
         static void AddLanguage(DBEngine db, string id, string name)
         {
@@ -70,6 +111,15 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         {
             return db.ExecuteScalar(CommandType.Text, "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = @id",
                 new SqlParameter("@id", id));
+        }
+
+        /// <summary>
+        /// The shop's recipient and sender address, as the tag MailBasic holds them.
+        /// </summary>
+        static object Emails(DBEngine db)
+        {
+            return db.ExecuteScalar(CommandType.Text, "SELECT string_agg(v.strValue, ' ' ORDER BY p.strName) FROM TagPropertiesValues v"
+                + " JOIN TagProperties p ON p.intIDTagProperties = v.intIDTagProperties WHERE p.intIDTagProperties IN (" + MailBasic + ")");
         }
     }
 }
