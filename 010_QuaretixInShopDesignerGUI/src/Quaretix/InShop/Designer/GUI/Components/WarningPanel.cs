@@ -189,6 +189,10 @@ namespace Quaretix.InShop.Designer.GUI.Components
         private void Add(WarningLevel level, string text, string buttonText, string key, string group, TimeSpan? duration)
         {
             WarningItem item = new WarningItem(level, text, buttonText, key, group);
+            // a warning of the same key and group, added again (a form re-checking its state), takes the old one's place
+            for (int i = items.Count - 1; i >= 0; i--)
+                if (key != null && items[i].Key == key && items[i].Group == group)
+                    items.RemoveAt(i);
             if (duration.HasValue)
                 item.ExpiresAt = DateTime.Now + duration.Value;
             items.Add(item);
