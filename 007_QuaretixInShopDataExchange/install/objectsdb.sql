@@ -40,6 +40,33 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
+CREATE TABLE LogHolder (
+  bigIDLogHolder bigserial PRIMARY KEY
+);
+GO
+CREATE TABLE ObjectLog (
+  bigIDRow bigserial PRIMARY KEY,
+  bigIDLogHolder bigint,
+  guidGuid uuid,
+  intLogType smallint,
+  intRecordType smallint,
+  intSourceType smallint,
+  datDateTime timestamp,
+  intIDAccount int,
+  intIDNest int,
+  bitInExchange boolean,
+  strMsgCode text,
+  strMsgVariables text,
+  strMessage text,
+  strDetails text,
+  strFields text,
+  strPCName text,
+  strPCUser text,
+  intData1 smallint,
+  intData2 int
+);
+GO
 CREATE TABLE Account (
   intIDAccount serial PRIMARY KEY,
   strUsername text,
@@ -1494,6 +1521,74 @@ ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intInnerOrderS
   ADD COLUMN bitAccounted boolean, ADD COLUMN bitCancelDueToMergeRequested boolean,
   ADD COLUMN bitExecuteSequentially boolean, ADD COLUMN bitSequentialExecutionRequested boolean,
   ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text;
+GO
+-- The order numbers (Order.GetDocumentNumber): the counter of the last order of the series the new order
+-- (@newOrder) joins, by the counter's type (OrderNumberType): 0 and 1 one series of all orders since the counter's
+-- reset date, 2 the ordering account's orders, 3 the order's own key (less the 1 the caller adds); the number and
+-- its counter are stored in the order (spUpdateDocumentNumber).
+ALTER TABLE "Order" ADD COLUMN intDocumentCounter int;
+GO
+CREATE FUNCTION spGetLastOrderCounter("OrderType" int, "LastDate" timestamp, "AccountID" int, "newOrder" int) RETURNS int AS $$
+  SELECT CASE "OrderType"
+    WHEN 3 THEN "newOrder" - 1
+    WHEN 2 THEN (SELECT count(*)::int FROM "Order" WHERE intIDOrderingAccount = "AccountID" AND intIDOrder <> "newOrder")
+    ELSE (SELECT coalesce(max(intDocumentCounter), 0) FROM "Order" WHERE datCreatedOn >= "LastDate" AND intIDOrder <> "newOrder") END;
+$$ LANGUAGE sql STABLE;
+GO
+CREATE FUNCTION spUpdateDocumentNumber("DocNum" text, "Counter" int, "idorder" int) RETURNS void AS $$
+  UPDATE "Order" SET strDocumentNumber = "DocNum", intDocumentCounter = "Counter" WHERE intIDOrder = "idorder";
+$$ LANGUAGE sql;
+GO
+-- The ordered products (Order.OrderedProducts) and their bases (the product's number, names and prices as ordered).
+CREATE TABLE OrderedProductBase (
+  intIDOrderedProductBase serial PRIMARY KEY,
+  strProductNo text,
+  strCatalogueNumber text,
+  strEAN text,
+  strProductNameForCust text,
+  strProductNameForMerch text,
+  strMeasurementUnit text,
+  numPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numCataloguePrice float8,
+  numCataloguePriceWithVAT float8,
+  intIDVATRate int,
+  numVATRate float8,
+  intIDStoreroom int,
+  strExtraPay text,
+  strIDES text,
+  strIDES2 text,
+  strESData text,
+  strUserField1 text,
+  strUserField2 text,
+  strUserField3 text
+);
+GO
+CREATE TABLE OrderedProduct (
+  intIDOrderedProduct serial PRIMARY KEY,
+  intIDOrder int,
+  intIDOrderedProductBase int,
+  intIDProduct int,
+  numPieces float8,
+  numCustomerPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numOtherDiscountsValue float8,
+  numOtherDiscountsValueWithVat float8,
+  numExchangeRateUsedForConversion float8,
+  numGuarantee float8,
+  bitAsGift boolean,
+  bitBuyedForPoints boolean,
+  numPriceInPoints float8,
+  bitCancelled boolean,
+  bitWasInOriginalOrder boolean,
+  intIDISObject int
+);
 GO
 CREATE TABLE OrderPaymentMethod (
   intIDOrderPaymentMethod serial PRIMARY KEY,

@@ -1,9 +1,11 @@
 using System;
 using System.Data;
+using System.Linq;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.GDPR;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Misc.Exceptions;
+using Quaretix.InShop.Modules;
 using Quaretix.InShop.Tests.Database;
 using Xunit;
 
@@ -84,6 +86,52 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 order.GenerateDocumentNumber("OBJ{1}-{2}", 42);
                 Assert.Equal("OBJ00042-" + DateTime.Now.ToString("yyyyMMdd"), order.DocumentNumber);
                 Assert.Matches("^[0-9]{10}$", OrderPaymentMethod.GenerateVarSymbol());
+            }
+        }
+
+        /// <summary>
+        /// An order of two items, numbered by the mask the settings page stores.
+        /// </summary>
+        [Fact]
+        public void Order_IsSavedWithItsItemsStateChangedAndReadBack()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                // the order number's mask as the settings page stores it: "OBJ" and a five-digit counter
+                var numbering = new OrderNumberConstructor(new GlobalSettSection(core, "ORDERSETTINGS"));
+                numbering.Elements.Clear();
+                numbering.Elements.Add(new OrderNumberUserText { Text = "OBJ" });
+                numbering.Elements.Add(new OrderNumberOrderNumber { ValueFormat = "00000" });
+                numbering.WriteElements();
+
+                Order order = core.CreateNewOrder();
+                order.Currency = core.PriceModule.DefaultCurrency;
+                for (int i = 1; i <= 2; i++)
+                {
+                    OrderedProduct item = order.AddNewOrderedProduct();
+                    item.Pieces = i;
+                    item.PiecePrice = 100;
+                    item.PiecePriceWithVAT = 121;
+                    item.AllPiecesPrice = 100 * i;
+                    item.AllPiecesPriceWithVAT = 121 * i;
+                }
+                order.MerchantPrice = order.ItemSumPrice;
+                order.MerchantPriceWithVAT = order.ItemSumPriceWithVat;
+                order.Save();
+                Assert.Equal("OBJ00001", order.DocumentNumber);
+
+                order.OrderState = (short)EnumOrderState.ACCEPTED;
+                order.Save();
+
+                core.Cache.Clear();
+                Order loaded = core.GetOrder(order.IDOrder);
+                Assert.Equal("OBJ00001", loaded.DocumentNumber);
+                Assert.Equal((short)EnumOrderState.ACCEPTED, loaded.OrderState);
+                Assert.Equal(1, loaded.StateChangeLog.Count);
+                Assert.Equal(new[] { 1, 2.0 }, Enumerable.Range(0, loaded.OrderedProducts.Count).Select(i => loaded.OrderedProducts[i].Pieces));
+                Assert.Equal(new[] { 300, 363.0 }, new[] { loaded.ItemSumPrice, loaded.ItemSumPriceWithVat });
+                Assert.Equal(new[] { 300, 363.0 }, new[] { loaded.MerchantPrice, loaded.MerchantPriceWithVAT });
             }
         }
 
