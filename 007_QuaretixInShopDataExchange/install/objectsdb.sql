@@ -118,6 +118,95 @@ CREATE TABLE Account (
   intIDISObject int
 );
 GO
+-- The personal data holders of the accounts and orders (GDPR: main and auxiliary data, group 0 and 1), with the
+-- processing reasons assigned to them.
+CREATE TABLE PersonalDataHolder (
+  intIDPersonalDataHolder serial PRIMARY KEY,
+  intHolderType smallint,
+  bitIsLegacy boolean,
+  bitIsDataErased boolean,
+  datDataErasedOn timestamp,
+  bitMarkedForErase boolean,
+  datMarkedForEraseOn timestamp,
+  bitIsVerificationSent boolean,
+  datVerificationSentOn timestamp,
+  intGroup int
+);
+GO
+-- The log of what was done with a holder's personal data (anonymised ...).
+CREATE TABLE LogDataProcessing (
+  intIDRow serial PRIMARY KEY,
+  intIDAssignedProcessingReason int,
+  intIDUserConsent int,
+  intIDPersonalDataHolder int,
+  intType smallint,
+  datInserted timestamp,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The accounts' subjects: their contact, delivery and invoice addresses, firm and optional fields.
+CREATE TABLE Subject (
+  intIDSubject serial PRIMARY KEY,
+  intIDInvoiceAddress int,
+  intIDDeliveryAddress int,
+  intIDContactAddress int,
+  intIDFirm int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Address (
+  intIDAddress serial PRIMARY KEY,
+  strFirstName text,
+  strSurname text,
+  strPreAcademic text,
+  strPostAcademic text,
+  strFirmName text,
+  strStreet text,
+  strStreetNo text,
+  strStreet2 text,
+  strStreetNo2 text,
+  strCity text,
+  strZipCode text,
+  strState text,
+  intIDCountry int,
+  strPhone text,
+  strCellPhone text,
+  strFax text,
+  strEmail text,
+  strWww text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  strBankAccount text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Firm (
+  intIDFirm serial PRIMARY KEY,
+  strCompanyName text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  intIDFirmAddress int,
+  intIDISObject int
+);
+GO
+CREATE TABLE SubjectOptionalField (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDSubject int
+);
+GO
 CREATE TABLE Session (
   intIDSession serial PRIMARY KEY,
   intIDAccount int,

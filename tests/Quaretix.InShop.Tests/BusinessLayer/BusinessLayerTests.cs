@@ -135,18 +135,61 @@ namespace Quaretix.InShop.Tests.BusinessLayer
             }
         }
 
+        /// <summary>
+        /// A customer's account with a password: it logs in (as the Designer's start does), a wrong password is refused.
+        /// </summary>
         [Fact]
-        public void Address_AnonymizationReplacesMarkedPersonalData()
+        public void Account_IsCreatedWithAPasswordAndLogsIn()
         {
             BusinessCore core = StandIn.Login();
             using (core.DBEngineMod)
             {
-                var address = new Address(core);
+                Account account = core.CreateAccount();
+                account.Username = "zakaznik";
+                account.Password = "Heslo-123";
+                account.IDRole = (int)EnumRole.CUSTOMER;
+                account.Save();
+
+                core.LogOut();
+                Assert.Throws<EInvalidPassword>(() => core.Login("zakaznik", "heslo-123"));
+                Session session = core.Login("zakaznik", "Heslo-123");
+                Assert.Equal(account.IDAccount, session.IDAccount);
+                Assert.Equal(EnumRole.CUSTOMER, (EnumRole)session.UserAccount.IDRole);
+            }
+        }
+
+        /// <summary>
+        /// A customer with a contact address is anonymised: the personal columns of the account and address change.
+        /// </summary>
+        [Fact]
+        public void Account_AnonymizationChangesThePersonalColumns()
+        {
+            BusinessCore core = StandIn.Login();
+            using (DBEngine db = core.DBEngineMod)
+            {
+                Account account = core.CreateAccount();
+                account.Username = "jan.novak@example.cz";
+                account.Password = "Heslo-123";
+                account.IDRole = (int)EnumRole.CUSTOMER;
+                account.Note = "volat po 17. hodine";
+                account.Subject = new Subject(core);
+                Address address = account.Subject.ContactAddressObject;
                 address.FirstName = "Jan";
-                address.FirmName = "Firma s.r.o.";
-                AnonymizeDataProvider.Anonymize(address, EnumMainAuxData.MAIN);
-                Assert.NotEqual("Jan", address.FirstName);
-                Assert.NotEqual("Firma s.r.o.", address.FirmName);
+                address.Surname = "Novák";
+                address.Email = "jan.novak@example.cz";
+                account.Save();
+                string columns = "SELECT strUsername || '|' || strNote || '|' || strFirstName || '|' || strSurname || '|' || strEmail FROM Account"
+                    + " JOIN Subject USING (intIDSubject) JOIN Address ON intIDAddress = intIDContactAddress WHERE intIDAccount = " + account.IDAccount;
+                Assert.Equal("jan.novak@example.cz|volat po 17. hodine|Jan|Novák|jan.novak@example.cz", db.ExecuteScalar(CommandType.Text, columns));
+
+                Assert.True(account.Anonymize(EnumMainAuxData.MAIN));
+                account.Save();
+                // the user name becomes a new GUID, the other marked texts keep their first two letters
+                string[] anonymized = ((string)db.ExecuteScalar(CommandType.Text, columns)).Split(new[] { '|' }, 2);
+                Assert.True(Guid.TryParse(anonymized[0], out Guid _));
+                Assert.Equal("vo|Ja|No|ja", anonymized[1]);
+                Assert.Equal("Account is anonymized, original username: jan.novak@example.cz", db.ExecuteScalar(CommandType.Text,
+                    "SELECT strMessage FROM LogDataProcessing WHERE intIDPersonalDataHolder = " + account.IDPersonalDataHolder));
             }
         }
     }
