@@ -2042,7 +2042,8 @@ BEGIN
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'VATRATE_STANDARD'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
-  INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
+  -- CZK, shown in its display format CZK (the section CURRENCYFORMATS below)
+  INSERT INTO Currency (strCode, strSymbol, strCurrencyFormat, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', 'CZK', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
@@ -2073,6 +2074,8 @@ BEGIN
     'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
+  -- its language: Czech, the default one (the status bar's language menu, the Languages list)
+  INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, 1, true);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
@@ -2160,6 +2163,16 @@ BEGIN
     a AS (INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
       SELECT intIDLanguageDependant, 1, 'Česká koruna', '', false FROM d)
   UPDATE Currency SET intIDLanguageDependant = d.intIDLanguageDependant FROM d WHERE strCode = 'CZK';
+  -- the currencies' display formats (Currency.FormatPrice): per format a whole price, a decimal price and the price
+  -- with the symbol, as "whole";"decimal";"with symbol"
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'CURRENCYFORMATS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'CURRENCYFORMATS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) SELECT intIDGlobalSettSection, 'CZK' FROM s
+      RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strDefaultValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICE', f, f, 'System.String', false FROM b, (VALUES ('"#,##0.";"#,##0.00";"{0} {1}"')) v(f);
 END
 $$ LANGUAGE plpgsql;
 GO

@@ -68,6 +68,19 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         [Fact]
+        public void Currency_PricesAreShownInItsDisplayFormat()
+        {
+            // the first start's CZK: whole prices without decimals, others with two, the symbol after the number
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Currency czk = core.PriceModule.DefaultCurrency;
+                Assert.Equal(3500.ToString("#,##0.") + " Kč", czk.FormatPrice(3500));
+                Assert.Equal(1234.5.ToString("#,##0.00") + " Kč", czk.FormatPrice(1234.5));
+            }
+        }
+
+        [Fact]
         public void TempProductReservations_ProductConditionsAreReadFromAndWrittenToSettings()
         {
             BusinessCore core = Login(Settings("('COMMON', 'Enabled', 'True', 'System.Boolean'), ('SETTING-1', 'Enabled', 'True', 'System.Boolean'),"

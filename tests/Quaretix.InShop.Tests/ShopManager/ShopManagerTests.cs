@@ -62,7 +62,7 @@ namespace Quaretix.InShop.Tests.ShopManager
             {
                 core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO Global_Restrictions (KeyName, Value, ValueType)"
                     + " VALUES ('demo_state', 'false', 'System.Boolean'), ('language_count', '1', 'System.Int32');"
-                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage) VALUES (1, 1), (1, 2)");
+                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage) VALUES (1, 2)");
                 Restrictions.CleanRestrictions();
                 using (var manager = new Shop.ShopManager(core, new CacheManager("Shop", null), Path.GetTempPath()))
                 {

@@ -88,12 +88,12 @@ namespace Quaretix.InShop.Tests.StatusBar
             using (MainForm window = Program.CreateMainWindow(Settings()))
             using (window.BusinessCore.DBEngineMod)
             {
-                // a second language, both in the default profile (Czech its default), rolled back at the end
+                // a second language in the default profile (Czech, its default, is the seed's), rolled back at the end
                 window.BusinessCore.DBEngineMod.BeginTransaction();
                 window.BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text,
                     "INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID) VALUES (11, 1, 'EN');"
                     + " INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('English', 1, false, currval('isobject_intidisobject_seq'));"
-                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, 1, true), (1, currval('language_intidlanguage_seq'), false)");
+                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, currval('language_intidlanguage_seq'), false)");
                 // the profile and its (cached) languages read again, as after a change in the Designer
                 window.BusinessCore.Cache.Clear();
                 window.BusinessCore.ActiveProfile = window.BusinessCore.GetISObjectByExternalID(window.BusinessCore.GetISObjectType(5000), "DEFAULTPROFILE");
