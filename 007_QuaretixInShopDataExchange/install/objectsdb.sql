@@ -40,6 +40,19 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- A shop object made without an external id (an account or order the shop's customer makes, their subjects and
+-- addresses ...) gets a new GUID: the exchange knows the objects by it (their UniqueID).
+CREATE FUNCTION trISObjectExternalID() RETURNS trigger AS $$
+BEGIN
+  IF coalesce(NEW.strExternalID, '') = '' THEN
+    NEW.strExternalID := gen_random_uuid()::text;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectExternalID BEFORE INSERT ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectExternalID();
+GO
 -- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
 CREATE TABLE LogHolder (
   bigIDLogHolder bigserial PRIMARY KEY
@@ -2126,6 +2139,11 @@ BEGIN
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
     VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the customers' and orders' agendas of the exchange: accounts and orders
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (1, 'Account', 'ACCOUNT', 'AccountCollection'),
+      (5, 'Order', 'ORDER', 'OrderCollection')) v(t, d, c, l);
   -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
   -- Account.IsAdmin
   UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';

@@ -105,20 +105,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 numbering.Elements.Add(new OrderNumberOrderNumber { ValueFormat = "00000" });
                 numbering.WriteElements();
 
-                Order order = core.CreateNewOrder();
-                order.Currency = core.PriceModule.DefaultCurrency;
-                for (int i = 1; i <= 2; i++)
-                {
-                    OrderedProduct item = order.AddNewOrderedProduct();
-                    item.Pieces = i;
-                    item.PiecePrice = 100;
-                    item.PiecePriceWithVAT = 121;
-                    item.AllPiecesPrice = 100 * i;
-                    item.AllPiecesPriceWithVAT = 121 * i;
-                }
-                order.MerchantPrice = order.ItemSumPrice;
-                order.MerchantPriceWithVAT = order.ItemSumPriceWithVat;
-                order.Save();
+                Order order = Customers.CreateOrder(core, null);
                 Assert.Equal("OBJ00001", order.DocumentNumber);
 
                 order.OrderState = (short)EnumOrderState.ACCEPTED;
@@ -144,11 +131,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
             BusinessCore core = StandIn.Login();
             using (core.DBEngineMod)
             {
-                Account account = core.CreateAccount();
-                account.Username = "zakaznik";
-                account.Password = "Heslo-123";
-                account.IDRole = (int)EnumRole.CUSTOMER;
-                account.Save();
+                Account account = Customers.Create(core, "zakaznik");
 
                 core.LogOut();
                 Assert.Throws<EInvalidPassword>(() => core.Login("zakaznik", "heslo-123"));
@@ -167,17 +150,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
             BusinessCore core = StandIn.Login();
             using (DBEngine db = core.DBEngineMod)
             {
-                Account account = core.CreateAccount();
-                account.Username = "jan.novak@example.cz";
-                account.Password = "Heslo-123";
-                account.IDRole = (int)EnumRole.CUSTOMER;
-                account.Note = "volat po 17. hodine";
-                account.Subject = new Subject(core);
-                Address address = account.Subject.ContactAddressObject;
-                address.FirstName = "Jan";
-                address.Surname = "Novák";
-                address.Email = "jan.novak@example.cz";
-                account.Save();
+                Account account = Customers.Create(core, "jan.novak@example.cz", "volat po 17. hodine");
                 string columns = "SELECT strUsername || '|' || strNote || '|' || strFirstName || '|' || strSurname || '|' || strEmail FROM Account"
                     + " JOIN Subject USING (intIDSubject) JOIN Address ON intIDAddress = intIDContactAddress WHERE intIDAccount = " + account.IDAccount;
                 Assert.Equal("jan.novak@example.cz|volat po 17. hodine|Jan|Novák|jan.novak@example.cz", db.ExecuteScalar(CommandType.Text, columns));

@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Specialized;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Tests.BusinessLayer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules.Exchange;
@@ -17,14 +21,14 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     /// <summary>
     /// A sync with the shop's server (the stand-in) as the user runs it on the module's page (tree
     /// item 990100): "Okamžitě spustit výměnu dat", the exchange's options (the shop's e-mails
-    /// entered through the popup of their warning, the connection test passed, the catalogue
-    /// chosen), "Spustit"; then its protocol ("Přenosový protokol").
+    /// entered through the popup of their warning, the connection test passed, the default agendas
+    /// and the orders chosen), "Spustit"; then its protocol ("Přenosový protokol").
     /// </summary>
-    [Collection("WinForms")]
+    [Xunit.Collection("WinForms")]
     public class SyncTests
     {
         [Fact]
-        public void SynchronisesTheCatalogueFromTheModulesPageAndShowsItsProtocol()
+        public void SynchronisesTheCatalogueCustomersAndOrdersFromTheModulesPageAndShowsItsProtocol()
         {
             using (ExchangeDesigner designer = new ExchangeDesigner(true))
             using (DBEngine client = StandIn.Open())
@@ -34,6 +38,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 AddLanguage(shop, "SY2", "Z obchodu");
                 try
                 {
+                    AddCustomerWithOrder();
                     designer.Window.ShowTreeItem(new Exchange().ModuleUniqueID, 990100);
                     string options = null;
                     ExchangeDesigner.WhenShown<ExchangeProps>(props =>
@@ -51,9 +56,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                         ExchangeDesigner.When(() => props.ConnectionTestResult != null ? props : null, tested =>
                         {
                             options = run.Enabled + " " + string.Join(" | ", warnings.Items.Select(w => w.Text));
-                            CheckedListBox agendas = ExchangeDesigner.Find<CheckedListBox>(props, "cblExchAgends");
-                            foreach (int item in new[] { 1, 4, 5 })
-                                agendas.SetItemChecked(item, false);
+                            // the default agendas and the orders (Objednávky)
+                            ExchangeDesigner.Find<CheckedListBox>(props, "cblExchAgends").SetItemChecked(2, true);
                             if (run.Enabled)
                                 run.PerformClick();
                             else
@@ -76,6 +80,12 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     Assert.Equal("OK", result);
                     Assert.Equal("Z klienta", Name(shop, "SY1"));
                     Assert.Equal("Z obchodu", Name(client, "SY2"));
+                    // the shop's customer with its contact address and its order of two items
+                    Assert.Equal("Jan Novák jan.novak@example.cz", client.ExecuteScalar(CommandType.Text, "SELECT concat_ws(' ', strFirstName, strSurname, strEmail)"
+                        + " FROM Account JOIN Subject USING (intIDSubject) JOIN Address ON intIDAddress = intIDContactAddress WHERE strUsername = 'sync.zakaznik'"));
+                    Assert.Equal("1:300:363:1,2", client.ExecuteScalar(CommandType.Text, "SELECT concat(o.intOrderState, ':', o.numMerchantPrice, ':', o.numMerchantPriceWithVAT, ':',"
+                        + " (SELECT string_agg(p.numPieces::text, ',' ORDER BY p.numPieces) FROM OrderedProduct p WHERE p.intIDOrder = o.intIDOrder))"
+                        + " FROM \"Order\" o JOIN Account a ON a.intIDAccount = o.intIDOrderingAccount WHERE a.strUsername = 'sync.zakaznik'"));
 
                     string protocol = null;
                     ExchangeDesigner.WhenShown<ProtocolForm>(form =>
@@ -89,13 +99,46 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 finally
                 {
                     foreach (DBEngine db in new[] { client, shop })
-                        db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('SY1', 'SY2'));"
+                        db.ExecuteNonQuery(CommandType.Text, RemoveCustomer + "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('SY1', 'SY2'));"
                             + " DELETE FROM ISObject WHERE strExternalID IN ('SY1', 'SY2');"
                             + " DELETE FROM TagPropertiesChangeLog WHERE intIDTagProperties IN (" + MailBasic + ");"
                             + " DELETE FROM TagPropertiesValues WHERE intIDTagProperties IN (" + MailBasic + ")");
                 }
             }
         }
+
+        /// <summary>
+        /// A customer (its user name sync.zakaznik, its contact address) and its order of two items, made on the
+        /// shop's side through the business layer (committed).
+        /// </summary>
+        static void AddCustomerWithOrder()
+        {
+            NameValueCollection settings = new NameValueCollection(StandIn.Settings);
+            settings["ConnectionString"] = ShopServerStand.ConnectionString;
+            BusinessCore core = Program.Login(settings);
+            using (core.DBEngineMod)
+                Customers.CreateOrder(core, Customers.Create(core, "sync.zakaznik"));
+        }
+
+        /// <summary>
+        /// Takes the customer sync.zakaznik and its orders away again.
+        /// </summary>
+        const string RemoveCustomer = "CREATE TEMP TABLE sync_account AS SELECT * FROM Account WHERE strUsername = 'sync.zakaznik';"
+            + " CREATE TEMP TABLE sync_subject AS SELECT * FROM Subject WHERE intIDSubject IN (SELECT intIDSubject FROM sync_account);"
+            + " CREATE TEMP TABLE sync_order AS SELECT * FROM \"Order\" WHERE intIDOrderingAccount IN (SELECT intIDAccount FROM sync_account);"
+            + " CREATE TEMP TABLE sync_item AS SELECT * FROM OrderedProduct WHERE intIDOrder IN (SELECT intIDOrder FROM sync_order);"
+            + " DELETE FROM ISObject WHERE intIDISObject IN (SELECT intIDISObject FROM sync_account UNION SELECT intIDISObject FROM sync_subject"
+            + " UNION SELECT intIDISObject FROM sync_order UNION SELECT intIDISObject FROM sync_item"
+            + " UNION SELECT intIDISObject FROM Address WHERE intIDAddress IN (SELECT intIDContactAddress FROM sync_subject));"
+            + " DELETE FROM Address WHERE intIDAddress IN (SELECT intIDContactAddress FROM sync_subject);"
+            + " DELETE FROM OrderedProductBase WHERE intIDOrderedProductBase IN (SELECT intIDOrderedProductBase FROM sync_item);"
+            + " DELETE FROM PersonalDataHolder WHERE intIDPersonalDataHolder IN (SELECT intIDPersonalDataHolder FROM sync_account UNION SELECT intIDAuxPersonalDataHolder FROM sync_account"
+            + " UNION SELECT intIDPersonalDataHolder FROM sync_order UNION SELECT intIDAuxPersonalDataHolder FROM sync_order);"
+            + " DELETE FROM OrderedProduct WHERE intIDOrderedProduct IN (SELECT intIDOrderedProduct FROM sync_item);"
+            + " DELETE FROM \"Order\" WHERE intIDOrder IN (SELECT intIDOrder FROM sync_order);"
+            + " DELETE FROM Subject WHERE intIDSubject IN (SELECT intIDSubject FROM sync_subject);"
+            + " DELETE FROM Account WHERE intIDAccount IN (SELECT intIDAccount FROM sync_account);"
+            + " DROP TABLE sync_account, sync_subject, sync_order, sync_item;";
 
         const string MailBasic = "SELECT p.intIDTagProperties FROM TagProperties p JOIN Tag t ON t.intIDTag = p.intIDTag WHERE t.strName = 'MailBasic'";
 
