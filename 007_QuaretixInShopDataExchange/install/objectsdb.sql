@@ -146,6 +146,28 @@ CREATE TABLE PersonalDataHolder (
   intGroup int
 );
 GO
+CREATE TABLE AssignedProcessingReason (
+  intIDAssignedProcessingReason serial PRIMARY KEY,
+  intIDPersonalDataHolder int,
+  intIDProcessingReason int,
+  intIDProcessingReasonKind int,
+  intIDUserConsent int,
+  intIDCurrentLegalTitle int,
+  intIDFirstLegalTitle int,
+  intIDDependsOnAssignedProcessingReason int,
+  bitIsValid boolean,
+  bitIsFinished boolean,
+  datCreatedOn timestamp,
+  datAssignedOn timestamp,
+  datValidSince timestamp,
+  datValidTo timestamp,
+  datFinishedOn timestamp,
+  intPhase smallint,
+  datPhaseChangedOn timestamp,
+  intMean smallint,
+  intEvent smallint
+);
+GO
 -- The log of what was done with a holder's personal data (anonymised ...).
 CREATE TABLE LogDataProcessing (
   intIDRow serial PRIMARY KEY,

@@ -90,7 +90,7 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
-        /// An order of two items, numbered by the mask the settings page stores.
+        /// A customer's order of two items, numbered by the mask the settings page stores.
         /// </summary>
         [Fact]
         public void Order_IsSavedWithItsItemsStateChangedAndReadBack()
@@ -105,11 +105,14 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 numbering.Elements.Add(new OrderNumberOrderNumber { ValueFormat = "00000" });
                 numbering.WriteElements();
 
-                Order order = Customers.CreateOrder(core, null);
+                Order order = Customers.CreateOrder(core, Customers.Create(core, "zakaznik"));
                 Assert.Equal("OBJ00001", order.DocumentNumber);
 
-                order.OrderState = (short)EnumOrderState.ACCEPTED;
-                order.Save();
+                // the state changed on the order read again, as its editor does (its personal data's processing reasons follow it)
+                core.Cache.Clear();
+                Order changed = core.GetOrder(order.IDOrder);
+                changed.OrderState = (short)EnumOrderState.ACCEPTED;
+                changed.Save();
 
                 core.Cache.Clear();
                 Order loaded = core.GetOrder(order.IDOrder);

@@ -27,13 +27,12 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
-        /// An issued order in CZK of the customer (or none) with two items, 1 and 2 pieces at 100 (121 with VAT), its sums
-        /// the items'; saved.
+        /// An issued order in CZK of the customer (with the order's personal data holders) with two items, 1 and 2 pieces
+        /// at 100 (121 with VAT), its sums the items'; saved.
         /// </summary>
         public static Order CreateOrder(BusinessCore core, Account customer)
         {
-            Order order = core.CreateNewOrder();
-            order.OrderingAccount = customer;
+            Order order = customer.CreateNewOrder();
             order.Currency = core.PriceModule.DefaultCurrency;
             order.OrderState = (short)EnumOrderState.ISSUED;
             for (int i = 1; i <= 2; i++)
