@@ -34,6 +34,9 @@ namespace Quaretix.InShop.Designer.Modules.Products
 
         public void ActiveLanguageChanged(Language language)
         {
+            // announced to every module (the status bar's language menu), also before the products are first shown
+            if (InstanceInfo.Instance == null)
+                return;
             InstanceInfo.Instance.CategoryTreeViewControl.CategoryTreeView.RefreshTree(true);
             InstanceInfo.Instance.ProductsCodebook.RefreshGrid();
         }

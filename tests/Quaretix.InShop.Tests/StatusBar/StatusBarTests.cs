@@ -85,7 +85,10 @@ namespace Quaretix.InShop.Tests.StatusBar
         [Fact]
         public void SwitchingTheLanguageMakesItTheActiveOne()
         {
-            using (MainForm window = Program.CreateMainWindow(Settings()))
+            // with the products module too, which hears of the change before it is first shown
+            NameValueCollection settings = Settings();
+            settings["ModuleFolder"] = ProductsModuleFolder;
+            using (MainForm window = Program.CreateMainWindow(settings))
             using (window.BusinessCore.DBEngineMod)
             {
                 // a second language in the default profile (Czech, its default, is the seed's), rolled back at the end
@@ -124,15 +127,20 @@ namespace Quaretix.InShop.Tests.StatusBar
         /// fills its Modules folder), one with the test language of numbered texts.
         /// </summary>
         static readonly string ModuleFolder = CreateFolder("StatusBarModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"));
+        static readonly string ProductsModuleFolder = CreateFolder("StatusBarAndProductsModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"),
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.Products.dll"));
         static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
 
-        static string CreateFolder(string name, string source)
+        static string CreateFolder(string name, params string[] sources)
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
-            string target = Path.Combine(dir, Path.GetFileName(source));
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (string source in sources)
+            {
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
