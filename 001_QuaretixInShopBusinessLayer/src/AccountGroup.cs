@@ -199,10 +199,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             STANDARD = 1,
             PRICEACCOUNT = 2,
-            ACCESSGROUP = 3,
-            /// <summary>Groups of private customers and of companies (the Designer's list names them).</summary>
-            PRIVATE = 4,
-            COMPANY = 5
+            ACCESSGROUP = 3
         }
 
         #region Slevy

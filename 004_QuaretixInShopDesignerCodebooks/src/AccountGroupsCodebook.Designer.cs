@@ -175,10 +175,10 @@ namespace Quaretix.InShop.Designer.Codebooks
         {
           switch(((BusinessLayer.AccountGroup)DataCollection[e.RowIndex]).Type)
           {
-            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.PRIVATE:
+            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.STANDARD:
               e.Value = Infrastructure.LanguageManager.GetString(418);
               break;
-            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.COMPANY:
+            case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.PRICEACCOUNT:
               e.Value = Infrastructure.LanguageManager.GetString(419);
               break;
             case (int)BusinessLayer.AccountGroup.EnumAccountGroupType.ACCESSGROUP:

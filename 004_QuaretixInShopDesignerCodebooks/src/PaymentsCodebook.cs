@@ -517,7 +517,10 @@ namespace Quaretix.InShop.Designer.Codebooks
                 }
                 else if (columnIdent.CompareTo("ordering") == 0)
                 {
-                    e.Value = pm.Ordering;
+                    if (pm.Ordering == int.MinValue)
+                        e.Value = string.Empty;
+                    else
+                        e.Value = pm.Ordering;
                 }
                 else if (columnIdent.CompareTo("enabledcurrencies") == 0)
                 {

@@ -90,6 +90,23 @@ namespace Quaretix.InShop.Tests.Codebooks
         }
 
         [Fact]
+        public void Search_SelectsTheRowHoldingTheTypedText()
+        {
+            using (CodebookHost host = new CodebookHost())
+            {
+                AddBoxes(host, 12);
+                PackingBoxesCodebook list = host.Open(new PackingBoxesCodebook());
+                ToolStripTextBox search = (ToolStripTextBox)Item(list, "tbSearch");
+                // the box is laid out beside its button, wide enough to type in
+                Assert.True(search.Visible && search.Width > 50, "search box " + search.Bounds);
+
+                search.Text = "B07";
+                Item(list, "btnSearch").PerformClick();
+                Assert.Equal("B07", ((PackingBox)list.GetSelectedObjects().Single()).Code);
+            }
+        }
+
+        [Fact]
         public void UserFilter_ShowsOnlyTheMatchingItemsWhileItIsOn()
         {
             using (CodebookHost host = new CodebookHost())

@@ -50,12 +50,23 @@ namespace Quaretix.InShop.Tests.Codebooks
             return added;
         }
 
+        /// <summary>The text the list's grid shows in the column of that name, in the row.</summary>
+        static string Cell(BaseCodebook list, string column, int row)
+        {
+            return Convert.ToString(list.DataGrid.Rows[row].Cells[column].Value);
+        }
+
         [Fact]
         public void AccountGroups()
         {
             using (CodebookHost host = new CodebookHost())
             {
+                // a price group (as an account's discount makes it) shows its type as the list names it
+                AccountGroup priceGroup = host.Core.CreateAccountGroup(AccountGroup.EnumAccountGroupType.PRICEACCOUNT);
+                priceGroup.Name = "Sleva 5 %";
+                priceGroup.Save();
                 AccountGroupsCodebook list = host.Open(new AccountGroupsCodebook());
+                Assert.Equal(host.Infrastructure.LanguageManager.GetString(419), Cell(list, "type", 0));
                 AddEditDelete(host, list, new[] { new[] { "Type", "0" } }, "Name", "Name", o => ((AccountGroup)o).Name);
             }
         }
@@ -115,7 +126,10 @@ namespace Quaretix.InShop.Tests.Codebooks
                 other.Save();
                 host.Core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO PaymentDeliveryCombo (intIDPaymentMethod, intIDDeliveryMethod) VALUES (@p, @d)",
                     new System.Data.SqlClient.SqlParameter("@p", other.IDPaymentMethod), new System.Data.SqlClient.SqlParameter("@d", post.IDDeliveryMethod));
-                AddEditDelete(host, host.Open(new PaymentsCodebook()), new[] { new[] { "TextID", "PM" }, new[] { "UsageEnabled", "true" } },
+                PaymentsCodebook list = host.Open(new PaymentsCodebook());
+                // a method saved without an ordering shows an empty cell
+                Assert.Equal("", Cell(list, "ordering", 0));
+                AddEditDelete(host, list, new[] { new[] { "TextID", "PM" }, new[] { "UsageEnabled", "true" } },
                     "Name", "Name", o => ((PaymentMethod)o).Name);
             }
         }

@@ -131,6 +131,9 @@ namespace Quaretix.InShop.Designer.GUI.Components
             toolBar.Items.Add(sepSearch);
 
             tbSearch.Name = "tbSearch";
+            // Mono's tool strip lays a text box out at its preferred width, which is none for an
+            // empty one: the minimum width keeps the search box (and the quick filter's value) shown
+            tbSearch.TextBox.MinimumSize = new Size(150, 0);
             tbSearch.KeyDown += delegate(object sender, KeyEventArgs e)
             {
                 if (e.KeyCode == Keys.Enter)
@@ -153,6 +156,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
             };
             toolBar.Items.Add(cbFastFilters);
             tbFastFilterValue.Name = "tbFastFilterValue";
+            tbFastFilterValue.TextBox.MinimumSize = new Size(100, 0);
             tbFastFilterValue.KeyDown += delegate(object sender, KeyEventArgs e)
             {
                 if (e.KeyCode == Keys.Enter)
