@@ -1883,6 +1883,15 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's default buying, recommended and action price lists (PriceModule finds them by their external
+  -- ids; EnumPriceListType DEFAULTBUYINGPRICELIST, DEFAULTRECOMMENDEDPRICELIST, ENDRICELIST): the product editor's
+  -- buying and recommended prices
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, strTextID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 10, 1, x, x, true, false, now(), now() FROM unnest(ARRAY['PRICELIST_DEFAULTBUYING', 'PRICELIST_DEFAULTREC',
+        'PRICELIST_DEFAULTACTION']) x RETURNING intIDISObject, strExternalID)
+  INSERT INTO PriceList (intType, intIDISObject)
+    SELECT CASE strExternalID WHEN 'PRICELIST_DEFAULTBUYING' THEN 4 WHEN 'PRICELIST_DEFAULTREC' THEN 5 ELSE 2 END, intIDISObject
+    FROM o ORDER BY intIDISObject;
   -- the price calculation levels, without rounding, discounts applied as the code defaults them
   INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
     'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',

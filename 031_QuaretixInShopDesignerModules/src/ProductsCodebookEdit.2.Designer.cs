@@ -544,6 +544,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.cbKind.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbKind.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
             this.cbKind.FormattingEnabled = true;
+            // the kinds by their value (EnumProductKind), as the editor selects them by index
+            this.cbKind.Items.AddRange(new object[] { "PRODUCT", "ELECTRONICGOODS", "SERVICE", "SECONDHAND", "RECONDITIONED", "DAMAGED" });
             this.cbKind.Location = new System.Drawing.Point(130, 183);
             this.cbKind.Name = "cbKind";
             this.cbKind.Size = new System.Drawing.Size(177, 21);
@@ -556,6 +558,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.cbType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbType.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
             this.cbType.FormattingEnabled = true;
+            // the types by their value (EnumProductType); the main product of a group (4) the editor adds itself
+            this.cbType.Items.AddRange(new object[] { "STANDARDPRODUCT", "ASSEMBLY", "CONFIGURABLEASSEMBLY", "ASSEMBLYCOMPONENT" });
             this.cbType.Location = new System.Drawing.Point(130, 156);
             this.cbType.Name = "cbType";
             this.cbType.Size = new System.Drawing.Size(147, 21);

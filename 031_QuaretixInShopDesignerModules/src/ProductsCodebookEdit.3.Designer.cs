@@ -206,6 +206,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.tabPage1.Controls.Add(this.panelRelations);
             this.tabPage1.Location = new Point(4, 22);
             this.tabPage1.Name = "tabPage1";
+            // each tab's relation type (getCurrentRelationsType), in the order the product detail offers them
+            this.tabPage1.Tag = ProductsRelationsType.RecommendedProducts;
             this.tabPage1.Padding = new Padding(3);
             this.tabPage1.Size = new Size(760, 556);
             this.tabPage1.TabIndex = 0;
@@ -414,6 +416,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsbBindCopyTable.Click += new EventHandler(this.tsbBindCopyTable_Click);
             this.tabPage2.Location = new Point(4, 22);
             this.tabPage2.Name = "tabPage2";
+            this.tabPage2.Tag = ProductsRelationsType.SpeciallyRecommendedProducts;
             this.tabPage2.Padding = new Padding(3);
             this.tabPage2.Size = new Size(760, 556);
             this.tabPage2.TabIndex = 1;

@@ -88,6 +88,56 @@ namespace Quaretix.InShop.Tests.Products
         }
     
         [Fact]
+        public void OpenedProduct_EachTabShowsItsValues_AndKeepsThemWhenReopened()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                product.Guarantee = 24;
+                product.Save();
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // Parametry: the type and kind lists, then the fields after them
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                Assert.Equal("STANDARDPRODUCT", ProductsDesigner.Field<ComboBox>(editor, "cbType").Text);
+                Assert.Equal("PRODUCT", ProductsDesigner.Field<ComboBox>(editor, "cbKind").Text);
+                Assert.Equal("Základní sazba", ProductsDesigner.Field<Control>(editor, "leVATRate").Text);
+                Assert.Equal(24.0, ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.LabeledCurrencyEdit>(editor, "leWarranty").Value);
+
+                // Ceny: the buying price goes to the default buying price list
+                TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpPrices"];
+                Quaretix.InShop.Designer.GUI.Components.CurrencyEdit buying = ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.CurrencyEdit>(editor, "ceBuyingPrice");
+                Assert.True(buying.Enabled);
+                buying.Focus();
+                buying.Value = 150;
+
+                // Vazby: the related products of the tab's relation type
+                tabs.SelectedTab = tabs.TabPages["tpRelations"];
+                Assert.NotEqual("label5", ProductsDesigner.Field<Label>(editor, "lblRelationsCaption").Text);
+
+                // DPH: the international sale chosen is saved and shown again
+                tabs.SelectedTab = tabs.TabPages["tpInternationalSale"];
+                ProductsDesigner.Field<ComboBox>(editor, "cbInternationalSale").SelectedIndex = 3;
+                ProductsDesigner.AnswerQuestions(DialogResult.Yes);
+                ProductsDesigner.Save(editor);
+                Assert.Equal(150.0, ProductsDesigner.Scalar(core, "SELECT p.numValue FROM Price p JOIN PriceList l USING (intIDPriceList) JOIN ISObject o USING (intIDISObject)"
+                    + " WHERE o.strExternalID = 'PRICELIST_DEFAULTBUYING' AND p.intIDProduct = " + product.IDProduct));
+
+                editor = ProductsDesigner.OpenProduct(view, "K-1");
+                tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpInternationalSale"];
+                Assert.Equal(3, ProductsDesigner.Field<ComboBox>(editor, "cbInternationalSale").SelectedIndex);
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
         public void FirstLetter_FiltersTheList()
         {
             using (MainForm window = ProductsDesigner.Open())

@@ -5,7 +5,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
 {
     /// <summary>
     /// DateTimePicker that can be empty: with IsNull it shows no date (a blank custom format)
-    /// until the user picks one, which clears IsNull.
+    /// until the user picks one, which clears IsNull; its Value is then DateTime.MinValue.
     /// </summary>
     public class NullableDateTimePicker : DateTimePicker
     {
@@ -40,6 +40,25 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 {
                     switching = false;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The date shown; DateTime.MinValue while the picker is empty, and DateTime.MinValue set
+        /// empties it (the callers' "no date").
+        /// </summary>
+        public new DateTime Value
+        {
+            get { return isNull ? DateTime.MinValue : base.Value; }
+            set
+            {
+                if (value == DateTime.MinValue)
+                {
+                    IsNull = true;
+                    return;
+                }
+                base.Value = value;
+                IsNull = false;
             }
         }
 
