@@ -352,6 +352,28 @@ CREATE TABLE LevelLangAttrs (
   strText5 text
 );
 GO
+-- A product's delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices, levels,
+-- stock, property values, external categories, relations and discount entries, and its base with the base's texts
+-- once no other product has that base.
+CREATE FUNCTION DSG_ProductDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM Price WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM Inlevels WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInStoreroom WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductPropertyRefinement WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ExternalCategoryForProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM CoupledProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInDiscount WHERE intIDProduct = OLD.intIDProduct;
+  IF NOT EXISTS (SELECT 1 FROM Product WHERE intIDProductBase = OLD.intIDProductBase) THEN
+    DELETE FROM ProductBaseLangAttrs WHERE intIDProductBase = OLD.intIDProductBase;
+    DELETE FROM ProductBase WHERE intIDProductBase = OLD.intIDProductBase;
+  END IF;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trProductDeleted AFTER DELETE ON Product FOR EACH ROW EXECUTE FUNCTION DSG_ProductDeleted();
+GO
 -- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
 CREATE TABLE Inlevels (
   intIDRow serial PRIMARY KEY,

@@ -229,6 +229,10 @@ namespace Quaretix.InShop.Tests.Products
                 BusinessCore core = window.BusinessCore;
                 Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
                 Product deleted = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                deleted.AddNewPrice(core.PriceModule.DefaultCurrency, deleted.GetPriceListWithEndPricesEx()).Value = 199;
+                deleted.Save();
+                object baseID = ProductsDesigner.Scalar(core, "SELECT intIDProductBase FROM Product WHERE intIDProduct = " + deleted.IDProduct);
+                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
                 window.Show();
                 ModuleControl view = ProductsDesigner.ShowProducts(window);
@@ -241,6 +245,12 @@ namespace Quaretix.InShop.Tests.Products
 
                 Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
                 Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
+                // nor its base, texts, prices or levels
+                Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT (SELECT count(*) FROM ProductBase WHERE intIDProductBase = " + baseID + ")"
+                    + " + (SELECT count(*) FROM ProductBaseLangAttrs WHERE intIDProductBase = " + baseID + ")"
+                    + " + (SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct + ")"
+                    + " + (SELECT count(*) FROM Inlevels WHERE intIDProduct = " + deleted.IDProduct + ")"));
+                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-2'"));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }
