@@ -67,6 +67,8 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
 			if (InstanceInfo.Infrastructure != null && InstanceInfo.Infrastructure.LanguageManager != null)
 				InstanceInfo.Infrastructure.LanguageManager.LocalizeControl(this);
+			// no record until the list shows one (an empty list selects none): the layout's sample values stay hidden
+			Show(null);
 		}
 
 		private EetTransferRecord _transferRecord;
@@ -96,6 +98,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 					tbCategoryPath.Text = string.Format(this.getText("ForOrder", "k objednávce č. {0}"), transferRecord.Order.DocumentNumber);
 
 				this.leCreatedOn.Text = transferRecord.CreatedOn.ToString();
+				this.leTransferDate.Text = transferRecord.TransferDate.ToString();
 
 				// DateTime.MinValue means the record has not been sent yet.
 				if (transferRecord.SendOn != DateTime.MinValue)

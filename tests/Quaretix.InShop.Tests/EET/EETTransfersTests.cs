@@ -38,6 +38,10 @@ namespace Quaretix.InShop.Tests.EET
                     all.DataGrid.ClearSelection();
                     all.DataGrid.Rows[0].Selected = true;
                     EETDesigner.WaitFor(() => EETDesigner.Find<Control>(all, "tbItemName").Text == "2024003/1");
+                    Assert.Equal(((EetTransferRecord)all.DataCollection[0]).TransferDate.ToString(), EETDesigner.Find<Control>(all, "leTransferDate").Text);
+                    // with no row selected the detail shows nothing
+                    all.DataGrid.ClearSelection();
+                    EETDesigner.WaitFor(() => !EETDesigner.Find<Control>(all, "pnlClientArea").Visible);
 
                     List<string> shopList = null;
                     EETDesigner.Answering(() => window.Infrastructure.InterModuleMethodInvoker.InvokeModuleMethod("EETSettingsModule", "ShowSuccessTransfers"),
