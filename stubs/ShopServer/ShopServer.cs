@@ -2,7 +2,7 @@
 // not in the tree): an HTTP server on 127.0.0.1 that answers the SOAP 1.1 calls the Designer's client
 // proxies make, from the shop's database (the PostgreSQL stand-in). One handler per .asmx:
 // dashboardservices.asmx (DashBoardServicesHandler), Exchange.asmx (ExchangeHandler),
-// MoneyConnectorConvertor.asmx (MoneyConnectorConvertorHandler).
+// MoneyConnectorConvertor.asmx (MoneyConnectorConvertorHandler), catalogue.asmx (CatalogueHandler).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,7 @@ namespace ShopServer
             _handlers["dashboardservices.asmx"] = new DashBoardServicesHandler(this);
             _handlers["Exchange.asmx"] = new ExchangeHandler(this);
             _handlers["MoneyConnectorConvertor.asmx"] = new MoneyConnectorConvertorHandler(this);
+            _handlers["catalogue.asmx"] = new CatalogueHandler(this);
         }
 
         public string Prefix { get; private set; }

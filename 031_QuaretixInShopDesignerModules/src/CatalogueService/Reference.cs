@@ -476,7 +476,9 @@ namespace Quaretix.InShop.Designer.Modules.CatalogueService {
         }
         
         public System.Threading.Tasks.Task<Quaretix.InShop.Designer.Modules.CatalogueService.PriceHistoryRequestResult> GetPriceHistoryAsync(string ProductUID, int periods, Quaretix.InShop.Designer.Modules.CatalogueService.EnumPeriodType periodType, bool eachDay, bool includeCancelled, bool onePerDay, bool exactTime, string currencyCode, string countryCode) {
-            return base.Channel.GetPriceHistoryAsync(ProductUID, periods, periodType, eachDay, includeCancelled, onePerDay, exactTime, currencyCode, countryCode);
+            // Mono's WCF has no task-based operations (it would read the returned Task itself from the
+            // reply, never completed): the operation's synchronous form runs on the thread pool
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetPriceHistory(ProductUID, periods, periodType, eachDay, includeCancelled, onePerDay, exactTime, currencyCode, countryCode));
         }
         
         public Quaretix.InShop.Designer.Modules.CatalogueService.PriceHistoryRequestResult GetPriceHistory2(int IDProduct, int periods, Quaretix.InShop.Designer.Modules.CatalogueService.EnumPeriodType periodType, bool eachDay, bool includeCancelled, bool onePerDay, bool exactTime, string currencyCode, string countryCode) {

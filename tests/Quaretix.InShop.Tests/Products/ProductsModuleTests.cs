@@ -138,6 +138,54 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         [Fact]
+        public void PriceHistory_ShowsThePricesAsTheyChangedOnTheShopsSide()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            using (Quaretix.InShop.DatabaseLayer.DBEngine shop = Quaretix.InShop.Tests.ShopServer.ShopServerStand.OpenShop())
+            {
+                BusinessCore core = window.BusinessCore;
+                window.Infrastructure.ConfigManager.WriteValue("Shop.Connection.1", "WWWAddress", Quaretix.InShop.Tests.ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                // the shop's copy of the product: its price set ten days ago, then changed today
+                System.Data.SqlClient.SqlParameter uid = new System.Data.SqlClient.SqlParameter("@uid", product.UniqueID);
+                object id = shop.ExecuteScalar(System.Data.CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID) VALUES (4, @uid) RETURNING intIDISObject),"
+                    + " b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES ('K-1') RETURNING intIDProductBase)"
+                    + " INSERT INTO Product (intIDProductBase, intIDVATRate, intIDISObject) SELECT intIDProductBase, 1, intIDISObject FROM o, b RETURNING intIDProduct", uid);
+                try
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO Price (intIDProduct, intIDCurrency, intIDPriceList, numMinAmount, numValue, numValueWithVat) VALUES (" + id + ", 1, 1, 0, 200, 242);"
+                        + " UPDATE SVR_PriceHistory SET datChangedOn = now() - interval '10 days' WHERE intIDProduct = " + id + ";"
+                        + " UPDATE Price SET numValue = 250, numValueWithVat = -2147483648 WHERE intIDProduct = " + id);
+                    window.Show();
+                    ModuleControl view = ProductsDesigner.ShowProducts(window);
+                    ProductsDesigner.SelectCategory(view, "Knihy");
+
+                    ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                    TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                    tabs.SelectedTab = tabs.TabPages["tpPrices"];
+                    TabControl priceTabs = ProductsDesigner.Field<TabControl>(editor, "tcPriceLists");
+                    priceTabs.SelectedTab = priceTabs.TabPages["tpPriceHistory"];
+                    System.Windows.Forms.DataVisualization.Charting.Chart chart = ProductsDesigner.Field<System.Windows.Forms.DataVisualization.Charting.Chart>(editor, "chart1");
+                    Control error = ProductsDesigner.Field<Control>(editor, "lblPriceHistoryError");
+                    Quaretix.InShop.Tests.EET.EETDesigner.WaitFor(() => chart.Series[0].Points.Count > 0 || error.Visible);
+                    Assert.False(error.Visible, error.Text);
+                    // the day's prices with VAT: 242, then 250 with the product's 21 %
+                    Assert.True(chart.Visible);
+                    Assert.Equal(new[] { 242.0, 302.5 }, chart.Series[0].Points.Select(p => p.YValues[0]).Distinct());
+                    Assert.DoesNotContain("{0}", ProductsDesigner.Field<Control>(editor, "lblMaxPriceInPeriod").Text);
+                    ProductsDesigner.AssertNoWindowErrors();
+                }
+                finally
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_PriceHistory WHERE intIDProduct = " + id + "; DELETE FROM ISObject WHERE intIDISObject = "
+                        + "(SELECT intIDISObject FROM Product WHERE intIDProduct = " + id + "); DELETE FROM Product WHERE intIDProduct = " + id);
+                }
+            }
+        }
+
+        [Fact]
         public void FirstLetter_FiltersTheList()
         {
             using (MainForm window = ProductsDesigner.Open())
