@@ -27,6 +27,9 @@ namespace ShopServer
         {
             using (DBEngine db = new DBEngine(Server.ConnectionString))
             {
+                if (true.Equals(db.ExecuteScalar(CommandType.Text, "SELECT EXISTS (SELECT 1 FROM pg_trigger WHERE tgname = 'trsvr_pricechanged'"
+                    + " AND tgrelid = to_regclass('Price')) AND to_regclass('SVR_PriceHistory') IS NOT NULL")))
+                    return;
                 db.ExecuteNonQuery(CommandType.Text, "CREATE TABLE IF NOT EXISTS SVR_PriceHistory (intIDRow serial PRIMARY KEY, intIDProduct int,"
                     + " intIDPriceList int, intIDCurrency int, numValue float8, numValueWithVat float8, datChangedOn timestamp DEFAULT now())");
                 db.ExecuteNonQuery(CommandType.Text, "CREATE OR REPLACE FUNCTION SVR_PriceChanged() RETURNS trigger AS $$ BEGIN"
@@ -109,7 +112,12 @@ namespace ShopServer
                 + " JOIN GlobalSettSection s USING (intIDGlobalSettSection) WHERE s.strSectionCode = 'PRICESETTINGS' AND b.strSubSectionCode = 'BASIC'"
                 + " AND v.strKeyName = 'DEFAULTCOUNTRY')) LIMIT 1)"
                 + " FROM Product p JOIN ISObject o ON o.intIDISObject = p.intIDISObject WHERE o.strExternalID = @uid";
-            using (DbDataReader reader = db.ExecuteReader(CommandType.Text, sql, new SqlParameter("@uid", productUID ?? string.Empty),
+            if (string.IsNullOrEmpty(productUID))
+            {
+                error = "No product given";
+                return null;
+            }
+            using (DbDataReader reader = db.ExecuteReader(CommandType.Text, sql, new SqlParameter("@uid", productUID),
                 new SqlParameter("@currency", currencyCode ?? string.Empty), new SqlParameter("@country", (object)countryCode ?? DBNull.Value)))
             {
                 if (!reader.Read())

@@ -147,8 +147,13 @@ namespace Quaretix.InShop.Tests.Products
                 BusinessCore core = window.BusinessCore;
                 window.Infrastructure.ConfigManager.WriteValue("Shop.Connection.1", "WWWAddress", Quaretix.InShop.Tests.ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
                 Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
-                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
-                // the shop's copy of the product: its price set ten days ago, then changed today
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.ISObject.ExternalID = "K-1-UID";
+                product.CatalogueNumber = "K-1";
+                product.AddNewLevel(books);
+                product.Save();
+                // the shop's copy of the product (by its unique id): its price set ten days ago, then changed today
                 System.Data.SqlClient.SqlParameter uid = new System.Data.SqlClient.SqlParameter("@uid", product.UniqueID);
                 object id = shop.ExecuteScalar(System.Data.CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID) VALUES (4, @uid) RETURNING intIDISObject),"
                     + " b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES ('K-1') RETURNING intIDProductBase)"
