@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using System.Xml.XPath;
 using System.Xml.Xsl;
 using Quaretix.InShop.DataTransfer;
 
@@ -82,10 +83,14 @@ namespace Quaretix.InShop.DataExchange
                 string outputDir = Path.GetDirectoryName(Path.GetFullPath(output));
                 if (!Directory.Exists(outputDir))
                     Directory.CreateDirectory(outputDir);
+                // the input is read whole before the output is opened: both may be the one file
+                // (the export wizard transforms LANGUAGE.xml into LANGUAGE.xml)
+                XPathDocument document;
                 using (XmlReader reader = XmlReader.Create(input))
+                    document = new XPathDocument(reader);
                 using (XmlWriter writer = XmlWriter.Create(output, xslt.OutputSettings))
                 {
-                    xslt.Transform(reader, arguments, writer);
+                    xslt.Transform(document, arguments, writer);
                 }
                 Messages.Add(string.Format("{0}: {1} -> {2}", transformation.Name, input, output));
                 return EnumFinishState.SUCCESS;

@@ -60,6 +60,40 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// With an XSLT template chosen on the settings page, the exported file is transformed in
+        /// place (the transformation's input and output are the one file).
+        /// </summary>
+        [Fact]
+        public void TransformsTheExportedFileWithAnXslt()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    string xslt = Path.Combine(designer.Dir, "names.xslt");
+                    File.WriteAllText(xslt, "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output method='text'/>"
+                        + "<xsl:template match='/'><xsl:for-each select='DATA/PRODUCT'><xsl:value-of select='@UniqueID'/>=<xsl:value-of select='NAME'/>;</xsl:for-each></xsl:template></xsl:stylesheet>");
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                    {
+                        ExchangeDesigner.Find<CheckBox>((Control)wizard.CurrentPage, "chkTransform").Checked = true;
+                        ExchangeDesigner.Find<TextBox>((Control)wizard.CurrentPage, "tbXsltTemplate").Text = xslt;
+                        Export(wizard, designer.Dir);
+                    });
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, "XML");
+
+                    string file = Path.Combine(designer.Dir, "PRODUCT.xml");
+                    Assert.True(File.Exists(file), Result);
+                    Assert.Equal("X-1=Hrnek;", File.ReadAllText(file));
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
         [Fact]
         public void ExportsTheProductsToCsv()
         {
