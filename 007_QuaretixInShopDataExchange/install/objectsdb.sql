@@ -1894,6 +1894,16 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the external systems' settings (ESSETTINGS): the price lists of the dealers' groups A..D (BusinessCore.ImportEndPriceListA..D,
+  -- which every CSV import reads), the default price list
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ESSETTINGS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ESSETTINGS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, 'ESSETTINGS' FROM s RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICELIST' || g, 'DEFAULT', 'System.String', false FROM b, unnest(ARRAY['A', 'B', 'C', 'D']) g;
   -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)

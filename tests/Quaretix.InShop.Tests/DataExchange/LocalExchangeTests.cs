@@ -122,7 +122,7 @@ namespace Quaretix.InShop.Tests.DataExchange
             {
                 string inDir = Path.Combine(stand.Dir, "in");
                 Directory.CreateDirectory(inDir);
-                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\n");
+                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\nC2;Třetí\r\n");
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 exchanger.UserData.ExportFileType = 1;
@@ -130,23 +130,18 @@ namespace Quaretix.InShop.Tests.DataExchange
                 exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
                 exchanger.UserData.ImportCSVSchema = new XmlDocument();
                 exchanger.UserData.ImportCSVSchema.LoadXml("<IMPORT><LANGUAGE ImportFile=\"jazyky.csv\" ImportField=\"Kod\" XmlFile=\"jazyky.xml\"><Name ImportField=\"Nazev\" /></LANGUAGE></IMPORT>");
-                // the dealers' price lists A..D, which the CSV conversions are handed
-                db.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
-                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
-                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
                 try
                 {
                     ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
 
                     Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                    Assert.Equal("Z CSV; druhý", db.ExecuteScalar(System.Data.CommandType.Text,
-                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'C1'"));
+                    Assert.Equal("Z CSV; druhý|Třetí", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT string_agg(l.strName, '|' ORDER BY o.strExternalID) FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID IN ('C1', 'C2')"));
                 }
                 finally
                 {
-                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'C1');"
-                        + " DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                        + " DELETE FROM ISObject WHERE strExternalID = 'C1' OR strExternalID LIKE 'PRICELIST_GROUP_'");
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('C1', 'C2'));"
+                        + " DELETE FROM ISObject WHERE strExternalID IN ('C1', 'C2')");
                 }
             }
         }

@@ -72,12 +72,6 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
             }
 
-            // the dealers' price lists, which the CSV conversions are handed (as DataExchange's tests make them)
-            using (var db = StandIn.Open())
-                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
-                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
-                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
-
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
@@ -184,10 +178,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 Window.Dispose();
             using (var db = StandIn.Open())
             {
-                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_';"
-                    // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
-                    + " DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
+                // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
+                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
             }
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
