@@ -4,6 +4,7 @@ using System.Xml;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Tests.Database;
+using Quaretix.InShop.Tests.ShopServer;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.DataExchange
@@ -99,18 +100,31 @@ namespace Quaretix.InShop.Tests.DataExchange
             }
         }
 
+        /// <summary>
+        /// The checkers of the program's configuration (the Designer's App.config, which the tests
+        /// run under): the Money stamps the shop (the server stand-in) keeps and the client lacks.
+        /// </summary>
         [Fact]
-        public void DataConsistencyCheck_RunsTheConfiguredCheckers()
+        public void DataConsistencyCheck_RunsTheConfiguredCheckersAndReportsWhatTheyFound()
         {
             using (ExchangeStand stand = new ExchangeStand())
+            using (var shop = ShopServerStand.OpenShop())
             {
+                ShopServerStand.Connect(stand);
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO SVR_Garbage (strKey, strValue) VALUES ('MONEYCONNECTORCONVERTOR_T1', '2026-01-01')");
+                try
+                {
+                    ResultData result = ShopServerStand.Run(exchanger, e => e.DataConsistencyCheck(false));
 
-                ResultData result = ExchangeStand.Run(exchanger, e => e.DataConsistencyCheck(true));
-
-                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                Assert.Contains("MoneyStamps", File.ReadAllText(exchanger.UserData.ProtocolPath));
+                    Assert.True(result.Result == EnumFinishState.ABORT, ExchangeStand.Describe(result));
+                    Assert.Contains("MoneyStamps : Je nutno stáhnout zákazníky a katalog", ExchangeStand.Describe(result) + File.ReadAllText(exchanger.UserData.ProtocolPath));
+                }
+                finally
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_Garbage WHERE strKey = 'MONEYCONNECTORCONVERTOR_T1'");
+                }
             }
         }
 
