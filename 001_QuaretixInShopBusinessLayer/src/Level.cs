@@ -1207,7 +1207,7 @@ namespace Quaretix.InShop.BusinessLayer {
         if (_Url == string.Empty)
           if (_BusinessCore.FriendlyUrlManager == null ||
               !_BusinessCore.FriendlyUrlManager.CreateFriendlyURLForObject(this, true, null, null, null, false, _BusinessCore.DomainForSEO, false, out _Url)) {
-            if (string.IsNullOrEmpty(_BusinessCore.WebAppDomain))
+            if (!string.IsNullOrEmpty(_BusinessCore.WebAppDomain))
               _Url = "http://" + _BusinessCore.WebAppDomain + "/scripts/shop.aspx?action=doviewproductdetail&productid=" + PrimaryKey;
             else
               _Url = "http://" + _BusinessCore.DomainForSEO + "/scripts/shop.aspx?action=doviewproductdetail&productid=" + PrimaryKey;

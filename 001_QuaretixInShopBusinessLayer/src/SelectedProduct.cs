@@ -2362,6 +2362,28 @@ namespace Quaretix.InShop.BusinessLayer
             return retVal;
         }
 
+        private string _Url = string.Empty;
+
+        /// <summary>
+        /// The product's address in the shop (a feed's URL, SelectedProductCollection fills the
+        /// product's Inlevels for it): the friendly URL manager's, else the product's detail on the
+        /// shop's domain, as Level.Url builds a category's. Built once and kept.
+        /// </summary>
+        public string Url
+        {
+            get
+            {
+                if (_Url == string.Empty)
+                    if (_BusinessCore.FriendlyUrlManager == null ||
+                        !_BusinessCore.FriendlyUrlManager.CreateFriendlyURLForObject(Product, true, null, null, null, false, _BusinessCore.DomainForSEO, false, out _Url))
+                    {
+                        string domain = string.IsNullOrEmpty(_BusinessCore.WebAppDomain) ? _BusinessCore.DomainForSEO : _BusinessCore.WebAppDomain;
+                        _Url = "http://" + domain + "/scripts/shop.aspx?action=doviewproductdetail&productid=" + Product.PrimaryKey;
+                    }
+                return _Url;
+            }
+        }
+
         public string PictureForSearchEnginesNoWM
         {
             get

@@ -35,15 +35,15 @@ namespace Quaretix.InShop.Tests.DataExchange
         [Fact]
         public void ExportXml_WritesTheFeedOfTheCatalogueThroughItsTemplates()
         {
-            Assert.Equal("L1=Kategorie L1;", ExportFeed("level", "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /></LEVEL></EXPORT>",
-                "<xsl:for-each select='//LEVEL'><xsl:value-of select='@UniqueID'/>=<xsl:value-of select='NAME'/>;</xsl:for-each>"));
+            Assert.Equal("L1=Kategorie L1 http://shop.test/scripts/shop.aspx;", ExportFeed("level", "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /><Url /></LEVEL></EXPORT>",
+                "<xsl:for-each select='//LEVEL'><xsl:value-of select='concat(@UniqueID, \"=\", NAME, \" \", substring-before(URL, \"?\"))'/>;</xsl:for-each>"));
         }
 
         [Fact]
         public void ExportXml_WritesTheProductFeed()
         {
-            Assert.Equal("P1 Výrobek 1 100;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><Product><Name /></Product><RoundedCustomerPriceWithVat /></PRODUCTFORSEARCH></EXPORT>",
-                "<xsl:for-each select='//SELECTEDPRODUCT'><xsl:value-of select='concat(PRODUCT/@UniqueID, \" \", PRODUCT/NAME, \" \", ROUNDEDCUSTOMERPRICEWITHVAT)'/>;</xsl:for-each>"));
+            Assert.Equal("P1 Výrobek 1 100 http://shop.test/scripts/shop.aspx;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><Product><Name /></Product><Url /><RoundedCustomerPriceWithVat /></PRODUCTFORSEARCH></EXPORT>",
+                "<xsl:for-each select='//SELECTEDPRODUCT'><xsl:value-of select='concat(PRODUCT/@UniqueID, \" \", PRODUCT/NAME, \" \", ROUNDEDCUSTOMERPRICEWITHVAT, \" \", substring-before(URL, \"?\"))'/>;</xsl:for-each>"));
         }
 
         /// <summary>
