@@ -64,13 +64,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
             config.SaveConfig(configFile);
 
+            // the build's templates, also over those there (a test's upload scheme changes one)
             installedTemplates = !File.Exists(Path.Combine(templates, "exchange_templates.xml"));
-            if (installedTemplates)
-            {
-                Directory.CreateDirectory(templates);
-                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
-                    File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
-            }
+            Directory.CreateDirectory(templates);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
+                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
 
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();

@@ -43,7 +43,11 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
             BYNOTNULLVALUE = NotWhenEmpty,
             NEVER = NoChanges,
             Append = InsertOnly,
-            Disabled = NoChanges
+            Disabled = NoChanges,
+            // the upload scheme's modes (011's ImportSchemaSetuperUIHelper: Always, None, OnlyNew, NotEmpty)
+            None = NoChanges,
+            OnlyNew = InsertOnly,
+            NotEmpty = NotWhenEmpty
         }
 
         /// <summary>
@@ -113,13 +117,17 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
         /// <summary>
         /// The item an exchange config element describes: the property is the element's name (or its
         /// Property attribute), an attribute named like a settable property sets it (enums by name,
-        /// without regard to case), and each child element is a child item.
+        /// without regard to case), ItemImportMode (the upload scheme's mode of the field) sets
+        /// ImportMode, and each child element is a child item.
         /// </summary>
         public static ExchConfigItem FromXml(XmlNode node)
         {
             ExchConfigItem item = new ExchConfigItem();
             item.Property = node.Name;
             SetFromAttributes(item, node);
+            XmlAttribute itemImportMode = node.Attributes == null ? null : node.Attributes["ItemImportMode"];
+            if (itemImportMode != null && itemImportMode.Value != string.Empty)
+                item.ImportMode = (EnumItemImportMode)Enum.Parse(typeof(EnumItemImportMode), itemImportMode.Value, true);
             List<ExchConfigItem> children = new List<ExchConfigItem>();
             foreach (XmlNode child in node.ChildNodes)
             {
