@@ -94,6 +94,35 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// The products list's export of the whole catalogue (Export dat → Celý katalog): its
+        /// lists in one file.
+        /// </summary>
+        [Fact]
+        public void ExportsTheWholeCatalogue()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Export(wizard, designer.Dir));
+                    designer.Invoke("ExportData", "CATALOGUE", Guid.NewGuid().ToString(), null, "XML");
+
+                    string file = Path.Combine(designer.Dir, "CATALOGUE.xml");
+                    Assert.True(File.Exists(file), Result + " " + string.Join(", ", Directory.GetFiles(designer.Dir)));
+                    XmlDocument document = new XmlDocument();
+                    document.Load(file);
+                    Assert.Equal("Čeština", document.SelectSingleNode("/DATA/LANGUAGES/*[@ISObjectType='LANGUAGE' and @UniqueID='CS']/NAME")?.InnerText);
+                    Assert.Equal("Hrnek", document.SelectSingleNode("/DATA/PRODUCTS/*[@ISObjectType='PRODUCT' and @UniqueID='X-1']/NAME")?.InnerText);
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
         [Fact]
         public void ExportsTheProductsToCsv()
         {
