@@ -166,6 +166,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     StaticFunctions.SetAttributeValue(node, "IsDisabled", "True");
 					return;
             }
+            // the import type the importer reads (ExchConfig.ImportType) when no type is forced
+            StaticFunctions.SetAttributeValue(node, "ImportType", resultImportMode);
 
             // 3. spravovat sub-tabulky
             // nastaveni je "NE" -> odstranit nastaveni subnodu pomoci atributu "keys"

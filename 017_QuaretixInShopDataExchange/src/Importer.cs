@@ -486,12 +486,13 @@ namespace Quaretix.InShop.DataExchange
 		}
 
 		/// <summary>
-		/// Resets deletions to enabled and all-mode off before each import, so settings from a
-		/// previous run do not carry over.
+		/// Resets deletions to the caller's option (the user data's DeleteDisabled: the catalogue
+		/// import's "remove the items the file lacks" unticked) and all-mode off before each import,
+		/// so a previous document's import type does not carry over.
 		/// </summary>
 		private void SetDocumentMode(ExchConfig exchConfig)
 		{
-			DeleteDisabled = false;
+			DeleteDisabled = _UserData != null && _UserData.DeleteDisabled;
 			_BusinessCore.ExchangeAllMode = false;
 			// A forced type turns into its bind variant when Bind is set: ALL becomes BIND,
 			// CHANGES becomes BIND_CHANGES.

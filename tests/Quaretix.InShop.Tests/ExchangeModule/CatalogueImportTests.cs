@@ -16,9 +16,14 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     {
         static string Stopped;
 
+        /// <summary>
+        /// The file's products come in; those it lacks stay while "Odstranit položky…" is
+        /// unticked and go once it is ticked.
+        /// </summary>
         [Fact]
-        public void ImportsTheCataloguesProducts()
+        public void ImportsTheCataloguesProductsAndRemovesThoseItLacksOnlyWhenAsked()
         {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
             try
             {
                 using (ExchangeDesigner designer = new ExchangeDesigner())
@@ -26,17 +31,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     string file = Path.Combine(designer.Dir, "katalog.xml");
                     File.WriteAllText(file, "<DATA><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
                         + "<NAME>Talíř</NAME><EAN>456</EAN></PRODUCT></PRODUCTS></DATA>");
-                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
-                    {
-                        ((ImportCatalogPage1)wizard.CurrentPage).ReadFile(file);
-                        for (int i = 0; i < wizard.Pages.Count && !(wizard.CurrentPage is ImportCatalogFinish); i++)
-                            wizard.NextButton.PerformClick();
-                        Stopped = wizard.CurrentPage.GetType().Name;
-                        ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ImportFinished>().FirstOrDefault(), finished => wizard.Close());
-                    });
-                    designer.Invoke("ImportCatalog");
-
+                    Import(designer, file, false);
                     Assert.True(Stopped == "ImportCatalogFinish", Stopped);
+                    Assert.Equal(new[] { "K-1 Talíř 456", "X-1 Hrnek 123" }, ExchangeDesigner.Products());
+
+                    Import(designer, file, true);
                     Assert.Equal(new[] { "K-1 Talíř 456" }, ExchangeDesigner.Products());
                 }
             }
@@ -47,16 +46,37 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         }
 
         /// <summary>
+        /// Runs the catalogue import on the file, with one setting for all lists, its "Odstranit
+        /// položky nevyskytující se v importovaném souboru" as given.
+        /// </summary>
+        static void Import(ExchangeDesigner designer, string file, bool removeOldItems)
+        {
+            ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+            {
+                ((ImportCatalogPage1)wizard.CurrentPage).ReadFile(file);
+                wizard.NextButton.PerformClick();
+                ExchangeDesigner.Find<CheckBox>((Control)wizard.CurrentPage, "chkRemoveOldItems").Checked = removeOldItems;
+                for (int i = 0; i < wizard.Pages.Count && !(wizard.CurrentPage is ImportCatalogFinish); i++)
+                    wizard.NextButton.PerformClick();
+                Stopped = wizard.CurrentPage.GetType().Name;
+                ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ImportFinished>().FirstOrDefault(), finished => wizard.Close());
+            });
+            designer.Invoke("ImportCatalog");
+        }
+
+        /// <summary>
         /// With a setting for each list, the settings page's tree marks the fields the file lacks;
-        /// the import then runs on the schema set up there.
+        /// the import then runs on the schema set up there (a whole file's, its items' removal not
+        /// ticked: the products it lacks stay).
         /// </summary>
         [Fact]
         public void MarksTheFieldsTheFileLacks()
         {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
             using (ExchangeDesigner designer = new ExchangeDesigner())
             {
                 string file = Path.Combine(designer.Dir, "katalog.xml");
-                File.WriteAllText(file, "<DATA><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
+                File.WriteAllText(file, "<DATA Mode=\"all\"><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
                     + "<NAME>Talíř</NAME></PRODUCT></PRODUCTS></DATA>");
                 string[] missing = null;
                 ExchangeDesigner.WhenShown<WizzForm>(wizard =>
@@ -79,7 +99,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
 
                     Assert.True(Stopped == "ImportCatalogPage4 ImportCatalogFinish", Stopped);
                     Assert.Equal(new[] { "EAN" }, missing);
-                    Assert.Equal(new[] { "K-1 Talíř " }, ExchangeDesigner.Products());
+                    Assert.Equal(new[] { "K-1 Talíř ", "X-1 Hrnek 123" }, ExchangeDesigner.Products());
                 }
                 finally
                 {
