@@ -65,9 +65,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         }
 
         /// <summary>
-        /// Writes IMPORT/&lt;OBJECTTYPE upper-cased&gt; with ISObjectType and XmlFile (the data
-        /// file the import reads) attributes, saves it as activeimport.xml in the local user
-        /// folder and returns that path.
+        /// Writes IMPORT/&lt;OBJECTTYPE upper-cased&gt; with ISObjectType and ImportFile
+        /// attributes, saves it as activeimport.xml in the local user folder and returns that path.
         /// Every call overwrites the same file.
         /// </summary>
         public static string CreateXmlSchema(IExchangeData Data, string name, string objecttype, List<DatasetImportSetting> settingsForDatasets, Dictionary<ISObjectTypeEnum, ISObjectMappingList> mappings)
@@ -81,10 +80,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			// The root was created empty, so index 0 is the element just appended.
 			XmlNode mainNode = retXmlDocument.DocumentElement.ChildNodes[0];
 			mainNode.Attributes.Append(retXmlDocument.CreateAttribute("ISObjectType"));
-			// Attributes[0] and [1] depend on append order: ISObjectType first, XmlFile second.
+			// Attributes[0] and [1] depend on append order: ISObjectType first, ImportFile second.
 			mainNode.Attributes[0].Value = objecttype;
 
-		    mainNode.Attributes.Append(retXmlDocument.CreateAttribute("XmlFile"));
+		    mainNode.Attributes.Append(retXmlDocument.CreateAttribute("ImportFile"));
 		    mainNode.Attributes[1].Value = name;
 
 	        if (Data.ExchangeFileType == EnumExchangeFile.XML)

@@ -40,8 +40,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     ExchangeDesigner.WhenShown<WizzForm>(wizard => ExportWizardTests.Export(wizard, designer.Dir));
                     designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, format);
                     ExchangeDesigner.RemoveProducts();
+                    // under a name of its own (the import reads the file it is given, not its kind's)
+                    string renamed = Path.Combine(designer.Dir, "vyrobky" + Path.GetExtension(file));
+                    File.Move(Path.Combine(designer.Dir, file), renamed);
 
-                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Import(wizard, Path.Combine(designer.Dir, file)));
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard => Import(wizard, renamed));
                     designer.Invoke(format == "XML" ? "ImportXmlData" : "ImportCSVData", "PRODUCT");
 
                     Assert.True(Stopped == "ImportUserFinish", Stopped);

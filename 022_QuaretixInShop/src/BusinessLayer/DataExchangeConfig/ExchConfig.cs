@@ -33,7 +33,8 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
         {
             if (node == null)
                 throw new System.ArgumentNullException("node", "The exchange config element is missing.");
-            XmlFile = node.Name;
+            // the data file: XmlFile, else the import's file (ImportFile, DataExchanger.IMPORTFILE_ATTR), else the name
+            XmlFile = node.Attributes?["ImportFile"]?.Value ?? node.Name;
             ExchConfigItem.SetFromAttributes(this, node);
             XmlAttribute importMode = node.Attributes["ImportMode"];
             if (importMode != null)
@@ -78,7 +79,7 @@ namespace Quaretix.InShop.BusinessLayer.DataExchangeConfig
         public string ImportType { get; set; } = string.Empty;
 
         /// <summary>
-        /// The data file; the element's name when not given.
+        /// The data file (XmlFile, else ImportFile); the element's name when neither is given.
         /// </summary>
         public string XmlFile { get; set; }
 
