@@ -35,7 +35,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// The association of products with properties, imported in parts (the exchange's partial reader).
 		/// </summary>
-		PRODUCTPROPERTYASSOC = 27,
+		PRODUCTPROPERTYASSOC = 34,
 		AUCTION_PROVIDER = 28,
 		PACKINGBOX = 32,
 		NEWS = 40,
