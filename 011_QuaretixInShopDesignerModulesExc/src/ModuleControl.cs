@@ -823,6 +823,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     case EnumFinishState.Finished:
                         lastTransferStatus = TransferStatus.Data_transfer_concluded_correctly;
                         break;
+                    case EnumFinishState.ConnectionSecurityError:
+                        lastTransferStatus = TransferStatus.Backup_server_connection_failed;
+                        break;
+                    case EnumFinishState.AlreadyRunningError:
+                        lastTransferStatus = TransferStatus.Data_transfer_block;
+                        break;
                 }
 
                 // These values are read before DisposeExchangeForm, which closes the form and

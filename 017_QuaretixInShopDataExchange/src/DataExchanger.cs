@@ -25,6 +25,14 @@ namespace Quaretix.InShop.DataExchange
     /// An action or sub-action still running (the state a sub-action starts with).
     /// </summary>
     PROGRESS,
+    /// <summary>
+    /// The connection to the shop failed its security (the module reports Backup_server_connection_failed).
+    /// </summary>
+    ConnectionSecurityError,
+    /// <summary>
+    /// Another exchange runs already (the module reports Data_transfer_block).
+    /// </summary>
+    AlreadyRunningError,
 
     // The names the callers use for the same states.
     None = UNDEFINED, NONE = UNDEFINED, NotSet = UNDEFINED, Unknown = UNDEFINED, Undefined = UNDEFINED, fsNone = UNDEFINED,
@@ -38,7 +46,6 @@ namespace Quaretix.InShop.DataExchange
     PartialSuccess = WITHERRORS, FailWarning = WITHERRORS,
     Error = ABORT, ERROR = ABORT, Fail = ABORT, FAIL = ABORT, Failed = ABORT, FAILED = ABORT, FS_FAILURE = ABORT,
     ABORTED_ERROR = ABORT, FAILCRITICAL = ABORT, FAILINTERRUPT = ABORT, BREAK = ABORT, Break = ABORT,
-    ConnectionSecurityError = ABORT, AlreadyRunningError = ABORT,
     Cancelled = CANCELLED, Canceled = CANCELLED, CANCELED = CANCELLED, CANCEL = CANCELLED, Cancel = CANCELLED,
     ESCANCEL = CANCELLED, Stopped = CANCELLED, USERBREAK = CANCELLED,
     Skipped = SKIPPED, Skiped = SKIPPED, SKIP = SKIPPED, FS_SKIPPED = SKIPPED, NOACTION = SKIPPED, NOTPOSSIBLE = SKIPPED,
