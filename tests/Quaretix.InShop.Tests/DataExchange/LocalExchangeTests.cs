@@ -4,6 +4,7 @@ using System.Xml;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Tests.Database;
+using Quaretix.InShop.Tests.ShopServer;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.DataExchange
@@ -99,18 +100,31 @@ namespace Quaretix.InShop.Tests.DataExchange
             }
         }
 
+        /// <summary>
+        /// The checkers of the program's configuration (the Designer's App.config, which the tests
+        /// run under): the Money stamps the shop (the server stand-in) keeps and the client lacks.
+        /// </summary>
         [Fact]
-        public void DataConsistencyCheck_RunsTheConfiguredCheckers()
+        public void DataConsistencyCheck_RunsTheConfiguredCheckersAndReportsWhatTheyFound()
         {
             using (ExchangeStand stand = new ExchangeStand())
+            using (var shop = ShopServerStand.OpenShop())
             {
+                ShopServerStand.Connect(stand);
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO SVR_Garbage (strKey, strValue) VALUES ('MONEYCONNECTORCONVERTOR_T1', '2026-01-01')");
+                try
+                {
+                    ResultData result = ShopServerStand.Run(exchanger, e => e.DataConsistencyCheck(false));
 
-                ResultData result = ExchangeStand.Run(exchanger, e => e.DataConsistencyCheck(true));
-
-                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                Assert.Contains("MoneyStamps", File.ReadAllText(exchanger.UserData.ProtocolPath));
+                    Assert.True(result.Result == EnumFinishState.ABORT, ExchangeStand.Describe(result));
+                    Assert.Contains("MoneyStamps : Je nutno stáhnout zákazníky a katalog", ExchangeStand.Describe(result) + File.ReadAllText(exchanger.UserData.ProtocolPath));
+                }
+                finally
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_Garbage WHERE strKey = 'MONEYCONNECTORCONVERTOR_T1'");
+                }
             }
         }
 
@@ -122,7 +136,7 @@ namespace Quaretix.InShop.Tests.DataExchange
             {
                 string inDir = Path.Combine(stand.Dir, "in");
                 Directory.CreateDirectory(inDir);
-                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\n");
+                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\nC2;Třetí\r\n");
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 exchanger.UserData.ExportFileType = 1;
@@ -130,23 +144,18 @@ namespace Quaretix.InShop.Tests.DataExchange
                 exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
                 exchanger.UserData.ImportCSVSchema = new XmlDocument();
                 exchanger.UserData.ImportCSVSchema.LoadXml("<IMPORT><LANGUAGE ImportFile=\"jazyky.csv\" ImportField=\"Kod\" XmlFile=\"jazyky.xml\"><Name ImportField=\"Nazev\" /></LANGUAGE></IMPORT>");
-                // the dealers' price lists A..D, which the CSV conversions are handed
-                db.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
-                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
-                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
                 try
                 {
                     ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
 
                     Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                    Assert.Equal("Z CSV; druhý", db.ExecuteScalar(System.Data.CommandType.Text,
-                        "SELECT l.strName FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'C1'"));
+                    Assert.Equal("Z CSV; druhý|Třetí", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT string_agg(l.strName, '|' ORDER BY o.strExternalID) FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID IN ('C1', 'C2')"));
                 }
                 finally
                 {
-                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'C1');"
-                        + " DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                        + " DELETE FROM ISObject WHERE strExternalID = 'C1' OR strExternalID LIKE 'PRICELIST_GROUP_'");
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('C1', 'C2'));"
+                        + " DELETE FROM ISObject WHERE strExternalID IN ('C1', 'C2')");
                 }
             }
         }
