@@ -40,6 +40,44 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- The objects' changes by nest (ISObject.GetLastChangeByNest): a row for each insert, change or deletion of an
+-- ISObject, written by the trigger below (the nest that changed it, else its own); the changed properties of a
+-- change as the shop's server logs them (GetUpdatedPropertiesByNestSince, ReadChangesLogAsync).
+CREATE TABLE ISObjectChange (
+  intIDRow serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datChangedOn timestamp,
+  intChangeType int
+);
+GO
+CREATE FUNCTION trISObjectChange() RETURNS trigger AS $$
+BEGIN
+  INSERT INTO ISObjectChange (intIDISObject, intIDNest, datChangedOn, intChangeType)
+    VALUES (NEW.intIDISObject, coalesce(NEW.intChangedByNest, NEW.intIDNest), coalesce(NEW.datChangedOn, now()),
+      CASE WHEN TG_OP = 'INSERT' THEN 1 WHEN NEW.bitIsDeleted AND NOT coalesce(OLD.bitIsDeleted, false) THEN 2 ELSE 0 END);
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectChange AFTER INSERT OR UPDATE ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectChange();
+GO
+CREATE TABLE ISObjectChangeLog (
+  intID serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datDateTime timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strMessage text,
+  strDetails text,
+  strUpdatedProperties text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
 CREATE TABLE Account (
   intIDAccount serial PRIMARY KEY,
   strUsername text,
@@ -89,6 +127,21 @@ CREATE TABLE Account (
   bitSign2 boolean,
   bitSign3 boolean,
   intIDISObject int
+);
+GO
+-- The holders of the accounts' and orders' personal data (GDPR); a legacy one is from before GDPR
+-- (GDPRHelper.GetExistsLegacy*).
+CREATE TABLE GDPR_PersonalDataHolder (
+  intIDPersonalDataHolder serial PRIMARY KEY,
+  intHolderType smallint,
+  bitIsLegacy boolean,
+  bitIsDataErased boolean,
+  datDataErasedOn timestamp,
+  bitMarkedForErase boolean,
+  datMarkedForEraseOn timestamp,
+  bitIsVerificationSent boolean,
+  datVerificationSentOn timestamp,
+  intGroup int
 );
 GO
 CREATE TABLE Session (
@@ -363,6 +416,29 @@ CREATE TABLE Inlevels (
   bitIsMain boolean
 );
 GO
+-- The product save rules of a level or a parameter (its ISObject): the product property a rule sets on a product's
+-- save (BusinessCore.GetSaveRules, in the server's mode) when the product is in the level or has the parameter.
+CREATE TABLE ProductSaveRule (
+  intIDRule serial PRIMARY KEY,
+  intIDISObject int,
+  guidGuid uuid,
+  strName text,
+  bitActive boolean,
+  bitIsUsed boolean,
+  strTargetProperty text,
+  strTrueValue text,
+  strFalseValue text,
+  strCompareOperator text,
+  strTestValue text,
+  intIDSelectRootNode int,
+  intApplyMode smallint,
+  strOptions text,
+  bitProtected boolean,
+  bitRemoved boolean,
+  intPriority int,
+  datChangedOn timestamp DEFAULT now()
+);
+GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
   strName text,
@@ -398,6 +474,36 @@ CREATE TABLE GlobalSettValue (
   strValueType text,
   bitExchangeDisabled boolean
 );
+GO
+-- The changes of the settings' values (GlobalSettSection.ReadChangesLogAsync), written by the trigger below: the
+-- previous and new value of an added or changed value.
+CREATE TABLE GlobalSettChangeLog (
+  intIDRow serial PRIMARY KEY,
+  intIDGlobalSettValue int,
+  datChangedOn timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strPrevValue text,
+  strNewValue text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
+CREATE FUNCTION trGlobalSettValueLog() RETURNS trigger AS $$
+BEGIN
+  IF TG_OP = 'INSERT' OR NEW.strValue IS DISTINCT FROM OLD.strValue THEN
+    INSERT INTO GlobalSettChangeLog (intIDGlobalSettValue, datChangedOn, intChangeType, strPrevValue, strNewValue)
+      VALUES (NEW.intIDGlobalSettValue, now(), CASE TG_OP WHEN 'INSERT' THEN 1 ELSE 0 END,
+        CASE TG_OP WHEN 'INSERT' THEN NULL ELSE OLD.strValue END, NEW.strValue);
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER GlobalSettValueLog AFTER INSERT OR UPDATE ON GlobalSettValue
+  FOR EACH ROW EXECUTE FUNCTION trGlobalSettValueLog();
 GO
 
 -- The gift module (OrderGifts): the price ranges of the order with their gifts (products chosen by hand, or by
@@ -625,6 +731,13 @@ CREATE TABLE Global_Restrictions (
   BuyEnabled boolean,
   LastModified timestamp
 );
+GO
+-- A restriction saved (Restrictions.SaveRestrictions, which empties the table first), stamped with the time.
+CREATE FUNCTION Global_sp_AddRestriction("KeyName" text, "Value" text, "ValueType" text, "Version" text,
+  "BuyEnabled" boolean, "Rank" int) RETURNS void AS $$
+  INSERT INTO Global_Restrictions (KeyName, Value, ValueType, Version, Rank, BuyEnabled, LastModified)
+    VALUES ("KeyName", "Value", "ValueType", "Version", "Rank", "BuyEnabled", now());
+$$ LANGUAGE sql;
 GO
 
 -- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
@@ -1442,7 +1555,45 @@ CREATE TABLE SCHED_ScheduledTaskRun (
   intIDScheduledTask int,
   datRun timestamp,
   datFinished timestamp,
-  intTaskResult int
+  intTaskResult int,
+  strLastErrorDesc text
+);
+GO
+-- The shop's modules with the events they process (EetChecker.PerformConfigCheck: is the EET module registered for
+-- the orders' events), and the system checks with their runs.
+CREATE TABLE SMA_InshopModule (
+  intModuleID serial PRIMARY KEY,
+  strModuleName text
+);
+GO
+CREATE TABLE SMA_InShopModuleActionProcessor (
+  intActionProcessorID serial PRIMARY KEY,
+  intModuleID int
+);
+GO
+CREATE TABLE SMA_InShopModuleEventInterface (
+  intEventsInterfaceID serial PRIMARY KEY,
+  strClassName text
+);
+GO
+CREATE TABLE SMA_InshopModuleEventProcessor (
+  intIDEventProcessor serial PRIMARY KEY,
+  intIDActionProcessor int,
+  intIDEventInterface int
+);
+GO
+CREATE TABLE SystemCheck (
+  intIDSystemCheck serial PRIMARY KEY,
+  strCheckIdent text,
+  bitEnabled boolean
+);
+GO
+CREATE TABLE SystemCheckLog (
+  intIDSystemCheckLog serial PRIMARY KEY,
+  intIDSystemCheck int,
+  datStartDate timestamp,
+  intResult int,
+  strError text
 );
 GO
 -- The shop's orders and EET providers, as far as the dashboard's server (stubs/ShopServer) reads them.
@@ -1647,6 +1798,14 @@ CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS voi
   SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
 $$ LANGUAGE sql;
 GO
+-- Whether the catalogue (its products and levels) changed since the feeds were last generated, and the time the
+-- check reaches to: the newest change, else the last generation (SearchEngineSettings.IsChangeXmlData).
+CREATE FUNCTION sp_Robots_IsChangeXmlData() RETURNS TABLE ("bitChanged" boolean, "datLastChange" timestamp) AS $$
+  WITH g AS (SELECT max(strValue::timestamp) AS d FROM SVR_Garbage WHERE strKey = 'ROBOTS.LASTGENERATEXMLDATA'),
+    c AS (SELECT max(coalesce(datChangedOn, datCreatedOn)) AS d FROM ISObject WHERE intIDISObjectType IN (4, 12))
+  SELECT coalesce(c.d > g.d, c.d IS NOT NULL), CASE WHEN g.d IS NULL OR c.d > g.d THEN c.d ELSE g.d END FROM g, c;
+$$ LANGUAGE sql;
+GO
 -- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
 -- kept on the stand-in).
 CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
@@ -1726,6 +1885,16 @@ CREATE FUNCTION exch_update_isobjectversion_client("datServerUpdating" timestamp
         AND e.strExternalID = t.strExternalID AND e.intISObjectType = t.intISObjectType);
   DELETE FROM exch_temp_import WHERE strTable = $2 AND NOT bitError;
 $$ LANGUAGE sql;
+GO
+-- The accounting connectors' pairs of identifiers (DataConnectorRelationDatabase): per connector and relation table,
+-- the shop's ID and the accounting program's, with the time of the pair's last transfer.
+CREATE TABLE DataConnectorRelationDatabase (
+  ConnectorName text,
+  RelationTable text,
+  InShopID text,
+  ExternalID text,
+  Updated timestamp
+);
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table

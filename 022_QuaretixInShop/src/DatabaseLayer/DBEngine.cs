@@ -31,6 +31,7 @@ namespace Quaretix.InShop.DatabaseLayer
         private readonly string _providerConnectionString;
         private DbConnection _connection;
         private DbTransaction _transaction;
+        private StandInReader _openReader;
 
         public DBEngine(string connectionString)
         {
@@ -82,6 +83,11 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private DbConnection GetConnection()
         {
+            if (_openReader != null)
+            {
+                _openReader.Detach();
+                _openReader = null;
+            }
             if (_connection == null)
             {
                 _connection = _factory.CreateConnection();
@@ -189,7 +195,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = !_isSqlClient ? BridgeTSql(commandText) : commandText;
+            cmd.CommandText = !_isSqlClient ? RunTSqlIf(BridgeTSql(commandText), commandType, timeout, parameters) : commandText;
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -223,12 +229,14 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
-        /// In a transaction on the stand-in the statement runs synchronously (execute): its
-        /// failure is rolled back before any other statement of the caller's thread can follow.
+        /// On the stand-in the statement runs synchronously (execute): in a transaction its failure
+        /// is rolled back before any other statement of the caller's thread can follow, and the
+        /// callers' asynchronous flows, whose commands SQL Server runs side by side on the
+        /// connection (multiple active result sets), take it one command at a time.
         /// </summary>
         private async Task<T> RunStatementAsync<T>(Func<Task<T>> executeAsync, Func<T> execute)
         {
-            if (_transaction == null || _isSqlClient) return await executeAsync();
+            if (_isSqlClient) return await executeAsync();
             return RunStatement(execute);
         }
 
@@ -261,8 +269,64 @@ namespace Quaretix.InShop.DatabaseLayer
             if (sql == null)
                 return null;
             sql = IfSelectElseSelect.Replace(sql, "SELECT CASE WHEN $1 THEN $2 ELSE $3 END");
-            return DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty);
+            sql = BracketedReservedWord.Replace(sql, "\"$1\"");
+            return BridgeTSqlForms(DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty));
         }
+
+        #region T-SQL statement forms of the given SQL on the stand-in (issue 34)
+
+        private static readonly Regex BracketedReservedWord = new Regex(@"\[(Order|Group|User)\]", RegexOptions.IgnoreCase);
+
+        private static readonly Regex SelectTop = new Regex(@"^(\s*select\s+)top\s*(?:\(\s*(?<n>\d+|@\w+)\s*\)|(?<n>\d+))\s+(?<rest>.*?)[\s;]*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex TableHint = new Regex(@"\s+with\s*\(\s*(?:nolock|tablock)\s*\)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*delete)\s+(?!from\b)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex UnicodeLiteral = new Regex(@"\bN'");
+
+        private static readonly Regex DateAddUnit = new Regex(@"\b(dateadd\s*\(\s*)(year|quarter|month|week|day|hour|minute|second|millisecond)\s*,", RegexOptions.IgnoreCase);
+
+        private static readonly Regex TSqlIf = new Regex(@"^\s*if\s+(?<cond>.+?)\s+(?<then>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b.*?)"
+            + @"(?:\s+else\s+(?<else>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b[^;]*?))?\s*(?:;(?<rest>.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex BeginEnd = new Regex(@"^begin\b(.*)\bend$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// PostgreSQL stand-in only: the T-SQL forms of the given texts that PostgreSQL's syntax can't take (the
+        /// built-ins they call are functions, views and operators of the stand-in's schema sys). A bracketed name
+        /// that is a reserved word of PostgreSQL ([Order]) is quoted instead (the stand-in's table "Order"). A leading
+        /// "SELECT TOP n" (or TOP (n)) becomes a LIMIT of the whole statement; the table hints WITH (NOLOCK) and
+        /// WITH (TABLOCK) are dropped (PostgreSQL's readers don't block); "DELETE table" gets its FROM; a Unicode
+        /// literal N'...' is a plain literal; the unit of DATEADD (a bare word: second, day) is passed as text.
+        /// </summary>
+        private static string BridgeTSqlForms(string sql)
+        {
+            sql = DateAddUnit.Replace(UnicodeLiteral.Replace(TableHint.Replace(sql, string.Empty), "'"), "$1'$2',");
+            sql = DeleteWithoutFrom.Replace(sql, "$1 FROM ");
+            return SelectTop.Replace(sql, "$1${rest}\nLIMIT ${n}");
+        }
+
+        /// <summary>
+        /// PostgreSQL stand-in only: a text opening with T-SQL's IF statement ("IF cond statement [ELSE statement]
+        /// [; more]", a statement being one command or a BEGIN ... END block) runs its condition first, with the
+        /// command's parameters, and is then the chosen branch with what follows it (a no-op when nothing is left).
+        /// </summary>
+        private string RunTSqlIf(string sql, CommandType commandType, int timeout, SqlParameter[] parameters)
+        {
+            Match m = commandType == CommandType.Text && sql != null ? TSqlIf.Match(sql) : Match.Empty;
+            if (!m.Success)
+                return sql;
+            object holds;
+            using (DbCommand cond = CreateCommand(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", timeout, parameters))
+                holds = RunStatement(() => cond.ExecuteScalar());
+            string branch = BeginEnd.Replace(Convert.ToInt32(holds) == 1 ? m.Groups["then"].Value : m.Groups["else"].Value, "$1");
+            sql = (branch + ";" + m.Groups["rest"].Value).Trim(' ', '\t', '\r', '\n', ';');
+            return sql.Length > 0 ? sql : "DO $$ BEGIN END $$";
+        }
+
+        #endregion
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)
         {
@@ -419,7 +483,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader(behavior));
+                return OpenReader(RunStatement(() => cmd.ExecuteReader(behavior)));
             }
         }
 
@@ -448,7 +512,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader());
+                return OpenReader(RunStatement(() => cmd.ExecuteReader()));
             }
         }
 
@@ -456,8 +520,17 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader());
+                return OpenReader(await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader()));
             }
+        }
+
+        /// <summary>
+        /// On the stand-in the reader lets the engine run other commands while it is open (StandInReader).
+        /// </summary>
+        private DbDataReader OpenReader(DbDataReader reader)
+        {
+            if (_isSqlClient) return reader;
+            return _openReader = new StandInReader(reader);
         }
 
         #endregion

@@ -208,6 +208,42 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
             }
         }
 
+        [Fact]
+        public void MoneyConvertor_PairsTheAgendasIdentifiersAndMarksTheAgendaConverted()
+        {
+            // ConvertData commits its own transaction: the made-up rows are removed afterwards
+            Quaretix.InShop.BusinessLayer.BusinessCore core = Quaretix.InShop.Designer.Program.Login(StandIn.Settings);
+            string file = Path.Combine(Path.GetTempPath(), "inshop-convert-" + Guid.NewGuid().ToString("N") + ".xml");
+            using (core.DBEngineMod)
+            {
+                try
+                {
+                    core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES"
+                        + " (4, 'CONV-OLD-1', 1), (4, 'CONV-OLD-2', 1) RETURNING intIDISObject, strExternalID), b AS (INSERT INTO ProductBase (strCatalogueNumber)"
+                        + " VALUES ('CONV-1'), ('CONV-2') RETURNING intIDProductBase, strCatalogueNumber) INSERT INTO Product (intIDProductBase, intIDISObject)"
+                        + " SELECT intIDProductBase, intIDISObject FROM o JOIN b ON right(strExternalID, 1) = right(strCatalogueNumber, 1)");
+                    File.WriteAllText(file, "<data><record type=\"catalogue\" key=\"CONV-OLD-1\" key2=\"\" uid=\"CONV-NEW-1\" />"
+                        + "<record type=\"catalogue\" key=\"MONEY-9\" key2=\"CONV-2\" uid=\"CONV-NEW-2\" /></data>");
+                    Assert.True(MoneyConnectorConvertorAction.IsConvertRequire("AG-TEST", core));
+
+                    MoneyConnectorConvertorAction.ConvertData(file, "AG-TEST", core);
+                    MoneyConnectorConvertorAction.MarkAgendaAsConvert("AG-TEST", core);
+
+                    Assert.Equal("CONV-NEW-1,CONV-NEW-2", core.DBEngineMod.ExecuteScalar(CommandType.Text,
+                        "SELECT string_agg(strExternalID, ',' ORDER BY strExternalID) FROM ISObject WHERE strExternalID LIKE 'CONV-%'"));
+                    Assert.False(MoneyConnectorConvertorAction.IsConvertRequire("AG-TEST", core));
+                    Assert.Equal(new[] { "MONEYCONNECTORCONVERTOR_AG-TEST" }, MoneyConnectorConvertorAction.GetMoneySvrGarbage(core));
+                }
+                finally
+                {
+                    File.Delete(file);
+                    core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "DELETE FROM Product WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'CONV-%');"
+                        + " DELETE FROM ProductBase WHERE strCatalogueNumber LIKE 'CONV-%'; DELETE FROM ISObject WHERE strExternalID LIKE 'CONV-%';"
+                        + " DELETE FROM SVR_Garbage WHERE strKey = 'MONEYCONNECTORCONVERTOR_AG-TEST'");
+                }
+            }
+        }
+
         static void AssertValid(ValidResult result)
         {
             Assert.True(result.IsValid, string.Join("\n", result));

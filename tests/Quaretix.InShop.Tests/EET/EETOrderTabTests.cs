@@ -45,10 +45,10 @@ namespace Quaretix.InShop.Tests.EET
                 Assert.Equal(1210, record.PaidAmount);
                 Assert.Equal((short)EnumEetTransferReason.ORDERSUBMIT, record.Reason);
                 // saved with the order, shown in the tab's list
-                Assert.Equal(1L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o AND intState = 100",
+                Assert.Equal(1, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o AND intState = 100",
                     new SqlParameter("@o", order.IDOrder)));
                 Assert.Equal(1, ((EetTransfersCodebook)tab.Controls.Find("_codebook", true)[0]).DataGrid.Rows.Count);
-                Assert.Equal(1L, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecordLog l JOIN EetTransferRecord r USING (intIDTransferRecord) WHERE r.guidguid = @g",
+                Assert.Equal(1, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecordLog l JOIN EetTransferRecord r USING (intIDTransferRecord) WHERE r.guidguid = @g",
                     new SqlParameter("@g", record.guid)));
             });
         }
@@ -68,7 +68,7 @@ namespace Quaretix.InShop.Tests.EET
                 Assert.Equal(new[] { EetTransferType.INCOMEFORORDER, EetTransferType.ORDERCANCEL }, new[] { order.EETTransferRecords[0].TransferType, order.EETTransferRecords[1].TransferType });
                 Assert.Equal(-1210, order.LastEETTransferRecord.OriginalAmount);
                 Assert.Equal(EetTransferRecordState.SUCCESS, order.LastEETTransferRecord.State);
-                Assert.Equal(2L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o", new SqlParameter("@o", order.IDOrder)));
+                Assert.Equal(2, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord WHERE intIDOrder = @o", new SqlParameter("@o", order.IDOrder)));
             });
         }
 
@@ -90,7 +90,7 @@ namespace Quaretix.InShop.Tests.EET
                 Assert.StartsWith("FormEditTransfer", shown[0]);
                 Assert.StartsWith("HTMLDialog: Chyba: Nelze odeslat hlášení o tržbě.", shown[1]);
                 Assert.Contains("The amount is not entered.", shown[1]);
-                Assert.Equal(0L, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord"));
+                Assert.Equal(0, shop.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM EetTransferRecord"));
             });
         }
 

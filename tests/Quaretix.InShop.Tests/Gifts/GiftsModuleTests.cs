@@ -48,7 +48,7 @@ namespace Quaretix.InShop.Tests.Gifts
 
                 page = Reopen(window);
                 Assert.Equal(new[] { "G-2" }, Grid(page, "dgProducts").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
-                Assert.Equal(1L, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM OrderGiftProduct"));
+                Assert.Equal(1, window.BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM OrderGiftProduct"));
             }
         }
 

@@ -98,6 +98,33 @@ namespace Quaretix.InShop.Tests.MoneyModules
         }
 
         [Fact]
+        public void MoneyS5_WithTheEShopChosenThePageAsksForThePairingOfTheOldConnectionAndThenOffersTheExchange()
+        {
+            MoneyS5Data.Create();
+            using (MoneyDesigner designer = new MoneyDesigner())
+            {
+                Control page = MoneyS5Data.Configure(designer);
+                ToolStripItemCollection tools = Find<ToolStrip>(page, "toolStrip1").Items;
+                Assert.Equal("Nebyl proveden přechod ze starého propojení", Find<WarningControl>(page, "warningControl").Caption);
+                Assert.Equal(new[] { false, false, true }, new[] { tools["tsbExport"].Enabled, tools["tsbImport"].Enabled, tools["tsbConvert"].Enabled });
+
+                // the pairing's form as the page's ShowWizard opens it after the licence check: the old connection was not used
+                var convertor = new Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule.DataConvertorWizard.DataConvertorForm(
+                    Field<MoneyS5ConnectorManager>(page, "connectorManager").Convertor);
+                convertor.Show();
+                Find<RadioButton>(convertor, "rdbNoConvert").Checked = true;
+                Find<Button>(convertor, "btnNext").PerformClick();
+                Assert.StartsWith("Proces byl úspěšně dokončen", Find<Label>(convertor, "lblResult").Text);
+                convertor.Close();
+
+                page = designer.Show(MoneyS5Item);
+                tools = Find<ToolStrip>(page, "toolStrip1").Items;
+                Assert.False(Find<WarningControl>(page, "warningControl").Visible);
+                Assert.Equal(new[] { true, true, true }, new[] { tools["tsbExport"].Enabled, tools["tsbImport"].Enabled, tools["tsbConvert"].Enabled });
+            }
+        }
+
+        [Fact]
         public void MoneyS5_TheWizardWritesCurrenciesToMoneysDatabaseAndImportsItsCurrency()
         {
             MoneyS5Data.Create();

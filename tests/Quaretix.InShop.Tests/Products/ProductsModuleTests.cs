@@ -133,7 +133,7 @@ namespace Quaretix.InShop.Tests.Products
                 ProductsDesigner.Save(editor);
 
                 Assert.Equal("Nová kniha", ProductsDesigner.Scalar(core, "SELECT a.strName FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-9'"));
-                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
                     + " WHERE b.strCatalogueNumber = 'K-9' AND i.intIDLevel = " + books.IDLevel));
                 ProductsDesigner.SelectCategory(view, "Knihy");
                 Assert.Contains("K-9 Nová kniha", ProductsDesigner.ListedProducts(view));
@@ -190,7 +190,7 @@ namespace Quaretix.InShop.Tests.Products
                 view.ProductsCodebook.DeleteItem();
 
                 Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
-                Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
+                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }

@@ -41,7 +41,7 @@ namespace Quaretix.InShop.Tests.ShopServer
         /// </summary>
         public static string ConnectionString
         {
-            get { return StandIn.ConnectionString + ";Search Path=shop,sys"; }
+            get { return StandIn.ConnectionString + ";Search Path=shop,sys,pg_catalog"; }
         }
 
         /// <summary>
