@@ -280,6 +280,8 @@ namespace Quaretix.InShop.DatabaseLayer
         private static readonly Regex SelectTop = new Regex(@"^(\s*select\s+)top\s*(?:\(\s*(?<n>\d+|@\w+)\s*\)|(?<n>\d+))\s+(?<rest>.*?)[\s;]*$",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
+        private static readonly Regex LastDescending = new Regex(@"\bdesc\b(?=[^()]*$)", RegexOptions.IgnoreCase);
+
         private static readonly Regex TableHint = new Regex(@"\s+with\s*\(\s*(?:nolock|tablock)\s*\)", RegexOptions.IgnoreCase);
 
         private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*delete)\s+(?!from\b)", RegexOptions.IgnoreCase);
@@ -297,7 +299,8 @@ namespace Quaretix.InShop.DatabaseLayer
         /// PostgreSQL stand-in only: the T-SQL forms of the given texts that PostgreSQL's syntax can't take (the
         /// built-ins they call are functions, views and operators of the stand-in's schema sys). A bracketed name
         /// that is a reserved word of PostgreSQL ([Order]) is quoted instead (the stand-in's table "Order"). A leading
-        /// "SELECT TOP n" (or TOP (n)) becomes a LIMIT of the whole statement; the table hints WITH (NOLOCK) and
+        /// "SELECT TOP n" (or TOP (n)) becomes a LIMIT of the whole statement, and a descending order of its last
+        /// clause puts NULL last (SQL Server sorts NULL lowest, PostgreSQL highest); the table hints WITH (NOLOCK) and
         /// WITH (TABLOCK) are dropped (PostgreSQL's readers don't block); "DELETE table" gets its FROM; a Unicode
         /// literal N'...' is a plain literal; the unit of DATEADD (a bare word: second, day) is passed as text.
         /// </summary>
@@ -305,7 +308,9 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             sql = DateAddUnit.Replace(UnicodeLiteral.Replace(TableHint.Replace(sql, string.Empty), "'"), "$1'$2',");
             sql = DeleteWithoutFrom.Replace(sql, "$1 FROM ");
-            return SelectTop.Replace(sql, "$1${rest}\nLIMIT ${n}");
+            Match top = SelectTop.Match(sql);
+            if (!top.Success) return sql;
+            return top.Groups[1].Value + LastDescending.Replace(top.Groups["rest"].Value, "$0 NULLS LAST") + "\nLIMIT " + top.Groups["n"].Value;
         }
 
         /// <summary>
