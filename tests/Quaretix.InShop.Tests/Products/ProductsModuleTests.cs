@@ -236,7 +236,7 @@ namespace Quaretix.InShop.Tests.Products
                 ProductsDesigner.Save(editor);
 
                 Assert.Equal("Nová kniha", ProductsDesigner.Scalar(core, "SELECT a.strName FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-9'"));
-                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
                     + " WHERE b.strCatalogueNumber = 'K-9' AND i.intIDLevel = " + books.IDLevel));
                 ProductsDesigner.SelectCategory(view, "Knihy");
                 Assert.Contains("K-9 Nová kniha", ProductsDesigner.ListedProducts(view));
@@ -285,7 +285,7 @@ namespace Quaretix.InShop.Tests.Products
                 deleted.AddNewPrice(core.PriceModule.DefaultCurrency, deleted.GetPriceListWithEndPricesEx()).Value = 199;
                 deleted.Save();
                 object baseID = ProductsDesigner.Scalar(core, "SELECT intIDProductBase FROM Product WHERE intIDProduct = " + deleted.IDProduct);
-                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct));
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
                 window.Show();
                 ModuleControl view = ProductsDesigner.ShowProducts(window);
@@ -297,13 +297,13 @@ namespace Quaretix.InShop.Tests.Products
                 view.ProductsCodebook.DeleteItem();
 
                 Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
-                Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
+                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
                 // nor its base, texts, prices or levels
-                Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT (SELECT count(*) FROM ProductBase WHERE intIDProductBase = " + baseID + ")"
+                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT (SELECT count(*) FROM ProductBase WHERE intIDProductBase = " + baseID + ")"
                     + " + (SELECT count(*) FROM ProductBaseLangAttrs WHERE intIDProductBase = " + baseID + ")"
                     + " + (SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct + ")"
                     + " + (SELECT count(*) FROM Inlevels WHERE intIDProduct = " + deleted.IDProduct + ")"));
-                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-2'"));
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-2'"));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }
