@@ -53,6 +53,44 @@ $$ LANGUAGE plpgsql;
 GO
 CREATE TRIGGER ISObjectExternalID BEFORE INSERT ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectExternalID();
 GO
+-- The objects' changes by nest (ISObject.GetLastChangeByNest): a row for each insert, change or deletion of an
+-- ISObject, written by the trigger below (the nest that changed it, else its own); the changed properties of a
+-- change as the shop's server logs them (GetUpdatedPropertiesByNestSince, ReadChangesLogAsync).
+CREATE TABLE ISObjectChange (
+  intIDRow serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datChangedOn timestamp,
+  intChangeType int
+);
+GO
+CREATE FUNCTION trISObjectChange() RETURNS trigger AS $$
+BEGIN
+  INSERT INTO ISObjectChange (intIDISObject, intIDNest, datChangedOn, intChangeType)
+    VALUES (NEW.intIDISObject, coalesce(NEW.intChangedByNest, NEW.intIDNest), coalesce(NEW.datChangedOn, now()),
+      CASE WHEN TG_OP = 'INSERT' THEN 1 WHEN NEW.bitIsDeleted AND NOT coalesce(OLD.bitIsDeleted, false) THEN 2 ELSE 0 END);
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectChange AFTER INSERT OR UPDATE ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectChange();
+GO
+CREATE TABLE ISObjectChangeLog (
+  intID serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datDateTime timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strMessage text,
+  strDetails text,
+  strUpdatedProperties text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
 -- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
 CREATE TABLE LogHolder (
   bigIDLogHolder bigserial PRIMARY KEY
@@ -131,9 +169,9 @@ CREATE TABLE Account (
   intIDISObject int
 );
 GO
--- The personal data holders of the accounts and orders (GDPR: main and auxiliary data, group 0 and 1), with the
--- processing reasons assigned to them.
-CREATE TABLE PersonalDataHolder (
+-- The holders of the accounts' and orders' personal data (GDPR: main and auxiliary data, group 0 and 1, with the
+-- processing reasons assigned to them); a legacy one is from before GDPR (GDPRHelper.GetExistsLegacy*).
+CREATE TABLE GDPR_PersonalDataHolder (
   intIDPersonalDataHolder serial PRIMARY KEY,
   intHolderType smallint,
   bitIsLegacy boolean,
@@ -503,6 +541,28 @@ CREATE TABLE LevelLangAttrs (
   strText5 text
 );
 GO
+-- A product's delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices, levels,
+-- stock, property values, external categories, relations and discount entries, and its base with the base's texts
+-- once no other product has that base.
+CREATE FUNCTION DSG_ProductDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM Price WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM Inlevels WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInStoreroom WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductPropertyRefinement WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ExternalCategoryForProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM CoupledProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInDiscount WHERE intIDProduct = OLD.intIDProduct;
+  IF NOT EXISTS (SELECT 1 FROM Product WHERE intIDProductBase = OLD.intIDProductBase) THEN
+    DELETE FROM ProductBaseLangAttrs WHERE intIDProductBase = OLD.intIDProductBase;
+    DELETE FROM ProductBase WHERE intIDProductBase = OLD.intIDProductBase;
+  END IF;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trProductDeleted AFTER DELETE ON Product FOR EACH ROW EXECUTE FUNCTION DSG_ProductDeleted();
+GO
 -- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
 CREATE TABLE Inlevels (
   intIDRow serial PRIMARY KEY,
@@ -512,6 +572,29 @@ CREATE TABLE Inlevels (
   bitHidden boolean,
   bitSaleForbidden boolean,
   bitIsMain boolean
+);
+GO
+-- The product save rules of a level or a parameter (its ISObject): the product property a rule sets on a product's
+-- save (BusinessCore.GetSaveRules, in the server's mode) when the product is in the level or has the parameter.
+CREATE TABLE ProductSaveRule (
+  intIDRule serial PRIMARY KEY,
+  intIDISObject int,
+  guidGuid uuid,
+  strName text,
+  bitActive boolean,
+  bitIsUsed boolean,
+  strTargetProperty text,
+  strTrueValue text,
+  strFalseValue text,
+  strCompareOperator text,
+  strTestValue text,
+  intIDSelectRootNode int,
+  intApplyMode smallint,
+  strOptions text,
+  bitProtected boolean,
+  bitRemoved boolean,
+  intPriority int,
+  datChangedOn timestamp DEFAULT now()
 );
 GO
 CREATE TABLE Manufacturer (
@@ -549,6 +632,36 @@ CREATE TABLE GlobalSettValue (
   strValueType text,
   bitExchangeDisabled boolean
 );
+GO
+-- The changes of the settings' values (GlobalSettSection.ReadChangesLogAsync), written by the trigger below: the
+-- previous and new value of an added or changed value.
+CREATE TABLE GlobalSettChangeLog (
+  intIDRow serial PRIMARY KEY,
+  intIDGlobalSettValue int,
+  datChangedOn timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strPrevValue text,
+  strNewValue text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
+CREATE FUNCTION trGlobalSettValueLog() RETURNS trigger AS $$
+BEGIN
+  IF TG_OP = 'INSERT' OR NEW.strValue IS DISTINCT FROM OLD.strValue THEN
+    INSERT INTO GlobalSettChangeLog (intIDGlobalSettValue, datChangedOn, intChangeType, strPrevValue, strNewValue)
+      VALUES (NEW.intIDGlobalSettValue, now(), CASE TG_OP WHEN 'INSERT' THEN 1 ELSE 0 END,
+        CASE TG_OP WHEN 'INSERT' THEN NULL ELSE OLD.strValue END, NEW.strValue);
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER GlobalSettValueLog AFTER INSERT OR UPDATE ON GlobalSettValue
+  FOR EACH ROW EXECUTE FUNCTION trGlobalSettValueLog();
 GO
 
 -- The gift module (OrderGifts): the price ranges of the order with their gifts (products chosen by hand, or by
@@ -776,6 +889,13 @@ CREATE TABLE Global_Restrictions (
   BuyEnabled boolean,
   LastModified timestamp
 );
+GO
+-- A restriction saved (Restrictions.SaveRestrictions, which empties the table first), stamped with the time.
+CREATE FUNCTION Global_sp_AddRestriction("KeyName" text, "Value" text, "ValueType" text, "Version" text,
+  "BuyEnabled" boolean, "Rank" int) RETURNS void AS $$
+  INSERT INTO Global_Restrictions (KeyName, Value, ValueType, Version, Rank, BuyEnabled, LastModified)
+    VALUES ("KeyName", "Value", "ValueType", "Version", "Rank", "BuyEnabled", now());
+$$ LANGUAGE sql;
 GO
 
 -- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
@@ -1593,7 +1713,45 @@ CREATE TABLE SCHED_ScheduledTaskRun (
   intIDScheduledTask int,
   datRun timestamp,
   datFinished timestamp,
-  intTaskResult int
+  intTaskResult int,
+  strLastErrorDesc text
+);
+GO
+-- The shop's modules with the events they process (EetChecker.PerformConfigCheck: is the EET module registered for
+-- the orders' events), and the system checks with their runs.
+CREATE TABLE SMA_InshopModule (
+  intModuleID serial PRIMARY KEY,
+  strModuleName text
+);
+GO
+CREATE TABLE SMA_InShopModuleActionProcessor (
+  intActionProcessorID serial PRIMARY KEY,
+  intModuleID int
+);
+GO
+CREATE TABLE SMA_InShopModuleEventInterface (
+  intEventsInterfaceID serial PRIMARY KEY,
+  strClassName text
+);
+GO
+CREATE TABLE SMA_InshopModuleEventProcessor (
+  intIDEventProcessor serial PRIMARY KEY,
+  intIDActionProcessor int,
+  intIDEventInterface int
+);
+GO
+CREATE TABLE SystemCheck (
+  intIDSystemCheck serial PRIMARY KEY,
+  strCheckIdent text,
+  bitEnabled boolean
+);
+GO
+CREATE TABLE SystemCheckLog (
+  intIDSystemCheckLog serial PRIMARY KEY,
+  intIDSystemCheck int,
+  datStartDate timestamp,
+  intResult int,
+  strError text
 );
 GO
 -- The shop's orders and EET providers, as far as the dashboard's server (stubs/ShopServer) reads them.
@@ -1866,6 +2024,14 @@ CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS voi
   SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
 $$ LANGUAGE sql;
 GO
+-- Whether the catalogue (its products and levels) changed since the feeds were last generated, and the time the
+-- check reaches to: the newest change, else the last generation (SearchEngineSettings.IsChangeXmlData).
+CREATE FUNCTION sp_Robots_IsChangeXmlData() RETURNS TABLE ("bitChanged" boolean, "datLastChange" timestamp) AS $$
+  WITH g AS (SELECT max(strValue::timestamp) AS d FROM SVR_Garbage WHERE strKey = 'ROBOTS.LASTGENERATEXMLDATA'),
+    c AS (SELECT max(coalesce(datChangedOn, datCreatedOn)) AS d FROM ISObject WHERE intIDISObjectType IN (4, 12))
+  SELECT coalesce(c.d > g.d, c.d IS NOT NULL), CASE WHEN g.d IS NULL OR c.d > g.d THEN c.d ELSE g.d END FROM g, c;
+$$ LANGUAGE sql;
+GO
 -- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
 -- kept on the stand-in).
 CREATE FUNCTION sp_prepare_changeobjects_client_ex("ClientID" text) RETURNS timestamp AS 'SELECT now()::timestamp' LANGUAGE sql;
@@ -1945,6 +2111,16 @@ CREATE FUNCTION exch_update_isobjectversion_client("datServerUpdating" timestamp
         AND e.strExternalID = t.strExternalID AND e.intISObjectType = t.intISObjectType);
   DELETE FROM exch_temp_import WHERE strTable = $2 AND NOT bitError;
 $$ LANGUAGE sql;
+GO
+-- The accounting connectors' pairs of identifiers (DataConnectorRelationDatabase): per connector and relation table,
+-- the shop's ID and the accounting program's, with the time of the pair's last transfer.
+CREATE TABLE DataConnectorRelationDatabase (
+  ConnectorName text,
+  RelationTable text,
+  InShopID text,
+  ExternalID text,
+  Updated timestamp
+);
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
@@ -2103,6 +2279,15 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's default buying, recommended and action price lists (PriceModule finds them by their external
+  -- ids; EnumPriceListType DEFAULTBUYINGPRICELIST, DEFAULTRECOMMENDEDPRICELIST, ENDRICELIST): the product editor's
+  -- buying and recommended prices
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, strTextID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 10, 1, x, x, true, false, now(), now() FROM unnest(ARRAY['PRICELIST_DEFAULTBUYING', 'PRICELIST_DEFAULTREC',
+        'PRICELIST_DEFAULTACTION']) x RETURNING intIDISObject, strExternalID)
+  INSERT INTO PriceList (intType, intIDISObject)
+    SELECT CASE strExternalID WHEN 'PRICELIST_DEFAULTBUYING' THEN 4 WHEN 'PRICELIST_DEFAULTREC' THEN 5 ELSE 2 END, intIDISObject
+    FROM o ORDER BY intIDISObject;
   -- the price calculation levels, without rounding, discounts applied as the code defaults them
   INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
     'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
@@ -2116,6 +2301,16 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the external systems' settings (ESSETTINGS): the price lists of the dealers' groups A..D (BusinessCore.ImportEndPriceListA..D,
+  -- which every CSV import reads), the default price list
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ESSETTINGS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ESSETTINGS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, 'ESSETTINGS' FROM s RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICELIST' || g, 'DEFAULT', 'System.String', false FROM b, unnest(ARRAY['A', 'B', 'C', 'D']) g;
   -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)

@@ -132,7 +132,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             + " UNION SELECT intIDISObject FROM Address WHERE intIDAddress IN (SELECT intIDContactAddress FROM sync_subject));"
             + " DELETE FROM Address WHERE intIDAddress IN (SELECT intIDContactAddress FROM sync_subject);"
             + " DELETE FROM OrderedProductBase WHERE intIDOrderedProductBase IN (SELECT intIDOrderedProductBase FROM sync_item);"
-            + " DELETE FROM PersonalDataHolder WHERE intIDPersonalDataHolder IN (SELECT intIDPersonalDataHolder FROM sync_account UNION SELECT intIDAuxPersonalDataHolder FROM sync_account"
+            + " DELETE FROM GDPR_PersonalDataHolder WHERE intIDPersonalDataHolder IN (SELECT intIDPersonalDataHolder FROM sync_account UNION SELECT intIDAuxPersonalDataHolder FROM sync_account"
             + " UNION SELECT intIDPersonalDataHolder FROM sync_order UNION SELECT intIDAuxPersonalDataHolder FROM sync_order);"
             + " DELETE FROM OrderedProduct WHERE intIDOrderedProduct IN (SELECT intIDOrderedProduct FROM sync_item);"
             + " DELETE FROM \"Order\" WHERE intIDOrder IN (SELECT intIDOrder FROM sync_order);"
