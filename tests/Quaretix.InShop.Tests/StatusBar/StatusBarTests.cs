@@ -85,15 +85,18 @@ namespace Quaretix.InShop.Tests.StatusBar
         [Fact]
         public void SwitchingTheLanguageMakesItTheActiveOne()
         {
-            using (MainForm window = Program.CreateMainWindow(Settings()))
+            // with the products module too, which hears of the change before it is first shown
+            NameValueCollection settings = Settings();
+            settings["ModuleFolder"] = ProductsModuleFolder;
+            using (MainForm window = Program.CreateMainWindow(settings))
             using (window.BusinessCore.DBEngineMod)
             {
-                // a second language, both in the default profile (Czech its default), rolled back at the end
+                // a second language in the default profile (Czech, its default, is the seed's), rolled back at the end
                 window.BusinessCore.DBEngineMod.BeginTransaction();
                 window.BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text,
                     "INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID) VALUES (11, 1, 'EN');"
                     + " INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('English', 1, false, currval('isobject_intidisobject_seq'));"
-                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, 1, true), (1, currval('language_intidlanguage_seq'), false)");
+                    + " INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, currval('language_intidlanguage_seq'), false)");
                 // the profile and its (cached) languages read again, as after a change in the Designer
                 window.BusinessCore.Cache.Clear();
                 window.BusinessCore.ActiveProfile = window.BusinessCore.GetISObjectByExternalID(window.BusinessCore.GetISObjectType(5000), "DEFAULTPROFILE");
@@ -124,15 +127,20 @@ namespace Quaretix.InShop.Tests.StatusBar
         /// fills its Modules folder), one with the test language of numbered texts.
         /// </summary>
         static readonly string ModuleFolder = CreateFolder("StatusBarModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"));
+        static readonly string ProductsModuleFolder = CreateFolder("StatusBarAndProductsModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"),
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.Products.dll"));
         static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
 
-        static string CreateFolder(string name, string source)
+        static string CreateFolder(string name, params string[] sources)
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
-            string target = Path.Combine(dir, Path.GetFileName(source));
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (string source in sources)
+            {
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
