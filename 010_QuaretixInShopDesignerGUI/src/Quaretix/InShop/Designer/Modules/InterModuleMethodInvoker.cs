@@ -25,6 +25,14 @@ namespace Quaretix.InShop.Designer.Modules
         }
 
         /// <summary>
+        /// The host's modules (an editor asks the integrated ones for its tabs).
+        /// </summary>
+        public IEnumerable<IDesignerModule> Modules
+        {
+            get { return _modules; }
+        }
+
+        /// <summary>
         /// The host's window, the target of "ContentPanel".
         /// </summary>
         public object ContentPanel { get; set; }

@@ -498,7 +498,10 @@ namespace Quaretix.InShop.Designer.GUI.Components
             }
         }
 
-        /// <summary>The range chosen in the date bar; null when the bar is hidden or its range is not ticked.</summary>
+        /// <summary>
+        /// The range chosen in the date bar; null when the bar is hidden or its range is not ticked.
+        /// Set (null: not ticked), the bar shows the range's days.
+        /// </summary>
         public Period SelectedPeriod
         {
             get
@@ -506,6 +509,18 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 if (!dateBar.Visible || !dtFrom.Checked)
                     return null;
                 return new Period(dtFrom.Value.Date, dtTo.Value.Date.AddDays(1).AddTicks(-1));
+            }
+            set
+            {
+                Silently(delegate
+                {
+                    if (value != null)
+                    {
+                        dtFrom.Value = value.from.Date;
+                        dtTo.Value = value.to.Date;
+                    }
+                    dtFrom.Checked = value != null;
+                });
             }
         }
 
