@@ -939,6 +939,28 @@ CREATE FUNCTION DSG_Filters_ModuleConstraintsExists("guidModuleID" uuid) RETURNS
   SELECT CASE WHEN EXISTS (SELECT 1 FROM DSG_Filters_Constraints WHERE guidModuleID = "guidModuleID") THEN 1 ELSE 0 END;
 $$ LANGUAGE sql STABLE;
 GO
+-- the orders module's list (OrdersCodebook): its columns (the state shows its name), what its filters may test, and its
+-- fast filters (everybody's): the order's number and its customer, each containing the value searched for
+INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
+  ('CODEBOOK_GRID_OrdersCodebook', 'documentnumber', 'DocumentNumber', 1, 110),
+  ('CODEBOOK_GRID_OrdersCodebook', 'createdon', 'CreatedOn', 2, 130),
+  ('CODEBOOK_GRID_OrdersCodebook', 'state', 'OrderState', 3, 150),
+  ('CODEBOOK_GRID_OrdersCodebook', 'customer', 'OrderingAccount.Username', 4, 200),
+  ('CODEBOOK_GRID_OrdersCodebook', 'price', 'MerchantPrice', 5, 90),
+  ('CODEBOOK_GRID_OrdersCodebook', 'pricewithvat', 'MerchantPriceWithVAT', 6, 90);
+GO
+INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, strCaption, bitParamSearch)
+  SELECT 'bd1e444f-3e8f-4637-88df-8acca26e8de9', n, t, c, false FROM (VALUES ('DocumentNumber', 'System.String', 'Číslo objednávky'),
+    ('OrderCustomer', 'System.String', 'Zákazník'), ('DateCreated', 'System.DateTime', 'Vytvořena'), ('OrderState', 'System.Int16', 'Stav')) x(n, t, c);
+GO
+WITH f AS (INSERT INTO DSG_Filters (guidModuleID, intIDAccount, strName, bitIsFast)
+    SELECT 'bd1e444f-3e8f-4637-88df-8acca26e8de9', 0, strCaption, true FROM DSG_Filters_Constraints
+    WHERE guidModuleID = 'bd1e444f-3e8f-4637-88df-8acca26e8de9' AND strConstraintName IN ('DocumentNumber', 'OrderCustomer') RETURNING intIDFilter, strName),
+  l AS (INSERT INTO DSG_Filters_Levels (intIDFilter, intLogicalOperator) SELECT intIDFilter, 0 FROM f RETURNING intIDFilterLevel, intIDFilter)
+INSERT INTO DSG_Filters_Conditions (intIDFilterLevel, intIDFilterConstraint, intSearchOperator, strValue)
+  SELECT l.intIDFilterLevel, c.intIDFilterConstraint, 10, '' FROM l JOIN f USING (intIDFilter)
+  JOIN DSG_Filters_Constraints c ON c.strCaption = f.strName AND c.guidModuleID = 'bd1e444f-3e8f-4637-88df-8acca26e8de9';
+GO
 
 -- The business objects the Designer's lists show (004): packing boxes and their groups, property groups, payment
 -- methods and their attributes, the GDPR legal titles, processing reasons and their kinds, suppliers, delivery methods,
