@@ -1028,13 +1028,14 @@ CREATE FUNCTION DSG_Filters_ModuleConstraintsExists("guidModuleID" uuid) RETURNS
   SELECT CASE WHEN EXISTS (SELECT 1 FROM DSG_Filters_Constraints WHERE guidModuleID = "guidModuleID") THEN 1 ELSE 0 END;
 $$ LANGUAGE sql STABLE;
 GO
--- the orders module's list (OrdersCodebook): its columns (the state shows its name), what its filters may test, and its
+-- the orders module's list (OrdersCodebook): its columns (the state shows its name, the customer the names and firm of
+-- the invoice address), what its filters may test, and its
 -- fast filters (everybody's): the order's number and its customer, each containing the value searched for
 INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
   ('CODEBOOK_GRID_OrdersCodebook', 'documentnumber', 'DocumentNumber', 1, 110),
   ('CODEBOOK_GRID_OrdersCodebook', 'createdon', 'CreatedOn', 2, 130),
   ('CODEBOOK_GRID_OrdersCodebook', 'state', 'OrderState', 3, 150),
-  ('CODEBOOK_GRID_OrdersCodebook', 'customer', 'OrderingAccount.Username', 4, 200),
+  ('CODEBOOK_GRID_OrdersCodebook', 'customer', 'InvoiceAddress.Surname', 4, 200),
   ('CODEBOOK_GRID_OrdersCodebook', 'price', 'MerchantPrice', 5, 90),
   ('CODEBOOK_GRID_OrdersCodebook', 'pricewithvat', 'MerchantPriceWithVAT', 6, 90);
 GO

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.DynSql;
@@ -282,12 +283,16 @@ namespace Quaretix.InShop.Designer.Modules.Orders
             return form;
         }
 
-        /// <summary>The state column shows the state's name.</summary>
+        /// <summary>The state column shows the state's name, the customer column the invoice address's names and firm.</summary>
         protected override void CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
             base.CellValueNeeded(sender, e);
+            Order order = (Order)(object)GetItemFromCollection(e.RowIndex);
             if (DataGrid.Columns[e.ColumnIndex].Name == "state")
-                e.Value = stateName(((Order)(object)GetItemFromCollection(e.RowIndex)).OrderState);
+                e.Value = stateName(order.OrderState);
+            else if (DataGrid.Columns[e.ColumnIndex].Name == "customer" && order.InvoiceAddress != null)
+                e.Value = string.Join(", ", new[] { (order.InvoiceAddress.FirstName + " " + order.InvoiceAddress.Surname).Trim(), order.InvoiceAddress.FirmName }
+                    .Where(s => !string.IsNullOrEmpty(s)));
         }
 
         /// <summary>The state column in the state's colour.</summary>

@@ -94,10 +94,7 @@ namespace Quaretix.InShop.Designer.Modules.Orders
         public bool DisposingInstance()
         {
             if (InstanceInfo.Instance != null)
-            {
-                InstanceInfo.Instance.FinalizeCodebook();
                 InstanceInfo.Instance.Dispose();
-            }
             InstanceInfo.Instance = null;
             return true;
         }

@@ -12,6 +12,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.Modules.Orders;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.Languages;
@@ -62,21 +64,20 @@ namespace Quaretix.InShop.Tests.DashBoard
             {
                 Control tile = Tile(window, "OrdersWidgetControl");
                 WaitFor(() => Text(tile, "lblTodayCount") != "–");
-                var host = window.Infrastructure.InterModuleMethodInvoker;
 
+                // yesterday's unexecuted orders
                 Click(tile, "linkLblShowYesterdayUnexecuted");
-                Assert.Equal(OrdersListModule.TreeItemID, ((TreeItemInfo)window.ModuleTree.SelectedNode.Tag).ItemID);
-                Assert.Equal("starttempfilters:date,orderstates;settempdatefilter:yesterday;settempstatefilter:allunfinished", host.InvokeModuleMethod(OrdersListModule.ID, "GetLastAction"));
+                Assert.Equal(OrdersModule.TreeItemID, ((TreeItemInfo)window.ModuleTree.SelectedNode.Tag).ItemID);
+                Assert.Equal(new[] { "2024003" }, ListedOrders());
+                // the last 7 days' orders, newest first
+                Click(tile, "linkLblShowPast");
+                Assert.Equal(new[] { "2024002", "2024001", "2024003", "2024004" }, ListedOrders());
 
-                TextBox search = (TextBox)tile.Controls.Find("eSearchNum", true)[0];
-                search.Text = "2024001";
-                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(search, new object[] { new KeyPressEventArgs('\r') });
-                Assert.Equal("starttempfilters:date,fast;searchordernumber:2024001", host.InvokeModuleMethod(OrdersListModule.ID, "GetLastAction"));
-
-                // new orders: the download runs the orders' synchronization, then shows the last 7 days
-                Click(tile, "linkLblDownload");
-                Assert.Equal(1, host.InvokeModuleMethod(OrdersListModule.ID, "GetSynchronized"));
-                Assert.Equal("starttempfilters:date;settempdatefilter:last7days", host.InvokeModuleMethod(OrdersListModule.ID, "GetLastAction"));
+                // the searches look in all days
+                Search(tile, "eSearchNum", "2024005");
+                Assert.Equal(new[] { "2024005" }, ListedOrders());
+                Search(tile, "eSearchByCustomer", "Novák");
+                Assert.Equal(new[] { "2024001", "2024003" }, ListedOrders());
             });
         }
 
@@ -178,11 +179,11 @@ namespace Quaretix.InShop.Tests.DashBoard
             {
                 try
                 {
-                    orders.Add(AddOrder(db, today.AddHours(8), 1, 1000, 1210, false));        // today, new, unexecuted
-                    orders.Add(AddOrder(db, today.AddHours(9), 8, 500, 605, false));          // today, new, finished
-                    orders.Add(AddOrder(db, today.AddDays(-1).AddHours(10), 2, 300, 363, true)); // yesterday, unexecuted, its cancel requested
-                    orders.Add(AddOrder(db, today.AddDays(-3), 8, 700, 847, false));          // in 7 days, finished
-                    orders.Add(AddOrder(db, today.AddDays(-40), 5, 400, 484, false));         // in 3 months, unexecuted
+                    orders.Add(AddOrder(db, "2024001", today.AddHours(8), 1, 1000, 1210, false, "Novák"));        // today, new, unexecuted
+                    orders.Add(AddOrder(db, "2024002", today.AddHours(9), 8, 500, 605, false, "Svobodová"));      // today, new, finished
+                    orders.Add(AddOrder(db, "2024003", today.AddDays(-1).AddHours(10), 2, 300, 363, true, "Novák")); // yesterday, unexecuted, its cancel requested
+                    orders.Add(AddOrder(db, "2024004", today.AddDays(-3), 8, 700, 847, false, "Dvořák"));         // in 7 days, finished
+                    orders.Add(AddOrder(db, "2024005", today.AddDays(-40), 5, 400, 484, false, "Svobodová"));     // in 3 months, unexecuted
                     db.ExecuteNonQuery(CommandType.Text, "DELETE FROM SVR_Garbage WHERE strKey = 'LastOrdersDownloadDate'");
                     db.ExecuteNonQuery(CommandType.Text, "INSERT INTO SVR_Garbage (strKey, strValue) VALUES ('LastOrdersDownloadDate', @v)",
                         new SqlParameter("@v", today.AddHours(-1).ToString("s")));
@@ -205,16 +206,22 @@ namespace Quaretix.InShop.Tests.DashBoard
                 finally
                 {
                     foreach (int id in orders)
-                        db.ExecuteNonQuery(CommandType.Text, "DELETE FROM \"Order\" WHERE intIDOrder = @id", new SqlParameter("@id", id));
+                        db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Address WHERE intIDAddress = (SELECT intIDInvoiceAddress FROM \"Order\" WHERE intIDOrder = @id);"
+                            + " DELETE FROM \"Order\" WHERE intIDOrder = @id", new SqlParameter("@id", id));
                     db.ExecuteNonQuery(CommandType.Text, "DELETE FROM SVR_Garbage WHERE strKey = 'LastOrdersDownloadDate'");
                 }
             }
         }
 
-        static int AddOrder(DBEngine db, DateTime createdOn, int state, double price, double priceWithVat, bool cancelRequested)
+        /// <summary>
+        /// An order of the number and state, its invoice address the customer's (surname).
+        /// </summary>
+        static int AddOrder(DBEngine db, string number, DateTime createdOn, int state, double price, double priceWithVat, bool cancelRequested, string customer)
         {
-            return Convert.ToInt32(db.ExecuteScalar(CommandType.Text, "INSERT INTO \"Order\" (intOrderState, datCreatedOn, numMerchantPrice, numMerchantPriceWithVAT, bitCancelRequested) " +
-                "VALUES (@state, @created, @price, @priceWithVat, @cancel) RETURNING intIDOrder", new SqlParameter("@state", state), new SqlParameter("@created", createdOn),
+            return Convert.ToInt32(db.ExecuteScalar(CommandType.Text, "WITH a AS (INSERT INTO Address (strSurname) VALUES (@customer) RETURNING intIDAddress)"
+                + " INSERT INTO \"Order\" (strDocumentNumber, intOrderState, datCreatedOn, numMerchantPrice, numMerchantPriceWithVAT, bitCancelRequested, intIDInvoiceAddress)"
+                + " SELECT @number, @state, @created, @price, @priceWithVat, @cancel, intIDAddress FROM a RETURNING intIDOrder", new SqlParameter("@customer", customer),
+                new SqlParameter("@number", number), new SqlParameter("@state", state), new SqlParameter("@created", createdOn),
                 new SqlParameter("@price", price), new SqlParameter("@priceWithVat", priceWithVat), new SqlParameter("@cancel", cancelRequested)));
         }
 
@@ -238,11 +245,13 @@ namespace Quaretix.InShop.Tests.DashBoard
         }
 
         /// <summary>
-        /// The Designer (not shown yet) with the dashboard module and the orders list's stand-in; with
+        /// The Designer (not shown yet) with the dashboard module and the orders module; with
         /// the shop, its web address is 127.0.0.1 at the port, with the login the exchange uses.
         /// </summary>
         static MainForm OpenDesigner(int port, bool withShop)
         {
+            // the orders module keeps its list for the process (as for the Designer's one window)
+            new OrdersModule().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");
@@ -322,6 +331,26 @@ namespace Quaretix.InShop.Tests.DashBoard
             return panel.Items.Select(i => i.Key).ToList();
         }
 
+        /// <summary>
+        /// The numbers of the orders the orders module's list shows, in its order.
+        /// </summary>
+        static string[] ListedOrders()
+        {
+            DataGridView grid = ((BaseCodebook)new OrdersModule().ClientInstance).DataGrid;
+            return grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["documentnumber"].Value).ToArray();
+        }
+
+        /// <summary>
+        /// Types the text into the tile's search box and presses Enter.
+        /// </summary>
+        static void Search(Control tile, string box, string text)
+        {
+            TextBox search = (TextBox)tile.Controls.Find(box, true)[0];
+            search.Text = text;
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(search, new object[] { new KeyPressEventArgs('\r') });
+            Application.DoEvents();
+        }
+
         static void Click(Control tile, string link)
         {
             LinkLabel label = (LinkLabel)tile.Controls.Find(link, true)[0];
@@ -342,7 +371,7 @@ namespace Quaretix.InShop.Tests.DashBoard
         }
 
         /// <summary>
-        /// A folder with the dashboard module's assembly and this one's (the orders list's stand-in).
+        /// A folder with the dashboard module's assembly and the orders module's.
         /// </summary>
         static readonly string ModuleFolder = CreateModuleFolder();
 
@@ -350,9 +379,8 @@ namespace Quaretix.InShop.Tests.DashBoard
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DashBoardModules");
             Directory.CreateDirectory(dir);
-            string dashboard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.DashBoard.dll");
-            File.Copy(dashboard, Path.Combine(dir, Path.GetFileName(dashboard)), true);
-            File.Copy(typeof(OrdersListModule).Assembly.Location, Path.Combine(dir, "TestModules.dll"), true);
+            foreach (string module in new[] { "Quaretix.InShop.Designer.Modules.DashBoard.dll", typeof(OrdersModule).Assembly.Location })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, module), Path.Combine(dir, Path.GetFileName(module)), true);
             return dir;
         }
     }

@@ -11,6 +11,7 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.Modules.EETSettings;
+using Quaretix.InShop.Designer.Modules.Orders;
 using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.Tests.Database;
 using Quaretix.InShop.Tests.Languages;
@@ -20,7 +21,8 @@ using Xunit;
 namespace Quaretix.InShop.Tests.EET
 {
     /// <summary>
-    /// The Designer with the EET module (its Modules folder holds only the module's assembly), on the
+    /// The Designer with the EET module and the orders module whose order editor hosts its tab (its
+    /// Modules folder holds their assemblies), on the
     /// stand-in in a transaction that disposing the core's engine rolls back, its shop the server's
     /// stand-in (ShopServerStand, the schema shop) with the first login; and the answer to a modal
     /// dialog the tested code opens.
@@ -32,18 +34,22 @@ namespace Quaretix.InShop.Tests.EET
         static string CreateModuleFolder()
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EETModules");
-            string source = typeof(EETSettingsModule).Assembly.Location;
-            string target = Path.Combine(dir, Path.GetFileName(source));
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (Type module in new[] { typeof(EETSettingsModule), typeof(OrdersModule) })
+            {
+                string source = module.Assembly.Location;
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
         public static MainForm Open()
         {
-            // the module keeps its control for the process (as for the Designer's one window)
+            // the modules keep their controls for the process (as for the Designer's one window)
             new EETSettingsModule().DisposingInstance();
+            new OrdersModule().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");

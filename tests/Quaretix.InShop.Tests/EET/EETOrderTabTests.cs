@@ -9,16 +9,16 @@ using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Modules.EETSettings;
+using Quaretix.InShop.Designer.Modules.Orders;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.EET
 {
     /// <summary>
-    /// The EET tab of an order's editor (EETOrderTab), hosted as the orders module's editor hosts
-    /// it (the orders module is not in the tree): the EET module gives it for the type Order
-    /// (IIntegratedModule.getItemEditorTab), the editor hands it the Designer's infrastructure and
-    /// the order (ActualItem, IndexChanged) and shows it in its window. Its reports go to the shop
-    /// server's stand-in; the order is in both databases under one unique ID.
+    /// The EET tab of an order's editor (EETOrderTab): the order opened from the orders module's list
+    /// in its editor, which hosts the tab the EET module gives for the type Order
+    /// (IIntegratedModule.getItemEditorTab). Its reports go to the shop server's stand-in; the order
+    /// is in both databases under one unique ID.
     /// </summary>
     [Xunit.Collection("WinForms")]
     public class EETOrderTabTests
@@ -96,7 +96,7 @@ namespace Quaretix.InShop.Tests.EET
 
         /// <summary>
         /// The order in both databases (the shop's with the reports given), the Designer with EET on,
-        /// and the order's EET tab in an editor window.
+        /// and the order opened from the orders list in its editor, on the EET tab.
         /// </summary>
         static void WithOrderTab(int reportedSales, Action<MainForm, EETOrderTab, Order, DBEngine> test)
         {
@@ -112,17 +112,16 @@ namespace Quaretix.InShop.Tests.EET
                     EETDesigner.ActivateEET(window.BusinessCore.DBEngineMod);
                     int id = EETDesigner.AddOrder(window.BusinessCore.DBEngineMod, OrderID, "2024001", 1210, EnumPaymentState.ISSUED);
                     window.Show();
-                    EETOrderTab tab = (EETOrderTab)EETDesigner.Module(window).getItemEditorTab(typeof(Order), null);
-                    Order order = new Order(window.BusinessCore, id);
-                    using (Form editor = new Form())
+                    window.ShowTreeItem(new OrdersModule().ModuleUniqueID, OrdersModule.TreeItemID);
+                    BaseCodebook list = (BaseCodebook)new OrdersModule().ClientInstance;
+                    Assert.True(list.SelectItem(id));
+                    list.EditItem();
+                    using (MasterEditForm editor = Application.OpenForms.OfType<MasterEditForm>().Single())
                     {
-                        tab.Dock = DockStyle.Fill;
-                        editor.Controls.Add(tab);
-                        editor.Show();
-                        tab.Infrastructure = window.Infrastructure;
-                        tab.ActualItem = order;
-                        tab.IndexChanged();
-                        test(window, tab, order, shop);
+                        TabControl tabs = (TabControl)editor.Controls.Find("tabs", true).Single();
+                        tabs.SelectedIndex = tabs.TabPages.Count - 1;
+                        EETOrderTab tab = (EETOrderTab)tabs.SelectedTab.Controls[0];
+                        test(window, tab, (Order)tab.ActualItem, shop);
                     }
                 }
             });

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Quaretix.InShop.BusinessLayer;
+using Quaretix.InShop.DatabaseLayer;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.Modules.Orders;
+using Quaretix.InShop.Designer.Modules.Settings;
+using Quaretix.InShop.Designer.Modules.Settings.SettingsControls;
+using Quaretix.InShop.Tests.Database;
+using Quaretix.InShop.Tests.Languages;
+using Xunit;
+
+namespace Quaretix.InShop.Tests.Orders
+{
+    /// <summary>
+    /// The orders module's list in the Designer beside the settings module (its Modules folder holds
+    /// both), on the stand-in in a transaction rolled back at the end.
+    /// </summary>
+    [Xunit.Collection("WinForms")]
+    public class OrdersModuleTests
+    {
+        const int OrderSettings = 900100;
+
+        [Fact]
+        public void AStateColourPickedInTheSettingsShowsInTheList()
+        {
+            new OrdersModule().DisposingInstance();
+            MainForm window = Program.CreateMainWindow(Settings());
+            DBEngine db = window.BusinessCore.DBEngineMod;
+            Guid orders = new OrdersModule().ModuleUniqueID;
+            try
+            {
+                db.BeginTransaction();
+                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO \"Order\" (strDocumentNumber, intOrderState, datCreatedOn) VALUES ('2024001', 2, now())");
+                window.Show();
+                window.ShowTreeItem(orders, OrdersModule.TreeItemID);
+                BaseCodebook list = (BaseCodebook)new OrdersModule().ClientInstance;
+                Assert.NotEqual(Color.Red.ToArgb(), StateCellColour(list).ToArgb());
+
+                // the order states of the settings: red picked in the colour dialog of the accepted state's colour cell
+                window.ShowTreeItem(new SettingsModule().ModuleUniqueID, OrderSettings);
+                Control page = FindAll<ISettingsInterface>(window).Cast<Control>().Single();
+                DataGridView states = (DataGridView)page.Controls.Find("dgOrderStates", true).Single();
+                int row = states.Rows.Cast<DataGridViewRow>().Single(r => ((OrderStateInfo)r.Tag).state == (short)EnumOrderState.ACCEPTED).Index;
+                EventHandler answer = (sender, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.Modal && f.Visible);
+                    if (dialog == null)
+                        return;
+                    ((ColorDialog)dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Color = Color.Red;
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                Application.Idle += answer;
+                try
+                {
+                    page.GetType().GetMethod("dgOrderStates_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(page, new object[] { states, new DataGridViewCellEventArgs(2, row) });
+                }
+                finally
+                {
+                    Application.Idle -= answer;
+                }
+
+                window.ShowTreeItem(orders, OrdersModule.TreeItemID);
+                Assert.Equal(Color.Red.ToArgb(), StateCellColour(list).ToArgb());
+            }
+            finally
+            {
+                window.Infrastructure.FormPlacementManager.saveProperty(null, "OrderStateColors", "ColorName_" + (int)EnumOrderState.ACCEPTED, null);
+                using (db)
+                using (window)
+                    window.Close();
+            }
+        }
+
+        /// <summary>
+        /// The colour the list's first row shows in its state cell (the row not selected).
+        /// </summary>
+        static Color StateCellColour(BaseCodebook list)
+        {
+            DataGridView grid = list.DataGrid;
+            grid.ClearSelection();
+            Application.DoEvents();
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["state"].Index, 0, false);
+            using (Bitmap image = new Bitmap(grid.Width, grid.Height))
+            {
+                grid.DrawToBitmap(image, new Rectangle(0, 0, grid.Width, grid.Height));
+                return image.GetPixel(cell.Right - 4, cell.Top + cell.Height / 2);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<T> FindAll<T>(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                if (child is T) yield return (T)(object)child;
+                foreach (T found in FindAll<T>(child)) yield return found;
+            }
+        }
+
+        static readonly string ModuleFolder = CreateModuleFolder();
+
+        static string CreateModuleFolder()
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OrdersModules");
+            Directory.CreateDirectory(dir);
+            foreach (Type module in new[] { typeof(OrdersModule), typeof(SettingsModule) })
+            {
+                string source = module.Assembly.Location;
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
+            return dir;
+        }
+
+        static NameValueCollection Settings()
+        {
+            NameValueCollection settings = StandIn.Settings;
+            settings.Add("LanguageFolder", CzechLanguageFolder.Path);
+            settings.Add("Language", "cs-CZ");
+            settings.Add("ModuleFolder", ModuleFolder);
+            settings.Add("Warehouse", "1");
+            return settings;
+        }
+    }
+}
