@@ -1042,8 +1042,8 @@ CREATE FUNCTION DSG_Filters_ModuleConstraintsExists("guidModuleID" uuid) RETURNS
 $$ LANGUAGE sql STABLE;
 GO
 -- the orders module's list (OrdersCodebook): its columns (the state shows its name, the customer the names and firm of
--- the invoice address), what its filters may test, and its
--- fast filters (everybody's): the order's number and its customer, each containing the value searched for
+-- the invoice address or the ordering account's contact address), what its filters may test, and its fast filters
+-- (everybody's): the order's number and its customer, each containing the value searched for
 INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
   ('CODEBOOK_GRID_OrdersCodebook', 'documentnumber', 'DocumentNumber', 1, 110),
   ('CODEBOOK_GRID_OrdersCodebook', 'createdon', 'CreatedOn', 2, 130),

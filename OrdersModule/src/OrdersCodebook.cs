@@ -283,16 +283,21 @@ namespace Quaretix.InShop.Designer.Modules.Orders
             return form;
         }
 
-        /// <summary>The state column shows the state's name, the customer column the invoice address's names and firm.</summary>
+        /// <summary>
+        /// The state column shows the state's name, the customer column the names and firm of the
+        /// invoice address, else of the ordering account's contact address.
+        /// </summary>
         protected override void CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
             base.CellValueNeeded(sender, e);
             Order order = (Order)(object)GetItemFromCollection(e.RowIndex);
             if (DataGrid.Columns[e.ColumnIndex].Name == "state")
                 e.Value = stateName(order.OrderState);
-            else if (DataGrid.Columns[e.ColumnIndex].Name == "customer" && order.InvoiceAddress != null)
-                e.Value = string.Join(", ", new[] { (order.InvoiceAddress.FirstName + " " + order.InvoiceAddress.Surname).Trim(), order.InvoiceAddress.FirmName }
-                    .Where(s => !string.IsNullOrEmpty(s)));
+            else if (DataGrid.Columns[e.ColumnIndex].Name == "customer")
+            {
+                Address address = order.InvoiceAddress ?? (order.OrderingAccount == null || order.OrderingAccount.Subject == null ? null : order.OrderingAccount.Subject.ContactAddress);
+                e.Value = address == null ? null : string.Join(", ", new[] { (address.FirstName + " " + address.Surname).Trim(), address.FirmName }.Where(s => !string.IsNullOrEmpty(s)));
+            }
         }
 
         /// <summary>The state column in the state's colour.</summary>

@@ -23,16 +23,22 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     /// </summary>
     public sealed class ExchangeDesigner : IDisposable
     {
-        static readonly string ModuleFolder = CreateModuleFolder();
-
-        static string CreateModuleFolder()
+        /// <summary>
+        /// A Modules folder with the exchange module's assembly and those of the other modules given
+        /// (a folder for each set of modules).
+        /// </summary>
+        static string CreateModuleFolder(Type[] others)
         {
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExchangeModules");
-            string source = typeof(Exchange).Assembly.Location;
-            string target = Path.Combine(dir, Path.GetFileName(source));
+            Type[] modules = new[] { typeof(Exchange) }.Concat(others).ToArray();
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Concat(modules.Select(m => m.Name)) + "Modules");
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (Type module in modules)
+            {
+                string source = module.Assembly.Location;
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
@@ -44,11 +50,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-module-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// The Designer on the stand-in; with shopServer, its shop connection is the shop server
-        /// stand-in's (its host and port, the address without scheme as the exchange's options read
-        /// it, and the shop's account).
+        /// The Designer on the stand-in, with the other modules given beside the exchange module; with
+        /// shopServer, its shop connection is the shop server stand-in's (its host and port, the
+        /// address without scheme as the exchange's options read it, and the shop's account).
         /// </summary>
-        public ExchangeDesigner(bool shopServer = false)
+        public ExchangeDesigner(bool shopServer = false, params Type[] otherModules)
         {
             Directory.CreateDirectory(Dir);
             originalConfig = File.ReadAllText(configFile);
@@ -83,7 +89,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");
-            settings.Add("ModuleFolder", ModuleFolder);
+            settings.Add("ModuleFolder", CreateModuleFolder(otherModules));
             settings.Add("Warehouse", "1");
             Window = Program.CreateMainWindow(settings);
             Window.Show();

@@ -111,7 +111,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         /// A customer (its user name sync.zakaznik, its contact address) and its order of two items, made on the
         /// shop's side through the business layer (committed).
         /// </summary>
-        static void AddCustomerWithOrder()
+        internal static void AddCustomerWithOrder()
         {
             NameValueCollection settings = new NameValueCollection(StandIn.Settings);
             settings["ConnectionString"] = ShopServerStand.ConnectionString;
@@ -123,7 +123,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         /// <summary>
         /// Takes the customer sync.zakaznik and its orders away again.
         /// </summary>
-        const string RemoveCustomer = "CREATE TEMP TABLE sync_account AS SELECT * FROM Account WHERE strUsername = 'sync.zakaznik';"
+        internal const string RemoveCustomer = "CREATE TEMP TABLE sync_account AS SELECT * FROM Account WHERE strUsername = 'sync.zakaznik';"
             + " CREATE TEMP TABLE sync_subject AS SELECT * FROM Subject WHERE intIDSubject IN (SELECT intIDSubject FROM sync_account);"
             + " CREATE TEMP TABLE sync_order AS SELECT * FROM \"Order\" WHERE intIDOrderingAccount IN (SELECT intIDAccount FROM sync_account);"
             + " CREATE TEMP TABLE sync_item AS SELECT * FROM OrderedProduct WHERE intIDOrder IN (SELECT intIDOrder FROM sync_order);"

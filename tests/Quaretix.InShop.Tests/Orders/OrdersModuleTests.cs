@@ -10,18 +10,23 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DatabaseLayer;
 using Quaretix.InShop.Designer;
 using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.Modules.DashBoard;
+using Quaretix.InShop.Designer.Modules.Menu;
 using Quaretix.InShop.Designer.Modules.Orders;
 using Quaretix.InShop.Designer.Modules.Settings;
 using Quaretix.InShop.Designer.Modules.Settings.SettingsControls;
 using Quaretix.InShop.Tests.Database;
+using Quaretix.InShop.Tests.ExchangeModule;
+using Quaretix.InShop.Tests.ShopServer;
 using Quaretix.InShop.Tests.Languages;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.Orders
 {
     /// <summary>
-    /// The orders module's list in the Designer beside the settings module (its Modules folder holds
-    /// both), on the stand-in in a transaction rolled back at the end.
+    /// The orders module's list in the Designer: beside the settings module, on the stand-in in a
+    /// transaction rolled back at the end; beside the dashboard and the exchange module, with the
+    /// shop server's stand-in.
     /// </summary>
     [Xunit.Collection("WinForms")]
     public class OrdersModuleTests
@@ -77,6 +82,51 @@ namespace Quaretix.InShop.Tests.Orders
                 using (db)
                 using (window)
                     window.Close();
+            }
+        }
+
+        [Fact]
+        public void Download_OnTheDashboard_BringsTheShopsNewOrderIntoTheList()
+        {
+            new OrdersModule().DisposingInstance();
+            using (ExchangeDesigner designer = new ExchangeDesigner(true, typeof(DashBoardModule), typeof(OrdersModule)))
+            using (DBEngine client = StandIn.Open())
+            using (DBEngine shop = ShopServerStand.OpenShop())
+            {
+                try
+                {
+                    // the shop's new order (made now, as the shop's web gives it its time)
+                    SyncTests.AddCustomerWithOrder();
+                    string number = (string)shop.ExecuteScalar(CommandType.Text, "UPDATE \"Order\" SET datCreatedOn = now() WHERE intIDOrderingAccount IN"
+                        + " (SELECT intIDAccount FROM Account WHERE strUsername = 'sync.zakaznik') RETURNING strDocumentNumber");
+                    MainForm window = designer.Window;
+                    window.ModuleTree.SelectedNode = window.ModuleTree.Nodes.Cast<TreeNode>().Single(n => ((TreeItemInfo)n.Tag).Title == "DashBoard");
+                    Control tile = FindAll<Control>(window).First(c => c.GetType().Name == "OrdersWidgetControl");
+                    ExchangeDesigner.When(() => tile.Controls.Find("lblTodayCount", true)[0].Text != "–" ? tile : null, loaded =>
+                    {
+                        LinkLabel download = (LinkLabel)tile.Controls.Find("linkLblDownload", true)[0];
+                        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(download, new object[] { new LinkLabelLinkClickedEventArgs(download.Links[0]) });
+                    });
+                    DataGridView list = null;
+                    for (DateTime end = DateTime.Now.AddMinutes(2); list == null && DateTime.Now < end; )
+                    {
+                        Application.DoEvents();
+                        if (((TreeItemInfo)window.ModuleTree.SelectedNode.Tag).ItemID == OrdersModule.TreeItemID)
+                            list = ((BaseCodebook)new OrdersModule().ClientInstance).DataGrid;
+                    }
+
+                    Assert.NotNull(list);
+                    DataGridViewRow row = list.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["documentnumber"].Value == number);
+                    Assert.Equal("Jan Novák", row.Cells["customer"].Value);
+                }
+                finally
+                {
+                    foreach (DBEngine db in new[] { client, shop })
+                        db.ExecuteNonQuery(CommandType.Text, SyncTests.RemoveCustomer);
+                    // the modules keep their controls for the process: the window's go with it
+                    new DashBoardModule().DisposingInstance();
+                    new OrdersModule().DisposingInstance();
+                }
             }
         }
 
