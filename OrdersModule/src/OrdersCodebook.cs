@@ -7,7 +7,6 @@ using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.BusinessLayer.DynSql;
 using Quaretix.InShop.Designer.Codebooks;
 using Quaretix.InShop.Designer.GUI.Components;
-using Quaretix.InShop.UserFilters;
 
 namespace Quaretix.InShop.Designer.Modules.Orders
 {
@@ -86,19 +85,11 @@ namespace Quaretix.InShop.Designer.Modules.Orders
             StateItem item = cbOrderStates.SelectedItem as StateItem;
             if (item == null || item.States == null)
                 return false;
-            bool[] states = new bool[Math.Max(256, (int)maxState(item.States) + 1)];
+            bool[] states = new bool[item.States.Max() + 1];
             foreach (short state in item.States)
                 states[state] = true;
             ((OrderCollection)DataCollection.BasicCollection).OrderStates = states;
             return true;
-        }
-
-        private static short maxState(short[] states)
-        {
-            short max = 0;
-            foreach (short state in states)
-                max = Math.Max(max, state);
-            return max;
         }
 
         /// <summary>

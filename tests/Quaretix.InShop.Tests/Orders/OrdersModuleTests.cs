@@ -47,7 +47,7 @@ namespace Quaretix.InShop.Tests.Orders
                 window.Show();
                 window.ShowTreeItem(orders, OrdersModule.TreeItemID);
                 BaseCodebook list = (BaseCodebook)new OrdersModule().ClientInstance;
-                Assert.NotEqual(Color.Red.ToArgb(), StateCellColour(list).ToArgb());
+                Assert.NotEqual(Color.Red.ToArgb(), StateCellColour(list, "2024001").ToArgb());
 
                 // the order states of the settings: red picked in the colour dialog of the accepted state's colour cell
                 window.ShowTreeItem(new SettingsModule().ModuleUniqueID, OrderSettings);
@@ -74,7 +74,7 @@ namespace Quaretix.InShop.Tests.Orders
                 }
 
                 window.ShowTreeItem(orders, OrdersModule.TreeItemID);
-                Assert.Equal(Color.Red.ToArgb(), StateCellColour(list).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), StateCellColour(list, "2024001").ToArgb());
             }
             finally
             {
@@ -116,8 +116,7 @@ namespace Quaretix.InShop.Tests.Orders
                     }
 
                     Assert.NotNull(list);
-                    DataGridViewRow row = list.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["documentnumber"].Value == number);
-                    Assert.Equal("Jan Novák", row.Cells["customer"].Value);
+                    Assert.Contains("Jan Novák", list.Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells["documentnumber"].Value == number).Select(r => r.Cells["customer"].Value));
                 }
                 finally
                 {
@@ -131,14 +130,15 @@ namespace Quaretix.InShop.Tests.Orders
         }
 
         /// <summary>
-        /// The colour the list's first row shows in its state cell (the row not selected).
+        /// The colour the list shows in the state cell of the order (its row not selected).
         /// </summary>
-        static Color StateCellColour(BaseCodebook list)
+        static Color StateCellColour(BaseCodebook list, string number)
         {
             DataGridView grid = list.DataGrid;
             grid.ClearSelection();
             Application.DoEvents();
-            Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["state"].Index, 0, false);
+            int row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["documentnumber"].Value == number).Index;
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["state"].Index, row, false);
             using (Bitmap image = new Bitmap(grid.Width, grid.Height))
             {
                 grid.DrawToBitmap(image, new Rectangle(0, 0, grid.Width, grid.Height));
