@@ -1631,6 +1631,96 @@ CREATE TABLE EetTransferRecordLog (
   bitServerAsTest boolean
 );
 GO
+-- The orders' parcels (Quaretix.InShop.BusinessLayer.ParcelServices): the shop's parcel services, the parcels prepared
+-- for an order and the sets of them handed to a carrier together (the shop server's parcel calls record them here).
+CREATE TABLE ParcelService (
+  intIDParcelService serial PRIMARY KEY,
+  bitActive boolean,
+  strCode text,
+  strName text,
+  strAssembly text,
+  strClassName text,
+  intIDSettingHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcelSet (
+  intIDDeliveringParcelSet serial PRIMARY KEY,
+  intIDParcelService int,
+  intIDCarrier int,
+  bitIsClosed boolean,
+  datClosedOn timestamp,
+  intStatus smallint,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strName text,
+  strRemark text,
+  bigReturnedID bigint,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strLabelsUrl text,
+  strFileUrl text,
+  strHandoverUrl text,
+  strErrors text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcel (
+  intIDDeliveringParcel serial PRIMARY KEY,
+  numWeight float8,
+  numPrice float8,
+  intIDDeliveryMethod int,
+  intIDOrder int,
+  intIDParcelService int,
+  intIDDeliveringParcelSet int,
+  intIDPersonalDataHolder int,
+  strServiceType text,
+  intStatus smallint,
+  strGuid text,
+  intPieces int,
+  numLength float8,
+  numWidth float8,
+  numHeight float8,
+  bitFragile boolean,
+  bitOversized boolean,
+  bitEveningDelivery boolean,
+  numCODPrice float8,
+  strVarSymbol text,
+  intOrderNumber int,
+  strName text,
+  strFirm text,
+  strStreet text,
+  strCity text,
+  strZipCode text,
+  strCountry text,
+  strPhone text,
+  strEmail text,
+  strIDDeliveryPoint text,
+  bitRegisteredInService boolean,
+  datRegisteredOn timestamp,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strRemark text,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strReturnedID3 text,
+  strErrors text,
+  strLabelUrl text,
+  strTrackUrl text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  datEditedByUserOn timestamp,
+  strServices text,
+  strOptions text,
+  datLabelPrintedOn timestamp,
+  strLabelPrintedForID text,
+  intIDISObject int
+);
+GO
 -- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
 CREATE TABLE SVR_Garbage (
   strKey text PRIMARY KEY,

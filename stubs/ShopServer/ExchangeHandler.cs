@@ -28,13 +28,10 @@ namespace ShopServer
     /// FinishExportFromServer). ClearCacheEx2 clears the shop's cache; the shop's other
     /// regenerations (levels, price ordering, friendly URLs, templates) have nothing to work on here:
     /// the stand-in serves no pages. Mails are not sent (no mail server): the mailing requests are
-    /// kept (Mailings). The parcel carriers' services cannot be reached: the parcel calls are
-    /// refused.
+    /// kept (Mailings). The parcel calls work on the shop's parcels (ExchangeHandler.Parcels.cs).
     /// </summary>
-    public class ExchangeHandler : AsmxHandler
+    public partial class ExchangeHandler : AsmxHandler
     {
-        public const string ParcelServiceNotReachable = "The parcel service is not reachable.";
-
         /// <summary>
         /// The accounts of the open sessions (user, password), by session id.
         /// </summary>
@@ -184,7 +181,7 @@ namespace ShopServer
                 case "PARCEL_CancelParcel":
                 case "PARCEL_EditParcel":
                 case "PARCEL_OrderParcelSet":
-                    return new RequestResult { Result = false, Error = ParcelServiceNotReachable };
+                    return Parcel(method, call);
                 default:
                     throw new InvalidOperationException("Exchange.asmx has no method " + method);
             }

@@ -16,7 +16,7 @@ namespace Quaretix.InShop.Tests.ShopServer
     /// database (the schema shop), as MainExchanger runs them.
     /// </summary>
     [Collection("Exchange")]
-    public class ServerJobTests
+    public partial class ServerJobTests
     {
         const string LanguagesConfig = "<EXCHANGE><LANGUAGE ISObjectType=\"LANGUAGE\"><Name /></LANGUAGE></EXCHANGE>";
 
@@ -265,93 +265,6 @@ namespace Quaretix.InShop.Tests.ShopServer
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                 Assert.Equal("Aukce", languages.Name(languages.Shop, "AU1"));
                 Assert.False(exchanger.UserData.ActionParams.ContainsKey("auctionpublish"));
-            }
-        }
-
-        [Fact]
-        public void CreateDeliveringParcelsForOrders_EndsWithTheParcelServicesRefusal()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            {
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CreateDeliveringParcels, LanguagesConfig);
-                exchanger.UserData.ActionParams["OrderUIDs"] = new[] { "O1", "O2" };
-                exchanger.UserData.ActionParams["ParcelsCounts"] = new[] { 2 };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.CreateDeliveringParcelsForOrders());
-
-                Assert.Equal(EnumFinishState.ABORT, result.Result);
-                Assert.Contains("CreateDeliveringParcelsAction", File.ReadAllText(exchanger.UserData.ProtocolPath));
-            }
-        }
-
-        [Fact]
-        public void UploadDeliveringParcelsForOrders_UploadsAndEndsWithTheParcelServicesRefusal()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (Languages languages = new Languages())
-            {
-                languages.Add(languages.Client, "PA1", "Zásilka");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadDeliveringParcels, LanguagesConfig);
-                exchanger.UserData.ActionParams["ParcelUIDs"] = new List<string> { "P1" };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadDeliveringParcelsForOrders());
-
-                Assert.Equal(EnumFinishState.ABORT, result.Result);
-                Assert.Equal("Zásilka", languages.Name(languages.Shop, "PA1"));
-            }
-        }
-
-        [Fact]
-        public void UploadAndOrderDeliveringParcelSets_UploadsAndEndsWithTheParcelServicesRefusal()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (Languages languages = new Languages())
-            {
-                languages.Add(languages.Client, "PS1", "Svoz");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadAndOrderDeliveringParcelSets, LanguagesConfig);
-                exchanger.UserData.ActionParams["ParcelSetUIDs"] = new[] { "S1" };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadAndOrderDeliveringParcelSets());
-
-                Assert.Equal(EnumFinishState.ABORT, result.Result);
-                Assert.Equal("Svoz", languages.Name(languages.Shop, "PS1"));
-            }
-        }
-
-        [Fact]
-        public void CancelDeliveringParcelsForOrders_GoesOnWithTheExchangeAfterTheRefusal()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (Languages languages = new Languages())
-            {
-                languages.Add(languages.Client, "CP1", "Storno");
-                languages.Add(languages.Shop, "CP2", "Stav zásilek");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcels, LanguagesConfig);
-                exchanger.UserData.ActionParams["OrderUIDs"] = new[] { "O1" };
-                exchanger.UserData.ActionParams["ParcelGUIDs"] = new[] { "G1" };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcelsForOrders());
-
-                Assert.Equal(EnumFinishState.WITHERRORS, result.Result);
-                Assert.Equal("Storno", languages.Name(languages.Shop, "CP1"));
-                Assert.Equal("Stav zásilek", languages.Name(languages.Client, "CP2"));
-            }
-        }
-
-        [Fact]
-        public void CancelDeliveringParcel_GoesOnWithTheDownloadAfterTheRefusal()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (Languages languages = new Languages())
-            {
-                languages.Add(languages.Shop, "CD1", "Stav zásilky");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcel, LanguagesConfig);
-                exchanger.UserData.ActionParams["ParcelUIDs"] = new[] { "P1" };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcel());
-
-                Assert.Equal(EnumFinishState.WITHERRORS, result.Result);
-                Assert.Equal("Stav zásilky", languages.Name(languages.Client, "CD1"));
             }
         }
 
