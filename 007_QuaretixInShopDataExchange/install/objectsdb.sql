@@ -40,6 +40,33 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
+CREATE TABLE LogHolder (
+  bigIDLogHolder bigserial PRIMARY KEY
+);
+GO
+CREATE TABLE ObjectLog (
+  bigIDRow bigserial PRIMARY KEY,
+  bigIDLogHolder bigint,
+  guidGuid uuid,
+  intLogType smallint,
+  intRecordType smallint,
+  intSourceType smallint,
+  datDateTime timestamp,
+  intIDAccount int,
+  intIDNest int,
+  bitInExchange boolean,
+  strMsgCode text,
+  strMsgVariables text,
+  strMessage text,
+  strDetails text,
+  strFields text,
+  strPCName text,
+  strPCUser text,
+  intData1 smallint,
+  intData2 int
+);
+GO
 CREATE TABLE Account (
   intIDAccount serial PRIMARY KEY,
   strUsername text,
@@ -89,6 +116,95 @@ CREATE TABLE Account (
   bitSign2 boolean,
   bitSign3 boolean,
   intIDISObject int
+);
+GO
+-- The personal data holders of the accounts and orders (GDPR: main and auxiliary data, group 0 and 1), with the
+-- processing reasons assigned to them.
+CREATE TABLE PersonalDataHolder (
+  intIDPersonalDataHolder serial PRIMARY KEY,
+  intHolderType smallint,
+  bitIsLegacy boolean,
+  bitIsDataErased boolean,
+  datDataErasedOn timestamp,
+  bitMarkedForErase boolean,
+  datMarkedForEraseOn timestamp,
+  bitIsVerificationSent boolean,
+  datVerificationSentOn timestamp,
+  intGroup int
+);
+GO
+-- The log of what was done with a holder's personal data (anonymised ...).
+CREATE TABLE LogDataProcessing (
+  intIDRow serial PRIMARY KEY,
+  intIDAssignedProcessingReason int,
+  intIDUserConsent int,
+  intIDPersonalDataHolder int,
+  intType smallint,
+  datInserted timestamp,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The accounts' subjects: their contact, delivery and invoice addresses, firm and optional fields.
+CREATE TABLE Subject (
+  intIDSubject serial PRIMARY KEY,
+  intIDInvoiceAddress int,
+  intIDDeliveryAddress int,
+  intIDContactAddress int,
+  intIDFirm int,
+  intIDISObject int
+);
+GO
+CREATE TABLE Address (
+  intIDAddress serial PRIMARY KEY,
+  strFirstName text,
+  strSurname text,
+  strPreAcademic text,
+  strPostAcademic text,
+  strFirmName text,
+  strStreet text,
+  strStreetNo text,
+  strStreet2 text,
+  strStreetNo2 text,
+  strCity text,
+  strZipCode text,
+  strState text,
+  intIDCountry int,
+  strPhone text,
+  strCellPhone text,
+  strFax text,
+  strEmail text,
+  strWww text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  strBankAccount text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Firm (
+  intIDFirm serial PRIMARY KEY,
+  strCompanyName text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  intIDFirmAddress int,
+  intIDISObject int
+);
+GO
+CREATE TABLE SubjectOptionalField (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDSubject int
 );
 GO
 CREATE TABLE Session (
@@ -1495,6 +1611,74 @@ ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intInnerOrderS
   ADD COLUMN bitExecuteSequentially boolean, ADD COLUMN bitSequentialExecutionRequested boolean,
   ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text;
 GO
+-- The order numbers (Order.GetDocumentNumber): the counter of the last order of the series the new order
+-- (@newOrder) joins, by the counter's type (OrderNumberType): 0 and 1 one series of all orders since the counter's
+-- reset date, 2 the ordering account's orders, 3 the order's own key (less the 1 the caller adds); the number and
+-- its counter are stored in the order (spUpdateDocumentNumber).
+ALTER TABLE "Order" ADD COLUMN intDocumentCounter int;
+GO
+CREATE FUNCTION spGetLastOrderCounter("OrderType" int, "LastDate" timestamp, "AccountID" int, "newOrder" int) RETURNS int AS $$
+  SELECT CASE "OrderType"
+    WHEN 3 THEN "newOrder" - 1
+    WHEN 2 THEN (SELECT count(*)::int FROM "Order" WHERE intIDOrderingAccount = "AccountID" AND intIDOrder <> "newOrder")
+    ELSE (SELECT coalesce(max(intDocumentCounter), 0) FROM "Order" WHERE datCreatedOn >= "LastDate" AND intIDOrder <> "newOrder") END;
+$$ LANGUAGE sql STABLE;
+GO
+CREATE FUNCTION spUpdateDocumentNumber("DocNum" text, "Counter" int, "idorder" int) RETURNS void AS $$
+  UPDATE "Order" SET strDocumentNumber = "DocNum", intDocumentCounter = "Counter" WHERE intIDOrder = "idorder";
+$$ LANGUAGE sql;
+GO
+-- The ordered products (Order.OrderedProducts) and their bases (the product's number, names and prices as ordered).
+CREATE TABLE OrderedProductBase (
+  intIDOrderedProductBase serial PRIMARY KEY,
+  strProductNo text,
+  strCatalogueNumber text,
+  strEAN text,
+  strProductNameForCust text,
+  strProductNameForMerch text,
+  strMeasurementUnit text,
+  numPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numCataloguePrice float8,
+  numCataloguePriceWithVAT float8,
+  intIDVATRate int,
+  numVATRate float8,
+  intIDStoreroom int,
+  strExtraPay text,
+  strIDES text,
+  strIDES2 text,
+  strESData text,
+  strUserField1 text,
+  strUserField2 text,
+  strUserField3 text
+);
+GO
+CREATE TABLE OrderedProduct (
+  intIDOrderedProduct serial PRIMARY KEY,
+  intIDOrder int,
+  intIDOrderedProductBase int,
+  intIDProduct int,
+  numPieces float8,
+  numCustomerPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numOtherDiscountsValue float8,
+  numOtherDiscountsValueWithVat float8,
+  numExchangeRateUsedForConversion float8,
+  numGuarantee float8,
+  bitAsGift boolean,
+  bitBuyedForPoints boolean,
+  numPriceInPoints float8,
+  bitCancelled boolean,
+  bitWasInOriginalOrder boolean,
+  intIDISObject int
+);
+GO
 CREATE TABLE OrderPaymentMethod (
   intIDOrderPaymentMethod serial PRIMARY KEY,
   intIDOrder int,
@@ -1948,7 +2132,8 @@ BEGIN
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'VATRATE_STANDARD'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
-  INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
+  -- CZK, shown in its display format CZK (the section CURRENCYFORMATS below)
+  INSERT INTO Currency (strCode, strSymbol, strCurrencyFormat, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', 'CZK', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
@@ -1979,6 +2164,8 @@ BEGIN
     'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
+  -- its language: Czech, the default one (the status bar's language menu, the Languages list)
+  INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, 1, true);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
@@ -2066,6 +2253,16 @@ BEGIN
     a AS (INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
       SELECT intIDLanguageDependant, 1, 'Česká koruna', '', false FROM d)
   UPDATE Currency SET intIDLanguageDependant = d.intIDLanguageDependant FROM d WHERE strCode = 'CZK';
+  -- the currencies' display formats (Currency.FormatPrice): per format a whole price, a decimal price and the price
+  -- with the symbol, as "whole";"decimal";"with symbol"
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'CURRENCYFORMATS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'CURRENCYFORMATS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) SELECT intIDGlobalSettSection, 'CZK' FROM s
+      RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strDefaultValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICE', f, f, 'System.String', false FROM b, (VALUES ('"#,##0.";"#,##0.00";"{0} {1}"')) v(f);
 END
 $$ LANGUAGE plpgsql;
 GO
