@@ -1905,6 +1905,42 @@ CREATE TABLE DeliveringParcel (
   intIDISObject int
 );
 GO
+-- The auction module (Quaretix.InShop.Modules.Aukro): the shop's accounts on auction portals (ISObject AUCTION_PROVIDER),
+-- their auctions of the shop's products, and the portal's sales that orders were made from (Order.intIDAuctionTransaction).
+CREATE TABLE AuctionProvider (
+  intIDAuctionProvider serial PRIMARY KEY,
+  strUserName text,
+  strPassword text,
+  strServiceUrl text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Auction (
+  intIDAuction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDProduct int,
+  strUniqueID text,
+  intQuantity int,
+  bitIsVerified boolean,
+  strVerifyMessage text,
+  bigItemID bigint,
+  numPrice float8,
+  datPublishedOn timestamp
+);
+GO
+CREATE TABLE AuctionTransaction (
+  intIDAuctionTransaction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDAuction int,
+  bigTransactionID bigint,
+  strBuyer text,
+  strBuyerEmail text,
+  intQuantity int,
+  numPrice float8,
+  intIDOrder int,
+  datCreatedOn timestamp
+);
+GO
 -- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
 CREATE TABLE SVR_Garbage (
   strKey text PRIMARY KEY,
@@ -2137,6 +2173,8 @@ BEGIN
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
+  -- the auction module's providers (ISObjectTypeEnum.AUCTION_PROVIDER), which the orders made from auctions name
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (28, 'AuctionProvider', 'AuctionProvider');
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);

@@ -83,14 +83,17 @@ namespace Quaretix.InShop.Tests.Products
                 throw new InvalidOperationException("The window met an exception", WindowErrors[0]);
         }
 
-        public static MainForm Open()
+        /// <summary>
+        /// The Designer with the products module, in Czech (or the language plug-in of the folder given).
+        /// </summary>
+        public static MainForm Open(string languageFolder = null)
         {
             WindowErrors.Clear();
             // the module keeps its view for the process (as for the Designer's one window): the view
             // of an earlier test's window is let go
             new ProductsModule().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
-            settings.Add("LanguageFolder", CzechLanguageFolder.Path);
+            settings.Add("LanguageFolder", languageFolder ?? CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");
             settings.Add("ModuleFolder", ModuleFolder);
             settings.Add("Warehouse", "1");

@@ -58,10 +58,12 @@ namespace Quaretix.InShop.Tests.ShopServer
                 string parcel = shop.ParcelUID("PO2", 1);
                 shop.Shop.ExecuteNonQuery(CommandType.Text, "UPDATE DeliveringParcel SET numWeight = 2.5");
                 languages.Add(languages.Client, "PA1", "Zásilka");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadDeliveringParcels, LanguagesConfig);
-                exchanger.UserData.ActionParams["ParcelUIDs"] = new List<string> { parcel };
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadDeliveringParcelsForOrders());
+                ResultData result;
+                using (MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadDeliveringParcels, LanguagesConfig))
+                {
+                    exchanger.UserData.ActionParams["ParcelUIDs"] = new List<string> { parcel };
+                    result = ShopServerStand.Run(exchanger, e => e.UploadDeliveringParcelsForOrders());
+                }
 
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                 Assert.Equal("Zásilka", languages.Name(languages.Shop, "PA1"));
@@ -148,33 +150,55 @@ namespace Quaretix.InShop.Tests.ShopServer
 
         static ResultData CreateParcels(ExchangeStand stand, string order, int parcels)
         {
-            MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CreateDeliveringParcels, LanguagesConfig);
-            exchanger.UserData.ActionParams["OrderUIDs"] = new[] { order };
-            exchanger.UserData.ActionParams["ParcelsCounts"] = new[] { parcels };
-            return ShopServerStand.Run(exchanger, e => e.CreateDeliveringParcelsForOrders());
+            using (MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CreateDeliveringParcels, LanguagesConfig))
+            {
+                exchanger.UserData.ActionParams["OrderUIDs"] = new[] { order };
+                exchanger.UserData.ActionParams["ParcelsCounts"] = new[] { parcels };
+                return ShopServerStand.Run(exchanger, e => e.CreateDeliveringParcelsForOrders());
+            }
         }
 
         static ResultData CancelOrderParcels(ExchangeStand stand, string order, string shipment)
         {
-            MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcels, LanguagesConfig);
-            exchanger.UserData.ActionParams["OrderUIDs"] = new[] { order };
-            if (shipment != null)
-                exchanger.UserData.ActionParams["ParcelGUIDs"] = new[] { shipment };
-            return ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcelsForOrders());
+            using (MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcels, LanguagesConfig))
+            {
+                exchanger.UserData.ActionParams["OrderUIDs"] = new[] { order };
+                if (shipment != null)
+                    exchanger.UserData.ActionParams["ParcelGUIDs"] = new[] { shipment };
+                return ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcelsForOrders());
+            }
         }
 
         static ResultData CancelParcel(ExchangeStand stand, string parcel)
         {
-            MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcel, LanguagesConfig);
-            exchanger.UserData.ActionParams["ParcelUIDs"] = new[] { parcel };
-            return ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcel());
+            using (MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.CancelDeliveringParcel, LanguagesConfig))
+            {
+                exchanger.UserData.ActionParams["ParcelUIDs"] = new[] { parcel };
+                return ShopServerStand.Run(exchanger, e => e.CancelDeliveringParcel());
+            }
         }
 
         static ResultData OrderParcelSet(ExchangeStand stand, string set)
         {
-            MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadAndOrderDeliveringParcelSets, LanguagesConfig);
-            exchanger.UserData.ActionParams["ParcelSetUIDs"] = new[] { set };
-            return ShopServerStand.Run(exchanger, e => e.UploadAndOrderDeliveringParcelSets());
+            using (MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadAndOrderDeliveringParcelSets, LanguagesConfig))
+            {
+                exchanger.UserData.ActionParams["ParcelSetUIDs"] = new[] { set };
+                return ShopServerStand.Run(exchanger, e => e.UploadAndOrderDeliveringParcelSets());
+            }
+        }
+
+        /// <summary>
+        /// The first row the query reads.
+        /// </summary>
+        static object[] ReadRow(DBEngine db, string sql, params SqlParameter[] parameters)
+        {
+            using (DbDataReader reader = db.ExecuteReader(CommandType.Text, sql, parameters))
+            {
+                Assert.True(reader.Read(), "no row: " + sql);
+                object[] row = new object[reader.FieldCount];
+                reader.GetValues(row);
+                return row;
+            }
         }
 
         /// <summary>
@@ -243,13 +267,7 @@ namespace Quaretix.InShop.Tests.ShopServer
 
             public object[] Row(string sql)
             {
-                using (DbDataReader reader = Shop.ExecuteReader(CommandType.Text, sql))
-                {
-                    reader.Read();
-                    object[] row = new object[reader.FieldCount];
-                    reader.GetValues(row);
-                    return row;
-                }
+                return ReadRow(Shop, sql);
             }
 
             public void Dispose()

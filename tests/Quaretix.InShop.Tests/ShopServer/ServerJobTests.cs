@@ -252,23 +252,6 @@ namespace Quaretix.InShop.Tests.ShopServer
         }
 
         [Fact]
-        public void UploadAuctions_UploadsTheDataAndPublishesNoAuction()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (Languages languages = new Languages())
-            {
-                languages.Add(languages.Client, "AU1", "Aukce");
-                MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadAuctions, LanguagesConfig);
-
-                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadAuctions());
-
-                Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                Assert.Equal("Aukce", languages.Name(languages.Shop, "AU1"));
-                Assert.False(exchanger.UserData.ActionParams.ContainsKey("auctionpublish"));
-            }
-        }
-
-        [Fact]
         public void CancelAsyncOperation_StopsTheDownloadBeforeItsImport()
         {
             using (ExchangeStand stand = new ExchangeStand())

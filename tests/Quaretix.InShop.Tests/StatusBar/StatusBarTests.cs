@@ -124,7 +124,7 @@ namespace Quaretix.InShop.Tests.StatusBar
         /// fills its Modules folder), one with the test language of numbered texts.
         /// </summary>
         static readonly string ModuleFolder = CreateFolder("StatusBarModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"));
-        static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
+        internal static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
 
         static string CreateFolder(string name, string source)
         {
