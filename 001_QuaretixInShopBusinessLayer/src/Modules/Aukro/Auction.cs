@@ -40,17 +40,6 @@ namespace Quaretix.InShop.Modules.Aukro
 		private AuctionAttributes _Attributes = new AuctionAttributes();
 		private Product _Product;
 
-		public Auction(BusinessCore core)
-			: base(core)
-		{
-			_Attributes.UniqueID = Guid.NewGuid().ToString("D");
-		}
-
-		public Auction(BusinessCore core, int primaryKey)
-			: base(core, primaryKey)
-		{
-		}
-
 		public Auction(BusinessCore core, ObjectAttributes objAttributes)
 			: base(core, objAttributes)
 		{

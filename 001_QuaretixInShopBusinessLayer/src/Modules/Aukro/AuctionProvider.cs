@@ -32,11 +32,6 @@ namespace Quaretix.InShop.Modules.Aukro
 		private AuctionCollection _Auctions;
 		private AuctionTransactionCollection _Transactions;
 
-		public AuctionProvider(BusinessCore core)
-			: base((int)ISObjectTypeEnum.AUCTION_PROVIDER, core)
-		{
-		}
-
 		public AuctionProvider(BusinessCore core, int primaryKey)
 			: base(core, primaryKey)
 		{
@@ -137,8 +132,6 @@ namespace Quaretix.InShop.Modules.Aukro
 		/// </summary>
 		public EnumAuctionState? GetAuctionStateOfProduct(int idProduct)
 		{
-			if (IsInserted)
-				return null;
 			AuctionCollection auctions = new AuctionCollection(_BusinessCore, "Auctions", this);
 			auctions.CacheEnabled = false;
 			bool any = false, done = false, refused = false;

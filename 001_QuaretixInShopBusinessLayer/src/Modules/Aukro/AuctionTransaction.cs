@@ -42,11 +42,6 @@ namespace Quaretix.InShop.Modules.Aukro
 		{
 		}
 
-		public AuctionTransaction(BusinessCore core, int primaryKey)
-			: base(core, primaryKey)
-		{
-		}
-
 		public AuctionTransaction(BusinessCore core, ObjectAttributes objAttributes)
 			: base(core, objAttributes)
 		{
