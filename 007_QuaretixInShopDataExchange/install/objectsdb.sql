@@ -40,6 +40,19 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- A shop object made without an external id (an account or order the shop's customer makes, their subjects and
+-- addresses ...) gets a new GUID: the exchange knows the objects by it (their UniqueID).
+CREATE FUNCTION trISObjectExternalID() RETURNS trigger AS $$
+BEGIN
+  IF coalesce(NEW.strExternalID, '') = '' THEN
+    NEW.strExternalID := gen_random_uuid()::text;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectExternalID BEFORE INSERT ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectExternalID();
+GO
 -- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
 CREATE TABLE LogHolder (
   bigIDLogHolder bigserial PRIMARY KEY
@@ -131,6 +144,28 @@ CREATE TABLE PersonalDataHolder (
   bitIsVerificationSent boolean,
   datVerificationSentOn timestamp,
   intGroup int
+);
+GO
+CREATE TABLE AssignedProcessingReason (
+  intIDAssignedProcessingReason serial PRIMARY KEY,
+  intIDPersonalDataHolder int,
+  intIDProcessingReason int,
+  intIDProcessingReasonKind int,
+  intIDUserConsent int,
+  intIDCurrentLegalTitle int,
+  intIDFirstLegalTitle int,
+  intIDDependsOnAssignedProcessingReason int,
+  bitIsValid boolean,
+  bitIsFinished boolean,
+  datCreatedOn timestamp,
+  datAssignedOn timestamp,
+  datValidSince timestamp,
+  datValidTo timestamp,
+  datFinishedOn timestamp,
+  intPhase smallint,
+  datPhaseChangedOn timestamp,
+  intMean smallint,
+  intEvent smallint
 );
 GO
 -- The log of what was done with a holder's personal data (anonymised ...).
@@ -2254,6 +2289,11 @@ BEGIN
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
     VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the customers' and orders' agendas of the exchange: accounts and orders
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (1, 'Account', 'ACCOUNT', 'AccountCollection'),
+      (5, 'Order', 'ORDER', 'OrderCollection')) v(t, d, c, l);
   -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
   -- Account.IsAdmin
   UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';
