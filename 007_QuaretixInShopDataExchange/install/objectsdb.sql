@@ -2031,6 +2031,132 @@ CREATE TABLE EetTransferRecordLog (
   bitServerAsTest boolean
 );
 GO
+-- The orders' parcels (Quaretix.InShop.BusinessLayer.ParcelServices): the shop's parcel services, the parcels prepared
+-- for an order and the sets of them handed to a carrier together (the shop server's parcel calls record them here).
+CREATE TABLE ParcelService (
+  intIDParcelService serial PRIMARY KEY,
+  bitActive boolean,
+  strCode text,
+  strName text,
+  strAssembly text,
+  strClassName text,
+  intIDSettingHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcelSet (
+  intIDDeliveringParcelSet serial PRIMARY KEY,
+  intIDParcelService int,
+  intIDCarrier int,
+  bitIsClosed boolean,
+  datClosedOn timestamp,
+  intStatus smallint,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strName text,
+  strRemark text,
+  bigReturnedID bigint,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strLabelsUrl text,
+  strFileUrl text,
+  strHandoverUrl text,
+  strErrors text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcel (
+  intIDDeliveringParcel serial PRIMARY KEY,
+  numWeight float8,
+  numPrice float8,
+  intIDDeliveryMethod int,
+  intIDOrder int,
+  intIDParcelService int,
+  intIDDeliveringParcelSet int,
+  intIDPersonalDataHolder int,
+  strServiceType text,
+  intStatus smallint,
+  strGuid text,
+  intPieces int,
+  numLength float8,
+  numWidth float8,
+  numHeight float8,
+  bitFragile boolean,
+  bitOversized boolean,
+  bitEveningDelivery boolean,
+  numCODPrice float8,
+  strVarSymbol text,
+  intOrderNumber int,
+  strName text,
+  strFirm text,
+  strStreet text,
+  strCity text,
+  strZipCode text,
+  strCountry text,
+  strPhone text,
+  strEmail text,
+  strIDDeliveryPoint text,
+  bitRegisteredInService boolean,
+  datRegisteredOn timestamp,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strRemark text,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strReturnedID3 text,
+  strErrors text,
+  strLabelUrl text,
+  strTrackUrl text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  datEditedByUserOn timestamp,
+  strServices text,
+  strOptions text,
+  datLabelPrintedOn timestamp,
+  strLabelPrintedForID text,
+  intIDISObject int
+);
+GO
+-- The auction module (Quaretix.InShop.Modules.Aukro): the shop's accounts on auction portals (ISObject AUCTION_PROVIDER),
+-- their auctions of the shop's products, and the portal's sales that orders were made from (Order.intIDAuctionTransaction).
+CREATE TABLE AuctionProvider (
+  intIDAuctionProvider serial PRIMARY KEY,
+  strUserName text,
+  strPassword text,
+  strServiceUrl text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Auction (
+  intIDAuction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDProduct int,
+  strUniqueID text,
+  intQuantity int,
+  bitIsVerified boolean,
+  strVerifyMessage text,
+  bigItemID bigint,
+  numPrice float8,
+  datPublishedOn timestamp
+);
+GO
+CREATE TABLE AuctionTransaction (
+  intIDAuctionTransaction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDAuction int,
+  bigTransactionID bigint,
+  strBuyer text,
+  strBuyerEmail text,
+  intQuantity int,
+  numPrice float8,
+  intIDOrder int,
+  datCreatedOn timestamp
+);
+GO
 -- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
 CREATE TABLE SVR_Garbage (
   strKey text PRIMARY KEY,
@@ -2281,6 +2407,8 @@ BEGIN
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
+  -- the auction module's providers (ISObjectTypeEnum.AUCTION_PROVIDER), which the orders made from auctions name
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (28, 'AuctionProvider', 'AuctionProvider');
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);

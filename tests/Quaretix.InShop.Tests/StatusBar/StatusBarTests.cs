@@ -129,7 +129,7 @@ namespace Quaretix.InShop.Tests.StatusBar
         static readonly string ModuleFolder = CreateFolder("StatusBarModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"));
         static readonly string ProductsModuleFolder = CreateFolder("StatusBarAndProductsModules", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.StatusBar.dll"),
             Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Quaretix.InShop.Designer.Modules.Products.dll"));
-        static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
+        internal static readonly string LanguageFolder = CreateFolder("NumberedTextsLanguage", typeof(NumberedTextsLanguage).Assembly.Location);
 
         static string CreateFolder(string name, params string[] sources)
         {
