@@ -78,7 +78,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 Assert.Equal(new object[] { "kupec", 2.0, 605.0, 605.0, auctions.ProductID("AU-4"), ShopServerStand.Server.Prefix.Substring(7).TrimEnd('/') }, order);
                 Assert.Equal("AUKROCZ", exchanger.BusinessCore.GetOrder((int)auctions.Scalar("SELECT intIDOrder FROM AuctionTransaction")).AuctionProviderUID);
                 new CreateOrdersFromAuctions(exchanger.BusinessCore, exchanger.UserData).RunAction();
-                Assert.Equal(1L, auctions.Scalar("SELECT count(*) FROM \"Order\" WHERE intIDAuctionProvider IS NOT NULL"));
+                Assert.Equal(1, auctions.Scalar("SELECT count(*) FROM \"Order\" WHERE intIDAuctionProvider IS NOT NULL"));
             }
         }
 

@@ -38,7 +38,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 Assert.Equal(new object[] { 1210.0, 1210.0 }, parcels.Select(p => p[2]));
                 Assert.Equal(new object[] { 1250.0, System.DBNull.Value }, parcels.Select(p => p[3]));
                 Assert.Equal(new object[] { "2024001", System.DBNull.Value }, parcels.Select(p => p[4]));
-                Assert.Equal(1L, shop.Scalar("SELECT count(*) FROM DeliveringParcelSet WHERE NOT bitIsClosed"));
+                Assert.Equal(1, shop.Scalar("SELECT count(*) FROM DeliveringParcelSet WHERE NOT bitIsClosed"));
                 // prepared once: a second time is refused
                 Assert.Equal(EnumFinishState.ABORT, CreateParcels(stand, "PO1", 1).Result);
                 Assert.Equal(2, shop.Parcels("PO1").Count);
@@ -89,7 +89,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 ResultData result = CancelOrderParcels(stand, "PO3", shipment);
 
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                Assert.Equal(2L, shop.Scalar("SELECT count(*) FROM DeliveringParcel WHERE intStatus = 1 AND strLastRequest = 'CancelParcelsForOrder2'"));
+                Assert.Equal(2, shop.Scalar("SELECT count(*) FROM DeliveringParcel WHERE intStatus = 1 AND strLastRequest = 'CancelParcelsForOrder2'"));
                 Assert.Equal("Storno", languages.Name(languages.Shop, "CP1"));
                 Assert.Equal("Stav zásilek", languages.Name(languages.Client, "CP2"));
                 // nothing left to cancel: the server refuses, the exchange goes on
@@ -142,7 +142,7 @@ namespace Quaretix.InShop.Tests.ShopServer
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                 Assert.Equal("Svoz", languages.Name(languages.Shop, "PS1"));
                 Assert.Equal(new object[] { true, true }, shop.Row("SELECT bitIsClosed, bitPassedToService FROM DeliveringParcelSet"));
-                Assert.Equal(2L, shop.Scalar("SELECT count(*) FROM DeliveringParcel WHERE bitPassedToService"));
+                Assert.Equal(2, shop.Scalar("SELECT count(*) FROM DeliveringParcel WHERE bitPassedToService"));
                 // closed: not ordered again
                 Assert.Equal(EnumFinishState.ABORT, OrderParcelSet(stand, set).Result);
             }
