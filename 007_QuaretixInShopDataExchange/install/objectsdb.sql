@@ -88,8 +88,37 @@ CREATE TABLE Account (
   bitSign1 boolean,
   bitSign2 boolean,
   bitSign3 boolean,
-  intIDISObject int
+  intIDISObject int,
+  blobUsername bytea,
+  blobNote bytea
 );
+GO
+-- An account's personal data (Username and Note, those Account.Anonymize treats as personal) on an encrypted database
+-- (EncryptionStatus.bitDataEncrypted, EncryptData): kept encrypted by the personal-data key in blobUsername and
+-- blobNote, their plain columns NULL. A plain value written then is encrypted on its way in (the key must be open,
+-- as the business layer opens it for a protected object); AccountRows gives the rows with the values decrypted
+-- (NULL where the key is not open) when the caller reads encrypted data (@bitEncryptData).
+CREATE FUNCTION trAccountPersonalData() RETURNS trigger AS $$
+BEGIN
+  IF (NEW.strUsername IS NOT NULL OR NEW.strNote IS NOT NULL) AND sp_read_IsDataEncrypted() = 1 THEN
+    IF EncryptByKey(Key_Guid('PersonalDataKey'), '') IS NULL THEN
+      RAISE EXCEPTION 'The personal data key is not open: the account''s personal data can''t be encrypted.';
+    END IF;
+    NEW.blobUsername := coalesce(EncryptByKey(Key_Guid('PersonalDataKey'), NEW.strUsername), NEW.blobUsername);
+    NEW.blobNote := coalesce(EncryptByKey(Key_Guid('PersonalDataKey'), NEW.strNote), NEW.blobNote);
+    NEW.strUsername := NULL;
+    NEW.strNote := NULL;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+CREATE TRIGGER trAccountPersonalData BEFORE INSERT OR UPDATE ON Account FOR EACH ROW EXECUTE FUNCTION trAccountPersonalData();
+CREATE FUNCTION AccountRows("bitEncryptData" boolean) RETURNS SETOF Account AS $$
+  SELECT (jsonb_populate_record(a, CASE WHEN "bitEncryptData" THEN jsonb_build_object(
+      'strusername', coalesce(convert_from(sys.DecryptByKey(a.blobUsername), 'UTF8'), a.strUsername),
+      'strnote', coalesce(convert_from(sys.DecryptByKey(a.blobNote), 'UTF8'), a.strNote)) ELSE '{}' END)).*
+  FROM Account a;
+$$ LANGUAGE sql STABLE;
 GO
 CREATE TABLE Session (
   intIDSession serial PRIMARY KEY,
@@ -1729,8 +1758,8 @@ $$ LANGUAGE sql;
 GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
--- through the server's sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's
--- data procedures. The bit columns the given SQL sets to 1 are int here.
+-- through the server's sys.objects), the state of the personal-data keys and their encryption, the register of the
+-- SQL patches (ApplySqlPatches) and the installer's data procedures. The bit columns the given SQL sets to 1 are int here.
 CREATE TABLE APP_Version (
   strKey text PRIMARY KEY,
   intMajorVersion int,
@@ -1746,10 +1775,20 @@ CREATE FUNCTION UpdateVersionInfo("MajorVersion" int, "MinorVersion" int, "SubVe
     intMinorVersion = EXCLUDED.intMinorVersion, intSubVersion = EXCLUDED.intSubVersion;
 $$ LANGUAGE sql;
 GO
+-- the personal-data keys (BusinessCore.GenerateDBPersonalDataKeys, the installer's installdbkeys.sql: SQL Server's
+-- keys, the server's side) and the encryption of the data (BusinessCore.EncryptData; strEncryptionTest: a known text
+-- encrypted by the key, which a key password is checked against)
 CREATE TABLE EncryptionStatus (
   intID int PRIMARY KEY,
   bitKeysGenerated int DEFAULT 0,
   strPasswordHelp text,
+  strEncryptionTest bytea,
+  bitEncryptionRequired int DEFAULT 0,
+  bitDataEncrypted int DEFAULT 0,
+  bitEncryptionFinished int DEFAULT 0,
+  intStatus int DEFAULT 0,
+  datEncryptionStart timestamp,
+  datEncryptionFinished timestamp,
   bitPasswordsRehashed int DEFAULT 0,
   bitPasswordHashesDownloaded int DEFAULT 0,
   intRemainingOldHashes int
@@ -1762,6 +1801,36 @@ CREATE TABLE EncryptionLog (
   intType int,
   strMessage text,
   strDetails text
+);
+GO
+CREATE FUNCTION sp_read_IsEncryptionKeysGenerated() RETURNS int AS 'SELECT coalesce(max(bitKeysGenerated), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+CREATE FUNCTION sp_read_IsDataEncryptionRequired() RETURNS int AS 'SELECT coalesce(max(bitEncryptionRequired), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT coalesce(max(bitDataEncrypted), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+GO
+-- EncryptData's steps (the key's name, a row limit: 0 = all), the key open: the accounts' personal data (their
+-- trigger encrypts them, see Account); the stand-in keeps no addresses, subjects' optional fields or newsletter
+-- e-mails, so those steps find nothing to encrypt.
+CREATE FUNCTION spEncrypt_Accounts("strKeyName" text, "intMaxCount" int) RETURNS void AS $$
+  UPDATE Account SET strUsername = strUsername WHERE intIDAccount IN (SELECT intIDAccount FROM Account
+    WHERE strUsername IS NOT NULL OR strNote IS NOT NULL ORDER BY intIDAccount LIMIT nullif("intMaxCount", 0));
+$$ LANGUAGE sql;
+CREATE FUNCTION spEncrypt_Addresses("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+CREATE FUNCTION spEncrypt_SubjectOptionalFields("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+CREATE FUNCTION spEncrypt_News_Email("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+GO
+-- the installer's password rehash (RehashPasswords): an account's new hash, if its hash is still the old one
+CREATE FUNCTION sp_write_account_hashpassword("intIDAccount" int, "strOldHash" text, "strNewHash" text) RETURNS void AS $$
+  UPDATE Account SET strPassword = "strNewHash" WHERE intIDAccount = "intIDAccount" AND strPassword IS NOT DISTINCT FROM "strOldHash";
+$$ LANGUAGE sql;
+GO
+-- the register of the applied SQL patches (InshopInstaller.ApplySqlPatches; its own IF OBJECT_ID ... CREATE TABLE
+-- is T-SQL, so the table ships here)
+CREATE TABLE DSG_SQL_PATCHES (
+  intID serial PRIMARY KEY,
+  guid uuid NOT NULL UNIQUE,
+  strName text,
+  datAppliedOn timestamp NOT NULL DEFAULT localtimestamp,
+  strOnVersion text
 );
 GO
 -- The installer's data files (spInstall*: @xmltext, a root element whose child elements are the rows and their
@@ -1803,9 +1872,6 @@ CREATE FUNCTION spInstallGlobalRestrictions("xmltext" text) RETURNS void AS 'SEL
 GO
 
 -- The procedures the business layer calls by name.
--- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
-CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;
-GO
 -- Npgsql passes the parameters by name as written (@intSeverity -> "intSeverity" => ...): the names are quoted.
 CREATE FUNCTION sp_write_log_error("intSeverity" int = NULL, "intIDModule" int = NULL, "intIDAccount" int = NULL,
   "strAction" text = NULL, "strError" text = NULL) RETURNS void AS $$

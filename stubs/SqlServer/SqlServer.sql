@@ -4,11 +4,13 @@
 -- database's search path after the database's own schema. Run once on a new database (as its owner) before
 -- InshopInstaller or the script runs; running it again changes nothing.
 CREATE SCHEMA IF NOT EXISTS sys;
--- sys.objects: the tables (U) and views (V) of the current schema (the database's own objects)
+-- sys.objects: the tables (U), views (V) and procedures (P: functions) of the current schema (the database's own objects)
 CREATE OR REPLACE VIEW sys.objects AS
   SELECT c.oid AS object_id, c.relname AS name, CASE c.relkind WHEN 'v' THEN 'V' ELSE 'U' END AS type
   FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
-  WHERE n.nspname = current_schema() AND c.relkind IN ('r', 'v');
+  WHERE n.nspname = current_schema() AND c.relkind IN ('r', 'v')
+  UNION ALL SELECT p.oid, p.proname, 'P' FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace
+  WHERE n.nspname = current_schema();
 -- isNull(bit, int), e.g. isNull(bitIsDefault,0)=1
 CREATE OR REPLACE FUNCTION sys.isNull(boolean, int) RETURNS int AS 'SELECT coalesce($1::int, $2)' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION sys.isNull(int, int) RETURNS int AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;
@@ -21,3 +23,91 @@ CREATE OR REPLACE FUNCTION sys.OBJECT_ID(text) RETURNS oid AS $$
 $$ LANGUAGE sql STABLE;
 -- the database's search path: its own schema, then the server's
 DO $$ BEGIN EXECUTE format('ALTER DATABASE %I SET search_path = "$user", public, sys', current_database()); END $$;
+
+-- ---- Keys and certificates (the personal-data encryption) ----------------------------------------------------------
+-- SQL Server's CREATE MASTER KEY / CERTIFICATE / SYMMETRIC KEY and OPEN / CLOSE SYMMETRIC KEY (DBEngine turns these
+-- statements into the calls of sys.create_* / open_ / close_symmetric_key below), Key_Guid, EncryptByKey and
+-- DecryptByKey, over pgcrypto (a trusted extension: the database's owner creates it). The keys are the database's:
+-- they are kept in its schema (table sqlserver_keys, made by the first key statement). A certificate's secret is kept
+-- encrypted by its password; a symmetric key's material is derived from its certificate's secret and its GUID, so it
+-- is had only with the certificate's password. An opened key lives in the connection's session (a setting), as in
+-- SQL Server; EncryptByKey and DecryptByKey give NULL while it is not open. The encrypted value is the key's GUID
+-- (16 bytes) followed by the PGP-encrypted UTF-8 text.
+CREATE EXTENSION IF NOT EXISTS pgcrypto SCHEMA sys;
+CREATE OR REPLACE FUNCTION sys.create_keys_table() RETURNS void AS $$
+BEGIN
+  IF to_regclass('sqlserver_keys') IS NULL THEN
+    CREATE TABLE sqlserver_keys (kind char(1), name text, subject text, parent text, key_guid uuid, secret bytea, PRIMARY KEY (kind, name));
+  END IF;
+END
+$$ LANGUAGE plpgsql;
+CREATE OR REPLACE FUNCTION sys.create_master_key(password text) RETURNS void AS $$
+BEGIN
+  PERFORM sys.create_keys_table();
+  IF EXISTS (SELECT 1 FROM sqlserver_keys WHERE kind = 'M') THEN
+    RAISE EXCEPTION 'There is already a master key in the database.';
+  END IF;
+  INSERT INTO sqlserver_keys (kind, name, secret) VALUES ('M', '##MS_DatabaseMasterKey##', sys.pgp_sym_encrypt_bytea(sys.gen_random_bytes(32), password));
+END
+$$ LANGUAGE plpgsql;
+CREATE OR REPLACE FUNCTION sys.create_certificate(name text, password text, subject text) RETURNS void AS $$
+BEGIN
+  PERFORM sys.create_keys_table();
+  INSERT INTO sqlserver_keys (kind, name, subject, secret) VALUES ('C', $1, subject, sys.pgp_sym_encrypt_bytea(sys.gen_random_bytes(32), password));
+END
+$$ LANGUAGE plpgsql;
+CREATE OR REPLACE FUNCTION sys.create_symmetric_key(name text, algorithm text, certificate text) RETURNS void AS $$
+BEGIN
+  PERFORM sys.create_keys_table();
+  IF NOT EXISTS (SELECT 1 FROM sqlserver_keys WHERE kind = 'C' AND sqlserver_keys.name = certificate) THEN
+    RAISE EXCEPTION 'Cannot find the certificate ''%''.', certificate;
+  END IF;
+  INSERT INTO sqlserver_keys (kind, name, subject, parent, key_guid) VALUES ('K', $1, algorithm, certificate, gen_random_uuid());
+END
+$$ LANGUAGE plpgsql;
+-- the session's setting of an opened key
+CREATE OR REPLACE FUNCTION sys.open_key_setting(key_guid uuid) RETURNS text AS
+  'SELECT ''sqlserver_keys.k'' || replace($1::text, ''-'', '''')' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION sys.open_symmetric_key(name text, certificate text, password text) RETURNS void AS $$
+DECLARE g uuid; s bytea;
+BEGIN
+  PERFORM sys.create_keys_table();
+  SELECT k.key_guid, c.secret INTO g, s FROM sqlserver_keys k JOIN sqlserver_keys c ON c.kind = 'C' AND c.name = k.parent
+    WHERE k.kind = 'K' AND k.name = $1 AND k.parent = certificate;
+  IF g IS NULL THEN
+    RAISE EXCEPTION 'Cannot find the symmetric key ''%'' protected by the certificate ''%''.', $1, certificate;
+  END IF;
+  BEGIN
+    s := sys.pgp_sym_decrypt_bytea(s, password);
+  EXCEPTION WHEN others THEN
+    RAISE EXCEPTION 'The decryption key is incorrect.';
+  END;
+  PERFORM set_config(sys.open_key_setting(g), encode(sys.hmac(g::text::bytea, s, 'sha256'), 'hex'), false);
+END
+$$ LANGUAGE plpgsql;
+CREATE OR REPLACE FUNCTION sys.Key_Guid(name text) RETURNS uuid AS $$
+BEGIN
+  PERFORM sys.create_keys_table();
+  RETURN (SELECT key_guid FROM sqlserver_keys WHERE kind = 'K' AND sqlserver_keys.name = $1);
+END
+$$ LANGUAGE plpgsql;
+CREATE OR REPLACE FUNCTION sys.close_symmetric_key(name text) RETURNS void AS
+  'SELECT set_config(sys.open_key_setting(sys.Key_Guid($1)), '''', false) WHERE sys.Key_Guid($1) IS NOT NULL' LANGUAGE sql;
+CREATE OR REPLACE FUNCTION sys.EncryptByKey(key_guid uuid, cleartext text) RETURNS bytea AS $$
+  SELECT decode(replace($1::text, '-', ''), 'hex') || sys.pgp_sym_encrypt_bytea(convert_to($2, 'UTF8'), k, 'cipher-algo=aes256')
+  FROM nullif(current_setting(sys.open_key_setting($1), true), '') k WHERE k IS NOT NULL;
+$$ LANGUAGE sql VOLATILE;
+CREATE OR REPLACE FUNCTION sys.DecryptByKey(ciphertext bytea) RETURNS bytea AS $$
+DECLARE k text := nullif(current_setting('sqlserver_keys.k' || encode(substr(ciphertext, 1, 16), 'hex'), true), '');
+BEGIN
+  RETURN sys.pgp_sym_decrypt_bytea(substr(ciphertext, 17), k);
+EXCEPTION WHEN others THEN
+  RETURN NULL;
+END
+$$ LANGUAGE plpgsql STABLE;
+-- convert(nvarchar(n), value) (DBEngine's form of it: sys.convert_nvarchar(n, value)): DecryptByKey's UTF-8 text
+CREATE OR REPLACE FUNCTION sys.convert_nvarchar(n int, value bytea) RETURNS text AS 'SELECT left(convert_from($2, ''UTF8''), $1)' LANGUAGE sql IMMUTABLE;
+-- the built-ins the given texts of these jobs use besides: GetDate() and the string concatenation with +
+CREATE OR REPLACE FUNCTION sys.GetDate() RETURNS timestamp AS 'SELECT localtimestamp' LANGUAGE sql STABLE;
+DROP OPERATOR IF EXISTS sys.+ (text, text);
+CREATE OPERATOR sys.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);

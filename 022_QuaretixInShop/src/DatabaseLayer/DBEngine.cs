@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -189,7 +190,8 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = !_isSqlClient ? BridgeTSql(commandText) : commandText;
+            cmd.CommandText = _isSqlClient ? commandText
+                : commandType == CommandType.Text ? BridgeKeyStatements(BridgeGuardedStatements(BridgeTSql(commandText), parameters)) : BridgeTSql(commandText);
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -263,6 +265,129 @@ namespace Quaretix.InShop.DatabaseLayer
             sql = IfSelectElseSelect.Replace(sql, "SELECT CASE WHEN $1 THEN $2 ELSE $3 END");
             return DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty);
         }
+
+        #region PostgreSQL stand-in: guarded statements, EXEC and DELETE with FROM
+
+        private const string Parenthesized = @"\((?>[^()]+|\((?<open>)|\)(?<-open>))*(?(open)(?!))\)";
+
+        /// <summary>
+        /// T-SQL's IF without THEN (PL/pgSQL's IF has one): "IF OBJECT_ID('name') IS [NOT] NULL" or
+        /// "IF [NOT] EXISTS (query)", then its statement: BEGIN ... END, EXEC (...), or up to a semicolon, a
+        /// line starting with the next IF, or the end.
+        /// </summary>
+        private static readonly Regex GuardedStatement = new Regex(@"\bIF\s+(?<cond>OBJECT_ID\s*\([^()]*\)\s+IS\s+(?:NOT\s+)?NULL|(?:NOT\s+)?EXISTS\s*"
+            + Parenthesized + @")(?!\s*THEN\b)\s+(?<stmt>BEGIN\b.*?\bEND\b|EXEC\s*" + Parenthesized + @"|.*?(?:;|(?=\n\s*IF\b)|$))",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex ExecWithNamedValues = new Regex(@"^\s*EXEC(?:UTE)?\s+(?<name>\w+)\s+(?<args>@\w+\s*=\s*@\w+(?:\s*,\s*@\w+\s*=\s*@\w+)*)\s*;?\s*$",
+            RegexOptions.IgnoreCase);
+
+        private static readonly Regex DeleteWithFrom = new Regex(@"\bDELETE\s+(?!FROM\b)(?<table>\w+)\s+FROM\s+(?<from>.+?)\s+WHERE\s+(?<where>[^;]+)",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// PostgreSQL stand-in only. The T-SQL forms of the given texts that guard a statement or name a
+        /// procedure's values: a guarded statement ("IF OBJECT_ID('FinalProductPrices') IS NOT NULL DELETE ...",
+        /// "IF NOT EXISTS (SELECT ...) INSERT ...", "IF OBJECT_ID('DSG_SQL_PATCHES') IS NULL BEGIN ... END") is kept
+        /// when its condition, asked of the database with the command's values, holds, and dropped otherwise;
+        /// "EXEC name @a=@b" becomes the function's call with named values; "DELETE t FROM joined tables WHERE ..."
+        /// deletes the rows of t that the join finds.
+        /// </summary>
+        private string BridgeGuardedStatements(string sql, SqlParameter[] parameters)
+        {
+            if (sql == null || sql.IndexOf("IF", StringComparison.OrdinalIgnoreCase) < 0 && sql.IndexOf("DELETE", StringComparison.OrdinalIgnoreCase) < 0
+                && sql.IndexOf("EXEC", StringComparison.OrdinalIgnoreCase) < 0)
+                return sql;
+            bool guarded = false;
+            sql = GuardedStatement.Replace(sql, m =>
+            {
+                guarded = true;
+                object holds = ExecuteScalar(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", parameters);
+                return Convert.ToInt32(holds) == 1 ? m.Groups["stmt"].Value : string.Empty;
+            });
+            sql = ExecWithNamedValues.Replace(sql, m => "SELECT " + m.Groups["name"].Value + "("
+                + Regex.Replace(m.Groups["args"].Value, @"@(\w+)\s*=\s*(@\w+)", "\"$1\" => $2") + ")");
+            sql = DeleteWithFrom.Replace(sql, "DELETE FROM ${table} WHERE ctid IN (SELECT ${table}.ctid FROM ${from} WHERE ${where})");
+            return guarded && sql.Trim().Trim(';').Trim().Length == 0 ? "SELECT WHERE false" : sql;
+        }
+
+        #endregion
+
+        #region PostgreSQL stand-in: keys and certificates (personal-data encryption)
+
+        private const string KeyArgument = @"(?:@\w+|N?'(?:[^']|'')*'|\w+)";
+
+        /// <summary>
+        /// The key statements and the stand-in's function each becomes (stubs/SqlServer/SqlServer.sql), one
+        /// statement a line.
+        /// </summary>
+        private static readonly Tuple<Regex, string>[] KeyStatements =
+        {
+            KeyStatement(@"CREATE\s+MASTER\s+KEY\s+ENCRYPTION\s+BY\s+PASSWORD\s*=\s*(?<a>{0})", "create_master_key"),
+            KeyStatement(@"CREATE\s+CERTIFICATE\s+(?<a>{0})\s+ENCRYPTION\s+BY\s+PASSWORD\s*=\s*(?<a>{0})\s+WITH\s+SUBJECT\s*=\s*(?<a>{0})", "create_certificate"),
+            KeyStatement(@"CREATE\s+SYMMETRIC\s+KEY\s+(?<a>{0})\s+WITH\s+ALGORITHM\s*=\s*(?<a>{0})\s+ENCRYPTION\s+BY\s+CERTIFICATE\s+(?<a>{0})", "create_symmetric_key"),
+            KeyStatement(@"OPEN\s+SYMMETRIC\s+KEY\s+(?<a>{0})\s+DECRYPTION\s+BY\s+CERTIFICATE\s+(?<a>{0})\s+WITH\s+PASSWORD\s*=\s*(?<a>{0})", "open_symmetric_key"),
+            KeyStatement(@"CLOSE\s+SYMMETRIC\s+KEY\s+(?<a>{0})", "close_symmetric_key"),
+        };
+
+        private static Tuple<Regex, string> KeyStatement(string pattern, string function)
+        {
+            return Tuple.Create(new Regex(@"^\s*" + string.Format(pattern, KeyArgument) + @"\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline), function);
+        }
+
+        /// <summary>
+        /// "DECLARE @sql nvarchar(max) = N'...' + QUOTENAME(@name) + ...; EXEC (@sql)": a statement built of
+        /// texts and quoted values.
+        /// </summary>
+        private static readonly Regex DynamicStatement = new Regex(@"^\s*DECLARE\s+@(?<v>\w+)\s+nvarchar\s*\(\s*max\s*\)\s*=\s*(?<expr>.+?)\s*;\s*EXEC\s*\(\s*@\k<v>\s*\)\s*;?\s*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex DynamicStatementPart = new Regex(@"N?'(?<text>(?:[^']|'')*)'|QUOTENAME\s*\(\s*(?<value>@\w+)\s*(?:,\s*'(?:[^']|'')*'\s*)?\)");
+
+        private static readonly Regex ConvertToNVarchar = new Regex(@"\bconvert\s*\(\s*n?varchar\s*\(\s*(\d+)\s*\)\s*,", RegexOptions.IgnoreCase);
+
+        private static readonly Regex CastAsNVarchar = new Regex(@"\bAS\s+nvarchar\s*\(", RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// PostgreSQL stand-in only. SQL Server's key statements (CREATE MASTER KEY, CREATE CERTIFICATE, CREATE
+        /// SYMMETRIC KEY, OPEN / CLOSE SYMMETRIC KEY, also built as a dynamic statement of quoted values) become
+        /// the calls of the stand-in's functions; convert(nvarchar(n), value) and CAST(value AS nvarchar(n)) of the
+        /// decrypted texts become sys.convert_nvarchar(n, value) and a varchar cast. Key_Guid, EncryptByKey and
+        /// DecryptByKey are functions of the stand-in.
+        /// </summary>
+        private static string BridgeKeyStatements(string sql)
+        {
+            if (sql == null)
+                return null;
+            Match dynamic = DynamicStatement.Match(sql);
+            if (dynamic.Success)
+            {
+                StringBuilder statement = new StringBuilder();
+                foreach (Match part in DynamicStatementPart.Matches(dynamic.Groups["expr"].Value))
+                    statement.Append(part.Groups["value"].Success ? part.Groups["value"].Value : part.Groups["text"].Value.Replace("''", "'"));
+                sql = statement.ToString();
+            }
+            foreach (Tuple<Regex, string> keyStatement in KeyStatements)
+            {
+                sql = keyStatement.Item1.Replace(sql, m => "SELECT sys." + keyStatement.Item2 + "("
+                    + string.Join(", ", m.Groups["a"].Captures.Cast<Capture>().Select(a => KeyValue(a.Value))) + ");");
+            }
+            return CastAsNVarchar.Replace(ConvertToNVarchar.Replace(sql, "sys.convert_nvarchar($1,"), "AS varchar(");
+        }
+
+        /// <summary>
+        /// A value (@name) or text ('...', N'...') as written, a name as its text.
+        /// </summary>
+        private static string KeyValue(string argument)
+        {
+            if (argument.StartsWith("@"))
+                return argument;
+            if (argument.StartsWith("N'", StringComparison.OrdinalIgnoreCase))
+                return argument.Substring(1);
+            return argument.StartsWith("'") ? argument : "'" + argument + "'";
+        }
+
+        #endregion
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)
         {

@@ -37,12 +37,13 @@ namespace Quaretix.InShop.Tests.DataExchange
                     string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
                     InshopInstaller installer = new InshopInstaller(stand.ConfigFile, "1", user, password);
 
-                    // its last step, the password rehash, opens the personal-data key with T-SQL (SQL Server's keys, README):
-                    // the install stops there, everything before it done
-                    Exception error = Record.Exception(() => installer.RunInstall(user, password, 9, 0, 1));
-                    Assert.Contains("BusinessCore.OpenKey", error?.StackTrace);
+                    installer.RunInstall(user, password, 9, 0, 1);
+
                     Assert.Equal("9.0.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', intMajorVersion, intMinorVersion, intSubVersion, bitDataSucces) FROM "
                         + schema + ".APP_Version WHERE strKey = 'DB'"));
+                    // the keys with the configured password (its last step, the password rehash, opened them) and the rehash done
+                    Assert.Equal("1.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', bitKeysGenerated, bitEncryptionRequired, bitPasswordsRehashed) FROM "
+                        + schema + ".EncryptionStatus"));
                     Assert.Equal("admin", db.ExecuteScalar(CommandType.Text, "SELECT strUsername FROM " + schema + ".Account"));
                     Assert.Equal("Instalační", db.ExecuteScalar(CommandType.Text, "SELECT l.strName FROM " + schema + ".Language l JOIN "
                         + schema + ".ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'U1'"));

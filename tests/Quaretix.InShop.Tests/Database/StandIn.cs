@@ -74,15 +74,35 @@ namespace Quaretix.InShop.Tests.Database
                 if (hash.Equals(db.ExecuteScalar(CommandType.Text, "SELECT obj_description('public'::regnamespace, 'pg_namespace')")))
                     return true;
                 db.ExecuteNonQuery(CommandType.Text, "DROP SCHEMA IF EXISTS public CASCADE; CREATE SCHEMA public");
-                foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
-                {
-                    if (batch.Trim() != string.Empty)
-                        db.ExecuteNonQuery(CommandType.Text, batch);
-                }
-                db.ExecuteNonQuery(CommandType.StoredProcedure, "spInsertBasicAppData");
+                LoadScript(db, script);
                 db.ExecuteNonQuery(CommandType.Text, "COMMENT ON SCHEMA public IS '" + hash + "'");
             }
             return true;
+        }
+
+        static void LoadScript(DBEngine db, string script)
+        {
+            foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+            {
+                if (batch.Trim() != string.Empty)
+                    db.ExecuteNonQuery(CommandType.Text, batch);
+            }
+            db.ExecuteNonQuery(CommandType.StoredProcedure, "spInsertBasicAppData");
+        }
+
+        /// <summary>
+        /// A new database of its own, loaded as the stand-in is (a schema of the stand-in's database, as the
+        /// installer's test makes one), for what a test must commit: its connection string. The caller drops
+        /// the schema.
+        /// </summary>
+        public static string CreateDatabase(string schema)
+        {
+            using (DBEngine db = Open())
+                db.ExecuteNonQuery(CommandType.Text, "CREATE SCHEMA " + schema);
+            string connectionString = ConnectionString + ";Search Path=" + schema + ",sys";
+            using (var db = new DBEngine(connectionString))
+                LoadScript(db, File.ReadAllText(Path.Combine(Dir, "install", "objectsdb.sql")));
+            return connectionString;
         }
     }
 }
