@@ -68,6 +68,40 @@ namespace Quaretix.InShop.Tests.DataExchange
         }
 
         [Fact]
+        public void ApplySqlPatches_RunsAValidPatchOnceAndRegistersIt()
+        {
+            Guid id = Guid.NewGuid();
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                CopyInstall(stand);
+                string file = Path.Combine(stand.Dir, "install", "patchsql_probe.xml");
+                string patch = "<patch id=\"" + id + "\"><name>Probe</name><minversion>9.0.0</minversion>"
+                    + "<sql>CREATE TABLE PatchProbe (intID int)\nGO\nINSERT INTO PatchProbe VALUES (1)\nGO\n</sql>{0}</patch>";
+                File.WriteAllText(file, string.Format(patch, string.Empty));
+                InshopInstaller.SqlPatch read = new InshopInstaller.SqlPatch();
+                read.LoadFromFile(file);
+                File.WriteAllText(file, string.Format(patch, "<checkcode>" + read.GetCheckCode() + "</checkcode>"));
+                string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
+                try
+                {
+                    InshopInstaller installer = new InshopInstaller(stand.ConfigFile, "1", user, password);
+                    installer.ApplySqlPatches(new Version(9, 0, 1));
+                    installer.ApplySqlPatches(new Version(9, 0, 1));
+
+                    Assert.Equal(1L, db.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM PatchProbe"));
+                    Assert.Equal("Probe 9.0.1", db.ExecuteScalar(CommandType.Text, "SELECT strName || ' ' || strOnVersion FROM DSG_SQL_PATCHES WHERE guid = @guid",
+                        new System.Data.SqlClient.SqlParameter("@guid", id)));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(CommandType.Text, "DROP TABLE IF EXISTS PatchProbe; DELETE FROM DSG_SQL_PATCHES WHERE guid = @guid",
+                        new System.Data.SqlClient.SqlParameter("@guid", id));
+                }
+            }
+        }
+
+        [Fact]
         public void Upgrade_RunsTheNewerScriptsLoadsTheDataAndStampsTheVersion()
         {
             using (ExchangeStand stand = new ExchangeStand())
