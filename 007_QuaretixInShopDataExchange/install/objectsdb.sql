@@ -330,7 +330,8 @@ CREATE TABLE Product (
   bitSign9 boolean,
   bitSign10 boolean,
   intIDSettingHolder int,
-  intIDISObject int
+  intIDISObject int,
+  intOrderingByPrice int
 );
 GO
 CREATE TABLE Level (
@@ -354,7 +355,9 @@ CREATE TABLE Level (
   datDate1 timestamp,
   datDate2 timestamp,
   datDate3 timestamp,
-  intIDISObject int
+  intIDISObject int,
+  numMinPrice float8,
+  numMaxPrice float8
 );
 GO
 -- The levels' texts in each language (LevelLangAttrs).
@@ -391,6 +394,13 @@ CREATE TABLE Inlevels (
   bitSaleForbidden boolean,
   bitIsMain boolean
 );
+GO
+-- a product's links to its levels take its and the level's visibility and sale ban (Product.UpdateInheritedInlevels)
+CREATE FUNCTION sp_UpdateInlevelsAttrs_ForProduct("intIDProduct" int) RETURNS void AS $$
+  UPDATE Inlevels i SET bitHidden = coalesce(p.bitHidden, false) OR coalesce(l.bitHidden, false),
+    bitSaleForbidden = coalesce(p.bitSaleForbidden, false) OR coalesce(l.bitSaleForbidden, false)
+  FROM Product p, Level l WHERE p.intIDProduct = i.intIDProduct AND l.intIDLevel = i.intIDLevel AND i.intIDProduct = "intIDProduct";
+$$ LANGUAGE sql;
 GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
@@ -970,6 +980,17 @@ CREATE TABLE DSG_SQLFS_File (
   datChangedOn timestamp
 );
 GO
+-- a copy of a stored file under a new id (Level.CloneItem's pictures; its CreateCloneProcedureForSingleImage makes the
+-- procedure on SQL Server when missing): the new id
+CREATE FUNCTION DSG_SQLFS_File_Clone_ByGuid("guidID" uuid) RETURNS uuid AS $$
+  INSERT INTO DSG_SQLFS_File (guidID, intLevelID, intSubLevelID, intIDOwner, intIDISObject, intIDISObjectType, strOriginalFileName,
+    strOriginalExtension, strOriginalPath, strDescription, intSize, intDataWidth, intDataHeight, intType, intDataHashCode, blobThumbnail, blobData, datChangedOn)
+  SELECT gen_random_uuid(), intLevelID, intSubLevelID, intIDOwner, intIDISObject, intIDISObjectType, strOriginalFileName, strOriginalExtension,
+    strOriginalPath, strDescription, intSize, intDataWidth, intDataHeight, intType, intDataHashCode, blobThumbnail, blobData, datChangedOn
+  FROM DSG_SQLFS_File WHERE guidID = "guidID"
+  RETURNING guidID;
+$$ LANGUAGE sql;
+GO
 
 -- The products module (031): a product's prices (in a currency, in a price list, from an amount); the discount
 -- types (the extra pays of a product, those above 100; none installed here).
@@ -1382,6 +1403,188 @@ CREATE TABLE ExternalCategoryForProduct (
   intExternalService smallint,
   strExternalCategory text
 );
+GO
+-- the components of an assembled product (ComponentOfProduct)
+CREATE TABLE ComponentOfProduct (
+  intIDComponentOfProduct serial PRIMARY KEY,
+  intIDProductAssembly int,
+  intIDProduct int,
+  numAmount float8,
+  bitGroupPart boolean,
+  numPrice float8,
+  numPriceWithVAT float8,
+  bitUseGivenPrice boolean,
+  intPriceRounding smallint,
+  bitUseAssemblyPriceList boolean,
+  bitUseComponentVATOnAssembly boolean,
+  intComponentDiscountApplyWay smallint,
+  bitForceAssemblyAsService boolean,
+  bitIncludeInWeightCalculation boolean,
+  bitShowInComponentList boolean
+);
+GO
+-- The final prices' pre-calculation (BusinessCore.GenerateOrderingQByPrice*: the products' order by price, the final
+-- prices of a price context, the levels' price ranges). Its steps fill ProductPriceTemp for the live products (the
+-- _ForProduct steps for one): the default and the action price list's prices in the default currency and the buying
+-- and recommended ones (spInsertProductPricesToTemp), the best discount of the account's or the role's for the product
+-- (spInsertProductDiscountToTemp: action, personal and special discounts, in per cent, valid now, of the product or its
+-- level, for everyone or for these rights holders), the final price: the end price (without one, the buying price and its
+-- margin or the recommended price less its discount) less the discount, or the action price if lower (and, with
+-- bitActionPriceOnlyWhenDiscount, if an action discount applies), at least the buying price and its minimal margin, and
+-- with the default country's VAT (spInsertSimplePricesToTemp); an assembly without a price: its components' (the given
+-- price or the component's) times their amounts (spInsertCompPricesToTemp). Then the products' order by the final price
+-- (spUpdateProductOrderingByPriceQ: Product.intOrderingByPrice), a price context's final prices for one piece
+-- (spUpdatePrecalculatedPriceForCurrency: FinalProductPrices of the run's account), the levels' ranges of their
+-- products' final prices with VAT (sp_UpdateMinMaxPriceInLevel: Level.numMinPrice/numMaxPrice). The Ex steps (of a
+-- price context's run) are the same steps.
+CREATE TABLE ProductPriceTemp (
+  intIDProduct int PRIMARY KEY,
+  intIDAccount int,
+  intIDCurrency int,
+  intIDCountry int,
+  numPrice float8,
+  numActionPrice float8,
+  numBuyingPrice float8,
+  numRecommendedPrice float8,
+  numDiscount float8,
+  bitActionDiscount boolean,
+  numVatRate float8,
+  numFinalPrice float8,
+  numFinalPriceWithVat float8
+);
+GO
+-- the final prices the shop keeps for a product (for an account, country, currency, price context and count); emptied
+-- for a product whose prices change (Product/Discount.InvalidateFinalProductPrices, BusinessCore.InvalidateAllFinalProductPrices)
+CREATE TABLE FinalProductPrices (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intIDAccount int,
+  intIDCountry int,
+  intIDCurrency int,
+  intIDPriceContext int,
+  numCount float8,
+  intIDInitCurrency int,
+  numUnitPrice float8,
+  numUnitPriceWithVat float8,
+  datCreatedOn timestamp DEFAULT localtimestamp,
+  datValidTo timestamp
+);
+CREATE TABLE FinalProductPartPrices (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intIDAccount int,
+  intIDCountry int,
+  intIDCurrency int,
+  intIDPriceContext int,
+  numCount float8,
+  datCreatedOn timestamp DEFAULT localtimestamp
+);
+GO
+-- a product's price in a price list and currency (the one of the smallest amount)
+CREATE FUNCTION ProductPrice("intIDProduct" int, "intIDPriceList" int, "intIDCurrency" int) RETURNS float8 AS $$
+  SELECT numValue FROM Price WHERE intIDProduct = "intIDProduct" AND intIDPriceList = "intIDPriceList" AND intIDCurrency = "intIDCurrency"
+  ORDER BY coalesce(numMinAmount, 0) LIMIT 1;
+$$ LANGUAGE sql STABLE;
+CREATE FUNCTION spInsertProductPricesToTemp("intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  DELETE FROM ProductPriceTemp WHERE "intIDProduct" IS NULL OR intIDProduct = "intIDProduct";
+  INSERT INTO ProductPriceTemp (intIDProduct, intIDAccount, intIDCurrency, numPrice, numActionPrice, numBuyingPrice, numRecommendedPrice)
+  SELECT p.intIDProduct, "intAccountID", "intIDDefaultCurrency", ProductPrice(p.intIDProduct, "intIDDEfaultPriceList", "intIDDefaultCurrency"),
+    ProductPrice(p.intIDProduct, "intIDActionPriceList", "intIDDefaultCurrency"), ProductPrice(p.intIDProduct, p.intIDBuyingPriceList, "intIDDefaultCurrency"),
+    ProductPrice(p.intIDProduct, p.intIDRecommendedPriceList, "intIDDefaultCurrency")
+  FROM Product p JOIN ISObject o ON o.intIDISObject = p.intIDISObject
+  WHERE NOT coalesce(o.bitIsDeleted, false) AND NOT coalesce(o.bitIsDraft, false) AND ("intIDProduct" IS NULL OR p.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTemp("intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean,
+  "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET numDiscount = CASE WHEN coalesce(p.bitDiscountsDisabled, false) THEN 0 ELSE coalesce(d.numValue, 0) END,
+    bitActionDiscount = coalesce(d.bitAction, false)
+  FROM Product p LEFT JOIN LATERAL (SELECT max(d.numValue) AS numValue, bool_or(d.intDiscountType = 3) AS bitAction
+      FROM Discount d JOIN ISObject o ON o.intIDISObject = d.intIDISObject
+      WHERE d.intDiscountType IN (1, 2, 3) AND NOT coalesce(d.bitIsAbsolute, false) AND NOT coalesce(o.bitIsDeleted, false)
+        AND coalesce(d.datValidSince, '-infinity') <= localtimestamp AND coalesce(d.datValidThru, 'infinity') >= localtimestamp
+        AND (NOT EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount)
+          OR EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount AND h.intIDRightsHolder IN ("intAccountRH", "intRoleRH")))
+        AND (EXISTS (SELECT 1 FROM ProductInDiscount x WHERE x.intIDDiscount = d.intIDDiscount AND x.intIDProduct = p.intIDProduct)
+          OR EXISTS (SELECT 1 FROM Inlevels i WHERE i.intIDLevel = d.intIDLevel AND i.intIDProduct = p.intIDProduct)
+          OR d.intIDLevel IS NULL AND NOT EXISTS (SELECT 1 FROM ProductInDiscount x WHERE x.intIDDiscount = d.intIDDiscount)
+            AND EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount))) d ON true
+  WHERE p.intIDProduct = t.intIDProduct AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTemp("defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean, "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET intIDCountry = "defCountry",
+    numVatRate = coalesce((SELECT numRate FROM CountryVATRate WHERE intIDCountry = "defCountry" AND intIDVatRate = p.intIDVATRate LIMIT 1), 0),
+    numFinalPrice = greatest(least(coalesce(t.numPrice, CASE WHEN "defBuyingMargin" > 0 THEN t.numBuyingPrice * (1 + "defBuyingMargin" / 100) END,
+        CASE WHEN "defRecDiscount" > 0 THEN t.numRecommendedPrice * (1 - "defRecDiscount" / 100) END) * (1 - coalesce(t.numDiscount, 0) / 100),
+      CASE WHEN NOT "bitActionPriceOnlyWhenDiscount" OR t.bitActionDiscount THEN t.numActionPrice END),
+      CASE WHEN "defMinBuyingMargin" > 0 THEN t.numBuyingPrice * (1 + "defMinBuyingMargin" / 100) END)
+  FROM Product p WHERE p.intIDProduct = t.intIDProduct AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+  UPDATE ProductPriceTemp SET numFinalPriceWithVat = numFinalPrice * (1 + numVatRate / 100) WHERE "intIDProduct" IS NULL OR intIDProduct = "intIDProduct";
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTemp("defCountry" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET numFinalPrice = c.numPrice, numFinalPriceWithVat = c.numPriceWithVat
+  FROM (SELECT k.intIDProductAssembly, sum(coalesce(k.numAmount, 1) * CASE WHEN k.bitUseGivenPrice THEN k.numPrice ELSE x.numFinalPrice END) AS numPrice,
+      sum(coalesce(k.numAmount, 1) * CASE WHEN k.bitUseGivenPrice THEN k.numPriceWithVAT ELSE x.numFinalPriceWithVat END) AS numPriceWithVat
+    FROM ComponentOfProduct k LEFT JOIN ProductPriceTemp x ON x.intIDProduct = k.intIDProduct GROUP BY k.intIDProductAssembly) c
+  WHERE c.intIDProductAssembly = t.intIDProduct AND t.numFinalPrice IS NULL AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spUpdateProductOrderingByPriceQ() RETURNS void AS $$
+  UPDATE Product p SET intOrderingByPrice = r.n
+  FROM (SELECT intIDProduct, row_number() OVER (ORDER BY numFinalPriceWithVat NULLS LAST, intIDProduct) AS n FROM ProductPriceTemp) r
+  WHERE r.intIDProduct = p.intIDProduct;
+$$ LANGUAGE sql;
+-- the order by the default price list's price with VAT alone (BusinessCore.GenerateSimpleOrderingQByPrice)
+CREATE FUNCTION spUpdateSimpleProductOrderingByPriceQ("IDDefPriceList" int, "IDDefaultCurrency" int, "IDDefaultCountry" int) RETURNS void AS $$
+  UPDATE Product p SET intOrderingByPrice = r.n
+  FROM (SELECT p2.intIDProduct, row_number() OVER (ORDER BY ProductPrice(p2.intIDProduct, "IDDefPriceList", "IDDefaultCurrency")
+      * (1 + coalesce((SELECT numRate FROM CountryVATRate WHERE intIDCountry = "IDDefaultCountry" AND intIDVatRate = p2.intIDVATRate LIMIT 1), 0) / 100)
+      NULLS LAST, p2.intIDProduct) AS n FROM Product p2) r
+  WHERE r.intIDProduct = p.intIDProduct;
+$$ LANGUAGE sql;
+CREATE FUNCTION spUpdatePrecalculatedPriceForCurrency("intIDPriceContext" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  DELETE FROM FinalProductPrices f USING ProductPriceTemp t WHERE f.intIDProduct = t.intIDProduct AND f.intIDAccount = t.intIDAccount
+    AND f.intIDCountry = t.intIDCountry AND f.intIDCurrency = t.intIDCurrency AND f.intIDPriceContext = "intIDPriceContext"
+    AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+  INSERT INTO FinalProductPrices (intIDProduct, intIDAccount, intIDCountry, intIDCurrency, intIDPriceContext, numCount, intIDInitCurrency,
+    numUnitPrice, numUnitPriceWithVat)
+  SELECT intIDProduct, intIDAccount, intIDCountry, intIDCurrency, "intIDPriceContext", 1, intIDCurrency, numFinalPrice, numFinalPriceWithVat
+  FROM ProductPriceTemp WHERE numFinalPrice IS NOT NULL AND ("intIDProduct" IS NULL OR intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+-- the levels' ranges (IDLevels: their ids, comma-separated; all levels when NULL)
+CREATE FUNCTION sp_UpdateMinMaxPriceInLevel_ForLevels("IDLevels" text) RETURNS void AS $$
+  UPDATE Level l SET numMinPrice = m.numMinPrice, numMaxPrice = m.numMaxPrice
+  FROM (SELECT i.intIDLevel, min(t.numFinalPriceWithVat) AS numMinPrice, max(t.numFinalPriceWithVat) AS numMaxPrice
+    FROM Level l2 LEFT JOIN Inlevels i ON i.intIDLevel = l2.intIDLevel LEFT JOIN ProductPriceTemp t ON t.intIDProduct = i.intIDProduct
+    GROUP BY i.intIDLevel) m
+  WHERE m.intIDLevel = l.intIDLevel AND ("IDLevels" IS NULL OR l.intIDLevel = ANY (string_to_array("IDLevels", ',')::int[]));
+$$ LANGUAGE sql;
+CREATE FUNCTION sp_UpdateMinMaxPriceInLevel() RETURNS void AS 'SELECT sp_UpdateMinMaxPriceInLevel_ForLevels(NULL)' LANGUAGE sql;
+-- a price context's steps (the same) and the steps for one product
+CREATE FUNCTION spInsertProductPricesToTempEx("intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int, "intIDActionPriceList" int)
+  RETURNS void AS 'SELECT spInsertProductPricesToTemp($1, $2, $3, $4)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTempEx("intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($1, $2, $3)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTempEx("defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8, "defCountry" int,
+  "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($1, $2, $3, $4, $5)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTempEx("defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductPricesToTemp_ForProduct("intIDProduct" int, "intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int) RETURNS void AS 'SELECT spInsertProductPricesToTemp($2, $3, $4, $5, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTemp_ForProduct("intIDProduct" int, "intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($2, $3, $4, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTemp_ForProduct("intIDProduct" int, "defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($2, $3, $4, $5, $6, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTemp_ForProduct("intIDProduct" int, "defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($2, $1)' LANGUAGE sql;
+CREATE FUNCTION spUpdateProductOrderingByPriceQ_ForProduct("intIDProduct" int) RETURNS void AS 'SELECT spUpdateProductOrderingByPriceQ()' LANGUAGE sql;
+CREATE FUNCTION spInsertProductPricesToTempEx_ForProduct("intIDProduct" int, "intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int) RETURNS void AS 'SELECT spInsertProductPricesToTemp($2, $3, $4, $5, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTempEx_ForProduct("intIDProduct" int, "intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($2, $3, $4, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTempEx_ForProduct("intIDProduct" int, "defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($2, $3, $4, $5, $6, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTempEx_ForProduct("intIDProduct" int, "defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($2, $1)' LANGUAGE sql;
+CREATE FUNCTION spUpdatePrecalculatedPriceForCurrency_ForProduct("intIDProduct" int, "intIDPriceContext" int)
+  RETURNS void AS 'SELECT spUpdatePrecalculatedPriceForCurrency($2, $1)' LANGUAGE sql;
 GO
 -- The products module (031): the products of a category (the root's: every product; a category's: those in
 -- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
@@ -1973,6 +2176,13 @@ BEGIN
       (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR')) v(t, x);
   INSERT INTO Role (intIDRole, intIDRightsHolder, intIDISObject)
     SELECT r, h, (SELECT intIDISObject FROM ISObject WHERE intIDISObjectType = 8 AND strExternalID = x) FROM (VALUES (1, 2, 'CUSTOMER'), (2, 3, 'ADMINISTRATOR')) v(r, h, x);
+  -- the anonymous visitors' account (GUEST: BusinessCore.GetAnonymousAccount, the final prices' pre-calculation), a
+  -- customer with a rights holder of its own
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (1, 1, 'GUEST', true, false, now(), now()) RETURNING intIDISObject),
+    h AS (INSERT INTO RightsHolder (intHolderType) VALUES (1) RETURNING intIDRightsHolder)
+  INSERT INTO Account (strUsername, bitDisabled, intIDRole, intIDLanguage, intIDCurrency, intIDPriceList, intIDRightsHolder, intIDISObject)
+    SELECT 'GUEST', false, 1, 1, 1, 1, intIDRightsHolder, intIDISObject FROM o, h;
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
     SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16 AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR');
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)

@@ -107,7 +107,10 @@ END
 $$ LANGUAGE plpgsql STABLE;
 -- convert(nvarchar(n), value) (DBEngine's form of it: sys.convert_nvarchar(n, value)): DecryptByKey's UTF-8 text
 CREATE OR REPLACE FUNCTION sys.convert_nvarchar(n int, value bytea) RETURNS text AS 'SELECT left(convert_from($2, ''UTF8''), $1)' LANGUAGE sql IMMUTABLE;
--- the built-ins the given texts of these jobs use besides: GetDate() and the string concatenation with +
+-- the built-ins the given texts of these jobs use besides: GetDate() and the string concatenation with +; (the picture
+-- checks') LEN (without trailing spaces) and isNull of texts
 CREATE OR REPLACE FUNCTION sys.GetDate() RETURNS timestamp AS 'SELECT localtimestamp' LANGUAGE sql STABLE;
 DROP OPERATOR IF EXISTS sys.+ (text, text);
 CREATE OPERATOR sys.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+CREATE OR REPLACE FUNCTION sys.LEN(text) RETURNS int AS 'SELECT length(rtrim($1, '' ''))' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION sys.isNull(text, text) RETURNS text AS 'SELECT coalesce($1, $2)' LANGUAGE sql IMMUTABLE;

@@ -32,6 +32,7 @@ namespace Quaretix.InShop.DatabaseLayer
         private readonly string _providerConnectionString;
         private DbConnection _connection;
         private DbTransaction _transaction;
+        private DetachableDataReader _openReader;
 
         public DBEngine(string connectionString)
         {
@@ -83,6 +84,7 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private DbConnection GetConnection()
         {
+            DetachOpenReader();
             if (_connection == null)
             {
                 _connection = _factory.CreateConnection();
@@ -112,6 +114,7 @@ namespace Quaretix.InShop.DatabaseLayer
         public void CommitTransaction()
         {
             if (_transaction == null) return;
+            DetachOpenReader();
             DbTransaction tr = _transaction;
             _transaction = null;
             tr.Commit();
@@ -124,6 +127,7 @@ namespace Quaretix.InShop.DatabaseLayer
         public void RollbackTransaction()
         {
             if (_transaction == null) return;
+            DetachOpenReader();
             DbTransaction tr = _transaction;
             _transaction = null;
             try
@@ -544,7 +548,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader(behavior));
+                return Tracked(RunStatement(() => cmd.ExecuteReader(behavior)));
             }
         }
 
@@ -573,7 +577,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader());
+                return Tracked(RunStatement(() => cmd.ExecuteReader()));
             }
         }
 
@@ -581,8 +585,27 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader());
+                return Tracked(await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader()));
             }
+        }
+
+        /// <summary>
+        /// PostgreSQL stand-in only: the reader stays usable when the engine runs its next command while the
+        /// reader is open (see DetachableDataReader).
+        /// </summary>
+        private DbDataReader Tracked(DbDataReader reader)
+        {
+            if (_isSqlClient) return reader;
+            _openReader = new DetachableDataReader(reader);
+            return _openReader;
+        }
+
+        private void DetachOpenReader()
+        {
+            DetachableDataReader reader = _openReader;
+            _openReader = null;
+            if (reader != null && !reader.IsClosed)
+                reader.Detach();
         }
 
         #endregion

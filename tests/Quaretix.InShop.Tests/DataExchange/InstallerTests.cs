@@ -44,7 +44,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                     // the keys with the configured password (its last step, the password rehash, opened them) and the rehash done
                     Assert.Equal("1.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', bitKeysGenerated, bitEncryptionRequired, bitPasswordsRehashed) FROM "
                         + schema + ".EncryptionStatus"));
-                    Assert.Equal("admin", db.ExecuteScalar(CommandType.Text, "SELECT strUsername FROM " + schema + ".Account"));
+                    Assert.Equal("admin GUEST", db.ExecuteScalar(CommandType.Text, "SELECT string_agg(strUsername, ' ' ORDER BY intIDAccount) FROM " + schema + ".Account"));
                     Assert.Equal("Instalační", db.ExecuteScalar(CommandType.Text, "SELECT l.strName FROM " + schema + ".Language l JOIN "
                         + schema + ".ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'U1'"));
                 }
