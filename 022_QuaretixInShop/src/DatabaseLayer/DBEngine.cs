@@ -275,13 +275,20 @@ namespace Quaretix.InShop.DatabaseLayer
         private const string Parenthesized = @"\((?>[^()]+|\((?<open>)|\)(?<-open>))*(?(open)(?!))\)";
 
         /// <summary>
+        /// A T-SQL statement of an IF: BEGIN ... END, EXEC (...), or up to a semicolon, a line starting with ELSE
+        /// or the next IF, or the end.
+        /// </summary>
+        private const string GuardedPart = @"BEGIN\b.*?\bEND\b|EXEC\s*" + Parenthesized + @"|.*?(?=;|\r?\n\s*ELSE\b|\n\s*IF\b|$);?";
+
+        /// <summary>
         /// T-SQL's IF without THEN (PL/pgSQL's IF has one): "IF OBJECT_ID('name') IS [NOT] NULL" or
-        /// "IF [NOT] EXISTS (query)", then its statement: BEGIN ... END, EXEC (...), or up to a semicolon, a
-        /// line starting with the next IF, or the end.
+        /// "IF [NOT] EXISTS (query)", its statement and the ELSE statement.
         /// </summary>
         private static readonly Regex GuardedStatement = new Regex(@"\bIF\s+(?<cond>OBJECT_ID\s*\([^()]*\)\s+IS\s+(?:NOT\s+)?NULL|(?:NOT\s+)?EXISTS\s*"
-            + Parenthesized + @")(?!\s*THEN\b)\s+(?<stmt>BEGIN\b.*?\bEND\b|EXEC\s*" + Parenthesized + @"|.*?(?:;|(?=\n\s*IF\b)|$))",
+            + Parenthesized + @")(?!\s*THEN\b)\s+(?<stmt>" + GuardedPart + @")(?:\s*\bELSE\b\s+(?<else>" + GuardedPart + "))?",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex BeginEnd = new Regex(@"^\s*BEGIN\b(.*)\bEND\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         private static readonly Regex ExecWithNamedValues = new Regex(@"^\s*EXEC(?:UTE)?\s+(?<name>\w+)\s+(?<args>@\w+\s*=\s*@\w+(?:\s*,\s*@\w+\s*=\s*@\w+)*)\s*;?\s*$",
             RegexOptions.IgnoreCase);
@@ -293,7 +300,7 @@ namespace Quaretix.InShop.DatabaseLayer
         /// PostgreSQL stand-in only. The T-SQL forms of the given texts that guard a statement or name a
         /// procedure's values: a guarded statement ("IF OBJECT_ID('FinalProductPrices') IS NOT NULL DELETE ...",
         /// "IF NOT EXISTS (SELECT ...) INSERT ...", "IF OBJECT_ID('DSG_SQL_PATCHES') IS NULL BEGIN ... END") is kept
-        /// when its condition, asked of the database with the command's values, holds, and dropped otherwise;
+        /// when its condition, asked of the database with the command's values, holds, else its ELSE statement;
         /// "EXEC name @a=@b" becomes the function's call with named values; "DELETE t FROM joined tables WHERE ..."
         /// deletes the rows of t that the join finds.
         /// </summary>
@@ -307,12 +314,13 @@ namespace Quaretix.InShop.DatabaseLayer
             {
                 guarded = true;
                 object holds = ExecuteScalar(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", parameters);
-                return Convert.ToInt32(holds) == 1 ? m.Groups["stmt"].Value : string.Empty;
+                string part = m.Groups[Convert.ToInt32(holds) == 1 ? "stmt" : "else"].Value;
+                return part.Trim().Length == 0 ? string.Empty : BeginEnd.Replace(part, "$1").TrimEnd(';', ' ', '\r', '\n') + ";";
             });
             sql = ExecWithNamedValues.Replace(sql, m => "SELECT " + m.Groups["name"].Value + "("
                 + Regex.Replace(m.Groups["args"].Value, @"@(\w+)\s*=\s*(@\w+)", "\"$1\" => $2") + ")");
             sql = DeleteWithFrom.Replace(sql, "DELETE FROM ${table} WHERE ctid IN (SELECT ${table}.ctid FROM ${from} WHERE ${where})");
-            return guarded && sql.Trim().Trim(';').Trim().Length == 0 ? "SELECT WHERE false" : sql;
+            return guarded && sql.Trim().Length == 0 ? "SELECT WHERE false" : sql;
         }
 
         #endregion
