@@ -312,8 +312,17 @@ namespace Quaretix.InShop.DatabaseLayer
             bool guarded = false;
             sql = GuardedStatement.Replace(sql, m =>
             {
+                object holds;
+                try
+                {
+                    holds = ExecuteScalar(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", parameters);
+                }
+                catch (DbException)
+                {
+                    // a condition the stand-in can't answer: the text stays as given
+                    return m.Value;
+                }
                 guarded = true;
-                object holds = ExecuteScalar(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", parameters);
                 string part = m.Groups[Convert.ToInt32(holds) == 1 ? "stmt" : "else"].Value;
                 return part.Trim().Length == 0 ? string.Empty : BeginEnd.Replace(part, "$1").TrimEnd(';', ' ', '\r', '\n') + ";";
             });
