@@ -32,7 +32,7 @@ namespace Quaretix.InShop.DatabaseLayer
         private readonly string _providerConnectionString;
         private DbConnection _connection;
         private DbTransaction _transaction;
-        private DetachableDataReader _openReader;
+        private StandInReader _openReader;
 
         public DBEngine(string connectionString)
         {
@@ -84,7 +84,11 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private DbConnection GetConnection()
         {
-            DetachOpenReader();
+            if (_openReader != null)
+            {
+                _openReader.Detach();
+                _openReader = null;
+            }
             if (_connection == null)
             {
                 _connection = _factory.CreateConnection();
@@ -114,7 +118,6 @@ namespace Quaretix.InShop.DatabaseLayer
         public void CommitTransaction()
         {
             if (_transaction == null) return;
-            DetachOpenReader();
             DbTransaction tr = _transaction;
             _transaction = null;
             tr.Commit();
@@ -127,7 +130,6 @@ namespace Quaretix.InShop.DatabaseLayer
         public void RollbackTransaction()
         {
             if (_transaction == null) return;
-            DetachOpenReader();
             DbTransaction tr = _transaction;
             _transaction = null;
             try
@@ -194,8 +196,9 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = _isSqlClient ? commandText
-                : commandType == CommandType.Text ? BridgeKeyStatements(BridgeGuardedStatements(BridgeTSql(commandText), parameters)) : BridgeTSql(commandText);
+            cmd.CommandText = _isSqlClient ? commandText : commandType == CommandType.Text
+                ? BridgeKeyStatements(RunTSqlIf(BridgeGuardedStatements(BridgeTSql(commandText), parameters), commandType, timeout, parameters))
+                : BridgeTSql(commandText);
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -229,12 +232,14 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
-        /// In a transaction on the stand-in the statement runs synchronously (execute): its
-        /// failure is rolled back before any other statement of the caller's thread can follow.
+        /// On the stand-in the statement runs synchronously (execute): in a transaction its failure
+        /// is rolled back before any other statement of the caller's thread can follow, and the
+        /// callers' asynchronous flows, whose commands SQL Server runs side by side on the
+        /// connection (multiple active result sets), take it one command at a time.
         /// </summary>
         private async Task<T> RunStatementAsync<T>(Func<Task<T>> executeAsync, Func<T> execute)
         {
-            if (_transaction == null || _isSqlClient) return await executeAsync();
+            if (_isSqlClient) return await executeAsync();
             return RunStatement(execute);
         }
 
@@ -267,10 +272,11 @@ namespace Quaretix.InShop.DatabaseLayer
             if (sql == null)
                 return null;
             sql = IfSelectElseSelect.Replace(sql, "SELECT CASE WHEN $1 THEN $2 ELSE $3 END");
-            return DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty);
+            sql = BracketedReservedWord.Replace(sql, "\"$1\"");
+            return BridgeTSqlForms(DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty));
         }
 
-        #region PostgreSQL stand-in: guarded statements, EXEC and DELETE with FROM
+        #region PostgreSQL stand-in: guarded statements, EXEC, DELETE with FROM, an INSERT's bit values
 
         private const string Parenthesized = @"\((?>[^()]+|\((?<open>)|\)(?<-open>))*(?(open)(?!))\)";
 
@@ -288,10 +294,10 @@ namespace Quaretix.InShop.DatabaseLayer
             + Parenthesized + @")(?!\s*THEN\b)\s+(?<stmt>" + GuardedPart + @")(?:\s*\bELSE\b\s+(?<else>" + GuardedPart + "))?",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
-        private static readonly Regex BeginEnd = new Regex(@"^\s*BEGIN\b(.*)\bEND\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-
         private static readonly Regex ExecWithNamedValues = new Regex(@"^\s*EXEC(?:UTE)?\s+(?<name>\w+)\s+(?<args>@\w+\s*=\s*@\w+(?:\s*,\s*@\w+\s*=\s*@\w+)*)\s*;?\s*$",
             RegexOptions.IgnoreCase);
+
+        private static readonly Regex InsertValues = new Regex(@"\bINSERT\s+INTO\s+\w+\s*\((?<cols>[^()]*)\)\s*VALUES\s*\((?<vals>[^()]*)\)", RegexOptions.IgnoreCase);
 
         private static readonly Regex DeleteWithFrom = new Regex(@"\bDELETE\s+(?!FROM\b)(?<table>\w+)\s+FROM\s+(?<from>.+?)\s+WHERE\s+(?<where>[^;]+)",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -302,12 +308,12 @@ namespace Quaretix.InShop.DatabaseLayer
         /// "IF NOT EXISTS (SELECT ...) INSERT ...", "IF OBJECT_ID('DSG_SQL_PATCHES') IS NULL BEGIN ... END") is kept
         /// when its condition, asked of the database with the command's values, holds, else its ELSE statement;
         /// "EXEC name @a=@b" becomes the function's call with named values; "DELETE t FROM joined tables WHERE ..."
-        /// deletes the rows of t that the join finds.
+        /// deletes the rows of t that the join finds; an INSERT's 0 or 1 for a bit column is given as the text '0' or
+        /// '1', which the column takes as its type (boolean or int) does.
         /// </summary>
         private string BridgeGuardedStatements(string sql, SqlParameter[] parameters)
         {
-            if (sql == null || sql.IndexOf("IF", StringComparison.OrdinalIgnoreCase) < 0 && sql.IndexOf("DELETE", StringComparison.OrdinalIgnoreCase) < 0
-                && sql.IndexOf("EXEC", StringComparison.OrdinalIgnoreCase) < 0)
+            if (sql == null)
                 return sql;
             bool guarded = false;
             sql = GuardedStatement.Replace(sql, m =>
@@ -324,11 +330,24 @@ namespace Quaretix.InShop.DatabaseLayer
                 }
                 guarded = true;
                 string part = m.Groups[Convert.ToInt32(holds) == 1 ? "stmt" : "else"].Value;
-                return part.Trim().Length == 0 ? string.Empty : BeginEnd.Replace(part, "$1").TrimEnd(';', ' ', '\r', '\n') + ";";
+                return part.Trim().Length == 0 ? string.Empty : BeginEnd.Replace(part.Trim(), "$1").TrimEnd(';', ' ', '\r', '\n') + ";";
             });
             sql = ExecWithNamedValues.Replace(sql, m => "SELECT " + m.Groups["name"].Value + "("
                 + Regex.Replace(m.Groups["args"].Value, @"@(\w+)\s*=\s*(@\w+)", "\"$1\" => $2") + ")");
             sql = DeleteWithFrom.Replace(sql, "DELETE FROM ${table} WHERE ctid IN (SELECT ${table}.ctid FROM ${from} WHERE ${where})");
+            sql = InsertValues.Replace(sql, m =>
+            {
+                string[] columns = m.Groups["cols"].Value.Split(',');
+                string[] values = m.Groups["vals"].Value.Split(',');
+                if (columns.Length != values.Length)
+                    return m.Value;
+                for (int i = 0; i < values.Length; i++)
+                {
+                    if (columns[i].Trim().StartsWith("bit", StringComparison.OrdinalIgnoreCase) && (values[i].Trim() == "0" || values[i].Trim() == "1"))
+                        values[i] = " '" + values[i].Trim() + "'";
+                }
+                return m.Value.Substring(0, m.Groups["vals"].Index - m.Index) + string.Join(",", values) + ")";
+            });
             return guarded && sql.Trim().Length == 0 ? "SELECT WHERE false" : sql;
         }
 
@@ -406,6 +425,66 @@ namespace Quaretix.InShop.DatabaseLayer
             if (argument.StartsWith("N'", StringComparison.OrdinalIgnoreCase))
                 return argument.Substring(1);
             return argument.StartsWith("'") ? argument : "'" + argument + "'";
+        }
+
+        #endregion
+
+        #region T-SQL statement forms of the given SQL on the stand-in (issue 34)
+
+        private static readonly Regex BracketedReservedWord = new Regex(@"\[(Order|Group|User)\]", RegexOptions.IgnoreCase);
+
+        private static readonly Regex SelectTop = new Regex(@"^(\s*select\s+)top\s*(?:\(\s*(?<n>\d+|@\w+)\s*\)|(?<n>\d+))\s+(?<rest>.*?)[\s;]*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex LastDescending = new Regex(@"\bdesc\b(?=[^()]*$)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex TableHint = new Regex(@"\s+with\s*\(\s*(?:nolock|tablock)\s*\)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*delete)\s+(?!from\b)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex UnicodeLiteral = new Regex(@"\bN'");
+
+        private static readonly Regex DateAddUnit = new Regex(@"\b(dateadd\s*\(\s*)(year|quarter|month|week|day|hour|minute|second|millisecond)\s*,", RegexOptions.IgnoreCase);
+
+        private static readonly Regex TSqlIf = new Regex(@"^\s*if\s+(?<cond>.+?)\s+(?<then>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b.*?)"
+            + @"(?:\s+else\s+(?<else>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b[^;]*?))?\s*(?:;(?<rest>.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex BeginEnd = new Regex(@"^begin\b(.*)\bend$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// PostgreSQL stand-in only: the T-SQL forms of the given texts that PostgreSQL's syntax can't take (the
+        /// built-ins they call are functions, views and operators of the stand-in's schema sys). A bracketed name
+        /// that is a reserved word of PostgreSQL ([Order]) is quoted instead (the stand-in's table "Order"). A leading
+        /// "SELECT TOP n" (or TOP (n)) becomes a LIMIT of the whole statement, and a descending order of its last
+        /// clause puts NULL last (SQL Server sorts NULL lowest, PostgreSQL highest); the table hints WITH (NOLOCK) and
+        /// WITH (TABLOCK) are dropped (PostgreSQL's readers don't block); "DELETE table" gets its FROM; a Unicode
+        /// literal N'...' is a plain literal; the unit of DATEADD (a bare word: second, day) is passed as text.
+        /// </summary>
+        private static string BridgeTSqlForms(string sql)
+        {
+            sql = DateAddUnit.Replace(UnicodeLiteral.Replace(TableHint.Replace(sql, string.Empty), "'"), "$1'$2',");
+            sql = DeleteWithoutFrom.Replace(sql, "$1 FROM ");
+            Match top = SelectTop.Match(sql);
+            if (!top.Success) return sql;
+            return top.Groups[1].Value + LastDescending.Replace(top.Groups["rest"].Value, "$0 NULLS LAST") + "\nLIMIT " + top.Groups["n"].Value;
+        }
+
+        /// <summary>
+        /// PostgreSQL stand-in only: a text opening with T-SQL's IF statement ("IF cond statement [ELSE statement]
+        /// [; more]", a statement being one command or a BEGIN ... END block) runs its condition first, with the
+        /// command's parameters, and is then the chosen branch with what follows it (a no-op when nothing is left).
+        /// </summary>
+        private string RunTSqlIf(string sql, CommandType commandType, int timeout, SqlParameter[] parameters)
+        {
+            Match m = commandType == CommandType.Text && sql != null ? TSqlIf.Match(sql) : Match.Empty;
+            if (!m.Success)
+                return sql;
+            object holds;
+            using (DbCommand cond = CreateCommand(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", timeout, parameters))
+                holds = RunStatement(() => cond.ExecuteScalar());
+            string branch = BeginEnd.Replace(Convert.ToInt32(holds) == 1 ? m.Groups["then"].Value : m.Groups["else"].Value, "$1");
+            sql = (branch + ";" + m.Groups["rest"].Value).Trim(' ', '\t', '\r', '\n', ';');
+            return sql.Length > 0 ? sql : "DO $$ BEGIN END $$";
         }
 
         #endregion
@@ -565,7 +644,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return Tracked(RunStatement(() => cmd.ExecuteReader(behavior)));
+                return OpenReader(RunStatement(() => cmd.ExecuteReader(behavior)));
             }
         }
 
@@ -594,7 +673,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return Tracked(RunStatement(() => cmd.ExecuteReader()));
+                return OpenReader(RunStatement(() => cmd.ExecuteReader()));
             }
         }
 
@@ -602,27 +681,17 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return Tracked(await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader()));
+                return OpenReader(await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader()));
             }
         }
 
         /// <summary>
-        /// PostgreSQL stand-in only: the reader stays usable when the engine runs its next command while the
-        /// reader is open (see DetachableDataReader).
+        /// On the stand-in the reader lets the engine run other commands while it is open (StandInReader).
         /// </summary>
-        private DbDataReader Tracked(DbDataReader reader)
+        private DbDataReader OpenReader(DbDataReader reader)
         {
             if (_isSqlClient) return reader;
-            _openReader = new DetachableDataReader(reader);
-            return _openReader;
-        }
-
-        private void DetachOpenReader()
-        {
-            DetachableDataReader reader = _openReader;
-            _openReader = null;
-            if (reader != null && !reader.IsClosed)
-                reader.Detach();
+            return _openReader = new StandInReader(reader);
         }
 
         #endregion

@@ -89,7 +89,7 @@ namespace Quaretix.InShop.Tests.DataExchange
                     installer.ApplySqlPatches(new Version(9, 0, 1));
                     installer.ApplySqlPatches(new Version(9, 0, 1));
 
-                    Assert.Equal(1L, db.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM PatchProbe"));
+                    Assert.Equal(1, db.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM PatchProbe"));
                     Assert.Equal("Probe 9.0.1", db.ExecuteScalar(CommandType.Text, "SELECT strName || ' ' || strOnVersion FROM DSG_SQL_PATCHES WHERE guid = @guid",
                         new System.Data.SqlClient.SqlParameter("@guid", id)));
                 }

@@ -27,10 +27,10 @@ namespace Quaretix.InShop.Tests.Database
                 cheap.Prices[0].Value = 400;
                 cheap.Save();
                 Product.InvalidateFinalProductPrices(core.DBEngineMod, cheap.IDProduct);
-                Assert.Equal(0L, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + cheap.IDProduct));
-                Assert.Equal(1L, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + dear.IDProduct));
+                Assert.Equal(0, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + cheap.IDProduct));
+                Assert.Equal(1, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + dear.IDProduct));
                 core.InvalidateAllFinalProductPrices();
-                Assert.Equal(0L, Scalar(core, "SELECT count(*) FROM FinalProductPrices"));
+                Assert.Equal(0, Scalar(core, "SELECT count(*) FROM FinalProductPrices"));
             }
         }
 

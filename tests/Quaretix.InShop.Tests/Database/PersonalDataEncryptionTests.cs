@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
-using System.Data.Common;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer;
 using Xunit;
@@ -42,7 +41,8 @@ namespace Quaretix.InShop.Tests.Database
                     core.Cache.Clear();
                     Account customer = core.GetAccount("jana.novakova@example.cz");
                     Assert.Equal("Jana Nováková, Brno", customer.Note);
-                    Assert.ThrowsAny<DbException>(() => core.OpenKey("PersonalDataKey", "PersonalDataCert", "Spatne-heslo"));
+                    Assert.True(core.getIsPersonalDataKeyPasswordValid("Heslo-osobnich-udaju"));
+                    Assert.False(core.getIsPersonalDataKeyPasswordValid("Spatne-heslo"));
                 }
             }
             finally
