@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.Data.SqlClient;
 using Quaretix.InShop.BusinessLayer;
 using Xunit;
 
@@ -18,6 +20,11 @@ namespace Quaretix.InShop.Tests.Database
             {
                 Product dear = AddProduct(core, "P-1", 250);
                 Product cheap = AddProduct(core, "P-2", 90);
+                // the price module's context (the module keeps the contexts it made for the process: an earlier test's row
+                // was rolled back)
+                core.DBEngineMod.ExecuteScalar("spGetPriceContext", new SqlParameter("@intIDDefaultPriceList", core.PriceModule.IDDefaultPriceList),
+                    new SqlParameter("@intIDActionPriceList", DBNull.Value), new SqlParameter("@intIDDefBuyingPriceList", DBNull.Value),
+                    new SqlParameter("@intIDDefRecPriceList", DBNull.Value));
 
                 core.GenerateOrderingQByPrice();
 
