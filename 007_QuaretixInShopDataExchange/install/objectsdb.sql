@@ -437,6 +437,28 @@ CREATE TABLE LevelLangAttrs (
   strText5 text
 );
 GO
+-- A product's delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices, levels,
+-- stock, property values, external categories, relations and discount entries, and its base with the base's texts
+-- once no other product has that base.
+CREATE FUNCTION DSG_ProductDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM Price WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM Inlevels WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInStoreroom WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductPropertyRefinement WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ExternalCategoryForProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM CoupledProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInDiscount WHERE intIDProduct = OLD.intIDProduct;
+  IF NOT EXISTS (SELECT 1 FROM Product WHERE intIDProductBase = OLD.intIDProductBase) THEN
+    DELETE FROM ProductBaseLangAttrs WHERE intIDProductBase = OLD.intIDProductBase;
+    DELETE FROM ProductBase WHERE intIDProductBase = OLD.intIDProductBase;
+  END IF;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trProductDeleted AFTER DELETE ON Product FOR EACH ROW EXECUTE FUNCTION DSG_ProductDeleted();
+GO
 -- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
 CREATE TABLE Inlevels (
   intIDRow serial PRIMARY KEY,
@@ -2321,6 +2343,15 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's default buying, recommended and action price lists (PriceModule finds them by their external
+  -- ids; EnumPriceListType DEFAULTBUYINGPRICELIST, DEFAULTRECOMMENDEDPRICELIST, ENDRICELIST): the product editor's
+  -- buying and recommended prices
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, strTextID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 10, 1, x, x, true, false, now(), now() FROM unnest(ARRAY['PRICELIST_DEFAULTBUYING', 'PRICELIST_DEFAULTREC',
+        'PRICELIST_DEFAULTACTION']) x RETURNING intIDISObject, strExternalID)
+  INSERT INTO PriceList (intType, intIDISObject)
+    SELECT CASE strExternalID WHEN 'PRICELIST_DEFAULTBUYING' THEN 4 WHEN 'PRICELIST_DEFAULTREC' THEN 5 ELSE 2 END, intIDISObject
+    FROM o ORDER BY intIDISObject;
   -- the price calculation levels, without rounding, discounts applied as the code defaults them
   INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
     'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
@@ -2332,6 +2363,16 @@ BEGIN
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the external systems' settings (ESSETTINGS): the price lists of the dealers' groups A..D (BusinessCore.ImportEndPriceListA..D,
+  -- which every CSV import reads), the default price list
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ESSETTINGS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ESSETTINGS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, 'ESSETTINGS' FROM s RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICELIST' || g, 'DEFAULT', 'System.String', false FROM b, unnest(ARRAY['A', 'B', 'C', 'D']) g;
   -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)

@@ -64,19 +64,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
             config.SaveConfig(configFile);
 
+            // the build's templates, also over those there (a test's upload scheme changes one)
             installedTemplates = !File.Exists(Path.Combine(templates, "exchange_templates.xml"));
-            if (installedTemplates)
-            {
-                Directory.CreateDirectory(templates);
-                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
-                    File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
-            }
-
-            // the dealers' price lists, which the CSV conversions are handed (as DataExchange's tests make them)
-            using (var db = StandIn.Open())
-                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
-                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
-                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
+            Directory.CreateDirectory(templates);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
+                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
 
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();
@@ -184,10 +176,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 Window.Dispose();
             using (var db = StandIn.Open())
             {
-                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_';"
-                    // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
-                    + " DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
+                // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
+                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
             }
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)
