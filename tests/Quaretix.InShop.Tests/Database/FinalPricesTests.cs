@@ -20,9 +20,9 @@ namespace Quaretix.InShop.Tests.Database
             {
                 Product dear = AddProduct(core, "P-1", 250);
                 Product cheap = AddProduct(core, "P-2", 90);
-                // the price module's context (the module keeps the contexts it made for the process: an earlier test's row
-                // was rolled back)
-                core.DBEngineMod.ExecuteScalar("spGetPriceContext", new SqlParameter("@intIDDefaultPriceList", core.PriceModule.IDDefaultPriceList),
+                // a price context of the default price list (the price module keeps the context it made for the process,
+                // whose row an earlier test's transaction may have rolled back)
+                object context = core.DBEngineMod.ExecuteScalar("spGetPriceContext", new SqlParameter("@intIDDefaultPriceList", core.PriceModule.IDDefaultPriceList),
                     new SqlParameter("@intIDActionPriceList", DBNull.Value), new SqlParameter("@intIDDefBuyingPriceList", DBNull.Value),
                     new SqlParameter("@intIDDefRecPriceList", DBNull.Value));
 
@@ -30,12 +30,12 @@ namespace Quaretix.InShop.Tests.Database
 
                 Assert.Equal("P-2 108.90, P-1 302.50", Scalar(core, "SELECT string_agg(b.strCatalogueNumber || ' ' || round(f.numUnitPriceWithVat::numeric, 2), ', ' "
                     + "ORDER BY p.intOrderingByPrice) FROM Product p JOIN ProductBase b USING (intIDProductBase) JOIN FinalProductPrices f USING (intIDProduct) "
-                    + "WHERE p.intIDProduct IN (" + dear.IDProduct + ", " + cheap.IDProduct + ")"));
+                    + "WHERE f.intIDPriceContext = " + context + " AND p.intIDProduct IN (" + dear.IDProduct + ", " + cheap.IDProduct + ")"));
                 cheap.Prices[0].Value = 400;
                 cheap.Save();
                 Product.InvalidateFinalProductPrices(core.DBEngineMod, cheap.IDProduct);
                 Assert.Equal(0, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + cheap.IDProduct));
-                Assert.Equal(1, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + dear.IDProduct));
+                Assert.Equal(1, Scalar(core, "SELECT count(*) FROM FinalProductPrices WHERE intIDProduct = " + dear.IDProduct + " AND intIDPriceContext = " + context));
                 core.InvalidateAllFinalProductPrices();
                 Assert.Equal(0, Scalar(core, "SELECT count(*) FROM FinalProductPrices"));
             }
