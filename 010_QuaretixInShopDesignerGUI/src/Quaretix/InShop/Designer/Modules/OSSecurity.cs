@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Security.Principal;
 using System.Windows.Forms;
 
-namespace Quaretix.InShop.Designer.Modules.Settings
+namespace Quaretix.InShop.Designer.Modules
 {
     /// <summary>
     /// The user's rights in the operating system: whether the program runs as an administrator and
