@@ -37,6 +37,7 @@ namespace ShopServer
             _handlers["Exchange.asmx"] = new ExchangeHandler(this);
             _handlers["MoneyConnectorConvertor.asmx"] = new MoneyConnectorConvertorHandler(this);
             _handlers["catalogue.asmx"] = new CatalogueHandler(this);
+            _handlers["SendProtocolService.asmx"] = new SendProtocolServiceHandler(this);
         }
 
         public string Prefix { get; private set; }
