@@ -23,6 +23,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             this.tpDesc = new Quaretix.InShop.Designer.GUI.Components.AVThinPanel();
             this.tpHeader = new Quaretix.InShop.Designer.GUI.Components.AVThickPanel();
             this.button1 = new System.Windows.Forms.Button();
+            this.button3 = new System.Windows.Forms.Button();
             this.btnSaveProtocol = new System.Windows.Forms.Button();
             this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
             this.gpClientArea.SuspendLayout();
@@ -166,6 +167,17 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new System.EventHandler(this.button1_Click);
             // 
+            // button3
+            // 
+            this.button3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.button3.Location = new System.Drawing.Point(278, 476);
+            this.button3.Name = "button3";
+            this.button3.Size = new System.Drawing.Size(95, 23);
+            this.button3.TabIndex = 2;
+            this.button3.Text = "Odeslat protokol";
+            this.button3.UseVisualStyleBackColor = true;
+            this.button3.Click += new System.EventHandler(this.button3_Click);
+            // 
             // btnSaveProtocol
             // 
             this.btnSaveProtocol.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
@@ -185,6 +197,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             this.CancelButton = this.button1;
             this.ClientSize = new System.Drawing.Size(561, 510);
             this.Controls.Add(this.btnSaveProtocol);
+            this.Controls.Add(this.button3);
             this.Controls.Add(this.button1);
             this.Controls.Add(this.gpClientArea);
             this.Name = "ProtocolForm";
@@ -207,6 +220,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         private System.Windows.Forms.WebBrowser webBrowser1;
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Button button3;
         private System.Windows.Forms.Button btnSaveProtocol;
         private System.Windows.Forms.SaveFileDialog saveFileDialog;
     }

@@ -2,14 +2,14 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
+using Quaretix.InShop.Designer;
+using Quaretix.InShop.Designer.Codebooks;
+using Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www;
+using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.GUI.ExchangeProtocol;
 
 namespace Quaretix.InShop.Designer.Modules.Exchange
 {
-    /// <summary>
-    /// The protocol of an exchange: ProtocolFile, or the texts Protocol and ProtocolSec (the server's
-    /// part) joined into one document, shown by the protocol control; the protocol can be saved.
-    /// </summary>
     public partial class ProtocolForm : Form
     {
         private string tempfile;
@@ -42,9 +42,16 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         #region Protocol Document
 
         /// <summary>
-        /// The shop's web address inside the per-warehouse connection section.
+        /// Key names inside the per-warehouse connection section. They must match the stored config
+        /// keys.
         /// </summary>
+        private const string FTP_SERVER_ADDRESS = "FtpAddress";
+        private const string FTP_SERVER_UID = "FtpUser";
+        private const string FTP_SERVER_PWD = "FtpPassword";
         private const string WWW_ADDRESS = "WWWAddress";
+        private const string FTP_ENABLED = "FtpIsEnabled";
+        private const string SERVER_UID = "ServerUser";
+        private const string SERVER_PWD = "ServerPassword";
 
         private string _Protocol;
         private string _ProtocolFile;
@@ -216,9 +223,92 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             }
             catch (UnauthorizedAccessException ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message, ex.Source + "\n" + InstanceInfo.Infrastructure.LanguageManager.GetString(3505), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                // Just report the error when already elevated or when elevation is not allowed.
+                // Otherwise offer a restart with admin rights.
+                if (OSSecurity.IsAdmin() || !OSSecurity.RightsElevationAllowed)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, ex.Source + "\n" + InstanceInfo.Infrastructure.LanguageManager.GetString(3505), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                }
+                else
+                {
+                    // restartovat pod adminem
+                    DialogResult result = System.Windows.Forms.MessageBox.Show(InstanceInfo.Infrastructure.LanguageManager.GetString(3502) + "\n\n" + ex.Message, InstanceInfo.Infrastructure.LanguageManager.GetString(0), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Error);
+                    if (result == System.Windows.Forms.DialogResult.Yes)
+                    {
+                        // restartujeme designer pod adminem
+                        if (OSSecurity.RestartElevated(false, false))
+                        {
+                            // The app exits only when the elevated restart reports success.
+                            // Otherwise it stays open.
+                            Application.ExitThread();
+                        }
+                    }
+                }
             }
 
+        }
+
+        /// <summary>
+        /// Fills des from the current warehouse's section. If the section is missing, all four
+        /// fields become empty strings rather than keeping old values.
+        /// </summary>
+        public void LoadSettings(DataExchnageSettings des)
+        {
+            string section = "Shop.Connection." + InstanceInfo.Infrastructure.WarehouseIndex.ToString();
+            if (InstanceInfo.Infrastructure.ConfigManager.SectionExists(section))
+            {
+                des.FTPServer = InstanceInfo.Infrastructure.ConfigManager.ReadValue(section, FTP_SERVER_ADDRESS);
+                des.LoginName = InstanceInfo.Infrastructure.ConfigManager.ReadValue(section, FTP_SERVER_UID);
+                des.WWWAddress = InstanceInfo.Infrastructure.ConfigManager.ReadValue(section, WWW_ADDRESS);
+                des.ExchangeLoginName = InstanceInfo.Infrastructure.ConfigManager.ReadValue(section, SERVER_UID);
+            }
+            else
+            {
+                des.WWWAddress = des.ExchangeLoginName = des.LoginName = des.FTPServer = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Sends only Protocol, not the merged document. Cancelling the send dialog sends nothing.
+        /// Any exception is shown as a generic warning and then logged.
+        /// </summary>
+        private void button3_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // Odeslani protokolu na hotline
+                Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www.SendProtocolService spSvc = new Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www.SendProtocolService();
+                Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www.DataExchnageSettings mod = new Designer.Modules.Exchange.cz.valletra.www.DataExchnageSettings();
+
+                LoadSettings(mod);
+
+                SendProtocolForm f = new SendProtocolForm();
+                if (f.ShowDialog(this) == DialogResult.OK)
+                {
+                    Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www.ProtocolSendingError err =
+                            spSvc.SendProtocolToHotline(this.Protocol, string.Empty, f.Email, f.Subject, f.Note, mod, string.Empty,
+                              "<HOTLINE_SERVICE_KEY>");
+                    if (err == Quaretix.InShop.Designer.Modules.Exchange.cz.valletra.www.ProtocolSendingError.OK)
+                    {
+                        StandardHTMLDialog.Show(this.Text, InstanceInfo.Infrastructure.LanguageManager.GetString(2390), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        // The form closes only on success, so the user can retry after an error
+                        // code.
+                        Close();
+                    }
+                    else
+                    {
+                        StandardHTMLDialog.Show(this.Text, string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(2391), err.ToString()), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                StandardHTMLDialog.Show(InstanceInfo.Infrastructure.LanguageManager.GetString(0),
+                                                InstanceInfo.Infrastructure.LanguageManager.GetString(3784),
+                                                MessageBoxButtons.OK, MessageBoxIcon.Warning);
+
+                ProtocolSender.Instance.LogException(ex, InstanceInfo.Infrastructure);
+            }
         }
 
         private void ProtocolForm_MouseDoubleClick(object sender, MouseEventArgs e)

@@ -16,8 +16,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     public class ImportWizardTests
     {
         /// <summary>
-        /// Runs the import wizard through its pages: the file, the kind's settings, the run; the
-        /// wizard is closed once the import has finished.
+        /// Runs the import wizard through its pages: the file, the kind's settings, the run; once the
+        /// import has finished, its protocol is opened from the last page and the wizard is closed.
         /// </summary>
         public static void Import(WizzForm wizard, string file)
         {
@@ -25,10 +25,19 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             for (int i = 0; i < wizard.Pages.Count && !(wizard.CurrentPage is ImportUserFinish); i++)
                 wizard.NextButton.PerformClick();
             Stopped = wizard.CurrentPage.GetType().Name;
-            ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ImportFinished>().FirstOrDefault(), finished => wizard.Close());
+            ExchangeDesigner.When(() => ((Control)wizard.CurrentPage).Controls.OfType<ImportFinished>().FirstOrDefault(), finished =>
+            {
+                ExchangeDesigner.WhenShown<ProtocolForm>(form =>
+                {
+                    Protocol = File.ReadAllText(form.ProtocolFile);
+                    form.Close();
+                });
+                ExchangeDesigner.Find<Button>(finished, "btnShowProtocol").PerformClick();
+                wizard.Close();
+            });
         }
 
-        static string Stopped;
+        static string Stopped, Protocol;
 
         static void RoundTrip(string format, string file)
         {
@@ -49,6 +58,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
 
                     Assert.True(Stopped == "ImportUserFinish", Stopped);
                     Assert.Equal(new[] { "X-1 Hrnek 123" }, ExchangeDesigner.Products());
+                    Assert.Contains("<METHOD>ONLYIMPORT</METHOD>", Protocol);
                 }
             }
             finally

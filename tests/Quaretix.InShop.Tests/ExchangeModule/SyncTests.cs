@@ -18,13 +18,13 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     /// A sync with the shop's server (the stand-in) as the user runs it on the module's page (tree
     /// item 990100): "Okamžitě spustit výměnu dat", the exchange's options (the shop's e-mails
     /// entered through the popup of their warning, the connection test passed, the catalogue
-    /// chosen), "Spustit"; then its protocol ("Přenosový protokol").
+    /// chosen), "Spustit"; then its protocol ("Přenosový protokol"), sent to the hotline (the stand-in).
     /// </summary>
     [Collection("WinForms")]
     public class SyncTests
     {
         [Fact]
-        public void SynchronisesTheCatalogueFromTheModulesPageAndShowsItsProtocol()
+        public void SynchronisesTheCatalogueFromTheModulesPageAndShowsAndSendsItsProtocol()
         {
             using (ExchangeDesigner designer = new ExchangeDesigner(true))
             using (DBEngine client = StandIn.Open())
@@ -77,14 +77,30 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                     Assert.Equal("Z klienta", Name(shop, "SY1"));
                     Assert.Equal("Z obchodu", Name(client, "SY2"));
 
+                    // the protocol sent to the hotline ("Odeslat protokol"); the window closes itself once it is taken (closed here after a refusal)
                     string protocol = null;
                     ExchangeDesigner.WhenShown<ProtocolForm>(form =>
                     {
                         protocol = form.Protocol;
-                        form.Close();
+                        ExchangeDesigner.WhenShown<SendProtocolForm>(send =>
+                        {
+                            ExchangeDesigner.Find<AVLabeledEdit>(send, "lEmail").Text = "spravce@example.com";
+                            ExchangeDesigner.Find<AVLabeledEdit>(send, "lSubject").Text = "Synchronizace";
+                            ExchangeDesigner.Find<AVLabeledEdit>(send, "lNote").Text = "Bez chyb";
+                            ExchangeDesigner.WhenShown<HTMLDialog>(dialog =>
+                            {
+                                dialog.Close();
+                                form.BeginInvoke((Action)(() => { if (form.Visible) form.Close(); }));
+                            });
+                            ExchangeDesigner.Find<Button>(send, "btnOK").PerformClick();
+                        });
+                        ExchangeDesigner.Find<Button>(form, "button3").PerformClick();
                     });
                     ExchangeDesigner.Find<Button>(InstanceInfo.Instance, "btnProtocol").PerformClick();
                     Assert.Contains("<METHOD>SYNCHRONISATION</METHOD>", protocol);
+                    Assert.Equal("true spravce@example.com Synchronizace Bez chyb 127.0.0.1:2121 inshopftp " + new Uri(ShopServerStand.Server.Prefix).Authority + " " + StandIn.Settings["UserName"],
+                        shop.ExecuteScalar(CommandType.Text, "SELECT string_agg((strProtocol = @protocol) || ' ' || strEmail || ' ' || strSubject || ' ' || strNote || ' ' || strFTPServer"
+                            + " || ' ' || strLoginName || ' ' || strWWWAddress || ' ' || strExchangeLoginName, ' | ') FROM SVR_HotlineProtocol", new SqlParameter("@protocol", protocol)));
                 }
                 finally
                 {
@@ -93,6 +109,7 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                             + " DELETE FROM ISObject WHERE strExternalID IN ('SY1', 'SY2');"
                             + " DELETE FROM TagPropertiesChangeLog WHERE intIDTagProperties IN (" + MailBasic + ");"
                             + " DELETE FROM TagPropertiesValues WHERE intIDTagProperties IN (" + MailBasic + ")");
+                    shop.ExecuteNonQuery(CommandType.Text, "DELETE FROM SVR_HotlineProtocol");
                 }
             }
         }
