@@ -102,6 +102,8 @@ namespace Quaretix.InShop.Designer.Codebooks
       _settingChangeGranted = Infrastructure.IsAccessGranted("MANAGER.SETTING.CHANGE");
 
       base.PrepareGUI();
+      // the list's title is its own name (as its dialog's caption), not the layout's placeholder
+      HeaderText = ModalWindowCaption;
 
       // These must stay in this order, because PaintCellBitmap selects them by position.
       ImageList.Images.Add(Resources.kostka);

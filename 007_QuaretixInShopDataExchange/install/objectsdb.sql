@@ -176,6 +176,17 @@ CREATE TABLE LanguageAttrs (
   bitDisabled boolean
 );
 GO
+-- The delete of a list's object (the business layer deletes its row only; the triggers of the tables below call this)
+-- marks its ISObject deleted (deleted ISObjects stay: BusinessCore finds them again by their external id) and takes
+-- its texts (LanguageDependant, NULL when it has none).
+CREATE FUNCTION DSG_ObjectDeleted("intIDISObject" int, "intIDLanguageDependant" int) RETURNS void AS $$
+BEGIN
+  UPDATE ISObject SET bitIsDeleted = true, datChangedOn = now() WHERE intIDISObject = "intIDISObject";
+  DELETE FROM LanguageAttrs WHERE intIDLanguageDependant = "intIDLanguageDependant";
+  DELETE FROM LanguageDependant WHERE intIDLanguageDependant = "intIDLanguageDependant";
+END
+$$ LANGUAGE plpgsql;
+GO
 CREATE TABLE ProductBase (
   intIDProductBase serial PRIMARY KEY,
   strCatalogueNumber text,
@@ -394,6 +405,17 @@ CREATE TABLE Manufacturer (
   intIDLanguageDependant int,
   intIDISObject int
 );
+GO
+-- a manufacturer's delete takes its texts and its entries in the rights holders' filters
+CREATE FUNCTION DSG_ManufacturerDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM ManufacturerInFilterForRightsHolder WHERE intIDManufacturer = OLD.intIDManufacturer;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trManufacturerDeleted AFTER DELETE ON Manufacturer FOR EACH ROW EXECUTE FUNCTION DSG_ManufacturerDeleted();
 GO
 
 -- Settings: sections of subsections of named values (BusinessCore.GetGlobalSettSection ...).
@@ -637,6 +659,21 @@ CREATE TABLE AccountInAccountGroup (
   intIDAccountGroup int
 );
 GO
+-- a customer group's delete takes its members and its own rights holder (made with the group) with its rights and
+-- discounts
+CREATE FUNCTION DSG_AccountGroupDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, NULL);
+  DELETE FROM AccountInAccountGroup WHERE intIDAccountGroup = OLD.intIDAccountGroup;
+  DELETE FROM Rights WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  DELETE FROM DiscountForRightsHolder WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  DELETE FROM RightsHolder WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trAccountGroupDeleted AFTER DELETE ON AccountGroup FOR EACH ROW EXECUTE FUNCTION DSG_AccountGroupDeleted();
+GO
 -- The licence restrictions (Global.Restrictions); no row is shipped: without demo_state the licence is a demo.
 CREATE TABLE Global_Restrictions (
   KeyName text PRIMARY KEY,
@@ -863,8 +900,19 @@ INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrderi
   ('CODEBOOK_GRID_PriceListsCodebook', 'type', 'Type', 3, 80),
   ('CODEBOOK_GRID_PriceListsCodebook', 'supplier', 'IDSupplier', 4, 150),
   ('CODEBOOK_GRID_PropertyGroupsCodebook', 'name', 'Name', 1, 220),
-  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'textid', 'TextID', 2, 150),
-  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'description', 'Description', 3, 300),
+  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'description', 'Description', 2, 300),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'name', 'Name', 1, 220),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'textid', 'TextID', 2, 130),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'type', 'TypeEnum', 3, 90),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'kind', 'KindEnum', 4, 90),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'unit', 'Unit', 5, 60),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'priority', 'Priority', 6, 60),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'username', 'Username', 1, 150),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'firstname', 'ContactPersonFirstName', 2, 110),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'surname', 'ContactPersonSurname', 3, 130),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'email', 'ContactPersonEmail', 4, 170),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'disabled', 'Disabled', 5, 70),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'lastaccess', 'LastAccess', 6, 120),
   ('CODEBOOK_GRID_PaymentsCodebook', 'name', 'Name', 1, 220),
   ('CODEBOOK_GRID_PaymentsCodebook', 'ident', 'PaymentIdent', 2, 130),
   ('CODEBOOK_GRID_PaymentsCodebook', 'usageenabled', 'UsageEnabled', 3, 70),
@@ -1106,6 +1154,20 @@ CREATE TABLE PaymentDeliveryCombo (
   intIDDeliveryMethod int
 );
 GO
+-- a payment method's delete takes its texts, attributes and pairings with delivery methods
+CREATE FUNCTION DSG_PaymentMethodDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM PaymentMethodPaymentAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentMethodMerchantAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentMethodForcedAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentDeliveryCombo WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trPaymentMethodDeleted AFTER DELETE ON PaymentMethod FOR EACH ROW EXECUTE FUNCTION DSG_PaymentMethodDeleted();
+GO
 
 CREATE TABLE LegalTitle (
   intIDLegalTitle serial PRIMARY KEY,
@@ -1237,6 +1299,42 @@ CREATE TABLE DeliveryMethodForcedAttrs (
   intIDDeliveryMethod int
 );
 GO
+-- a delivery method's delete takes its texts, intervals, forbidden countries, pairings with payment methods and
+-- attributes; a postage interval's delete its weight intervals and prices by country, a weight interval's its prices
+CREATE FUNCTION DSG_DeliveryMethodDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM PostageInterval WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM PackingInterval WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM CountryForbiddenDeliveryMethod WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM PaymentDeliveryCombo WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM DeliveryMethodMerchantAttrs WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM DeliveryMethodForcedAttrs WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trDeliveryMethodDeleted AFTER DELETE ON DeliveryMethod FOR EACH ROW EXECUTE FUNCTION DSG_DeliveryMethodDeleted();
+GO
+CREATE FUNCTION DSG_PostageIntervalDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM WeightInterval WHERE intIDPostageInterval = OLD.intIDPostageInterval;
+  DELETE FROM PostageIntervalLumpPriceToCountry WHERE intIDPostageInterval = OLD.intIDPostageInterval;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trPostageIntervalDeleted AFTER DELETE ON PostageInterval FOR EACH ROW EXECUTE FUNCTION DSG_PostageIntervalDeleted();
+GO
+CREATE FUNCTION DSG_WeightIntervalDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM WeightIntervalPriceToCountry WHERE intIDWeightInterval = OLD.intIDWeightInterval;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trWeightIntervalDeleted AFTER DELETE ON WeightInterval FOR EACH ROW EXECUTE FUNCTION DSG_WeightIntervalDeleted();
+GO
 CREATE TABLE Property (
   intIDProperty serial PRIMARY KEY,
   intType smallint,
@@ -1280,6 +1378,19 @@ CREATE TABLE Storeroom (
   intIDSettingHolder int,
   intIDLanguageDependant int,
   intIDISObject int
+);
+GO
+-- the settings of a storeroom (its SettingHolder): named values by level (EnumSettingLevel: basic, merchant, forced)
+CREATE TABLE SettingHolder (
+  intIDSettingHolder serial PRIMARY KEY
+);
+GO
+CREATE TABLE SettingAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDSettingHolder int,
+  intSettingLevel smallint,
+  strName text,
+  strValue text
 );
 GO
 CREATE TABLE ComponentGroup (
@@ -1966,6 +2077,14 @@ BEGIN
       nextval(pg_get_serial_sequence('languagedependant', 'intidlanguagedependant')), intIDISObject
     FROM ISObject WHERE intIDISObjectType = 12002;
   INSERT INTO LanguageDependant (intIDLanguageDependant) SELECT intIDLanguageDependant FROM ProcessingReasonKind;
+  -- their names in the default language
+  INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
+    SELECT k.intIDLanguageDependant, 1, n, '', false FROM ProcessingReasonKind k JOIN ISObject o ON o.intIDISObject = k.intIDISObject
+    JOIN (VALUES ('USERREGISTRATION', 'Registrace zákazníka'), ('USERREGISTRATION_IMPL', 'Registrace zákazníka (implicitní souhlas)'),
+      ('USERREGISTRATION_AUTO', 'Automatická registrace zákazníka'), ('DEALER', 'Smlouva s obchodníkem'), ('FIRM', 'Firemní zákazník'),
+      ('USERORDERHISTORY', 'Historie objednávek'), ('ACCOUNT_TEMP', 'Dočasný účet'), ('ACCOUNT_SENDNEWS', 'Zasílání novinek'),
+      ('ACCOUNT_SENDNEWS_IMPL', 'Zasílání novinek (implicitní souhlas)'), ('ACCOUNT_PUBLIC', 'Zveřejnění adresy'),
+      ('ACCOUNT_PUBLIC_IMPL', 'Zveřejnění adresy (implicitní souhlas)')) v(x, n) ON o.strExternalID = 'REASONKIND_' || x;
   -- the exchange module (011): products in the exchange too (its wizards' export and import, the catalogue)
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)

@@ -56,6 +56,29 @@ namespace Quaretix.InShop.Tests.Codebooks
             return Convert.ToString(list.DataGrid.Rows[row].Cells[column].Value);
         }
 
+        /// <summary>The names of the list's grid columns, in order.</summary>
+        static string[] Columns(BaseCodebook list)
+        {
+            return list.DataGrid.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).Select(c => c.Name).ToArray();
+        }
+
+        /// <summary>The number of rows the query counts for the key.</summary>
+        static long Count(CodebookHost host, string sql, int key)
+        {
+            return Convert.ToInt64(host.Core.DBEngineMod.ExecuteScalar(System.Data.CommandType.Text, sql, new System.Data.SqlClient.SqlParameter("@key", key)));
+        }
+
+        /// <summary>Whether the ISObject of the deleted object is marked deleted.</summary>
+        static bool IsDeleted(CodebookHost host, ISObjectBase deleted)
+        {
+            return Count(host, "SELECT count(*) FROM ISObject WHERE intIDISObject = @key AND bitIsDeleted", deleted.IDISObject) == 1;
+        }
+
+        static T Field<T>(MasterEditForm form, string name) where T : Control
+        {
+            return (T)form.ClientUserControl.Controls.Find(name, true).Single();
+        }
+
         [Fact]
         public void AccountGroups()
         {
@@ -67,7 +90,10 @@ namespace Quaretix.InShop.Tests.Codebooks
                 priceGroup.Save();
                 AccountGroupsCodebook list = host.Open(new AccountGroupsCodebook());
                 Assert.Equal(host.Infrastructure.LanguageManager.GetString(419), Cell(list, "type", 0));
-                AddEditDelete(host, list, new[] { new[] { "Type", "0" } }, "Name", "Name", o => ((AccountGroup)o).Name);
+                AccountGroup added = (AccountGroup)AddEditDelete(host, list, new[] { new[] { "Type", "0" } }, "Name", "Name", o => ((AccountGroup)o).Name);
+                // the delete marks its ISObject deleted and takes the group's own rights holder
+                Assert.True(IsDeleted(host, added));
+                Assert.Equal(0, Count(host, "SELECT count(*) FROM RightsHolder WHERE intIDRightsHolder = @key", added.IDRightsHolder));
             }
         }
 
@@ -75,8 +101,13 @@ namespace Quaretix.InShop.Tests.Codebooks
         public void PackingBoxes()
         {
             using (CodebookHost host = new CodebookHost())
-                AddEditDelete(host, host.Open(new PackingBoxesCodebook()), new[] { new[] { "Length", "30" }, new[] { "SizeCategory", "2" } },
+            {
+                PackingBoxesCodebook list = host.Open(new PackingBoxesCodebook());
+                // its title is its name, not the layout's placeholder "Header"
+                Assert.Equal(list.ModalWindowCaption, list.HeaderText);
+                AddEditDelete(host, list, new[] { new[] { "Length", "30" }, new[] { "SizeCategory", "2" } },
                     "Code", "Code", o => ((PackingBox)o).Code);
+            }
         }
 
         [Fact]
@@ -105,8 +136,12 @@ namespace Quaretix.InShop.Tests.Codebooks
         public void PropertyGroups()
         {
             using (CodebookHost host = new CodebookHost())
-                AddEditDelete(host, host.Open(new PropertyGroupsCodebook()), new[] { new[] { "TextID", "PG" } },
-                    "Name", "Description", o => ((PropertyGroup)o).Description);
+            {
+                PropertyGroupsCodebook list = host.Open(new PropertyGroupsCodebook());
+                // the columns its code fills
+                Assert.Equal(new[] { "name", "description" }, Columns(list));
+                AddEditDelete(host, list, new[] { new[] { "TextID", "PG" } }, "Name", "Description", o => ((PropertyGroup)o).Description);
+            }
         }
 
         [Fact]
@@ -124,22 +159,113 @@ namespace Quaretix.InShop.Tests.Codebooks
                 other.Name = "Hotově";
                 other.UsageEnabled = true;
                 other.Save();
-                host.Core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO PaymentDeliveryCombo (intIDPaymentMethod, intIDDeliveryMethod) VALUES (@p, @d)",
-                    new System.Data.SqlClient.SqlParameter("@p", other.IDPaymentMethod), new System.Data.SqlClient.SqlParameter("@d", post.IDDeliveryMethod));
+                post.AddPaymentMethod(other);
+                post.Save();
                 PaymentsCodebook list = host.Open(new PaymentsCodebook());
                 // a method saved without an ordering shows an empty cell
                 Assert.Equal("", Cell(list, "ordering", 0));
-                AddEditDelete(host, list, new[] { new[] { "TextID", "PM" }, new[] { "UsageEnabled", "true" } },
+                PaymentMethod added = (PaymentMethod)AddEditDelete(host, list, new[] { new[] { "TextID", "PM" }, new[] { "UsageEnabled", "true" } },
                     "Name", "Name", o => ((PaymentMethod)o).Name);
+                Assert.True(IsDeleted(host, added));
+
+                // the only method in use is kept: its delete is refused with a message
+                Assert.NotNull(host.Answer(DialogResult.OK, () => Assert.False(list.CanDeleteItem((BaseBusinessObject)list.DataCollection[0]))));
             }
         }
 
+        /// <summary>
+        /// A delivery method keeps its account types and its payments, and its delete takes its rows.
+        /// </summary>
         [Fact]
         public void DeliveryMethods()
         {
             using (CodebookHost host = new CodebookHost())
-                AddEditDelete(host, host.Open(new DeliveryMethodsCodebook()), new[] { new[] { "cbEnableUse", "true" } },
-                    "leName", "leName", o => ((DeliveryMethod)o).Name);
+            {
+                PaymentMethod cash = new PaymentMethod(host.Core);
+                cash.TextID = "CASH";
+                cash.Name = "Hotově";
+                cash.UsageEnabled = true;
+                cash.Save();
+                DeliveryMethodsCodebook list = host.Open(new DeliveryMethodsCodebook());
+                // for customers and companies only, with a postage interval
+                list.AddItem();
+                MasterEditForm form = host.EditForm;
+                Field<CheckBox>(form, "chbDealer").Checked = false;
+                Assert.NotNull(host.Answer(DialogResult.OK, () => CodebookHost.Click(form, "btnOK")));
+                CodebookHost.Fill(form, "leName", "Pošta");
+                CodebookHost.Click(form, "btnAddPostageInterval");
+                Assert.Null(host.Answer(DialogResult.OK, () => CodebookHost.Click(form, "btnOK")));
+                DeliveryMethod added = (DeliveryMethod)list.GetSelectedObjects().Single();
+
+                // shown again as saved; paired with the payment
+                list.EditItem();
+                form = host.EditForm;
+                Assert.Equal(new[] { true, true, false }, new[] { "chbEndCustomer", "chbFirm", "chbDealer" }.Select(box => Field<CheckBox>(form, box).Checked));
+                Field<CheckedListBox>(form, "cbDeliveryCombos").SetItemChecked(0, true);
+                Assert.Null(host.Answer(DialogResult.OK, () => CodebookHost.Click(form, "btnOK")));
+                list.EditItem();
+                form = host.EditForm;
+                Assert.True(Field<CheckedListBox>(form, "cbDeliveryCombos").GetItemChecked(0));
+                host.Answer(DialogResult.No, () => CodebookHost.Click(form, "btnCancel"));
+                Assert.Equal((short)(EnumAccountType.ENDCUSTOMER | EnumAccountType.COMPANY), new DeliveryMethod(host.Core, added.PrimaryKey).AccountType);
+
+                Assert.NotNull(host.Answer(DialogResult.Yes, () => list.DeleteItem()));
+                Assert.True(IsDeleted(host, added));
+                Assert.Equal(0, Count(host, "SELECT (SELECT count(*) FROM PostageInterval WHERE intIDDeliveryMethod = @key) + (SELECT count(*) FROM PaymentDeliveryCombo WHERE intIDDeliveryMethod = @key)", added.IDDeliveryMethod));
+            }
+        }
+
+        [Fact]
+        public void Manufacturers_TheirDeleteMarksTheirISObject()
+        {
+            using (CodebookHost host = new CodebookHost())
+            {
+                Manufacturer acme = new Manufacturer(host.Core);
+                acme.Name = "Acme";
+                acme.Save();
+                ManufacturersCodebook list = host.Open(new ManufacturersCodebook());
+                list.DataGrid.Rows[0].Selected = true;
+                Assert.NotNull(host.Answer(DialogResult.Yes, () => list.DeleteItem()));
+                Assert.Equal(0, list.DataGrid.RowCount);
+                Assert.True(IsDeleted(host, acme));
+            }
+        }
+
+        [Fact]
+        public void PropertiesAndUsersWithAccess_ShowTheirNamedColumns()
+        {
+            using (CodebookHost host = new CodebookHost())
+            {
+                Property colour = new Property(host.Core);
+                colour.TextID = "COLOUR";
+                colour.Name = "Barva";
+                colour.Save();
+                PropertiesCodebook properties = host.Open(new PropertiesCodebook());
+                Assert.Equal(new[] { "name", "textid", "type", "kind", "unit", "priority" }, Columns(properties));
+                Assert.Equal("Barva", Cell(properties, "name", 0));
+
+                // no password data: the administrator is a member of an access group
+                host.Core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO AccountGroup (intType) VALUES (3);"
+                    + " INSERT INTO AccountInAccountGroup (intIDAccount, intIDAccountGroup) SELECT 1, max(intIDAccountGroup) FROM AccountGroup");
+                UsersWithAccessCodebook users = host.Open(new UsersWithAccessCodebook());
+                Assert.Equal(new[] { "username", "firstname", "surname", "email", "disabled", "lastaccess" }, Columns(users));
+                Assert.Equal("admin", Cell(users, "username", 0));
+            }
+        }
+
+        [Fact]
+        public void Storerooms_ShowTheirSettings()
+        {
+            using (CodebookHost host = new CodebookHost())
+            {
+                Storeroom store = new Storeroom(host.Core);
+                store.Code = "S1";
+                store.UseAsPickupPoint = true;
+                store.Save();
+                StoreroomsCodebook list = host.Open(new StoreroomsCodebook());
+                Assert.Equal("True", Cell(list, "UseAsPickupPoint", 0));
+                Assert.Equal("NEVER", Cell(list, "FreePostageMode", 0));
+            }
         }
 
         [Fact]
@@ -162,8 +288,13 @@ namespace Quaretix.InShop.Tests.Codebooks
         public void ProcessingReasonKinds()
         {
             using (CodebookHost host = new CodebookHost())
-                AddEditDelete(host, host.Open(new ProcessingReasonKindCodebook()), new[] { new[] { "TextID", "PRK" }, new[] { "TargetType", "1" } },
-                    "Name", "Name", o => ((ProcessingReasonKind)o).Name);
+            {
+                ProcessingReasonKindCodebook list = host.Open(new ProcessingReasonKindCodebook());
+                // the seeded kinds have names
+                Assert.Equal("Registrace zákazníka", Cell(list, "name", 0).Trim());
+                Assert.DoesNotContain(Enumerable.Range(0, list.DataGrid.RowCount), row => Cell(list, "name", row).Trim() == "");
+                AddEditDelete(host, list, new[] { new[] { "TextID", "PRK" }, new[] { "TargetType", "1" } }, "Name", "Name", o => ((ProcessingReasonKind)o).Name);
+            }
         }
     }
 }

@@ -12,7 +12,9 @@ namespace Quaretix.InShop.MicroCore.Orders
 		public int IDDeliveryMethod = int.MinValue;
 		public int IDParentDelivery = int.MinValue;
 		public short DeliveryType = 0;
-		public short AccountType = 0;
+		// a new method is for every account type, each bit set (end customer 1, company 2, dealer 4), as its editor
+		// shows it: the editor's boxes each clear or set their own bit
+		public short AccountType = 7;
 		public int Ordering = int.MinValue;
 		public bool UsageEnabled = false;
 		public int IDPostageCurrency = int.MinValue;
