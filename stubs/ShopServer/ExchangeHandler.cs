@@ -157,8 +157,19 @@ namespace ShopServer
                 case "ClearCacheEx2":
                     _cache.Clear();
                     break;
-                case "GenerateInLevels":
                 case "GenerateOrderingQByPrice":
+                    // the products' ordering by their final prices, in the shop's database
+                    BusinessCore priceCore = NewCore(account);
+                    try
+                    {
+                        priceCore.GenerateOrderingQByPrice();
+                    }
+                    finally
+                    {
+                        priceCore.DBEngineMod.DisposeConnection();
+                    }
+                    break;
+                case "GenerateInLevels":
                 case "GenerateFriendlyUrl":
                 case "PrecompileTemplatesEx":
                     return new RequestResult { Result = true, Message = "The stand-in serves no pages: nothing to regenerate." };
