@@ -26,11 +26,12 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.ExternalShop
 			// connectors can exist side by side.
 			Setuper = DataConnectorDeployer.MultiDeploy<ExternalShopSetuper>(typeof(ExternalShopConnector), specificInstanceName, ScheduleWarehouseSubdir);
 			
-			// These reuse the "_money" schema file names; no export schema paths are set for this
-			// connector.
+			// These reuse the "_money" schema file names.
 			CatalogueImportSchemaPath = Path.Combine(Path.Combine(this.Infrastructure.DesignerPaths.ApplicationRoot, "exchangeclient"), "catalogue_money.xml");
 			OrdersImportSchemaPath = Path.Combine(Path.Combine(this.Infrastructure.DesignerPaths.ApplicationRoot, "exchangeclient"), "orders_money.xml");
 			CustomerImportSchemaPath = Path.Combine(Path.Combine(this.Infrastructure.DesignerPaths.ApplicationRoot, "exchangeclient"), "customer_money.xml");
+			CustomerExportSchemaPath = Path.Combine(Path.Combine(this.Infrastructure.DesignerPaths.ApplicationRoot, "exchangeclient"), "customer_money_export.xml");
+			OrdersExportSchemaPath = Path.Combine(Path.Combine(this.Infrastructure.DesignerPaths.ApplicationRoot, "exchangeclient"), "orders_money_export.xml");
 		}
 
 		
@@ -80,6 +81,11 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.ExternalShop
 		protected override DataConnectorConvertor GetConvertor()
 		{
 			throw new Exception("Function GetConvertor not implemented!");
+		}
+
+		public override Quaretix.InShop.DataConnectors.DataConnector CreateDataConnector()
+		{
+			return new ExternalShopConnector(Quaretix.InShop.DataConnectors.Configurations.ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
 		}
 	}
 

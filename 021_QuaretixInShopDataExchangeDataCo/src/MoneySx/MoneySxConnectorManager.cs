@@ -260,5 +260,10 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneySx
         {
             return new MoneySxConnectorConvertor(this.Infrastructure.BusinessCore, this);
         }
+
+        public override Quaretix.InShop.DataConnectors.DataConnector CreateDataConnector()
+        {
+            return new MoneySxConnector(ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
+        }
     }
 }

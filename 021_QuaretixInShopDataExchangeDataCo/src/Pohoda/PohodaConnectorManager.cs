@@ -408,5 +408,10 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
          this
          );
     }
+
+    public override Quaretix.InShop.DataConnectors.DataConnector CreateDataConnector()
+    {
+      return new PohodaConnector(ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
+    }
   }
 }

@@ -199,5 +199,10 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
         {
             return new UniversalXMLConnectorConvertor(Infrastructure.BusinessCore, this);
         }
+
+        public override DataConnector CreateDataConnector()
+        {
+            return new UniversalXMLConnector(Quaretix.InShop.DataConnectors.Configurations.ConfigurationManager.Load(Setuper.ConfigurationPath), null, getDataStore());
+        }
     }
 }
