@@ -3,76 +3,38 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Xml;
-using Quaretix.InShop.DataConnectors;
-using Quaretix.InShop.DataConnectors.Configurations;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
-using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataExchange.DataConnectors;
 using Quaretix.InShop.DataExchange.DataConnectors.ExternalShop;
-using Quaretix.InShop.DataExchange.DataConnectors.Money;
 using Quaretix.InShop.DataExchange.DataConnectors.MoneyS5;
 using Quaretix.InShop.DataExchange.DataConnectors.MoneySx;
 using Quaretix.InShop.DataExchange.DataConnectors.Pohoda;
 using Quaretix.InShop.DataExchange.DataConnectors.UniversalXML;
-using Quaretix.InShop.ExternalShopConnectors;
-using Quaretix.InShop.MoneyConnectors;
-using Quaretix.InShop.MoneyS5Connectors;
-using Quaretix.InShop.MoneySxConnectors;
-using Quaretix.InShop.PohodaConnectors;
 using Quaretix.InShop.Tests.Database;
-using Quaretix.InShop.Tests.DataExchange;
-using Quaretix.InShop.UniversalXMLConnectors;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.AccountingConnectors
 {
     /// <summary>
-    /// Each accounting connector as the Designer's module and the exchange run it: its manager
-    /// deploys it and generates its configuration from the settings (an empty required setting is
-    /// reported), then the exchange exports the shop's currencies to the connector's format
-    /// (ExportFromInShopToES) and imports a currency of the accounting program's data
-    /// (ImportFromESToInShop).
+    /// Each accounting connector as the Money modules' exchange wizard runs one: its manager deploys
+    /// it and generates its configuration from the settings (an empty required setting is
+    /// reported), then the wizard's export writes the shop's currencies to the accounting side
+    /// (twice: the second run updates what is there) and its import brings the accounting side's
+    /// currencies into the shop. Money S3 runs through its module (MoneyModuleTests).
     /// </summary>
     [Collection("Exchange")]
     public class AccountingConnectorTests
     {
-        const string ExportConfig = "<EXPORT><CURRENCY ISObjectType=\"CURRENCY\" ExchangeMode=\"ALL\"><Code /><Symbol /></CURRENCY></EXPORT>";
-        const string ImportConfig = "<IMPORT><CURRENCY ISObjectType=\"CURRENCY\" XmlFile=\"CURRENCY.xml\"><Code /><Symbol /></CURRENCY></IMPORT>";
-
         [Fact]
-        public void Money_ExportsCurrenciesToMoneyXmlAndImportsMoneysCurrency()
-        {
-            using (ConnectorStand stand = new ConnectorStand())
-            {
-                MoneyConnectorManager manager = new MoneyConnectorManager(stand.Infrastructure, stand.Subdir);
-                manager.Settings.MoneyAppPath = stand.Write("Money/Money.exe", "");
-                manager.Settings.MoneyYear = "2024";
-                manager.Settings.AccountingYearFrom = new DateTime(2024, 1, 1);
-                manager.Settings.AccountingYearTo = new DateTime(2024, 12, 31);
-                manager.Settings.StylesheetLocation = manager.Setuper.ExportLocations.StylesheetLocation;
-                manager.Settings.SourceDataLocation = Path.GetDirectoryName(stand.Write("Money/out/Meny.xml",
-                    "<MoneyData><SeznamMen><Mena><Kod>EUR</Kod><Symbol>€</Symbol></Mena></SeznamMen></MoneyData>"));
-                manager.Settings.TargetDataLocation = Path.Combine(stand.Exchange.Dir, "Money", "in");
-
-                Assert.Contains("Není vybrána agenda Money.", manager.GenerateConfig());
-                manager.Settings.MoneyAgend = "AG1";
-                AssertValid(manager.GenerateConfig());
-                Assert.True(manager.IsConnected());
-
-                XmlDocument money = Export(stand, new MoneyConnector(Load(manager.Setuper), null, manager.getDataStore()), "Meny.xml");
-                Assert.Equal("Kč", money.SelectSingleNode("/MoneyData/SeznamMen/Mena[Kod='CZK']/Symbol").InnerText);
-                Import(stand, new MoneyConnector(Load(manager.Setuper), null, manager.getDataStore()), "EUR", "€");
-            }
-        }
-
-        [Fact]
-        public void MoneySx_WritesCurrenciesToMoneysDatabaseAndReadsItsCurrency()
+        public void MoneySx_WritesTheShopsCurrenciesIntoMoneysDatabaseOnceAndImportsMoneysCurrencies()
         {
             using (ConnectorStand stand = new ConnectorStand())
             {
                 string eShop = Guid.NewGuid().ToString();
                 MoneySxConnectorManager manager = new MoneySxConnectorManager(stand.Infrastructure, stand.Subdir);
-                DbConnectionStringBuilder database = MoneyDatabase(eShop, "USD", "$");
+                DbConnectionStringBuilder database = MoneyDatabase();
                 manager.Settings.SQLServerName = (string)database["Host"];
                 manager.Settings.SQLAuthorization = true;
                 manager.Settings.SQLID = (string)database["Username"];
@@ -91,20 +53,20 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
                 AssertValid(manager.GenerateConfig());
                 Assert.True(manager.IsConnected());
 
-                Export(stand, new MoneySxConnector(Load(manager.Setuper), null, manager.getDataStore()), null);
-                Assert.Equal("Kč", MoneyCurrencySymbol(eShop, "CZK"));
-                Import(stand, new MoneySxConnector(Load(manager.Setuper), null, manager.getDataStore()), "USD", "$");
+                ExportTwice(stand, manager, code => MoneyCurrencySymbols(eShop, code));
+                AddMoneyCurrencies(eShop);
+                ImportBack(stand, manager);
             }
         }
 
         [Fact]
-        public void MoneyS5_WritesCurrenciesToMoneysDatabaseAndReadsItsCurrency()
+        public void MoneyS5_WritesTheShopsCurrenciesIntoMoneysDatabaseOnceAndImportsMoneysCurrencies()
         {
             using (ConnectorStand stand = new ConnectorStand())
             {
                 string eShop = Guid.NewGuid().ToString();
                 MoneyS5ConnectorManager manager = new MoneyS5ConnectorManager(stand.Infrastructure, stand.Subdir);
-                DbConnectionStringBuilder database = MoneyDatabase(eShop, "GBP", "£");
+                DbConnectionStringBuilder database = MoneyDatabase();
                 manager.Settings.SQLServerName = (string)database["Host"];
                 manager.Settings.SQLAuthorization = true;
                 manager.Settings.SQLID = (string)database["Username"];
@@ -117,14 +79,14 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
                 AssertValid(manager.GenerateConfig());
                 Assert.True(manager.IsConnected());
 
-                Export(stand, new MoneyS5Connector(Load(manager.Setuper), null, manager.getDataStore()), null);
-                Assert.Equal("Kč", MoneyCurrencySymbol(eShop, "CZK"));
-                Import(stand, new MoneyS5Connector(Load(manager.Setuper), null, manager.getDataStore()), "GBP", "£");
+                ExportTwice(stand, manager, code => MoneyCurrencySymbols(eShop, code));
+                AddMoneyCurrencies(eShop);
+                ImportBack(stand, manager);
             }
         }
 
         [Fact]
-        public void Pohoda_ExportsCurrenciesToADataPackAndImportsPohodasCurrency()
+        public void Pohoda_ExportsTheShopsCurrenciesToADataPackAndImportsPohodasCurrencies()
         {
             using (ConnectorStand stand = new ConnectorStand())
             {
@@ -136,16 +98,16 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
                 AssertValid(manager.GenerateConfig());
                 Assert.True(manager.IsConnected());
 
-                XmlDocument pohoda = Export(stand, new PohodaConnector(Load(manager.Setuper), null, manager.getDataStore()), "currencies.xml");
-                Assert.Equal("Kč", pohoda.SelectSingleNode("/dataPack/dataPackItem[@id='CZK']/currency/symbol").InnerText);
+                ExportTwice(stand, manager, code => Exported(manager.Setuper.ExportLocations.TargetDataLocation, "/dataPack/dataPackItem[@id='" + code + "']/currency/symbol"));
                 File.WriteAllText(Path.Combine(manager.Setuper.ImportLocations.SourceDataLocation, "currencies.xml"),
-                    "<dataPack><dataPackItem><currency><code>PLN</code><symbol>zł</symbol></currency></dataPackItem></dataPack>");
-                Import(stand, new PohodaConnector(Load(manager.Setuper), null, manager.getDataStore()), "PLN", "zł");
+                    "<dataPack><dataPackItem><currency><code>XQC</code><symbol>¤C</symbol></currency></dataPackItem>"
+                    + "<dataPackItem><currency><code>XQD</code><symbol>¤D</symbol></currency></dataPackItem></dataPack>");
+                ImportBack(stand, manager);
             }
         }
 
         [Fact]
-        public void UniversalXML_ExportsCurrenciesToXmlAndImportsTheFilesCurrency()
+        public void UniversalXML_ExportsTheShopsCurrenciesToXmlAndImportsTheFilesCurrencies()
         {
             using (ConnectorStand stand = new ConnectorStand())
             {
@@ -158,16 +120,15 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
                 AssertValid(manager.GenerateConfig());
                 Assert.True(manager.IsConnected());
 
-                XmlDocument data = Export(stand, new UniversalXMLConnector(Load(manager.Setuper), null, manager.getDataStore()), "currencies.xml");
-                Assert.Equal("Kč", data.SelectSingleNode("/data/currency[@code='CZK']/@symbol").Value);
+                ExportTwice(stand, manager, code => Exported(manager.Setuper.ExportLocations.TargetDataLocation, "/data/currency[@code='" + code + "']/@symbol"));
                 File.WriteAllText(Path.Combine(manager.Setuper.ImportLocations.SourceDataLocation, "currencies.xml"),
-                    "<data><currency code=\"HUF\" symbol=\"Ft\" /></data>");
-                Import(stand, new UniversalXMLConnector(Load(manager.Setuper), null, manager.getDataStore()), "HUF", "Ft");
+                    "<data><currency code=\"XQC\" symbol=\"¤C\" /><currency code=\"XQD\" symbol=\"¤D\" /></data>");
+                ImportBack(stand, manager);
             }
         }
 
         [Fact]
-        public void ExternalShop_ExportsCurrenciesToItsXmlAndImportsTheShopsCurrency()
+        public void ExternalShop_ExportsTheShopsCurrenciesToItsXmlAndImportsTheShopsCurrencies()
         {
             using (ConnectorStand stand = new ConnectorStand())
             {
@@ -179,11 +140,10 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
                 AssertValid(manager.GenerateConfig());
                 Assert.True(manager.IsConnected());
 
-                XmlDocument data = Export(stand, new ExternalShopConnector(Load(manager.Setuper), null, manager.getDataStore()), "currencies.xml");
-                Assert.Equal("Kč", data.SelectSingleNode("/data/currency[@code='CZK']/@symbol").Value);
+                ExportTwice(stand, manager, code => Exported(manager.Setuper.ExportLocations.TargetDataLocation, "/data/currency[@code='" + code + "']/@symbol"));
                 File.WriteAllText(Path.Combine(manager.Setuper.ImportLocations.SourceDataLocation, "currencies.xml"),
-                    "<data><currency code=\"CHF\" symbol=\"Fr.\" /></data>");
-                Import(stand, new ExternalShopConnector(Load(manager.Setuper), null, manager.getDataStore()), "CHF", "Fr.");
+                    "<data><currency code=\"XQC\" symbol=\"¤C\" /><currency code=\"XQD\" symbol=\"¤D\" /></data>");
+                ImportBack(stand, manager);
             }
         }
 
@@ -213,67 +173,67 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
             Assert.True(result.IsValid, string.Join("\n", result));
         }
 
-        static Configuration Load(BaseSetuper setuper)
-        {
-            return ConfigurationManager.Load(setuper.ConfigurationPath);
-        }
-
         /// <summary>
-        /// Exports the shop's currencies through the connector; the file of the connector's export
-        /// target data location (if a file is named).
+        /// Exports the shop's made-up currencies XQA and XQB, then again with XQA's symbol changed:
+        /// the accounting side (held: the symbols it holds for a code) has each once, as the shop
+        /// has it.
         /// </summary>
-        static XmlDocument Export(ConnectorStand stand, DataConnector connector, string file)
+        static void ExportTwice(ConnectorStand stand, DataConnectorManager manager, Func<string, string[]> held)
         {
-            ResultData result = stand.Run("EXPORT", ExportConfig, connector, e => e.ExportFromInShopToES());
-            Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-            if (file == null) return null;
-            XmlDocument document = new XmlDocument();
-            document.Load(Path.Combine(connector.Configuration.Channels.Export.Locations.TargetDataLocation, file));
-            return document;
-        }
-
-        /// <summary>
-        /// Imports through the connector; the currency is then in the database (written by the
-        /// exchange's own session), and is removed.
-        /// </summary>
-        static void Import(ConnectorStand stand, DataConnector connector, string code, string symbol)
-        {
-            ResultData result = stand.Run("IMPORT", ImportConfig, connector, e => e.ImportFromESToInShop(connector.Configuration.Channels.Import.Locations.TargetDataLocation));
+            stand.AddShopCurrency("XQA", "¤A");
+            stand.AddShopCurrency("XQB", "¤B");
+            stand.Export(manager);
+            Assert.Equal(new[] { "¤A" }, held("XQA"));
             using (var db = StandIn.Open())
-            {
-                try
-                {
-                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                    Assert.Equal(symbol, db.ExecuteScalar(CommandType.Text, "SELECT strSymbol FROM Currency WHERE strCode = @code", new SqlParameter("@code", code)));
-                }
-                finally
-                {
-                    db.ExecuteNonQuery(CommandType.Text, "DELETE FROM Currency WHERE strCode = @code; DELETE FROM ISObject WHERE strExternalID = @code AND intIDISObjectType = 14; DELETE FROM SVR_Garbage WHERE strKey LIKE 'ES_EXPORT_%'",
-                        new SqlParameter("@code", code));
-                }
-            }
+                db.ExecuteNonQuery(CommandType.Text, "UPDATE Currency SET strSymbol = '¤a' WHERE strCode = 'XQA'");
+            stand.Export(manager);
+            Assert.Equal(new[] { "¤a" }, held("XQA"));
+            Assert.Equal(new[] { "¤B" }, held("XQB"));
+        }
+
+        /// <summary>
+        /// Imports the accounting side's currencies XQC and XQD: the shop has them.
+        /// </summary>
+        static void ImportBack(ConnectorStand stand, DataConnectorManager manager)
+        {
+            stand.Import(manager);
+            Assert.Equal(new[] { "¤C" }, stand.ShopCurrencySymbols("XQC"));
+            Assert.Equal(new[] { "¤D" }, stand.ShopCurrencySymbols("XQD"));
+        }
+
+        /// <summary>
+        /// The values of the nodes of the exported file currencies.xml of the folder.
+        /// </summary>
+        static string[] Exported(string folder, string xpath)
+        {
+            XmlDocument document = new XmlDocument();
+            document.Load(Path.Combine(folder, "currencies.xml"));
+            return document.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
         }
 
         /// <summary>
         /// Money S4/S5's database: its stand-in (stubs/MoneyDatabase) made anew on the tests'
-        /// database, with a currency of the e-shop; the connection's parts.
+        /// database; the connection's parts.
         /// </summary>
-        static DbConnectionStringBuilder MoneyDatabase(string eShop, string code, string symbol)
+        static DbConnectionStringBuilder MoneyDatabase()
         {
             using (var db = StandIn.Open())
-            {
                 db.ExecuteNonQuery(CommandType.Text, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AccountingConnectors", "MoneyDatabase.sql")));
-                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO CSW_EObchod_Mena (EShop_ID, Kod, Symbol) VALUES (@eShop, @code, @symbol)",
-                    new SqlParameter("@eShop", eShop), new SqlParameter("@code", code), new SqlParameter("@symbol", symbol));
-            }
             return new DbConnectionStringBuilder { ConnectionString = StandIn.ConnectionString };
         }
 
-        static object MoneyCurrencySymbol(string eShop, string code)
+        static void AddMoneyCurrencies(string eShop)
         {
             using (var db = StandIn.Open())
-                return db.ExecuteScalar(CommandType.Text, "SELECT Symbol FROM CSW_EObchod_Mena WHERE EShop_ID = @eShop AND Kod = @code",
-                    new SqlParameter("@eShop", eShop), new SqlParameter("@code", code));
+                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO CSW_EObchod_Mena (EShop_ID, Kod, Symbol) VALUES (@eShop, 'XQC', '¤C'), (@eShop, 'XQD', '¤D')",
+                    new SqlParameter("@eShop", eShop));
+        }
+
+        static string[] MoneyCurrencySymbols(string eShop, string code)
+        {
+            using (var db = StandIn.Open())
+                return ConnectorStand.Symbols(db.ExecuteReader(CommandType.Text, "SELECT Symbol FROM CSW_EObchod_Mena WHERE EShop_ID = @eShop AND Kod = @code",
+                    new SqlParameter("@eShop", eShop), new SqlParameter("@code", code)));
         }
     }
 }
