@@ -20,18 +20,18 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
     /// What a connector manager and the exchange need: the Designer's infrastructure over a
     /// logged-in core (in a transaction rolled back at the end; the program's folder holds the
     /// exchange schemas, exchangeclient), the exchange's configuration (ExchangeStand), the
-    /// machine's common documents (the registry value the deployer reads) in a folder of the tests,
+    /// machine's common documents (the registry value the deployer reads) in a folder of its own,
     /// and a warehouse subfolder of its own for the deployed connector.
     /// </summary>
     public class ConnectorStand : IDisposable
     {
         const string ShellFolders = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders";
-        static readonly string CommonDocuments = Path.Combine(Path.GetTempPath(), "inshop-common-documents");
 
         public readonly ExchangeStand Exchange = new ExchangeStand();
         public readonly string Subdir = "test-" + Guid.NewGuid().ToString("N");
         public readonly BusinessCore Core;
         public readonly DesignerInfrastructure Infrastructure;
+        string CommonDocuments { get { return Path.Combine(Exchange.Dir, "common-documents"); } }
         readonly List<string> currencies = new List<string>();
         static readonly Type[] Connectors = { typeof(MoneyConnectors.MoneyConnector), typeof(MoneySxConnectors.MoneySxConnector),
             typeof(MoneyS5Connectors.MoneyS5Connector), typeof(PohodaConnectors.PohodaConnector),
@@ -70,7 +70,7 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
             manager.GenerateInShopExportSchema(exchanger.UserData.ExportXmlDocument = Path.Combine(Infrastructure.DesignerPaths.Temp, "activeexport.xml"),
                 Mode.None, Mode.All);
             exchanger.UserData.DestDir = connector.Configuration.Channels.Export.Locations.SourceDataLocation;
-            AssertSuccess(ExchangeStand.Run(exchanger, e => e.ExportFromInShopToES()));
+            AssertSuccess(exchanger, e => e.ExportFromInShopToES());
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
             MainExchanger exchanger = Exchanger(connector, EnumExchangeMethod.IMPORTFROMESTOINSHOP);
             manager.GenerateInShopImportSchema(exchanger.UserData.ImportXmlDocument = Path.Combine(Infrastructure.DesignerPaths.Temp, "activeimport.xml"),
                 Mode.None, Mode.None, Mode.All, Mode.None);
-            AssertSuccess(ExchangeStand.Run(exchanger, e => e.ImportFromESToInShop(connector.Configuration.Channels.Import.Locations.TargetDataLocation)));
+            AssertSuccess(exchanger, e => e.ImportFromESToInShop(connector.Configuration.Channels.Import.Locations.TargetDataLocation));
         }
 
         MainExchanger Exchanger(Quaretix.InShop.DataConnectors.DataConnector connector, EnumExchangeMethod method)
@@ -94,9 +94,17 @@ namespace Quaretix.InShop.Tests.AccountingConnectors
             return exchanger;
         }
 
-        static void AssertSuccess(ResultData result)
+        /// <summary>
+        /// Runs the job to its end (the exchanger let go then, as the wizard does) and asserts
+        /// that it ended well.
+        /// </summary>
+        static void AssertSuccess(MainExchanger exchanger, Action<MainExchanger> job)
         {
-            Xunit.Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+            using (exchanger)
+            {
+                ResultData result = ExchangeStand.Run(exchanger, job);
+                Xunit.Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+            }
         }
 
         /// <summary>
