@@ -40,6 +40,84 @@ CREATE TABLE ISObject (
   bigIDLogHolder bigint
 );
 GO
+-- A shop object made without an external id (an account or order the shop's customer makes, their subjects and
+-- addresses ...) gets a new GUID: the exchange knows the objects by it (their UniqueID).
+CREATE FUNCTION trISObjectExternalID() RETURNS trigger AS $$
+BEGIN
+  IF coalesce(NEW.strExternalID, '') = '' THEN
+    NEW.strExternalID := gen_random_uuid()::text;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectExternalID BEFORE INSERT ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectExternalID();
+GO
+-- The objects' changes by nest (ISObject.GetLastChangeByNest): a row for each insert, change or deletion of an
+-- ISObject, written by the trigger below (the nest that changed it, else its own); the changed properties of a
+-- change as the shop's server logs them (GetUpdatedPropertiesByNestSince, ReadChangesLogAsync).
+CREATE TABLE ISObjectChange (
+  intIDRow serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datChangedOn timestamp,
+  intChangeType int
+);
+GO
+CREATE FUNCTION trISObjectChange() RETURNS trigger AS $$
+BEGIN
+  INSERT INTO ISObjectChange (intIDISObject, intIDNest, datChangedOn, intChangeType)
+    VALUES (NEW.intIDISObject, coalesce(NEW.intChangedByNest, NEW.intIDNest), coalesce(NEW.datChangedOn, now()),
+      CASE WHEN TG_OP = 'INSERT' THEN 1 WHEN NEW.bitIsDeleted AND NOT coalesce(OLD.bitIsDeleted, false) THEN 2 ELSE 0 END);
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER ISObjectChange AFTER INSERT OR UPDATE ON ISObject FOR EACH ROW EXECUTE FUNCTION trISObjectChange();
+GO
+CREATE TABLE ISObjectChangeLog (
+  intID serial PRIMARY KEY,
+  intIDISObject int,
+  intIDNest int,
+  datDateTime timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strMessage text,
+  strDetails text,
+  strUpdatedProperties text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
+-- The logs of the shop objects (ISObject.bigIDLogHolder): an object's log entries (the order's state changes ...).
+CREATE TABLE LogHolder (
+  bigIDLogHolder bigserial PRIMARY KEY
+);
+GO
+CREATE TABLE ObjectLog (
+  bigIDRow bigserial PRIMARY KEY,
+  bigIDLogHolder bigint,
+  guidGuid uuid,
+  intLogType smallint,
+  intRecordType smallint,
+  intSourceType smallint,
+  datDateTime timestamp,
+  intIDAccount int,
+  intIDNest int,
+  bitInExchange boolean,
+  strMsgCode text,
+  strMsgVariables text,
+  strMessage text,
+  strDetails text,
+  strFields text,
+  strPCName text,
+  strPCUser text,
+  intData1 smallint,
+  intData2 int
+);
+GO
 CREATE TABLE Account (
   intIDAccount serial PRIMARY KEY,
   strUsername text,
@@ -88,7 +166,147 @@ CREATE TABLE Account (
   bitSign1 boolean,
   bitSign2 boolean,
   bitSign3 boolean,
+  intIDISObject int,
+  blobUsername bytea,
+  blobNote bytea
+);
+GO
+-- An account's personal data (Username and Note, those Account.Anonymize treats as personal) on an encrypted database
+-- (EncryptionStatus.bitDataEncrypted, EncryptData): kept encrypted by the personal-data key in blobUsername and
+-- blobNote, their plain columns NULL. A plain value written then is encrypted on its way in (the key must be open,
+-- as the business layer opens it for a protected object); AccountRows gives the rows with the values decrypted
+-- (NULL where the key is not open) when the caller reads encrypted data (@bitEncryptData).
+CREATE FUNCTION trAccountPersonalData() RETURNS trigger AS $$
+BEGIN
+  IF (NEW.strUsername IS NOT NULL OR NEW.strNote IS NOT NULL) AND sp_read_IsDataEncrypted() = 1 THEN
+    IF EncryptByKey(Key_Guid('PersonalDataKey'), '') IS NULL THEN
+      RAISE EXCEPTION 'The personal data key is not open: the account''s personal data can''t be encrypted.';
+    END IF;
+    NEW.blobUsername := coalesce(EncryptByKey(Key_Guid('PersonalDataKey'), NEW.strUsername), NEW.blobUsername);
+    NEW.blobNote := coalesce(EncryptByKey(Key_Guid('PersonalDataKey'), NEW.strNote), NEW.blobNote);
+    NEW.strUsername := NULL;
+    NEW.strNote := NULL;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+CREATE TRIGGER trAccountPersonalData BEFORE INSERT OR UPDATE ON Account FOR EACH ROW EXECUTE FUNCTION trAccountPersonalData();
+CREATE FUNCTION AccountRows("bitEncryptData" boolean) RETURNS SETOF Account AS $$
+  SELECT (jsonb_populate_record(a, CASE WHEN "bitEncryptData" THEN jsonb_build_object(
+      'strusername', coalesce(convert_from(sys.DecryptByKey(a.blobUsername), 'UTF8'), a.strUsername),
+      'strnote', coalesce(convert_from(sys.DecryptByKey(a.blobNote), 'UTF8'), a.strNote)) ELSE '{}' END)).*
+  FROM Account a;
+$$ LANGUAGE sql STABLE;
+GO
+-- The holders of the accounts' and orders' personal data (GDPR: main and auxiliary data, group 0 and 1, with the
+-- processing reasons assigned to them); a legacy one is from before GDPR (GDPRHelper.GetExistsLegacy*).
+CREATE TABLE GDPR_PersonalDataHolder (
+  intIDPersonalDataHolder serial PRIMARY KEY,
+  intHolderType smallint,
+  bitIsLegacy boolean,
+  bitIsDataErased boolean,
+  datDataErasedOn timestamp,
+  bitMarkedForErase boolean,
+  datMarkedForEraseOn timestamp,
+  bitIsVerificationSent boolean,
+  datVerificationSentOn timestamp,
+  intGroup int
+);
+GO
+CREATE TABLE AssignedProcessingReason (
+  intIDAssignedProcessingReason serial PRIMARY KEY,
+  intIDPersonalDataHolder int,
+  intIDProcessingReason int,
+  intIDProcessingReasonKind int,
+  intIDUserConsent int,
+  intIDCurrentLegalTitle int,
+  intIDFirstLegalTitle int,
+  intIDDependsOnAssignedProcessingReason int,
+  bitIsValid boolean,
+  bitIsFinished boolean,
+  datCreatedOn timestamp,
+  datAssignedOn timestamp,
+  datValidSince timestamp,
+  datValidTo timestamp,
+  datFinishedOn timestamp,
+  intPhase smallint,
+  datPhaseChangedOn timestamp,
+  intMean smallint,
+  intEvent smallint
+);
+GO
+-- The log of what was done with a holder's personal data (anonymised ...).
+CREATE TABLE LogDataProcessing (
+  intIDRow serial PRIMARY KEY,
+  intIDAssignedProcessingReason int,
+  intIDUserConsent int,
+  intIDPersonalDataHolder int,
+  intType smallint,
+  datInserted timestamp,
+  strMessage text,
+  strDetails text
+);
+GO
+-- The accounts' subjects: their contact, delivery and invoice addresses, firm and optional fields.
+CREATE TABLE Subject (
+  intIDSubject serial PRIMARY KEY,
+  intIDInvoiceAddress int,
+  intIDDeliveryAddress int,
+  intIDContactAddress int,
+  intIDFirm int,
   intIDISObject int
+);
+GO
+CREATE TABLE Address (
+  intIDAddress serial PRIMARY KEY,
+  strFirstName text,
+  strSurname text,
+  strPreAcademic text,
+  strPostAcademic text,
+  strFirmName text,
+  strStreet text,
+  strStreetNo text,
+  strStreet2 text,
+  strStreetNo2 text,
+  strCity text,
+  strZipCode text,
+  strState text,
+  intIDCountry int,
+  strPhone text,
+  strCellPhone text,
+  strFax text,
+  strEmail text,
+  strWww text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  strBankAccount text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Firm (
+  intIDFirm serial PRIMARY KEY,
+  strCompanyName text,
+  strCompanyID text,
+  strTaxID text,
+  strVerifiedTaxID text,
+  strTaxIDVerificationCode text,
+  bitTaxPayer boolean,
+  intTaxPayerVerification smallint,
+  datTaxPayerVerifiedOn timestamp,
+  intIDFirmAddress int,
+  intIDISObject int
+);
+GO
+CREATE TABLE SubjectOptionalField (
+  intIDRow serial PRIMARY KEY,
+  strName text,
+  strValue text,
+  intIDSubject int
 );
 GO
 CREATE TABLE Session (
@@ -175,6 +393,17 @@ CREATE TABLE LanguageAttrs (
   strDescription text,
   bitDisabled boolean
 );
+GO
+-- The delete of a list's object (the business layer deletes its row only; the triggers of the tables below call this)
+-- marks its ISObject deleted (deleted ISObjects stay: BusinessCore finds them again by their external id) and takes
+-- its texts (LanguageDependant, NULL when it has none).
+CREATE FUNCTION DSG_ObjectDeleted("intIDISObject" int, "intIDLanguageDependant" int) RETURNS void AS $$
+BEGIN
+  UPDATE ISObject SET bitIsDeleted = true, datChangedOn = now() WHERE intIDISObject = "intIDISObject";
+  DELETE FROM LanguageAttrs WHERE intIDLanguageDependant = "intIDLanguageDependant";
+  DELETE FROM LanguageDependant WHERE intIDLanguageDependant = "intIDLanguageDependant";
+END
+$$ LANGUAGE plpgsql;
 GO
 CREATE TABLE ProductBase (
   intIDProductBase serial PRIMARY KEY,
@@ -301,7 +530,8 @@ CREATE TABLE Product (
   bitSign9 boolean,
   bitSign10 boolean,
   intIDSettingHolder int,
-  intIDISObject int
+  intIDISObject int,
+  intOrderingByPrice int
 );
 GO
 CREATE TABLE Level (
@@ -325,7 +555,9 @@ CREATE TABLE Level (
   datDate1 timestamp,
   datDate2 timestamp,
   datDate3 timestamp,
-  intIDISObject int
+  intIDISObject int,
+  numMinPrice float8,
+  numMaxPrice float8
 );
 GO
 -- The levels' texts in each language (LevelLangAttrs).
@@ -352,6 +584,28 @@ CREATE TABLE LevelLangAttrs (
   strText5 text
 );
 GO
+-- A product's delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices, levels,
+-- stock, property values, external categories, relations and discount entries, and its base with the base's texts
+-- once no other product has that base.
+CREATE FUNCTION DSG_ProductDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM Price WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM Inlevels WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInStoreroom WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductPropertyRefinement WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ExternalCategoryForProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM CoupledProduct WHERE intIDProduct = OLD.intIDProduct;
+  DELETE FROM ProductInDiscount WHERE intIDProduct = OLD.intIDProduct;
+  IF NOT EXISTS (SELECT 1 FROM Product WHERE intIDProductBase = OLD.intIDProductBase) THEN
+    DELETE FROM ProductBaseLangAttrs WHERE intIDProductBase = OLD.intIDProductBase;
+    DELETE FROM ProductBase WHERE intIDProductBase = OLD.intIDProductBase;
+  END IF;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trProductDeleted AFTER DELETE ON Product FOR EACH ROW EXECUTE FUNCTION DSG_ProductDeleted();
+GO
 -- The products in the levels (Inlevels; the feeds' empty levels and their products' last change).
 CREATE TABLE Inlevels (
   intIDRow serial PRIMARY KEY,
@@ -363,6 +617,36 @@ CREATE TABLE Inlevels (
   bitIsMain boolean
 );
 GO
+-- a product's links to its levels take its and the level's visibility and sale ban (Product.UpdateInheritedInlevels)
+CREATE FUNCTION sp_UpdateInlevelsAttrs_ForProduct("intIDProduct" int) RETURNS void AS $$
+  UPDATE Inlevels i SET bitHidden = coalesce(p.bitHidden, false) OR coalesce(l.bitHidden, false),
+    bitSaleForbidden = coalesce(p.bitSaleForbidden, false) OR coalesce(l.bitSaleForbidden, false)
+  FROM Product p, Level l WHERE p.intIDProduct = i.intIDProduct AND l.intIDLevel = i.intIDLevel AND i.intIDProduct = "intIDProduct";
+$$ LANGUAGE sql;
+GO
+-- The product save rules of a level or a parameter (its ISObject): the product property a rule sets on a product's
+-- save (BusinessCore.GetSaveRules, in the server's mode) when the product is in the level or has the parameter.
+CREATE TABLE ProductSaveRule (
+  intIDRule serial PRIMARY KEY,
+  intIDISObject int,
+  guidGuid uuid,
+  strName text,
+  bitActive boolean,
+  bitIsUsed boolean,
+  strTargetProperty text,
+  strTrueValue text,
+  strFalseValue text,
+  strCompareOperator text,
+  strTestValue text,
+  intIDSelectRootNode int,
+  intApplyMode smallint,
+  strOptions text,
+  bitProtected boolean,
+  bitRemoved boolean,
+  intPriority int,
+  datChangedOn timestamp DEFAULT now()
+);
+GO
 CREATE TABLE Manufacturer (
   intIDManufacturer serial PRIMARY KEY,
   strName text,
@@ -372,6 +656,17 @@ CREATE TABLE Manufacturer (
   intIDLanguageDependant int,
   intIDISObject int
 );
+GO
+-- a manufacturer's delete takes its texts and its entries in the rights holders' filters
+CREATE FUNCTION DSG_ManufacturerDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM ManufacturerInFilterForRightsHolder WHERE intIDManufacturer = OLD.intIDManufacturer;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trManufacturerDeleted AFTER DELETE ON Manufacturer FOR EACH ROW EXECUTE FUNCTION DSG_ManufacturerDeleted();
 GO
 
 -- Settings: sections of subsections of named values (BusinessCore.GetGlobalSettSection ...).
@@ -398,6 +693,36 @@ CREATE TABLE GlobalSettValue (
   strValueType text,
   bitExchangeDisabled boolean
 );
+GO
+-- The changes of the settings' values (GlobalSettSection.ReadChangesLogAsync), written by the trigger below: the
+-- previous and new value of an added or changed value.
+CREATE TABLE GlobalSettChangeLog (
+  intIDRow serial PRIMARY KEY,
+  intIDGlobalSettValue int,
+  datChangedOn timestamp,
+  intChangeType int,
+  intIDAccount int,
+  strPrevValue text,
+  strNewValue text,
+  intSourceType int,
+  strPCName text,
+  strPCUser text,
+  bitInExchange boolean
+);
+GO
+CREATE FUNCTION trGlobalSettValueLog() RETURNS trigger AS $$
+BEGIN
+  IF TG_OP = 'INSERT' OR NEW.strValue IS DISTINCT FROM OLD.strValue THEN
+    INSERT INTO GlobalSettChangeLog (intIDGlobalSettValue, datChangedOn, intChangeType, strPrevValue, strNewValue)
+      VALUES (NEW.intIDGlobalSettValue, now(), CASE TG_OP WHEN 'INSERT' THEN 1 ELSE 0 END,
+        CASE TG_OP WHEN 'INSERT' THEN NULL ELSE OLD.strValue END, NEW.strValue);
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER GlobalSettValueLog AFTER INSERT OR UPDATE ON GlobalSettValue
+  FOR EACH ROW EXECUTE FUNCTION trGlobalSettValueLog();
 GO
 
 -- The gift module (OrderGifts): the price ranges of the order with their gifts (products chosen by hand, or by
@@ -615,6 +940,21 @@ CREATE TABLE AccountInAccountGroup (
   intIDAccountGroup int
 );
 GO
+-- a customer group's delete takes its members and its own rights holder (made with the group) with its rights and
+-- discounts
+CREATE FUNCTION DSG_AccountGroupDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, NULL);
+  DELETE FROM AccountInAccountGroup WHERE intIDAccountGroup = OLD.intIDAccountGroup;
+  DELETE FROM Rights WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  DELETE FROM DiscountForRightsHolder WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  DELETE FROM RightsHolder WHERE intIDRightsHolder = OLD.intIDRightsHolder;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trAccountGroupDeleted AFTER DELETE ON AccountGroup FOR EACH ROW EXECUTE FUNCTION DSG_AccountGroupDeleted();
+GO
 -- The licence restrictions (Global.Restrictions); no row is shipped: without demo_state the licence is a demo.
 CREATE TABLE Global_Restrictions (
   KeyName text PRIMARY KEY,
@@ -625,6 +965,13 @@ CREATE TABLE Global_Restrictions (
   BuyEnabled boolean,
   LastModified timestamp
 );
+GO
+-- A restriction saved (Restrictions.SaveRestrictions, which empties the table first), stamped with the time.
+CREATE FUNCTION Global_sp_AddRestriction("KeyName" text, "Value" text, "ValueType" text, "Version" text,
+  "BuyEnabled" boolean, "Rank" int) RETURNS void AS $$
+  INSERT INTO Global_Restrictions (KeyName, Value, ValueType, Version, Rank, BuyEnabled, LastModified)
+    VALUES ("KeyName", "Value", "ValueType", "Version", "Rank", "BuyEnabled", now());
+$$ LANGUAGE sql;
 GO
 
 -- The price context of a set of price lists (PriceModule: default, action, buying and recommended list, NULL = none).
@@ -841,8 +1188,19 @@ INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrderi
   ('CODEBOOK_GRID_PriceListsCodebook', 'type', 'Type', 3, 80),
   ('CODEBOOK_GRID_PriceListsCodebook', 'supplier', 'IDSupplier', 4, 150),
   ('CODEBOOK_GRID_PropertyGroupsCodebook', 'name', 'Name', 1, 220),
-  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'textid', 'TextID', 2, 150),
-  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'description', 'Description', 3, 300),
+  ('CODEBOOK_GRID_PropertyGroupsCodebook', 'description', 'Description', 2, 300),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'name', 'Name', 1, 220),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'textid', 'TextID', 2, 130),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'type', 'TypeEnum', 3, 90),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'kind', 'KindEnum', 4, 90),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'unit', 'Unit', 5, 60),
+  ('CODEBOOK_GRID_PropertiesCodebook', 'priority', 'Priority', 6, 60),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'username', 'Username', 1, 150),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'firstname', 'ContactPersonFirstName', 2, 110),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'surname', 'ContactPersonSurname', 3, 130),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'email', 'ContactPersonEmail', 4, 170),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'disabled', 'Disabled', 5, 70),
+  ('CODEBOOK_GRID_UsersWithAccessCodebook', 'lastaccess', 'LastAccess', 6, 120),
   ('CODEBOOK_GRID_PaymentsCodebook', 'name', 'Name', 1, 220),
   ('CODEBOOK_GRID_PaymentsCodebook', 'ident', 'PaymentIdent', 2, 130),
   ('CODEBOOK_GRID_PaymentsCodebook', 'usageenabled', 'UsageEnabled', 3, 70),
@@ -912,6 +1270,29 @@ CREATE FUNCTION DSG_Filters_ModuleConstraintsExists("guidModuleID" uuid) RETURNS
   SELECT CASE WHEN EXISTS (SELECT 1 FROM DSG_Filters_Constraints WHERE guidModuleID = "guidModuleID") THEN 1 ELSE 0 END;
 $$ LANGUAGE sql STABLE;
 GO
+-- the orders module's list (OrdersCodebook): its columns (the state shows its name, the customer the names and firm of
+-- the invoice address or the ordering account's contact address), what its filters may test, and its fast filters
+-- (everybody's): the order's number and its customer, each containing the value searched for
+INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth) VALUES
+  ('CODEBOOK_GRID_OrdersCodebook', 'documentnumber', 'DocumentNumber', 1, 110),
+  ('CODEBOOK_GRID_OrdersCodebook', 'createdon', 'CreatedOn', 2, 130),
+  ('CODEBOOK_GRID_OrdersCodebook', 'state', 'OrderState', 3, 150),
+  ('CODEBOOK_GRID_OrdersCodebook', 'customer', 'InvoiceAddress.Surname', 4, 200),
+  ('CODEBOOK_GRID_OrdersCodebook', 'price', 'MerchantPrice', 5, 90),
+  ('CODEBOOK_GRID_OrdersCodebook', 'pricewithvat', 'MerchantPriceWithVAT', 6, 90);
+GO
+INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, strCaption, bitParamSearch)
+  SELECT 'bd1e444f-3e8f-4637-88df-8acca26e8de9', n, t, c, false FROM (VALUES ('DocumentNumber', 'System.String', 'Číslo objednávky'),
+    ('OrderCustomer', 'System.String', 'Zákazník'), ('DateCreated', 'System.DateTime', 'Vytvořena'), ('OrderState', 'System.Int16', 'Stav')) x(n, t, c);
+GO
+WITH f AS (INSERT INTO DSG_Filters (guidModuleID, intIDAccount, strName, bitIsFast)
+    SELECT 'bd1e444f-3e8f-4637-88df-8acca26e8de9', 0, strCaption, true FROM DSG_Filters_Constraints
+    WHERE guidModuleID = 'bd1e444f-3e8f-4637-88df-8acca26e8de9' AND strConstraintName IN ('DocumentNumber', 'OrderCustomer') RETURNING intIDFilter, strName),
+  l AS (INSERT INTO DSG_Filters_Levels (intIDFilter, intLogicalOperator) SELECT intIDFilter, 0 FROM f RETURNING intIDFilterLevel, intIDFilter)
+INSERT INTO DSG_Filters_Conditions (intIDFilterLevel, intIDFilterConstraint, intSearchOperator, strValue)
+  SELECT l.intIDFilterLevel, c.intIDFilterConstraint, 10, '' FROM l JOIN f USING (intIDFilter)
+  JOIN DSG_Filters_Constraints c ON c.strCaption = f.strName AND c.guidModuleID = 'bd1e444f-3e8f-4637-88df-8acca26e8de9';
+GO
 
 -- The business objects the Designer's lists show (004): packing boxes and their groups, property groups, payment
 -- methods and their attributes, the GDPR legal titles, processing reasons and their kinds, suppliers, delivery methods,
@@ -940,6 +1321,17 @@ CREATE TABLE DSG_SQLFS_File (
   blobData bytea,
   datChangedOn timestamp
 );
+GO
+-- a copy of a stored file under a new id (Level.CloneItem's pictures; its CreateCloneProcedureForSingleImage makes the
+-- procedure on SQL Server when missing): the new id
+CREATE FUNCTION DSG_SQLFS_File_Clone_ByGuid("guidID" uuid) RETURNS uuid AS $$
+  INSERT INTO DSG_SQLFS_File (guidID, intLevelID, intSubLevelID, intIDOwner, intIDISObject, intIDISObjectType, strOriginalFileName,
+    strOriginalExtension, strOriginalPath, strDescription, intSize, intDataWidth, intDataHeight, intType, intDataHashCode, blobThumbnail, blobData, datChangedOn)
+  SELECT gen_random_uuid(), intLevelID, intSubLevelID, intIDOwner, intIDISObject, intIDISObjectType, strOriginalFileName, strOriginalExtension,
+    strOriginalPath, strDescription, intSize, intDataWidth, intDataHeight, intType, intDataHashCode, blobThumbnail, blobData, datChangedOn
+  FROM DSG_SQLFS_File WHERE guidID = "guidID"
+  RETURNING guidID;
+$$ LANGUAGE sql;
 GO
 
 -- The products module (031): a product's prices (in a currency, in a price list, from an amount); the discount
@@ -1084,6 +1476,20 @@ CREATE TABLE PaymentDeliveryCombo (
   intIDDeliveryMethod int
 );
 GO
+-- a payment method's delete takes its texts, attributes and pairings with delivery methods
+CREATE FUNCTION DSG_PaymentMethodDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM PaymentMethodPaymentAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentMethodMerchantAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentMethodForcedAttrs WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  DELETE FROM PaymentDeliveryCombo WHERE intIDPaymentMethod = OLD.intIDPaymentMethod;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trPaymentMethodDeleted AFTER DELETE ON PaymentMethod FOR EACH ROW EXECUTE FUNCTION DSG_PaymentMethodDeleted();
+GO
 
 CREATE TABLE LegalTitle (
   intIDLegalTitle serial PRIMARY KEY,
@@ -1215,6 +1621,42 @@ CREATE TABLE DeliveryMethodForcedAttrs (
   intIDDeliveryMethod int
 );
 GO
+-- a delivery method's delete takes its texts, intervals, forbidden countries, pairings with payment methods and
+-- attributes; a postage interval's delete its weight intervals and prices by country, a weight interval's its prices
+CREATE FUNCTION DSG_DeliveryMethodDeleted() RETURNS trigger AS $$
+BEGIN
+  PERFORM DSG_ObjectDeleted(OLD.intIDISObject, OLD.intIDLanguageDependant);
+  DELETE FROM PostageInterval WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM PackingInterval WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM CountryForbiddenDeliveryMethod WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM PaymentDeliveryCombo WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM DeliveryMethodMerchantAttrs WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  DELETE FROM DeliveryMethodForcedAttrs WHERE intIDDeliveryMethod = OLD.intIDDeliveryMethod;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trDeliveryMethodDeleted AFTER DELETE ON DeliveryMethod FOR EACH ROW EXECUTE FUNCTION DSG_DeliveryMethodDeleted();
+GO
+CREATE FUNCTION DSG_PostageIntervalDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM WeightInterval WHERE intIDPostageInterval = OLD.intIDPostageInterval;
+  DELETE FROM PostageIntervalLumpPriceToCountry WHERE intIDPostageInterval = OLD.intIDPostageInterval;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trPostageIntervalDeleted AFTER DELETE ON PostageInterval FOR EACH ROW EXECUTE FUNCTION DSG_PostageIntervalDeleted();
+GO
+CREATE FUNCTION DSG_WeightIntervalDeleted() RETURNS trigger AS $$
+BEGIN
+  DELETE FROM WeightIntervalPriceToCountry WHERE intIDWeightInterval = OLD.intIDWeightInterval;
+  RETURN OLD;
+END
+$$ LANGUAGE plpgsql;
+GO
+CREATE TRIGGER trWeightIntervalDeleted AFTER DELETE ON WeightInterval FOR EACH ROW EXECUTE FUNCTION DSG_WeightIntervalDeleted();
+GO
 CREATE TABLE Property (
   intIDProperty serial PRIMARY KEY,
   intType smallint,
@@ -1258,6 +1700,19 @@ CREATE TABLE Storeroom (
   intIDSettingHolder int,
   intIDLanguageDependant int,
   intIDISObject int
+);
+GO
+-- the settings of a storeroom (its SettingHolder): named values by level (EnumSettingLevel: basic, merchant, forced)
+CREATE TABLE SettingHolder (
+  intIDSettingHolder serial PRIMARY KEY
+);
+GO
+CREATE TABLE SettingAttrs (
+  intIDRow serial PRIMARY KEY,
+  intIDSettingHolder int,
+  intSettingLevel smallint,
+  strName text,
+  strValue text
 );
 GO
 CREATE TABLE ComponentGroup (
@@ -1354,6 +1809,188 @@ CREATE TABLE ExternalCategoryForProduct (
   strExternalCategory text
 );
 GO
+-- the components of an assembled product (ComponentOfProduct)
+CREATE TABLE ComponentOfProduct (
+  intIDComponentOfProduct serial PRIMARY KEY,
+  intIDProductAssembly int,
+  intIDProduct int,
+  numAmount float8,
+  bitGroupPart boolean,
+  numPrice float8,
+  numPriceWithVAT float8,
+  bitUseGivenPrice boolean,
+  intPriceRounding smallint,
+  bitUseAssemblyPriceList boolean,
+  bitUseComponentVATOnAssembly boolean,
+  intComponentDiscountApplyWay smallint,
+  bitForceAssemblyAsService boolean,
+  bitIncludeInWeightCalculation boolean,
+  bitShowInComponentList boolean
+);
+GO
+-- The final prices' pre-calculation (BusinessCore.GenerateOrderingQByPrice*: the products' order by price, the final
+-- prices of a price context, the levels' price ranges). Its steps fill ProductPriceTemp for the live products (the
+-- _ForProduct steps for one): the default and the action price list's prices in the default currency and the buying
+-- and recommended ones (spInsertProductPricesToTemp), the best discount of the account's or the role's for the product
+-- (spInsertProductDiscountToTemp: action, personal and special discounts, in per cent, valid now, of the product or its
+-- level, for everyone or for these rights holders), the final price: the end price (without one, the buying price and its
+-- margin or the recommended price less its discount) less the discount, or the action price if lower (and, with
+-- bitActionPriceOnlyWhenDiscount, if an action discount applies), at least the buying price and its minimal margin, and
+-- with the default country's VAT (spInsertSimplePricesToTemp); an assembly without a price: its components' (the given
+-- price or the component's) times their amounts (spInsertCompPricesToTemp). Then the products' order by the final price
+-- (spUpdateProductOrderingByPriceQ: Product.intOrderingByPrice), a price context's final prices for one piece
+-- (spUpdatePrecalculatedPriceForCurrency: FinalProductPrices of the run's account), the levels' ranges of their
+-- products' final prices with VAT (sp_UpdateMinMaxPriceInLevel: Level.numMinPrice/numMaxPrice). The Ex steps (of a
+-- price context's run) are the same steps.
+CREATE TABLE ProductPriceTemp (
+  intIDProduct int PRIMARY KEY,
+  intIDAccount int,
+  intIDCurrency int,
+  intIDCountry int,
+  numPrice float8,
+  numActionPrice float8,
+  numBuyingPrice float8,
+  numRecommendedPrice float8,
+  numDiscount float8,
+  bitActionDiscount boolean,
+  numVatRate float8,
+  numFinalPrice float8,
+  numFinalPriceWithVat float8
+);
+GO
+-- the final prices the shop keeps for a product (for an account, country, currency, price context and count); emptied
+-- for a product whose prices change (Product/Discount.InvalidateFinalProductPrices, BusinessCore.InvalidateAllFinalProductPrices)
+CREATE TABLE FinalProductPrices (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intIDAccount int,
+  intIDCountry int,
+  intIDCurrency int,
+  intIDPriceContext int,
+  numCount float8,
+  intIDInitCurrency int,
+  numUnitPrice float8,
+  numUnitPriceWithVat float8,
+  datCreatedOn timestamp DEFAULT localtimestamp,
+  datValidTo timestamp
+);
+CREATE TABLE FinalProductPartPrices (
+  intIDRow serial PRIMARY KEY,
+  intIDProduct int,
+  intIDAccount int,
+  intIDCountry int,
+  intIDCurrency int,
+  intIDPriceContext int,
+  numCount float8,
+  datCreatedOn timestamp DEFAULT localtimestamp
+);
+GO
+-- a product's price in a price list and currency (the one of the smallest amount)
+CREATE FUNCTION ProductPrice("intIDProduct" int, "intIDPriceList" int, "intIDCurrency" int) RETURNS float8 AS $$
+  SELECT numValue FROM Price WHERE intIDProduct = "intIDProduct" AND intIDPriceList = "intIDPriceList" AND intIDCurrency = "intIDCurrency"
+  ORDER BY coalesce(numMinAmount, 0) LIMIT 1;
+$$ LANGUAGE sql STABLE;
+CREATE FUNCTION spInsertProductPricesToTemp("intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  DELETE FROM ProductPriceTemp WHERE "intIDProduct" IS NULL OR intIDProduct = "intIDProduct";
+  INSERT INTO ProductPriceTemp (intIDProduct, intIDAccount, intIDCurrency, numPrice, numActionPrice, numBuyingPrice, numRecommendedPrice)
+  SELECT p.intIDProduct, "intAccountID", "intIDDefaultCurrency", ProductPrice(p.intIDProduct, "intIDDEfaultPriceList", "intIDDefaultCurrency"),
+    ProductPrice(p.intIDProduct, "intIDActionPriceList", "intIDDefaultCurrency"), ProductPrice(p.intIDProduct, p.intIDBuyingPriceList, "intIDDefaultCurrency"),
+    ProductPrice(p.intIDProduct, p.intIDRecommendedPriceList, "intIDDefaultCurrency")
+  FROM Product p JOIN ISObject o ON o.intIDISObject = p.intIDISObject
+  WHERE NOT coalesce(o.bitIsDeleted, false) AND NOT coalesce(o.bitIsDraft, false) AND ("intIDProduct" IS NULL OR p.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTemp("intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean,
+  "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET numDiscount = CASE WHEN coalesce(p.bitDiscountsDisabled, false) THEN 0 ELSE coalesce(d.numValue, 0) END,
+    bitActionDiscount = coalesce(d.bitAction, false)
+  FROM Product p LEFT JOIN LATERAL (SELECT max(d.numValue) AS numValue, bool_or(d.intDiscountType = 3) AS bitAction
+      FROM Discount d JOIN ISObject o ON o.intIDISObject = d.intIDISObject
+      WHERE d.intDiscountType IN (1, 2, 3) AND NOT coalesce(d.bitIsAbsolute, false) AND NOT coalesce(o.bitIsDeleted, false)
+        AND coalesce(d.datValidSince, '-infinity') <= localtimestamp AND coalesce(d.datValidThru, 'infinity') >= localtimestamp
+        AND (NOT EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount)
+          OR EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount AND h.intIDRightsHolder IN ("intAccountRH", "intRoleRH")))
+        AND (EXISTS (SELECT 1 FROM ProductInDiscount x WHERE x.intIDDiscount = d.intIDDiscount AND x.intIDProduct = p.intIDProduct)
+          OR EXISTS (SELECT 1 FROM Inlevels i WHERE i.intIDLevel = d.intIDLevel AND i.intIDProduct = p.intIDProduct)
+          OR d.intIDLevel IS NULL AND NOT EXISTS (SELECT 1 FROM ProductInDiscount x WHERE x.intIDDiscount = d.intIDDiscount)
+            AND EXISTS (SELECT 1 FROM DiscountForRightsHolder h WHERE h.intIDDiscount = d.intIDDiscount))) d ON true
+  WHERE p.intIDProduct = t.intIDProduct AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTemp("defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean, "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET intIDCountry = "defCountry",
+    numVatRate = coalesce((SELECT numRate FROM CountryVATRate WHERE intIDCountry = "defCountry" AND intIDVatRate = p.intIDVATRate LIMIT 1), 0),
+    numFinalPrice = greatest(least(coalesce(t.numPrice, CASE WHEN "defBuyingMargin" > 0 THEN t.numBuyingPrice * (1 + "defBuyingMargin" / 100) END,
+        CASE WHEN "defRecDiscount" > 0 THEN t.numRecommendedPrice * (1 - "defRecDiscount" / 100) END) * (1 - coalesce(t.numDiscount, 0) / 100),
+      CASE WHEN NOT "bitActionPriceOnlyWhenDiscount" OR t.bitActionDiscount THEN t.numActionPrice END),
+      CASE WHEN "defMinBuyingMargin" > 0 THEN t.numBuyingPrice * (1 + "defMinBuyingMargin" / 100) END)
+  FROM Product p WHERE p.intIDProduct = t.intIDProduct AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+  UPDATE ProductPriceTemp SET numFinalPriceWithVat = numFinalPrice * (1 + numVatRate / 100) WHERE "intIDProduct" IS NULL OR intIDProduct = "intIDProduct";
+$$ LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTemp("defCountry" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  UPDATE ProductPriceTemp t SET numFinalPrice = c.numPrice, numFinalPriceWithVat = c.numPriceWithVat
+  FROM (SELECT k.intIDProductAssembly, sum(coalesce(k.numAmount, 1) * CASE WHEN k.bitUseGivenPrice THEN k.numPrice ELSE x.numFinalPrice END) AS numPrice,
+      sum(coalesce(k.numAmount, 1) * CASE WHEN k.bitUseGivenPrice THEN k.numPriceWithVAT ELSE x.numFinalPriceWithVat END) AS numPriceWithVat
+    FROM ComponentOfProduct k LEFT JOIN ProductPriceTemp x ON x.intIDProduct = k.intIDProduct GROUP BY k.intIDProductAssembly) c
+  WHERE c.intIDProductAssembly = t.intIDProduct AND t.numFinalPrice IS NULL AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+CREATE FUNCTION spUpdateProductOrderingByPriceQ() RETURNS void AS $$
+  UPDATE Product p SET intOrderingByPrice = r.n
+  FROM (SELECT intIDProduct, row_number() OVER (ORDER BY numFinalPriceWithVat NULLS LAST, intIDProduct) AS n FROM ProductPriceTemp) r
+  WHERE r.intIDProduct = p.intIDProduct;
+$$ LANGUAGE sql;
+-- the order by the default price list's price with VAT alone (BusinessCore.GenerateSimpleOrderingQByPrice)
+CREATE FUNCTION spUpdateSimpleProductOrderingByPriceQ("IDDefPriceList" int, "IDDefaultCurrency" int, "IDDefaultCountry" int) RETURNS void AS $$
+  UPDATE Product p SET intOrderingByPrice = r.n
+  FROM (SELECT p2.intIDProduct, row_number() OVER (ORDER BY ProductPrice(p2.intIDProduct, "IDDefPriceList", "IDDefaultCurrency")
+      * (1 + coalesce((SELECT numRate FROM CountryVATRate WHERE intIDCountry = "IDDefaultCountry" AND intIDVatRate = p2.intIDVATRate LIMIT 1), 0) / 100)
+      NULLS LAST, p2.intIDProduct) AS n FROM Product p2) r
+  WHERE r.intIDProduct = p.intIDProduct;
+$$ LANGUAGE sql;
+CREATE FUNCTION spUpdatePrecalculatedPriceForCurrency("intIDPriceContext" int, "intIDProduct" int = NULL) RETURNS void AS $$
+  DELETE FROM FinalProductPrices f USING ProductPriceTemp t WHERE f.intIDProduct = t.intIDProduct AND f.intIDAccount = t.intIDAccount
+    AND f.intIDCountry = t.intIDCountry AND f.intIDCurrency = t.intIDCurrency AND f.intIDPriceContext = "intIDPriceContext"
+    AND ("intIDProduct" IS NULL OR t.intIDProduct = "intIDProduct");
+  INSERT INTO FinalProductPrices (intIDProduct, intIDAccount, intIDCountry, intIDCurrency, intIDPriceContext, numCount, intIDInitCurrency,
+    numUnitPrice, numUnitPriceWithVat)
+  SELECT intIDProduct, intIDAccount, intIDCountry, intIDCurrency, "intIDPriceContext", 1, intIDCurrency, numFinalPrice, numFinalPriceWithVat
+  FROM ProductPriceTemp WHERE numFinalPrice IS NOT NULL AND ("intIDProduct" IS NULL OR intIDProduct = "intIDProduct");
+$$ LANGUAGE sql;
+-- the levels' ranges (IDLevels: their ids, comma-separated; all levels when NULL)
+CREATE FUNCTION sp_UpdateMinMaxPriceInLevel_ForLevels("IDLevels" text) RETURNS void AS $$
+  UPDATE Level l SET numMinPrice = m.numMinPrice, numMaxPrice = m.numMaxPrice
+  FROM (SELECT i.intIDLevel, min(t.numFinalPriceWithVat) AS numMinPrice, max(t.numFinalPriceWithVat) AS numMaxPrice
+    FROM Level l2 LEFT JOIN Inlevels i ON i.intIDLevel = l2.intIDLevel LEFT JOIN ProductPriceTemp t ON t.intIDProduct = i.intIDProduct
+    GROUP BY i.intIDLevel) m
+  WHERE m.intIDLevel = l.intIDLevel AND ("IDLevels" IS NULL OR l.intIDLevel = ANY (string_to_array("IDLevels", ',')::int[]));
+$$ LANGUAGE sql;
+CREATE FUNCTION sp_UpdateMinMaxPriceInLevel() RETURNS void AS 'SELECT sp_UpdateMinMaxPriceInLevel_ForLevels(NULL)' LANGUAGE sql;
+-- a price context's steps (the same) and the steps for one product
+CREATE FUNCTION spInsertProductPricesToTempEx("intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int, "intIDActionPriceList" int)
+  RETURNS void AS 'SELECT spInsertProductPricesToTemp($1, $2, $3, $4)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTempEx("intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($1, $2, $3)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTempEx("defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8, "defCountry" int,
+  "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($1, $2, $3, $4, $5)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTempEx("defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductPricesToTemp_ForProduct("intIDProduct" int, "intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int) RETURNS void AS 'SELECT spInsertProductPricesToTemp($2, $3, $4, $5, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTemp_ForProduct("intIDProduct" int, "intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($2, $3, $4, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTemp_ForProduct("intIDProduct" int, "defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($2, $3, $4, $5, $6, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTemp_ForProduct("intIDProduct" int, "defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($2, $1)' LANGUAGE sql;
+CREATE FUNCTION spUpdateProductOrderingByPriceQ_ForProduct("intIDProduct" int) RETURNS void AS 'SELECT spUpdateProductOrderingByPriceQ()' LANGUAGE sql;
+CREATE FUNCTION spInsertProductPricesToTempEx_ForProduct("intIDProduct" int, "intAccountID" int, "intIDDEfaultPriceList" int, "intIDDefaultCurrency" int,
+  "intIDActionPriceList" int) RETURNS void AS 'SELECT spInsertProductPricesToTemp($2, $3, $4, $5, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertProductDiscountToTempEx_ForProduct("intIDProduct" int, "intAccountRH" int, "intRoleRH" int, "bitActionPriceOnlyWhenDiscount" boolean)
+  RETURNS void AS 'SELECT spInsertProductDiscountToTemp($2, $3, $4, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertSimplePricesToTempEx_ForProduct("intIDProduct" int, "defRecDiscount" float8, "defBuyingMargin" float8, "defMinBuyingMargin" float8,
+  "defCountry" int, "bitActionPriceOnlyWhenDiscount" boolean) RETURNS void AS 'SELECT spInsertSimplePricesToTemp($2, $3, $4, $5, $6, $1)' LANGUAGE sql;
+CREATE FUNCTION spInsertCompPricesToTempEx_ForProduct("intIDProduct" int, "defCountry" int) RETURNS void AS 'SELECT spInsertCompPricesToTemp($2, $1)' LANGUAGE sql;
+CREATE FUNCTION spUpdatePrecalculatedPriceForCurrency_ForProduct("intIDProduct" int, "intIDPriceContext" int)
+  RETURNS void AS 'SELECT spUpdatePrecalculatedPriceForCurrency($2, $1)' LANGUAGE sql;
+GO
 -- The products module (031): the products of a category (the root's: every product; a category's: those in
 -- Inlevels), deleted ones left out; the first letters of their names (the list's letter filter).
 CREATE FUNCTION DSG_ProductIDsInLevel("intIDLevel" int) RETURNS SETOF int AS $$
@@ -1442,7 +2079,45 @@ CREATE TABLE SCHED_ScheduledTaskRun (
   intIDScheduledTask int,
   datRun timestamp,
   datFinished timestamp,
-  intTaskResult int
+  intTaskResult int,
+  strLastErrorDesc text
+);
+GO
+-- The shop's modules with the events they process (EetChecker.PerformConfigCheck: is the EET module registered for
+-- the orders' events), and the system checks with their runs.
+CREATE TABLE SMA_InshopModule (
+  intModuleID serial PRIMARY KEY,
+  strModuleName text
+);
+GO
+CREATE TABLE SMA_InShopModuleActionProcessor (
+  intActionProcessorID serial PRIMARY KEY,
+  intModuleID int
+);
+GO
+CREATE TABLE SMA_InShopModuleEventInterface (
+  intEventsInterfaceID serial PRIMARY KEY,
+  strClassName text
+);
+GO
+CREATE TABLE SMA_InshopModuleEventProcessor (
+  intIDEventProcessor serial PRIMARY KEY,
+  intIDActionProcessor int,
+  intIDEventInterface int
+);
+GO
+CREATE TABLE SystemCheck (
+  intIDSystemCheck serial PRIMARY KEY,
+  strCheckIdent text,
+  bitEnabled boolean
+);
+GO
+CREATE TABLE SystemCheckLog (
+  intIDSystemCheckLog serial PRIMARY KEY,
+  intIDSystemCheck int,
+  datStartDate timestamp,
+  intResult int,
+  strError text
 );
 GO
 -- The shop's orders and EET providers, as far as the dashboard's server (stubs/ShopServer) reads them.
@@ -1494,6 +2169,74 @@ ALTER TABLE "Order" ADD COLUMN strDocumentNumber text, ADD COLUMN intInnerOrderS
   ADD COLUMN bitAccounted boolean, ADD COLUMN bitCancelDueToMergeRequested boolean,
   ADD COLUMN bitExecuteSequentially boolean, ADD COLUMN bitSequentialExecutionRequested boolean,
   ADD COLUMN bitIsEETDue boolean, ADD COLUMN strEETRemark text;
+GO
+-- The order numbers (Order.GetDocumentNumber): the counter of the last order of the series the new order
+-- (@newOrder) joins, by the counter's type (OrderNumberType): 0 and 1 one series of all orders since the counter's
+-- reset date, 2 the ordering account's orders, 3 the order's own key (less the 1 the caller adds); the number and
+-- its counter are stored in the order (spUpdateDocumentNumber).
+ALTER TABLE "Order" ADD COLUMN intDocumentCounter int;
+GO
+CREATE FUNCTION spGetLastOrderCounter("OrderType" int, "LastDate" timestamp, "AccountID" int, "newOrder" int) RETURNS int AS $$
+  SELECT CASE "OrderType"
+    WHEN 3 THEN "newOrder" - 1
+    WHEN 2 THEN (SELECT count(*)::int FROM "Order" WHERE intIDOrderingAccount = "AccountID" AND intIDOrder <> "newOrder")
+    ELSE (SELECT coalesce(max(intDocumentCounter), 0) FROM "Order" WHERE datCreatedOn >= "LastDate" AND intIDOrder <> "newOrder") END;
+$$ LANGUAGE sql STABLE;
+GO
+CREATE FUNCTION spUpdateDocumentNumber("DocNum" text, "Counter" int, "idorder" int) RETURNS void AS $$
+  UPDATE "Order" SET strDocumentNumber = "DocNum", intDocumentCounter = "Counter" WHERE intIDOrder = "idorder";
+$$ LANGUAGE sql;
+GO
+-- The ordered products (Order.OrderedProducts) and their bases (the product's number, names and prices as ordered).
+CREATE TABLE OrderedProductBase (
+  intIDOrderedProductBase serial PRIMARY KEY,
+  strProductNo text,
+  strCatalogueNumber text,
+  strEAN text,
+  strProductNameForCust text,
+  strProductNameForMerch text,
+  strMeasurementUnit text,
+  numPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numCataloguePrice float8,
+  numCataloguePriceWithVAT float8,
+  intIDVATRate int,
+  numVATRate float8,
+  intIDStoreroom int,
+  strExtraPay text,
+  strIDES text,
+  strIDES2 text,
+  strESData text,
+  strUserField1 text,
+  strUserField2 text,
+  strUserField3 text
+);
+GO
+CREATE TABLE OrderedProduct (
+  intIDOrderedProduct serial PRIMARY KEY,
+  intIDOrder int,
+  intIDOrderedProductBase int,
+  intIDProduct int,
+  numPieces float8,
+  numCustomerPieces float8,
+  numPiecePrice float8,
+  numPiecePriceWithVAT float8,
+  numAllPiecesPrice float8,
+  numAllPiecesPriceWithVAT float8,
+  numOtherDiscountsValue float8,
+  numOtherDiscountsValueWithVat float8,
+  numExchangeRateUsedForConversion float8,
+  numGuarantee float8,
+  bitAsGift boolean,
+  bitBuyedForPoints boolean,
+  numPriceInPoints float8,
+  bitCancelled boolean,
+  bitWasInOriginalOrder boolean,
+  intIDISObject int
+);
 GO
 CREATE TABLE OrderPaymentMethod (
   intIDOrderPaymentMethod serial PRIMARY KEY,
@@ -1631,6 +2374,132 @@ CREATE TABLE EetTransferRecordLog (
   bitServerAsTest boolean
 );
 GO
+-- The orders' parcels (Quaretix.InShop.BusinessLayer.ParcelServices): the shop's parcel services, the parcels prepared
+-- for an order and the sets of them handed to a carrier together (the shop server's parcel calls record them here).
+CREATE TABLE ParcelService (
+  intIDParcelService serial PRIMARY KEY,
+  bitActive boolean,
+  strCode text,
+  strName text,
+  strAssembly text,
+  strClassName text,
+  intIDSettingHolder int,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcelSet (
+  intIDDeliveringParcelSet serial PRIMARY KEY,
+  intIDParcelService int,
+  intIDCarrier int,
+  bitIsClosed boolean,
+  datClosedOn timestamp,
+  intStatus smallint,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strName text,
+  strRemark text,
+  bigReturnedID bigint,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strLabelsUrl text,
+  strFileUrl text,
+  strHandoverUrl text,
+  strErrors text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  intIDISObject int
+);
+GO
+CREATE TABLE DeliveringParcel (
+  intIDDeliveringParcel serial PRIMARY KEY,
+  numWeight float8,
+  numPrice float8,
+  intIDDeliveryMethod int,
+  intIDOrder int,
+  intIDParcelService int,
+  intIDDeliveringParcelSet int,
+  intIDPersonalDataHolder int,
+  strServiceType text,
+  intStatus smallint,
+  strGuid text,
+  intPieces int,
+  numLength float8,
+  numWidth float8,
+  numHeight float8,
+  bitFragile boolean,
+  bitOversized boolean,
+  bitEveningDelivery boolean,
+  numCODPrice float8,
+  strVarSymbol text,
+  intOrderNumber int,
+  strName text,
+  strFirm text,
+  strStreet text,
+  strCity text,
+  strZipCode text,
+  strCountry text,
+  strPhone text,
+  strEmail text,
+  strIDDeliveryPoint text,
+  bitRegisteredInService boolean,
+  datRegisteredOn timestamp,
+  bitPassedToService boolean,
+  datPassedOn timestamp,
+  strRemark text,
+  strReturnedID1 text,
+  strReturnedID2 text,
+  strReturnedID3 text,
+  strErrors text,
+  strLabelUrl text,
+  strTrackUrl text,
+  strLastRequest text,
+  datLastRequestOn timestamp,
+  intLastResult smallint,
+  datEditedByUserOn timestamp,
+  strServices text,
+  strOptions text,
+  datLabelPrintedOn timestamp,
+  strLabelPrintedForID text,
+  intIDISObject int
+);
+GO
+-- The auction module (Quaretix.InShop.Modules.Aukro): the shop's accounts on auction portals (ISObject AUCTION_PROVIDER),
+-- their auctions of the shop's products, and the portal's sales that orders were made from (Order.intIDAuctionTransaction).
+CREATE TABLE AuctionProvider (
+  intIDAuctionProvider serial PRIMARY KEY,
+  strUserName text,
+  strPassword text,
+  strServiceUrl text,
+  intIDISObject int
+);
+GO
+CREATE TABLE Auction (
+  intIDAuction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDProduct int,
+  strUniqueID text,
+  intQuantity int,
+  bitIsVerified boolean,
+  strVerifyMessage text,
+  bigItemID bigint,
+  numPrice float8,
+  datPublishedOn timestamp
+);
+GO
+CREATE TABLE AuctionTransaction (
+  intIDAuctionTransaction serial PRIMARY KEY,
+  intIDAuctionProvider int,
+  intIDAuction int,
+  bigTransactionID bigint,
+  strBuyer text,
+  strBuyerEmail text,
+  intQuantity int,
+  numPrice float8,
+  intIDOrder int,
+  datCreatedOn timestamp
+);
+GO
 -- Values the server and the exchange keep by key (SVR_Garbage: the last orders download ...).
 CREATE TABLE SVR_Garbage (
   strKey text PRIMARY KEY,
@@ -1645,6 +2514,14 @@ GO
 -- The search engines' feeds (SearchEngineSettings): when they were last generated.
 CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS void AS $$
   SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
+$$ LANGUAGE sql;
+GO
+-- Whether the catalogue (its products and levels) changed since the feeds were last generated, and the time the
+-- check reaches to: the newest change, else the last generation (SearchEngineSettings.IsChangeXmlData).
+CREATE FUNCTION sp_Robots_IsChangeXmlData() RETURNS TABLE ("bitChanged" boolean, "datLastChange" timestamp) AS $$
+  WITH g AS (SELECT max(strValue::timestamp) AS d FROM SVR_Garbage WHERE strKey = 'ROBOTS.LASTGENERATEXMLDATA'),
+    c AS (SELECT max(coalesce(datChangedOn, datCreatedOn)) AS d FROM ISObject WHERE intIDISObjectType IN (4, 12))
+  SELECT coalesce(c.d > g.d, c.d IS NOT NULL), CASE WHEN g.d IS NULL OR c.d > g.d THEN c.d ELSE g.d END FROM g, c;
 $$ LANGUAGE sql;
 GO
 -- Exporter.PrepareExport on a client: the time the exported changes reach to (no change lists are
@@ -1727,10 +2604,20 @@ CREATE FUNCTION exch_update_isobjectversion_client("datServerUpdating" timestamp
   DELETE FROM exch_temp_import WHERE strTable = $2 AND NOT bitError;
 $$ LANGUAGE sql;
 GO
+-- The accounting connectors' pairs of identifiers (DataConnectorRelationDatabase): per connector and relation table,
+-- the shop's ID and the accounting program's, with the time of the pair's last transfer.
+CREATE TABLE DataConnectorRelationDatabase (
+  ConnectorName text,
+  RelationTable text,
+  InShopID text,
+  ExternalID text,
+  Updated timestamp
+);
+GO
 
 -- The installer (InshopInstaller): the database's version (APP_Version, row 'DB'; GetDBVersion finds the table
--- through the server's sys.objects), the state of the personal-data keys (none on the stand-in) and the installer's
--- data procedures. The bit columns the given SQL sets to 1 are int here.
+-- through the server's sys.objects), the state of the personal-data keys and their encryption, the register of the
+-- SQL patches (ApplySqlPatches) and the installer's data procedures. The bit columns the given SQL sets to 1 are int here.
 CREATE TABLE APP_Version (
   strKey text PRIMARY KEY,
   intMajorVersion int,
@@ -1746,10 +2633,20 @@ CREATE FUNCTION UpdateVersionInfo("MajorVersion" int, "MinorVersion" int, "SubVe
     intMinorVersion = EXCLUDED.intMinorVersion, intSubVersion = EXCLUDED.intSubVersion;
 $$ LANGUAGE sql;
 GO
+-- the personal-data keys (BusinessCore.GenerateDBPersonalDataKeys, the installer's installdbkeys.sql: SQL Server's
+-- keys, the server's side) and the encryption of the data (BusinessCore.EncryptData; strEncryptionTest: a known text
+-- encrypted by the key, which a key password is checked against)
 CREATE TABLE EncryptionStatus (
   intID int PRIMARY KEY,
   bitKeysGenerated int DEFAULT 0,
   strPasswordHelp text,
+  strEncryptionTest bytea,
+  bitEncryptionRequired int DEFAULT 0,
+  bitDataEncrypted int DEFAULT 0,
+  bitEncryptionFinished int DEFAULT 0,
+  intStatus int DEFAULT 0,
+  datEncryptionStart timestamp,
+  datEncryptionFinished timestamp,
   bitPasswordsRehashed int DEFAULT 0,
   bitPasswordHashesDownloaded int DEFAULT 0,
   intRemainingOldHashes int
@@ -1762,6 +2659,36 @@ CREATE TABLE EncryptionLog (
   intType int,
   strMessage text,
   strDetails text
+);
+GO
+CREATE FUNCTION sp_read_IsEncryptionKeysGenerated() RETURNS int AS 'SELECT coalesce(max(bitKeysGenerated), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+CREATE FUNCTION sp_read_IsDataEncryptionRequired() RETURNS int AS 'SELECT coalesce(max(bitEncryptionRequired), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT coalesce(max(bitDataEncrypted), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
+GO
+-- EncryptData's steps (the key's name, a row limit: 0 = all), the key open: the accounts' personal data (their
+-- trigger encrypts them, see Account); the stand-in keeps no addresses, subjects' optional fields or newsletter
+-- e-mails, so those steps find nothing to encrypt.
+CREATE FUNCTION spEncrypt_Accounts("strKeyName" text, "intMaxCount" int) RETURNS void AS $$
+  UPDATE Account SET strUsername = strUsername WHERE intIDAccount IN (SELECT intIDAccount FROM Account
+    WHERE strUsername IS NOT NULL OR strNote IS NOT NULL ORDER BY intIDAccount LIMIT nullif("intMaxCount", 0));
+$$ LANGUAGE sql;
+CREATE FUNCTION spEncrypt_Addresses("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+CREATE FUNCTION spEncrypt_SubjectOptionalFields("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+CREATE FUNCTION spEncrypt_News_Email("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+GO
+-- the installer's password rehash (RehashPasswords): an account's new hash, if its hash is still the old one
+CREATE FUNCTION sp_write_account_hashpassword("intIDAccount" int, "strOldHash" text, "strNewHash" text) RETURNS void AS $$
+  UPDATE Account SET strPassword = "strNewHash" WHERE intIDAccount = "intIDAccount" AND strPassword IS NOT DISTINCT FROM "strOldHash";
+$$ LANGUAGE sql;
+GO
+-- the register of the applied SQL patches (InshopInstaller.ApplySqlPatches; its own IF OBJECT_ID ... CREATE TABLE
+-- is T-SQL, so the table ships here)
+CREATE TABLE DSG_SQL_PATCHES (
+  intID serial PRIMARY KEY,
+  guid uuid NOT NULL UNIQUE,
+  strName text,
+  datAppliedOn timestamp NOT NULL DEFAULT localtimestamp,
+  strOnVersion text
 );
 GO
 -- The installer's data files (spInstall*: @xmltext, a root element whose child elements are the rows and their
@@ -1803,9 +2730,6 @@ CREATE FUNCTION spInstallGlobalRestrictions("xmltext" text) RETURNS void AS 'SEL
 GO
 
 -- The procedures the business layer calls by name.
--- The data are not encrypted on the stand-in (no SQL Server certificates and keys).
-CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT 0' LANGUAGE sql;
-GO
 -- Npgsql passes the parameters by name as written (@intSeverity -> "intSeverity" => ...): the names are quoted.
 CREATE FUNCTION sp_write_log_error("intSeverity" int = NULL, "intIDModule" int = NULL, "intIDAccount" int = NULL,
   "strAction" text = NULL, "strError" text = NULL) RETURNS void AS $$
@@ -1858,10 +2782,13 @@ BEGIN
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (1, 11, 'CS'), (2, 1, 'ADMIN'), (3, 9, 'CZ'), (4, 9, 'SK'),
       (5, 9, 'AT'), (6, 9, 'DE'), (7, 9, 'PL'), (8, 9, 'GB'), (9, 14, 'CZK'), (10, 21, 'VATRATE_STANDARD'), (11, 10, 'DEFAULT'),
       (12, 5000, 'DEFAULTPROFILE'), (13, 16, 'PRICESETTINGS')) v(n, t, x) ORDER BY n;
-  INSERT INTO Currency (strCode, strSymbol, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', true, 1, 9);
+  -- CZK, shown in its display format CZK (the section CURRENCYFORMATS below)
+  INSERT INTO Currency (strCode, strSymbol, strCurrencyFormat, bitIsRoot, numRootCurrencyExchangeRate, intIDISObject) VALUES ('CZK', 'Kč', 'CZK', true, 1, 9);
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
+  -- the auction module's providers (ISObjectTypeEnum.AUCTION_PROVIDER), which the orders made from auctions name
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (28, 'AuctionProvider', 'AuctionProvider');
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);
@@ -1883,17 +2810,38 @@ BEGIN
   INSERT INTO CountryVATRate (intIDCountry, intIDVatRate, numRate) VALUES (1, 1, 21);
   -- the default end-customer price list (EnumPriceListType.DEFAULTENDPRICELIST)
   INSERT INTO PriceList (intType, intIDISObject) VALUES (6, 11);
+  -- the price module's default buying, recommended and action price lists (PriceModule finds them by their external
+  -- ids; EnumPriceListType DEFAULTBUYINGPRICELIST, DEFAULTRECOMMENDEDPRICELIST, ENDRICELIST): the product editor's
+  -- buying and recommended prices
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, strTextID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 10, 1, x, x, true, false, now(), now() FROM unnest(ARRAY['PRICELIST_DEFAULTBUYING', 'PRICELIST_DEFAULTREC',
+        'PRICELIST_DEFAULTACTION']) x RETURNING intIDISObject, strExternalID)
+  INSERT INTO PriceList (intType, intIDISObject)
+    SELECT CASE strExternalID WHEN 'PRICELIST_DEFAULTBUYING' THEN 4 WHEN 'PRICELIST_DEFAULTREC' THEN 5 ELSE 2 END, intIDISObject
+    FROM o ORDER BY intIDISObject;
   -- the price calculation levels, without rounding, discounts applied as the code defaults them
   INSERT INTO PriceCalculationLevel (intIDPriceCalculationLevel, strEnumName) SELECT n, e FROM unnest(ARRAY['UNITPRICE',
     'UNIPRICEWITHPROPS', 'UNIPARTBASEPRICE', 'PARTBASEPRICE', 'AMOUNTPARTBASEPRICE', 'PRICEFORAMOUNT', 'LEVELPRICEWITHCOUNT',
     'CARTITEM', 'CARTBASEPRICE', 'CARTPRICE', 'ORDER', 'PAYMENT', 'POSTAGEPRICE']) WITH ORDINALITY t(e, n);
   -- the default profile's end-customer price list
   INSERT INTO LAY_Profile (intIDISObject, bitIsDefault, intDefaultPriceList) VALUES (12, 1, 1);
+  -- its language: Czech, the default one (the status bar's language menu, the Languages list)
+  INSERT INTO ProfileLanguage (intIDProfile, intIDLanguage, bitIsDefault) VALUES (1, 1, true);
   -- the price module's settings: the default country (PriceModule.SetupDefaultCountry); missing keys read as the code's defaults
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject) VALUES ('PRICESETTINGS', false, 13);
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) VALUES (1, 'BASIC');
   INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
     VALUES (1, 'DEFAULTCOUNTRY', 'CZ', 'System.String', false);
+  -- the external systems' settings (ESSETTINGS): the price lists of the dealers' groups A..D (BusinessCore.ImportEndPriceListA..D,
+  -- which every CSV import reads), the default price list
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'ESSETTINGS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'ESSETTINGS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
+      SELECT intIDGlobalSettSection, 'ESSETTINGS' FROM s RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICELIST' || g, 'DEFAULT', 'System.String', false FROM b, unnest(ARRAY['A', 'B', 'C', 'D']) g;
   -- the ISObject types the exchange exports and imports (ISObjectTypeEnum), with their collections
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
@@ -1907,6 +2855,13 @@ BEGIN
       (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR')) v(t, x);
   INSERT INTO Role (intIDRole, intIDRightsHolder, intIDISObject)
     SELECT r, h, (SELECT intIDISObject FROM ISObject WHERE intIDISObjectType = 8 AND strExternalID = x) FROM (VALUES (1, 2, 'CUSTOMER'), (2, 3, 'ADMINISTRATOR')) v(r, h, x);
+  -- the anonymous visitors' account (GUEST: BusinessCore.GetAnonymousAccount, the final prices' pre-calculation), a
+  -- customer with a rights holder of its own
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (1, 1, 'GUEST', true, false, now(), now()) RETURNING intIDISObject),
+    h AS (INSERT INTO RightsHolder (intHolderType) VALUES (1) RETURNING intIDRightsHolder)
+  INSERT INTO Account (strUsername, bitDisabled, intIDRole, intIDLanguage, intIDCurrency, intIDPriceList, intIDRightsHolder, intIDISObject)
+    SELECT 'GUEST', false, 1, 1, 1, 1, intIDRightsHolder, intIDISObject FROM o, h;
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
     SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16 AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR');
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
@@ -1935,10 +2890,23 @@ BEGIN
       nextval(pg_get_serial_sequence('languagedependant', 'intidlanguagedependant')), intIDISObject
     FROM ISObject WHERE intIDISObjectType = 12002;
   INSERT INTO LanguageDependant (intIDLanguageDependant) SELECT intIDLanguageDependant FROM ProcessingReasonKind;
+  -- their names in the default language
+  INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
+    SELECT k.intIDLanguageDependant, 1, n, '', false FROM ProcessingReasonKind k JOIN ISObject o ON o.intIDISObject = k.intIDISObject
+    JOIN (VALUES ('USERREGISTRATION', 'Registrace zákazníka'), ('USERREGISTRATION_IMPL', 'Registrace zákazníka (implicitní souhlas)'),
+      ('USERREGISTRATION_AUTO', 'Automatická registrace zákazníka'), ('DEALER', 'Smlouva s obchodníkem'), ('FIRM', 'Firemní zákazník'),
+      ('USERORDERHISTORY', 'Historie objednávek'), ('ACCOUNT_TEMP', 'Dočasný účet'), ('ACCOUNT_SENDNEWS', 'Zasílání novinek'),
+      ('ACCOUNT_SENDNEWS_IMPL', 'Zasílání novinek (implicitní souhlas)'), ('ACCOUNT_PUBLIC', 'Zveřejnění adresy'),
+      ('ACCOUNT_PUBLIC_IMPL', 'Zveřejnění adresy (implicitní souhlas)')) v(x, n) ON o.strExternalID = 'REASONKIND_' || x;
   -- the exchange module (011): products in the exchange too (its wizards' export and import, the catalogue)
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
     bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
     VALUES (4, 'Product', 'PRODUCT', 'ProductCollection', true, true, true, true, true, true, true);
+  -- the customers' and orders' agendas of the exchange: accounts and orders
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName, strConfigCollection, bitACCESSEnabled,
+    bitREADEnabled, bitWRITEEnabled, bitCHANGEEnabled, bitDELETEEnabled, bitEXECUTEEnabled, bitCHANGERIGHTSEnabled)
+    SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (1, 'Account', 'ACCOUNT', 'AccountCollection'),
+      (5, 'Order', 'ORDER', 'OrderCollection')) v(t, d, c, l);
   -- the administrator's role (EnumRole.ADMINISTRATOR, the settings module's role 2): the exchange's options ask
   -- Account.IsAdmin
   UPDATE Account SET intIDRole = 2 WHERE strUsername = 'admin';
@@ -1976,6 +2944,16 @@ BEGIN
     a AS (INSERT INTO LanguageAttrs (intIDLanguageDependant, intIDLanguage, strName, strDescription, bitDisabled)
       SELECT intIDLanguageDependant, 1, 'Česká koruna', '', false FROM d)
   UPDATE Currency SET intIDLanguageDependant = d.intIDLanguageDependant FROM d WHERE strCode = 'CZK';
+  -- the currencies' display formats (Currency.FormatPrice): per format a whole price, a decimal price and the price
+  -- with the symbol, as "whole";"decimal";"with symbol"
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      VALUES (16, 1, 'CURRENCYFORMATS', true, false, now(), now()) RETURNING intIDISObject),
+    s AS (INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
+      SELECT 'CURRENCYFORMATS', false, intIDISObject FROM o RETURNING intIDGlobalSettSection),
+    b AS (INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode) SELECT intIDGlobalSettSection, 'CZK' FROM s
+      RETURNING intIDGlobalSettSubSection)
+  INSERT INTO GlobalSettValue (intIDGlobalSettSubSection, strKeyName, strValue, strDefaultValue, strValueType, bitExchangeDisabled)
+    SELECT intIDGlobalSettSubSection, 'PRICE', f, f, 'System.String', false FROM b, (VALUES ('"#,##0.";"#,##0.00";"{0} {1}"')) v(f);
 END
 $$ LANGUAGE plpgsql;
 GO

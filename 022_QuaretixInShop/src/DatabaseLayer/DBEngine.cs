@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -31,6 +32,7 @@ namespace Quaretix.InShop.DatabaseLayer
         private readonly string _providerConnectionString;
         private DbConnection _connection;
         private DbTransaction _transaction;
+        private StandInReader _openReader;
 
         public DBEngine(string connectionString)
         {
@@ -82,6 +84,11 @@ namespace Quaretix.InShop.DatabaseLayer
 
         private DbConnection GetConnection()
         {
+            if (_openReader != null)
+            {
+                _openReader.Detach();
+                _openReader = null;
+            }
             if (_connection == null)
             {
                 _connection = _factory.CreateConnection();
@@ -189,7 +196,9 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             DbCommand cmd = GetConnection().CreateCommand();
             cmd.CommandType = commandType;
-            cmd.CommandText = !_isSqlClient ? BridgeTSql(commandText) : commandText;
+            cmd.CommandText = _isSqlClient ? commandText : commandType == CommandType.Text
+                ? BridgeKeyStatements(RunTSqlIf(BridgeGuardedStatements(BridgeTSql(commandText), parameters), commandType, timeout, parameters))
+                : BridgeTSql(commandText);
             cmd.Transaction = _transaction;
             if (timeout > 0) cmd.CommandTimeout = timeout;
             if (parameters != null)
@@ -223,12 +232,14 @@ namespace Quaretix.InShop.DatabaseLayer
         }
 
         /// <summary>
-        /// In a transaction on the stand-in the statement runs synchronously (execute): its
-        /// failure is rolled back before any other statement of the caller's thread can follow.
+        /// On the stand-in the statement runs synchronously (execute): in a transaction its failure
+        /// is rolled back before any other statement of the caller's thread can follow, and the
+        /// callers' asynchronous flows, whose commands SQL Server runs side by side on the
+        /// connection (multiple active result sets), take it one command at a time.
         /// </summary>
         private async Task<T> RunStatementAsync<T>(Func<Task<T>> executeAsync, Func<T> execute)
         {
-            if (_transaction == null || _isSqlClient) return await executeAsync();
+            if (_isSqlClient) return await executeAsync();
             return RunStatement(execute);
         }
 
@@ -261,8 +272,222 @@ namespace Quaretix.InShop.DatabaseLayer
             if (sql == null)
                 return null;
             sql = IfSelectElseSelect.Replace(sql, "SELECT CASE WHEN $1 THEN $2 ELSE $3 END");
-            return DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty);
+            sql = BracketedReservedWord.Replace(sql, "\"$1\"");
+            return BridgeTSqlForms(DboSchema.Replace(BracketedName.Replace(sql, "$1"), string.Empty));
         }
+
+        #region PostgreSQL stand-in: guarded statements, EXEC, DELETE with FROM, an INSERT's bit values
+
+        private const string Parenthesized = @"\((?>[^()]+|\((?<open>)|\)(?<-open>))*(?(open)(?!))\)";
+
+        /// <summary>
+        /// A T-SQL statement of an IF: BEGIN ... END, EXEC (...), or up to a semicolon, a line starting with ELSE
+        /// or the next IF, or the end.
+        /// </summary>
+        private const string GuardedPart = @"BEGIN\b.*?\bEND\b|EXEC\s*" + Parenthesized + @"|.*?(?=;|\r?\n\s*ELSE\b|\n\s*IF\b|$);?";
+
+        /// <summary>
+        /// T-SQL's IF without THEN (PL/pgSQL's IF has one): "IF OBJECT_ID('name') IS [NOT] NULL" or
+        /// "IF [NOT] EXISTS (query)", its statement and the ELSE statement.
+        /// </summary>
+        private static readonly Regex GuardedStatement = new Regex(@"\bIF\s+(?<cond>OBJECT_ID\s*\([^()]*\)\s+IS\s+(?:NOT\s+)?NULL|(?:NOT\s+)?EXISTS\s*"
+            + Parenthesized + @")(?!\s*THEN\b)\s+(?<stmt>" + GuardedPart + @")(?:\s*\bELSE\b\s+(?<else>" + GuardedPart + "))?",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex ExecWithNamedValues = new Regex(@"^\s*EXEC(?:UTE)?\s+(?<name>\w+)\s+(?<args>@\w+\s*=\s*@\w+(?:\s*,\s*@\w+\s*=\s*@\w+)*)\s*;?\s*$",
+            RegexOptions.IgnoreCase);
+
+        private static readonly Regex InsertValues = new Regex(@"\bINSERT\s+INTO\s+\w+\s*\((?<cols>[^()]*)\)\s*VALUES\s*\((?<vals>[^()]*)\)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex DeleteWithFrom = new Regex(@"\bDELETE\s+(?!FROM\b)(?<table>\w+)\s+FROM\s+(?<from>.+?)\s+WHERE\s+(?<where>[^;]+)",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// PostgreSQL stand-in only. The T-SQL forms of the given texts that guard a statement or name a
+        /// procedure's values: a guarded statement ("IF OBJECT_ID('FinalProductPrices') IS NOT NULL DELETE ...",
+        /// "IF NOT EXISTS (SELECT ...) INSERT ...", "IF OBJECT_ID('DSG_SQL_PATCHES') IS NULL BEGIN ... END") is kept
+        /// when its condition, asked of the database with the command's values, holds, else its ELSE statement;
+        /// "EXEC name @a=@b" becomes the function's call with named values; "DELETE t FROM joined tables WHERE ..."
+        /// deletes the rows of t that the join finds; an INSERT's 0 or 1 for a bit column is given as the text '0' or
+        /// '1', which the column takes as its type (boolean or int) does.
+        /// </summary>
+        private string BridgeGuardedStatements(string sql, SqlParameter[] parameters)
+        {
+            if (sql == null)
+                return sql;
+            bool guarded = false;
+            sql = GuardedStatement.Replace(sql, m =>
+            {
+                object holds;
+                try
+                {
+                    holds = ExecuteScalar(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", parameters);
+                }
+                catch (DbException)
+                {
+                    // a condition the stand-in can't answer: the text stays as given
+                    return m.Value;
+                }
+                guarded = true;
+                string part = m.Groups[Convert.ToInt32(holds) == 1 ? "stmt" : "else"].Value;
+                return part.Trim().Length == 0 ? string.Empty : BeginEnd.Replace(part.Trim(), "$1").TrimEnd(';', ' ', '\r', '\n') + ";";
+            });
+            sql = ExecWithNamedValues.Replace(sql, m => "SELECT " + m.Groups["name"].Value + "("
+                + Regex.Replace(m.Groups["args"].Value, @"@(\w+)\s*=\s*(@\w+)", "\"$1\" => $2") + ")");
+            sql = DeleteWithFrom.Replace(sql, "DELETE FROM ${table} WHERE ctid IN (SELECT ${table}.ctid FROM ${from} WHERE ${where})");
+            sql = InsertValues.Replace(sql, m =>
+            {
+                string[] columns = m.Groups["cols"].Value.Split(',');
+                string[] values = m.Groups["vals"].Value.Split(',');
+                if (columns.Length != values.Length)
+                    return m.Value;
+                for (int i = 0; i < values.Length; i++)
+                {
+                    if (columns[i].Trim().StartsWith("bit", StringComparison.OrdinalIgnoreCase) && (values[i].Trim() == "0" || values[i].Trim() == "1"))
+                        values[i] = " '" + values[i].Trim() + "'";
+                }
+                return m.Value.Substring(0, m.Groups["vals"].Index - m.Index) + string.Join(",", values) + ")";
+            });
+            return guarded && sql.Trim().Length == 0 ? "SELECT WHERE false" : sql;
+        }
+
+        #endregion
+
+        #region PostgreSQL stand-in: keys and certificates (personal-data encryption)
+
+        private const string KeyArgument = @"(?:@\w+|N?'(?:[^']|'')*'|\w+)";
+
+        /// <summary>
+        /// The key statements and the stand-in's function each becomes (stubs/SqlServer/SqlServer.sql), one
+        /// statement a line.
+        /// </summary>
+        private static readonly Tuple<Regex, string>[] KeyStatements =
+        {
+            KeyStatement(@"CREATE\s+MASTER\s+KEY\s+ENCRYPTION\s+BY\s+PASSWORD\s*=\s*(?<a>{0})", "create_master_key"),
+            KeyStatement(@"CREATE\s+CERTIFICATE\s+(?<a>{0})\s+ENCRYPTION\s+BY\s+PASSWORD\s*=\s*(?<a>{0})\s+WITH\s+SUBJECT\s*=\s*(?<a>{0})", "create_certificate"),
+            KeyStatement(@"CREATE\s+SYMMETRIC\s+KEY\s+(?<a>{0})\s+WITH\s+ALGORITHM\s*=\s*(?<a>{0})\s+ENCRYPTION\s+BY\s+CERTIFICATE\s+(?<a>{0})", "create_symmetric_key"),
+            KeyStatement(@"OPEN\s+SYMMETRIC\s+KEY\s+(?<a>{0})\s+DECRYPTION\s+BY\s+CERTIFICATE\s+(?<a>{0})\s+WITH\s+PASSWORD\s*=\s*(?<a>{0})", "open_symmetric_key"),
+            KeyStatement(@"CLOSE\s+SYMMETRIC\s+KEY\s+(?<a>{0})", "close_symmetric_key"),
+        };
+
+        private static Tuple<Regex, string> KeyStatement(string pattern, string function)
+        {
+            return Tuple.Create(new Regex(@"^\s*" + string.Format(pattern, KeyArgument) + @"\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline), function);
+        }
+
+        /// <summary>
+        /// "DECLARE @sql nvarchar(max) = N'...' + QUOTENAME(@name) + ...; EXEC (@sql)": a statement built of
+        /// texts and quoted values.
+        /// </summary>
+        private static readonly Regex DynamicStatement = new Regex(@"^\s*DECLARE\s+@(?<v>\w+)\s+nvarchar\s*\(\s*max\s*\)\s*=\s*(?<expr>.+?)\s*;\s*EXEC\s*\(\s*@\k<v>\s*\)\s*;?\s*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex DynamicStatementPart = new Regex(@"N?'(?<text>(?:[^']|'')*)'|QUOTENAME\s*\(\s*(?<value>@\w+)\s*(?:,\s*'(?:[^']|'')*'\s*)?\)");
+
+        private static readonly Regex ConvertToNVarchar = new Regex(@"\bconvert\s*\(\s*n?varchar\s*\(\s*(\d+)\s*\)\s*,", RegexOptions.IgnoreCase);
+
+        private static readonly Regex CastAsNVarchar = new Regex(@"\bAS\s+nvarchar\s*\(", RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// PostgreSQL stand-in only. SQL Server's key statements (CREATE MASTER KEY, CREATE CERTIFICATE, CREATE
+        /// SYMMETRIC KEY, OPEN / CLOSE SYMMETRIC KEY, also built as a dynamic statement of quoted values) become
+        /// the calls of the stand-in's functions; convert(nvarchar(n), value) and CAST(value AS nvarchar(n)) of the
+        /// decrypted texts become sys.convert_nvarchar(n, value) and a varchar cast. Key_Guid, EncryptByKey and
+        /// DecryptByKey are functions of the stand-in.
+        /// </summary>
+        private static string BridgeKeyStatements(string sql)
+        {
+            if (sql == null)
+                return null;
+            Match dynamic = DynamicStatement.Match(sql);
+            if (dynamic.Success)
+            {
+                StringBuilder statement = new StringBuilder();
+                foreach (Match part in DynamicStatementPart.Matches(dynamic.Groups["expr"].Value))
+                    statement.Append(part.Groups["value"].Success ? part.Groups["value"].Value : part.Groups["text"].Value.Replace("''", "'"));
+                sql = statement.ToString();
+            }
+            foreach (Tuple<Regex, string> keyStatement in KeyStatements)
+            {
+                sql = keyStatement.Item1.Replace(sql, m => "SELECT sys." + keyStatement.Item2 + "("
+                    + string.Join(", ", m.Groups["a"].Captures.Cast<Capture>().Select(a => KeyValue(a.Value))) + ");");
+            }
+            return CastAsNVarchar.Replace(ConvertToNVarchar.Replace(sql, "sys.convert_nvarchar($1,"), "AS varchar(");
+        }
+
+        /// <summary>
+        /// A value (@name) or text ('...', N'...') as written, a name as its text.
+        /// </summary>
+        private static string KeyValue(string argument)
+        {
+            if (argument.StartsWith("@"))
+                return argument;
+            if (argument.StartsWith("N'", StringComparison.OrdinalIgnoreCase))
+                return argument.Substring(1);
+            return argument.StartsWith("'") ? argument : "'" + argument + "'";
+        }
+
+        #endregion
+
+        #region T-SQL statement forms of the given SQL on the stand-in (issue 34)
+
+        private static readonly Regex BracketedReservedWord = new Regex(@"\[(Order|Group|User)\]", RegexOptions.IgnoreCase);
+
+        private static readonly Regex SelectTop = new Regex(@"^(\s*select\s+)top\s*(?:\(\s*(?<n>\d+|@\w+)\s*\)|(?<n>\d+))\s+(?<rest>.*?)[\s;]*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex LastDescending = new Regex(@"\bdesc\b(?=[^()]*$)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex TableHint = new Regex(@"\s+with\s*\(\s*(?:nolock|tablock)\s*\)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex DeleteWithoutFrom = new Regex(@"^(\s*delete)\s+(?!from\b)", RegexOptions.IgnoreCase);
+
+        private static readonly Regex UnicodeLiteral = new Regex(@"\bN'");
+
+        private static readonly Regex DateAddUnit = new Regex(@"\b(dateadd\s*\(\s*)(year|quarter|month|week|day|hour|minute|second|millisecond)\s*,", RegexOptions.IgnoreCase);
+
+        private static readonly Regex TSqlIf = new Regex(@"^\s*if\s+(?<cond>.+?)\s+(?<then>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b.*?)"
+            + @"(?:\s+else\s+(?<else>begin\b.*?\bend|(?:alter|delete|drop|insert|update)\b[^;]*?))?\s*(?:;(?<rest>.*))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        private static readonly Regex BeginEnd = new Regex(@"^begin\b(.*)\bend$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// PostgreSQL stand-in only: the T-SQL forms of the given texts that PostgreSQL's syntax can't take (the
+        /// built-ins they call are functions, views and operators of the stand-in's schema sys). A bracketed name
+        /// that is a reserved word of PostgreSQL ([Order]) is quoted instead (the stand-in's table "Order"). A leading
+        /// "SELECT TOP n" (or TOP (n)) becomes a LIMIT of the whole statement, and a descending order of its last
+        /// clause puts NULL last (SQL Server sorts NULL lowest, PostgreSQL highest); the table hints WITH (NOLOCK) and
+        /// WITH (TABLOCK) are dropped (PostgreSQL's readers don't block); "DELETE table" gets its FROM; a Unicode
+        /// literal N'...' is a plain literal; the unit of DATEADD (a bare word: second, day) is passed as text.
+        /// </summary>
+        private static string BridgeTSqlForms(string sql)
+        {
+            sql = DateAddUnit.Replace(UnicodeLiteral.Replace(TableHint.Replace(sql, string.Empty), "'"), "$1'$2',");
+            sql = DeleteWithoutFrom.Replace(sql, "$1 FROM ");
+            Match top = SelectTop.Match(sql);
+            if (!top.Success) return sql;
+            return top.Groups[1].Value + LastDescending.Replace(top.Groups["rest"].Value, "$0 NULLS LAST") + "\nLIMIT " + top.Groups["n"].Value;
+        }
+
+        /// <summary>
+        /// PostgreSQL stand-in only: a text opening with T-SQL's IF statement ("IF cond statement [ELSE statement]
+        /// [; more]", a statement being one command or a BEGIN ... END block) runs its condition first, with the
+        /// command's parameters, and is then the chosen branch with what follows it (a no-op when nothing is left).
+        /// </summary>
+        private string RunTSqlIf(string sql, CommandType commandType, int timeout, SqlParameter[] parameters)
+        {
+            Match m = commandType == CommandType.Text && sql != null ? TSqlIf.Match(sql) : Match.Empty;
+            if (!m.Success)
+                return sql;
+            object holds;
+            using (DbCommand cond = CreateCommand(CommandType.Text, "SELECT CASE WHEN " + m.Groups["cond"].Value + " THEN 1 ELSE 0 END", timeout, parameters))
+                holds = RunStatement(() => cond.ExecuteScalar());
+            string branch = BeginEnd.Replace(Convert.ToInt32(holds) == 1 ? m.Groups["then"].Value : m.Groups["else"].Value, "$1");
+            sql = (branch + ";" + m.Groups["rest"].Value).Trim(' ', '\t', '\r', '\n', ';');
+            return sql.Length > 0 ? sql : "DO $$ BEGIN END $$";
+        }
+
+        #endregion
 
         private DbParameter CopyParameter(DbCommand cmd, SqlParameter p)
         {
@@ -419,7 +644,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, 0, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader(behavior));
+                return OpenReader(RunStatement(() => cmd.ExecuteReader(behavior)));
             }
         }
 
@@ -448,7 +673,7 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return RunStatement(() => cmd.ExecuteReader());
+                return OpenReader(RunStatement(() => cmd.ExecuteReader()));
             }
         }
 
@@ -456,8 +681,17 @@ namespace Quaretix.InShop.DatabaseLayer
         {
             using (DbCommand cmd = CreateCommand(commandType, commandText, timeout, parameters))
             {
-                return await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader());
+                return OpenReader(await RunStatementAsync(() => cmd.ExecuteReaderAsync(), () => cmd.ExecuteReader()));
             }
+        }
+
+        /// <summary>
+        /// On the stand-in the reader lets the engine run other commands while it is open (StandInReader).
+        /// </summary>
+        private DbDataReader OpenReader(DbDataReader reader)
+        {
+            if (_isSqlClient) return reader;
+            return _openReader = new StandInReader(reader);
         }
 
         #endregion

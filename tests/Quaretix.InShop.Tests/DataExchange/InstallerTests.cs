@@ -37,13 +37,14 @@ namespace Quaretix.InShop.Tests.DataExchange
                     string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
                     InshopInstaller installer = new InshopInstaller(stand.ConfigFile, "1", user, password);
 
-                    // its last step, the password rehash, opens the personal-data key with T-SQL (SQL Server's keys, README):
-                    // the install stops there, everything before it done
-                    Exception error = Record.Exception(() => installer.RunInstall(user, password, 9, 0, 1));
-                    Assert.Contains("BusinessCore.OpenKey", error?.StackTrace);
+                    installer.RunInstall(user, password, 9, 0, 1);
+
                     Assert.Equal("9.0.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', intMajorVersion, intMinorVersion, intSubVersion, bitDataSucces) FROM "
                         + schema + ".APP_Version WHERE strKey = 'DB'"));
-                    Assert.Equal("admin", db.ExecuteScalar(CommandType.Text, "SELECT strUsername FROM " + schema + ".Account"));
+                    // the keys with the configured password (its last step, the password rehash, opened them) and the rehash done
+                    Assert.Equal("1.1.1", db.ExecuteScalar(CommandType.Text, "SELECT concat_ws('.', bitKeysGenerated, bitEncryptionRequired, bitPasswordsRehashed) FROM "
+                        + schema + ".EncryptionStatus"));
+                    Assert.Equal("admin GUEST", db.ExecuteScalar(CommandType.Text, "SELECT string_agg(strUsername, ' ' ORDER BY intIDAccount) FROM " + schema + ".Account"));
                     Assert.Equal("Instalační", db.ExecuteScalar(CommandType.Text, "SELECT l.strName FROM " + schema + ".Language l JOIN "
                         + schema + ".ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID = 'U1'"));
                 }
@@ -63,6 +64,40 @@ namespace Quaretix.InShop.Tests.DataExchange
                 string copy = Path.Combine(install, file.Substring(shipped.Length + 1));
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
+            }
+        }
+
+        [Fact]
+        public void ApplySqlPatches_RunsAValidPatchOnceAndRegistersIt()
+        {
+            Guid id = Guid.NewGuid();
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                CopyInstall(stand);
+                string file = Path.Combine(stand.Dir, "install", "patchsql_probe.xml");
+                string patch = "<patch id=\"" + id + "\"><name>Probe</name><minversion>9.0.0</minversion>"
+                    + "<sql>CREATE TABLE PatchProbe (intID int)\nGO\nINSERT INTO PatchProbe VALUES (1)\nGO\n</sql>{0}</patch>";
+                File.WriteAllText(file, string.Format(patch, string.Empty));
+                InshopInstaller.SqlPatch read = new InshopInstaller.SqlPatch();
+                read.LoadFromFile(file);
+                File.WriteAllText(file, string.Format(patch, "<checkcode>" + read.GetCheckCode() + "</checkcode>"));
+                string user = StandIn.Settings["UserName"], password = StandIn.Settings["Password"];
+                try
+                {
+                    InshopInstaller installer = new InshopInstaller(stand.ConfigFile, "1", user, password);
+                    installer.ApplySqlPatches(new Version(9, 0, 1));
+                    installer.ApplySqlPatches(new Version(9, 0, 1));
+
+                    Assert.Equal(1, db.ExecuteScalar(CommandType.Text, "SELECT count(*) FROM PatchProbe"));
+                    Assert.Equal("Probe 9.0.1", db.ExecuteScalar(CommandType.Text, "SELECT strName || ' ' || strOnVersion FROM DSG_SQL_PATCHES WHERE guid = @guid",
+                        new System.Data.SqlClient.SqlParameter("@guid", id)));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(CommandType.Text, "DROP TABLE IF EXISTS PatchProbe; DELETE FROM DSG_SQL_PATCHES WHERE guid = @guid",
+                        new System.Data.SqlClient.SqlParameter("@guid", id));
+                }
             }
         }
 

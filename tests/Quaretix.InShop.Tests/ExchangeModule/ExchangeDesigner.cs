@@ -23,16 +23,22 @@ namespace Quaretix.InShop.Tests.ExchangeModule
     /// </summary>
     public sealed class ExchangeDesigner : IDisposable
     {
-        static readonly string ModuleFolder = CreateModuleFolder();
-
-        static string CreateModuleFolder()
+        /// <summary>
+        /// A Modules folder with the exchange module's assembly and those of the other modules given
+        /// (a folder for each set of modules).
+        /// </summary>
+        static string CreateModuleFolder(Type[] others)
         {
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExchangeModules");
-            string source = typeof(Exchange).Assembly.Location;
-            string target = Path.Combine(dir, Path.GetFileName(source));
+            Type[] modules = new[] { typeof(Exchange) }.Concat(others).ToArray();
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Concat(modules.Select(m => m.Name)) + "Modules");
             Directory.CreateDirectory(dir);
-            if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
-                File.Copy(source, target, true);
+            foreach (Type module in modules)
+            {
+                string source = module.Assembly.Location;
+                string target = Path.Combine(dir, Path.GetFileName(source));
+                if (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source))
+                    File.Copy(source, target, true);
+            }
             return dir;
         }
 
@@ -44,11 +50,11 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "inshop-exchange-module-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// The Designer on the stand-in; with shopServer, its shop connection is the shop server
-        /// stand-in's (its host and port, the address without scheme as the exchange's options read
-        /// it, and the shop's account).
+        /// The Designer on the stand-in, with the other modules given beside the exchange module; with
+        /// shopServer, its shop connection is the shop server stand-in's (its host and port, the
+        /// address without scheme as the exchange's options read it, and the shop's account).
         /// </summary>
-        public ExchangeDesigner(bool shopServer = false)
+        public ExchangeDesigner(bool shopServer = false, params Type[] otherModules)
         {
             Directory.CreateDirectory(Dir);
             originalConfig = File.ReadAllText(configFile);
@@ -64,26 +70,18 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
             config.SaveConfig(configFile);
 
+            // the build's templates, also over those there (a test's upload scheme changes one)
             installedTemplates = !File.Exists(Path.Combine(templates, "exchange_templates.xml"));
-            if (installedTemplates)
-            {
-                Directory.CreateDirectory(templates);
-                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
-                    File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
-            }
-
-            // the dealers' price lists, which the CSV conversions are handed (as DataExchange's tests make them)
-            using (var db = StandIn.Open())
-                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
-                    + " SELECT 10, 'PRICELIST_GROUP' || g, 1 FROM unnest(ARRAY['A', 'B', 'C', 'D']) g;"
-                    + " INSERT INTO PriceList (intType, intIDISObject) SELECT 6, intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_'");
+            Directory.CreateDirectory(templates);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "ExchangeClient")))
+                File.Copy(file, Path.Combine(templates, Path.GetFileName(file)), true);
 
             // the module keeps its page for the process (as for the Designer's one window)
             new Exchange().DisposingInstance();
             NameValueCollection settings = StandIn.Settings;
             settings.Add("LanguageFolder", CzechLanguageFolder.Path);
             settings.Add("Language", "cs-CZ");
-            settings.Add("ModuleFolder", ModuleFolder);
+            settings.Add("ModuleFolder", CreateModuleFolder(otherModules));
             settings.Add("Warehouse", "1");
             Window = Program.CreateMainWindow(settings);
             Window.Show();
@@ -184,10 +182,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 Window.Dispose();
             using (var db = StandIn.Open())
             {
-                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM PriceList WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_');"
-                    + " DELETE FROM ISObject WHERE strExternalID LIKE 'PRICELIST_GROUP_';"
-                    // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
-                    + " DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
+                // the catalogue import's last settings (profile "$Last"), which the next wizard takes over
+                db.ExecuteNonQuery(CommandType.Text, "DELETE FROM DesignerConfig WHERE strSection = 'Import.Profiles'");
             }
             File.WriteAllText(configFile, originalConfig);
             if (installedTemplates)

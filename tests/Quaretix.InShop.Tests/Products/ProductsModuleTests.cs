@@ -88,6 +88,109 @@ namespace Quaretix.InShop.Tests.Products
         }
     
         [Fact]
+        public void OpenedProduct_EachTabShowsItsValues_AndKeepsThemWhenReopened()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                product.Guarantee = 24;
+                product.Save();
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // Parametry: the type and kind lists, then the fields after them
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                Assert.Equal("STANDARDPRODUCT", ProductsDesigner.Field<ComboBox>(editor, "cbType").Text);
+                Assert.Equal("PRODUCT", ProductsDesigner.Field<ComboBox>(editor, "cbKind").Text);
+                Assert.Equal("Základní sazba", ProductsDesigner.Field<Control>(editor, "leVATRate").Text);
+                Assert.Equal(24.0, ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.LabeledCurrencyEdit>(editor, "leWarranty").Value);
+
+                // Ceny: the buying price goes to the default buying price list
+                TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpPrices"];
+                Quaretix.InShop.Designer.GUI.Components.CurrencyEdit buying = ProductsDesigner.Field<Quaretix.InShop.Designer.GUI.Components.CurrencyEdit>(editor, "ceBuyingPrice");
+                Assert.True(buying.Enabled);
+                buying.Focus();
+                buying.Value = 150;
+
+                // Vazby: the related products of the tab's relation type
+                tabs.SelectedTab = tabs.TabPages["tpRelations"];
+                Assert.NotEqual("label5", ProductsDesigner.Field<Label>(editor, "lblRelationsCaption").Text);
+
+                // DPH: the international sale chosen is saved and shown again
+                tabs.SelectedTab = tabs.TabPages["tpInternationalSale"];
+                ProductsDesigner.Field<ComboBox>(editor, "cbInternationalSale").SelectedIndex = 3;
+                ProductsDesigner.AnswerQuestions(DialogResult.Yes);
+                ProductsDesigner.Save(editor);
+                Assert.Equal(150.0, ProductsDesigner.Scalar(core, "SELECT p.numValue FROM Price p JOIN PriceList l USING (intIDPriceList) JOIN ISObject o USING (intIDISObject)"
+                    + " WHERE o.strExternalID = 'PRICELIST_DEFAULTBUYING' AND p.intIDProduct = " + product.IDProduct));
+
+                editor = ProductsDesigner.OpenProduct(view, "K-1");
+                tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpInternationalSale"];
+                Assert.Equal(3, ProductsDesigner.Field<ComboBox>(editor, "cbInternationalSale").SelectedIndex);
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
+        public void PriceHistory_ShowsThePricesAsTheyChangedOnTheShopsSide()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            using (Quaretix.InShop.DatabaseLayer.DBEngine shop = Quaretix.InShop.Tests.ShopServer.ShopServerStand.OpenShop())
+            {
+                BusinessCore core = window.BusinessCore;
+                window.Infrastructure.ConfigManager.WriteValue("Shop.Connection.1", "WWWAddress", Quaretix.InShop.Tests.ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.ISObject.ExternalID = "K-1-UID";
+                product.CatalogueNumber = "K-1";
+                product.AddNewLevel(books);
+                product.Save();
+                // the shop's copy of the product (by its unique id): its price set ten days ago, then changed today
+                System.Data.SqlClient.SqlParameter uid = new System.Data.SqlClient.SqlParameter("@uid", product.UniqueID);
+                object id = shop.ExecuteScalar(System.Data.CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID) VALUES (4, @uid) RETURNING intIDISObject),"
+                    + " b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES ('K-1') RETURNING intIDProductBase)"
+                    + " INSERT INTO Product (intIDProductBase, intIDVATRate, intIDISObject) SELECT intIDProductBase, 1, intIDISObject FROM o, b RETURNING intIDProduct", uid);
+                try
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO Price (intIDProduct, intIDCurrency, intIDPriceList, numMinAmount, numValue, numValueWithVat) VALUES (" + id + ", 1, 1, 0, 200, 242);"
+                        + " UPDATE SVR_PriceHistory SET datChangedOn = now() - interval '10 days' WHERE intIDProduct = " + id + ";"
+                        + " UPDATE Price SET numValue = 250, numValueWithVat = -2147483648 WHERE intIDProduct = " + id);
+                    window.Show();
+                    ModuleControl view = ProductsDesigner.ShowProducts(window);
+                    ProductsDesigner.SelectCategory(view, "Knihy");
+
+                    ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                    TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                    tabs.SelectedTab = tabs.TabPages["tpPrices"];
+                    TabControl priceTabs = ProductsDesigner.Field<TabControl>(editor, "tcPriceLists");
+                    priceTabs.SelectedTab = priceTabs.TabPages["tpPriceHistory"];
+                    System.Windows.Forms.DataVisualization.Charting.Chart chart = ProductsDesigner.Field<System.Windows.Forms.DataVisualization.Charting.Chart>(editor, "chart1");
+                    Control error = ProductsDesigner.Field<Control>(editor, "lblPriceHistoryError");
+                    Quaretix.InShop.Tests.EET.EETDesigner.WaitFor(() => chart.Series[0].Points.Count > 0 || error.Visible);
+                    Assert.False(error.Visible, error.Text);
+                    // the day's prices with VAT: 242, then 250 with the product's 21 %
+                    Assert.True(chart.Visible);
+                    Assert.Equal(new[] { 242.0, 302.5 }, chart.Series[0].Points.Select(p => p.YValues[0]).Distinct());
+                    Assert.DoesNotContain("{0}", ProductsDesigner.Field<Control>(editor, "lblMaxPriceInPeriod").Text);
+                    ProductsDesigner.AssertNoWindowErrors();
+                }
+                finally
+                {
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_PriceHistory WHERE intIDProduct = " + id + "; DELETE FROM ISObject WHERE intIDISObject = "
+                        + "(SELECT intIDISObject FROM Product WHERE intIDProduct = " + id + "); DELETE FROM Product WHERE intIDProduct = " + id);
+                }
+            }
+        }
+
+        [Fact]
         public void FirstLetter_FiltersTheList()
         {
             using (MainForm window = ProductsDesigner.Open())
@@ -133,7 +236,7 @@ namespace Quaretix.InShop.Tests.Products
                 ProductsDesigner.Save(editor);
 
                 Assert.Equal("Nová kniha", ProductsDesigner.Scalar(core, "SELECT a.strName FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-9'"));
-                Assert.Equal(1L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Inlevels i JOIN Product p USING (intIDProduct) JOIN ProductBase b USING (intIDProductBase)"
                     + " WHERE b.strCatalogueNumber = 'K-9' AND i.intIDLevel = " + books.IDLevel));
                 ProductsDesigner.SelectCategory(view, "Knihy");
                 Assert.Contains("K-9 Nová kniha", ProductsDesigner.ListedProducts(view));
@@ -179,6 +282,10 @@ namespace Quaretix.InShop.Tests.Products
                 BusinessCore core = window.BusinessCore;
                 Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
                 Product deleted = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                deleted.AddNewPrice(core.PriceModule.DefaultCurrency, deleted.GetPriceListWithEndPricesEx()).Value = 199;
+                deleted.Save();
+                object baseID = ProductsDesigner.Scalar(core, "SELECT intIDProductBase FROM Product WHERE intIDProduct = " + deleted.IDProduct);
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
                 window.Show();
                 ModuleControl view = ProductsDesigner.ShowProducts(window);
@@ -190,7 +297,13 @@ namespace Quaretix.InShop.Tests.Products
                 view.ProductsCodebook.DeleteItem();
 
                 Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
-                Assert.Equal(0L, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
+                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
+                // nor its base, texts, prices or levels
+                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT (SELECT count(*) FROM ProductBase WHERE intIDProductBase = " + baseID + ")"
+                    + " + (SELECT count(*) FROM ProductBaseLangAttrs WHERE intIDProductBase = " + baseID + ")"
+                    + " + (SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct + ")"
+                    + " + (SELECT count(*) FROM Inlevels WHERE intIDProduct = " + deleted.IDProduct + ")"));
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-2'"));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }

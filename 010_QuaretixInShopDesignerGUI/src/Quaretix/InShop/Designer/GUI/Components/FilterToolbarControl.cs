@@ -131,6 +131,9 @@ namespace Quaretix.InShop.Designer.GUI.Components
             toolBar.Items.Add(sepSearch);
 
             tbSearch.Name = "tbSearch";
+            // Mono's tool strip lays a text box out at its preferred width, which is none for an
+            // empty one: the minimum width keeps the search box (and the quick filter's value) shown
+            tbSearch.TextBox.MinimumSize = new Size(150, 0);
             tbSearch.KeyDown += delegate(object sender, KeyEventArgs e)
             {
                 if (e.KeyCode == Keys.Enter)
@@ -153,6 +156,7 @@ namespace Quaretix.InShop.Designer.GUI.Components
             };
             toolBar.Items.Add(cbFastFilters);
             tbFastFilterValue.Name = "tbFastFilterValue";
+            tbFastFilterValue.TextBox.MinimumSize = new Size(100, 0);
             tbFastFilterValue.KeyDown += delegate(object sender, KeyEventArgs e)
             {
                 if (e.KeyCode == Keys.Enter)
@@ -498,7 +502,10 @@ namespace Quaretix.InShop.Designer.GUI.Components
             }
         }
 
-        /// <summary>The range chosen in the date bar; null when the bar is hidden or its range is not ticked.</summary>
+        /// <summary>
+        /// The range chosen in the date bar; null when the bar is hidden or its range is not ticked.
+        /// Set (null: not ticked), the bar shows the range's days.
+        /// </summary>
         public Period SelectedPeriod
         {
             get
@@ -506,6 +513,18 @@ namespace Quaretix.InShop.Designer.GUI.Components
                 if (!dateBar.Visible || !dtFrom.Checked)
                     return null;
                 return new Period(dtFrom.Value.Date, dtTo.Value.Date.AddDays(1).AddTicks(-1));
+            }
+            set
+            {
+                Silently(delegate
+                {
+                    if (value != null)
+                    {
+                        dtFrom.Value = value.from.Date;
+                        dtTo.Value = value.to.Date;
+                    }
+                    dtFrom.Checked = value != null;
+                });
             }
         }
 
