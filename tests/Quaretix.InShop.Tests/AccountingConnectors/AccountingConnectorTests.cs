@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Quaretix.InShop.DataConnectors.Configurations.Designer;
+using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataExchange.DataConnectors;
 using Quaretix.InShop.DataExchange.DataConnectors.ExternalShop;
 using Quaretix.InShop.DataExchange.DataConnectors.MoneyS5;
