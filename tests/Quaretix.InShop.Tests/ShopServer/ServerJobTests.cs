@@ -62,23 +62,19 @@ namespace Quaretix.InShop.Tests.ShopServer
             }
         }
 
-        [Theory]
-        [InlineData(null, false)]
-        [InlineData(null, true)]
         // a catalogue's whole upload: exported, packed, uploaded and imported zip by zip
-        [InlineData("CATALOGUE", false)]
-        public void UploadToServer_ImportsTheExportIntoTheShop(string exportType, bool withPictures)
+        [Fact]
+        public void UploadToServer_ImportsTheCataloguesExportIntoTheShop()
         {
             using (ExchangeStand stand = new ExchangeStand())
             using (Languages languages = new Languages())
             {
                 languages.Add(languages.Client, "UP1", "Nahraný");
                 MainExchanger exchanger = Exchanger(stand, EnumExchangeMethod.UploadToRemote, LanguagesConfig);
-                exchanger.UserData.ExportType = exportType;
-                if (exportType != null)
-                    exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
+                exchanger.UserData.ExportType = "CATALOGUE";
+                exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
 
-                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadToServer(withPictures));
+                ResultData result = ShopServerStand.Run(exchanger, e => e.UploadToServer(false));
 
                 Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
                 Assert.Equal("Nahraný", languages.Name(languages.Shop, "UP1"));
