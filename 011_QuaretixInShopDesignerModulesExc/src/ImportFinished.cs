@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using Quaretix.InShop.DataExchange;
 using Quaretix.InShop.DataTransfer;
@@ -65,6 +66,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			using (ProtocolForm form = new ProtocolForm())
 			{
 				form.ProtocolFile = _protocol;
+				// the protocol's text, which "Odeslat protokol" sends
+				if (File.Exists(_protocol))
+					form.Protocol = File.ReadAllText(_protocol);
 				form.ShowDialog(this);
 			}
 		}

@@ -29,7 +29,8 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             {
                 ExchangeDesigner.WhenShown<ProtocolForm>(form =>
                 {
-                    Protocol = File.ReadAllText(form.ProtocolFile);
+                    // the protocol shown, as "Odeslat protokol" sends it
+                    Protocol = form.Protocol;
                     form.Close();
                 });
                 ExchangeDesigner.Find<Button>(finished, "btnShowProtocol").PerformClick();
