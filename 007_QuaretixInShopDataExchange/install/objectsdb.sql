@@ -285,8 +285,61 @@ CREATE TABLE Address (
   intTaxPayerVerification smallint,
   datTaxPayerVerifiedOn timestamp,
   strBankAccount text,
-  intIDISObject int
+  intIDISObject int,
+  blobFirstName bytea, blobSurname bytea, blobFirmName bytea, blobStreet bytea, blobStreetNo bytea, blobStreet2 bytea,
+  blobStreetNo2 bytea, blobPhone bytea, blobCellPhone bytea, blobFax bytea, blobEmail bytea, blobWww bytea, blobBankAccount bytea
 );
+GO
+-- An address's personal data (the columns Address.Anonymize treats as personal: the names, firm, street, phones,
+-- fax, e-mail, web and bank account) on an encrypted database, as an account's are (see Account): kept encrypted by
+-- the personal-data key in the blob columns of the same names, their plain columns NULL; AddressRows gives the
+-- rows with the values decrypted when the caller reads encrypted data (@bitEncryptData).
+CREATE FUNCTION trAddressPersonalData() RETURNS trigger AS $$
+DECLARE k uuid;
+BEGIN
+  IF num_nonnulls(NEW.strFirstName, NEW.strSurname, NEW.strFirmName, NEW.strStreet, NEW.strStreetNo, NEW.strStreet2,
+      NEW.strStreetNo2, NEW.strPhone, NEW.strCellPhone, NEW.strFax, NEW.strEmail, NEW.strWww, NEW.strBankAccount) > 0
+      AND sp_read_IsDataEncrypted() = 1 THEN
+    k := Key_Guid('PersonalDataKey');
+    IF EncryptByKey(k, '') IS NULL THEN
+      RAISE EXCEPTION 'The personal data key is not open: the address''s personal data can''t be encrypted.';
+    END IF;
+    NEW.blobFirstName := coalesce(EncryptByKey(k, NEW.strFirstName), NEW.blobFirstName); NEW.strFirstName := NULL;
+    NEW.blobSurname := coalesce(EncryptByKey(k, NEW.strSurname), NEW.blobSurname); NEW.strSurname := NULL;
+    NEW.blobFirmName := coalesce(EncryptByKey(k, NEW.strFirmName), NEW.blobFirmName); NEW.strFirmName := NULL;
+    NEW.blobStreet := coalesce(EncryptByKey(k, NEW.strStreet), NEW.blobStreet); NEW.strStreet := NULL;
+    NEW.blobStreetNo := coalesce(EncryptByKey(k, NEW.strStreetNo), NEW.blobStreetNo); NEW.strStreetNo := NULL;
+    NEW.blobStreet2 := coalesce(EncryptByKey(k, NEW.strStreet2), NEW.blobStreet2); NEW.strStreet2 := NULL;
+    NEW.blobStreetNo2 := coalesce(EncryptByKey(k, NEW.strStreetNo2), NEW.blobStreetNo2); NEW.strStreetNo2 := NULL;
+    NEW.blobPhone := coalesce(EncryptByKey(k, NEW.strPhone), NEW.blobPhone); NEW.strPhone := NULL;
+    NEW.blobCellPhone := coalesce(EncryptByKey(k, NEW.strCellPhone), NEW.blobCellPhone); NEW.strCellPhone := NULL;
+    NEW.blobFax := coalesce(EncryptByKey(k, NEW.strFax), NEW.blobFax); NEW.strFax := NULL;
+    NEW.blobEmail := coalesce(EncryptByKey(k, NEW.strEmail), NEW.blobEmail); NEW.strEmail := NULL;
+    NEW.blobWww := coalesce(EncryptByKey(k, NEW.strWww), NEW.blobWww); NEW.strWww := NULL;
+    NEW.blobBankAccount := coalesce(EncryptByKey(k, NEW.strBankAccount), NEW.blobBankAccount); NEW.strBankAccount := NULL;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+CREATE TRIGGER trAddressPersonalData BEFORE INSERT OR UPDATE ON Address FOR EACH ROW EXECUTE FUNCTION trAddressPersonalData();
+CREATE FUNCTION AddressRows("bitEncryptData" boolean) RETURNS SETOF Address AS $$
+  SELECT (jsonb_populate_record(a, CASE WHEN "bitEncryptData" THEN jsonb_build_object(
+      'strfirstname', coalesce(convert_from(sys.DecryptByKey(a.blobFirstName), 'UTF8'), a.strFirstName),
+      'strsurname', coalesce(convert_from(sys.DecryptByKey(a.blobSurname), 'UTF8'), a.strSurname),
+      'strfirmname', coalesce(convert_from(sys.DecryptByKey(a.blobFirmName), 'UTF8'), a.strFirmName),
+      'strstreet', coalesce(convert_from(sys.DecryptByKey(a.blobStreet), 'UTF8'), a.strStreet),
+      'strstreetno', coalesce(convert_from(sys.DecryptByKey(a.blobStreetNo), 'UTF8'), a.strStreetNo),
+      'strstreet2', coalesce(convert_from(sys.DecryptByKey(a.blobStreet2), 'UTF8'), a.strStreet2),
+      'strstreetno2', coalesce(convert_from(sys.DecryptByKey(a.blobStreetNo2), 'UTF8'), a.strStreetNo2),
+      'strphone', coalesce(convert_from(sys.DecryptByKey(a.blobPhone), 'UTF8'), a.strPhone),
+      'strcellphone', coalesce(convert_from(sys.DecryptByKey(a.blobCellPhone), 'UTF8'), a.strCellPhone),
+      'strfax', coalesce(convert_from(sys.DecryptByKey(a.blobFax), 'UTF8'), a.strFax),
+      'stremail', coalesce(convert_from(sys.DecryptByKey(a.blobEmail), 'UTF8'), a.strEmail),
+      'strwww', coalesce(convert_from(sys.DecryptByKey(a.blobWww), 'UTF8'), a.strWww),
+      'strbankaccount', coalesce(convert_from(sys.DecryptByKey(a.blobBankAccount), 'UTF8'), a.strBankAccount))
+    ELSE '{}' END)).*
+  FROM Address a;
+$$ LANGUAGE sql STABLE;
 GO
 CREATE TABLE Firm (
   intIDFirm serial PRIMARY KEY,
@@ -306,8 +359,32 @@ CREATE TABLE SubjectOptionalField (
   intIDRow serial PRIMARY KEY,
   strName text,
   strValue text,
-  intIDSubject int
+  intIDSubject int,
+  blobValue bytea
 );
+GO
+-- An optional field's value (personal, as SubjectOptionalField's anonymisation treats it) on an encrypted database:
+-- kept encrypted in blobValue as an account's personal data are (see Account); SubjectOptionalFieldRows gives the
+-- rows with the value decrypted when the caller reads encrypted data.
+CREATE FUNCTION trSubjectOptionalFieldPersonalData() RETURNS trigger AS $$
+BEGIN
+  IF NEW.strValue IS NOT NULL AND sp_read_IsDataEncrypted() = 1 THEN
+    IF EncryptByKey(Key_Guid('PersonalDataKey'), '') IS NULL THEN
+      RAISE EXCEPTION 'The personal data key is not open: the optional field''s value can''t be encrypted.';
+    END IF;
+    NEW.blobValue := coalesce(EncryptByKey(Key_Guid('PersonalDataKey'), NEW.strValue), NEW.blobValue);
+    NEW.strValue := NULL;
+  END IF;
+  RETURN NEW;
+END
+$$ LANGUAGE plpgsql;
+CREATE TRIGGER trSubjectOptionalFieldPersonalData BEFORE INSERT OR UPDATE ON SubjectOptionalField FOR EACH ROW
+  EXECUTE FUNCTION trSubjectOptionalFieldPersonalData();
+CREATE FUNCTION SubjectOptionalFieldRows("bitEncryptData" boolean) RETURNS SETOF SubjectOptionalField AS $$
+  SELECT (jsonb_populate_record(f, CASE WHEN "bitEncryptData" THEN jsonb_build_object(
+      'strvalue', coalesce(convert_from(sys.DecryptByKey(f.blobValue), 'UTF8'), f.strValue)) ELSE '{}' END)).*
+  FROM SubjectOptionalField f;
+$$ LANGUAGE sql STABLE;
 GO
 CREATE TABLE Session (
   intIDSession serial PRIMARY KEY,
@@ -2665,15 +2742,24 @@ CREATE FUNCTION sp_read_IsEncryptionKeysGenerated() RETURNS int AS 'SELECT coale
 CREATE FUNCTION sp_read_IsDataEncryptionRequired() RETURNS int AS 'SELECT coalesce(max(bitEncryptionRequired), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
 CREATE FUNCTION sp_read_IsDataEncrypted() RETURNS int AS 'SELECT coalesce(max(bitDataEncrypted), 0) FROM EncryptionStatus WHERE intID = 1' LANGUAGE sql STABLE;
 GO
--- EncryptData's steps (the key's name, a row limit: 0 = all), the key open: the accounts' personal data (their
--- trigger encrypts them, see Account); the stand-in keeps no addresses, subjects' optional fields or newsletter
--- e-mails, so those steps find nothing to encrypt.
+-- EncryptData's steps (the key's name, a row limit: 0 = all), the key open: the personal data of the accounts, the
+-- addresses and the subjects' optional fields (their triggers encrypt them, see Account, Address and
+-- SubjectOptionalField). The newsletter e-mails (spEncrypt_News_Email): the stand-in has no table of them and nothing
+-- in the tree writes one, so that step finds nothing to encrypt.
 CREATE FUNCTION spEncrypt_Accounts("strKeyName" text, "intMaxCount" int) RETURNS void AS $$
   UPDATE Account SET strUsername = strUsername WHERE intIDAccount IN (SELECT intIDAccount FROM Account
     WHERE strUsername IS NOT NULL OR strNote IS NOT NULL ORDER BY intIDAccount LIMIT nullif("intMaxCount", 0));
 $$ LANGUAGE sql;
-CREATE FUNCTION spEncrypt_Addresses("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
-CREATE FUNCTION spEncrypt_SubjectOptionalFields("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
+CREATE FUNCTION spEncrypt_Addresses("strKeyName" text, "intMaxCount" int) RETURNS void AS $$
+  UPDATE Address SET strFirstName = strFirstName WHERE intIDAddress IN (SELECT intIDAddress FROM Address
+    WHERE num_nonnulls(strFirstName, strSurname, strFirmName, strStreet, strStreetNo, strStreet2, strStreetNo2, strPhone,
+      strCellPhone, strFax, strEmail, strWww, strBankAccount) > 0
+    ORDER BY intIDAddress LIMIT nullif("intMaxCount", 0));
+$$ LANGUAGE sql;
+CREATE FUNCTION spEncrypt_SubjectOptionalFields("strKeyName" text, "intMaxCount" int) RETURNS void AS $$
+  UPDATE SubjectOptionalField SET strValue = strValue WHERE intIDRow IN (SELECT intIDRow FROM SubjectOptionalField
+    WHERE strValue IS NOT NULL ORDER BY intIDRow LIMIT nullif("intMaxCount", 0));
+$$ LANGUAGE sql;
 CREATE FUNCTION spEncrypt_News_Email("strKeyName" text, "intMaxCount" int) RETURNS void AS '' LANGUAGE sql;
 GO
 -- the installer's password rehash (RehashPasswords): an account's new hash, if its hash is still the old one

@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Data;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Designer;
+using Quaretix.InShop.Tests.BusinessLayer;
 using Xunit;
 
 namespace Quaretix.InShop.Tests.Database
@@ -27,20 +28,29 @@ namespace Quaretix.InShop.Tests.Database
                 {
                     core.PersonalDataKeyPassword = "Heslo-osobnich-udaju";
                     core.GenerateDBPersonalDataKeys();
-                    // a customer (an account made in SQL: the stand-in's accounts don't save yet)
-                    core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO Account (strUsername, strPassword, strNote, bitDisabled, intIDRole, "
-                        + "intIDLanguage, intIDCurrency) VALUES ('jana.novakova@example.cz', '', 'Jana Nováková, Brno', false, 1, 1, 1)");
+                    // a customer with its contact address (Jan Novák) and an optional field, made by the business layer
+                    Account customer = Customers.Create(core, "jana.novakova@example.cz", "Jana Nováková, Brno");
+                    customer.Subject.AddSubjectOptionalField("Pobočka", "Praha");
+                    customer.Save();
 
                     core.EncryptData("test");
                     core.RefreshIsDataEncrypted();
+                    // a customer saved after the encryption
+                    Customers.Create(core, "petr.svoboda@example.cz", "Petr Svoboda, Ostrava");
 
                     Assert.True(core.IsKeysGenerated);
                     Assert.True(core.IsDataEncrypted);
-                    Assert.Equal("0/1", core.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT count(*) FILTER (WHERE row_to_json(a)::text LIKE '%novakova%' "
-                        + "OR row_to_json(a)::text LIKE '%Brno%') || '/' || count(blobNote) FROM Account a"));
+                    Assert.Equal("0/2/2/1", core.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT (SELECT count(*) FROM (SELECT row_to_json(a)::text FROM Account a "
+                        + "UNION ALL SELECT row_to_json(d)::text FROM Address d UNION ALL SELECT row_to_json(f)::text FROM SubjectOptionalField f) r(t) "
+                        + "WHERE t ~* 'novak|novák|brno|svoboda|ostrava|praha') || '/' || (SELECT count(blobNote) FROM Account) || '/' "
+                        + "|| (SELECT count(blobEmail) FROM Address) || '/' || (SELECT count(blobValue) FROM SubjectOptionalField)"));
                     core.Cache.Clear();
-                    Account customer = core.GetAccount("jana.novakova@example.cz");
+                    customer = core.GetAccount("jana.novakova@example.cz");
                     Assert.Equal("Jana Nováková, Brno", customer.Note);
+                    Assert.Equal("Jan Novák jan.novak@example.cz", customer.Subject.ContactAddress.FirstName + " " + customer.Subject.ContactAddress.Surname
+                        + " " + customer.Subject.ContactAddress.Email);
+                    Assert.Equal("Praha", customer.Subject.SubjectOptionalFields.FindOptionalFieldValue("Pobočka"));
+                    Assert.Equal("Novák", core.GetAccount("petr.svoboda@example.cz").Subject.ContactAddress.Surname);
                     Assert.True(core.getIsPersonalDataKeyPasswordValid("Heslo-osobnich-udaju"));
                     Assert.False(core.getIsPersonalDataKeyPasswordValid("Spatne-heslo"));
                 }
