@@ -51,6 +51,9 @@ namespace Quaretix.InShop.Tests.Database
                         + " " + customer.Subject.ContactAddress.Email);
                     Assert.Equal("Praha", customer.Subject.SubjectOptionalFields.FindOptionalFieldValue("Pobočka"));
                     Assert.Equal("Novák", core.GetAccount("petr.svoboda@example.cz").Subject.ContactAddress.Surname);
+                    // read by its id too
+                    core.Cache.Clear();
+                    Assert.Equal("jana.novakova@example.cz", core.GetAccount(customer.IDAccount).Username);
                     Assert.True(core.getIsPersonalDataKeyPasswordValid("Heslo-osobnich-udaju"));
                     Assert.False(core.getIsPersonalDataKeyPasswordValid("Spatne-heslo"));
                 }
