@@ -68,7 +68,8 @@ namespace Quaretix.InShop.Designer
         /// <summary>
         /// Creates the business layer over settings["ConnectionString"] (its Provider key names the
         /// database provider) and the business config of settings["BusinessConfig"], logs in as
-        /// settings["UserName"] with settings["Password"] in the nest "Server" and makes the default
+        /// settings["UserName"] with settings["Password"] in the nest "Server" (on an encrypted
+        /// database with the personal-data key's password settings["PersonalDataKeyPassword"]) and makes the default
         /// language and the default shop profile the active ones. Folders are relative to the
         /// program's folder (or absolute).
         /// </summary>
@@ -80,6 +81,9 @@ namespace Quaretix.InShop.Designer
             CacheManager cache = new CacheManager("Designer", null);
             Hashtable configTable = new Hashtable { { "ConfigPath", Path.Combine(programDir, settings["BusinessConfig"]) } };
             BusinessCore core = new BusinessCore(db, log, cache, configTable);
+            // on an encrypted database the accounts' personal data are read with the personal-data key
+            if (!string.IsNullOrEmpty(settings["PersonalDataKeyPassword"]))
+                core.PersonalDataKeyPassword = settings["PersonalDataKeyPassword"];
             Session session = core.Login(settings["UserName"], settings["Password"]);
             session.UserNest = core.GetNest("Server");
             core.ActiveLanguage = core.GetDefaultLanguage();

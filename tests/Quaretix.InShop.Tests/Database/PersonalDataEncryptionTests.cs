@@ -57,6 +57,9 @@ namespace Quaretix.InShop.Tests.Database
                     Assert.True(core.getIsPersonalDataKeyPasswordValid("Heslo-osobnich-udaju"));
                     Assert.False(core.getIsPersonalDataKeyPasswordValid("Spatne-heslo"));
                 }
+                // the Designer's start logs in with the key's password of its settings
+                settings["PersonalDataKeyPassword"] = "Heslo-osobnich-udaju";
+                using (Program.Login(settings).DBEngineMod) { }
             }
             finally
             {
