@@ -608,7 +608,8 @@ GO
 CREATE TABLE TagGroups (
   intIDTagGroups serial PRIMARY KEY,
   guidGuid uuid,
-  strName text
+  strName text,
+  intIDISObject int
 );
 GO
 CREATE TABLE Tag (
@@ -1482,6 +1483,13 @@ CREATE TABLE ComponentGroupForProduct (
   intChoosingMethod smallint
 );
 GO
+-- the products of a component group (ComponentInComponentGroup)
+CREATE TABLE ComponentInComponentGroup (
+  intIDRow serial PRIMARY KEY,
+  intIDComponentGroup int,
+  intIDProduct int
+);
+GO
 CREATE TABLE ExternalCategoryForProduct (
   intIDRow serial PRIMARY KEY,
   intIDProduct int,
@@ -1815,15 +1823,16 @@ CREATE FUNCTION SVR_Insert_Garbage("strKey" text, "strValue" text) RETURNS void 
   ON CONFLICT (strKey) DO UPDATE SET strValue = EXCLUDED.strValue;
 $$ LANGUAGE sql;
 GO
--- The search engines' feeds (SearchEngineSettings): when they were last generated.
+-- The search engines' feeds (SearchEngineSettings): when they were last generated, under the key the feeds' export
+-- reads as its last export (the products changed since then are exported alone).
 CREATE FUNCTION sp_Robots_WriteLastGenerateXmlData("date" timestamp) RETURNS void AS $$
-  SELECT SVR_Insert_Garbage('ROBOTS.LASTGENERATEXMLDATA', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
+  SELECT SVR_Insert_Garbage('SEARCHENGINES', to_char("date", 'YYYY-MM-DD"T"HH24:MI:SS.US'));
 $$ LANGUAGE sql;
 GO
 -- Whether the catalogue (its products and levels) changed since the feeds were last generated, and the time the
 -- check reaches to: the newest change, else the last generation (SearchEngineSettings.IsChangeXmlData).
 CREATE FUNCTION sp_Robots_IsChangeXmlData() RETURNS TABLE ("bitChanged" boolean, "datLastChange" timestamp) AS $$
-  WITH g AS (SELECT max(strValue::timestamp) AS d FROM SVR_Garbage WHERE strKey = 'ROBOTS.LASTGENERATEXMLDATA'),
+  WITH g AS (SELECT max(strValue::timestamp) AS d FROM SVR_Garbage WHERE strKey = 'SEARCHENGINES'),
     c AS (SELECT max(coalesce(datChangedOn, datCreatedOn)) AS d FROM ISObject WHERE intIDISObjectType IN (4, 12))
   SELECT coalesce(c.d > g.d, c.d IS NOT NULL), CASE WHEN g.d IS NULL OR c.d > g.d THEN c.d ELSE g.d END FROM g, c;
 $$ LANGUAGE sql;
@@ -2053,6 +2062,8 @@ BEGIN
   INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) VALUES ('Čeština', 1, true, 1);
   -- the default profile: its object type (the config name GetISObjectByExternalID builds it by) and its row
   INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5000, 'Profile', 'Profile');
+  -- the tag groups' object type (the feeds' change check finds the group FRIENDLY_URL by it, its name as external ID)
+  INSERT INTO ISObjectType (intIDISObjectType, strDescription, strConfigName) VALUES (5001, 'TagGroups', 'TAGGROUPS');
   -- password InShop-Start-1, hashed by the business layer's default method (BCrypt)
   INSERT INTO Account (strUsername, strPassword, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject, intIDRightsHolder)
     VALUES ('admin', '2|10|$2a$10$uyhIKPvoTKPoxxWDmZ7GxO:Cb62/DP/WkDBptShEL6mhIsiqIZle/i', false, 1, 1, 1, 2, 1);
@@ -2110,15 +2121,17 @@ BEGIN
     SELECT t, d, c, l, true, true, true, true, true, true, true FROM (VALUES (9, 'Country', 'COUNTRY', 'CountryCollection'),
       (11, 'Language', 'LANGUAGE', 'LanguageCollection'), (14, 'Currency', 'CURRENCY', 'CurrencyCollection')) v(t, d, c, l);
   -- the settings module (019): the rights holders of the administrator's account (1, its rights above) and of the
-  -- roles customer and administrator; the settings' sections and the tag groups the pages write to
+  -- roles customer and administrator; the settings' sections and the tag groups the pages write to (and the XML feeds
+  -- module's section, which the feeds' change check reads)
   INSERT INTO RightsHolder (intHolderType) VALUES (1), (2), (2);
   INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
     SELECT t, 1, x, true, false, now(), now() FROM (VALUES (8, 'CUSTOMER'), (8, 'ADMINISTRATOR'),
-      (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR')) v(t, x);
+      (16, 'ORDERSETTINGS'), (16, 'SEOSETTINGS'), (16, 'GDPR'), (16, 'XMLFEEDSETTINGS')) v(t, x);
   INSERT INTO Role (intIDRole, intIDRightsHolder, intIDISObject)
     SELECT r, h, (SELECT intIDISObject FROM ISObject WHERE intIDISObjectType = 8 AND strExternalID = x) FROM (VALUES (1, 2, 'CUSTOMER'), (2, 3, 'ADMINISTRATOR')) v(r, h, x);
   INSERT INTO GlobalSettSection (strSectionCode, bitTemplatePrecompileRequired, intIDISObject)
-    SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16 AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR');
+    SELECT strExternalID, false, intIDISObject FROM ISObject WHERE intIDISObjectType = 16
+      AND strExternalID IN ('ORDERSETTINGS', 'SEOSETTINGS', 'GDPR', 'XMLFEEDSETTINGS');
   INSERT INTO GlobalSettSubSection (intIDGlobalSettSection, strSubSectionCode)
     SELECT intIDGlobalSettSection, c FROM GlobalSettSection JOIN (VALUES ('PRICESETTINGS', 'AMOUNTPRICES'), ('ORDERSETTINGS', 'GENERAL'),
       ('ORDERSETTINGS', 'PREORDER'), ('SEOSETTINGS', 'FRIENDLYURL'), ('GDPR', 'BASIC')) v(s, c) ON strSectionCode = s;
@@ -2127,8 +2140,12 @@ BEGIN
       ('GENERAL', 'USERFIELD1', '', 'System.String'), ('GENERAL', 'USERFIELD2', '', 'System.String'), ('GENERAL', 'USERFIELD3', '', 'System.String'),
       ('PREORDER', 'NOTINSTORE', 'false', 'System.Boolean'), ('PREORDER', 'PREPARING', 'false', 'System.Boolean')) v(c, k, v, t) ON strSubSectionCode = c;
   -- (EmailCommunication: the shop's e-mail addresses, which the exchange's options ask for before a sync)
-  INSERT INTO TagGroups (guidGuid, strName) VALUES (gen_random_uuid(), 'FRIENDLY_URL'), ('E3B725FC-3476-4C6D-B6AB-17559C01321C', 'MailSetting'),
-    (gen_random_uuid(), 'EmailCommunication');
+  WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)
+      SELECT 5001, 1, x, true, false, now(), now() FROM unnest(ARRAY['FRIENDLY_URL', 'MailSetting', 'EmailCommunication']) x
+      RETURNING intIDISObject, strExternalID)
+  INSERT INTO TagGroups (guidGuid, strName, intIDISObject)
+    SELECT CASE strExternalID WHEN 'MailSetting' THEN 'E3B725FC-3476-4C6D-B6AB-17559C01321C' ELSE gen_random_uuid() END, strExternalID,
+      intIDISObject FROM o ORDER BY intIDISObject;
   INSERT INTO Tag (intIDTagGroups, strName, strDescription)
     SELECT intIDTagGroups, t, '' FROM TagGroups JOIN (VALUES ('FRIENDLY_URL', 'FriendlyURLDomains'), ('MailSetting', 'MailChangeOrderStateToCustomer'),
       ('EmailCommunication', 'MailBasic')) v(g, t) ON strName = g;

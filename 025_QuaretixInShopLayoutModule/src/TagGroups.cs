@@ -10,10 +10,11 @@ using Quaretix.InShop.MicroCore;
 namespace Quaretix.InShop.LayoutModule
 {
     /// <summary>
-    /// A group of tags (the shop layout's settings), found by its guid or its name; saving the group
-    /// saves its changed tags with their properties and values.
+    /// A group of tags (the shop layout's settings, ISObject type 5001 "TAGGROUPS"), found by its guid
+    /// or its name (also its external ID); saving the group saves its changed tags with their
+    /// properties and values.
     /// </summary>
-    public class TagGroups : BaseBusinessObject
+    public class TagGroups : ISObjectBase
     {
         private TagGroupsAttributes _Attributes = new TagGroupsAttributes();
         private TagCollection _Tags;
@@ -26,6 +27,9 @@ namespace Quaretix.InShop.LayoutModule
         public TagGroups(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }
 
         public TagGroups(BusinessCore inBusinessCore, ObjectData Data, string Property) : base(inBusinessCore, Data, Property) { }
+
+        public TagGroups(BusinessCore inBusinessCore, string inExternalID, int NestID, bool InvokeErrorOnMissing)
+            : base(5001, inBusinessCore, inExternalID, NestID, InvokeErrorOnMissing) { }
 
         /// <summary>
         /// Loads the group with this guid; EdbItmNotExists when there is none.
@@ -67,7 +71,7 @@ namespace Quaretix.InShop.LayoutModule
         /// <summary>
         /// The logged changes of the values of the group's tag properties, newest first.
         /// </summary>
-        public async Task<List<IChangeLogItem>> ReadChangesLogAsync()
+        public override async Task<List<IChangeLogItem>> ReadChangesLogAsync()
         {
             List<IChangeLogItem> result = new List<IChangeLogItem>();
             string cmd = "SELECT l.* FROM TagPropertiesChangeLog l JOIN TagProperties p ON p.intIDTagProperties = l.intIDTagProperties"

@@ -6,7 +6,7 @@ namespace Quaretix.InShop.LayoutModule
     /// <summary>
     /// Stored fields of a tag group.
     /// </summary>
-    public class TagGroupsAttributes : BaseAttributes
+    public class TagGroupsAttributes : ISObjectBaseAttributes
     {
         public override int GetPrimaryKey()
         {

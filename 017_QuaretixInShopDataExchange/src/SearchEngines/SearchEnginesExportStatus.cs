@@ -94,7 +94,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         private string ToXml()
         {
             StringBuilder xml = new StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { Indent = true }))
+            using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { Indent = true, OmitXmlDeclaration = true }))
             {
                 Write(writer);
             }

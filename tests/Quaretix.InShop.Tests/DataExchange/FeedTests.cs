@@ -47,11 +47,44 @@ namespace Quaretix.InShop.Tests.DataExchange
         }
 
         /// <summary>
+        /// An unforced export, as the shop's server starts it: the first writes the feed, the next skips it while
+        /// nothing changed, and after a product's change it takes that product alone into the feed's data.
+        /// </summary>
+        [Fact]
+        public void ExportXml_UnforcedTakesOnlyWhatChangedSinceTheLastOne()
+        {
+            Assert.Equal("P1=8590000000017;P2=;P3=;P4=;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><IDProduct /><Product><EAN /></Product></PRODUCTFORSEARCH></EXPORT>",
+                "<xsl:for-each select='//SELECTEDPRODUCT'><xsl:sort select='PRODUCT/@UniqueID'/><xsl:value-of select='concat(PRODUCT/@UniqueID, \"=\", PRODUCT/EAN)'/>;</xsl:for-each>",
+                (core, exportXml, robots) =>
+                {
+                    // three more products in the level L1 (the change of one of four is exported alone)
+                    core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, datChangedOn)"
+                        + " SELECT 4, 'P' || n, 1, now() FROM generate_series(2, 4) n RETURNING intIDISObject),"
+                        + " p AS (INSERT INTO Product (intIDProductBase, bitForbidden, intIDISObject) SELECT currval('productbase_intidproductbase_seq'), false, intIDISObject FROM o RETURNING intIDProduct)"
+                        + " INSERT INTO Inlevels (intIDLevel, intIDProduct) SELECT i.intIDLevel, p.intIDProduct FROM p, Inlevels i");
+                    Assert.Equal(EnumFinishState.SUCCESS, exportXml());
+                    File.Delete(Path.Combine(robots, "feed.txt"));
+                    Assert.Equal(EnumFinishState.SKIPPED, exportXml());
+                    Assert.False(File.Exists(Path.Combine(robots, "feed.txt")));
+
+                    Product product = new Product(core, "P1", 1, true);
+                    product.PrepareForUpdate();
+                    product.EAN = "8590000000017";
+                    product.Save();
+                    EnumFinishState result = exportXml();
+                    Assert.Contains("<Data key=\"DifExportedCount\" value=\"1\" />", File.ReadAllText(Path.Combine(robots, "_lastStatus.xml")));
+                    return result;
+                }));
+        }
+
+        /// <summary>
         /// Exports one forced feed of the given object type through its export template and the transformation of
         /// its XML (the XSLT template's body) from the stand-in's catalogue: under the seeded root level L1 with the
         /// product P1 (its name, a price of 100 in the default price list) and the empty L2. The feed's output file.
+        /// Given export, it runs the unforced exports instead (each on settings read anew) and returns the last one's result.
         /// </summary>
-        string ExportFeed(string objectType, string exportTemplate, string transformation)
+        string ExportFeed(string objectType, string exportTemplate, string transformation,
+            Func<BusinessCore, Func<EnumFinishState>, string, EnumFinishState> export = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "inshop-feed-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -82,7 +115,9 @@ namespace Quaretix.InShop.Tests.DataExchange
                     string robots = Directory.CreateDirectory(Path.Combine(dir, "robots")).FullName;
 
                     SearchEngineSettings settings = new SearchEngineSettings(dir, robots);
-                    EnumFinishState result = settings.ExportXml(core, true);
+                    // an unforced export as the shop's server starts one, on settings read anew
+                    EnumFinishState result = export == null ? settings.ExportXml(core, true)
+                        : export(core, () => new SearchEngineSettings(dir, robots).ExportXml(core), robots);
 
                     Assert.True(result == EnumFinishState.SUCCESS, result + " " + settings.LastException);
                     return File.ReadAllText(Path.Combine(robots, "feed.txt"));

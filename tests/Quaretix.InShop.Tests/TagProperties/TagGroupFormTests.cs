@@ -23,8 +23,9 @@ namespace Quaretix.InShop.Tests.TagProperties
         /// </summary>
         static void AddFeedsGroup(BusinessCore core)
         {
-            core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "WITH g AS (INSERT INTO TagGroups (guidGuid, strName)"
-                + " VALUES ('0b6d8f5e-54a3-4a51-9d4e-3f1d2c7a9e10', 'Feeds') RETURNING intIDTagGroups),"
+            core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest)"
+                + " VALUES (5001, 'Feeds', 1) RETURNING intIDISObject), g AS (INSERT INTO TagGroups (guidGuid, strName, intIDISObject)"
+                + " SELECT '0b6d8f5e-54a3-4a51-9d4e-3f1d2c7a9e10', 'Feeds', intIDISObject FROM o RETURNING intIDTagGroups),"
                 + " t AS (INSERT INTO Tag (intIDTagGroups, strName) SELECT intIDTagGroups, n FROM g, (VALUES ('Zbozi'), ('Heureka')) v(n) RETURNING intIDTag)"
                 + " INSERT INTO TagProperties (intIDTag, strName, strType, strTextID, strDescription, strDefaultValue)"
                 + " SELECT intIDTag, 'Title', 'System.String', 'Title', '', '' FROM t");

@@ -86,8 +86,6 @@ namespace Quaretix.InShop.Tests.XmlFeeds
                 Execute("DELETE FROM GlobalSettValue WHERE intIDGlobalSettSubSection IN (SELECT intIDGlobalSettSubSection FROM GlobalSettSubSection"
                     + " WHERE intIDGlobalSettSection IN (SELECT intIDGlobalSettSection FROM GlobalSettSection WHERE strSectionCode = 'XMLFEEDSETTINGS'));"
                     + " DELETE FROM GlobalSettSubSection WHERE intIDGlobalSettSection IN (SELECT intIDGlobalSettSection FROM GlobalSettSection WHERE strSectionCode = 'XMLFEEDSETTINGS');"
-                    + " DELETE FROM ISObject WHERE intIDISObject IN (SELECT intIDISObject FROM GlobalSettSection WHERE strSectionCode = 'XMLFEEDSETTINGS');"
-                    + " DELETE FROM GlobalSettSection WHERE strSectionCode = 'XMLFEEDSETTINGS';"
                     + " CREATE TEMP TABLE dm AS SELECT d.intIDDeliveryMethod, d.intIDLanguageDependant, d.intIDISObject FROM DeliveryMethod d"
                     + " JOIN ISObject o ON o.intIDISObject = d.intIDISObject WHERE o.strExternalID = '" + Delivery + "';"
                     + " DELETE FROM LanguageAttrs WHERE intIDLanguageDependant IN (SELECT intIDLanguageDependant FROM dm);"
