@@ -24,7 +24,7 @@ CREATE OR REPLACE FUNCTION sys.OBJECT_ID(text) RETURNS oid AS $$
       WHERE p.proname = lower(regexp_replace($1, '^dbo\.', '', 'i')) AND n.nspname = ANY(current_schemas(false)) LIMIT 1));
 $$ LANGUAGE sql STABLE;
 
--- ===== The built-ins of the given T-SQL texts' other forms (issue 34) =====
+-- ===== The built-ins of the given T-SQL texts' other forms =====
 -- a bit column compared with 0 or 1 (bitIsDeleted=0, bitIsTest != 1, @bitIsTest = 1)
 CREATE OR REPLACE FUNCTION sys.bit_eq_int(boolean, int) RETURNS boolean AS 'SELECT $1::int = $2' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION sys.bit_ne_int(boolean, int) RETURNS boolean AS 'SELECT $1::int <> $2' LANGUAGE sql IMMUTABLE;
@@ -58,7 +58,7 @@ CREATE OR REPLACE VIEW sys.columns AS
   SELECT a.attrelid AS object_id, a.attname::text::sys.citext AS name, a.attnum AS column_id
   FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
   WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'v');
--- ===== end of issue 34's block =====
+-- ===== end of the built-ins of the given T-SQL texts' other forms =====
 
 -- ---- Keys and certificates (the personal-data encryption) ----------------------------------------------------------
 -- SQL Server's CREATE MASTER KEY / CERTIFICATE / SYMMETRIC KEY and OPEN / CLOSE SYMMETRIC KEY (DBEngine turns these

@@ -429,7 +429,7 @@ namespace Quaretix.InShop.DatabaseLayer
 
         #endregion
 
-        #region T-SQL statement forms of the given SQL on the stand-in (issue 34)
+        #region PostgreSQL stand-in: the T-SQL statement forms of the given SQL
 
         private static readonly Regex BracketedReservedWord = new Regex(@"\[(Order|Group|User)\]", RegexOptions.IgnoreCase);
 
