@@ -77,8 +77,11 @@ namespace Quaretix.InShop.Tests.ShopServer
                 object[] order = auctions.Order();
                 Assert.Equal(new object[] { "kupec", 2.0, 605.0, 605.0, auctions.ProductID("AU-4"), ShopServerStand.Server.Prefix.Substring(7).TrimEnd('/') }, order);
                 Assert.Equal("AUKROCZ", exchanger.BusinessCore.GetOrder((int)auctions.Scalar("SELECT intIDOrder FROM AuctionTransaction")).AuctionProviderUID);
+                Portal.Value.Buy((long)auctions.Row("AU-4", "bigItemID")[0], "kupec2", "kupec2@example.cz", 1);
                 new CreateOrdersFromAuctions(exchanger.BusinessCore, exchanger.UserData).RunAction();
-                Assert.Equal(1, auctions.Scalar("SELECT count(*) FROM \"Order\" WHERE intIDAuctionProvider IS NOT NULL"));
+                Assert.Equal(2, auctions.Scalar("SELECT count(*) FROM \"Order\" WHERE intIDAuctionProvider IS NOT NULL"));
+                // each with its creation date and a number of its own
+                Assert.Equal(2, auctions.Scalar("SELECT count(DISTINCT strDocumentNumber) FROM \"Order\" WHERE intIDAuctionProvider IS NOT NULL AND datCreatedOn IS NOT NULL"));
             }
         }
 

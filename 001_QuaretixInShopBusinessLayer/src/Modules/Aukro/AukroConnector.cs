@@ -108,6 +108,7 @@ namespace Quaretix.InShop.Modules.Aukro
 			double piecePrice = Math.Round(item.Price / (1 + vat / 100), 2);
 
 			Order order = _core.CreateNewOrder();
+			order.PrefillValues();
 			order.Currency = _core.PriceModule.DefaultCurrency;
 			order.AuctionProvider = _provider;
 			order.IDAuctionTransaction = transaction.IDAuctionTransaction;
