@@ -471,12 +471,14 @@ CREATE TABLE LanguageAttrs (
   bitDisabled boolean
 );
 GO
--- The delete of a list's object (the business layer deletes its row only; the triggers of the tables below call this)
--- marks its ISObject deleted (deleted ISObjects stay: BusinessCore finds them again by their external id) and takes
--- its texts (LanguageDependant, NULL when it has none).
+-- The delete of a list's object (the business layer deletes its row only; the triggers of the tables below call this;
+-- a product's delete keeps its row, see Product in the business config's Objects.xml) marks its ISObject deleted
+-- (deleted ISObjects stay: BusinessCore finds them again by their external id), changed at the delete's time (SQL
+-- Server's GETDATE, the statement's, not its transaction's start), and takes its texts (LanguageDependant, NULL when it
+-- has none).
 CREATE FUNCTION DSG_ObjectDeleted("intIDISObject" int, "intIDLanguageDependant" int) RETURNS void AS $$
 BEGIN
-  UPDATE ISObject SET bitIsDeleted = true, datChangedOn = now() WHERE intIDISObject = "intIDISObject";
+  UPDATE ISObject SET bitIsDeleted = true, datChangedOn = statement_timestamp() WHERE intIDISObject = "intIDISObject";
   DELETE FROM LanguageAttrs WHERE intIDLanguageDependant = "intIDLanguageDependant";
   DELETE FROM LanguageDependant WHERE intIDLanguageDependant = "intIDLanguageDependant";
 END
@@ -661,9 +663,9 @@ CREATE TABLE LevelLangAttrs (
   strText5 text
 );
 GO
--- A product's delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices, levels,
--- stock, property values, external categories, relations and discount entries, and its base with the base's texts
--- once no other product has that base.
+-- A product's forced delete (the business layer's DELETE of its Product row) takes what belongs to it: its prices,
+-- levels, stock, property values, external categories, relations and discount entries, and its base with the base's
+-- texts once no other product has that base.
 CREATE FUNCTION DSG_ProductDeleted() RETURNS trigger AS $$
 BEGIN
   DELETE FROM Price WHERE intIDProduct = OLD.intIDProduct;

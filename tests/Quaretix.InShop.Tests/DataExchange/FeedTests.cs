@@ -48,12 +48,13 @@ namespace Quaretix.InShop.Tests.DataExchange
 
         /// <summary>
         /// An unforced export, as the shop's server starts it: the first writes the feed, the next skips it while
-        /// nothing changed, and after a product's change it takes that product alone into the feed's data.
+        /// nothing changed, after a product's change it takes that product alone into the feed's data, and a product
+        /// deleted as the products module deletes it is taken out of the feed's data as deleted.
         /// </summary>
         [Fact]
         public void ExportXml_UnforcedTakesOnlyWhatChangedSinceTheLastOne()
         {
-            Assert.Equal("P1=8590000000017;P2=;P3=;P4=;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><IDProduct /><Product><EAN /></Product></PRODUCTFORSEARCH></EXPORT>",
+            Assert.Equal("P1=8590000000017;P3=;P4=;", ExportFeed("product", "<EXPORT><PRODUCTFORSEARCH><IDProduct /><Product><EAN /></Product></PRODUCTFORSEARCH></EXPORT>",
                 "<xsl:for-each select='//SELECTEDPRODUCT'><xsl:sort select='PRODUCT/@UniqueID'/><xsl:value-of select='concat(PRODUCT/@UniqueID, \"=\", PRODUCT/EAN)'/>;</xsl:for-each>",
                 (core, exportXml, robots) =>
                 {
@@ -71,8 +72,14 @@ namespace Quaretix.InShop.Tests.DataExchange
                     product.PrepareForUpdate();
                     product.EAN = "8590000000017";
                     product.Save();
-                    EnumFinishState result = exportXml();
+                    Assert.Equal(EnumFinishState.SUCCESS, exportXml());
                     Assert.Contains("<Data key=\"DifExportedCount\" value=\"1\" />", File.ReadAllText(Path.Combine(robots, "_lastStatus.xml")));
+
+                    Product deleted = new Product(core, "P2", 1, true);
+                    deleted.SignedAsDeleted(false);
+                    deleted.Save();
+                    EnumFinishState result = exportXml();
+                    Assert.Contains("<Data key=\"DifExportedCount\" value=\"0\" />", File.ReadAllText(Path.Combine(robots, "_lastStatus.xml")));
                     return result;
                 }));
         }

@@ -282,10 +282,6 @@ namespace Quaretix.InShop.Tests.Products
                 BusinessCore core = window.BusinessCore;
                 Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
                 Product deleted = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
-                deleted.AddNewPrice(core.PriceModule.DefaultCurrency, deleted.GetPriceListWithEndPricesEx()).Value = 199;
-                deleted.Save();
-                object baseID = ProductsDesigner.Scalar(core, "SELECT intIDProductBase FROM Product WHERE intIDProduct = " + deleted.IDProduct);
-                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
                 window.Show();
                 ModuleControl view = ProductsDesigner.ShowProducts(window);
@@ -297,13 +293,13 @@ namespace Quaretix.InShop.Tests.Products
                 view.ProductsCodebook.DeleteItem();
 
                 Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
-                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT count(*) FROM Product WHERE intIDProduct = " + deleted.IDProduct));
-                // nor its base, texts, prices or levels
-                Assert.Equal(0, ProductsDesigner.Scalar(core, "SELECT (SELECT count(*) FROM ProductBase WHERE intIDProductBase = " + baseID + ")"
-                    + " + (SELECT count(*) FROM ProductBaseLangAttrs WHERE intIDProductBase = " + baseID + ")"
-                    + " + (SELECT count(*) FROM Price WHERE intIDProduct = " + deleted.IDProduct + ")"
-                    + " + (SELECT count(*) FROM Inlevels WHERE intIDProduct = " + deleted.IDProduct + ")"));
-                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM ProductBaseLangAttrs a JOIN ProductBase b USING (intIDProductBase) WHERE b.strCatalogueNumber = 'K-2'"));
+                // nor the root's list of every product: the product stays, its shop object marked deleted and the
+                // deletion logged (change type 2), as the feeds' export and the exchange read a deleted product
+                view.CategoryTreeViewControl.CategoryTreeView.SelectedNode = view.CategoryTreeViewControl.CategoryTreeView.Nodes[0];
+                Assert.Equal(new[] { "K-2 Krakatit" }, ProductsDesigner.ListedProducts(view));
+                Assert.Equal("true 1", ProductsDesigner.Scalar(core, "SELECT o.bitIsDeleted || ' ' || (SELECT count(*) FROM ISObjectChange c"
+                    + " WHERE c.intIDISObject = o.intIDISObject AND c.intChangeType = 2) FROM Product p JOIN ISObject o USING (intIDISObject)"
+                    + " WHERE p.intIDProduct = " + deleted.IDProduct));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }
