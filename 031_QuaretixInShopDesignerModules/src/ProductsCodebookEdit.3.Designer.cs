@@ -268,6 +268,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.dataGridViewTextBoxColumn1.ReadOnly = true;
             this.dataGridViewTextBoxColumn1.Resizable = DataGridViewTriState.False;
             this.dataGridViewTextBoxColumn1.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.dataGridViewTextBoxColumn1.ShowProperty = "Name";
+            this.dataGridViewTextBoxColumn1.ObjectListNeeded += new System.EventHandler<Quaretix.InShop.Designer.GUI.Components.SuggestListNeededEventArgs>(this.colSuggestName_ObjectListNeeded);
             this.dataGridViewTextBoxColumn2.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             this.dataGridViewTextBoxColumn2.FillWeight = 25F;
             this.dataGridViewTextBoxColumn2.HeaderText = "CatalogueNumber";
@@ -275,6 +277,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.dataGridViewTextBoxColumn2.ReadOnly = true;
             this.dataGridViewTextBoxColumn2.Resizable = DataGridViewTriState.False;
             this.dataGridViewTextBoxColumn2.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.dataGridViewTextBoxColumn2.ShowProperty = "CatalogueNumber";
+            this.dataGridViewTextBoxColumn2.ObjectListNeeded += new System.EventHandler<Quaretix.InShop.Designer.GUI.Components.SuggestListNeededEventArgs>(this.colSuggestName_ObjectListNeeded);
             this.dataGridViewTextBoxColumn3.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             this.dataGridViewTextBoxColumn3.FillWeight = 25F;
             this.dataGridViewTextBoxColumn3.HeaderText = "Manufacturer";

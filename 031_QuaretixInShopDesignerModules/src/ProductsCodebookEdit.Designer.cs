@@ -184,8 +184,8 @@ namespace Quaretix.InShop.Designer.Modules
             this.panelRelations = new System.Windows.Forms.Panel();
             this.dgRelations = new System.Windows.Forms.DataGridView();
             this.dataGridViewImageColumn1 = new System.Windows.Forms.DataGridViewImageColumn();
-            this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.dataGridViewTextBoxColumn1 = new Quaretix.InShop.Designer.GUI.Components.DataGridViewSuggestColumn();
+            this.dataGridViewTextBoxColumn2 = new Quaretix.InShop.Designer.GUI.Components.DataGridViewSuggestColumn();
             this.dataGridViewTextBoxColumn3 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.pnlRelationsTop = new System.Windows.Forms.Panel();
             this.lblRelationsCaption = new System.Windows.Forms.Label();
@@ -1121,8 +1121,8 @@ namespace Quaretix.InShop.Designer.Modules
         private System.Windows.Forms.Panel panelRelations;
         private System.Windows.Forms.DataGridView dgRelations;
         private System.Windows.Forms.DataGridViewImageColumn dataGridViewImageColumn1;
-        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
-        private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private Quaretix.InShop.Designer.GUI.Components.DataGridViewSuggestColumn dataGridViewTextBoxColumn1;
+        private Quaretix.InShop.Designer.GUI.Components.DataGridViewSuggestColumn dataGridViewTextBoxColumn2;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn3;
         private System.Windows.Forms.Panel pnlRelationsTop;
         private System.Windows.Forms.Label lblRelationsCaption;

@@ -246,6 +246,9 @@ namespace Quaretix.InShop.Designer.Modules
                             #region prices
                             preparePricesTab();
                             ShowPrices();
+                            // a price history on show is asked for again: the product may be another one
+                            if (tcPriceLists.SelectedTab == tpPriceHistory)
+                                StartInvokeGetPriceHistory();
                             #endregion
                             break;
                         #region description

@@ -147,22 +147,28 @@ namespace Quaretix.InShop.Tests.Products
                 BusinessCore core = window.BusinessCore;
                 window.Infrastructure.ConfigManager.WriteValue("Shop.Connection.1", "WWWAddress", Quaretix.InShop.Tests.ShopServer.ShopServerStand.Server.Prefix.TrimEnd('/'));
                 Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
-                Product product = core.CreateNewProduct();
-                product.PrefillValues();
-                product.ISObject.ExternalID = "K-1-UID";
-                product.CatalogueNumber = "K-1";
-                product.AddNewLevel(books);
-                product.Save();
-                // the shop's copy of the product (by its unique id): its price set ten days ago, then changed today
-                System.Data.SqlClient.SqlParameter uid = new System.Data.SqlClient.SqlParameter("@uid", product.UniqueID);
-                object id = shop.ExecuteScalar(System.Data.CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID) VALUES (4, @uid) RETURNING intIDISObject),"
-                    + " b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES ('K-1') RETURNING intIDProductBase)"
-                    + " INSERT INTO Product (intIDProductBase, intIDVATRate, intIDISObject) SELECT intIDProductBase, 1, intIDISObject FROM o, b RETURNING intIDProduct", uid);
+                System.Collections.Generic.List<object> ids = new System.Collections.Generic.List<object>();
                 try
                 {
-                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO Price (intIDProduct, intIDCurrency, intIDPriceList, numMinAmount, numValue, numValueWithVat) VALUES (" + id + ", 1, 1, 0, 200, 242);"
-                        + " UPDATE SVR_PriceHistory SET datChangedOn = now() - interval '10 days' WHERE intIDProduct = " + id + ";"
-                        + " UPDATE Price SET numValue = 250, numValueWithVat = -2147483648 WHERE intIDProduct = " + id);
+                    // the shop's copies of the products (by their unique ids): K-1's price set ten days ago, then changed today;
+                    // K-2's set today
+                    foreach (string catalogueNumber in new[] { "K-1", "K-2" })
+                    {
+                        Product product = core.CreateNewProduct();
+                        product.PrefillValues();
+                        product.ISObject.ExternalID = catalogueNumber + "-UID";
+                        product.CatalogueNumber = catalogueNumber;
+                        product.AddNewLevel(books);
+                        product.Save();
+                        ids.Add(shop.ExecuteScalar(System.Data.CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID) VALUES (4, @uid) RETURNING intIDISObject),"
+                            + " b AS (INSERT INTO ProductBase (strCatalogueNumber) VALUES (@number) RETURNING intIDProductBase)"
+                            + " INSERT INTO Product (intIDProductBase, intIDVATRate, intIDISObject) SELECT intIDProductBase, 1, intIDISObject FROM o, b RETURNING intIDProduct",
+                            new System.Data.SqlClient.SqlParameter("@uid", product.UniqueID), new System.Data.SqlClient.SqlParameter("@number", catalogueNumber)));
+                    }
+                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO Price (intIDProduct, intIDCurrency, intIDPriceList, numMinAmount, numValue, numValueWithVat) VALUES ("
+                        + ids[0] + ", 1, 1, 0, 200, 242), (" + ids[1] + ", 1, 1, 0, 400, 484);"
+                        + " UPDATE SVR_PriceHistory SET datChangedOn = now() - interval '10 days' WHERE intIDProduct = " + ids[0] + ";"
+                        + " UPDATE Price SET numValue = 250, numValueWithVat = -2147483648 WHERE intIDProduct = " + ids[0]);
                     window.Show();
                     ModuleControl view = ProductsDesigner.ShowProducts(window);
                     ProductsDesigner.SelectCategory(view, "Knihy");
@@ -171,23 +177,92 @@ namespace Quaretix.InShop.Tests.Products
                     TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
                     tabs.SelectedTab = tabs.TabPages["tpPrices"];
                     TabControl priceTabs = ProductsDesigner.Field<TabControl>(editor, "tcPriceLists");
-                    priceTabs.SelectedTab = priceTabs.TabPages["tpPriceHistory"];
                     System.Windows.Forms.DataVisualization.Charting.Chart chart = ProductsDesigner.Field<System.Windows.Forms.DataVisualization.Charting.Chart>(editor, "chart1");
                     Control error = ProductsDesigner.Field<Control>(editor, "lblPriceHistoryError");
-                    Quaretix.InShop.Tests.EET.EETDesigner.WaitFor(() => chart.Series[0].Points.Count > 0 || error.Visible);
+                    // the prices the window draws, as each drawing of the chart shows them
+                    System.Collections.Generic.List<double[]> drawn = new System.Collections.Generic.List<double[]>();
+                    chart.Paint += (sender, e) => drawn.Add(chart.Series[0].Points.Select(p => p.YValues[0]).Distinct().ToArray());
+                    priceTabs.SelectedTab = priceTabs.TabPages["tpPriceHistory"];
+                    Quaretix.InShop.Tests.EET.EETDesigner.WaitFor(() => drawn.Any(d => d.Length > 0) || error.Visible);
                     Assert.False(error.Visible, error.Text);
                     // the day's prices with VAT: 242, then 250 with the product's 21 %
                     Assert.True(chart.Visible);
-                    Assert.Equal(new[] { 242.0, 302.5 }, chart.Series[0].Points.Select(p => p.YValues[0]).Distinct());
+                    Assert.Equal(new[] { 242.0, 302.5 }, drawn.Last());
                     Assert.DoesNotContain("{0}", ProductsDesigner.Field<Control>(editor, "lblMaxPriceInPeriod").Text);
+
+                    // the editor's next product: its own history
+                    ((Button)editor.FindForm().Controls.Find("btnNext", true).Single()).PerformClick();
+                    Quaretix.InShop.Tests.EET.EETDesigner.WaitFor(() => drawn.Last().SequenceEqual(new[] { 484.0 }) || error.Visible);
+                    Assert.False(error.Visible, error.Text);
                     ProductsDesigner.AssertNoWindowErrors();
                 }
                 finally
                 {
-                    shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_PriceHistory WHERE intIDProduct = " + id + "; DELETE FROM ISObject WHERE intIDISObject = "
-                        + "(SELECT intIDISObject FROM Product WHERE intIDProduct = " + id + "); DELETE FROM Product WHERE intIDProduct = " + id);
+                    string shopIds = string.Join(", ", ids);
+                    if (ids.Count > 0)
+                        shop.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM SVR_PriceHistory WHERE intIDProduct IN (" + shopIds + "); DELETE FROM ISObject WHERE intIDISObject IN "
+                            + "(SELECT intIDISObject FROM Product WHERE intIDProduct IN (" + shopIds + ")); DELETE FROM Product WHERE intIDProduct IN (" + shopIds + ")");
                 }
             }
+        }
+
+        [Fact]
+        public void RelationAddedInVazby_IsSavedAndListedWithTheProductsNameAndCatalogueNumber()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product first = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                Product second = ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
+                Product third = ProductsDesigner.AddProduct(core, books, "K-3", "R.U.R.");
+                second.AddNewCoupledProduct(third, CoupledProduct.EnumCoupledSignficance.RECOMMENDED);
+                second.Save();
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // Vazby's Add: the products' selection list, K-2 picked
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpRelations"];
+                ProductsDesigner.WhenShown<Quaretix.InShop.Designer.Codebooks.MasterModalDialog>(dialog =>
+                {
+                    Quaretix.InShop.Designer.Codebooks.BaseCodebook list = dialog.Codebook;
+                    list.DataGrid.ClearSelection();
+                    for (int i = 0; i < list.DataCollection.Count; i++)
+                        list.DataGrid.Rows[i].Selected = ((Product)list.DataCollection[i]).CatalogueNumber == "K-2";
+                    ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick();
+                });
+                ProductsDesigner.Field<ToolStrip>(editor, "tsRelations").Items["btnAddRelation"].PerformClick();
+                Assert.Equal(new[] { "Krakatit K-2" }, ListedRelations(editor));
+                ProductsDesigner.AnswerQuestions(DialogResult.Yes);
+                ProductsDesigner.Save(editor);
+                Assert.Equal(1, ProductsDesigner.Scalar(core, "SELECT count(*) FROM CoupledProduct WHERE intIDProduct = " + first.IDProduct
+                    + " AND intIDCoupledProduct = " + second.IDProduct + " AND intSignificance = 3"));
+
+                // reopened, then the next product and back: each lists its own relations
+                editor = ProductsDesigner.OpenProduct(view, "K-1");
+                tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpRelations"];
+                Assert.Equal(new[] { "Krakatit K-2" }, ListedRelations(editor));
+                ((Button)editor.FindForm().Controls.Find("btnNext", true).Single()).PerformClick();
+                Assert.Equal(new[] { "R.U.R. K-3" }, ListedRelations(editor));
+                ((Button)editor.FindForm().Controls.Find("btnPrev", true).Single()).PerformClick();
+                Assert.Equal(new[] { "Krakatit K-2" }, ListedRelations(editor));
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        /// <summary>
+        /// The relations the Vazby grid shows as "name catalogue number" (its last, empty row is for adding).
+        /// </summary>
+        static string[] ListedRelations(ProductsCodebookEdit editor)
+        {
+            DataGridView grid = ProductsDesigner.Field<DataGridView>(editor, "dgRelations");
+            return Enumerable.Range(0, grid.RowCount).Select(i => grid.Rows[i]).Where(r => r.Tag != null)
+                .Select(r => r.Cells[1].FormattedValue + " " + r.Cells[2].FormattedValue).ToArray();
         }
 
         [Fact]

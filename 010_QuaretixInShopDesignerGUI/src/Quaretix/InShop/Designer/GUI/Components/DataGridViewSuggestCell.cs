@@ -1,11 +1,13 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace Quaretix.InShop.Designer.GUI.Components
 {
     /// <summary>
     /// Text cell of a DataGridViewSuggestColumn: while it is edited, the typed text asks the column
-    /// for matching objects (the cell is the sender) and their texts are offered.
+    /// for matching objects (the cell is the sender) and their texts are offered. An object in the
+    /// cell is shown by the column's ShowProperty.
     /// </summary>
     public class DataGridViewSuggestCell : DataGridViewTextBoxCell
     {
@@ -20,6 +22,17 @@ namespace Quaretix.InShop.Designer.GUI.Components
             editor = DataGridView.EditingControl as TextBox;
             if (editor != null)
                 editor.TextChanged += Editor_TextChanged;
+        }
+
+        protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+        {
+            DataGridViewSuggestColumn column = OwningColumn as DataGridViewSuggestColumn;
+            if (column != null && value != null && !(value is string))
+            {
+                source.ShowProperty = column.ShowProperty;
+                return source.TextOf(value);
+            }
+            return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
         }
 
         public override void DetachEditingControl()
