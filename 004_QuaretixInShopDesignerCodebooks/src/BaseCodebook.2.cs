@@ -151,7 +151,15 @@ namespace Quaretix.InShop.Designer.Codebooks
             // Under a data lock the request is only recorded by DataRequested, so EnsureData can
             // load it later.
             if (IsDataLock()) return;
+            // A load asked for while one runs (input let in by the DoEvents here or in the grid's
+            // events while it takes the rows) runs when that one ends: the newer request wins.
+            if (_preparingData)
+            {
+                _prepareDataAgain = true;
+                return;
+            }
             Cursor.Current = Cursors.WaitCursor;
+            _preparingData = true;
             try
             {
                 // Without infrastructure nothing is loaded; the return still passes through
@@ -162,7 +170,12 @@ namespace Quaretix.InShop.Designer.Codebooks
                 // Lets the status text paint before the possibly long PrepareData call blocks the
                 // UI thread.
                 Application.DoEvents();
-                PrepareData();
+                do
+                {
+                    _prepareDataAgain = false;
+                    PrepareData();
+                }
+                while (_prepareDataAgain);
                 // Moving records up or down only makes sense when the grid is sorted by the
                 // "ordering" column.
                 if (MenuMoveUpDownRecordVisible && DataGrid.SortedColumn != -1)
@@ -174,6 +187,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             }
             finally
             {
+                _preparingData = false;
                 Cursor.Current = Cursors.Default;
             }
         }

@@ -181,6 +181,8 @@ namespace Quaretix.InShop.Designer.Codebooks
         private bool _settingsLoaded;
         private bool _canShowDetailClientArea = true;
         private bool _dataRequested;
+        private bool _preparingData;
+        private bool _prepareDataAgain;
         private int _lockCount;
         protected List<int> _selectedPrimaryKeys = new List<int>();
         private bool _searching;

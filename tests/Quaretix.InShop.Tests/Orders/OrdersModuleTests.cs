@@ -86,6 +86,48 @@ namespace Quaretix.InShop.Tests.Orders
         }
 
         [Fact]
+        public void TheStateFilterSteppedQuickly_ShowsTheLastStatesOrders()
+        {
+            new OrdersModule().DisposingInstance();
+            MainForm window = Program.CreateMainWindow(Settings());
+            DBEngine db = window.BusinessCore.DBEngineMod;
+            try
+            {
+                db.BeginTransaction();
+                // state 1 has 14 orders, state 14 one ("14-1"): each state stepped to has fewer than the one before
+                db.ExecuteNonQuery(CommandType.Text, "INSERT INTO \"Order\" (strDocumentNumber, intOrderState, datCreatedOn)"
+                    + " SELECT s || '-' || n, s, now() FROM generate_series(1, 14) s, generate_series(1, 15 - s) n");
+                window.Show();
+                window.ShowTreeItem(new OrdersModule().ModuleUniqueID, OrdersModule.TreeItemID);
+                BaseCodebook list = (BaseCodebook)new OrdersModule().ClientInstance;
+                ToolStripComboBox states = (ToolStripComboBox)list.FilterToolbarControl.ToolBar.Items["cbOrderStates"];
+                int last = states.Items.Count - 1, chosen = 1;
+                // the keys come faster than the list loads: the next Down waits in the queue while the grid takes the rows
+                list.DataGrid.RowsRemoved += delegate
+                {
+                    if (list.DataGrid.RowCount == 0 && chosen < last)
+                    {
+                        int next = ++chosen;
+                        list.BeginInvoke((System.Windows.Forms.MethodInvoker)delegate { states.ComboBox.SelectedIndex = next; });
+                    }
+                };
+                states.ComboBox.SelectedIndex = 1;
+                Application.DoEvents();
+
+                Assert.Equal(last, states.SelectedIndex);
+                DataGridViewRow[] rows = list.DataGrid.Rows.Cast<DataGridViewRow>().ToArray();
+                Assert.All(rows, r => Assert.Equal(states.Items[last].ToString(), r.Cells["state"].Value));
+                Assert.Contains("14-1", rows.Select(r => r.Cells["documentnumber"].Value));
+            }
+            finally
+            {
+                using (db)
+                using (window)
+                    window.Close();
+            }
+        }
+
+        [Fact]
         public void Download_OnTheDashboard_BringsTheShopsNewOrderIntoTheList()
         {
             new OrdersModule().DisposingInstance();
