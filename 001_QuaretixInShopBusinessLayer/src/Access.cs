@@ -116,10 +116,8 @@ namespace Quaretix.InShop.BusinessLayer
             set
             {
                 this.CheckAttributes("SettingLevel");
-                // The new value is written to a local copy, not to the stored field. So this
-                // setter may leave _Attributes.SettingLevel unchanged.
-                short v = _Attributes.SettingLevel;
-                this.SetAttrribute(ref v, (short)value, "SettingLevel");
+                // The new value is written to the stored field _Attributes.SettingLevel.
+                _Attributes.SettingLevel = this.SetAttrribute(ref _Attributes.SettingLevel, (short)value, "SettingLevel");
             }
         }
 
@@ -223,7 +221,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				// The merged dictionary is built once and cached. SetMerchantAttr and
-				// RemoveMerchantAttr patch it, but SetForcedAttr and direct edits to the
+				// RemoveMerchantAttr reset it for a rebuild, but SetForcedAttr and direct edits to the
 				// collections do not. After those changes the cache can be stale until the holder
 				// is reloaded.
 				if (_AllAttrs == null)
@@ -371,10 +369,8 @@ namespace Quaretix.InShop.BusinessLayer
 
 			if (_AllAttrs != null)
 			{
-				// Updating the cache directly makes a merchant value win even over a forced value
-				// of the same name, which is the reverse of the merge order. The cache then
-				// differs from a fresh build.
-				_AllAttrs[name] = value;
+				// The cache is reset so the next read rebuilds it in the merge order.
+				_AllAttrs = null;
 			}
 		}
 
@@ -386,7 +382,7 @@ namespace Quaretix.InShop.BusinessLayer
 			this.MerchantAttrs.Remove(attr);
 
 			if (_AllAttrs != null)
-				_AllAttrs.Remove(name);
+				_AllAttrs = null;
 		}
 
 		public void SetForcedAttr(string name, string value)
@@ -516,9 +512,9 @@ namespace Quaretix.InShop.BusinessLayer
 			for (int i = 0; i < this.BasicAttrs.Count; i++)
 			{
 				SettingAttrs basicAttr = this.BasicAttrs[i];
-				// The copies are created with this holder, not the target, as their owner and
+				// The copies are created with the target holder as their owner, and with their
 				// level. Forced settings are not copied.
-				SettingAttrs cloneAttr = new SettingAttrs(_BusinessCore, this, EnumSettingLevel.BASIC);
+				SettingAttrs cloneAttr = new SettingAttrs(_BusinessCore, sHolder, EnumSettingLevel.BASIC);
 				sHolder.BasicAttrs.Add(cloneAttr);
 				// The copy is added before attributes are cloned into it. This order lets
 				// CloneItem run on an object that already belongs to the target collection.
@@ -528,7 +524,7 @@ namespace Quaretix.InShop.BusinessLayer
 			for (int i = 0; i < this.MerchantAttrs.Count; i++)
 			{
 				SettingAttrs merchantAttr = this.MerchantAttrs[i];
-				SettingAttrs cloneAttr = new SettingAttrs(_BusinessCore, this, EnumSettingLevel.MERCHANT);
+				SettingAttrs cloneAttr = new SettingAttrs(_BusinessCore, sHolder, EnumSettingLevel.MERCHANT);
 				sHolder.MerchantAttrs.Add(cloneAttr);
 				merchantAttr.CloneItem(cloneAttr);
 			}
@@ -712,7 +708,7 @@ namespace Quaretix.InShop.BusinessLayer
                     _blobDataChanged = true;
 
                     // načteme pole bytes z datového blobu
-                    byte[] arBytes = _blobData.ToArray();
+                    byte[] arBytes = _blobData == null ? new byte[0] : _blobData.ToArray();
 
                     // An empty content gives long.MinValue as its hash, not the hash of zero
                     // bytes. Two different empty documents therefore compare equal by hash.
