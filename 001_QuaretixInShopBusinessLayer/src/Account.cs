@@ -1886,9 +1886,9 @@ namespace Quaretix.InShop.BusinessLayer
 				&& !string.IsNullOrEmpty(_insertedPassword)
 				&& !string.IsNullOrEmpty(_insertedPassword.Trim()))
 			{
-				// The plain password is trimmed before rehashing, so a password that was validated
-				// with surrounding spaces is stored without them.
-				Password = _insertedPassword.Trim();
+				// The plain password is rehashed exactly as it was validated, including any
+				// surrounding spaces.
+				Password = _insertedPassword;
 				return true;
 			}
 			else
@@ -2701,7 +2701,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				double d = DBEngine.INT_NULL_VALUE;
-				for (int i = 0; i < _AccountInAccountGroups.Count; i++)
+				for (int i = 0; i < AccountInAccountGroups.Count; i++)
 				{
 					if (_AccountInAccountGroups[i].AccountGroup.AccountGroupDiscount > d)
 						d = _AccountInAccountGroups[i].AccountGroup.AccountGroupDiscount;
@@ -3177,7 +3177,7 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						return this.Orders.Count > 0;
 					}
-					else if (lastLogon >= registered)
+					else if (lastLogon < registered)
 						return false;
 					else if ((lastLogon - registered).TotalHours > 1)
 						return true;
@@ -3402,7 +3402,7 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				ProcessingReason processingReason = new ProcessingReason(this._BusinessCore, codePR);
 				AssignedProcessingReason apr = this.PersonalDataHolder.FindReason(processingReason);
-				if (apr == null)
+				if (apr == null && this.AuxPersonalDataHolder != null)
 					apr = this.AuxPersonalDataHolder.FindReason(processingReason);
 				if (apr != null)
 				{
