@@ -103,7 +103,7 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				try
 				{
-					LoadByForeignKeys(new string[]{"intIDISObject1, intIDISObject2, intInfoType"}, new object[] {inOwner1.IDISObject, inOwner2.IDISObject, infoType});
+					LoadByForeignKeys(new string[]{"intIDISObject1", "intIDISObject2", "intInfoType"}, new object[] {inOwner1.IDISObject, inOwner2.IDISObject, infoType});
 				}
 				catch (Misc.Exceptions.EdbItmNotExists)
 				{
