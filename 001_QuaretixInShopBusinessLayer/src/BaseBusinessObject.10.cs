@@ -133,8 +133,8 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Unlisted property types compare as equal. Double and Decimal differences are floored, so
-        /// 1.5 against 1.2 gives 0 and 1.2 against 1.5 gives -1.
+        /// Unlisted property types compare as equal. Double and Decimal values are compared directly, so
+        /// 1.5 against 1.2 gives a positive result and 1.2 against 1.5 a negative one.
         /// </summary>
         public int CompareParams(object oX, object oY)
         {
@@ -149,9 +149,9 @@ namespace Quaretix.InShop.BusinessLayer
             else if (oPropInfo == typeof(Int16))
                 return ((Int16)oX - (Int16)oY);
             else if (oPropInfo == typeof(Double))
-                return (int)Math.Floor((Double)oX - (Double)oY);
+                return ((Double)oX).CompareTo((Double)oY);
             else if (oPropInfo == typeof(Decimal))
-                return (int)Math.Floor((Decimal)oX - (Decimal)oY);
+                return Decimal.Compare((Decimal)oX, (Decimal)oY);
             else
                 return 0;
         }
