@@ -154,7 +154,7 @@ namespace Quaretix.InShop.BusinessLayer {
                     // Four parameters are needed here: key, data, hash and length.
                     SqlParameter[] parameters = new SqlParameter[4];
                     if (_Config.IsDataProtection) {
-                        parameters = new SqlParameter[3];
+                        parameters = new SqlParameter[6];
                     }
                     string propKeyParam = GetPrimaryKeyLabel();
                     parameters[0] = new SqlParameter(propKeyParam, PrimaryKey);
@@ -163,8 +163,8 @@ namespace Quaretix.InShop.BusinessLayer {
                     parameters[3] = new SqlParameter(lengthFieldName, data.Length);
 
                     if (_Config.IsDataProtection) {
-                        parameters[1] = new SqlParameter("bitEncryptData", _BusinessCore.IsDataEncrypted);
-                        parameters[2] = new SqlParameter("strKeyName", "PersonalDataKey");
+                        parameters[4] = new SqlParameter("bitEncryptData", _BusinessCore.IsDataEncrypted);
+                        parameters[5] = new SqlParameter("strKeyName", "PersonalDataKey");
                     }
 
                     bool bKeyOpened = false;
@@ -188,7 +188,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
                         // The blob is read back from baseData.Data, which was set to null above
                         // and is not handed to ExecuteRequest.
-                        byte[] readValue = ((ArrayList)baseData.Data)[0] as byte[];
+                        byte[] readValue = baseData.Data != null ? ((ArrayList)baseData.Data)[0] as byte[] : null;
                         if (readValue != null) {
                             return new Binary(readValue);
                         }
@@ -674,10 +674,9 @@ namespace Quaretix.InShop.BusinessLayer {
             object finObj = null;
             for (int i = 0; i < fields.Length; i++) {
                 pName = fields[i].Trim();
-                pInfo = GetPropertyInfo(pName);
+                pInfo = (PropertyInfo)GetPropertyInfo(tmpObj, pName);
                 if (i == fields.Length - 1) {
-                    if (finObj == null)
-                        SetPInfoValue(pInfo, tmpObj, NewValue, null);
+                    SetPInfoValue(pInfo, tmpObj, NewValue, null);
                 }
                 else {
                     if (GetPropertyInfo(tmpObj, pName) != null)
@@ -737,7 +736,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         else
                             finObj = null;
                     }
-                    else if (!string.IsNullOrEmpty(strIndex)) {
+                    else if (!string.IsNullOrEmpty(strIndex) && finObj != null) {
                         PropertyInfo pp = finObj.GetType().GetProperty("Item", new Type[] { typeof(string) });
                         if (pp != null) {
                             finObj = pp.GetValue(finObj, new object[] { strIndex });
