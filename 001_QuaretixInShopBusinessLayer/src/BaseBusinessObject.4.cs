@@ -179,6 +179,11 @@ namespace Quaretix.InShop.BusinessLayer
             // the external IDs and the state.
             if (resultState == RESULT_STATE.OK)
             {
+                for (int i = 0; i < AssocPropertyInfos.Count; i++)
+                {
+                    PropertyInfo assocPi = (PropertyInfo)AssocPropertyInfos[i];
+                    assocPi.SetValue(Attributes, Convert.ChangeType(result[i], assocPi.PropertyType), null);
+                }
             }
             else
             {
