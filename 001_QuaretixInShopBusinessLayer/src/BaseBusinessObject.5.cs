@@ -564,6 +564,8 @@ namespace Quaretix.InShop.BusinessLayer
                 if (mcol.AssocPropertyByForeignKey != string.Empty)
                 {
                     fieldPrimaryKey = Attributes.GetType().GetField(mcol.Property, BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance);
+                    pkForeign = -1;
+                    pkLongForeign = -1;
 
                     if (fieldPrimaryKey.FieldType == typeof(long))
                         pkLongForeign = (long)(fieldPrimaryKey.GetValue(Attributes));
