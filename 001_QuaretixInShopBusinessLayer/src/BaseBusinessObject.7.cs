@@ -204,6 +204,10 @@ namespace Quaretix.InShop.BusinessLayer
                                 {
                                     try
                                     {
+                                        // read the index
+                                        if (string.IsNullOrEmpty(strIndex))
+                                            strIndex = StaticFunctions.GetAttributeValue(subNode, "Index");
+
                                         object convertedValue = StaticFunctions.ConvertToSystemType(subNode.InnerText, indexerInfo.PropertyType);
                                         indexerInfo.SetValue(accessor, convertedValue, new object[] { strIndex });
                                     }
