@@ -777,7 +777,7 @@ namespace Quaretix.InShop.BusinessLayer
                 (_Identity as ISIdentityValue).Value = ((ISObjectBase)this).ISObject.ExternalID;
 
 			else if(_Identity is IdentityValue)
-				(_Identity as ISIdentityValue).Value = PrimaryKey;
+				(_Identity as IdentityValue).Value = PrimaryKey;
 
             //je to hodnota v rekordsetu
 			else if( _Identity is IdentityNode)
@@ -968,7 +968,7 @@ namespace Quaretix.InShop.BusinessLayer
                     else if (value != null && value is long)
                     {
                         value4 = (long)(value);
-                        if (LongPrimaryKey == value4)
+                        if (PrimaryKey == value4)
                         {
                             if (c.IsPrimaryKey)
                                 _ObjectNotValid = true;
