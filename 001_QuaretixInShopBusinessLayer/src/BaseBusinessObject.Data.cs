@@ -893,9 +893,12 @@ namespace Quaretix.InShop.BusinessLayer
 
                     objBaseData.Data.Tables = objSimpleProcedure.MappedTables;
 
+                    _ObjectData = objBaseData.Data;
+
                     _Prefix = GetDataPrefix ( objBaseData );
                     _lPrefix = _Prefix.ToLower ();
-                    // This path sets the primary key but does not assign _ObjectData or the fields
+                    AssignDataFromObjectData (objBaseData.Data);
+                    // This path assigns _ObjectData and the fields, then sets the primary key
                     // before caching.
                     SetPrimaryKey (objBaseData.Data);
                     SaveDataToCache (_ObjectData);
