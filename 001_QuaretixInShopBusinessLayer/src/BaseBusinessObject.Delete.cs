@@ -66,8 +66,8 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Async delete. int keys use the synchronous DeleteObjectRequest. Unlike Delete, this does
-        /// not set _IsDeleted.
+        /// Async delete. int keys use the synchronous DeleteObjectRequest. Like Delete, this
+        /// sets _IsDeleted on success.
         /// </summary>
         protected virtual async System.Threading.Tasks.Task DeleteAsync (bool ForceDelete)
         {
@@ -108,6 +108,8 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if ( _BusinessCore.EventListenerEnabled ) _BusinessCore.EventListener.OnDeleteItem (PrimaryKey, GetConfig ().SqlTable);
                 _SaveState = EnumSaveState.UNCHANGED;
+
+                _IsDeleted = true;
 
                 RemoveFromCache ();
             }
