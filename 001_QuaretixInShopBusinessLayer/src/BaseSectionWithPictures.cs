@@ -78,7 +78,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             if (_section.IsFilesProp(Property))
             {
-                return _section.GetPictureSubLevel(Property);
+                return _section.GetPictureType(Property);
             }
             else
             {
