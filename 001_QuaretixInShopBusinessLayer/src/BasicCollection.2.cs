@@ -709,7 +709,7 @@ namespace Quaretix.InShop.BusinessLayer
 					removeFilterCondition("SignsInKey", DynSql.EnumCompareOperator.Like);
 					removeFilterCondition("SignsNotInKey", DynSql.EnumCompareOperator.Like);
 					removeFilterCondition("ZeroManufacturerID", DynSql.EnumCompareOperator.NotEqual);
-					removeFilterCondition("FirstPartOfCombinedProperty", DynSql.EnumCompareOperator.Like);
+					removeFilterCondition("FirstPartOfCombinedPropertyKey", DynSql.EnumCompareOperator.Like);
 				}
 				else
 				{
