@@ -330,7 +330,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             _Filter = new Filter(DynamicSql.Ordering.Copy(), DynamicSql.FilterRoot.Copy(), DynamicSql.ParamsFilterRoot.Copy(),DynamicSql.SelectedFields.Copy());
             if (DynamicSql.SqlParameters != null) _Filter.SqlParameters = DynamicSql.SqlParameters.Copy();
-            _DynamicSql.ForCurrentLang = DynamicSql.ForCurrentLang;
+            _Filter.ForCurrentLang = DynamicSql.ForCurrentLang;
             _Filter.RandomCount = DynamicSql.RandomCount;
         }
 
