@@ -330,6 +330,16 @@ namespace Quaretix.InShop.BusinessLayer
             return bi;
         }
 
+        private XmlNode GetDataChildNode(XmlElement element, int index)
+        {
+            foreach (XmlNode node in element.ChildNodes)
+            {
+                if (node.NodeType == XmlNodeType.Comment) continue;
+                if (index-- == 0) return node;
+            }
+            return null;
+        }
+
         /// <summary>
         /// Returns the index of the first incoming identity whose key values match, or -1 when none
         /// does. Consumed slots are null and are skipped. A record that failed to load is matchable
@@ -404,11 +414,9 @@ namespace Quaretix.InShop.BusinessLayer
                     if (updateEnabled)
                     {
                         BaseBusinessObject bo = this[i] as BaseBusinessObject;
-                        // Indexes element.ChildNodes by the identity position. This assumes
-                        // comment nodes were not skipped before that position, since
-                        // GetBindIdentitiesEx drops comments and so shifts its list relative to
-                        // ChildNodes.
-                        bo.LoadFromXml((XmlElement)element.ChildNodes[identIndex], exchConfigItem);
+                        // Takes the data child node at the identity position, skipping comment
+                        // nodes the same way GetBindIdentitiesEx does.
+                        bo.LoadFromXml((XmlElement)GetDataChildNode(element, identIndex), exchConfigItem);
                     }
                     // Nulling the slot marks the record as consumed, so the insert pass will not
                     // create it again.
@@ -527,13 +535,12 @@ namespace Quaretix.InShop.BusinessLayer
                                 conParams[j] = ob;
                             }
                             // Each associated object is prefilled and then loaded from the child
-                            // element named after the property. This uses element.ChildNodes[i],
-                            // which relies on identities keeping the same index order as the child
-                            // nodes.
+                            // element named after the property. This uses the data child node at
+                            // index i, skipping comment nodes the same way the identities do.
                             if (conParams[j] != null && conParams[j] is ISObjectBase)
                             {
                                 (conParams[j] as ISObjectBase).PrefillValues();
-                                XmlNode nd = element.ChildNodes[i];
+                                XmlNode nd = GetDataChildNode(element, i);
                                 XmlElement elm = StaticFunctions.GetNodeEx(nd, bindMask.pAssocInfos[j].Name);
                                 (conParams[j] as ISObjectBase).LoadFromXml(elm, true, true, exchConfigItem);
                             }
@@ -588,7 +595,7 @@ namespace Quaretix.InShop.BusinessLayer
                         newValue.SetDefaultValues(defPropertyValues);
                     }
                     
-                    newValue.LoadFromXml((XmlElement)element.ChildNodes[i], exchConfigItem);
+                    newValue.LoadFromXml((XmlElement)GetDataChildNode(element, i), exchConfigItem);
 
                     // When uploading to the server, the added object is not converted on load.
                     bool convertOnLoad = !_BusinessCore.UploadToServer;
