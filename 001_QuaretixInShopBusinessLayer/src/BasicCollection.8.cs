@@ -33,9 +33,9 @@ namespace Quaretix.InShop.BusinessLayer {
 				if (value == null)
 					ViewFilter.FilterRoot.RemoveFilterValue(fValue);
 				else {
-					// Only the view filter value is updated here. The SQL filter keeps its earlier
-					// value because it is not looked up in this branch.
+					// The view filter value is updated here, and the matching SQL filter value with it.
 					fValue.Value = val1;
+					setSqlFilterValue(constraintName, val1);
 				}
 			}
 			else {
@@ -59,6 +59,12 @@ namespace Quaretix.InShop.BusinessLayer {
 				fValue = DynamicSql.FilterRoot.IsAppliedConstr(constraintName, EnumCompareOperator.Equals);
 				if (fValue != null) DynamicSql.FilterRoot.RemoveFilterValue(fValue);
 			}
+		}
+
+		private void setSqlFilterValue(string constraintName, object value) {
+			WhereFilterValue sqlValue = DynamicSql.FilterRoot.IsAppliedConstr(constraintName, EnumCompareOperator.Equals);
+			if (sqlValue != null)
+				sqlValue.Value = value;
 		}
 
 		/// <summary>
@@ -219,13 +225,20 @@ namespace Quaretix.InShop.BusinessLayer {
 			// are found with Equals. A null value removes the whole group through the parent of
 			// the first value.
 			if (fValue1 != null && fValue2 != null) {
-				if (value == null)
+				if (value == null) {
 					ViewFilter.FilterRoot.RemoveFilterOperator(fValue1.Parent);
+					WhereFilterValue sqlValue1 = DynamicSql.FilterRoot.IsAppliedConstr(constraintName1, EnumCompareOperator.Equals);
+					if (sqlValue1 != null) DynamicSql.FilterRoot.RemoveFilterOperator(sqlValue1.Parent);
+				}
 				else {
 					fValue1.Value = value;
 					fValue2.Value = value;
-					if (fValue3 != null)
+					setSqlFilterValue(constraintName1, value);
+					setSqlFilterValue(constraintName2, value);
+					if (fValue3 != null) {
 						fValue3.Value = value;
+						setSqlFilterValue(constraintName3, value);
+					}
 				}
 			}
 			else {
@@ -280,13 +293,22 @@ namespace Quaretix.InShop.BusinessLayer {
                 // The group is removed only when both the first and the second value are null; the
                 // third value is ignored for this check.
                 if (value1 == null && value2 == null)
+                {
                     ViewFilter.FilterRoot.RemoveFilterOperator(fValue1.Parent);
+                    WhereFilterValue sqlValue1 = DynamicSql.FilterRoot.IsAppliedConstr(constraintName1, EnumCompareOperator.Equals);
+                    if (sqlValue1 != null) DynamicSql.FilterRoot.RemoveFilterOperator(sqlValue1.Parent);
+                }
                 else
                 {
                     fValue1.Value = value1;
                     fValue2.Value = value2;
+                    setSqlFilterValue(constraintName1, value1);
+                    setSqlFilterValue(constraintName2, value2);
                     if (fValue3 != null)
+                    {
                         fValue3.Value = value3;
+                        setSqlFilterValue(constraintName3, value3);
+                    }
                 }
             }
             else
