@@ -187,9 +187,10 @@ namespace Quaretix.InShop.BusinessLayer {
         private void addToTable(BaseBusinessObject item, int key, Dictionary<int, List<BaseBusinessObject>> table) {
             if (table == null || item == null) throw new ArgumentNullException();
 
-            if (table.ContainsKey(key))
-                table[key].Add(item);
-            else {
+            if (table.ContainsKey(key)) {
+                if (!table[key].Contains(item))
+                    table[key].Add(item);
+            } else {
                 List<BaseBusinessObject> arr = new List<BaseBusinessObject>();
                 arr.Add(item);
                 table.Add(key, arr);
@@ -303,8 +304,8 @@ namespace Quaretix.InShop.BusinessLayer {
             // if subitem is not updateable, only the added items are saved
 
             if (_addedItems != null) {
-                // Each saved item is added to the tables again. If the tables are already filled,
-                // the item ends up listed twice in _table1 and _table2.
+                // Each saved item is added to the tables again. An item already listed under a key
+                // is not listed there a second time.
                 for (int i = _addedItems.Count - 1; i >= 0; i--) {
                     BaseBusinessObject obj = _addedItems[i];                    
                     obj.Save(CheckVersion);
