@@ -1199,7 +1199,16 @@ public partial class BusinessCore
 
         // Only one root level may exist. GetLevelRoot loads and caches it, and if one is found,
         // EdbExists is thrown instead of creating a second one.
-        if (GetLevelRoot() == null)
+        Level existingRoot = null;
+        try
+        {
+            existingRoot = GetLevelRoot();
+        }
+        catch (EdbItmNotExists)
+        {
+        }
+
+        if (existingRoot == null)
         {
             res = new Level(this, (short)4);
 
