@@ -680,7 +680,7 @@ public partial class BusinessCore
         // -1 means no segment: segmentation is disabled, not segmented, or the product is not
         // found.
         int segmentID = -1;
-        if ((this.ProductSegmentationDisabled == false) && (this.ProductSegmentation.IsSegmented))
+        if ((this.ProductSegmentationDisabled == false) && (this.ProductSegmentation != null) && (this.ProductSegmentation.IsSegmented))
         {
             SegmentInfo seg = this.ProductSegmentation.GetSegment(IDProduct);
             if (seg != null) return (seg.SegmentID);
@@ -691,7 +691,9 @@ public partial class BusinessCore
 
     public void AddProductToSegmentation(Product product, bool forceGrouped, bool forceGroupedWith)
     {
-        this.ProductSegmentation.AddProduct(product, this, forceGrouped, forceGroupedWith);
+        _SegmentationLockFailed = false;
+        var segmentation = this.ProductSegmentation;
+        if (segmentation != null) segmentation.AddProduct(product, this, forceGrouped, forceGroupedWith);
     }
 
     internal ProductSegmentation ProductSegmentation
@@ -704,9 +706,9 @@ public partial class BusinessCore
             }
             else
             {
-                // A single failed TryLock makes this getter return null for the rest of the
-                // instance's life, unless RebuildProductSegmentation later sets the field. Callers
-                // must handle null.
+                // A single failed TryLock makes this getter return null until
+                // RebuildProductSegmentation sets the field or AddProductToSegmentation clears the
+                // flag. Callers must handle null.
                 if (_SegmentationLockFailed) return null;
                 if (!_segmentationLock.TryLock())
                 {
