@@ -71,7 +71,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // The test encryption below runs after the commit, outside the transaction.
                 DBEngineMod.CommitTransaction();
 
-                OpenKey("PersonalDataKey", "PersonalDataCert", PersonalDataKeyPassword);
+                OpenKey("PersonalDataKey", "PersonalDataCert", personalDataKeyPassword);
                 try
                 {
                     // Stores a known plaintext encrypted with the new key.
@@ -699,6 +699,9 @@ namespace Quaretix.InShop.BusinessLayer
                 throw new ArgumentOutOfRangeException("type");
         }
 
+        private LevelPictureAmbiguityInfo _levelAutoThumbnailAmbiguity;
+        private LevelPictureAmbiguityInfo _levelAutoPictureAmbiguity;
+
         internal bool IsAmbiguousLevelPicture(string fileName, int IDLevel, EnumProductPicture type)
         {
             if (type == EnumProductPicture.PICTURE)
@@ -713,13 +716,13 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else if (type == EnumProductPicture.AUTOTHUMBNAIL)
             {
-                if (_levelThumbnailAmbiguity == null) _levelThumbnailAmbiguity = new LevelPictureAmbiguityInfo(_DBEngine, EnumProductPicture.AUTOTHUMBNAIL);
-                return _levelThumbnailAmbiguity.IsAmbiguous(fileName, IDLevel);
+                if (_levelAutoThumbnailAmbiguity == null) _levelAutoThumbnailAmbiguity = new LevelPictureAmbiguityInfo(_DBEngine, EnumProductPicture.AUTOTHUMBNAIL);
+                return _levelAutoThumbnailAmbiguity.IsAmbiguous(fileName, IDLevel);
             }
             else if (type == EnumProductPicture.AUTOPICTURE)
             {
-                if (_levelPictureAmbiguity == null) _levelPictureAmbiguity = new LevelPictureAmbiguityInfo(_DBEngine, EnumProductPicture.AUTOPICTURE);
-                return _levelPictureAmbiguity.IsAmbiguous(fileName, IDLevel);
+                if (_levelAutoPictureAmbiguity == null) _levelAutoPictureAmbiguity = new LevelPictureAmbiguityInfo(_DBEngine, EnumProductPicture.AUTOPICTURE);
+                return _levelAutoPictureAmbiguity.IsAmbiguous(fileName, IDLevel);
             }
             else if (type == EnumProductPicture.PICTUREID)
             {
