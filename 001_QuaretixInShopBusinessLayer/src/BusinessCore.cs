@@ -732,6 +732,15 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     _ChangeObjects.Clear();
                 }
+                catch
+                {
+                    if (isTrans)
+                    {
+                        isTrans = false;
+                        DBEngineMod.RollbackTransaction();
+                    }
+                    throw;
+                }
                 finally
                 {
                     if (isTrans)
@@ -787,6 +796,15 @@ namespace Quaretix.InShop.BusinessLayer
                     // commit, so a retry still has every record to write again.
                     if (!isTrans)
                         changeObjects.Clear(); 
+                }
+                catch
+                {
+                    if (isTrans)
+                    {
+                        isTrans = false;
+                        core.DBEngineMod.RollbackTransaction();
+                    }
+                    throw;
                 }
                     finally
                     {
