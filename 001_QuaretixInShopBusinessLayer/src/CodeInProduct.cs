@@ -70,7 +70,7 @@ namespace Quaretix.InShop.BusinessLayer {
         string[] c = new string[] { "intIDProduct", "strCode" };
         object[] v = new object[] { inProduct.IDProduct, code };
         try { LoadByForeignKeys(c, v); }
-        catch (EdbItmNotExists) { if (CreateNewIfNotExists) CreateNew(inProduct, code); }
+        catch (EdbItmNotExists) { if (CreateNewIfNotExists) CreateNew(inProduct, code); else throw; }
       }
       else if (CreateNewIfNotExists) CreateNew(inProduct, code);
       else throw new EObjectNotInserted();
