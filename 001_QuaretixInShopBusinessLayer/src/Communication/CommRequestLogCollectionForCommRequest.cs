@@ -6,7 +6,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
  	/// A log collection that is owned by a CommRequest and passes that request to the base as
  	/// owner.
  	/// </summary>
- 	public class CommRequestLogCollectionForCommRequest : CommRequestCollection
+ 	public class CommRequestLogCollectionForCommRequest : CommRequestLogCollection
 	{  
 		
 		public CommRequestLogCollectionForCommRequest(BusinessCore core, string Name) : base(core, Name) { }
