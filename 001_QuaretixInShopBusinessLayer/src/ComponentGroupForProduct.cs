@@ -265,9 +265,9 @@ namespace Quaretix.InShop.BusinessLayer {
                             ComponentForProductCompGroups[i].IsDefault = false;
                     }
                 }
-                // AddNewComponent returns the already matched link here, so this sets the same
-                // flag again; the component list cache is dropped in case the collection changed.
-                if (found && value != string.Empty)
+                // When no assigned component matched, AddNewComponent adds the product and it is
+                // made default; the component list cache is dropped in case the collection changed.
+                if (!found && value != string.Empty)
                 {
                     ComponentForProductCompGroup cig = AddNewComponent(_BusinessCore.GetProductByUID(value));
                     cig.IsDefault = true;
