@@ -716,8 +716,8 @@ namespace Quaretix.InShop.BusinessLayer {
                             // more items of this assembly follow.
                             break;
                         }
-                        else if ( items[i].IDProduct > this.ParentObject.PrimaryKey ) {
-                            // Before any match, the loop stops once an item's IDProduct exceeds
+                        else if ( items[i].IDProductAssembly > this.ParentObject.PrimaryKey ) {
+                            // Before any match, the loop stops once an item's IDProductAssembly exceeds
                             // the parent key, so the scan stops at that point instead of reading
                             // the whole list.
                             break;
