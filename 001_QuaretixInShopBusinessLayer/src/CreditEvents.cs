@@ -67,7 +67,7 @@ namespace Quaretix.InShop.BusinessLayer {
     protected override void SaveAttrs(bool CheckVersion) {
       if (_SettingHolder != null) {
         _SettingHolder.Save(CheckVersion);
-        if (_SaveState == EnumSaveState.INSERTED) // po vlozeni je treba nastavit, index do tabulky - hlavne pokud se jedna o objekt loadnuty pres xml
+        if (_SaveState == EnumSaveState.INSERTED || _Attributes.IDSettingHolder == Int32.MinValue) // po vlozeni je treba nastavit, index do tabulky - hlavne pokud se jedna o objekt loadnuty pres xml
           _Attributes.IDSettingHolder = _SettingHolder.IDSettingHolder;
       }
 
