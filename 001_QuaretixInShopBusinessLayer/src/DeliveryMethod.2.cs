@@ -1508,21 +1508,21 @@ namespace Quaretix.InShop.BusinessLayer
 
         public bool GetIsProductKindInField(EnumProductKind kind, int fieldValue)
         {
-            int value = 2 ^ (int)kind;
+            int value = 1 << (int)kind;
             bool isKindInGroup = (fieldValue & value) == value;
             return isKindInGroup;
         }
 
         public int SetProductKindInField(EnumProductKind kind, int fieldValue)
         {
-            int kindValue = 2 ^ (int)kind;
+            int kindValue = 1 << (int)kind;
             int result = fieldValue | kindValue;
             return result;
         }
 
         public int ResetProductKindInField(EnumProductKind kind, int fieldValue)
         {
-            int kindValue = 2 ^ (int)kind;
+            int kindValue = 1 << (int)kind;
             int result = fieldValue & ~kindValue;
             return result;
         }
