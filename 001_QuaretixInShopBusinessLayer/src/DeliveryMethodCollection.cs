@@ -52,12 +52,12 @@ namespace Quaretix.InShop.BusinessLayer
 		#region MicroCore
 
         /// <summary>
-        /// Returns the payment method module, not a delivery module; the collection's data access
+        /// Returns the delivery method module; the collection's data access
         /// goes through whatever module this returns.
         /// </summary>
         internal override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            return _BusinessCore.MicroCore.Orders.DeliveryMethod;
         }
 		#endregion
 
