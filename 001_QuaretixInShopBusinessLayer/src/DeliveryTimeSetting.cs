@@ -325,9 +325,9 @@ namespace Quaretix.InShop.BusinessLayer
 				text = text + " WHEN " + sqlIsInStoreCondition + " then ProductBase.numDeliveryTime \n";
 				text = text + " ELSE " + doubleToSQL(ValueForNotInStore);
 				break;
-			// Here ValueForNotInStore is applied when the in-stock condition holds.
+			// Here ValueForInStore is applied when the in-stock condition holds.
 			case DeliveryTimeSetting.DeliveryTimeUsage.NOTINSTORE:
-				text = text + " WHEN " + sqlIsInStoreCondition + " then " + doubleToSQL(ValueForNotInStore) + " \n";
+				text = text + " WHEN " + sqlIsInStoreCondition + " then " + doubleToSQL(ValueForInStore) + " \n";
 				text = text + " ELSE  ProductBase.numDeliveryTime \n";
 				break;
 			}
