@@ -145,7 +145,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // Assignment only works while the id is unset, so an existing rule cannot be
                 // redirected to another discount.
-                if (_Attributes.IDDiscountType == Int32.MinValue)
+                if (_Attributes.IDDiscountType == 0 || _Attributes.IDDiscountType == Int32.MinValue)
                     _DiscountType = (DiscountType)SetProperty(_DiscountType, value, ref _Attributes.IDDiscountType,
                         value != null ? value.IDDiscountType : Int32.MinValue);
             }
