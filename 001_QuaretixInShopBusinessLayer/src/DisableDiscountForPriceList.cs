@@ -154,7 +154,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // The discount can only be assigned while no id is set, so a loaded record keeps
                 // its discount.
-                if (_Attributes.IDDiscountType == Int32.MinValue)
+                if (_Attributes.IDDiscountType == Int32.MinValue || _Attributes.IDDiscountType == 0)
                     _DiscountType = (DiscountType)SetProperty(_DiscountType, value, ref _Attributes.IDDiscountType,
                         value != null ? value.IDDiscountType : Int32.MinValue);
             }
