@@ -538,7 +538,7 @@ IF OBJECT_ID('dbo.FinalProductPartPrices') IS NOT NULL
             }
             else
             {
-                return ((IsAbsolute ? Price + Value : Price * Value) - (discount.IsAbsolute ? Price + discount.Value : Price * discount.Value));
+                return ((IsAbsolute ? Price + Value : Price + Price * Value / 100) - (discount.IsAbsolute ? Price + discount.Value : Price + Price * discount.Value / 100));
             }
         }
 
