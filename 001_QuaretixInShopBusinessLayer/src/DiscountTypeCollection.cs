@@ -51,7 +51,7 @@ namespace Quaretix.InShop.BusinessLayer
             get
             {
                 if (_DisableDiscountsForPriceList == null)
-                    _DisableDiscountsForPriceList = new SubQueryPageCollection(this, typeof(DisableDiscountForPriceListCollection), "DisableDiscounts");
+                    _DisableDiscountsForPriceList = new SubQueryPageCollection(this, typeof(DisableDiscountForPriceListCollection), "DisableDiscountsForPricelist");
                 return _DisableDiscountsForPriceList;
             }
         }
