@@ -180,7 +180,7 @@ namespace Quaretix.InShop.BusinessLayer
                         }
                         else if (this[i].IsAbsolute)
                             retVal = this[i];
-                        else
+                        else if (!retVal.IsAbsolute)
                         {
                             if (this[i].Value > retVal.Value)
                                 retVal = this[i];
