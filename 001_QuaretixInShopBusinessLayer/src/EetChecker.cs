@@ -205,10 +205,10 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 
 
-			// State below -200, or equal to -100, or equal to -1 counts as failed. The OR group
+			// State above -200 and equal to -100 or -1 counts as failed. The OR group
 			// holds the two exact states and sits beside the range test.
 			f = bindOp.AddFilterValue(_core.Config.GetConstraint("State"));
-			f.CompareOperator = EnumCompareOperator.LESS;
+			f.CompareOperator = EnumCompareOperator.BIGGER;
 			f.Value = (short)-200; //nevezmu stornovane
 
 			FilterBindOperator bindOp2 = bindOp.AddFilterOperator(EnumBindOperator.OR);
@@ -248,13 +248,13 @@ namespace Quaretix.InShop.BusinessLayer
 			f.Value = 1;
 
 			f = bindOp.AddFilterValue(_core.Config.GetConstraint("State"));
-			f.CompareOperator = EnumCompareOperator.LESS;
+			f.CompareOperator = EnumCompareOperator.BIGGER;
 			f.Value = (short)-200;  //nevezmu stornovane
 			
-			// Under AND, a record must be postponed, below -200 and not 0. Because every value
-			// below -200 already differs from 0, the DIFFERENT filter does not narrow the result.
+			// Under AND, a record must be postponed, above -200 and below 0, so only error
+			// states are taken.
 			f = bindOp.AddFilterValue(_core.Config.GetConstraint("State"));
-			f.CompareOperator = EnumCompareOperator.DIFFERENT;
+			f.CompareOperator = EnumCompareOperator.LESS;
 			f.Value = (short)0; 
 
 			Ordering o = new Ordering(_core.Config.GetConstraint("DateCreated"));
@@ -542,9 +542,8 @@ where datCreatedOn > @DateCreated
 
 			try
 			{
-				// Compares against the postponed queue's LASTSTART key, not a direct-send key, so
-				// a queue run can make this direct try time later.
-				DateTime garbageDate = getSVRGarbageDate("POSTPONED.LASTSTART");
+				// No stored queue start time is compared here, so only direct log rows set this time.
+				DateTime garbageDate = DateTime.MinValue;
 				using (DbDataReader rs = _core.DBEngineMod.ExecuteReaderTypedParams("EETCheck-getLastDirectTryTime", System.Data.CommandType.Text, sql,
 					new SqlParameter("@DateCreated", button), new SqlParameter("@bitIsTest", isTest)))
 				{
