@@ -591,6 +591,8 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
 
         private bool ValidatePasswordPBKDF2Partial(string password, string correctHash, int iterationsExp)
         {
+            if (correctHash.Length <= 5) // shorter hash is dangerous
+                return false;
             byte[] testHash = GetPbkdf2Bytes(password, Salt, iterationsExp, correctHash.Length);
             var id = Convert.ToBase64String(testHash);
             if (id.Length > correctHash.Length)
