@@ -143,10 +143,8 @@ namespace Quaretix.InShop.BusinessLayer
             if (this._tableByLongID == null)
             {
                 //collection rozsireni o Instancni cache zkontroluj nejdrive ji - rozsireni jiz je reseno v instancni cache dodatecnou kolekci
-                string hash = "IDTable-" + this._collection.getHash(false);
-                // The int and long tables share the cache key prefix "IDTable-", so if the int
-                // table was stored first the cast here yields null and the long table is rebuilt
-                // and added under the same key.
+                string hash = "LongIDTable-" + this._collection.getHash(false);
+                // The long table uses its own cache key prefix, kept apart from the int table.
                 _tableByLongID = _BusinessCore.Cache.Get(hash) as System.Collections.Generic.Dictionary<long, ObjectAttributes>;
                 if (_tableByLongID == null)
                 {
@@ -176,7 +174,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (this._tableByLongID == null)
             {
                 //collection rozsireni o Instancni cache zkontroluj nejdrive ji - rozsireni jiz je reseno v instancni cache dodatecnou kolekci
-                string hash = "IDTable-" + this._collection.getHash(false);
+                string hash = "LongIDTable-" + this._collection.getHash(false);
                 _tableByLongID = _BusinessCore.Cache.Get(hash) as System.Collections.Generic.Dictionary<long, ObjectAttributes>;
                 if (_tableByLongID == null)
                 {
