@@ -12,7 +12,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		//ZADAVAM modul pro tuto kolekci.
 		internal override BaseModule Get_Module()
-		{ return _BusinessCore.MicroCore.Catalogue.Prices.Currency; }
+		{ return _BusinessCore.MicroCore.Users.Subjects.Firm; }
 
 		/// <summary>
 		/// Předefinovaný indexerem, posunuty soucastí BaseBusinessObject
