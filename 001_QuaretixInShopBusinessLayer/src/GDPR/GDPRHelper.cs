@@ -662,7 +662,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                         apr.DependsOnAssignedProcessingReason = dependant;
                     if (apr != null)
                     {
-                        bNeedsNew = false;
+                        bNeedsNew = true;
                     }
                 }
             }
