@@ -900,9 +900,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                             repeat = true;
                         }
                     }
-                    // The sending date is stamped only for the first request, so the waiting
-                    // period runs from the first sending.
-                    if (!reason.UserConsent.IsVerificationSent) reason.UserConsent.VerificationSentOn = DateTime.Now;
+                    // The sending date is stamped for the first request and again once the
+                    // waiting period of the earlier sending has passed.
+                    if (!reason.UserConsent.IsVerificationSent ||
+                        reason.UserConsent.VerificationSentOn.AddDays(_BusinessCore.GDPRBasicSetting.ConfirmationWaitingDays) < DateTime.Now)
+                        reason.UserConsent.VerificationSentOn = DateTime.Now;
                     reason.UserConsent.AddRequest(Code, consentText);
                     reason.UserConsent.VerifiedEmail = emailHash;
                     reason.UserConsent.IsValid = false;
