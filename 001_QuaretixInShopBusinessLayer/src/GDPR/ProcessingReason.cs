@@ -398,9 +398,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         {
             get
             {
-                // Reads Name, the same field as ConsentTitle.
-                if (ConsentSelectedLangAttrs != null) return ConsentSelectedLangAttrs.Name;
-                else if (ConsentDefaultLangAttrs != null) return ConsentDefaultLangAttrs.Name;
+                // Reads Description, the counterpart of the Name field used by ConsentTitle.
+                if (ConsentSelectedLangAttrs != null) return ConsentSelectedLangAttrs.Description;
+                else if (ConsentDefaultLangAttrs != null) return ConsentDefaultLangAttrs.Description;
                 else return null;
             }
             set
@@ -412,7 +412,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                 // When the active language has no row yet, one is added before the value is
                 // stored.
                 if (ConsentSelectedLangAttrs == null) this.ConsentLanguageDependant.AddLanguageAttrs(_BusinessCore.ActiveLanguage);
-                ConsentSelectedLangAttrs.Name = value;
+                ConsentSelectedLangAttrs.Description = value;
             }
         }
 
