@@ -1314,9 +1314,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             get
             {
                 if (ConsentSelectedLangAttrs != null)
-                    return ConsentSelectedLangAttrs.Name;
+                    return ConsentSelectedLangAttrs.Description;
                 if (ConsentDefaultLangAttrs != null)
-                    return ConsentDefaultLangAttrs.Name;
+                    return ConsentDefaultLangAttrs.Description;
                 return null;
             }
             set
@@ -1330,7 +1330,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                 if (ConsentSelectedLangAttrs == null)
                     ConsentLanguageDependant.AddLanguageAttrs(_BusinessCore.ActiveLanguage);
 
-                ConsentSelectedLangAttrs.Name = value;
+                ConsentSelectedLangAttrs.Description = value;
             }
         }
 
@@ -1547,6 +1547,9 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             if (!MatchCustomerType(account))
                 return false;
 
+            if (!MatchForRegistered(account))
+                return false;
+
             if (!MatchForAutoRegistered(account))
                 return false;
 
@@ -1738,6 +1741,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             FormConsentName = string.Empty;
             // Clears the legal title override; the LegalTitle getter then returns DefLegalTitle.
             LegalTitle = null;
+            CustomAccountProcessingReason = null;
             IsConsentImplicitIsValid = false;
             UserConsentRequiredIsValid = false;
             EmailVerificationRequiredIsValid = false;
