@@ -309,6 +309,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 		{
 			get 
 			{ 
+				CheckAttributes("DefExpirationBorder");
 				return (EnumProcessingExpirationBorder)_Attributes.DefExpirationBorder; 
 			}
 			set 
