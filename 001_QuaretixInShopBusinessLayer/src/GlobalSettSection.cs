@@ -364,6 +364,9 @@ order by intIDRow desc";
 		/// <returns>GlobalSettValue</returns>
 		public GlobalSettValue SetValue(string SubSection, string Key, object Value, bool createSubSectionIfMissing)
 		{
+			if (Value == null)
+				throw new ArgumentNullException("Value");
+
 			GlobalSettValue settValue = null;
 			GlobalSettSubSection setSubSection = null;
 
@@ -405,8 +408,7 @@ order by intIDRow desc";
 			}
 		
 			settValue.Value = settValue.SetValue(Value);
-			// Value's runtime type is read here, so a null Value throws NullReferenceException
-			// after SetValue has already run.
+			// Value's runtime type is read here; a null Value was rejected before any change.
 			settValue.ValueType = Value.GetType().ToString();
 			// The table entry is written under the plain key, so in server mode it replaces any
 			// "srv_" entry for the same key until the table is rebuilt.
