@@ -31,9 +31,8 @@ namespace Quaretix.InShop.BusinessLayer
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
             parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
-            // This first view value is added to the view root, not to the OR node, so only the
-            // second value sits under parentFOp.
-            fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            // Both view values are added under the OR node, parentFOp.
+            fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
