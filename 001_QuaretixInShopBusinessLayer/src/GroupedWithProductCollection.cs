@@ -32,7 +32,7 @@ namespace Quaretix.InShop.BusinessLayer
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
             parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
-            fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
