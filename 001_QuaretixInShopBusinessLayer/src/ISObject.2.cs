@@ -805,8 +805,8 @@ namespace Quaretix.InShop.BusinessLayer
 					else
 					{
                         // This branch also runs when subItm is null. An XML element with no
-                        // matching configuration item is not skipped by a null check here.
-                        bool canImport = getXmlCanSetPropertyValue(subItm, !node.HasChildNodes);
+                        // matching configuration item is skipped.
+                        bool canImport = subItm != null && getXmlCanSetPropertyValue(subItm, !node.HasChildNodes);
 						if (canImport && _CollList.ContainsKey(node.Name.ToLower()))
 						{
 						    String key = node.Name.ToLower();
@@ -860,18 +860,16 @@ namespace Quaretix.InShop.BusinessLayer
 						isProductPropertyRefinements = true;
 					if (isProductImport && key.ToString().ToUpper() == "PRODUCTLANGATTRS")
 						isProductLangAttrs = true;
-					// The loop stops at the first changed collection. As a result, the INLEVELS,
-					// PRODUCTPROPERTYREFINEMENTS and PRODUCTLANGATTRS flags only reflect keys
-					// visited before that point in Hashtable order.
+					// Off the server, the loop stops at the first changed collection. On a
+					// product import on the server, every key is visited, so the flags reflect
+					// all collections.
 					if (subcoll.GetTotalSaveState() != EnumSaveState.UNCHANGED)
 					{
 						isChange = true;
 						if (isProductImportOnServer) 
 						{
-							// The price-impact flag is taken only from the first changed
-							// collection, because the loop breaks right after.
+							// Every changed collection is checked for price impact.
 							if (Product.IsPricesAffectingCollection(key.ToString(), subcoll)) productPricesAffected = true;
-							break;
 						}
 						else
 						{
@@ -1014,7 +1012,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     else
                     {
-                        bool canImport = getXmlCanSetPropertyValue(subItm, !node.HasChildNodes);
+                        bool canImport = subItm != null && getXmlCanSetPropertyValue(subItm, !node.HasChildNodes);
                         if (canImport && _CollList.ContainsKey(node.Name.ToLower()))
                         {
                             String key = node.Name.ToLower();
@@ -1069,14 +1067,13 @@ namespace Quaretix.InShop.BusinessLayer
                     if (subcoll.GetTotalSaveState() != EnumSaveState.UNCHANGED)
                     {
                         isChange = true;
-                        // Same early exit as in LoadFromXml: only the first changed collection is
-                        // inspected, and on the server its price impact is recorded.
+                        // Same as in LoadFromXml: off the server the loop stops at the first changed
+                        // collection, and on the server the price impact of every changed one is recorded.
                         if (!isProductImportOnServer)
                         {
                             break;
                         }
                         if (Product.IsPricesAffectingCollection(key.ToString(), subcoll)) productPricesAffected = true;
-                        break;
                     }
                 }
                 if (isChange)
