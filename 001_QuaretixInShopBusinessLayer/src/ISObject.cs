@@ -861,8 +861,8 @@ namespace Quaretix.InShop.BusinessLayer {
         /// <summary>
         /// Same pattern as the ISObjectInfo constructor. Both the owner and the language must
         /// already have IDs for a lookup, otherwise a new row is created or EObjectNotInserted is
-        /// thrown. With a stored owner and language but no row and no create permission, the object
-        /// is left unloaded without an exception.
+        /// thrown. With a stored owner and language but no row and no create permission, the
+        /// EdbItmNotExists exception is passed on to the caller.
         /// </summary>
         public ISObjectInfoLangAttrs(BusinessCore core, ISObjectInfo inOwner, Language inLanguage, bool CreateNewIfNotExists)
             : base(core) {
@@ -878,6 +878,8 @@ namespace Quaretix.InShop.BusinessLayer {
                 catch (EdbItmNotExists) {
                     if (CreateNewIfNotExists)
                         CreateNew(inOwner, inLanguage);
+                    else
+                        throw;
                 }
             }
             else if (CreateNewIfNotExists)
