@@ -235,6 +235,8 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     if(CreateNewIfNotExists)
                         CreateNew(inProduct, inLevel);
+                    else
+                        throw;
                 }
             }
             else if (CreateNewIfNotExists)
