@@ -138,6 +138,7 @@ namespace Quaretix.InShop.BusinessLayer.Invoices
         {
             get
             {
+                CheckAttributes("Unit");
                 return _Attributes.Unit;
             }
             set
