@@ -307,6 +307,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // record.
                 if (SelectedLangAttrs == null)
                 {
+                    EnsureLanguageDependant();
                     LanguageDependant.AddLanguageAttrs(_BusinessCore.ActiveLanguage);
                 }
                 SelectedLangAttrs.Name = value;
@@ -341,7 +342,10 @@ namespace Quaretix.InShop.BusinessLayer
             set
             {
                 if (SelectedLangAttrs == null)
+                {
+                    EnsureLanguageDependant();
                     LanguageDependant.AddLanguageAttrs(_BusinessCore.ActiveLanguage);
+                }
                 SelectedLangAttrs.Description = value;
             }
         }
@@ -628,9 +632,10 @@ namespace Quaretix.InShop.BusinessLayer
         /// <param name="lang">Jazyk do ktereho overit a kopirovat hodnoty</param>
         public override void CopyLangTexts(Language lang)
         {
-            // Unlike the other members, this does not check for a missing container. For an
-            // optional object without language data it fails with a null reference.
-            LanguageDependant.CopyLangTexts(lang);
+            // Like the other members, this checks for a missing container. For an optional
+            // object without language data there is nothing to copy.
+            if (LanguageDependant != null)
+                LanguageDependant.CopyLangTexts(lang);
         }
 
         /// <summary>
