@@ -60,6 +60,7 @@ public class LanguageISObjectBase : ISObjectBase
 			if (State != MicroCore.RESULT_STATE.INVOKED) throw _BusinessCore.GetExceptionByResult(State);
 			Data.Data.Tables = Procedure.MappedTables;
 			_Prefix = GetDataPrefix(Data);
+			SetPrimaryKey(Data.Data);
 			SaveDataToCache(_ObjectData, LanguageID);
 		}
 		SetPrimaryKey(Data.Data);
