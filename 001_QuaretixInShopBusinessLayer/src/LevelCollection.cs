@@ -128,10 +128,10 @@ namespace Quaretix.InShop.BusinessLayer
                     WhereFilterValue fValue;
                     if (value)
                     {
-                        // The value is added from the Hidden constraint and then given the
+                        // The value is added from the IDLevelLangAttrs constraint and then given the
                         // IsNotEmpty operator.
                         if ((fValue = ViewFilter.FilterRoot.IsAppliedConstr("IDLevelLangAttrs", EnumCompareOperator.IsNotEmpty)) == null)
-                            fValue = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Hidden"));
+                            fValue = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDLevelLangAttrs"));
                         fValue.CompareOperator = EnumCompareOperator.IsNotEmpty;
                     }
                     else
