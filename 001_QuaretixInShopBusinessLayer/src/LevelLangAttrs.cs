@@ -435,14 +435,14 @@ namespace Quaretix.InShop.BusinessLayer
                 // Keeps the first value seen before any change, so FriendlyNameChanged compares
                 // against that loaded value even after several assignments.
                 if(string.IsNullOrEmpty(this._prevFriendlyName))
-                    this._prevFriendlyName = this._Attributes.FriendlyName;
+                    this._prevFriendlyName = this._Attributes.FriendlyName ?? string.Empty;
                 this._Attributes.FriendlyName =
                     this.SetAttrribute<string>(ref this._Attributes.FriendlyName, value);
             }
         }
 
         public bool FriendlyNameChanged {
-            get { return this.FriendlyName != this._prevFriendlyName; }
+            get { return this._prevFriendlyName != null && this.FriendlyName != this._prevFriendlyName; }
         }
 
         public string AutoFriendlyName
