@@ -574,7 +574,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
 
                         //pridani na jiz existujici viev
                         if ((_constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) == null)
-                            _constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Commited"));
+                            _constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Committed"));
                         _constraint.CompareOperator = DynSql.EnumCompareOperator.opIs;
                         _constraint.Value = null;
                     }
@@ -666,8 +666,8 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
         /// <summary>
         /// Reverses the net of the order's committed transactions with one committed admin
         /// transaction, capped so the balance does not go below 0. Example: balance 30, committed
-        /// net -50 (paid with points): the cap gives -30, so +30 is written. Committed net +80 with
-        /// balance 30 writes -80 and is saved NOT_VALID. Returns null when the net is 0.
+        /// net +80: the cap gives 30, so -30 is written. Committed net -50 (paid with points)
+        /// writes +50 in full. Returns null when the net is 0.
         /// </summary>
         public LoyalityPointsTransaction CancelCommittedPointsForOrder(Order order)
         {
@@ -683,8 +683,8 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
 
             if (cancelBalance == 0) return null;
 
-            if (cancelBalance < -cancelIndicator)
-                cancelBalance = -cancelIndicator;
+            if (cancelBalance > cancelIndicator)
+                cancelBalance = cancelIndicator;
 
             // The unique ID is built from the order's document number, so repeated cancels of one
             // order reuse the same ID.
