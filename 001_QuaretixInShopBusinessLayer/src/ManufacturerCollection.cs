@@ -224,9 +224,9 @@ namespace Quaretix.InShop.BusinessLayer
                 {
 
                     if (_nameCache != null && !_nameCache.ContainsKey(man.Name.ToLower())) 
-                        _nameCache.Add(man.Name.ToLower(), man.GetObjectAttributes(0));
+                        _nameCache = new Dictionary<string, ObjectAttributes>(_nameCache) { { man.Name.ToLower(), man.GetObjectAttributes(0) } };
                     if (_idCache != null && !_idCache.ContainsKey(man.IDManufacturer)) 
-                        _idCache.Add(man.IDManufacturer, man.GetObjectAttributes(0));
+                        _idCache = new Dictionary<int, ObjectAttributes>(_idCache) { { man.IDManufacturer, man.GetObjectAttributes(0) } };
                 }
             }
         }
