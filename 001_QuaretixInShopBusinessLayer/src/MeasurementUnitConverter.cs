@@ -332,7 +332,7 @@ namespace Quaretix.InShop.BusinessLayer
 				fromUnitCoeff = _areaCoeffs[fromArea];
 				toUnitCoeff = _areaCoeffs[toArea];
 			}
-			else if (isPieceUnit(fromUnit, out PiecesUnitEnum fromPiece))
+			else if (isPieceUnit(fromUnit, out PiecesUnitEnum fromPiece) && isPieceUnit(toUnit, out PiecesUnitEnum toPiece))
 			{
 				return 1;
 			}
