@@ -22,22 +22,21 @@ namespace Quaretix.InShop.BusinessLayer
         {
             Type type = typeof(TEnum);
             if (!type.IsSubclassOf(typeof(Enum))) throw new InvalidCastException("Cannot cast '" + type.FullName + "' to System.Enum.");
-            return Enum.GetValues(type).Cast<int>().Last();
+            return (int)Math.Min(int.MaxValue, Enum.GetValues(type).Cast<object>().Max(v => Convert.ToDecimal(v)));
         }
 
         public static int GetMinIntValue<TEnum>() where TEnum : IComparable, IConvertible, IFormattable
         {
             Type type = typeof(TEnum);
             if (!type.IsSubclassOf(typeof(Enum))) throw new InvalidCastException("Cannot cast '" + type.FullName + "' to System.Enum.");
-            // The first listed value; for an enum with negative members this is 0 or the smallest
-            // positive value rather than the true minimum.
-            return Enum.GetValues(type).Cast<int>().First();
+            // The smallest defined value, limited to the int range.
+            return (int)Math.Max(int.MinValue, Enum.GetValues(type).Cast<object>().Min(v => Convert.ToDecimal(v)));
         }
 
 
         public static TEnum AsEnum<TEnum>(int value, TEnum defValue) where TEnum : IComparable, IConvertible, IFormattable
         {
-            // A quick range check using the first and last listed values before searching for an
+            // A quick range check using the smallest and largest defined values before searching for an
             // exact member.
             if (typeof(TEnum).IsEnum && (value >= MyEnum.GetMinIntValue<TEnum>()) && (value <= MyEnum.GetMaxIntValue<TEnum>()))
             {
