@@ -670,7 +670,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (storeroom != null && storeroom.AddToSum && (forCountry == null || storeroom.Country == null || storeroom.IDCountry == forCountry.IDCountry)) {
                         // Free amount here is Amount minus ReservedAmount, whatever the core
                         // setting is. For example, 10 in stock with 3 reserved gives 7.
-                        sum += item.Amount - item.ReservedAmount;
+                        sum += item.Amount - (item.ReservedAmount > Int32.MinValue ? item.ReservedAmount : 0);
                     }
                 }
             }
