@@ -913,12 +913,12 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			get
 			{
-				CheckAttributes("VolumeDiscountValue");
-				return _Attributes.VolumeDiscountValue;
+				CheckAttributes("OtherDiscountsValue");
+				return _Attributes.OtherDiscountsValue;
 			}
 			set
 			{
-                _Attributes.VolumeDiscountValue = SetAttrribute(ref _Attributes.VolumeDiscountValue, value);
+                _Attributes.OtherDiscountsValue = SetAttrribute(ref _Attributes.OtherDiscountsValue, value);
 			}
 		}
 
@@ -3737,11 +3737,12 @@ namespace Quaretix.InShop.BusinessLayer
 			double rate = getVATRateValue(idVatRate);
 
 			//extra poplatky : 
-			if (_OrderExtraPaylist != null)
+			Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPaylist extraPays = ExtraPayXml;
+			if (extraPays != null)
 			{
-				for (int idx = 0; idx < _OrderExtraPaylist.Count; idx++)
+				for (int idx = 0; idx < extraPays.Count; idx++)
 				{
-					Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = _OrderExtraPaylist[idx];
+					Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = extraPays[idx];
 					double vatRateOfPrice = getRateOfPrice(ep.Value, ep.ValueWithVat);
 					if (compareRateValue(rate, vatRateOfPrice) == 0)
 					{
@@ -3758,7 +3759,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 
 			//postage
-			double postageVatRateOfPrice = SelectedDeliveryMethod.PostageVATRate;
+			double postageVatRateOfPrice = PostageVat;
 			if (compareRateValue(rate, postageVatRateOfPrice) == 0)
 				value += PostagePriceWithVat;
 
