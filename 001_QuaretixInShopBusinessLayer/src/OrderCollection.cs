@@ -119,7 +119,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
         }
 
-        internal override BaseModule Get_Module() { return _BusinessCore.MicroCore.Orders.PaymentMethod; }
+        internal override BaseModule Get_Module() { return _BusinessCore.MicroCore.Orders.Order; }
 
         public new Order this[int index]
         {
@@ -270,6 +270,12 @@ namespace Quaretix.InShop.BusinessLayer
                 }
                 else
                 {
+                    WhereFilterValue oldFilter = DynamicSql.FilterRoot.IsAppliedConstr("OrderState", EnumCompareOperator.EQ);
+                    if (oldFilter != null)
+                        DynamicSql.FilterRoot.RemoveFilterOperator(oldFilter.Parent);
+                    oldFilter = ViewFilter.FilterRoot.IsAppliedConstr("OrderState", EnumCompareOperator.EQ);
+                    if (oldFilter != null)
+                        ViewFilter.FilterRoot.RemoveFilterOperator(oldFilter.Parent);
                     // Created lazily, so an array with no true entry adds no OR group at all.
                     FilterBindOperator xrootOperator = null;
                     FilterBindOperator xrootViewOperator = null;
