@@ -225,6 +225,7 @@ namespace Quaretix.InShop.BusinessLayer
 				{
 					subsection.Values.Remove(settval);
 				}
+				_changed = true;
 			}
 			// Clears the name only when names are loaded; otherwise the stored name stays.
 			if (_names != null)
