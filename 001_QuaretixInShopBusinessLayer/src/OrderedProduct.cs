@@ -1162,10 +1162,12 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 foreach (ComponentOfOrderedProduct component in ComponentOfOrderedProducts)
                 {
-                    // Components here reserve in the storeroom of this line's OrderedProductBase,
-                    // not in the component's own storeroom as the other two methods do.
+                    // Components here reserve in the component's own storeroom, as the other two
+                    // methods do.
+                    Storeroom storeroom = null;
+                    if (component.OrderedProductBase != null) storeroom = component.OrderedProductBase.Storeroom;
                     if (component.Product != null && component.Product.ReservedFixedOn <= this.Order.CreatedOn) //Add to reseved amount only if Amount was fixed
-                        component.Product.AddToReservedAmount(component.Pieces * pieces, asAfterOrder, this.OrderedProductBase.Storeroom);
+                        component.Product.AddToReservedAmount(component.Pieces * pieces, asAfterOrder, storeroom);
                 }
             }
         }
