@@ -58,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer {
     static string _primaryKeyLabelLower;
 
     /// <summary>
-    /// Finds an existing code for the ordered item by its ID and the code text. A new record is
+    /// Finds an existing code for the ordered item by its ID and the linked code. A new record is
     /// created only when CreateNewIfNotExists is set, and only for an ordered item and code that
     /// both have IDs.
     /// </summary>
@@ -68,8 +68,8 @@ namespace Quaretix.InShop.BusinessLayer {
       if (inOrderedProduct == null || inCodeInProduct == null)
         throw new ENullObject();
       if (inOrderedProduct.IDOrderedProduct != Int32.MinValue && inCodeInProduct.IDCodeInProduct != Int32.MinValue) {
-        string[] c = new string[] { "intIDOrderedProduct", "strCode" };
-        object[] v = new object[] { inOrderedProduct.IDOrderedProduct, inCodeInProduct.Code };
+        string[] c = new string[] { "intIDOrderedProduct", "intIDCodeInProduct" };
+        object[] v = new object[] { inOrderedProduct.IDOrderedProduct, inCodeInProduct.IDCodeInProduct };
         try { LoadByForeignKeys(c, v); }
         catch (EdbItmNotExists) { if (CreateNewIfNotExists) CreateNew(inOrderedProduct, inCodeInProduct); }
       }
