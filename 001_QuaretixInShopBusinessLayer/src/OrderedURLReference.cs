@@ -179,10 +179,10 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			if((inProduct==null)||(inURLReference==null)) throw new ENullObject();
 
-			if((inProduct.IDProduct!=Int32.MinValue)&&(inURLReference.IDURLReference!=Int32.MinValue))
+			if((inProduct.IDOrderedProduct!=Int32.MinValue)&&(inURLReference.IDURLReference!=Int32.MinValue))
 			{
 				string[] strPropNames = new String[]{"intIDURLReference", "intIDOrderedProduct"};
-				Object[] oPropValues = new Object[]{inURLReference.IDURLReference, inProduct.IDProduct};
+				Object[] oPropValues = new Object[]{inURLReference.IDURLReference, inProduct.IDOrderedProduct};
 				try
 				{
 					LoadByForeignKeys(strPropNames, oPropValues);
