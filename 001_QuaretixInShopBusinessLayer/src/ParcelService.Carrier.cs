@@ -166,9 +166,11 @@ namespace Quaretix.InShop.BusinessLayer
                     catch (EdbItmNotExists)
                     {
                         // When the record is missing and CreateNewIfNotExists is false, the
-                        // exception is swallowed and the object keeps its unloaded attributes.
+                        // exception is passed on to the caller.
                         if (CreateNewIfNotExists)
                             CreateNew(inService, code);
+                        else
+                            throw;
                     }
                 }
                 else
