@@ -1089,8 +1089,8 @@ namespace Quaretix.InShop.BusinessLayer.ParcelServices
         {
           //vytvoreni 1:m vazby na tvurce objektu (pokud je INSERT)
           _DeliveringParcelSet.Save();
-          // The set's new key is copied only when this parcel is also being inserted.
-          if (_SaveState == EnumSaveState.INSERTED) _Attributes.IDDeliveringParcelSet = _DeliveringParcelSet.IDDeliveringParcelSet;
+          // The set's new key is copied so this row points to the stored set.
+          _Attributes.IDDeliveringParcelSet = _DeliveringParcelSet.IDDeliveringParcelSet;
         }
       }
 
@@ -1348,9 +1348,10 @@ namespace Quaretix.InShop.BusinessLayer.ParcelServices
         Street = address;
 
         phone = adrs.Phone;
-        // The mobile number is appended only when a landline exists, for example "123; 456". With
-        // no landline, Phone stays empty even if a mobile number is present.
+        // The mobile number is appended when a landline exists, for example "123; 456". With
+        // no landline, the mobile number alone is used.
         if (!string.IsNullOrEmpty(phone) && !string.IsNullOrEmpty(adrs.CellPhone)) phone = phone + "; " + adrs.CellPhone;
+        else if (string.IsNullOrEmpty(phone)) phone = adrs.CellPhone;
 
         Phone = phone;
 
