@@ -146,7 +146,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // A pairing is looked up only when both sides already carry identifiers; otherwise it
             // can only be created as new, or the constructor fails with EObjectNotInserted.
-            if (inPaymentMethod.IDLanguageDependant != Int32.MinValue && inDeliveryMethod.IDDeliveryMethod != Int32.MinValue)
+            if (inPaymentMethod.IDPaymentMethod != Int32.MinValue && inDeliveryMethod.IDDeliveryMethod != Int32.MinValue)
             {
                 string[] fieldNames = { "intIDPaymentMethod", "intIDDeliveryMethod" };
                 object[] keys = { inPaymentMethod.IDPaymentMethod, inDeliveryMethod.IDDeliveryMethod };
