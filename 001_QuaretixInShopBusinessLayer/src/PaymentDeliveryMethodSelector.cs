@@ -62,11 +62,13 @@ namespace Quaretix.InShop.BusinessLayer
                 Address address = new Address(core);
                 address.Country = country;
 
-                // A method the global helper rejects is skipped outright and does not set
-                // kindFilterActive. If it was the only rejection, the unfiltered collection is
-                // returned below and still contains it.
+                // A method the global helper rejects is skipped outright and counts as a
+                // rejection, so the filtered collection is returned below without it.
                 if (DeliveryMethod.DeliveryMethodHelper != null && !DeliveryMethod.DeliveryMethodHelper.DeliveryMethodEnabled(deliveryMethod, address, weight))
+                {
+                    kindFilterActive = true;
                     continue;
+                }
 
                 bool enabled = true;
 
