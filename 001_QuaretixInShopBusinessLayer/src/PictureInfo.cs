@@ -115,11 +115,11 @@ namespace Quaretix.InShop.BusinessLayer
                 }
 
                 string res = string.Empty;
-                // Path.Combine skips null or empty parts, so a missing ObjectDef or Property drops
-                // that level. A rooted _Path, such as one starting with "/", replaces everything
-                // combined before it.
-                res = System.IO.Path.Combine(res, _ObjectDef);
-                if (_PropertyInPath) res = System.IO.Path.Combine(res, _Property);
+                // Null parts are passed as empty and Path.Combine skips empty parts, so a missing
+                // ObjectDef or Property drops that level. A rooted _Path, such as one starting with
+                // "/", replaces everything combined before it.
+                res = System.IO.Path.Combine(res, _ObjectDef ?? string.Empty);
+                if (_PropertyInPath) res = System.IO.Path.Combine(res, _Property ?? string.Empty);
                 res = System.IO.Path.Combine(res, _Path);
                 _FileNameWithPath = res;
                 return res;
