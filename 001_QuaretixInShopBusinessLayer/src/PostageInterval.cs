@@ -137,15 +137,15 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                // Any failure while loading the setting holder is reported as null. The Get*Attr
-                // methods then fall back to their default values.
+                // A failure while loading the setting holder is passed on to the caller. The Get*Attr
+                // methods fall back to their default values only when no holder exists.
                 try
                 {
                     return _SettingHolder = (SettingHolder)GetPropertyValue("SettingHolder", _SettingHolder, IDSettingHolder);
                 }
                 catch (Exception)
                 {
-                    return null;
+                    throw;
                 }
             }
             set { _SettingHolder = (SettingHolder)SetProperty(_SettingHolder, value, ref _Attributes.IDSettingHolder, value != null ? value.IDSettingHolder : int.MinValue, "SettingHolder"); }
@@ -593,6 +593,7 @@ namespace Quaretix.InShop.BusinessLayer
                 WeightInterval wightInterval = WeightIntervals[i];
                 WeightInterval newWeightInterval = tmp.CreateWeightInterval();
                 wightInterval.CloneItem(newWeightInterval);
+                tmp.WeightIntervals.Add(newWeightInterval);
             }
 
             for (int i = 0; i < PostageIntervalLumpPriceToCountries.Count; i++)
