@@ -242,8 +242,8 @@ namespace Quaretix.InShop.BusinessLayer {
     }
 
     /// <summary>
-    /// A missing currency subsection yields null here, and the overload reads from it without a
-    /// check.
+    /// A missing currency subsection yields null here, and the overload then leaves adjustment
+    /// disabled.
     /// </summary>
     public void Load(GlobalSettSection section, string currencyCode) {
       var mainSubSection = section.FindSubSection("PRICEADJUSTFORCURRENCY." + currencyCode);
@@ -256,7 +256,7 @@ namespace Quaretix.InShop.BusinessLayer {
     /// order and sorted afterwards.
     /// </summary>
     public void Load(GlobalSettSection section, GlobalSettSubSection mainSubSection, string currencyCode) {
-      this.AdjustEnabled = Convert.ToBoolean(mainSubSection.GetSettValue("AdjustEnabled", false));
+      this.AdjustEnabled = mainSubSection != null && Convert.ToBoolean(mainSubSection.GetSettValue("AdjustEnabled", false));
       for (int i = 0; i < section.GlobalSettSubSectionCollection.Count; i++) {
         var subSection = section.GlobalSettSubSectionCollection[i];
         if (subSection.SubSectionCode.StartsWith(currencyCode + ".BAND.")) {
