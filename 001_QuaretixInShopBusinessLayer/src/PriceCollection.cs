@@ -164,11 +164,10 @@ namespace Quaretix.InShop.BusinessLayer
                 // as it was.
                 if (value == int.MinValue)
                 {
-                    // The filter is looked up in DynamicSql but removed through ViewFilter; the
-                    // two roots must refer to the same filter for the removal to take effect.
+                    // The filter is looked up in DynamicSql and removed through the same root.
                     if ((cv = DynamicSql.FilterRoot.IsAppliedConstr("IDSelectedCurrency", EnumCompareOperator.Equal)) != null)
                     {
-                        ViewFilter.FilterRoot.RemoveFilterValue(cv);
+                        DynamicSql.FilterRoot.RemoveFilterValue(cv);
                     }
                 }
                 else
@@ -203,7 +202,7 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     if ((cv = DynamicSql.FilterRoot.IsAppliedConstr("IDPriceList", EnumCompareOperator.Equal)) != null)
                     {
-                        ViewFilter.FilterRoot.RemoveFilterValue(cv);
+                        DynamicSql.FilterRoot.RemoveFilterValue(cv);
                     }
                 }
                 else
