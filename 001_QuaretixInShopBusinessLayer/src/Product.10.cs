@@ -212,19 +212,19 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// The minimum reads slot 1 while the maximum reads slot 0.
+        /// The minimum reads slot 0, the same slot as the maximum.
         /// </summary>
         public object ImportedPropertyMinValue1
         {
             get
             {
-                int index = 1;
+                int index = 0;
                 return GetImportedPropertyMinValue(index);
             }
 
             set
             {
-                int index = 1;
+                int index = 0;
                 SetImportedPropertyMinValue(value, index);
             }
 
