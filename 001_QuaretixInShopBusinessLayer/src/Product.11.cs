@@ -382,15 +382,15 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 Level foot = _BusinessCore.GetLevelRoot();
 
-                for (int i = 0; i < Inlevels.Count; i++)
+                for (int i = Inlevels.Count - 1; i >= 0; i--)
                 {
                     Inlevels inLevel = Inlevels[i];
 
                     if (exceptLevel == null || inLevel.IDLevel != exceptLevel.IDLevel)
                         if (inLevel.IDLevel != foot.IDLevel)
                         {
-                            // Removing an item while indexing forward skips the item that moves
-                            // into index i.
+                            // Indexing backward, so removing an item does not skip the items
+                            // still to be checked.
                             Inlevels.Remove(inLevel);
                         }
                 }
