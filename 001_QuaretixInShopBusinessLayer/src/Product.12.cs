@@ -198,6 +198,8 @@ namespace Quaretix.InShop.BusinessLayer
 
                     }
                     //else property nema byt vytvoren, neni zadana hodnota
+                    else if (prpRef != null)
+                        prpRef.ParamValue = paramValue;
                 }
             }
 
@@ -701,10 +703,10 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         if (data.IsEmpty)
                         {
-                            // The last existing end price is left in place; only earlier ones are
-                            // removed. Every cleared tier in the run is then reset to null so the
+                            // Each cleared existing end price is removed, from the last one
+                            // backwards. Every cleared tier in the run is then reset to null so the
                             // later loop skips it.
-                            if (i < AmountEndPrices.Count - 1)
+                            if (i < AmountEndPrices.Count)
                             {
                                 AmountEndPrices.Remove(i);
                             }
