@@ -1005,7 +1005,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                return AuthorExtraPay != null ? AuthorExtraPay.Value : Int32.MinValue;
+                return AuthorExtraPay != null ? -AuthorExtraPay.Value : Int32.MinValue;
             }
             set
             {
@@ -1062,7 +1062,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                return AuthorExtraPay != null ? AuthorExtraPay.ValueWithVat : Int32.MinValue;
+                return AuthorExtraPay != null ? -AuthorExtraPay.ValueWithVat : Int32.MinValue;
             }
             set
             {
@@ -1222,7 +1222,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get { 
                 // The getter negates the stored value, so a stored -50 reads as 50.
-                // AuthorExtraPayValue does not negate and returns the stored sign.
+                // AuthorExtraPayValue negates the stored value in the same way.
                 return SettlingExtraPay != null? -SettlingExtraPay.Value : Int32.MinValue; 
             }
             set
