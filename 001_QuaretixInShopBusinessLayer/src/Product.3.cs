@@ -627,7 +627,7 @@ namespace Quaretix.InShop.BusinessLayer {
                     DateTime converted = value;
                     // A date with no time part is extended to the end of that day: 5.1.2012
                     // 00:00:00 becomes 5.1.2012 23:59:59, so the last day is included.
-                    if (value.Date==value) { // Date part without time part (set max date value for selected data)
+                    if (value.Date==value && value != Quaretix.InShop.DatabaseLayer.DBEngine.DATETIME_NULL_VALUE) { // Date part without time part (set max date value for selected data)
                         converted = converted.AddHours(24).AddSeconds(-1);
                     }
                     _ActionDiscount.ValidThru = converted;
