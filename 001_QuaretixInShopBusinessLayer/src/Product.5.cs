@@ -709,12 +709,13 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 		}
 		/// <summary>
-		/// Unlike the sync version, this one clears only the product's own prices, not those of
+		/// Like the sync version, this one clears the product's own prices and those of
 		/// assemblies.
 		/// </summary>
 		private async Task InvalidateFinalProductPricesAsync()
 		{
 			await Product.InvalidateFinalProductPricesAsync(_BusinessCore.DBEngineMod, IDProduct);
+			Product.InvalidateFinalPricesOfAssemblies(_BusinessCore.DBEngineMod, IDProduct);
 		}
 		public static async Task InvalidateFinalProductPricesAsync(DBEngine dbEngine, int IDProduct)
 		{
