@@ -827,7 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
             // saves a query per product. A product on its own loads its price directly.
             if (ParentCollection is ProductCollectionInLevel)
             {
-                PriceCollection pc = (ParentCollection as ProductCollectionInLevel).GetEndPrices(IDCurrency);
+                PriceCollection pc = (ParentCollection as ProductCollectionInLevel).GetEndPrices(Currency.IDCurrency);
                 _EndPrice = pc.FindPriceForProduct(IDProduct);
             }
             else
@@ -1160,7 +1160,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             if (IsFilesProp(Property))
             {
-                return base.GetPictureSubLevel(Property);
+                return base.GetPictureType(Property);
             }
             else
             {
