@@ -17,6 +17,7 @@ namespace Quaretix.InShop.BusinessLayer {
     private Language _Language;
 
     private string _prevFriendlyName;
+    private bool _friendlyNameSet;
 
 
     /// <summary>
@@ -145,6 +146,7 @@ namespace Quaretix.InShop.BusinessLayer {
         if (string.IsNullOrEmpty(_prevFriendlyName)) {
           _prevFriendlyName = _Attributes.FriendlyName;
         }
+        _friendlyNameSet = true;
 
         _Attributes.FriendlyName = SetAttrribute(ref _Attributes.FriendlyName, value, "FriendlyName");
       }
@@ -459,9 +461,8 @@ namespace Quaretix.InShop.BusinessLayer {
     /// flag vyjadrujici, zda doslo ke zmene FriendlyUrl
     /// </summary>
     public bool FriendlyNameChanged {
-      // True before the setter is first used whenever FriendlyName is not null, because the saved
-      // previous value starts as null.
-      get { return this.FriendlyName != _prevFriendlyName; }
+      // False until the setter is first used, because the saved previous value starts as null.
+      get { return _friendlyNameSet && this.FriendlyName != _prevFriendlyName; }
     }
 
     /// <summary>
