@@ -150,9 +150,9 @@ namespace Quaretix.InShop.BusinessLayer
                 if (_segment != null) s += ":SEG[" + _segment.MinID + "-" + _segment.MaxID + "]";
                 else s += ":SEG";
             }
-            else if (_ParentObject != null && _ParentObject is Product)
+            else if (_ParentObject != null && parentIsProduct())
             {
-                s += ":P[" + _ParentObject.PrimaryKey.ToString() + "]";   //pridat ID productu, protoze kazdy ma jine bindy
+                s += ":P[" + (_ParentObject is Product ? _ParentObject.PrimaryKey : getProductIDFromParent()).ToString() + "]";   //pridat ID productu, protoze kazdy ma jine bindy
             }
             return s;
         }
