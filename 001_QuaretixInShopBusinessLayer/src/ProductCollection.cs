@@ -254,13 +254,17 @@ namespace Quaretix.InShop.BusinessLayer {
       set {
         // These names are used to recognise an existing group. A group counts as found when any of
         // these constraints sits in it with an equality comparison.
-        string[] constraints = "MissingName;MissingDescription;MissingPicture;MissingPrice;UsedPriceListsCount".Split(';');
+        string[] constraints = "IsNameMissing;IsDescriptionMissing;IsPictureMissing;IsPriceMissing;UsedPriceListsCount".Split(';');
         FilterBindOperator bindInConfig = findBindForConstraints(DynamicSql.FilterRoot, constraints);
         FilterBindOperator bindInView = findBindForConstraints(ViewFilter.FilterRoot, constraints);
-        if (bindInConfig != null)
+        if (bindInConfig != null) {
           ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(bindInConfig);
-        if (bindInView != null)
-          ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(bindInView);
+          bindInConfig = null;
+        }
+        if (bindInView != null) {
+          ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterOperator(bindInView);
+          bindInView = null;
+        }
 
 
         // When the value is false, the code only removes groups and adds none.
@@ -349,6 +353,8 @@ namespace Quaretix.InShop.BusinessLayer {
     }
 
     string _flagsFilter = string.Empty;
+    FilterBindOperator _flagsBind = null;
+    FilterBindOperator _flagsViewBind = null;
 
     /// <summary>
     /// Turns a comma-separated flag list into OR-ed equality filters, one per recognised flag, on
@@ -357,6 +363,10 @@ namespace Quaretix.InShop.BusinessLayer {
     /// </summary>
     void setFlagsFilter(string flags) {
       string[] flgs = null;
+      if (_flagsBind != null)
+        ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(_flagsBind);
+      if (_flagsViewBind != null)
+        ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterOperator(_flagsViewBind);
       if (!string.IsNullOrEmpty(flags))
         flgs = flags.ToLower().Split(',');
       else flgs = new string[0];
@@ -420,6 +430,8 @@ namespace Quaretix.InShop.BusinessLayer {
 
         }
       }
+      _flagsBind = bind;
+      _flagsViewBind = viewBind;
     }
 
     
