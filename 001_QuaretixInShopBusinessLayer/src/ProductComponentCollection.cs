@@ -534,8 +534,8 @@ namespace Quaretix.InShop.BusinessLayer
     {
       for (int i = 0; i < Count; i++)
       {
-        // Compares the group ID of each item with the component's own ID.
-        if (this[i].IDComponentGroupForProduct == component.IDComponentOfProduct)
+        // Compares the product ID of each item with the component's product ID.
+        if (this[i].IDProduct == component.Product.IDProduct)
         {
           return this[i];
         }
