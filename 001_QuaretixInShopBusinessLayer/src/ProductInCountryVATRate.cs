@@ -84,7 +84,7 @@ namespace Quaretix.InShop.BusinessLayer {
         object[] KeyValues = new object[] {
           inProduct.PrimaryKey,
           inCountry.PrimaryKey,
-          inVATRate 
+          inVATRate.PrimaryKey 
         };
         try {
           LoadByForeignKeys(PropList, KeyValues);
