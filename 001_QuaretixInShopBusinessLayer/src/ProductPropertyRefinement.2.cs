@@ -291,9 +291,8 @@ namespace Quaretix.InShop.BusinessLayer
         }
         else
         {
-          // An existing IsNull constraint is switched to the requested operator in place instead
-          // of a second one being added. Only an existing IsNull constraint on the SQL filter
-          // leads to the view filter being adjusted too.
+          // An existing IsNull or Equal constraint is switched to the requested operator in place
+          // instead of a second one being added, on the SQL filter and on the view filter.
           if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
           {
             if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
@@ -307,12 +306,12 @@ namespace Quaretix.InShop.BusinessLayer
           }
           else
           {
-            if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+            if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
             {
               if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
               else filterValue.CompareOperator = EnumCompareOperator.IsNull;
 
-              if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+              if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
               {
                 if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
                 else filterValue.CompareOperator = EnumCompareOperator.IsNull;
@@ -341,12 +340,9 @@ namespace Quaretix.InShop.BusinessLayer
                 filterValue.Value = 1;
               }
             }
-
-            // _Selectable is updated only on this path. It is not updated on the path at 251 or
-            // when value is null, so the getters below may see an older value.
-            _Selectable = value;
           }
         }
+        _Selectable = value;
       }
     }
 
