@@ -860,6 +860,7 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         this.ProductPropertyTextValueRefinements.Remove(i);
                     }
+                    _strValues = null;
                 }
                 else
                 {
@@ -1001,6 +1002,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     #endregion
                 }
+                _strValuesWithLabel = null;
             }
         }
 
@@ -1804,12 +1806,12 @@ namespace Quaretix.InShop.BusinessLayer
                         ProductPropertyTextValueRefinements[j].CloneItem(ppr);
                         clonedvals.Remove(ppr.PrimaryKey);
                     }
-                    foreach (int index2 in clonedvals.Keys)
-                    {
-                        int instance = ap.ProductPropertyTextValueRefinements.IndexOf(index2);
-                        if (instance != -1)
-                            ap.ProductPropertyTextValueRefinements.Remove(instance);
-                    }
+                }
+                foreach (int index2 in clonedvals.Keys)
+                {
+                    int instance = ap.ProductPropertyTextValueRefinements.IndexOf(index2);
+                    if (instance != -1)
+                        ap.ProductPropertyTextValueRefinements.Remove(instance);
                 }
             }
 
