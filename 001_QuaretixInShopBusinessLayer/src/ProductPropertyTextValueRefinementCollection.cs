@@ -293,9 +293,9 @@ namespace Quaretix.InShop.BusinessLayer
             static string getTextAfterNumber(string value)
             {
                 string result = string.Empty;
-                // Starts as true so the first kept character is never cut off, even when it is a
-                // digit.
-                bool wasText = true;
+                // Starts as false and turns true at the first character that is not part of the
+                // leading number.
+                bool wasText = false;
                 for (int i = 0; i < value.Length; i++)
                 {
                     char c = value[i];
@@ -303,13 +303,13 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         if (c == '+' || c == '-') continue;
                     }
-                    if (!wasText)
+                    if (wasText)
                     {
-                        // Stops at the first digit after the start, so for "10 cm 5" the result is
+                        // Stops at the first digit after the text, so for "10 cm 5" the result is
                         // "10 cm ".
                         if (char.IsDigit(c)) break;
                     }
-                    wasText = false;
+                    else if (!char.IsDigit(c) && c != ',' && c != '.') wasText = true;
                     result += c;
                 }
                 return result;
