@@ -598,7 +598,8 @@ namespace Quaretix.InShop.BusinessLayer
                         retValue = postSegment;
                     };
                 }
-                throw new Exception("Segment for IDProduct=" + IDProduct.ToString() + " not found");
+                if (retValue == null)
+                    throw new Exception("Segment for IDProduct=" + IDProduct.ToString() + " not found");
             }
             #endregion
             return retValue;
