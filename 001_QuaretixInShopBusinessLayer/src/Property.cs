@@ -524,7 +524,7 @@ namespace Quaretix.InShop.BusinessLayer
             set
             {
                 if (SelectedLangAttrs == null)
-                    AddLanguageAttrs(_BusinessCore.ActiveLanguage);
+                    _SelectedLangAttrs = AddLanguageAttrs(_BusinessCore.ActiveLanguage);
                 SelectedLangAttrs.Description = value;
             }
         }
