@@ -304,6 +304,10 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Unique names are always requested here, whatever the unique argument says.
             EnsureFriendlyTable(true, handler);
+            // Friendly names are assigned to this collection's items even when the tables came from the cache.
+            var table = _friendlyTable;
+            fillFriendlyTable(true, handler);
+            _friendlyTable = table;
         }
 
         /// <summary>
