@@ -132,6 +132,7 @@ namespace Quaretix.InShop.BusinessLayer
 				catch(EdbItmNotExists)
 				{
 					if(CreateNewIfNotExists) CreateNew(inProperty, inLevel);
+					else throw;
 				}
 			}
 			else
