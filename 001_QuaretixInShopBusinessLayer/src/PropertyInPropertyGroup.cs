@@ -50,7 +50,7 @@ namespace Quaretix.InShop.BusinessLayer
 		public PropertyInPropertyGroup(BusinessCore inBusinessCore, int IDProduct, int IDProperty) : base(inBusinessCore)
 		{
 			String[] colNames = new String[] { "intIDProperty", "intIDPropertyGroup" };
-			Object[] colValues = new object[] { IDProperty, IDPropertyGroup };
+			Object[] colValues = new object[] { IDProperty, IDProduct };
 
 			
 			LoadByForeignKeys(colNames, colValues);
