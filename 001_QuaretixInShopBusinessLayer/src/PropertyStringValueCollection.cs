@@ -83,7 +83,7 @@ namespace Quaretix.InShop.BusinessLayer
                 int property = int.Parse(parts[i]);
                 // Inserts the parameter in its correct place by ID. Example: key "3,9:" with owner
                 // 5 gives "3,5,9:".
-                if (property > idProperty) newParts.Add(idProperty.ToString()); //pøedøadí parametr na správné místo dle ID
+                if (property > idProperty && newParts.Count == i) newParts.Add(idProperty.ToString()); //pøedøadí parametr na správné místo dle ID
                 newParts.Add(parts[i]);
             }
 
