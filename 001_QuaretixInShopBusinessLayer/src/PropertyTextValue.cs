@@ -268,6 +268,7 @@ namespace Quaretix.InShop.BusinessLayer
           textValue.Language = _BusinessCore.ActiveLanguage;
           textValue.PropertyTextValue = this;
           PropertyTextValueLangAttrss.Add(textValue);
+          _SelectedLangTextValue = textValue;
         }
         else
           AddNewLangTextValue(_BusinessCore.ActiveLanguage);
@@ -457,6 +458,8 @@ namespace Quaretix.InShop.BusinessLayer
           // there is no item - add new
           PropertyTextValueLangAttrs newItem = new PropertyTextValueLangAttrs(_BusinessCore);
           currentItem.CopyTo(newItem);
+          newItem.PropertyTextValue = ptv;
+          ptv.PropertyTextValueLangAttrss.Add(newItem);
         }
         else
         {
