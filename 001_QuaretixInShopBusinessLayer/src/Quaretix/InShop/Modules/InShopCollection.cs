@@ -274,12 +274,12 @@ namespace Quaretix.InShop.Modules {
 
         public virtual bool CurrentRecIsSelected {
             get {
-                // The value check compares references with ==, so boxed value types never match an
-                // equal value.
+                // The value check compares with Equals, so boxed value types match an equal
+                // value.
                 if (_SelectedIndex == RecNo) return true;
                 else
 
-                    if (_SelectedValue != null && CurrentItem() != null && _SelectedValue == CurrentItem().GetValue(string.Empty)) return true;
+                    if (_SelectedValue != null && CurrentItem() != null && object.Equals(_SelectedValue, CurrentItem().GetValue(string.Empty))) return true;
                     else
                         return false;
             }
@@ -323,7 +323,7 @@ namespace Quaretix.InShop.Modules {
     /// implements IInShopCollection with indetity for each item, and also implemets IIsSelectedInColl and specific add methods.
     /// </summary>
     /// <typeparam name="T">generic parameter to discover the Type</typeparam>
-    public class EnhInshopCollection<T> : EnhInshopCollection {
+    public class EnhInshopCollection<T> : EnhInshopCollection, IIsSelectedInColl {
         private BasicInshopItem<T> _SelectedValue = null;
         private int _SelectedIndex = -1;
 
@@ -440,7 +440,7 @@ namespace Quaretix.InShop.Modules {
                 if (_SelectedIndex == RecNo) return true;
                 else
 
-                    if (_SelectedValue != null && CurrentItem() != null && (object)_SelectedValue == CurrentItem().GetValue(string.Empty)) return true;
+                    if (_SelectedValue != null && CurrentItem() is BasicInshopItem<T> && object.Equals(_SelectedValue.Value, ((BasicInshopItem<T>)CurrentItem()).Value)) return true;
                     else
                         return false;
             }
@@ -518,7 +518,7 @@ namespace Quaretix.InShop.Modules {
             _Value = value;
         }
         private static object GetPropertyValue(object parent, string name) {
-            System.Reflection.PropertyInfo prop = typeof(T).GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Instance);
+            System.Reflection.PropertyInfo prop = (parent != null ? parent.GetType() : typeof(T)).GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Instance);
             if (prop == null) return null;
             object result = prop.GetValue(parent);
             return result;
