@@ -697,11 +697,11 @@ namespace Quaretix.InShop.Modules.PriceModule
 				if (!this._ComponentDiscountApplyWay.HasValue)
 				{
 					object val = _PaymentSetting.FindValue("BASIC", "ComponentDiscountApplyWay");
-					// Only a bool value is taken here and cast to the enum. Any other type gives
-					// ALL.
-					if (val != null && val is bool)
+					// A bool, int or short value is converted to int and cast to the enum. Any
+					// other type gives ALL.
+					if (val != null && (val is bool || val is int || val is short))
 					{
-						this._ComponentDiscountApplyWay = (EnumComponentDiscountApplyWay)val;
+						this._ComponentDiscountApplyWay = (EnumComponentDiscountApplyWay)Convert.ToInt32(val);
 					}
 					else
 					{
@@ -719,10 +719,10 @@ namespace Quaretix.InShop.Modules.PriceModule
 				if (!this._AmountOfComponentForAmountPrice.HasValue)
 				{
 					object val = _PaymentSetting.FindValue("BASIC", "AmountOfComponentForAmountPrice");
-					// Only a bool value is taken here. Any other type gives ASSEMBLYAMOUNT.
-					if (val != null && val is bool)
+					// A bool, int or short value is taken here. Any other type gives ASSEMBLYAMOUNT.
+					if (val != null && (val is bool || val is int || val is short))
 					{
-						this._AmountOfComponentForAmountPrice = (EnumAmountOfComponentForAmountPrice)val;
+						this._AmountOfComponentForAmountPrice = (EnumAmountOfComponentForAmountPrice)Convert.ToInt32(val);
 					}
 					else
 					{
