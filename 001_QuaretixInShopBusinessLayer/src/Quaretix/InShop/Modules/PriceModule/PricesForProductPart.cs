@@ -254,8 +254,8 @@ namespace Quaretix.InShop.Modules.PriceModule
         }
 
         /// <summary>
-        /// This does the same filtering as ReadDiscounts, but it never sets _ActionDiscountExists,
-        /// so the alternative action calculation in CalcPrice is skipped after an async load. It
+        /// This does the same filtering as ReadDiscounts, and likewise flags an action discount
+        /// for the later better-action-price check. It
         /// marks discounts as loaded so that CalcPrice does not read them again.
         /// </summary>
         public virtual async Task ReadDiscountsAsync()
@@ -272,6 +272,8 @@ namespace Quaretix.InShop.Modules.PriceModule
                     if (discount.DiscountType == (int)EnumDiscountType.ACTION || discount.DiscountType > 99
                         || discount.DiscountType == 7 || discount.DiscountType == 8 || discount.DiscountType == 9)
                         enabledDiscounts.Add(discount);
+                    if (discount.DiscountType == (int)EnumDiscountType.ACTION)
+                        _ActionDiscountExists = true;
                 }
                 _AllProductDiscounts = enabledDiscounts;
             }
@@ -544,6 +546,7 @@ namespace Quaretix.InShop.Modules.PriceModule
                                     // Only the first price of the new type is added here. With
                                     // onlyAmountPrices set, it skips the MinAmount > 0 check that
                                     // the other additions apply.
+                                    Amounts.Clear();
                                     Amounts.Add(prices[i]);
                                 }
                                 else
@@ -709,10 +712,8 @@ namespace Quaretix.InShop.Modules.PriceModule
 
                     outPriceType = EnumBasicPriceType.PRODUCTRECOMMEND;
                     outCataloguePriceType = outPriceType;
-                    // PriceType reads the field _PriceType, not the local outPriceType set just
-                    // above. The two agree only when the out argument is that field, as in
-                    // GetInitPrice.
-                    returnPrice = pbc.FindPriceByConstraint(constrBPType, (int)PriceType, _SelectedCurrency);
+                    // The lookup uses the local outPriceType set just above.
+                    returnPrice = pbc.FindPriceByConstraint(constrBPType, (int)outPriceType, _SelectedCurrency);
                     if (returnPrice != null)
                         Log("Vychozi cena je doporucena", returnPrice, PriceType);
                 }
@@ -743,7 +744,7 @@ namespace Quaretix.InShop.Modules.PriceModule
                     if (returnPrice == null) // Defaultní koncovou cenu
                     {
                         outPriceType = EnumBasicPriceType.DEFAULT;
-                        // This also reads the field rather than outPriceType.
+                        // This reads the field rather than outPriceType.
                         outCataloguePriceType = PriceType;
 
                         returnPrice = pbc.FindPriceByConstraint(constrBPType, (int)EnumBasicPriceType.DEFAULTBUYING, _SelectedCurrency);
@@ -1698,9 +1699,9 @@ namespace Quaretix.InShop.Modules.PriceModule
             if (extraPayPerPack != 0)
             {
                 extraPayPerPack = extraPayPerPack / 100;
-                // unitPrice is null on the first CheckExtraPay pass. A packing-percentage charge
-                // would throw there.
-                CalcPrice up = unitPrice.Copy();
+                // unitPrice is null on the first CheckExtraPay pass, where price is still the
+                // per-item price and serves as the unit base instead.
+                CalcPrice up = (unitPrice ?? price).Copy();
                 up.Multiply(Product.Product.PiecesInPackage);
                 up.Multiply(extraPayPerPack);
                 retPrice.Minus(up);
@@ -1725,7 +1726,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
                 if (eps.PercentFromPacking == true)
                 {
-                    CalcPrice packPrice = unitPrice.Copy();
+                    CalcPrice packPrice = (unitPrice ?? price).Copy();
                     packPrice.Multiply(Product.Product.PiecesInPackage);
                     if (eps.OnePerItem == false)
                         packPrice.Multiply(this.Amount);
