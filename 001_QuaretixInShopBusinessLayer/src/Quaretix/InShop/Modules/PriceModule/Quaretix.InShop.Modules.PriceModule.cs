@@ -713,9 +713,9 @@ namespace Quaretix.InShop.Modules.PriceModule
             double v = value;
             int ret = 0;
 
-            if (s > 0)
+            if (s != 0)
             {
-                while (s > 0)
+                while (s != 0)
                 {
                     ret++;
                     v *= 10;
