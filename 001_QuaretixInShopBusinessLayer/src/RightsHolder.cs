@@ -23,8 +23,8 @@ namespace Quaretix.InShop.BusinessLayer
         public int HolderType
         {
 
-            set { _Attributes.IDRightsHolder = value; }
-            get { return _Attributes.IDRightsHolder; }
+            set { _Attributes.HolderType = (CMD.EnumRightHolderType)value; }
+            get { return (int)_Attributes.HolderType; }
         }
 
 
