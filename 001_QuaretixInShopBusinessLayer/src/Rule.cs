@@ -301,8 +301,8 @@ namespace Quaretix.InShop.BusinessLayer {
 				RuleCondition result = new RuleCondition();
 				result.Property = chunk.Substring(0, pos);
 				// Reads the character after the first operator character. A chunk that ends with
-				// an operator character, such as "Price=", throws here.
-				char ch=chunk[pos +1];
+				// an operator character, such as "Price=", gets an empty value.
+				char ch = pos + 1 < chunk.Length ? chunk[pos + 1] : '\0';
 				string op = chunk[pos].ToString();
 				if (ch == '=' || ch == '!' || ch == '<' || ch == '>'){
 					op += ch.ToString();
@@ -456,7 +456,8 @@ namespace Quaretix.InShop.BusinessLayer {
 				// toSafeIdentifier to keep only letters, digits and underscore.
 				string fieldtype = getFieldType(this.Property);
 				string op = getSQLOperator();
-				result = @"Product." + getFieldName(this.Property) + " " + op + " " + WhereFilterValue.ToSqlValue(this.ConstraintValue, fieldtype, false);
+				string fieldName = getFieldName(this.Property);
+				result = (fieldName.StartsWith("CASE ") ? string.Empty : @"Product.") + fieldName + " " + op + " " + WhereFilterValue.ToSqlValue(this.ConstraintValue, fieldtype, false);
 			}
 			return result;
 		}
