@@ -465,7 +465,7 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     if (!this.ProductSaveRule.IsUsed)
                     {
-                        this.ProductSaveRule.IsUsed = false;
+                        this.ProductSaveRule.IsUsed = true;
                         this.ProductSaveRule.Save();
                     } 
                 }               
@@ -964,6 +964,19 @@ namespace Quaretix.InShop.BusinessLayer
                     if (rule.DependsOnInlevels)
                         return true; ;
                 }                
+                return false;
+            }
+        }
+
+        public override bool DependsOnLangAttrs
+        {
+            get
+            {
+                foreach (SaveRule rule in _baseRules)
+                {
+                    if (rule.DependsOnLangAttrs)
+                        return true;
+                }
                 return false;
             }
         }
