@@ -33,6 +33,7 @@ namespace Quaretix.InShop.BusinessLayer
         private IItemForPriceCalc _SelectedProduct = null;
         private ComponentGroupForProduct _ComponentGroupForProduct = null;
         private SubQueryPageCollection queryColl = null;
+        private Currency queryCurrency = null;
         private ComponentOfProductInDiscountCollection _ComponentOfProductInDiscountCollection = null;
 
         public IItemForPriceCalc SelectedProduct
@@ -183,8 +184,8 @@ namespace Quaretix.InShop.BusinessLayer
             if(ParentCollection is SelectedComponentCollection)
             {
                 // The query is cached per component after the first call. A later call with a
-                // different currency reuses the first query.
-                if(queryColl == null)
+                // different currency loads the query again.
+                if(queryColl == null || queryCurrency != inCurrency)
                 {
                     // Assumes the parent object is a SelectedProduct. SelCompatible is true when a
                     // sibling with the same IDProduct exists, which always includes this component
@@ -192,6 +193,7 @@ namespace Quaretix.InShop.BusinessLayer
                     bool SelCompatible = ((ParentCollection.ParentObject as SelectedProduct).SelectedComponents.FindByIDProduct(IDProduct) != null);
 
                     queryColl = (ParentCollection as SelectedComponentCollection).GetPrices(inCurrency, SelCompatible);
+                    queryCurrency = inCurrency;
                 }
                 // The two-level variant keys rows by both the parent product's index and this
                 // component's index; the plain variant uses only this component's index.
