@@ -605,7 +605,7 @@ namespace Quaretix.InShop.BusinessLayer
         public async Task<PriceBasicCollection> GetPriceCollectionAsync(Currency inCurrency)
         {
             PriceBasicCollection priceCollection = await GetPriceCollectionAsync(inCurrency, true);
-            if (_BusinessCore.PriceModule.CanUseMinSellingPriceIn30DaysAsCataloguePrice() == true)
+            if (priceCollection != null && _BusinessCore.PriceModule.CanUseMinSellingPriceIn30DaysAsCataloguePrice() == true)
             {
                 SubQueryPageCollection queryColl2 = (ParentCollection as SelectedProductCollection).GetMinPricesFromHistory(inCurrency);
                 PriceBasicCollection historicPriceColl = (PriceBasicCollection)await queryColl2.FindValuesByIDAsync(CollectionIndex, "intIDProduct");
