@@ -878,6 +878,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         protected override void ToXmlObject(DataExchangeConfig.ExchConfigItem cfgItem, XmlNode xmlElement, BaseBusinessObject item, int level)
         {
+            resetCfgFlags(cfgItem);
             SelectedProduct selProduct = item as SelectedProduct;
             // ParentObject is set before the loads so that the related data can reach the selected
             // product.
@@ -923,6 +924,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override async Task ToXmlObjectAsync(DataExchangeConfig.ExchConfigItem cfgItem, XmlNode xmlElement, BaseBusinessObject item, int level)
         {
+            resetCfgFlags(cfgItem);
             SelectedProduct selProduct = item as SelectedProduct;
             selProduct.Product.ParentObject = selProduct;
 
@@ -1094,6 +1096,20 @@ namespace Quaretix.InShop.BusinessLayer
             }
 
             return _ProductLevelsInXml.Value;
+        }
+
+        private void resetCfgFlags(DataExchangeConfig.ExchConfigItem cfgItem)
+        {
+            if (_lastCfgItem != cfgItem)
+            {
+                _InlevelsInXml = null;
+                _IsExternalCategoriesInXml = null;
+                _ProductLevelsInXml = null;
+                _IsOtherUrlReferencesInXml = null;
+                _IsRawPriceInXml = null;
+                _IsProductInDiscountsInXml = null;
+                _lastCfgItem = cfgItem;
+            }
         }
 
         public void AddAllItems(SelectedProductCollection collection)
