@@ -62,9 +62,9 @@ namespace Quaretix.InShop.BusinessLayer {
                         value = GetExtraPayForNumericInterval();
                         break;
                     case (short)EnumPropertyType.STRING:
-                        // ENUM relies on a text value having been passed to the constructor;
-                        // without one _ProductPropertyTextValue is null.
-                        value = _ProductPropertyTextValue.ExtraCharge;
+                        // ENUM reads the text value through the property, which loads it by ID
+                        // when it was not passed to the constructor.
+                        value = ProductPropertyTextValue.ExtraCharge;
                         break;
                     default:
                         value = _ProductPropertyRefinement.InitialCharge;
