@@ -252,7 +252,7 @@ namespace Quaretix.InShop.BusinessLayer
                         _ObjectDataList.UsedQuery = query;
                         UsedQuery = query;
                         // na zaver nastaveni flagu, od ted jsme jiz nacetli
-                        _IsRead = true;
+                        _IsRead = result == RESULT_STATE.ALL_OK;
                         // zkontroluji vysledek, pokud doslo k chybe, je vytvorena a promitnuta chyba do aplikace
                         if (result != RESULT_STATE.ALL_OK)
                         {
@@ -354,7 +354,7 @@ namespace Quaretix.InShop.BusinessLayer
                         _ObjectDataList.UsedQuery = res.Query;
                         UsedQuery = res.Query;
                         // na zaver nastaveni flagu, od ted jsme jiz nacetli
-                        _IsRead = true;
+                        _IsRead = result == RESULT_STATE.ALL_OK;
                         // zkontroluji vysledek, pokud doslo k chybe, je vytvorena a promitnuta chyba do aplikace
                         if (result != RESULT_STATE.ALL_OK)
                         {
@@ -751,6 +751,7 @@ namespace Quaretix.InShop.BusinessLayer
             // A new list is created rather than emptying the old one, so anything still holding
             // the old DataList keeps its rows.
             _ObjectDataList = new DataList();
+            _Indexes = null;
             
             if( !_clearingParentCollection )
             {
