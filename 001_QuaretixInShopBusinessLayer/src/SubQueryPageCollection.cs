@@ -901,7 +901,7 @@ namespace Quaretix.InShop.BusinessLayer
 					int max = minmax.Item2;
 
 					var segment = _BusinessCore.ProductSegmentation.GetSegment(min);
-					if (segment.MaxID >= max)
+					if (segment != null && segment.MaxID >= max)
 					{
 						segments = new List<SegmentInfoWithKeys>();
 						segments.Add(new SegmentInfoWithKeys(segment, keys));
