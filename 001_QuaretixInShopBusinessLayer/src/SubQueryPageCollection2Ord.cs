@@ -145,8 +145,8 @@ namespace Quaretix.InShop.BusinessLayer
             PropertyInfo CollPropertyInfo = obj.GetType().GetProperty(_SubCollectionName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
             BasicCollection SubColl = null;
 
-            // Passing the sub item skips the reflection lookup. In that case SubColl stays null,
-            // so the branch that reads the column from the property name below cannot be used.
+            // Passing the sub item skips the reflection lookup. In that case SubColl stays null
+            // until the branch that reads the column from the property name below needs it.
             if (SubItem == null)
             {
                 if (CollPropertyInfo == null) throw new EInvalidPropertyName("Property " + _SubCollectionName + " not exists in object" + obj.GetType().ToString());
@@ -195,6 +195,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (_PropertyName != string.Empty)
                 {
+                    if (SubColl == null) SubColl = (BasicCollection)CollPropertyInfo.GetValue(obj, null);
                     MappedColumn mc = SubColl.GetSubItemConfig().FindColumn(_PropertyName);
                     ColumnName = mc.LName;
                 }
