@@ -488,7 +488,7 @@ namespace Quaretix.InShop.BusinessLayer
         public SubjectCollection(BusinessCore inpBussinessCore, string inpName) : base(inpBussinessCore, inpName) { }
         internal override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+            return _BusinessCore.MicroCore.Users.Subjects.Subject;
         }
         public Subject this[int index]
         {
