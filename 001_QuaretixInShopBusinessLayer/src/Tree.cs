@@ -106,13 +106,16 @@ namespace Quaretix.InShop.BusinessLayer
             // saved first because GetView gives a new collection.
             Clear();
             int levelcount = _CollectionData.DynamicSql.LevelsCount;
+            var parentObject = _CollectionData.ParentObject;
 
             _CollectionData = _CollectionData.GetView();
 
             _CollectionData.DynamicSql.LevelsCount = levelcount;
-            // This uses _ParentItem, so calling Refresh on the root Tree, which has no parent
-            // item, fails here.
-            _CollectionData.ParentObject = _ParentItem._DataObject;
+            // This uses _ParentItem; the root Tree, which has no parent item, keeps the
+            // collection's previous parent object.
+            if (_ParentItem != null)
+                parentObject = _ParentItem._DataObject;
+            _CollectionData.ParentObject = parentObject;
             _CollectionData.Refresh();
 
             _SubIndexes = this.GetSubItemIndexes();
