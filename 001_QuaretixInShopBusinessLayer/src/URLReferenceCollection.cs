@@ -12,10 +12,10 @@ namespace Quaretix.InShop.BusinessLayer
     public class URLReferenceCollection : ProductBindCollection
     {
         /// <summary>
-        /// Set to an empty list here, so EnsureGuidList only rebuilds it if the field is null; it
+        /// Left null here, so EnsureGuidList builds it from the existing items on first use; it
         /// then tracks guids added through Add.
         /// </summary>
-        private List<string> _GuidList = new List<string>();
+        private List<string> _GuidList = null;
         private bool _segmentationPossible = true;
         /// <summary>
         /// Creates URLReferenceCollection by params 
