@@ -45,7 +45,12 @@ namespace Quaretix.InShop.BusinessLayer
 				if (wfvActive != null)
 				{
 					if (!value)
+					{
 						ViewFilter.FilterRoot.RemoveFilterOperator(wfvActive.Parent);
+						DynSql.WhereFilterValue wfvSqlActive = DynamicSql.FilterRoot.IsAppliedConstr("IsEnabled", DynSql.EnumCompareOperator.Equal);
+						if (wfvSqlActive != null)
+							DynamicSql.FilterRoot.RemoveFilterOperator(wfvSqlActive.Parent);
+					}
 					else
 						wfvActive.Value = 1;
 				}
