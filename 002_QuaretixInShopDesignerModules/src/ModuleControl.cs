@@ -33,7 +33,7 @@ namespace Quaretix.InShop.Designer.Modules {
 
 			public CodebookHolder(BaseCodebook codebook, string context) {
 				Codebook = codebook;
-				Context = context;
+				Context = context ?? string.Empty;
 			}
 		}
 
