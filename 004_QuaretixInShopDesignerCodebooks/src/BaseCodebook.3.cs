@@ -65,9 +65,9 @@ namespace Quaretix.InShop.Designer.Codebooks
                 // parent is the filter root. Deeper down, the conditions attach directly to the
                 // operator that already exists.
                 if (!paramSearch  || whereParentOperator_ is FilterRoot)
-                    parentBind = whereParentOperator_.AddFilterOperator(GetEnumBindOperator(Fl.LogicalOperator));
+                    bind = whereParentOperator_.AddFilterOperator(GetEnumBindOperator(Fl.LogicalOperator));
                 else
-                    parentBind = whereParentOperator_;
+                    bind = whereParentOperator_;
 
                 foreach (SelectCondition cnd in Fl.SelectConditions)
                 {
@@ -78,7 +78,7 @@ namespace Quaretix.InShop.Designer.Codebooks
                     if (!paramSearch && cnd.Constraint.IsParamSearch())
                         continue;
 
-                    FilterBindOperator whereFilterValue_ = parentBind;
+                    FilterBindOperator whereFilterValue_ = bind;
                     if (paramSearch)
                     {
                         // Conditions without a property UID, or whose property is not found, are
@@ -92,12 +92,12 @@ namespace Quaretix.InShop.Designer.Codebooks
                         // Each property condition adds an And operator holding "PropertyID equals
                         // this property's ID". It then adds a separate Or operator, and the
                         // condition value is placed under that Or operator.
-                        whereFilterValue_ = parentBind.AddFilterOperator(EnumBindOperator.And);
+                        whereFilterValue_ = bind.AddFilterOperator(EnumBindOperator.And);
                         WhereFilterValue filterProperty_ = whereFilterValue_.AddFilterValue(infrastructure.BusinessCore.Config.GetConstraint("PropertyID"));
                         filterProperty_.Value = property.IDProperty;
                         filterProperty_.CompareOperator = EnumCompareOperator.Equals;
 
-                        whereFilterValue_ = parentBind.AddFilterOperator(EnumBindOperator.Or);
+                        whereFilterValue_ = bind.AddFilterOperator(EnumBindOperator.Or);
                     }
 
                     WhereFilterValue filterValue = null;
@@ -130,18 +130,18 @@ namespace Quaretix.InShop.Designer.Codebooks
                     ApplyConditionToFilterValue(cnd, filterValue);
                 }
 
-                // A level that received no conditions leaves an empty bind operator behind, so
-                // remove it from its parent.
-                if (parentBind.ChildItems.Count == 0)
-                {
-                    whereParentOperator_.ChildItems.Remove(parentBind);
-                }
-
                 // Child levels are processed recursively with the same collection and the same
                 // search mode.
                 if (Fl.ChildLevels.Count > 0)
                 {
                     ProcessLevelToCollection(Fl.ChildLevels, collection, bind, paramSearch);
+                }
+
+                // A level that received no conditions or child items leaves an empty bind
+                // operator behind, so remove it from its parent.
+                if (bind.ChildItems.Count == 0)
+                {
+                    whereParentOperator_.ChildItems.Remove(bind);
                 }
             }
         }
