@@ -788,7 +788,7 @@ namespace Quaretix.InShop.Designer.Codebooks
                             }
 
                             focused = false;
-                            break;
+                            continue;
                         }
                     }
                 }
