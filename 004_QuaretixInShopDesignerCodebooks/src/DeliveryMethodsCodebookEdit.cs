@@ -470,7 +470,7 @@ namespace Quaretix.InShop.Designer.Codebooks
 		}
 
 		/// <summary>
-		/// Treats both '.' and ',' as the decimal separator of the current UI culture, then keeps
+		/// Treats both '.' and ',' as the decimal separator of the current culture, then keeps
 		/// only digits and that separator. Example: "1.250,5 Kč" becomes "1,250,5" under a comma
 		/// culture; grouping input therefore does not survive and TryParse decides.
 		/// </summary>
@@ -478,11 +478,11 @@ namespace Quaretix.InShop.Designer.Codebooks
 		{
 			try
 			{
-				string decSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+				string decSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
 				value = value.Trim().Replace(".", decSeparator).Replace(",", decSeparator).Replace(decSeparator + decSeparator, decSeparator);
 
-				string allowedChars = "0123456789" + System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+				string allowedChars = "0123456789" + decSeparator;
 				StringBuilder sb = new StringBuilder();
 
 				for (int i = 0; i <= value.Length - 1; i++)
