@@ -229,9 +229,9 @@ namespace Quaretix.InShop.Designer.Codebooks
         protected override bool ApplyOtherFilters()
         {
             BasicCollection ic = DataCollection.BasicCollection;
-            // tsIncludingObsolete is only created for users who may edit, so this line depends on
-            // that button existing.
-            if (!tsIncludingObsolete.Checked)
+            // tsIncludingObsolete is only created for users who may edit; without it the default
+            // filter applies.
+            if ((tsIncludingObsolete == null) || !tsIncludingObsolete.Checked)
             {
                 ic.setOrFilterCondition("IsPaymentObsolete", false, "IsEnabled", true, null, null);
                 return true;
