@@ -267,7 +267,7 @@ namespace Quaretix.InShop.Designer.Codebooks
             try
             {
                 // Moves and resizes are not saved while a new item window is being set up.
-                if (eventsEnabled)
+                if (eventsEnabled && ((Form)sender).WindowState != FormWindowState.Minimized)
                 {
                     string section = string.Format(CONFIG_SECTION_NAME, this.GetType().Name);
                     string left_key = string.Format(LEFT_COMPUTER_USER_KEY, System.Environment.MachineName, System.Environment.UserName);
@@ -289,7 +289,7 @@ namespace Quaretix.InShop.Designer.Codebooks
         {
             try
             {
-                if (eventsEnabled)
+                if (eventsEnabled && ((Form)sender).WindowState != FormWindowState.Minimized)
                 {
                     string section = string.Format(CONFIG_SECTION_NAME, this.GetType().Name);
                     string width_key = string.Format(WIDTH_COMPUTER_USER_KEY, System.Environment.MachineName, System.Environment.UserName);
