@@ -28,6 +28,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
         /// for an unchanged last used name.
         /// </summary>
         private string _lastPreparedESTaskIdent = string.Empty;
+        private bool _esOrdersTaskExists = false;
 
         private TextBox _SearchBy;
         private Timer hoverTimer;
@@ -337,6 +338,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             t.Str3 = null;
             ScheduledTask taskForRefreshOrdersOnly = null;
             ScheduledTask taskForRefreshOrdersAndSend = null;
+            this._esOrdersTaskExists = false;
 
             object nextTaskResult = InstanceInfo.Invoker.InvokeModuleMethod("SchedulerSettingsModule", true, false, "GetNextTask", t);
             if (nextTaskResult != null && nextTaskResult is ScheduledTask)
@@ -356,6 +358,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
                 if (nextTaskResult != null && nextTaskResult is ScheduledTask)
                 {
                     taskForRefreshOrdersAndSend = nextTaskResult as ScheduledTask;
+                    this._esOrdersTaskExists = taskForRefreshOrdersAndSend != null;
                     // With no plain RefreshOrders task planned, the ES task is returned as it is.
                     if (taskForRefreshOrdersOnly == null) return taskForRefreshOrdersAndSend;
                     if (taskForRefreshOrdersAndSend != null)
@@ -392,7 +395,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
                 // The "add" icon is shown when nothing is planned, or when only the plain
                 // RefreshOrders task is planned while an ES task is prepared. The button click
                 // then adds the ES task instead of opening the existing one.
-                if (this._ordersScheduledTask == null || (this._ordersScheduledTask.TaskIdent.ToLower() == "refreshorders" && (!string.IsNullOrEmpty(this._preparedESTaskIdent))))
+                if (this._ordersScheduledTask == null || (this._ordersScheduledTask.TaskIdent.ToLower() == "refreshorders" && (!string.IsNullOrEmpty(this._preparedESTaskIdent)) && !this._esOrdersTaskExists))
                 {
 
                     this.btnScheduleOrders.Image = Properties.Resources.time_add;
@@ -1040,7 +1043,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
 
                 InstanceInfo.Invoker.InvokeModuleMethod("SchedulerSettingsModule", "AddTask", t, tt);
             }
-            else if (!string.IsNullOrEmpty(this._preparedESTaskIdent) && this._ordersScheduledTask.TaskIdent != this._preparedESTaskIdent)
+            else if (!string.IsNullOrEmpty(this._preparedESTaskIdent) && this._ordersScheduledTask.TaskIdent != this._preparedESTaskIdent && !this._esOrdersTaskExists)
             {
                 TaskBase t = new TaskBase(InstanceInfo.Infrastructure.BusinessCore);
                 t.TaskIdent = this._preparedESTaskIdent;
