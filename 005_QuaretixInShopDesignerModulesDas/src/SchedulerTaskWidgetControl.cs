@@ -113,7 +113,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             {
                 // Average of ticks gives a double, and the cast drops the fraction of a tick.
                 TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
-                task7DayAvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+                task7DayAvgTime = (long)avg.TotalMinutes + ":" + avg.Seconds.ToString("00") + "," + avg.Milliseconds.ToString("000");
             }
             else
             {
@@ -134,7 +134,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             if (list.Count > 0)
             {
                 TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
-                task0000AvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+                task0000AvgTime = (long)avg.TotalMinutes + ":" + avg.Seconds.ToString("00") + "," + avg.Milliseconds.ToString("000");
             }
             else
             {
@@ -153,7 +153,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             if (list.Count > 0)
             {
                 TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
-                taskTodayAvgTime = avg.Minutes + ":" + avg.Seconds + "," + avg.Milliseconds;
+                taskTodayAvgTime = (long)avg.TotalMinutes + ":" + avg.Seconds.ToString("00") + "," + avg.Milliseconds.ToString("000");
             }
             else
             {

@@ -123,7 +123,7 @@ namespace Quaretix.InShop.Tests.DashBoard
                 Assert.Equal(new[] { "1", "0", "1" }, new[] { "lblWithErrToday", "lblWithErrYesterday", "lblWithErr7Day" }.Select(n => Text(tile, n)));
                 // cancelled, skipped (and warnings, unknown results) are the unsuccessful ones
                 Assert.Equal(new[] { "0", "1", "2" }, new[] { "lblUnsuccesToday", "lblUnsuccesYesterday", "lblUnsucces7Day" }.Select(n => Text(tile, n)));
-                Assert.Equal(new[] { "0:3,0", "0:6,0", "0:3,250" }, new[] { "lblAvgTimeToday", "lblAvgTimeYesterday", "lblAvgTime7Day" }.Select(n => Text(tile, n)));
+                Assert.Equal(new[] { "0:03,000", "0:06,000", "0:03,250" }, new[] { "lblAvgTimeToday", "lblAvgTimeYesterday", "lblAvgTime7Day" }.Select(n => Text(tile, n)));
                 Assert.Equal(new object[] { "Test task", "00:30", "01:15" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
             }
             finally
