@@ -130,7 +130,7 @@ namespace Quaretix.InShop.DataExchange
         // relative to the local input directory.
         string csvFileName = Path.Combine(_Data.LocalInDir, string.IsNullOrEmpty(filesToTransformFormat) ? CSVRootNode.GetAttributeImportFile(rootNode) : filesToTransformFormat);
 
-        MethodInfo m = actualTransformObject.GetType().GetMethod("GenerateFile");
+        MethodInfo m = actualTransformObject == null ? null : actualTransformObject.GetType().GetMethod("GenerateFile");
         // The optional GenerateFile hook can write the CSV file before the existence check below,
         // so it must run first.
         if (m != null) m.Invoke(actualTransformObject, new object[] { csvFileName });
@@ -203,6 +203,7 @@ namespace Quaretix.InShop.DataExchange
           // overwrites it, so the last failure wins.
           if (fileRet != EnumFinishState.SUCCESS || ret == EnumFinishState.NONE) ret = fileRet;
           RunFinishSubAction(fileRet);
+          if (_Cancel) return EnumFinishState.FAILINTERRUPT;
 
           // FAIL and FAILCRITICAL stop the run; FailWarning and NOACTION go on to the next root
           // node.
@@ -274,7 +275,7 @@ namespace Quaretix.InShop.DataExchange
         }
       }
             
-      MethodInfo initImportTableMethod = actualTransformObject.GetType().GetMethod("initImportTable2");
+      MethodInfo initImportTableMethod = actualTransformObject == null ? null : actualTransformObject.GetType().GetMethod("initImportTable2");
       if (initImportTableMethod != null) initImportTableMethod.Invoke(actualTransformObject, new object[] { nOrigLang, nNewLang });
             
       
@@ -318,8 +319,8 @@ namespace Quaretix.InShop.DataExchange
           // Collects collection property names written in this file; MergeXml only runs when the
           // list is non-empty.
           colls.Clear();
-          MethodInfo SetupActualRow = mainTransformObject.GetType().GetMethod("SetupActualRow");
-          MethodInfo canReadRow = actualTransformObject.GetType().GetMethod("CanReadRow");
+          MethodInfo SetupActualRow = mainTransformObject == null ? null : mainTransformObject.GetType().GetMethod("SetupActualRow");
+          MethodInfo canReadRow = actualTransformObject == null ? null : actualTransformObject.GetType().GetMethod("CanReadRow");
 
           // cteni cvs radku
           while (csvReader.ReadNextRecord())
@@ -368,7 +369,9 @@ namespace Quaretix.InShop.DataExchange
           xmlWriter.WriteEndElement();
           xmlWriter.Flush();
           xmlWriter.WriteEndDocument();
-          if (error)
+          if (_Cancel)
+            ret = EnumFinishState.FAILINTERRUPT;
+          else if (error)
             ret = EnumFinishState.FailWarning;
           else
             ret = EnumFinishState.SUCCESS;
@@ -382,10 +385,11 @@ namespace Quaretix.InShop.DataExchange
       else
       {
         ret = EnumFinishState.NOACTION;
+        colls.Clear();
       }
 
 
-      if (colls.Count > 0)
+      if (colls.Count > 0 && !_Cancel)
         MergeXml(outputFile, colls);
 
       return ret;
