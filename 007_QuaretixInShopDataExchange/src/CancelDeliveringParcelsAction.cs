@@ -72,9 +72,9 @@ namespace Quaretix.InShop.DataExchange
                 }
                 if (ok == false)
                 {
-                    // Errors are keyed by order UID; the same order UID failing twice makes Add
-                    // throw.
-                    _ErrorData.Add(orduid, errmesage);
+                    // Errors are keyed by order UID; a later failure of the same order UID
+                    // replaces the earlier entry.
+                    _ErrorData[orduid] = errmesage;
                     state = EnumFinishState.Warning;
                 }
                 Progress(i, string.Empty, out _Cancel);
