@@ -226,7 +226,8 @@ namespace Quaretix.InShop.DataExchange
 
             for (int i = nodes.Count - 2; i >= 0; i--)
             {
-                PropertyInfo pi = type.GetProperty(nodes[i].Name, BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance);
+                Type lookupType = StaticFunctions.IsAncestorType(type, typeof(BasicCollection)) ? GetCollSubType(type) : type;
+                PropertyInfo pi = lookupType.GetProperty(nodes[i].Name, BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance);
                 type = pi.PropertyType;
                 alltypes[i] = type;
             }
