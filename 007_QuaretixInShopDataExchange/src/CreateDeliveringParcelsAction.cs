@@ -65,6 +65,7 @@ namespace Quaretix.InShop.DataExchange
 
       for (int i = 0; i < orderUIDs.Length; i++)
       {
+        if (_Cancel) break;
         string uid = orderUIDs[i];
 
 
