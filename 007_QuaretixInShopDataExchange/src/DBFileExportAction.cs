@@ -566,7 +566,7 @@ namespace Quaretix.InShop.DataExchange
                 {
                     // On cancel or error the handler is detached first, so closing the last
                     // partial archive does not start another upload.
-                    if(this.Cancel || onlyError)
+                    if(this.Cancel || !allFilesWasAdded)
                         packing.OnZipFileClosed -= this.PackingConcurrently_OnZipFileClosed; // Closing zip file is no more notifying
                     packing.CloseZipOutputStream(currentZipFile);
                 }
@@ -940,7 +940,7 @@ namespace Quaretix.InShop.DataExchange
                 // "/InShop/Products/a.jpg" gives "a.jpg".
                 if (!string.IsNullOrEmpty(dirfname) && spath.ToLower().StartsWith(@"\inshop\"))
                 {
-                    dirfname = dirfname.Substring(8);
+                    dirfname = dirfname.Length > 8 ? dirfname.Substring(8) : string.Empty;
                     if (string.Compare(dirfname, objectDef, true) == 0 || (dirfname.ToLower().EndsWith(objectDef.ToLower())))
                         spath = Path.GetFileName(spath);
                 }
@@ -1021,7 +1021,7 @@ namespace Quaretix.InShop.DataExchange
                 // layout.
                 if (!string.IsNullOrEmpty(dirfname) && spath.ToLower().StartsWith(@"\inshop\"))
                 {
-                    dirfname = dirfname.Substring(8);
+                    dirfname = dirfname.Length > 8 ? dirfname.Substring(8) : string.Empty;
                     if (string.Compare(dirfname, objectDef, true) == 0 || (dirfname.ToLower().EndsWith(objectDef.ToLower())))
                         spath = Path.GetFileName(spath);
                 }
