@@ -433,13 +433,17 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
 
         public void UpdateLastTransferTime(string inShopID, string externalID, string table, DateTime dateTime)
         {
-            // Copies the shared parameters so @DateTime can be added. The cache is not touched, so
-            // a cached Record can still hold an older Updated value.
+            // Copies the shared parameters so @DateTime can be added. A cached Record for the pair
+            // gets the new Updated value too.
             List<SqlParameter> parameters = new List<SqlParameter>(GetSqlParameters(inShopID, externalID, table));
 
             parameters.Add(new SqlParameter("@DateTime", dateTime));
 
             dbEngine.ExecuteNonQuery(CommandType.Text, "UPDATE [DataConnectorRelationDatabase] SET [Updated] = @DateTime WHERE RelationTable = @RelationTable AND InShopID = @InShopID AND ExternalID = @ExternalID AND ConnectorName = @ConnectorName", parameters.ToArray());
+
+            TableRecord cached = LastUsedRecords.get(inShopID, externalID, table);
+            if (cached != null)
+                cached.Updated = dateTime;
         }
 
         public Record GetRecord(string inShopID, string externalID, string table)
