@@ -146,6 +146,7 @@ namespace Quaretix.InShop.DataExchange
         public XmlNode WriteXml(XmlNode ParentNode, string[] CSVFields, string name, string Description)
         {
             XmlNode Result = base.WriteXml(ParentNode, CSVFields, name);
+            StaticFunctions.SetAttributeValue(Result, CSVNode.ISOBJECTTYPE_ATTR, StaticFunctions.GetAttributeValue(this.XmlNode, CSVNode.ISOBJECTTYPE_ATTR, typeof(string), this.XmlNode.Name));
             StaticFunctions.SetAttributeValue(Result, CSVNode.DESCRIPTION_ATTR, Description);
             return Result;
         }
@@ -525,6 +526,8 @@ namespace Quaretix.InShop.DataExchange
                 // one in effect at this point rather than the cell value.
                 SetLastCategoryInDepth(depth, code, name);
 
+                if (depth > 0)
+                    result.Append('/');
                 if (categoryCodeNode != null && categoryCodeNode.Bind != null)
                 {
                     code = csvReader[categoryCodeNode.BindColumn];
@@ -535,8 +538,6 @@ namespace Quaretix.InShop.DataExchange
                         result.Append("::");
                     }
                 }
-                if (depth > 0)
-                    result.Append('/');
                 result.Append(name);
             }
             return result.ToString();
