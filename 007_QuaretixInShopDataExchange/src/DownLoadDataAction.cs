@@ -103,8 +103,8 @@ namespace Quaretix.InShop.DataExchange
         }
 
         /// <summary>
-        /// Whatever Next or Progress set, cancel is always overwritten with _Cancel at the end, so
-        /// only the action's own flag decides.
+        /// Whatever Next sets, cancel is always overwritten with _Cancel at the end; Progress writes
+        /// the listener's choice into _Cancel, so it is passed back.
         /// </summary>
         public void dataPacking_OnOperation(long position, long count, string filename, out bool cancel)
         {
@@ -117,7 +117,7 @@ namespace Quaretix.InShop.DataExchange
             {
                 FileProgressInfo posInfo = new FileProgressInfo(position);
 
-                Progress(position, filename, posInfo, out cancel);
+                Progress(position, filename, posInfo, out _Cancel);
             }
             cancel = _Cancel;
         }
