@@ -141,9 +141,11 @@ namespace Quaretix.InShop.DataExchange
         {
                 // Dates are written in sortable ISO form, e.g. 2 Mar 2020 14:05 gives
                 // 2020-03-02T14:05:00.
-                _Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "[SVR_Insert_Garbage]",
+                using (_Core.DBEngineMod.ExecuteReader(CommandType.StoredProcedure, "[SVR_Insert_Garbage]",
                         new System.Data.SqlClient.SqlParameter("@strKey", key),
-                        new System.Data.SqlClient.SqlParameter("@strValue", value.ToString("yyyy-MM-ddTHH:mm:ss")));        
+                        new System.Data.SqlClient.SqlParameter("@strValue", value.ToString("yyyy-MM-ddTHH:mm:ss"))))
+                {
+                }
         }
     }
 }
