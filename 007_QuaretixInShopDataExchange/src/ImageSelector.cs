@@ -48,7 +48,7 @@ namespace Quaretix.InShop.DataExchange
 					int thumbWidth = Math.Min(ImageSelector.THUMBNAIL_WIDTH, imageWidth);
 					int thumbHeight = Math.Min(ImageSelector.THUMBNAIL_HEIGHT, imageHeight);
 
-					if (image.Width > image.Height)
+					if ((long)image.Width * ImageSelector.THUMBNAIL_HEIGHT > (long)image.Height * ImageSelector.THUMBNAIL_WIDTH)
                     {
 						width = thumbWidth;
 						// Example: 400x100 gives 80x20. A very flat image would round to 0, so it
