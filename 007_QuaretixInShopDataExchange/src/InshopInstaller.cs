@@ -165,6 +165,7 @@ if @TotalRowsCount > 0
 			WHERE
 				intIDDB = @IDDB
 		) as T
+	WHERE intID = @IDDB
 
 	end
 else
@@ -2655,7 +2656,7 @@ INSERT INTO dbo.EncryptionLog (intType, strMessage) VALUES(2, 'ALL PASSWORDS REH
             if (text.Trim() != string.Empty)
             {
               // Placeholders are written as <NAME> in the script and are replaced from
-              // replaceTable just before execution. Text outside GO batches is never substituted.
+              // replaceTable just before execution, including the text after the last GO.
               if (replaceTable != null)
                 text = StringUtils.Format(text, "<", ">", replaceTable, false);
 
@@ -2699,6 +2700,9 @@ INSERT INTO dbo.EncryptionLog (intType, strMessage) VALUES(2, 'ALL PASSWORDS REH
         //zbytek prikazu za poslednim GO
         if (text.Trim() != string.Empty)
         {
+          if (replaceTable != null)
+            text = StringUtils.Format(text, "<", ">", replaceTable, false);
+
           try
           {
             _BusinessCore.DBEngineMod.ExecuteNonQuery(CommandType.Text, text);
