@@ -315,7 +315,7 @@ namespace Quaretix.InShop.DataExchange
 						ExchConfig exchConfig2 = new ExchConfig(node);
                         result = DoImportISObjectCollection(importer, dataFile, node, exchConfig2, importTagsList, doc,true);
                         // AllActionsDone is what a skipped collection returns, so it is treated as
-                        // success here, unlike the single-collection path above.
+                        // success here, as in the single-collection path above.
                         if (result != EnumFinishState.Success
                             && result != EnumFinishState.AllActionsDone)
                         {
@@ -772,7 +772,7 @@ namespace Quaretix.InShop.DataExchange
 
         private bool IsWebRef(string Path)
         {
-            return Path.StartsWith("http://");
+            return Path.StartsWith("http://") || Path.StartsWith("https://");
         }
 
         private void CreatePicureInfoList(List<PictureInfo> pictureInfos, string XmlPath)
@@ -784,10 +784,9 @@ namespace Quaretix.InShop.DataExchange
                 if (pictureInfos[nPic].Path != string.Empty && !IsWebRef(pictureInfos[nPic].Path))
                 {
                     string path = string.Empty;
-                    // The ObjectDef\Property prefix is added only when fileinfos.xml exists, and
-                    // this check treats XmlPath as a folder while the save below treats it as a
-                    // file path.
-                    if (_Data.FilePathWithObjectDef && File.Exists(Path.Combine(XmlPath, "fileinfos.xml")))
+                    // The ObjectDef\Property prefix is added only when fileinfos.xml exists in
+                    // the folder of the output file XmlPath.
+                    if (_Data.FilePathWithObjectDef && File.Exists(Path.Combine(Path.GetDirectoryName(XmlPath), "fileinfos.xml")))
                     {
                         path = System.IO.Path.Combine(path, pictureInfos[nPic].ObjectDef);
                         path = System.IO.Path.Combine(path, pictureInfos[nPic].Property);
