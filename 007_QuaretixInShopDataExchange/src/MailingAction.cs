@@ -47,6 +47,8 @@ namespace Quaretix.InShop.DataExchange
                     // Preview is step 1, so login and the mailing shift to steps 2 and 3 and the
                     // maximum stays at three.
                     Next(EnumAction.MAILINGPREVIEW.ToString(), 1, EnumFinishState.ESDOING, out _Cancel);
+                    if (_Cancel)
+                        return EnumFinishState.ESCANCEL;
 
                     PreviewForm formPreview = new PreviewForm();
                     formPreview.Url = this._UserData.ConfigTable.WWWAddress;
@@ -75,6 +77,8 @@ namespace Quaretix.InShop.DataExchange
                 
                 
                 Next(EnumAction.LOGIN.ToString(), 2, EnumFinishState.ESSUCCESS, out _Cancel);
+                if (_Cancel)
+                    return EnumFinishState.ESCANCEL;
                 //připojí se na server
                 _Transfer.SendWWWRequest(DataTransporter.EnumWWWAction.WwwLogin);
                 
@@ -83,6 +87,8 @@ namespace Quaretix.InShop.DataExchange
                 {
                     //mailing
                     Next(EnumAction.SENDMAILING.ToString(), 3, EnumFinishState.ESSUCCESS, out _Cancel);
+                    if (_Cancel)
+                        return EnumFinishState.ESCANCEL;
                     // Without account groups the mailing goes to everyone; otherwise the groups
                     // travel as the "accountgroups" request parameter.
                     if (_UserData.AccountGroups == null)
@@ -98,6 +104,8 @@ namespace Quaretix.InShop.DataExchange
                 {
                     //test  mailing
                     Next(EnumAction.TESTSENDMAILING.ToString(), 3, EnumFinishState.ESSUCCESS, out _Cancel);
+                    if (_Cancel)
+                        return EnumFinishState.ESCANCEL;
                     Hashtable ht = new Hashtable();
                     ht.Add ("recipients", testRecipients);
                     _Transfer.SendWWWRequest(DataTransporter.EnumWWWAction.WwwSendMailingTest, ht);
@@ -110,6 +118,8 @@ namespace Quaretix.InShop.DataExchange
             {
                 //mailing - dokončení po mailingu
                 Next(EnumAction.COMPLETEMAILING.ToString(), 2, EnumFinishState.ESDOING, out _Cancel);
+                if (_Cancel)
+                    return EnumFinishState.ESCANCEL;
                 _Transfer.SendWWWRequest(DataTransporter.EnumWWWAction.WwwCompleteMailing);
 
                 RunFinishSubAction(EnumFinishState.ESSUCCESS);
