@@ -1542,18 +1542,8 @@ namespace Quaretix.InShop.DataExchange
         /// <param name="WithPictures">S obrazkami True/False</param>
         public void DownloadFromServer(bool WithPictures)
         {
-            // Returns at once, starting nothing, when an earlier worker exists and any of these
-            // flags is set. Every worker built in this class gets WorkerReportsProgress and
-            // WorkerSupportsCancellation set to true, so once any job has run on this instance,
-            // this overload starts no new download.
-            if (processWorker != null && 
-                (   processWorker.CancellationPending ||
-                    processWorker.Continue ||
-                    processWorker.ExThreadRun ||
-                    processWorker.IsBusy ||
-                    processWorker.WorkerReportsProgress ||
-                    processWorker.WorkerSupportsCancellation ||
-                    processWorker.WriteProtocolToDbEnabled))
+            // Returns at once, starting nothing, when an earlier worker is still running.
+            if (processWorker != null && processWorker.IsBusy)
                 return;
 
             DeleteOldDirectories();
