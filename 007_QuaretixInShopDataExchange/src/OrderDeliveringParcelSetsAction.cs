@@ -54,7 +54,7 @@ namespace Quaretix.InShop.DataExchange
 
       // One failed request does not stop the loop; the rest are still sent and the result ends as
       // ERROR.
-      for (int i = 0; i < orderUIDs.Length; i++)
+      for (int i = 0; i < orderUIDs.Length && !_Cancel; i++)
       {
         string uid = orderUIDs[i];
 
