@@ -471,8 +471,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             catch (XmlException ex1)
             {
               // On malformed XML the disabled characters are removed from the source and the
-              // transform runs once more. If nothing was removed, the error is swallowed and the
-              // domain continues without a fresh .tmp file.
+              // transform runs once more. If nothing was removed, the error is rethrown and the
+              // export fails.
               if (await removeDisabledCharsInFileAsync(tempFile))
               {
                 if (fileLog!=null) fileLog.Write(String.Format("..removed disabled chars, again transforming {0} to {1}", tempFile, tmpOutputFile));
@@ -481,6 +481,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                   xsl.Transform(tempFile, xslArgs, myWriter);
                 }
               }
+              else
+                throw;
             }
             domainExportResult.TransformDuration = DateTime.Now - phaseStatus.DateStarted;
             if (!skipTransformation)
