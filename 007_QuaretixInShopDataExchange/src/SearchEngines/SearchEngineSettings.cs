@@ -305,6 +305,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines {
 							using (XmlWriter writer = XmlWriter.Create(tempFile, writerSettings)) {
 								transformer.Transform(xmlFileName, argsList, writer);
 							}
+						} else {
+							throw;
 						}
 					}
 					if (!skipTransform) phaseStatus.SetFinished();
