@@ -1468,7 +1468,8 @@ namespace Quaretix.InShop.DataExchange
 							errorData.Property = pictInfo.Property;
 							errorData.ExternalID = pictInfo.ExternalID;
 						}
-						_InValidData.Add(errorData);
+						lock(_InValidData)
+							_InValidData.Add(errorData);
 						_result = EnumFinishState.WARNING;
 						
 						// A failure while dispatching stops the whole loop, unlike a failure
@@ -1620,8 +1621,9 @@ namespace Quaretix.InShop.DataExchange
 				err.Property = pictInfo.Property;
 				err.Error = exc;
 				err.ExternalID = pictInfo.ExternalID;
-				// Concurrent tasks add to this list without locking.
-				_InValidData.Add(err);
+				// Concurrent tasks add to this list under its lock.
+				lock(_InValidData)
+					_InValidData.Add(err);
 				_result = EnumFinishState.WARNING;
 			}
 			finally
