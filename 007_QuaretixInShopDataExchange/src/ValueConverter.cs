@@ -45,7 +45,7 @@ namespace Quaretix.InShop.DataExchange
           }
           // Longest keys come first, so a longer original is matched before any shorter key it
           // contains.
-          _replaceTable.Sort((item1, item2) => -(item1.Key.Length).CompareTo(item2.Key.Length));
+          _replaceTable.Sort((item1, item2) => -(item1.Key?.Length ?? 0).CompareTo(item2.Key?.Length ?? 0));
         }
         return _replaceTable;
       }
