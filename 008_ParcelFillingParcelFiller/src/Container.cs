@@ -969,7 +969,7 @@ namespace ParcelFilling.ParcelFiller
                 // and Z from the used point. The X point replaces the consumed point at the same
                 // index to keep its priority; the Y and Z points go through Add, which may sort
                 // them by Z.
-                SpacePoint newPointZ = new SpacePoint(placingPoint.X + newPointDX * placedPacket.Length + space, placingPoint.Y, placingPoint.Z);
+                SpacePoint newPointZ = new SpacePoint(placingPoint.X + newPointDX * (placedPacket.Length + space), placingPoint.Y, placingPoint.Z);
 
                 // create a new point next to the placed packet
                 PlacingPoint spze = new PlacingPoint();
@@ -978,9 +978,9 @@ namespace ParcelFilling.ParcelFiller
                 spze.Corner = placingCorner;
                 placingPoints.RemoveAt(selectedPointIndex);
 
-                SpacePoint newPointY = new SpacePoint(placingPoint.X, placingPoint.Y + newPointDY * placedPacket.Width + space, placingPoint.Z);
+                SpacePoint newPointY = new SpacePoint(placingPoint.X, placingPoint.Y + newPointDY * (placedPacket.Width + space), placingPoint.Z);
 
-                SpacePoint newPointHever = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * placedPacket.Height + space);
+                SpacePoint newPointHever = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * (placedPacket.Height + space));
                 // The bound test only rejects a point beyond the far wall when growing in the
                 // positive direction. For negative growth it only requires the point to stay above
                 // the minimum.
@@ -1122,10 +1122,9 @@ namespace ParcelFilling.ParcelFiller
                 if (minSmallestP < minSmallest)
                     minSmallest = minSmallestP;
 
-                // The middle side defaults to the longest side when the other two sides are not
-                // strictly between the extremes. This happens with equal sides; for example, 4x4x2
-                // gives a middle of 4.
-                float avgBigAndSmallest = maxbig;
+                // The middle side is the sum of all sides minus the longest and the shortest. With
+                // equal sides it equals one of them; for example, 4x4x2 gives a middle of 4.
+                float avgBigAndSmallest = packet.Length + packet.Width + packet.Height - maxbig - minSmallestP;
                 if (packet.Width < maxbig && packet.Width > minSmallestP)
                     avgBigAndSmallest = packet.Width;
                 else
@@ -2090,6 +2089,7 @@ namespace ParcelFilling.ParcelFiller
             get
             {
                 List<IPlacedPacket> retVal = new List<IPlacedPacket>();
+                retVal.AddRange(_Packets);
                 foreach (IContainer subContainer in Containers)
                 {
                     List<IPlacedPacket> subPackets = subContainer.AllPacketsInContainerCoordinates;
