@@ -147,6 +147,8 @@ namespace ParcelFilling.ParcelFiller
                     decision = this.Decisions[this.Decisions.Count - 1] as AxisDecision;
                     decision.PacketName = this.Options.MakeDecisions.CurrentDecision.PacketName;
                     decision.PointName = this.Options.MakeDecisions.CurrentDecision.PointName;
+                    if (this._TreeNavigator != null)
+                        this._currentTreeBranch = this._TreeNavigator.SelectBranch((int)axis);
                 }
 
                 else if (this.Options.UseTreeNavigator)
