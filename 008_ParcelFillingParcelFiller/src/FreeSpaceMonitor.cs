@@ -236,12 +236,11 @@ namespace ParcelFilling.ParcelFiller
                                 for (int y = blockMinY; y <= blockMaxY; y++)
                                     for (int z = blockMinZ; z <= blockMaxZ; z++)
                                     {
-                                        _usedSpace[x, y, z] = true;
-                                        // The count grows on every write, including cells that
-                                        // were already used. With overlapping boxes the count can
-                                        // reach FULLCOUNT before all 125 cells are actually set.
-                                        if (_blockUsageNeeded)
+                                        // The count grows only when a cell becomes used, so
+                                        // overlapping boxes do not count the same cell twice.
+                                        if (_blockUsageNeeded && !_usedSpace[x, y, z])
                                             block.IncUsed();
+                                        _usedSpace[x, y, z] = true;
                                     }
                         }
                     }
@@ -616,7 +615,7 @@ namespace ParcelFilling.ParcelFiller
             int dec = 1;
             if (_skippingPointsAllowed)
                 dec=2; // test only odd or even points if possible
-            for (int y = minY; y <= maxY; y += dec)
+            for (int y = minY; y <= maxY; y++)
             {
                 int offset = 0;
                 if (_skippingPointsAllowed)
@@ -644,7 +643,7 @@ namespace ParcelFilling.ParcelFiller
             int dec = 1;
             if (_skippingPointsAllowed)
                 dec=2; // test only odd or even points if possible
-            for (int x = minX; x <= maxX; x+=dec)
+            for (int x = minX; x <= maxX; x++)
             {
                 int offset = 0;
                 if (_skippingPointsAllowed)
@@ -670,7 +669,7 @@ namespace ParcelFilling.ParcelFiller
             int dec = 1;
             if (_skippingPointsAllowed)
                 dec=2; // test only odd or even points if possible
-            for (int x = minX; x <= maxX; x+=dec)
+            for (int x = minX; x <= maxX; x++)
             {
                 int offset = 0;
                 if (_skippingPointsAllowed)
