@@ -45,22 +45,21 @@ namespace ParcelFilling.ParcelFiller
 
             float previousMax = min;
             int iter = 0;
-            // Accumulating a float step can drift, so the loop may end before every bucket is
-            // filled. Any unfilled slot stays null.
-            for (float i = min + step; i <= max; i += step)
+            // Accumulating a float step can drift, so the loop runs by bucket count and every
+            // slot is filled.
+            for (float i = min + step; iter < _Ranges.Length; i += step)
             {
                 if (iter >= _Ranges.Length)
                     break;
                 // The last bucket is capped at max, so 0..10 with step 3 ends with the bucket (9,
                 // 10].
-                HistogramRange range = new HistogramRange(this, previousMax,(float)Math.Min(i, max));
+                HistogramRange range = new HistogramRange(this, previousMax, iter == _Ranges.Length - 1 ? max : (float)Math.Min(i, max));
                 _Ranges[iter] = range;
                 previousMax = range.Max;
                 iter++;
             }
 
-            // Max becomes the upper edge of the last bucket created. This can be below the
-            // requested max if the float loop stopped early.
+            // Max becomes the upper edge of the last bucket created, which is the requested max.
             _Max = previousMax;
         }
 
@@ -141,8 +140,7 @@ namespace ParcelFilling.ParcelFiller
                         if (item != null && item.Percent > maxPercent)
                             maxPercent = item.Percent;
                     }
-                    // The value is cached once and never reset, so hits added later do not change
-                    // it.
+                    // The value is cached until further hits are added.
                     _MaxPercent = maxPercent;
                 }
 
@@ -157,8 +155,7 @@ namespace ParcelFilling.ParcelFiller
         public void AddHit(float value)
         {
             // Values outside Min..Max are dropped and are not counted in TotalHits. Because
-            // buckets are open at Min, a value equal to Min is counted in the total but falls into
-            // no bucket.
+            // buckets are open at Min, a value equal to Min is counted in the first bucket.
             if (value < Min || value > Max)
                 return;
 
@@ -167,13 +164,14 @@ namespace ParcelFilling.ParcelFiller
             lock (this)
             {
                 _TotalHits++;
+                _MaxPercent = null;
                 if (value < MinHit)
                     MinHit = value;
                 if (value > MaxHit)
                     MaxHit = value;
                 foreach (var range in _Ranges)
                 {
-                    if (range.Contains(value))
+                    if (value == Min || range.Contains(value))
                     {
                         range.AddHit();
                         break;
@@ -248,6 +246,7 @@ namespace ParcelFilling.ParcelFiller
             // Merges without locking, and adds the other histogram's total even when some of its
             // buckets have no match here.
             _TotalHits += histogram.TotalHits;
+            _MaxPercent = null;
             if (histogram.MinHit < MinHit)
                 MinHit = histogram.MinHit;
             if (histogram.MaxHit > MaxHit)
