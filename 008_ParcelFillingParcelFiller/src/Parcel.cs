@@ -279,9 +279,8 @@ namespace ParcelFilling.ParcelFiller
 
 			if (volume > 0)
 			{
-				// Uses the size captured at the break; if the loop ran out without breaking, these
-				// are still 0 and the container is empty although volume was positive.
-				Container container = new Container(lastContainerContainerLength, lastContainerContainerWidth, lastContainerContainerHeight, this);
+				// Uses the size of the largest free box accepted in the loop.
+				Container container = new Container(lastContainerLength, lastContainerWidth, lastContainerHeight, this);
 
 				// The corner starts at the parcel's right rear top and is shifted inward past any
 				// back, top or side container so the free box does not overlap them.
@@ -444,7 +443,10 @@ namespace ParcelFilling.ParcelFiller
 
 			if (volume > 0)
 			{
-				Container container = new Container(lastContainerContainerLength, lastContainerContainerWidth, lastContainerContainerHeight, this);
+				LvertSide = (sideWidth >= (Width - maxWidth));
+				LvertTop = (topLength >= lastContainerLength);
+				LvertBack = (backLength >= lastContainerLength);
+				Container container = new Container(lastContainerLength, lastContainerWidth, lastContainerHeight, this);
 				SpacePoint relrrt = RelRightRearTop;
 				if (BackContainer != null && !LvertBack)
 					relrrt.Y += BackContainer.Width;
