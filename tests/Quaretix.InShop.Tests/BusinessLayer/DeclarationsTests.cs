@@ -48,6 +48,22 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         [Fact]
+        public void Account_PasswordWithSpacesStillValidAfterRehash()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                var account = new Account(core);
+                string md5 = string.Empty;
+                MicroCoreModule.CreateHashMD5(" Old pass ", ref md5);
+                account.HashPassword = md5;
+                Assert.True(account.ValidatePassword(" Old pass "));
+                Assert.True(account.RefreshHashPassword());
+                Assert.True(account.ValidatePassword(" Old pass "));
+            }
+        }
+
+        [Fact]
         public void Aes_RoundTrip()
         {
             byte[] key = AesEncryption.GenerateKey("pass phrase");
