@@ -62,10 +62,9 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     if (canUpdate)
                     {
-                        // The XML child at the same index as the matched identity is used. This
-                        // relies on identities being built one per child node of element, in
-                        // order.
-                        await collItem.LoadFromXmlAsync((XmlElement)element.ChildNodes[index], exchConfigItem);
+                        // Takes the data child node at the identity position, skipping comment
+                        // nodes the same way GetBindIdentitiesExAsync does.
+                        await collItem.LoadFromXmlAsync((XmlElement)GetDataChildNode(element, index), exchConfigItem);
                     }
                     // Nebudeme do kolekce pridavat dalsi vazane objekty, ktere maji stejny klic
                     identities[index] = null;
@@ -183,7 +182,7 @@ namespace Quaretix.InShop.BusinessLayer
                                 (values[j] as ISObjectBase).PrefillValues();
                                 // The child is read by position i in the identity list, the same
                                 // indexing used for the new item below.
-                                XmlNode childNode = element.ChildNodes[i];
+                                XmlNode childNode = GetDataChildNode(element, i);
                                 XmlElement isObjectElement = StaticFunctions.GetNodeEx(childNode, mask.pAssocInfos[j].Name);
                                 await (values[j] as ISObjectBase).LoadFromXmlAsync(isObjectElement, true, true, exchConfigItem);
                             }
@@ -244,7 +243,7 @@ namespace Quaretix.InShop.BusinessLayer
                         newobject.SetDefaultValues(defPropertyValues);
                     }
 
-                    await newobject.LoadFromXmlAsync((XmlElement)element.ChildNodes[i], exchConfigItem);
+                    await newobject.LoadFromXmlAsync((XmlElement)GetDataChildNode(element, i), exchConfigItem);
 
                     // kontrolu vazeb nebudeme provadet pri nacitani ze serveru
                     bool needValidityCheck = !_BusinessCore.UploadToServer;
