@@ -703,7 +703,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public bool SegmentationRebuildNeeded(int NewIDProduct)
         {
-            if (ProductSegmentation.IsSegmented && ProductSegmentation.MaxID < NewIDProduct)
+            if (ProductSegmentation != null && ProductSegmentation.IsSegmented && ProductSegmentation.MaxID < NewIDProduct)
                 return true;
             return false;
         }
