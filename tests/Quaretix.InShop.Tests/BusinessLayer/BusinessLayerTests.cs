@@ -168,5 +168,23 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                     "SELECT strMessage FROM LogDataProcessing WHERE intIDPersonalDataHolder = " + account.IDPersonalDataHolder));
             }
         }
+
+        /// <summary>
+        /// A delivery method set (special setting) for services only is offered for a cart of services, not of goods.
+        /// </summary>
+        [Fact]
+        public void DeliveryMethod_ForServicesOnly_IsRefusedForACartOfGoods()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                DeliveryMethod method = new DeliveryMethod(core);
+                method.UsageWithProductKinds = (short)EnumUsageWithProductKinds.SPECIALSETTING;
+                method.AllowedForProductKinds = method.SetProductKindInField(EnumProductKind.SERVICE, 0);
+
+                Assert.True(method.IsEnabledForProductKinds(new[] { EnumProductKind.SERVICE }));
+                Assert.False(method.IsEnabledForProductKinds(new[] { EnumProductKind.PRODUCT }));
+            }
+        }
     }
 }
