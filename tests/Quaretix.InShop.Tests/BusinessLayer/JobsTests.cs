@@ -68,6 +68,22 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         [Fact]
+        public void Discount_AnAmountIsComparedWithAPercentageOfThePrice()
+        {
+            // on a price of 100: 10 off is 5 more than 5 %
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Discount amount = core.CreateDiscount(), percentage = core.CreateDiscount();
+                amount.IsAbsolute = true;
+                amount.Value = 10;
+                percentage.IsAbsolute = false;
+                percentage.Value = 5;
+                Assert.Equal(5, amount.CompareDiscount(percentage, 100), 6);
+            }
+        }
+
+        [Fact]
         public void Currency_PricesAreShownInItsDisplayFormat()
         {
             // the first start's CZK: whole prices without decimals, others with two, the symbol after the number

@@ -147,6 +147,9 @@ namespace Quaretix.InShop.Tests.DataLayer
                 Assert.Equal(new[] { 1, 1 }, new[] { queue.QueueInfo.QueueLen, queue.QueueInfo.ErrorsCount });
                 Assert.Equal(queue.LastSuccessSend, queue.QueueInfo.LastQueuedItemSuccessSend);
                 Assert.True(queue.QueueInfo.LastQueuedItemSuccessSend > DateTime.Now.AddHours(-3));
+                // the refused sale is reported as failed and as the queue's last error
+                Assert.Equal(1, queue.FailedItemsCount);
+                Assert.Equal(queue.LastFailedItem.IDTransferRecord, queue.QueueInfo.LastQueuedErrorItem.IDTransferRecord);
 
                 EetCheckConfigResult config = checker.PerformConfigCheck();
                 Assert.False(config.ModuleRegistered);
