@@ -3813,11 +3813,12 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 
 			//extra poplatky : 
-			if (_OrderExtraPaylist != null)
+			Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPaylist extraPays = ExtraPayXml;
+			if (extraPays != null)
 			{
-				for (int idx = 0; idx < _OrderExtraPaylist.Count; idx++)
+				for (int idx = 0; idx < extraPays.Count; idx++)
 				{
-					Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = _OrderExtraPaylist[idx];
+					Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = extraPays[idx];
 					double vatRateOfPrice = getRateOfPrice(ep.Value, ep.ValueWithVat);
 					if (compareRateValue(rate, vatRateOfPrice) == 0)
 					{
@@ -3828,7 +3829,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 			// packing price
 			bool vatPackRateOK = false;
-			if (SelectedDeliveryMethod.DeliveryMethod != null &&
+			if (SelectedDeliveryMethod != null && SelectedDeliveryMethod.DeliveryMethod != null &&
                     SelectedDeliveryMethod.DeliveryMethod.PackingVATRate != null)
 				vatPackRateOK = Array.IndexOf<int>(idVatRates, SelectedDeliveryMethod.DeliveryMethod.PackingVATRate.IDVATRate) != -1;
 			if (!vatPackRateOK)
@@ -3844,13 +3845,13 @@ namespace Quaretix.InShop.BusinessLayer
 
 			//postage
 			bool vatPostageOk = false;
-			if (SelectedDeliveryMethod.DeliveryMethod != null &&
+			if (SelectedDeliveryMethod != null && SelectedDeliveryMethod.DeliveryMethod != null &&
                     SelectedDeliveryMethod.DeliveryMethod.PostageVATRate != null)
 				vatPostageOk = (Array.IndexOf<int>(idVatRates, SelectedDeliveryMethod.DeliveryMethod.PostageVATRate.IDVATRate) != -1);
 
 			if (!vatPostageOk)
 			{
-				double postageVatRateOfPrice = SelectedDeliveryMethod.PostageVATRate;
+				double postageVatRateOfPrice = PostageVat;
 				if (compareRateValue(rate, postageVatRateOfPrice) == 0)
 					vatPostageOk = true;
 			}
@@ -3988,11 +3989,12 @@ namespace Quaretix.InShop.BusinessLayer
 			double rateBase = 0.0;
 
             //extra poplatky : 
-            if (_OrderExtraPaylist != null)
+            Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPaylist extraPays = ExtraPayXml;
+            if (extraPays != null)
             {
-                for (int idx = 0; idx < _OrderExtraPaylist.Count; idx++)
+                for (int idx = 0; idx < extraPays.Count; idx++)
                 {
-                    Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = _OrderExtraPaylist[idx];
+                    Quaretix.InShop.Modules.PriceModule.ExtraPay.OrderExtraPay ep = extraPays[idx];
                     double vatRateOfPrice = getRateOfPrice(ep.Value, ep.ValueWithVat);
                     if (compareRateValue(rateBase, vatRateOfPrice) == 0)
                     {
@@ -4009,7 +4011,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 
 			//postage
-			double postageVatRateOfPrice = SelectedDeliveryMethod.PostageVATRate;
+			double postageVatRateOfPrice = PostageVat;
 			if (compareRateValue(rateBase, postageVatRateOfPrice) == 0)
 				value += PostagePrice;
 
