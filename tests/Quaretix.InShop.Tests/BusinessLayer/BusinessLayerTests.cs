@@ -145,6 +145,28 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
+        /// A product's action period is set, then its text is emptied, as an import clears it: the end date is cleared.
+        /// </summary>
+        [Fact]
+        public void Product_ActionPeriodClearedByAnEmptyText_HasNoEndDate()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.CatalogueNumber = "AKCE-1";
+                product.ActionDiscountValue = 10;
+                product.ActionDiscountValidTo = new DateTime(2030, 1, 31);
+                Assert.Equal(new DateTime(2030, 1, 31, 23, 59, 59), product.ActionDiscountValidTo);
+
+                product.ActionDiscountValidity = "";
+                Assert.Equal(DBEngine.DATETIME_NULL_VALUE, product.ActionDiscountValidTo);
+                Assert.Equal("", product.ActionDiscountValidity);
+            }
+        }
+
+        /// <summary>
         /// A customer with a contact address is anonymised: the personal columns of the account and address change.
         /// </summary>
         [Fact]
