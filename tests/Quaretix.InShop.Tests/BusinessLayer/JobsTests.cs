@@ -84,6 +84,20 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         [Fact]
+        public void CalcPrice_AnAdjustedPriceLessAFractionIsRoundedAgain()
+        {
+            BusinessCore core = Login("UPDATE Currency SET numRoundProductPrice = 1 WHERE intIDCurrency = 1");
+            using (core.DBEngineMod)
+            {
+                // a price adjusted to whole crowns, less 0.40: off the whole-crown grid, so the rounding applies again
+                var price = new CalcPrice(core, core.PriceModule.DefaultCurrency, null) { Value = 100, ValueWithVat = 121, IsAdjustedValue = true, IsAdjustedValueWithVat = true };
+                price.AddValues(-0.4, -0.4);
+                price.RoundPrice(true, CalcPrice.EnumRoundType.ROUND);
+                Assert.Equal(new[] { 100, 121.0 }, new[] { price.Value, price.ValueWithVat });
+            }
+        }
+
+        [Fact]
         public void Currency_PricesAreShownInItsDisplayFormat()
         {
             // the first start's CZK: whole prices without decimals, others with two, the symbol after the number
