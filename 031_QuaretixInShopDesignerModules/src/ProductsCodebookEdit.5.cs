@@ -322,15 +322,15 @@ namespace Quaretix.InShop.Designer.Modules
         }
 
         /// <summary>
-        /// Normalizes both '.' and ',' to the current UI culture's currency separator. It then
+        /// Normalizes both '.' and ',' to the current culture's decimal separator. It then
         /// keeps only digits and that separator. For example, "1.234,5 EUR" with separator ','
         /// becomes "1,234,5".
         /// </summary>
         private string RemoveAlphabetFromString(string value)
         {
-            string decimalSeparator = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+            string decimalSeparator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             value = value.Trim().Replace(".", decimalSeparator).Replace(",", decimalSeparator).Replace(decimalSeparator + decimalSeparator, decimalSeparator);
-            string alphabet = "0123456789" + System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+            string alphabet = "0123456789" + decimalSeparator;
             StringBuilder sb = new StringBuilder();
 
             for (int i = 0; i <= value.Length - 1; i++)
