@@ -96,9 +96,9 @@ namespace Quaretix.InShop.DataExchange
 
         if (!wOk)
         {
-          // A UID repeated in the list and failing twice makes Add throw a duplicate key
-          // exception.
-          _ErrorData.Add(uid, msgEx);
+          // Errors are keyed by UID; a later failure of the same UID replaces the earlier
+          // entry.
+          _ErrorData[uid] = msgEx;
           result = EnumFinishState.ERROR;
         }
 
