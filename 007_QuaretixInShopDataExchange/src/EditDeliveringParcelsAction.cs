@@ -71,6 +71,7 @@ namespace Quaretix.InShop.DataExchange
 
       for (int i = 0; i < uids.Length; i++)
       {
+        if (_Cancel) break;
         string uid = uids[i];
 
 
