@@ -45,6 +45,7 @@ namespace Quaretix.InShop.DataExchange
             bool ok = false;
             for (int i = 0; i < orduids.Length; i++)
             {
+                if (_Cancel) break;
                 object resultObj;
                 string orduid = orduids[i];
                 string pguid = string.Empty;
