@@ -134,5 +134,33 @@ namespace Quaretix.InShop.Tests.Codebooks
                 Assert.Equal(12, list.DataGrid.RowCount);
             }
         }
+
+        [Fact]
+        public void UserFilter_WithTwoLevels_KeepsEachLevelsConditionsTogether()
+        {
+            using (CodebookHost host = new CodebookHost())
+            {
+                AddBoxes(host, 12);
+                Guid module = BaseCodebook.TypeModuleID(typeof(PackingBoxesCodebook));
+                host.Core.DBEngineMod.ExecuteNonQuery(CommandType.Text,
+                    "INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, bitParamSearch) VALUES (@m, 'PackingBoxCode', 'System.String', false)",
+                    new SqlParameter("@m", module));
+                FilterManager manager = new FilterManager(host.Infrastructure);
+                Filter filter = new Filter { ModuleID = module, Name = "B11 nebo B05, z nich B1*" };
+                FilterLevel either = new FilterLevel { LogicalOperator = EnumLogicalOperator.OR };
+                foreach (string code in new[] { "B11", "B05" })
+                    either.SelectConditions.Add(new SelectCondition { Constraint = manager.GetConstraints(module).Single(), SearchOperator = EnumSearchOperator.Equal, Value = code });
+                FilterLevel startsB1 = new FilterLevel { LogicalOperator = EnumLogicalOperator.AND };
+                startsB1.SelectConditions.Add(new SelectCondition { Constraint = manager.GetConstraints(module).Single(), SearchOperator = EnumSearchOperator.StartsWith, Value = "B1" });
+                filter.Levels.Add(either);
+                filter.Levels.Add(startsB1);
+                manager.SaveFilter(filter);
+
+                PackingBoxesCodebook list = host.Open(new PackingBoxesCodebook());
+                list.FilterToolbarControl.SelectedFilter = 0;
+                Item(list, "btnActivateFilter").PerformClick();
+                Assert.Equal(new[] { "B11" }, Codes(list));
+            }
+        }
     }
 }
