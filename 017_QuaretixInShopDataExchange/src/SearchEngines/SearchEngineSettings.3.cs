@@ -431,7 +431,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 						{
 							// On an XmlException the transformation is retried once, only if
 							// removing disabled characters changed the data file; otherwise the
-							// error is ignored and no new output is written.
+							// error is rethrown and the export fails.
 							if (removeDisabledCharsInFile(xmlTmpFileName))
 							{
 								if (fileLog != null) fileLog.Write(string.Format("..removed disabled chars, again transforming {0} to {1}",
@@ -441,6 +441,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 									myXslTransform.Transform(xmlTmpFileName, xsltLst, xwr);
 								}
 							}
+							else
+								throw;
 						}
 
 						if (!canSkipTransformationPhase)
