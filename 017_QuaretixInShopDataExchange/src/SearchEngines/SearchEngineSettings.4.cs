@@ -542,12 +542,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                                     xsl.Transform(tempFile, xslArgs, myWriter);
                                 }
                             }
+                            else
+                                throw;
                         }
 
 
-                        // The Transform phase is finished even when the retry produced nothing.
-                        // The file existence check below then decides whether any output steps
-                        // run.
                         domainExportResult.TransformDuration = DateTime.Now - phaseStatus.DateStarted;
                         if (!skipTransformation)
                             await phaseStatus.SetFinishedAsync();
