@@ -45,6 +45,7 @@ namespace Quaretix.InShop.DataExchange
             bool ok = false;
             for (int i = 0; i < puids.Length; i++)
             {
+                if (_Cancel) break;
                 object resultObj;
                 string puid = puids[i];
                 Hashtable prms = new Hashtable();
