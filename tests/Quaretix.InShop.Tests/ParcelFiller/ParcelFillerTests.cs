@@ -70,6 +70,20 @@ namespace Quaretix.InShop.Tests.ParcelFiller
         }
 
         [Fact]
+        public void PlacePackets_EliminatingInaccessiblePoints_KeepsThePointsTheSmallestPacketFits()
+        {
+            // 12 packets of 10 × 20 × 5 fill the parcel exactly; their middle side is the length
+            var parcel = new Parcel("P", 40, 30, 10);
+            var packets = Enumerable.Range(0, 12).Select(i => (IPacket)new Packet("p" + i, 10, 20, 5, 1, false)).ToList();
+
+            PlaceListResult result = new Filler { Parcel = parcel }.PlacePackets(packets,
+                new FoldingOptions { EliminateInaccessiblePoints = true, PointsEliminationFrequency = 1 });
+
+            Assert.True(result.Result);
+            Assert.Equal(0, Faults(parcel));
+        }
+
+        [Fact]
         public void PlacePackets_QuickExits()
         {
             var tooBig = new Packet("big", 41, 10, 10, 1, false);
