@@ -81,9 +81,8 @@ namespace Quaretix.InShop.DataExchange
 
         if (!wOk)
         {
-          // Add throws on a duplicate key, so the same UID failing twice in one run ends the
-          // action with an exception.
-          _ErrorData.Add(uid, msgEx);
+          // Errors are keyed by UID; a later failure of the same UID replaces the earlier entry.
+          _ErrorData[uid] = msgEx;
           result = EnumFinishState.ERROR;
         }
 
