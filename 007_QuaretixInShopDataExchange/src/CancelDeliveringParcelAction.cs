@@ -68,8 +68,8 @@ namespace Quaretix.InShop.DataExchange
                 }
                 if (ok == false)
                 {
-                    // Duplicate parcel UIDs that both fail make Add throw and end the loop.
-                    _ErrorData.Add(puid, errmesage);
+                    // Errors are keyed by parcel UID; a later failure of the same UID replaces the earlier entry.
+                    _ErrorData[puid] = errmesage;
                     state = EnumFinishState.Warning;
                 }
                 Progress(i, string.Empty, out _Cancel);
