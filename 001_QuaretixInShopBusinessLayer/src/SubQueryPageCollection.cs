@@ -222,7 +222,7 @@ namespace Quaretix.InShop.BusinessLayer
 			_CollectionTable = null;
 
 			bool loadedFromSegments = false;
-			if (canUseSegmentation() && _BusinessCore.ProductSegmentation.IsSegmented)
+			if (canUseSegmentation() && _BusinessCore.ProductSegmentation != null && _BusinessCore.ProductSegmentation.IsSegmented)
 			{
 				List<SegmentInfoWithKeys> segments = getProductSegments();
 				if (segments != null)
@@ -242,7 +242,7 @@ namespace Quaretix.InShop.BusinessLayer
 			_CollectionTable = null;
 
 			bool loadedFromSegments = false;
-			if (canUseSegmentation() && _BusinessCore.ProductSegmentation.IsSegmented)
+			if (canUseSegmentation() && _BusinessCore.ProductSegmentation != null && _BusinessCore.ProductSegmentation.IsSegmented)
 			{
 				List<SegmentInfoWithKeys> segments = getProductSegments();
 				if (segments != null)
