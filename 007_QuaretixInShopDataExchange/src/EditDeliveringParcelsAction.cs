@@ -71,6 +71,7 @@ namespace Quaretix.InShop.DataExchange
 
       for (int i = 0; i < uids.Length; i++)
       {
+        if (_Cancel) break;
         string uid = uids[i];
 
 
@@ -96,9 +97,9 @@ namespace Quaretix.InShop.DataExchange
 
         if (!wOk)
         {
-          // A UID repeated in the list and failing twice makes Add throw a duplicate key
-          // exception.
-          _ErrorData.Add(uid, msgEx);
+          // Errors are keyed by UID; a later failure of the same UID replaces the earlier
+          // entry.
+          _ErrorData[uid] = msgEx;
           result = EnumFinishState.ERROR;
         }
 

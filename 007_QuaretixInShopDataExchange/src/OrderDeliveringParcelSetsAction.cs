@@ -54,7 +54,7 @@ namespace Quaretix.InShop.DataExchange
 
       // One failed request does not stop the loop; the rest are still sent and the result ends as
       // ERROR.
-      for (int i = 0; i < orderUIDs.Length; i++)
+      for (int i = 0; i < orderUIDs.Length && !_Cancel; i++)
       {
         string uid = orderUIDs[i];
 
@@ -81,9 +81,8 @@ namespace Quaretix.InShop.DataExchange
 
         if (!wOk)
         {
-          // Add throws on a duplicate key, so the same UID failing twice in one run ends the
-          // action with an exception.
-          _ErrorData.Add(uid, msgEx);
+          // Errors are keyed by UID; a later failure of the same UID replaces the earlier entry.
+          _ErrorData[uid] = msgEx;
           result = EnumFinishState.ERROR;
         }
 

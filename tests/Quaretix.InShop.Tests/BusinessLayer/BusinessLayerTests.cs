@@ -145,6 +145,28 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
+        /// A product's action period is set, then its text is emptied, as an import clears it: the end date is cleared.
+        /// </summary>
+        [Fact]
+        public void Product_ActionPeriodClearedByAnEmptyText_HasNoEndDate()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.CatalogueNumber = "AKCE-1";
+                product.ActionDiscountValue = 10;
+                product.ActionDiscountValidTo = new DateTime(2030, 1, 31);
+                Assert.Equal(new DateTime(2030, 1, 31, 23, 59, 59), product.ActionDiscountValidTo);
+
+                product.ActionDiscountValidity = "";
+                Assert.Equal(DBEngine.DATETIME_NULL_VALUE, product.ActionDiscountValidTo);
+                Assert.Equal("", product.ActionDiscountValidity);
+            }
+        }
+
+        /// <summary>
         /// A customer with a contact address is anonymised: the personal columns of the account and address change.
         /// </summary>
         [Fact]
@@ -166,6 +188,24 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 Assert.Equal("vo|Ja|No|ja", anonymized[1]);
                 Assert.Equal("Account is anonymized, original username: jan.novak@example.cz", db.ExecuteScalar(CommandType.Text,
                     "SELECT strMessage FROM LogDataProcessing WHERE intIDPersonalDataHolder = " + account.IDPersonalDataHolder));
+            }
+        }
+
+        /// <summary>
+        /// A delivery method set (special setting) for services only is offered for a cart of services, not of goods.
+        /// </summary>
+        [Fact]
+        public void DeliveryMethod_ForServicesOnly_IsRefusedForACartOfGoods()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                DeliveryMethod method = new DeliveryMethod(core);
+                method.UsageWithProductKinds = (short)EnumUsageWithProductKinds.SPECIALSETTING;
+                method.AllowedForProductKinds = method.SetProductKindInField(EnumProductKind.SERVICE, 0);
+
+                Assert.True(method.IsEnabledForProductKinds(new[] { EnumProductKind.SERVICE }));
+                Assert.False(method.IsEnabledForProductKinds(new[] { EnumProductKind.PRODUCT }));
             }
         }
     }
