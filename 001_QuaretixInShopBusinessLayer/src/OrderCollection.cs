@@ -251,6 +251,8 @@ namespace Quaretix.InShop.BusinessLayer
             get { return _orderStates; }
             set
             {
+                // a new selection replaces the previous one's OR group, which setting null removes
+                if (value != null) OrderStates = null;
                 _orderStates = value;
                 if (_orderStates == null)
                 {
@@ -270,12 +272,6 @@ namespace Quaretix.InShop.BusinessLayer
                 }
                 else
                 {
-                    WhereFilterValue oldFilter = DynamicSql.FilterRoot.IsAppliedConstr("OrderState", EnumCompareOperator.EQ);
-                    if (oldFilter != null)
-                        DynamicSql.FilterRoot.RemoveFilterOperator(oldFilter.Parent);
-                    oldFilter = ViewFilter.FilterRoot.IsAppliedConstr("OrderState", EnumCompareOperator.EQ);
-                    if (oldFilter != null)
-                        ViewFilter.FilterRoot.RemoveFilterOperator(oldFilter.Parent);
                     // Created lazily, so an array with no true entry adds no OR group at all.
                     FilterBindOperator xrootOperator = null;
                     FilterBindOperator xrootViewOperator = null;

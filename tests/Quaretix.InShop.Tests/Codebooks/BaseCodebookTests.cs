@@ -54,6 +54,15 @@ namespace Quaretix.InShop.Tests.Codebooks
             return Enumerable.Range(0, list.DataGrid.RowCount).Select(i => ((PackingBox)list.DataCollection[i]).Code).ToList();
         }
 
+        /// <summary>The user filters' manager, with the box code as a constraint of the list's filters.</summary>
+        static FilterManager CodeConstraint(CodebookHost host, Guid module)
+        {
+            host.Core.DBEngineMod.ExecuteNonQuery(CommandType.Text,
+                "INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, bitParamSearch) VALUES (@m, 'PackingBoxCode', 'System.String', false)",
+                new SqlParameter("@m", module));
+            return new FilterManager(host.Infrastructure);
+        }
+
         [Fact]
         public void Paging_ShowsTheItemsPageByPage()
         {
@@ -113,10 +122,7 @@ namespace Quaretix.InShop.Tests.Codebooks
             {
                 AddBoxes(host, 12);
                 Guid module = BaseCodebook.TypeModuleID(typeof(PackingBoxesCodebook));
-                host.Core.DBEngineMod.ExecuteNonQuery(CommandType.Text,
-                    "INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, bitParamSearch) VALUES (@m, 'PackingBoxCode', 'System.String', false)",
-                    new SqlParameter("@m", module));
-                FilterManager manager = new FilterManager(host.Infrastructure);
+                FilterManager manager = CodeConstraint(host, module);
                 Filter filter = new Filter { ModuleID = module, Name = "Jedničky" };
                 FilterLevel level = new FilterLevel { LogicalOperator = EnumLogicalOperator.AND };
                 level.SelectConditions.Add(new SelectCondition { Constraint = manager.GetConstraints(module).Single(), SearchOperator = EnumSearchOperator.StartsWith, Value = "B1" });
@@ -142,10 +148,7 @@ namespace Quaretix.InShop.Tests.Codebooks
             {
                 AddBoxes(host, 12);
                 Guid module = BaseCodebook.TypeModuleID(typeof(PackingBoxesCodebook));
-                host.Core.DBEngineMod.ExecuteNonQuery(CommandType.Text,
-                    "INSERT INTO DSG_Filters_Constraints (guidModuleID, strConstraintName, strDataType, bitParamSearch) VALUES (@m, 'PackingBoxCode', 'System.String', false)",
-                    new SqlParameter("@m", module));
-                FilterManager manager = new FilterManager(host.Infrastructure);
+                FilterManager manager = CodeConstraint(host, module);
                 Filter filter = new Filter { ModuleID = module, Name = "B11 nebo B05, z nich B1*" };
                 FilterLevel either = new FilterLevel { LogicalOperator = EnumLogicalOperator.OR };
                 foreach (string code in new[] { "B11", "B05" })
