@@ -102,6 +102,7 @@ namespace ParcelFilling.ParcelFiller
         public ParcelOptimizer.TryResult Optimize(Parcel parcel, List<IPacket> packets, FoldingOptions options, ParcelOptimizer.TryResult prevBestResult, ParcelOptimizer.OptimizerOptions optimizerOptions)
         {
             DateTime started = DateTime.Now;
+            Interlocked.Exchange(ref _stopRequest, 0);
 
             if (options == null)
                 options = new FoldingOptions();
