@@ -28,6 +28,7 @@ namespace ParcelFilling.ParcelFiller
             // Until a sort has run, boxes are appended in arrival order.
             if (SortedByMaxDistance || SortedByMinDistance)
             {
+                box.InitialPoint = InitialPoint;
                 int newPosition = 0;
                 if (SortedByMaxDistance)
                     newPosition = FindNewPositionByMaxDistance(box.MaxDistanceFromInitialPoint);
