@@ -105,7 +105,7 @@ namespace Quaretix.InShop.DataTransfer
     {
       Int64 totalbytes = 0;
       // The zip is closed in the finally block, and that close also releases this file stream.
-      var fs = File.OpenRead(name);
+      var fs = FileFunctions.OpenRead(name, _AllowLongPathNames);
       var zip = new ZipFile(fs);
       try
       {
@@ -182,7 +182,7 @@ namespace Quaretix.InShop.DataTransfer
     {
       // Picks up every volume whose name starts with the zip file name, such as name0, name1 and
       // so on.
-      string[] files = DirectoryFunctions.GetFiles(_ZipFile, Path.GetFileName(_ZipFile) + "*", _AllowLongPathNames);
+      string[] files = DirectoryFunctions.GetFiles(PathFunctions.GetDirectoryName(_ZipFile, _AllowLongPathNames), Path.GetFileName(_ZipFile) + "*", _AllowLongPathNames);
       foreach (string fileName in files)
       {
         UnPackFile(fileName);          
@@ -212,7 +212,7 @@ namespace Quaretix.InShop.DataTransfer
         UnPackFile(fileName, totalcount, acc);
         // Adds the compressed file size while totalcount counts uncompressed bytes, so later
         // volumes start from a different base than that total.
-        acc += new FileInfo(fileName).Length;
+        acc += FileFunctions.FileSize(fileName, _AllowLongPathNames);
       }
     }
     public int UnPackFile(string FileName)
@@ -890,8 +890,7 @@ namespace Quaretix.InShop.DataTransfer
           // cannot clash.
           ZipEntry ZipEntry = new ZipEntry(Path.GetFileName(filePath));
 
-          FileInfo fi = new FileInfo(filePath);
-          ZipEntry.Size = fi.Length;
+          ZipEntry.Size = FileFunctions.FileSize(filePath, _AllowLongPathNames);
 
           ZipEntry.Crc = ComputeCRC(filePath, _AllowLongPathNames);
           ZipEntry.IsCrypted = true;
