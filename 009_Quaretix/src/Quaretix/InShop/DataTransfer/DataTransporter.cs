@@ -497,6 +497,8 @@ namespace Quaretix.InShop.DataTransfer
             string[] split = row.Split(splitters, StringSplitOptions.RemoveEmptyEntries);
             // The last word is the name. An empty row gives an empty string, and the download loop
             // then skips it.
+            if (split.Length > 2 && split[2] == "<DIR>")
+                return string.Empty;
             if (split.Length > 0)
                 return split[split.Length - 1];
             else return string.Empty;
