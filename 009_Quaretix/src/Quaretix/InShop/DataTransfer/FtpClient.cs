@@ -623,7 +623,7 @@ namespace Quaretix.InShop.DataTransfer
           {
             //je nutne tady natvrdo pouzit FileStrem a ne abstraktni Stream, protoze Close a Flush jsou virtualni metody
             //a pri pripojeni -> stahovani nastaval exception
-            using (FileStream file = fI.OpenWrite())
+            using (FileStream file = fI.Open(Overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write))
             {
               try
               {
