@@ -315,10 +315,12 @@ namespace Quaretix.InShop.DataTransfer
             ExportDataResult = null;
             InitSoapObject();
             // This second proxy object is used only for GetExportState while exchRequest is busy
-            // with the pending async export call. It shares the URL but has its own default
-            // timeout and cookie handling, not the ones InitSoapObject set.
+            // with the pending async export call. It shares the URL, cookies and proxy but has its
+            // own default timeout, not the one InitSoapObject set.
             ExchangeLogin request = new ExchangeLogin();
             request.Url = exchRequest.Url;
+            request.CookieContainer = exchRequest.CookieContainer;
+            request.Proxy = exchRequest.Proxy;
             // Removing before adding keeps exactly one subscription. Without it, repeated exports
             // would stack handlers on the shared exchRequest.
             exchRequest.ExportDataCompleted -= new ExportDataCompletedEventHandler(this.ExportDataCompleted);
@@ -423,6 +425,8 @@ namespace Quaretix.InShop.DataTransfer
             InitSoapObject();
             ExchangeLogin request = new ExchangeLogin();
             request.Url = exchRequest.Url;
+            request.CookieContainer = exchRequest.CookieContainer;
+            request.Proxy = exchRequest.Proxy;
             // Removing before adding keeps one subscription across repeated calls.
             exchRequest.ExportSelectedDataCompleted -= new ExportSelectedDataCompletedEventHandler(this.ExportSelectedDataCompleted);
             exchRequest.ExportSelectedDataCompleted += new ExportSelectedDataCompletedEventHandler(this.ExportSelectedDataCompleted);
@@ -510,9 +514,8 @@ namespace Quaretix.InShop.DataTransfer
                 // Node musí existovat       
                 if (tmpNode != null)
                 {
-                    // The lookup of actionName starts from node. The STATE element found above
-                    // only decides whether this lookup happens at all.
-                    XmlNode nodeAktualnihoUkonu = node.SelectSingleNode(actionName);
+                    // The lookup of actionName starts from the STATE element found above.
+                    XmlNode nodeAktualnihoUkonu = tmpNode.SelectSingleNode(actionName);
                     if (nodeAktualnihoUkonu != null)
                     {
                         string atrCount = StaticFunctions.GetAttributeValue(nodeAktualnihoUkonu, "COUNT");
