@@ -71,7 +71,7 @@ namespace System.IO.Win32
             }
 
             // Check walk-up-errors
-            if (levelsToWalkUp > 0) throw new Exception("Invalid path: " + Path);
+            if (levelsToWalkUp > 0 && FirstRelevantIndex > 0) throw new Exception("Invalid path: " + Path);
 
             // Build path string
             StringBuilder sb = new StringBuilder();
@@ -79,6 +79,12 @@ namespace System.IO.Win32
             // are dropped. This means joining after removal relies on the prefix parts being
             // non-null.
             bool IsFirstSegment = true;
+            // A relative path keeps the ".." segments that reach above its start.
+            for (; levelsToWalkUp > 0; levelsToWalkUp--)
+            {
+                if (IsFirstSegment) IsFirstSegment = false; else sb.Append(@"\");
+                sb.Append("..");
+            }
             foreach (string aPart in parts)
             {
                 if (aPart == null) continue;
@@ -397,7 +403,12 @@ namespace System.IO.Win32
                 try
                 {
                     // Listing uses System.IO.Directory; deletion uses the Win32 helpers.
-                    foreach (string dir in Directory.GetDirectories(Path)) Delete(dir, true);
+                    foreach (string dir in Directory.GetDirectories(Path))
+                    {
+                        // Junctions and directory links are removed themselves, not their targets.
+                        if ((File.GetAttributes(dir) & FileAttributes.ReparsePoint) != 0) DeleteInternal(dir);
+                        else Delete(dir, true);
+                    }
                     foreach (string file in Directory.GetFiles(Path)) Win32File.Delete(file);
                     // A directory that has vanished part-way ends the recursive delete without
                     // error, because DirectoryNotFoundException is swallowed below.
