@@ -190,7 +190,7 @@ namespace System.IO.Win32
             int lastError = Marshal.GetLastWin32Error();
 
             // Handle recreation of existing files in Create mode
-            if (Mode == FileMode.Create && handle != null && !handle.IsInvalid && 
+            if ((Mode == FileMode.Create || Mode == FileMode.OpenOrCreate) && handle != null && !handle.IsInvalid && 
                 lastError == Win32Constants.ERROR_ALREADY_EXISTS) lastError = Win32Constants.ERROR_SUCCESS;
             
             // Evaluate success/fail
