@@ -162,7 +162,8 @@ namespace System.IO.Win32
 
 				foreach (string Dir in Directories)
 				{
-					DeleteDirectoryRecursivelyInternal(Dir);
+					if ((System.IO.File.GetAttributes(Dir) & FileAttributes.ReparsePoint) != 0) Directory.Delete(Dir, false);
+					else DeleteDirectoryRecursivelyInternal(Dir);
 				}
 
 				try
@@ -361,7 +362,7 @@ namespace System.IO.Win32
 			// The counter is null while printed frames are being emitted and starts at 0 on the
 			// first system frame of a run, so a run of three system frames ends with a value of 2:
 			// the first one is printed and the other two are reported as omitted.
-			int? OmittedSystemMethods = 0;
+			int? OmittedSystemMethods = null;
 
 			bool IsSystemMethod;
 			bool FirstLinePrinted = true;
@@ -380,7 +381,7 @@ namespace System.IO.Win32
 				}
 				// A run of system frames is flushed when a non-system frame arrives, or at the
 				// last frame so that a trailing run is still reported.
-				if (!IsSystemMethod || i == SI.Count - 1)
+				if (!IsSystemMethod || (i == SI.Count - 1 && OmittedSystemMethods > 0))
 				{
 					if (OmittedSystemMethods > 0)
 					{
@@ -393,9 +394,9 @@ namespace System.IO.Win32
 				}
 
 				// The first frame of each system run is printed in full (the counter was just
-				// reset to 0, and after a flush it is null, which never equals 1). Non-system
+				// reset to 0, and after a flush it is null, which never equals 0). Non-system
 				// frames are always printed.
-				if (!IsSystemMethod || OmittedSystemMethods == 1)
+				if (!IsSystemMethod || OmittedSystemMethods == 0)
 				{
 					// The first frame gets no leading space because it is appended directly after
 					// "Type:Message" in ExceptionToString.
