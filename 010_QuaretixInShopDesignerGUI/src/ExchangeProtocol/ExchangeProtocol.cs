@@ -42,7 +42,10 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
                 // from the ACTION node before base.load runs, so the action's own RESULT list and
                 // counts never include its subactions' records.
                 XmlNodeList nodList = node.SelectNodes("RESULT[count(@SubactionId)>0]|SUBACTION-DATA[count(@SubactionId)>0]");
-                foreach (XmlNode nod in nodList)
+                List<XmlNode> nodCopy = new List<XmlNode>();
+                foreach (XmlNode n in nodList)
+                    nodCopy.Add(n);
+                foreach (XmlNode nod in nodCopy)
                 {
                     string id = Functions.getNodeValue(nod, "@SubactionId");
                     List<XmlNode> results = null;
@@ -52,8 +55,8 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
                         subactionResults.Add(id, results);
                     }
                     results.Add(nod);
-                    // Removing while iterating is possible because SelectNodes returned a snapshot
-                    // list; the detached nodes are reattached below under the matching SUBACTION.
+                    // Removing while iterating is possible because the selected nodes were copied
+                    // into a list; the detached nodes are reattached below under the matching SUBACTION.
                     node.RemoveChild(nod);
                 }
             }
