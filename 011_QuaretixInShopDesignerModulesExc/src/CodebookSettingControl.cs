@@ -67,6 +67,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 this.cbOldLangAttrsMode.SelectedItem = OldSubitemsModeEnum.LEAVEALL;
                 this.cbOldPricesMode.SelectedItem = OldSubitemsModeEnum.LEAVEALL;
                 this.cbOldPropertiesMode.SelectedItem = OldSubitemsModeEnum.LEAVEALL;
+                this.cbOldStoreroomStatesMode.SelectedItem = OldSubitemsModeEnum.LEAVEALL;
                 this.lblCodebookName.Text = getText("Codebook." + _iSObjectType.ToString());
 
                 // StateStringKey is derived from ISObjectType, so listeners are told that the key
