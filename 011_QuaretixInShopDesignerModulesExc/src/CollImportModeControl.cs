@@ -199,8 +199,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     public bool InvertSelectedItems1
     {
       // True only when the combo is on "all except chosen" and the list reports at least one
-      // selected item.
-      get { return chkKeys1.SelectedItems.Count > 0 && cbSelectionType1.SelectedIndex == 2;}
+      // checked item.
+      get { return chkKeys1.CheckedItems.Count > 0 && cbSelectionType1.SelectedIndex == 2;}
       set 
       {
         lockEvents();
@@ -251,7 +251,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     /// </summary>
     public bool InvertSelectedItems2
     {
-      get { return chkKeys2.SelectedItems.Count > 0 && cbSelectionType2.SelectedIndex == 2; }
+      get { return chkKeys2.CheckedItems.Count > 0 && cbSelectionType2.SelectedIndex == 2; }
       set
       {
         lockEvents();
