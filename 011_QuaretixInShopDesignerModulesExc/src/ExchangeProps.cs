@@ -765,7 +765,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						{
 							// The FTP reply code (530) gets its own localized text, and any other
 							// FTP error shows its raw message.
-							if (this.ConnectionTestMessage.Contains("(530)"))
+							if (this.ConnectionTestMessage != null && this.ConnectionTestMessage.Contains("(530)"))
 							{
 								msgs += getText("errInvalidFTPLogin");;
 							}
