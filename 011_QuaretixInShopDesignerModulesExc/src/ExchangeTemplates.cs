@@ -249,6 +249,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 		private string ReadTemplates(string selected)
 		{
 			_Entries.Clear();
+			Schemas.Clear();
 			if (Combo != null)
 				Combo.Items.Clear();
 
