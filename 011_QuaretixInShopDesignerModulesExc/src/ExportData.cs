@@ -214,8 +214,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             AppendNode(rootNode, "OnlySelectedLang", _OnlySelectedLang);
             AppendNode(rootNode, "SelectedLangID", _SelectedLangID);
             AppendNode(rootNode, "WithFiles", _WithFiles);
-            // The encoding is saved by its EncodingName. On load that text is passed to
-            // Encoding.GetEncoding, and any failure there is swallowed.
+            // The encoding is saved by its EncodingName. On load that text is looked up among
+            // the installed encodings.
             if (OutputEncoding != null)
                 AppendNode(rootNode, "OutputEncoding", OutputEncoding.EncodingName);
         }
@@ -276,8 +276,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 try
                 {
-                    // An unknown name throws, and the catch below leaves OutputEncoding unchanged.
-                    System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(outputEncodingStr);
+                    // An unknown name leaves OutputEncoding unchanged.
+                    System.Text.Encoding encoding = Array.Find(System.Text.Encoding.GetEncodings(), item => item.GetEncoding().EncodingName == outputEncodingStr)?.GetEncoding();
                     if (encoding != null)
                         OutputEncoding = encoding;
                 }
