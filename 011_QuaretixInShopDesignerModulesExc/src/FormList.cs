@@ -111,6 +111,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
               this[cursor].WizzardData = WizzardData;
               dlgRes = this[cursor].ShowDialog();
             }
+            else
+              dlgRes = this[cursor].ShowDialog();
           }
         }
       }
