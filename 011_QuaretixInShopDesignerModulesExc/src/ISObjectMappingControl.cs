@@ -177,8 +177,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 			});
 
 			_idNames.Sort(delegate (IDName item1, IDName item2) {
-				// A null Name (all three fields empty) throws from CompareTo in this sort.
-				return item1.Name.CompareTo(item2.Name);
+				// A null Name (all three fields empty) sorts before any other name.
+				return string.Compare(item1.Name, item2.Name);
 			});
 			colInshop.DataSource = _idNames;
 			colInshop.DisplayMember = "Name";
@@ -266,6 +266,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 			// With adding on, the typed text in the first column is both ID and name.
 			if (AddingEnabled && e.ColumnIndex == 0) {
 				string name = grid1.Rows[e.RowIndex].Cells[0].Value as string;
+				if (!string.IsNullOrEmpty(idn.ID) && idn.ID != name) {
+					string oldId = idn.ID;
+					var oldMapping = _mappings.Find(delegate (ISObjectMapping item) {
+						return item.ExternalUID == oldId;
+					});
+					if (oldMapping != null)
+						_mappings.Remove(oldMapping);
+				}
 				idn.ID = name;
 				idn.Name = name;
 			}
@@ -287,6 +295,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 					mapping.InshopUID = inshopUid;
 					if (insert)
 						_mappings.Add(mapping);
+				} else if (!insert) {
+					_mappings.Remove(mapping);
 				}
 			}
 		}
@@ -311,7 +321,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 				n.Name = getISOName(iso);
 				_idNames.Add(n);
 				_idNames.Sort(delegate (IDName item1, IDName item2) {
-					return item1.Name.CompareTo(item2.Name);
+					return string.Compare(item1.Name, item2.Name);
 				});
 				colInshop.DataSource = _idNames;
 				colInshop.DisplayMember = "Name";
