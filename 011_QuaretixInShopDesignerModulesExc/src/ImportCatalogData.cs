@@ -365,7 +365,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // The "r" format lets a double read back to the same value, and for DateTime it gives
             // the RFC1123 text that Convert.ToDateTime can parse.
             if (value is double) return ((double)value).ToString("r");
-            if (value is DateTime) return ((DateTime)value).ToString("r");
+            if (value is DateTime) return ((DateTime)value).ToUniversalTime().ToString("r");
             return value.ToString();
         }
 
