@@ -230,6 +230,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     bottomPos = cbOldStoreroomStatesMode.Bottom;
                 }
                 
+                chkRemoveOldItems.Checked = _Data.CommonSetting.RemoveOldEnabled;
                 chkAllowMissingKeys.Checked = _Data.CommonSetting.AllowMissingKeys;
                 chkAllowMissingKeys.Top = bottomPos + 4;
 
