@@ -222,6 +222,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     control.Setting = setting;
                 else
                     control.Setting = commonSetting;
+
+                if (_Data.Mappings.ContainsKey(dataset.ISObjectType))
+                    control.Mappings = _Data.Mappings[dataset.ISObjectType];
+                else
+                    control.Mappings = null;
+
                 control.Visible = true;
             }
             panel1.ResumeLayout();
