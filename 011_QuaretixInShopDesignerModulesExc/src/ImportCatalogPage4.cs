@@ -420,8 +420,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		/// <summary>
 		/// Inverse of getOldSubitemsMode and getImportSubitemsType. Add-or-update with REMOVEALL
-		/// stores DEFAULT, any other old mode stores LEAVEALL, so DEFAULT with LeaveOthers is never
-		/// produced here. RemoveOthers is set for REMOVEALL whatever the import type.
+		/// or LEAVEANOTHERKEYS stores DEFAULT, any other old mode stores LEAVEALL.
+		/// RemoveOthers is set for REMOVEALL whatever the import type.
 		/// </summary>
 		private void ConvertOldSubitemsMode(
 			ImportTypeEnum importType,
@@ -435,7 +435,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			switch (importType)
 			{
 				case ImportTypeEnum.ADDORUPDATE:
-					if (oldSubitemsMode == OldSubitemsModeEnum.REMOVEALL)
+					if (oldSubitemsMode == OldSubitemsModeEnum.REMOVEALL || oldSubitemsMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS)
 						collImportMode = EnumCollImportMode.DEFAULT;
 					else
 						collImportMode = EnumCollImportMode.LEAVEALL;
