@@ -477,6 +477,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		private void treeTemplate_AfterCheck(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
+			treeTemplate.SelectedNode = e.Node;
 			e.Node.NodeFont = e.Node.Checked ? CheckedFond : treeTemplate.Font;
 			TreeBind tr = (TreeBind)e.Node.Tag;
 			if (e.Node.Checked)
@@ -540,12 +541,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 					if (tr.Bind.ListIndex != cbSource.SelectedIndex)
 					{
 						tr.Bind.ListIndex = cbSource.SelectedIndex;
+						Bind bind = tr.Bind;
 						treeTemplate.SelectedNode.Checked = (tr.Bind.ListIndex == this._SelSourceIndx);
+						tr.Bind = bind;
 						treeTemplate.SelectedNode.NodeFont = tr.Bind.ListIndex != this._SelSourceIndx ? disabledFond : treeTemplate.Font;
 						treeTemplate.SelectedNode.ForeColor = tr.Bind.ListIndex != this._SelSourceIndx ? System.Drawing.SystemColors.GrayText : treeTemplate.ForeColor;						
 						// Set a second time: when a greyed node moves to the current column, the
-						// check at 500 is cancelled by BeforeCheck. It only succeeds once the font
-						// has been reset at 501.
+						// first check is cancelled by BeforeCheck. It only succeeds once the font
+						// has been reset above.
 						treeTemplate.SelectedNode.Checked = (tr.Bind.ListIndex == this._SelSourceIndx);
 					}
 				}
