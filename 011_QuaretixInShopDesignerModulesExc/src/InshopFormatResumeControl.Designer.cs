@@ -42,6 +42,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
             lblMissingMainCodebooks.Visible = false;
             pbMainCodebooksWarning.Visible = false;
+            lblMainCodebooks.Visible = isValidInshopFormat;
+            lblMainCodebooksNames.Visible = isValidInshopFormat;
+            lblDataLists.Visible = isValidInshopFormat;
+            lblDataListsNames.Visible = isValidInshopFormat;
 
             int padding = 10;
             int currTop = 0;
