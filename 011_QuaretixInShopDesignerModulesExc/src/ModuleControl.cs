@@ -522,10 +522,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 System.Collections.Hashtable values = InstanceInfo.Infrastructure.ConfigManager.ReadValues("Shop.Connection." + InstanceInfo.Infrastructure.WarehouseIndex);
                 const string ftp = "ftp://";
                 const string http = "http://";
-                string ftpAddress = ((string)values["FtpAddress"]).StartsWith(ftp) ? (string)values["FtpAddress"] + "/inshop" : ftp + (string)values["FtpAddress"] + "/inshop";
+                string ftpRaw = (string)values["FtpAddress"];
+                string ftpAddress = string.IsNullOrEmpty(ftpRaw) ? string.Empty : (ftpRaw.StartsWith(ftp) ? ftpRaw + "/inshop" : ftp + ftpRaw + "/inshop");
                 string ftpUser = (string)values["FtpUser"];
                 string ftfPassword = (string)values["FtpPassword"];
-                string wwwAddress = ((string)values[WWW_ADDRESS]).StartsWith(http) ? (string)values[WWW_ADDRESS] : http + (string)values[WWW_ADDRESS];
+                string wwwRaw = (string)values[WWW_ADDRESS];
+                string wwwAddress = string.IsNullOrEmpty(wwwRaw) ? string.Empty : (wwwRaw.StartsWith(http) ? wwwRaw : http + wwwRaw);
                 string serverPassword = (string)values["ServerPassword"];
                 string serverUser = (string)values["ServerUser"];
                 allExists = !string.IsNullOrEmpty(ftpAddress) && !string.IsNullOrEmpty(ftpUser) && !string.IsNullOrEmpty(ftfPassword) && !string.IsNullOrEmpty(wwwAddress) && !string.IsNullOrEmpty(serverPassword) && !string.IsNullOrEmpty(serverUser);
@@ -841,7 +843,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 DisposeExchangeForm(exchangePI);
                 lastTransferMethod = currMethod;
                 lastTransferProtocol = protPath;
-                RaiseOnExchangeFinished(lastTransferStatus, Args);
+                bool finishHandled = RaiseOnExchangeFinished(lastTransferStatus, Args);
 
 
                 if (currMethod == EnumExchangeMethod.TESTCONNECTION ||
@@ -866,9 +868,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                         BackupServerExchangeProtocol(currMethod, protPath);
                         if (!exchangePI.Autosync) {
                             // The result dialog is shown only when no finish handler is attached.
-                            // When there is one, RaiseOnExchangeFinished returns true and the
+                            // When there is one, RaiseOnExchangeFinished returned true above and the
                             // handler's owner reports the outcome. Auto-sync runs never show it.
-                            if (!RaiseOnExchangeFinished(lastTransferStatus, Args)) { // Event.OnFinish is null in protocols (new data exchanger control)
+                            if (!finishHandled) { // Event.OnFinish is null in protocols (new data exchanger control)
                                 if (!currSilent) ShowExchangeResult(exchangePI, lastTransferStatus == TransferStatus.Data_transfer_concluded_correctly, lastTransferStatus == TransferStatus.Backup_server_connection_failed);
                             }
                         }
