@@ -106,7 +106,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
     private bool _SelectDateFrom = false;
     public bool SelectDateFrom {
       get { return _SelectDateFrom; }
-      set { _SelectDateFrom = true; }
+      set { _SelectDateFrom = value; }
     }
 
     private bool _IsEncryption = true;
@@ -162,6 +162,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 
     ///podle aktuálního nastavení direction a odpovídajících specifických xml parametrů z exchange-designerů zajištujeme nastavaní parametrů isUpload a isDownload v konfiguraci tasků
     private void supplyUploadDownloadModeAttrs(XmlNode node, EnumExchangeDirect direction, EnumExchangeMode? mode) {
+      if (node.Attributes == null) return;
       foreach (XmlAttribute Attr in node.Attributes) {
         if (Attr != null) {
           // A direction of UNDEFINED makes both ##ISUPLOAD and ##ISDOWNLOAD "False".
@@ -208,7 +209,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
                 chOperator = '|';
               }
 
-              string[] aItems = s.Split(new char[] { chOperator});
+              string[] aItems = s.Split(chOperator == '|' ? new char[] { '|', ',' } : new char[] { chOperator });
               bool b = false;
               // pro operaci AND je vychozi pri nic TRUE
               if (chOperator == '&') b = true; 
