@@ -100,6 +100,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
                     textWriter.WriteChars(text.ToCharArray(), 0, text.ToCharArray().Length);
                     textWriter.WriteEndDocument();
+                    textWriter.Close();
                 }
                 catch (Exception)
                 {
@@ -114,6 +115,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     textWriter = new XmlTextWriter(path, System.Text.Encoding.UTF8);
                     textWriter.WriteChars(text.ToCharArray(), 0, text.ToCharArray().Length);
                     textWriter.WriteEndDocument();
+                    textWriter.Close();
                 }
                 catch (Exception)
                 {
