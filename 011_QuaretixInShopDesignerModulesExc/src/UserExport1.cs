@@ -37,6 +37,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     const string SCHEMA_EXPORT = "SCHEMA_EXPORT_XML";
 
     bool _Checking = false;
+    bool _FillFailed = false;
 
     private System.ComponentModel.IContainer components = null;
 
@@ -729,6 +730,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
     public void FillData()
     {
+      _FillFailed = false;
       try
       {
         ExportData.ExportSchemaPath = fileExport;
@@ -746,6 +748,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
       }
       catch (Exception exc)
       {
+        _FillFailed = true;
         ProtocolSender.Instance.LogException(exc, InstanceInfo.Infrastructure);
       }
     }
@@ -987,9 +990,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
     bool IWizzardItem.ValidateForm()
     {
-      // Exceptions inside FillData are only logged, so this page never blocks the wizard.
+      // Exceptions inside FillData are logged, and the page then does not let the wizard continue.
       FillData();
-      return true;
+      return !_FillFailed;
     }
 
     public bool CanContinue
