@@ -162,7 +162,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				{
 					case 0: res = ";"; break;
 					case 1: res = ","; break;
-					case 2: res = "  "; break;
+					case 2: res = "\t"; break;
 				}
 				return res;
 			}
@@ -196,6 +196,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			{
 				case ";": res = 0; break;
 				case ",": res = 1; break;
+				case "\t":
 				case "  ": res = 2; break;
 			}
 			return res;
@@ -237,7 +238,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 				#region set visibility of components, set components state
 
-				this.gbFormatCSV.Enabled = (cbExportType.SelectedIndex == 1);
+				this.gbFormatCSV.Enabled = true;
 				// Changing this from its unchecked default raises CheckedChanged, which enables
 				// cbLangs.
 				this.chbSelectLang.Checked = true;
