@@ -377,6 +377,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             break;
           }
         }
+        Cursor.Current = Cursors.Default;
       }
     }
 
