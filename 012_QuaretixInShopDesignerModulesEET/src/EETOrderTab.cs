@@ -517,6 +517,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         void service_EETListOrderRecordsCompleted(object sender, EETListOrderRecordsCompletedEventArgs e)
         {
             if (this.IsDisposed) return;
+            if (e.Error != null || e.Cancelled) return;
             if (e.Result.Result)
             {
                 string orderUid = null;
