@@ -297,7 +297,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 			if (_transferRecord == null)
 				return;
 
-			if (e.Result != null && e.Result.Result == true)
+			if (e.Error == null && !e.Cancelled && e.Result != null && e.Result.Result == true)
 			{
 				LoginContext context = e.UserState as LoginContext;
 
@@ -311,7 +311,8 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 				{
 					this.leAttemptsCount.Text = _recordLogs.Length.ToString();
 					// Treats the last entry as the most recent attempt.
-					this.leLastAttemptDate.Text = _recordLogs[_recordLogs.Length - 1].SendOn.ToString("dd.MM.yyyy HH:mm:ss");
+					if (_recordLogs.Length > 0)
+						this.leLastAttemptDate.Text = _recordLogs[_recordLogs.Length - 1].SendOn.ToString("dd.MM.yyyy HH:mm:ss");
 
 					this.btnShowLog.Visible = true;
 				}
