@@ -55,9 +55,13 @@ namespace Quaretix.InShop.MoneySxConnectors
             this.eShopGUID = this.Configuration.Channels.Export.Binding.GetParameterByName("eShopGUID").Value;
             this.eShopName = this.Configuration.Channels.Export.Binding.GetParameterByName("eShopName").Value;
 
-            // The constructor never loads ExportUserID, ExportSchemaKodCustommer and
-            // ExportSchemaKodOrder, so they stay null until a caller sets them. Valid then reports
-            // them as missing.
+            this.ExportUserID = this.Configuration.Channels.Export.Binding.GetParameterByName("ExportUserID").Value;
+            this.ExportSchemaKodCustommer = this.Configuration.Channels.Export.Binding.GetParameterByName("ExportSchemaKodCustommer").Value;
+            this.ExportSchemaKodOrder = this.Configuration.Channels.Export.Binding.GetParameterByName("ExportSchemaKodOrder").Value;
+
+            // The constructor loads ExportUserID, ExportSchemaKodCustommer and
+            // ExportSchemaKodOrder from the export binding. Valid reports them as missing when
+            // they are empty.
             this._SQLAccess = this.Configuration.Channels.Export.Binding.GetParameterByType<SQLAccess>();
 
             this._preferenceWraper = this.Configuration.GetPreferenceWraper<MoneySxPreferenceWraper>();
