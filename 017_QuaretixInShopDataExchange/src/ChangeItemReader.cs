@@ -510,9 +510,9 @@ namespace Quaretix.InShop.DataExchange
                     uidsInBatch.Add(uid);
                     indexByUIDTable.Add(uid, i);
                     len += uid.Length + 3; // 2 znaky kvuli uvozovkam a dalsi znak kvuli separator
-                    // Unlike LoadBatchData, this version has no 1000-ID count limit; only the
-                    // total length ends the batch.
-                    if (len > MAX_IDS_LENGTH)
+                    // As in LoadBatchData, the total length or the 1000-ID count limit ends the
+                    // batch.
+                    if (len > MAX_IDS_LENGTH || uidsInBatch.Count == MAX_IDS_COUNT)
                     {
                         // dosahli jsme maximalni delky stringu, ukoncime
                         _LastIndex = i;
