@@ -120,6 +120,8 @@ namespace Quaretix.InShop.DataExchange
 					_rootElementClosed = true;
 				}
 				_XmlBuilder.Save();
+				if (_XslTransformFile != string.Empty)
+					TransformXml();
 			}
 			_XmlBuilder = null;
 		}
@@ -333,6 +335,7 @@ namespace Quaretix.InShop.DataExchange
 				}
 				_XmlBuilder.StartElementWithMode(CollectionRootName, isChange, isBind, this.AppliedFilter, d);
 				_collectionRootCreated = true;
+				_XmlBuilder.ResetCount();
 			}
 		}
 
@@ -828,7 +831,7 @@ from ISObject
 			{
 				_WriteStarted = true;
 				if (disposed) ThrowDisposed();
-				if (_Depth == 1)
+				if (_Depth > 0)
 					_Count++;
 				if (_WriteObjectsImmediately)
 				{
@@ -884,9 +887,10 @@ from ISObject
 			public void CloseRootElement()
 			{
 				CloseElement();
-				// CloseRootElement uses _Writer directly, so it requires immediate mode; in memory
+				// CloseRootElement uses _Writer directly only in immediate mode; in memory
 				// mode the writer is null.
-				_Writer.WriteRaw("\r\n");
+				if (_WriteObjectsImmediately)
+					_Writer.WriteRaw("\r\n");
 			}
 
 			public void Save()
@@ -1219,16 +1223,16 @@ from ISObject
 						}
 						_XmlBuilder.Save();
 					}
-					// The count is read before _XmlBuilder is set to null. It counts only elements
-					// written at depth 1 since the last ResetCount.
+					// The count is read before _XmlBuilder is set to null. It counts the objects
+					// written since the last ResetCount.
 					_OutputCount = _XmlBuilder.Count;
 					if (!LeaveOutputFileOpened) _XmlBuilder = null;
 
 					_BusinessCore.ClearCollectionStore();
 
 					// The transform runs after Save, so it works on the finished file on disk.
-					// With LeaveOutputFileOpened set, the file may still be open at this point.
-					if (_XslTransformFile != string.Empty)
+					// With LeaveOutputFileOpened set, it runs in CloseOutputFile instead.
+					if (!LeaveOutputFileOpened && _XslTransformFile != string.Empty)
 						TransformXml();
 
 					// Detaches the handler attached above, so repeated exports on the same
