@@ -405,8 +405,8 @@ namespace Quaretix.InShop.DataExchange
 		/// </summary>
 		public bool UpdateDisabled
 		{
-			get { return !this.OnlyInsert; }
-			set { OnlyInsert = !value; }
+			get { return this.OnlyInsert; }
+			set { OnlyInsert = value; }
 		}
 
 		private bool _DeleteDisabled = false;
@@ -702,8 +702,8 @@ namespace Quaretix.InShop.DataExchange
 		}
 
 		/// <summary>
-		/// Unlike the sync version, an assigned XmlDocument is not kept aside: it is loaded again
-		/// from DataFile in the else branch.
+		/// As in the sync version, an assigned XmlDocument is kept as it is and not loaded again
+		/// from DataFile.
 		/// </summary>
 		private async Task loadDataDocumentAsync()
 		{
@@ -737,7 +737,7 @@ namespace Quaretix.InShop.DataExchange
 				// The holder loads asynchronously; a plain XmlDocument still loads synchronously.
 				await (_Data as XmlDocumentHolder).LoadAsync(DataFile);
 			}
-			else
+			else if (this.XmlDocument == null)
 			{
 				if (_Data == null)
 				{
@@ -1115,8 +1115,9 @@ namespace Quaretix.InShop.DataExchange
 			MemoryStream ms = new MemoryStream();
 			XmlTextWriter writer = new XmlTextWriter(ms, null);
 			xslt.Transform(this._Data, writer);
-			// Reads the stream from its current position, which is after what the writer has
-			// written.
+			writer.Flush();
+			ms.Position = 0;
+			// Reads the stream from the start of what the writer has written.
 			_Data.Load(writer.BaseStream);
 
 			writer.Close();
@@ -1396,8 +1397,9 @@ namespace Quaretix.InShop.DataExchange
 				position++;
 				try
 				{
-					// Abort is checked every 20 positions to keep the check cheap.
-					if ((AbortRequest != null) && ((position % 20) == 0))
+					// Abort is checked about every 20 positions to keep the check cheap; a match
+					// advances position by 2, so the position before a multiple of 20 counts too.
+					if ((AbortRequest != null) && ((position % 20) == 0 || (position + 1) % 20 == 0))
 					{
 						if (AbortRequest.IsAbortRequested())
 							return EnumFinishState.CANCELLED;
@@ -2588,9 +2590,9 @@ namespace Quaretix.InShop.DataExchange
             // A cloned core writes change objects in the background while this core continues; its
             // database engine is disposed in the finally.
             BusinessCore writeChangeCore = _BusinessCore.Clone();
+            Task writeChangeTask = Task.CompletedTask;
             try
             {
-                Task writeChangeTask = Task.CompletedTask;
                 CircularProductsUpdateResolver duplicateProductsResolver = null;
 
                 for (int i = 0; i < dataReaderCount; i++)
@@ -3731,6 +3733,7 @@ namespace Quaretix.InShop.DataExchange
             }
             finally
             {
+                await Task.WhenAny(writeChangeTask);
                 writeChangeCore.DBEngineMod.Dispose();
             }
 
@@ -3941,6 +3944,7 @@ namespace Quaretix.InShop.DataExchange
                                     product.AmountInStore = (double)StaticFunctions.ConvertToSystemType(tmpStr, typeof(double));
                                     product.AmountForStoreroom = _BusinessCore.GetStoreroom(tmpStoreroomUID);
                                     RetVal.LoadFromXmlDisabled = true;
+                                    RetVal.IgnoredRecord = false;
                                 }
                             }
                         }
