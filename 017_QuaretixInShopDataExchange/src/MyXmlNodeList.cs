@@ -5,8 +5,8 @@ using System.Xml;
 namespace Quaretix.InShop.DataExchange {
     /// <summary>
     /// Read-only node list over XmlCopyStoreList that builds each record node from its stored text
-    /// on every access. The list is its own enumerator, so all enumerations share one cursor, and a
-    /// second foreach continues where the first stopped unless Reset is called.
+    /// on every access. GetEnumerator gives each enumeration its own cursor over the same store, so
+    /// enumerations are independent of one another.
     /// </summary>
     internal class MyXmlNodeList: XmlNodeList, System.Collections.Generic.IEnumerator<XmlNode> {
         XmlCopyStoreList _items;
@@ -43,7 +43,7 @@ namespace Quaretix.InShop.DataExchange {
             this._items = items;
         }
         public override IEnumerator GetEnumerator() {
-            return this;
+            return new MyXmlNodeList(this._doc, this._items);
         }
         public override int Count {
             get {
@@ -56,7 +56,7 @@ namespace Quaretix.InShop.DataExchange {
             }
         }
         void System.IDisposable.Dispose() {
-            // Dispose drops the store, so MoveNext after a foreach throws NullReferenceException.
+            // Dispose drops this enumerator's store; the list and other enumerators keep theirs.
             _items = null;
         }
         object System.Collections.IEnumerator.Current {
