@@ -53,27 +53,31 @@ namespace Quaretix.InShop.DataExchange
 
 		/// <summary>
 		/// Moves all notes from the source into this list and empties the source. The source lock
-		/// is taken before this one, so two transfers running in opposite directions at the same
-		/// time can block each other.
+		/// is released before this one is taken, so the two locks are never held together.
 		/// </summary>
 		public void TransferFrom(ProtocolNotes SourceNotes)
 		{
 			if(SourceNotes != null)
 			{
+				List<ProtocolNotesItem> items = null;
 				lock(SourceNotes.syncRoot)
 				{
 					if(SourceNotes.List != null)
 					{
 						if(SourceNotes.List.Count > 0)
 						{
-							lock(this.syncRoot)
-							{
-								foreach(ProtocolNotesItem item in SourceNotes.List)
-								{
-									List.Add(item);
-								}
-								SourceNotes.List.Clear();
-							}
+							items = new List<ProtocolNotesItem>(SourceNotes.List);
+							SourceNotes.List.Clear();
+						}
+					}
+				}
+				if(items != null)
+				{
+					lock(this.syncRoot)
+					{
+						foreach(ProtocolNotesItem item in items)
+						{
+							List.Add(item);
 						}
 					}
 				}
