@@ -17,6 +17,7 @@ namespace Quaretix.InShop.DataExchange
 	{
 		string _FileName = null;
 		string _SubactionName;
+		int _openSubactions = 0;
 		XmlTextWriter writer;
 		DateTime timer;
 		DateTime _actionStartTime;
@@ -60,7 +61,7 @@ namespace Quaretix.InShop.DataExchange
 			// The directory must exist before XmlTextWriter opens the file, or the constructor
 			// throws.
 			string dir = System.IO.Path.GetDirectoryName(_FileName);
-			if(!System.IO.Directory.Exists(dir))
+			if(!String.IsNullOrEmpty(dir) && !System.IO.Directory.Exists(dir))
 				System.IO.Directory.CreateDirectory(dir);
 
 			writer = new XmlTextWriter(_FileName, System.Text.Encoding.UTF8);
@@ -206,6 +207,7 @@ namespace Quaretix.InShop.DataExchange
 				if(!SubActionAdded.Bool || this._SubactionName!=Name)
 				{
 					writer.WriteStartElement("SUBACTION");
+					_openSubactions++;
 					this._SubactionName = Name;
 
 					writer.WriteStartAttribute("Name");
@@ -285,6 +287,7 @@ namespace Quaretix.InShop.DataExchange
 					finally
 					{
 						this._SubactionName = null;
+						if(_openSubactions > 0) _openSubactions--;
 						_SubactionId = Guid.Empty;
 						SubActionAdded.Change(false);
 					}
@@ -312,6 +315,11 @@ namespace Quaretix.InShop.DataExchange
 				{
 					lock(_writeLock)
 					{
+						while(_openSubactions > 0)
+						{
+							writer.WriteEndElement();
+							_openSubactions--;
+						}
 						TimeSpan duration = (DateTime.Now - _actionStartTime);
 						writer.WriteElementString("DURATION", duration.ToString());
 						writer.WriteEndElement();
@@ -323,6 +331,7 @@ namespace Quaretix.InShop.DataExchange
 				finally
 				{
 					ActionAdded = false;
+					_openSubactions = 0;
 					this._ActionResult = String.Empty;
 				}
 			}
