@@ -620,13 +620,13 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 				if ( ( level.Type == (int)EnumLevelType.Root ) && ( !IncludeRoot ) ) continue;
 				if ( ( level.Type == (int)EnumLevelType.Department ) && ( !IncludeDepartment ) ) continue;
 				if ( ( level.Type == (int)EnumLevelType.Categorization ) && ( !IncludeCategorization ) ) continue;
-				// Cancellation is only checked here, once per level in the manufacturer pass; the
-				// parameter pass below still runs after a break.
+				// Cancellation is only checked here, once per level in the manufacturer pass; it
+				// ends the export, so the parameter pass below does not run.
 				if ( abortableAction?.IsAbortRequested() == true ) {
-					// Marks the export as cancelled for the rest of the application; the parameter
-					// pass that follows is not skipped by it.
+					// Marks the export as cancelled for the rest of the application and stops
+					// the export here.
 					BusinessCore.SetXmlExportCancelled();
-					break;
+					return;
 				}
 
 				var levelUrl = levelUrls[level.IDLevel];
