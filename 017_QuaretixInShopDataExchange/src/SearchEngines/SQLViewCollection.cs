@@ -204,9 +204,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
       }
       set
       {
-        // Because of the "||", every integer satisfies this condition, so any value is assigned
-        // and the exception branch is unreachable.
-        if (value >= 0 || value < this.Count)
+        // Only the index of an existing row is assigned; any other value throws.
+        if (value >= 0 && value < this.Count)
           _Cursor = value;
         else
           throw new EInvalidItemInCollection();
