@@ -192,8 +192,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                         }
                         allStatus.Save();
                         // When resuming, lastStatusFile points to the _currentStatus file itself,
-                        // so that file is backed up to "_currentStatus...xml~" and the new status
-                        // is moved back under the same name.
+                        // so it is pointed back at the _lastStatus name before the rotation below.
+                        if (lastStatusFile == currentStatusFile) lastStatusFile = Path.Combine(OutputDir, "_lastStatus" + Filter + ".xml");
                         if (File.Exists(lastStatusFile))
                         {
                             string lastBackup = lastStatusFile + "~";
@@ -250,6 +250,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             // reason unless the run is forced.
             ResultWithDate lastChange = await IsChangeXmlDataAsync(core, onlySmallChange);
             changeReason = lastChange.Message;
+            lastChangeDate = lastChange.Date;
             bool canExport = Force || lastChange.Result;
             if (canExport)
             {
@@ -389,6 +390,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                         if (result == EnumFinishState.SUCCESS)
                             await allStatus.SetFinishedAsync();
                         await allStatus.SaveAsync();
+                        if (lastStatusFile == currentStatusFile) lastStatusFile = Path.Combine(OutputDir, "_lastStatus" + Filter + ".xml");
                         if (File.Exists(lastStatusFile))
                         {
                             string lastBackup = lastStatusFile + "~";
