@@ -673,7 +673,10 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                                 // The item limit is checked before writing, so a file holds at
                                 // most limitMaxItemsCount records.
                                 if (limitMaxItemsCount > 0 && currentRows >= limitMaxItemsCount)
+                                {
                                     fileFinished = true;
+                                    remainsRows++;
+                                }
                                 else
                                 {
                                     currentRows++;
@@ -800,7 +803,10 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                             if (currentIndex >= rows && !fileFinished)
                             {
                                 if (limitMaxItemsCount > 0 && currentRows >= limitMaxItemsCount)
+                                {
                                     fileFinished = true;
+                                    remainsRows++;
+                                }
                                 else
                                 {
                                     currentRows++;
