@@ -104,17 +104,17 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             /// <returns></returns>
             public string ToXml()
             {
-                // Values are concatenated without XML escaping. A message or reason holding '<' or
-                // '&' makes output that FromXml cannot load.
+                // The message and reasons are XML escaped, so a text holding '<' or '&' still
+                // gives output that FromXml can load.
                 StringBuilder sb = new StringBuilder();
 
                 sb.AppendLine("<FeedsExportResult>");
                 sb.AppendLine("  <Result>" + Result.ToString() + "</Result>");
-                sb.AppendLine("  <Message>" + Message + "</Message>");
-                sb.AppendLine("  <ExportReason>" + ExportReason + "</ExportReason>");
+                sb.AppendLine("  <Message>" + System.Security.SecurityElement.Escape(Message) + "</Message>");
+                sb.AppendLine("  <ExportReason>" + System.Security.SecurityElement.Escape(ExportReason) + "</ExportReason>");
                 sb.AppendLine("  <Domains>" + string.Join(";", Domains) + "</Domains>");
                 sb.AppendLine("  <IsFull>" + IsFull.ToString() + "</IsFull>");
-                sb.AppendLine("  <FullExportReason>" + FullExportReason + "</FullExportReason>");
+                sb.AppendLine("  <FullExportReason>" + System.Security.SecurityElement.Escape(FullExportReason) + "</FullExportReason>");
 
                 foreach (FeedExportResult feedResult in this)
                 {
@@ -316,7 +316,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 var innerShift = shift + shift;
 
                 sb.AppendLine(innerShift + "<Result>" + Result.ToString() + "</Result>");
-                sb.AppendLine(innerShift + "<Message>" + Message + "</Message>");
+                sb.AppendLine(innerShift + "<Message>" + System.Security.SecurityElement.Escape(Message) + "</Message>");
 
                 sb.AppendLine(innerShift + "<FullDuration>" + FullDuration.ToString() + "</FullDuration>");
 
@@ -494,9 +494,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 indent = indent + "  ";
 
                 sb.AppendLine(indent + "<Result>" + Result.ToString() + "</Result>");
-                sb.AppendLine(indent + "<Message>" + Message + "</Message>");
+                sb.AppendLine(indent + "<Message>" + System.Security.SecurityElement.Escape(Message) + "</Message>");
                 sb.AppendLine(indent + "<IsDiff>" + IsDiff.ToString() + "</IsDiff>");
-                sb.AppendLine(indent + "<NoDiffReason>" + NoDiffReason + "</NoDiffReason>");
+                sb.AppendLine(indent + "<NoDiffReason>" + System.Security.SecurityElement.Escape(NoDiffReason) + "</NoDiffReason>");
                 sb.AppendLine(indent + "<IsSkippedBigChange>" + IsSkippedBigChange.ToString() + "</IsSkippedBigChange>");
                 sb.AppendLine(indent + "<IsReused>" + IsReused.ToString() + "</IsReused>");
                 // Phases are joined with ',' and FromXml splits them on the same character. An
@@ -901,6 +901,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             // bin\config\config.xml under appFullName. Every cache setting below is read from the
             // "Shop.Cache" section of it.
             Quaretix.InShop.Misc.Configuration.ConfigManager cfg = getConfigManager(appFullName);
+            if (cfg == null)
+            {
+                cfg = new Quaretix.InShop.Misc.Configuration.ConfigManager();
+                cfg.LoadConfig(Path.Combine(appFullName, "bin\\config\\config.xml"));
+            }
             Quaretix.InShop.Misc.Cache.CacheManager cache = new Quaretix.InShop.Misc.Cache.CacheManager(cfg.ReadValue("Shop.Cache", "DiskImplementationName"),
                                                                     cfg.ReadValue("Shop.Cache", "MemoryImplementationName"),
                                                                     Path.Combine(appFullName, cfg.ReadValue("Shop.Cache", "CacheDirectory")));
