@@ -216,6 +216,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         {
             lastChange = core.DeliveryTimeSettings.LastModification;
             reason = "delivery time settings changed " + lastChange.ToString();
+            result = true;
                      
         }
       }
@@ -356,6 +357,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         {
           lastChange = core.DeliveryTimeSettings.LastModification;
           reason = "delivery time settings changed " + lastChange.ToString();
+          result = true;
         }
       }
 
