@@ -19,8 +19,8 @@ namespace Quaretix.InShop.DataExchange {
         private TextWriter _textWriter;
         private bool _batchDisabled = false;
         /// <summary>
-        /// Offset, within the last loaded batch, of the last record that got a cached Source.
-        /// ReleasePreviousBatch clears from this offset down to 0.
+        /// List index of the last record that got a cached Source in the last loaded batch.
+        /// ReleasePreviousBatch clears from this index downwards.
         /// </summary>
         private int _lastBatchIndex = -1;
 
@@ -215,9 +215,9 @@ namespace Quaretix.InShop.DataExchange {
                             if (i == 0) res = source;
                             position.Source = source;
                             prevPosition = position.FinishIndex;
-                            // With 100 records loaded from index 250, this ends at 99. The list
-                            // index is not stored.
-                            _lastBatchIndex = i;
+                            // With 100 records loaded from index 250, this ends at 349, the list
+                            // index.
+                            _lastBatchIndex = index + i;
                         }
                     }
                 }
@@ -260,7 +260,7 @@ namespace Quaretix.InShop.DataExchange {
                             if (i == 0) result = source;
                             position.Source = source;
                             prevPosition = position.FinishIndex;
-                            _lastBatchIndex = i;
+                            _lastBatchIndex = index + i;
                         }
                     }
                 }
@@ -269,9 +269,9 @@ namespace Quaretix.InShop.DataExchange {
         }
 
         private void ReleasePreviousBatch() {
-            // Clears list entries 0 through _lastBatchIndex, counting down, and stops at the first
-            // entry that is null or has no cache. The guard is > 0, so a batch of a single record
-            // is never cleared here.
+            // Clears list entries from _lastBatchIndex, counting down, and stops at the first
+            // entry that is null or has no cache. The guard is > 0, so a single record cached
+            // at list index 0 is never cleared here.
             if (_lastBatchIndex > 0) {
                 for (int i = _lastBatchIndex; i >= 0; i--) {
                     if (base[i] == null || base[i].Source == null) break;
