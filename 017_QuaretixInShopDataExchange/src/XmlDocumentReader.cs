@@ -222,28 +222,32 @@ namespace Quaretix.InShop.DataExchange {
 
             XPathCollection xPaths = new XPathCollection();
             xPaths.Add("/*/*");
-            // Unlike Load, the collection paths are used only in server mode, and the original
-            // file name is kept.
-            if (ServerMode && _moreCollectionsInXml && !string.IsNullOrEmpty(_rootNodeName)) {
+            // As in Load, with several collections the collection paths are used and the
+            // per-collection file is read.
+            string inFilename = filename;
+            if (_moreCollectionsInXml && !string.IsNullOrEmpty(_rootNodeName)) {
                 xPaths.Clear();
                 xPaths.Add(string.Format("/*/{0}", _rootNodeName));
                 xPaths.Add(string.Format("/*/{0}/*", _rootNodeName));
+                string fileDir = Path.GetDirectoryName(filename);
+                string fileFilenameWithoutExtension = Path.GetFileNameWithoutExtension(filename);
+                string fileFilenameExtension = Path.GetExtension(filename);
+                if (!fileFilenameExtension.StartsWith(".")) fileFilenameExtension = "." + fileFilenameExtension;
+                inFilename = Path.Combine(fileDir, fileFilenameWithoutExtension + "-" + this._rootNodeName + fileFilenameExtension);
             }
-            using (var reader = new XPathReader(filename, xPaths, settings)) {
+            using (var reader = new XPathReader(inFilename, xPaths, settings)) {
                 await reader.MoveToContentAsync();
-                // The root name is taken before moving to the collection node, unlike Load, so a
-                // collection load gets the document element's name with the collection node's
-                // attributes.
-                rootElementName = reader.Name;
+                // The root name is taken after moving to the collection node, as in Load.
                 if (_moreCollectionsInXml && !string.IsNullOrEmpty(_rootNodeName)) {
                     await reader.ReadUntilMatchAsync(false);
                 }
+                rootElementName = reader.Name;
                 Dictionary<string, XmlAttribute> rootAttrs = await this.getAttributesAsync(reader);
                 bool ignoreFirstMatch = true;
                 _rootElement = createEmptyElement(rootElementName, rootAttrs);
                 try {
                     string fileNameSuffix = _moreCollectionsInXml ? _actionName : string.Empty;
-                    _nodes = new XmlCopyStoreList(filename, ServerMode, fileNameSuffix);
+                    _nodes = new XmlCopyStoreList(inFilename, ServerMode, fileNameSuffix);
                     if (ServerMode) _nodes.CreateAndOpenFile(true);
                     try {
                         bool ignoreFirstMatch2 = false;
