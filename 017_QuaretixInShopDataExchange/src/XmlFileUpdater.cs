@@ -80,8 +80,9 @@ namespace Quaretix.InShop.DataExchange
 							// A GENERATED value read from the update file takes precedence; the
 							// current time in universal sortable format is used only when the
 							// update file had none.
+							reader.ReadOuterXml();
 							string time = this._newGenerated;
-							if (string.IsNullOrEmpty(time)) time = DateTime.Now.ToString("u");
+							if (string.IsNullOrEmpty(time)) time = DateTime.UtcNow.ToString("u");
 							writer.WriteElementString("GENERATED", time);
 						}
 						reader.CopyUntilMatch(writer);
@@ -209,7 +210,7 @@ namespace Quaretix.InShop.DataExchange
                             // the new one.
                             await reader.ReadOuterXmlAsync();
                             string time = this._newGenerated;
-                            if (string.IsNullOrEmpty(time)) time = DateTime.Now.ToString("u");
+                            if (string.IsNullOrEmpty(time)) time = DateTime.UtcNow.ToString("u");
                             writer.WriteElementString("GENERATED", time);
                         }
                         await reader.CopyUntilMatchAsync(writer);
