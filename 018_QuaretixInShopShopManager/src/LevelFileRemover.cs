@@ -96,10 +96,9 @@ namespace Quaretix.InShop.ShopManager
                     string filesPath = _AppPath;
                     // With the outside root the tree sits beside the app folder; for app path
                     // "D:\web\inshop\" this gives
-                    // "D:\web\inshop\..\inshop_files\~\catalogue\levels\thumbs\a.jpg", with the
-                    // "~" segment kept.
+                    // "D:\web\inshop\..\inshop_files\catalogue\levels\thumbs\a.jpg".
                     filesPath = Path.Combine(filesPath, @"..\inshop_files");
-                    res = Path.Combine(filesPath, res.Replace("/", @"\"));
+                    res = Path.Combine(filesPath, res.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 else res = this.MapPath(res);
                 return res;
@@ -120,7 +119,7 @@ namespace Quaretix.InShop.ShopManager
                 {
                     string filesPath = _AppPath;
                     filesPath = Path.Combine(filesPath, @"..\inshop_files");
-                    res = Path.Combine(filesPath, res.Replace("/", @"\"));
+                    res = Path.Combine(filesPath, res.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 else res = this.MapPath(res);
                 return res;
