@@ -358,11 +358,11 @@ namespace Quaretix.InShop.ShopManager
             {
                 string res = MapPath(filePath);
                 // Under the outside root, the result of MapPath is replaced by a path built beside
-                // the app folder. The "~" segment remains in that path, as in the level paths.
+                // the app folder. The leading "~/" is dropped from that path.
                 if (PicturesRootIsOutsideInshop)
                 {
                     string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.Replace("/", @"\"));
+                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }
@@ -394,7 +394,7 @@ namespace Quaretix.InShop.ShopManager
                 if (PicturesRootIsOutsideInshop)
                 {
                     string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.Replace("/", @"\"));
+                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }
