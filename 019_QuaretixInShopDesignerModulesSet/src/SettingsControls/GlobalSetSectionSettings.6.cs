@@ -413,7 +413,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
         /// </summary>
         private void cblAdjustPriceCurrencies_ItemCheck(object sender, ItemCheckEventArgs e) {
             if (enableEvents)
-                this.Invoke(new Action<object, ItemCheckEventArgs>(this.cblAdjustPriceCurrencies_ItemChecked), sender, e);
+                this.BeginInvoke(new Action<object, ItemCheckEventArgs>(this.cblAdjustPriceCurrencies_ItemChecked), sender, e);
         }
 
         /// <summary>
@@ -463,6 +463,13 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
                     }
 
                     savePriceAdjustSetting(cur, setting);
+                } else {
+                    enableEvents = false;
+                    try {
+                        cblAdjustPriceCurrencies.SetItemChecked(e.Index, _priceAdjustSettingForCurrency.ContainsKey(cur.Code) && setting.AdjustEnabled);
+                    } finally {
+                        enableEvents = true;
+                    }
                 }
             }
 
@@ -546,7 +553,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected) {
                 // The "…" button is drawn only on the selected item. It looks pressed while the
                 // left button is held over it.
-                Rectangle rcButton = new Rectangle(e.Bounds.Right - 2 * e.Bounds.Height, e.Bounds.Y - 1, e.Bounds.Height + 2, e.Bounds.Height + 2);
+                Rectangle rcButton = new Rectangle(e.Bounds.Right - e.Bounds.Height - 2, e.Bounds.Y - 1, e.Bounds.Height + 2, e.Bounds.Height + 2);
                 PushButtonState state = PushButtonState.Default;
                 if (Control.MouseButtons == MouseButtons.Left && rcButton.Contains(cblAdjustPriceCurrencies.PointToClient(MousePosition)))
                     state = PushButtonState.Pressed;
