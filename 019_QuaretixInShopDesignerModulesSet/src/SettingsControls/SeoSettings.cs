@@ -104,13 +104,13 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 			SeoSettingsSection.SetValue(strSUBSECTION, "LANGUAGETEXTIDENTIFIER", cmbLanguageTextIdentifier.Text);
 			// Domain and protocol rules live in layout tags, not in the settings section, and are
 			// saved with FriendlyURLTagGroups below.
-			if (rbDomainRedirection0.Checked) FriendlyURLDomainsTag.SetTagValue("DomainRedirection", 0);
-			if (rbDomainRedirection1.Checked) FriendlyURLDomainsTag.SetTagValue("DomainRedirection", 1);
-			if (rbDomainRedirection2.Checked) FriendlyURLDomainsTag.SetTagValue("DomainRedirection", 2);
-			if (rbDomainRedirection3.Checked) FriendlyURLDomainsTag.SetTagValue("DomainRedirection", 3);
-			if (rbProtocolRedirection0.Checked) FriendlyURLProtocolTag.SetTagValue("ProtocolRedirection", 0);
-			if (rbProtocolRedirection1.Checked) FriendlyURLProtocolTag.SetTagValue("ProtocolRedirection", 1);
-			FriendlyURLDomainsTag.SetTagValue("TargetDomain", tbTargetDomain.Text);
+			if (rbDomainRedirection0.Checked) FriendlyURLDomainsTag?.SetTagValue("DomainRedirection", 0);
+			if (rbDomainRedirection1.Checked) FriendlyURLDomainsTag?.SetTagValue("DomainRedirection", 1);
+			if (rbDomainRedirection2.Checked) FriendlyURLDomainsTag?.SetTagValue("DomainRedirection", 2);
+			if (rbDomainRedirection3.Checked) FriendlyURLDomainsTag?.SetTagValue("DomainRedirection", 3);
+			if (rbProtocolRedirection0.Checked) FriendlyURLProtocolTag?.SetTagValue("ProtocolRedirection", 0);
+			if (rbProtocolRedirection1.Checked) FriendlyURLProtocolTag?.SetTagValue("ProtocolRedirection", 1);
+			FriendlyURLDomainsTag?.SetTagValue("TargetDomain", tbTargetDomain.Text);
 			SeoSettingsSection.SetValue(strSUBSECTION, "REDIRECTIONTOFRIENDLYURLHTTPSTATUS", cmbRedirectionToFriendlyUrlHttpStatus.Text);
 			SeoSettingsSection.SetValue(strSUBSECTION, "REDIRECTTOFRIENDLYURL", cbRedirectToFriendlyUrl.Checked);
 			SeoSettingsSection.SetValue(strSUBSECTION, "REDIRECTMALFORMEDFRIENDLYURL", cbRedirectMalformedFriendlyURL.Checked);
@@ -127,8 +127,8 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 			// CheckValues leaves both stores unsaved.
 			SeoSettingsSection.PrepareForUpdate();
 			SeoSettingsSection.Save();
-			FriendlyURLTagGroups.PrepareForUpdate();
-			FriendlyURLTagGroups.Save();
+			FriendlyURLTagGroups?.PrepareForUpdate();
+			FriendlyURLTagGroups?.Save();
 			return true;
 		}
 		/// <summary>
