@@ -315,6 +315,8 @@ namespace Quaretix.InShop.Designer.Modules
                 CurrentItem = History.Pop();
                 CheckCurrentItemTimeout();
             }
+            else
+                CurrentItem = null;
 
             string valueText = DefaultStatus;
             if (CurrentItem != null)
