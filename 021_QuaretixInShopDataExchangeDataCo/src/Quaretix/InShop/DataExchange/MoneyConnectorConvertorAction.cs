@@ -83,8 +83,8 @@ namespace Quaretix.InShop.DataExchange
             if (IsConvertRequire())
             {
                 AsynWork();
-                // Polls once a second because the work finishes on connector and upload callbacks.
-                // An exception thrown there leaves completed false and this loop never ends.
+                // Polls once a second because the work finishes on connector and upload callbacks;
+                // a failure there sets completed too.
                 while (!completed)
                 {                
                     System.Threading.Thread.Sleep(1000);
@@ -145,9 +145,12 @@ namespace Quaretix.InShop.DataExchange
             connector.Conversion = Mode.Active;
             connector.ExecuteFailed += delegate(object sender, ExecutedFailEventArgs e)
             {
-                // This throws inside the connector's event, not on this thread; ProcessAction does
-                // not catch it and keeps waiting.
-                throw new Exception(String.Format("Selhal export dat z Money - {0} : {1}", e.Message, (e.Exception != null ? e.Exception.ToString() : String.Empty)));
+                // Runs inside the connector's event, not on this thread; it finishes the action as
+                // failed so ProcessAction stops waiting.
+                Error = new Exception(String.Format("Selhal export dat z Money - {0} : {1}", e.Message, (e.Exception != null ? e.Exception.ToString() : String.Empty)));
+                RunFinishSubAction(EnumFinishState.Fail);
+                state = EnumFinishState.Fail;
+                completed = true;
             };            
             connector.ExecuteCompleted += new EventHandler<ExecutedCompletedEventArgs>(connector_ExecuteCompleted);
             Next("Spouštění Money.", 3, EnumFinishState.Normal, out _Cancel);
@@ -226,7 +229,13 @@ namespace Quaretix.InShop.DataExchange
             Next("Konvertování serverových dat.", 5, EnumFinishState.Normal, out _Cancel);
             RequestResult result = service.ServerConvert(agenda, convertData);
             if (!String.IsNullOrEmpty(result.Error))
-                throw new Exception(String.Format("{0} : {1}", "Konvertování serverových dat selhalo.", result.Error));
+            {
+                Error = new Exception(String.Format("{0} : {1}", "Konvertování serverových dat selhalo.", result.Error));
+                RunFinishSubAction(EnumFinishState.Fail);
+                state = EnumFinishState.Fail;
+                completed = true;
+                return;
+            }
 
             RunFinishSubAction(EnumFinishState.Normal); 
             service.LogOut();
