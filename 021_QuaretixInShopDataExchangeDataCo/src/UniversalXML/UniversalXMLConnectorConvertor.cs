@@ -33,12 +33,12 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
         }
 
         /// <summary>
-        /// The result of GenerateConfig is ignored here, so an invalid setup leaves the previously
-        /// saved configuration file to be loaded.
+        /// An invalid setup, reported by GenerateConfig, stops the conversion before any
+        /// saved configuration file is loaded.
         /// </summary>
         protected override DataConnector GetDataConnector()
         {
-            connectorManager.GenerateConfig();
+            if (!connectorManager.GenerateConfig().IsValid) throw new Exception("Nastavení napojení není platné");
 
             Configuration config = ConfigurationManager.Load(((BaseSetuper)connectorManager.Setuper).ConfigurationPath);
 
