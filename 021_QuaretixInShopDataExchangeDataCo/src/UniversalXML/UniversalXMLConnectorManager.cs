@@ -160,6 +160,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
             }
 
             vr = Setuper.Valid();
+            ValidateSelectedLanguague(vr);
 
             if (vr.IsValid) Setuper.Save();
             return vr;
