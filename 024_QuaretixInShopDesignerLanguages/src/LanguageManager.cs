@@ -197,6 +197,9 @@ namespace Quaretix.InShop.Designer.Languages
 				if (li.LanguageCode.ToLower().CompareTo(languageCode.ToLower()) == 0)
 				{
 					selectedLanguage = li;
+					_lastTexts = new WeakDictionary<string, Dictionary<string, string>>();
+					_lastControlTexts = null;
+					_lastControlName = null;
 					// The plug-in instance is given its assembly on selection so it can read its
 					// tables on demand.
 					selectedLanguage.Instance.Assembly = li.Assembly;
@@ -321,7 +324,7 @@ namespace Quaretix.InShop.Designer.Languages
             {
                 // Falls back to the closest lower numbered key, at most ".10". Example: count 25
                 // with no ".25" key tries ".10", ".9", down to ".0". The result is returned
-                // without formatting, so any placeholder stays in the text.
+                // without formatting: the callers format it with the count as {0}.
                 for (int i = Math.Min(10, count); i >= 0; i--)
                 {
                     text = GetString(stringKey + "." + i.ToString());
