@@ -10,7 +10,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
     /// </summary>
     class TableRow : MoneyDatRow, IEnumerator
     {
-        int _fieldIndex = 0;
+        int _fieldIndex = -1;
         public string Section { get; set; }
         public string Variable { get; set; }
 
@@ -36,8 +36,8 @@ namespace Mon2kdbeExecutor.MoneyConnectors
         }
 
         /// <summary>
-        /// The enumerator starts already on field 0, so the first MoveNext skips Section. The four
-        /// fields give only three successful moves.
+        /// The enumerator starts before field 0, so the first MoveNext lands on Section. The four
+        /// fields give four successful moves.
         /// </summary>
         public bool MoveNext()
         {
@@ -51,7 +51,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
 
         public void Reset()
         {
-            _fieldIndex = 0;
+            _fieldIndex = -1;
         }
     }
 }
