@@ -152,11 +152,12 @@ namespace Mon2kdbeExecutor
                                                                     // throws and the empty catch swallows it.
                                                                     startInfo.Verb = "runas";
                                                                     RegisterDll.StartInfo = startInfo;
-                                                                    // Start does not wait for regsvr32 to finish, so the
-                                                                    // retry below can run before registration is done.
-                                                                    // In that case it throws and the error goes back to
-                                                                    // the caller.
+                                                                    // Start does not wait for regsvr32 to finish, so
+                                                                    // WaitForExit holds the retry below until
+                                                                    // registration is done. If the retry still throws,
+                                                                    // the error goes back to the caller.
                                                                     RegisterDll.Start();
+                                                                    RegisterDll.WaitForExit();
                                                                 }
                                                                 catch (Exception)
                                                                 { }
