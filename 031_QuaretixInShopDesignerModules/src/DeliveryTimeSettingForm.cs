@@ -60,7 +60,8 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         public void UpdateGUI()
         {
-            InstanceInfo.Infrastructure.LanguageManager.LocalizeControl(this);
+            if (InstanceInfo.Infrastructure.LanguageManager != null)
+                InstanceInfo.Infrastructure.LanguageManager.LocalizeControl(this);
             this.numMinAmountInStore.NullString = this.getText("EmptyValue");
             this.numNextSupplyPlusDays.NullString = this.getText("EmptyValue");
             this.numValueForForbidden.NullString = this.getText("EmptyValue");
