@@ -209,7 +209,7 @@ namespace Quaretix.InShop.Designer.Modules
 
                 for (int i = 0; i < dataGrid.Rows.Count; i++)
                 {
-                if (dataGrid[0, i].Value != null && (bool)dataGrid[0, i].Value)
+                if (dataGrid[0, i].Value != null && (bool)dataGrid[0, i].Value && dataGrid[2, i].Value != null)
                     {
                         //novy
                         //find in combobox list
