@@ -279,9 +279,9 @@ namespace Quaretix.InShop.Designer.Modules
             // Buying, end and recommended lists are added in this fixed order. For example, with
             // prices for lists A, B and C, end list C and a value only on B, the row order is C,
             // B, A.
-            if (product.EndPriceList != null)
+            if (product.EndPriceList != null && usedPL.IndexOf(product.EndPriceList.IDPriceList) == -1)
                 usedPL.Add(product.EndPriceList.IDPriceList);
-            if (product.RecommendedPriceList != null)
+            if (product.RecommendedPriceList != null && usedPL.IndexOf(product.RecommendedPriceList.IDPriceList) == -1)
                 usedPL.Add(product.RecommendedPriceList.IDPriceList);
 
             //pak ostatni, ktere jsou nastaveny
