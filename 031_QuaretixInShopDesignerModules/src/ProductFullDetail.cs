@@ -474,7 +474,7 @@ namespace Quaretix.InShop.Designer.Modules
 
         private string getText(string key, string defValue)
         {
-            if (InstanceInfo.Infrastructure.LanguageManager != null)
+            if (InstanceInfo.Infrastructure != null && InstanceInfo.Infrastructure.LanguageManager != null)
             {
                 // Texts are looked up by the runtime type name plus the key, for example
                 // "ProductFullDetail.UpButton.ToolTip". When no text is found, the default is
