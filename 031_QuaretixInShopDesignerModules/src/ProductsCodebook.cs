@@ -593,11 +593,11 @@ namespace Quaretix.InShop.Designer.Modules {
 						if(frm.RoundingEnabled) {
 							object val = Infrastructure.BusinessCore.PriceModule.PaymentSetting.FindValue("BASIC", "COMPONENTROUNDINGMASK");
 							// Unlike the currency conversion, the mask and type are parsed with
-							// TryParse here. A value that cannot be parsed leaves 0. A missing
-							// setting, however, makes val null, and ToString throws.
-							Double.TryParse(val.ToString(), out roundMask);
+							// TryParse here. A value that cannot be parsed leaves 0, and so does
+							// a missing setting.
+							Double.TryParse(Convert.ToString(val), out roundMask);
 							val = Infrastructure.BusinessCore.PriceModule.PaymentSetting.FindValue("BASIC", "COMPONENTROUNDINGTYPE");
-							Int32.TryParse(val.ToString(), out roundType);
+							Int32.TryParse(Convert.ToString(val), out roundType);
 						}
 
 						wf = new WaitFormHelper(Infrastructure, false);
@@ -688,9 +688,9 @@ namespace Quaretix.InShop.Designer.Modules {
 
 						if(frm.RoundingEnabled) {
 							object val = Infrastructure.BusinessCore.PriceModule.PaymentSetting.FindValue("BASIC", "COMPONENTROUNDINGMASK");
-							Double.TryParse(val.ToString(), out roundMask);
+							Double.TryParse(Convert.ToString(val), out roundMask);
 							val = Infrastructure.BusinessCore.PriceModule.PaymentSetting.FindValue("BASIC", "COMPONENTROUNDINGTYPE");
-							Int32.TryParse(val.ToString(), out roundType);
+							Int32.TryParse(Convert.ToString(val), out roundType);
 						}
 
 						wf = new WaitFormHelper(Infrastructure, false);
@@ -2064,7 +2064,7 @@ namespace Quaretix.InShop.Designer.Modules {
 				// product's VAT rate. With no VAT rate it stays at int.MinValue, meaning unset.
 				double price = int.MinValue;
 				Product prd = (GetItemFromCollection(RowID) as Product);
-				if(prd.EndPriceValue != int.MinValue) {
+				if(col.Name.ToLower() == "endprice" ? prd.EndPriceValue != int.MinValue : prd.EndPriceValueWithVat != int.MinValue) {
 					if(col.Name.ToLower() == "endprice")
 						price = prd.EndPriceValue;
 					else
