@@ -56,7 +56,8 @@ namespace Quaretix.InShop.Designer.Modules
 
             // Cancel stays disabled while a cell is being edited and is enabled again in
             // CellEndEdit, so the two handlers must stay paired.
-            MasterEditForm.DisableCancel();
+            if (!e.Cancel)
+                MasterEditForm.DisableCancel();
         }
 
         private void dgRelations_KeyDown(object sender, KeyEventArgs e)
@@ -231,11 +232,10 @@ namespace Quaretix.InShop.Designer.Modules
             }
             else
             {
-                // The cast assumes the drag carries a DragData. Any other payload yields null, and
-                // reading DragName then throws.
+                // Any payload other than a DragData yields null and is refused.
                 Codebooks.BaseCodebook.DragData dd = (Codebooks.BaseCodebook.DragData)e.Data.GetData(
               typeof(Codebooks.BaseCodebook.DragData));
-                if (dd.DragName.ToUpper() == "PRODUCT")
+                if (dd != null && dd.DragName.ToUpper() == "PRODUCT")
                     e.Effect = DragDropEffects.Link;
                 else
                     e.Effect = DragDropEffects.None;
@@ -667,9 +667,9 @@ namespace Quaretix.InShop.Designer.Modules
                                 ActualItemObject.ProductPropertyRefinements[i].Property.Refresh();
                                 // Refreshes the GUI unless the changed property is both the
                                 // selected one and the one being edited, so an edit in progress is
-                                // not redrawn under the user. ActualObjectProperty is assumed to
-                                // be non-null whenever a matching refinement exists.
-                                if (this.ActualObjectProperty.IDProperty != ci.Key || ci.Key != this.editingPropertyID)
+                                // not redrawn under the user. With no selected property, the GUI
+                                // is always refreshed.
+                                if (this.ActualObjectProperty == null || this.ActualObjectProperty.IDProperty != ci.Key || ci.Key != this.editingPropertyID)
                                     update = true;
                                 break;
                             }
@@ -688,7 +688,7 @@ namespace Quaretix.InShop.Designer.Modules
                             if (ActualItemObject.ProductParameters[i].IDProperty == ci.Key)
                             {
                                 ActualItemObject.ProductParameters[i].Property.Refresh();
-                                if (this.ActualObjectProperty.IDProperty != ci.Key || ci.Key != this.editingPropertyID)
+                                if (this.ActualObjectProperty == null || this.ActualObjectProperty.IDProperty != ci.Key || ci.Key != this.editingPropertyID)
                                     update = true;
                                 break;
                             }
