@@ -34,9 +34,10 @@ namespace Quaretix.InShop.Designer.Modules {
                 rowBgFillColor = ThemeColorManager.GetColorElementData(ColorElement.EvenGridRows).FirstColor;
             }
 
-            // Cell 0 of every row carries its Price object in Tag. A row without one would make
-            // price null here.
+            // Cell 0 of every row carries its Price object in Tag. A row without one is left as it
+            // is.
             Price price = dgAmountPrices.Rows[iRow].Cells[0].Tag as Price;
+            if (price == null) return isRowValid;
             if (price.MinAmount <= 0) {
                 //must be greater than 0
                 dgAmountPrices.Rows[iRow].Cells[1].Style.BackColor = Color.LightSalmon;
@@ -735,11 +736,11 @@ namespace Quaretix.InShop.Designer.Modules {
         }
 
         /// <summary>
-        /// Unlike the other category text boxes, this one does not check eventsDisabled, so filling
-        /// the box in code also writes to the product and reports a change.
+        /// Like the other category text boxes, this one checks eventsDisabled, so filling the box
+        /// in code does not write to the product or report a change.
         /// </summary>
         private void tbSizeID_TextChanged(object sender, EventArgs e) {
-            if (ReadOnly) return;
+            if (ReadOnly || eventsDisabled || ActualItemObject == null) return;
             ActualItemObject.ExternalSizeID = tbSizeID.Text;
             TextBoxTextChanged(sender, e);
         }
