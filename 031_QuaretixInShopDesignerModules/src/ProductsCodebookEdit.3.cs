@@ -57,7 +57,7 @@ namespace Quaretix.InShop.Designer.Modules
             {
                 // The configure button is shown only for sets and compositions, and only while a
                 // product is loaded.
-                btnConfigure.Visible = ActualItemObject != null && (ActualItemObject.ProductType == EnumProductType.Set || ActualItemObject.ProductType == EnumProductType.Composition);
+                btnConfigure.Visible = ActualItemObject != null && ((EnumProductType)cbType.SelectedIndex == EnumProductType.Set || (EnumProductType)cbType.SelectedIndex == EnumProductType.Composition);
 
                 if (ActualItemObject != null && !eventsDisabled)
                 {
@@ -980,6 +980,8 @@ namespace Quaretix.InShop.Designer.Modules
                                 if (((string)lbKeyWords.Items[i]).ToLower().CompareTo(newKeyWord.ToLower()) == 0)
                                 {
                                     lbKeyWords.Items.RemoveAt(i);
+                                    if (i < index)
+                                        index--;
                                 }
                             }
                             // Each replacement is inserted at the same index, so several
@@ -989,7 +991,7 @@ namespace Quaretix.InShop.Designer.Modules
 
                         lbKeyWords.SelectedItems.Clear();
                         // After the replacement, the item at the old position is selected.
-                        lbKeyWords.SelectedIndex = index;
+                        lbKeyWords.SelectedIndex = Math.Min(index, lbKeyWords.Items.Count - 1);
 
                         ProductBaseLangAttrs attrs = (ProductBaseLangAttrs)tbLangAttrs.GetLanguageAttribute(ActualItemObject.ProductBase.ProductBaseLangAttrs, tbLangAttrs.GetSelectedLanguageID());
                         if (attrs != null)
