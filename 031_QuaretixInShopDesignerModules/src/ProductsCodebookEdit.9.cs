@@ -26,8 +26,8 @@ namespace Quaretix.InShop.Designer.Modules
 			try
             {
 				// The transaction opened here is committed only inside BindItems. The Abort,
-				// Cancel and No branches, and the validation failure under Yes, leave it open, and
-				// only the generic catch rolls it back.
+				// Cancel and No branches, and the validation failure under Yes, roll it back, as
+				// do the catch blocks.
 				infrastructure.BusinessCore.DBEngineMod.BeginTransaction();
 				if (actualItem.GetTotalSaveState() == EnumSaveState.NotSaved)
                 {
@@ -39,10 +39,13 @@ namespace Quaretix.InShop.Designer.Modules
 					switch (result)
                     {
 						case DialogResult.Abort:
+							infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 							break;
 						case DialogResult.Cancel:
+							infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 							break;
 						case DialogResult.No:
+							infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 							StandardHTMLDialog.Show(
 								infrastructure.LanguageManager.GetString(3380),
 								infrastructure.LanguageManager.GetString(3694) + "<br>" + "<br>" + infrastructure.LanguageManager.GetString(3695),
@@ -57,6 +60,8 @@ namespace Quaretix.InShop.Designer.Modules
 								actualItem.Save(true);
 								BindItems();
 							}
+							else
+								infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 							break;
 					} //switch
 				}
@@ -67,6 +72,7 @@ namespace Quaretix.InShop.Designer.Modules
 			} //try
 			catch(ESQLError ex)
             {
+				infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
                 // The duplicate catalogue number error can arrive directly or wrapped one level
                 // deep, so both messages are checked.
                 if (ex.Message == "DUPLICATECATALOGUENUMBER" || (ex.InnerException != null && ex.InnerException.Message == "DUPLICATECATALOGUENUMBER"))
@@ -79,14 +85,25 @@ namespace Quaretix.InShop.Designer.Modules
 				}
 				else
                 {
-					// Any ESQLError other than a duplicate catalogue number is only logged; the
-					// user sees no dialog and the transaction is not rolled back.
+					// Any ESQLError other than a duplicate catalogue number is logged and shown
+					// to the user.
 					ProtocolSender.Instance.LogException(ex, infrastructure, "Nebylo zachyceno jako DUPLICATECATALOGUENUMBER.");
+					StandardHTMLDialog.Show(
+						infrastructure.LanguageManager.GetString(3473),
+						ex.Message,
+						MessageBoxButtons.OK,
+						MessageBoxIcon.Error);
 				}
 			} //catch(ESQLError ex)
 			catch(EPrimaryObjectsNotSaved ex)
             {
+				infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 				ProtocolSender.Instance.LogException(ex, infrastructure);
+				StandardHTMLDialog.Show(
+					infrastructure.LanguageManager.GetString(3473),
+					ex.Message,
+					MessageBoxButtons.OK,
+					MessageBoxIcon.Error);
 			} //catch(EPrimaryObjectsNotSaved ex)
 			catch(Exception ex)
             {
@@ -215,12 +232,8 @@ namespace Quaretix.InShop.Designer.Modules
 							if (CheckNameAndCatalogueNumber())
                             {
 								actualItem.Save(true);
-								BindItems();
+								BindAllItems();
 							} //if
-							// This save and bind-all also run after the Yes branch's validation
-							// fails, and after BindItems has already committed.
-							actualItem.Save(true);
-							BindAllItems();
 							break;
 					} //switch(dialogResult)
 				}
