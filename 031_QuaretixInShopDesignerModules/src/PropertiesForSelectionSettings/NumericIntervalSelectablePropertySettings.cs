@@ -12,6 +12,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 	public partial class NumericIntervalSelectablePropertySettings : UserControl, IProductSelectablePropertyInterface
 	{
 		private ProductsCodebookEdit codebookEdit = null;
+		private bool showingData = false;
 
 		public event EventHandler OnDataChanged;
 
@@ -85,10 +86,12 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 		public void ShowData()
 		{
 
+			showingData = true;
 			ulPropertyName.Text = codebookEdit.Infrastructure.LanguageManager.GetString( StringId.PSS_NumericIntervalValue_PropertyName );
 			if( codebookEdit.ActualObjectSelectableProperty != null )
 			{
 				ceValue.Enabled = lblValue.Enabled = !this.ReadOnly;
+				gbCharges.Enabled = cbUseCharges.Enabled = !this.ReadOnly;
 				// Int32.MinValue marks an unset default, and Max then shows NumberFrom instead;
 				// e.g. unset with a range of 5..20 shows 5.
 				if (codebookEdit.ActualObjectSelectableProperty.DefaultNumber == Int32.MinValue)
@@ -120,6 +123,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 				ceValue.Enabled = lblValue.Enabled = false;
 				gbCharges.Enabled = cbUseCharges.Enabled = leCharge.Enabled = lblChargeStep.Enabled = lblChargeUnit.Enabled = ceChargeStep.Enabled = false;
 			}
+			showingData = false;
 		}
 
 		private void ceValue_OnValueChanged_1(object sender, EventArgs e)
@@ -152,6 +156,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 		/// </summary>
 		private void cbUseCharges_CheckedChanged(object sender, EventArgs e)
 		{
+			if (showingData) return;
 			if (this.ReadOnly) return;
 
 			if (codebookEdit == null)
