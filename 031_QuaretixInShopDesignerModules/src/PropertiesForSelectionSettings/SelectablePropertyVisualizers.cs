@@ -75,9 +75,14 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 			{
 				this.lblValue.Enabled = this.dtpDate.Enabled = !this.ReadOnly;
 				// Setting dtpDate.Value raises dtpDate_ValueChanged when the value differs, so
-				// showing data can also store it and call DataChanged.
+				// showing data can also store it and call DataChanged. An unset date shows today,
+				// which is not stored.
 				if (this.codebookEdit.ActualObjectSelectableProperty.DefaultDate == System.DateTime.MinValue)
-					this.dtpDate.Value = this.codebookEdit.ActualObjectSelectableProperty.DefaultDate;
+				{
+					this.dtpDate.ValueChanged -= new System.EventHandler(this.dtpDate_ValueChanged);
+					this.dtpDate.Value = System.DateTime.Today;
+					this.dtpDate.ValueChanged += new System.EventHandler(this.dtpDate_ValueChanged);
+				}
 				else
 					this.dtpDate.Value = this.codebookEdit.ActualObjectSelectableProperty.DefaultDate;
 			}
@@ -246,8 +251,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 			// value
 			if (this.codebookEdit.ActualObjectSelectableProperty != null)
 			{
-				// Both choices are enabled here whenever a property is selected.
-				this.lblValue.Enabled = this.rbOn.Enabled = this.rbOff.Enabled = true;
+				// Both choices are enabled here when a property is selected and the editor is not read-only.
+				this.lblValue.Enabled = this.rbOn.Enabled = this.rbOff.Enabled = !this.ReadOnly;
 				// Checking one radio button unchecks the other in the same container. The change
 				// raises RadioCheckedChanged, which writes the value back.
 				if (this.codebookEdit.ActualObjectSelectableProperty.DefaultBool)
@@ -467,6 +472,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings
 			if (this.codebookEdit.ActualObjectSelectableProperty != null)
 			{
 				this.dtpValue.Enabled = this.lblValue.Enabled = !this.ReadOnly;
+				this.gbCharges.Enabled = this.cbUseCharges.Enabled = !this.ReadOnly;
 				if (this.codebookEdit.ActualObjectSelectableProperty.DefaultDate == System.DateTime.MinValue)
 				{
 					if (this.codebookEdit.ActualObjectSelectableProperty.DefaultDate != System.DateTime.MinValue)
