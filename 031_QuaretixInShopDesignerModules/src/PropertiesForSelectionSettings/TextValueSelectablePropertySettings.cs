@@ -7,6 +7,7 @@ using Quaretix.InShop.Designer.Codebooks;
 namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings {
 	public partial class TextValueSelectablePropertySettings : UserControl, IProductSelectablePropertyInterface {
 		ProductsCodebookEdit codebookEdit;
+		bool showingData;
 
 		public event EventHandler OnDataChanged;
 
@@ -43,6 +44,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings {
 		}
 
 		public void ShowData() {
+			showingData = true;
+			try {
 			ulPropertyName.Text = codebookEdit.Infrastructure.LanguageManager.GetString(811);
 
 			if (codebookEdit.ActualObjectSelectableProperty != null) {
@@ -77,6 +80,9 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings {
 
 			} else {
 				lblValue.Enabled = tbValue.Enabled = false;
+			}
+			} finally {
+				showingData = false;
 			}
 		}
 
@@ -132,7 +138,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings {
 		}
 
 		private void tbValue_TextChanged(object sender, EventArgs e) {
-			if (ReadOnly == true) return;
+			if (ReadOnly == true || showingData) return;
 			codebookEdit.DataChanged();
 		}
 	}
