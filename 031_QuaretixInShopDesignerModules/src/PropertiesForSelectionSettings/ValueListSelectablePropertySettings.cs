@@ -73,7 +73,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesForSelectionSettings {
 						lbValues.Items.Add(codebookEdit.ActualObjectSelectableProperty.Property.PropertyTextValues[i]);
 
 				if (codebookEdit.ActualObjectSelectableProperty != null) {
-					lbValues.Enabled = lblValue.Enabled = true;
+					lblValue.Enabled = true;
+					lbValues.Enabled = !ReadOnly;
 					for (int i = 0; i <= lbValues.Items.Count - 1; i++) {
 						for (int j = 0; j <= codebookEdit.ActualObjectSelectableProperty.ProductPropertyTextValueRefinements.Count - 1; j++)
 							if (codebookEdit.ActualObjectSelectableProperty.ProductPropertyTextValueRefinements[j].PropertyTextValue.PrimaryKey == ((PropertyTextValue)lbValues.Items[i]).PrimaryKey) {
