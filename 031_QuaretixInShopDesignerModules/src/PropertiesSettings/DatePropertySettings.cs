@@ -107,13 +107,13 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
             showData();
             // showData runs first. Only existing objects get a reloaded original; new ones leave
             // reset off.
-            if (codebookEdit.ActualObjectProperty.GetTotalSaveState() != EnumSaveState.New)
+            if ((codebookEdit.ActualObjectProperty != null) && (codebookEdit.ActualObjectProperty.GetTotalSaveState() != EnumSaveState.New))
             {
                 originalObject = new ProductPropertyRefinement(codebookEdit.Infrastructure.BusinessCore, codebookEdit.ActualObjectProperty.PrimaryKey);
             }
             else
                 originalObject = null;
-            btnReset.Enabled = ((codebookEdit.ActualObjectProperty.GetTotalSaveState() == EnumSaveState.Modified) && (!ReadOnly));
+            btnReset.Enabled = ((codebookEdit.ActualObjectProperty != null) && (codebookEdit.ActualObjectProperty.GetTotalSaveState() == EnumSaveState.Modified) && (!ReadOnly));
         }
 
 
