@@ -214,7 +214,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
                             {
                                 for (int i = 0; i <= cbValue.Items.Count - 1; i++)
                                 {
-                                    if (((PropertyTextValue)cbValue.Items[i]).IDProperty == codebookEdit.ActualObjectProperty.Property.DefaultPropertyTextValue.IDProperty)
+                                    if (((PropertyTextValue)cbValue.Items[i]).PrimaryKey == codebookEdit.ActualObjectProperty.Property.DefaultPropertyTextValue.PrimaryKey)
                                     {
                                         cbValue.SelectedIndex = i;
                                         break;
@@ -316,6 +316,7 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
             if (rbUseDefault.Checked)
             {
                 codebookEdit.ActualObjectProperty.DefaultPropertyTextValue = null;
+                codebookEdit.ActualObjectProperty.ProductPropertyTextValueRefinements.Remove(codebookEdit.ActualObjectProperty.ProductPropertyTextValueRefinements.GetItems());
             }
             else
             {
