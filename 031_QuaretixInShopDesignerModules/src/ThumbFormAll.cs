@@ -117,8 +117,8 @@ namespace Quaretix.InShop.Designer.Modules
 
         /// <summary>
         /// Batch variant that loads the product at RowID and either refreshes the preview or only
-        /// generates the thumbnail. Exceptions are logged and not rethrown, so the caller goes on
-        /// to ApplyPicture with tool.Thumbnail as it then stands.
+        /// generates the thumbnail. Exceptions are logged and not rethrown; the tool is then
+        /// disabled, so the caller skips ApplyPicture for this product.
         /// </summary>
         private void UpdateGuiData(int width, int height, bool Proportional, bool fixedWidth, DesignerGlobalConstants.Constants.EnumPictureSize pictureSize, bool batchMode)
         {
@@ -136,7 +136,7 @@ namespace Quaretix.InShop.Designer.Modules
                     pictureFile = sqlFileSystem.GetFileByID(p.IDPicture);
                 }
 
-                if (pictureFile != null)
+                if (pictureFile != null && pictureFile.Data != null)
                 {
                     tool.Enabled = true;
 
@@ -164,6 +164,7 @@ namespace Quaretix.InShop.Designer.Modules
             }
             catch (Exception ex)
             {
+                tool.Enabled = false;
                 ProtocolSender.Instance.LogException(ex, InstanceInfo.Infrastructure,
                     "UpdateGuiData(" + width + "," + height + ", " + Proportional + ", " + fixedWidth + ")");
             }
@@ -420,9 +421,10 @@ namespace Quaretix.InShop.Designer.Modules
                         // in step with the product being processed.
                         hScrollBar.Value = RowID;
                         // Preview is only refreshed when a single product is processed.
-                        UpdateGuiData(width, height, Proportional, fixEnlarge, tool.PictureSize, sCol.Count > 1);
+                        UpdateGuiData(width, height, Proportional, fixedWidth, tool.PictureSize, sCol.Count > 1);
 
-                        ApplyPicture();
+                        if (tool.Enabled)
+                            ApplyPicture();
 
                         wf.SetProgressBarValue(idx);
                     }
