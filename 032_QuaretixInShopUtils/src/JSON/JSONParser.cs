@@ -575,6 +575,8 @@ namespace Quaretix.InShop.Utils.JSON
                             value = JSONObject.UnescapeCharacters(value);
                             parsed = value;
                             break;
+                        case TokenKind.EOL:
+                            break;
                         default:
                             value += token.Value;
                             break;
@@ -714,18 +716,18 @@ namespace Quaretix.InShop.Utils.JSON
 
         private static void addItemToList(List<object> List, string item)
         {
-            // Object items are checked after trimming but array items are not, so whitespace
-            // around [..] sends the item to CastValue.
+            // Object and array items are both checked after trimming, so whitespace around
+            // {..} or [..] does not change how the item is parsed.
             if (item != null && item.Trim().StartsWith("{") && item.Trim().EndsWith("}"))
             {
                 JSONObject obj = JSONParser.Parse(item.Trim());
                 List.Add(obj);
             }
-            else if (item != null && item.StartsWith("[") && item.EndsWith("]"))
+            else if (item != null && item.Trim().StartsWith("[") && item.Trim().EndsWith("]"))
             {
                 // The outer brackets are removed because ParseArray expects only the body. For
                 // example, "[1,2]" becomes "1,2".
-                string itemArr = item.Substring(1, item.Length - 2);
+                string itemArr = item.Trim().Substring(1, item.Trim().Length - 2);
                 object[] obj = JSONParser.ParseArray(itemArr);
                 List.Add(obj);
             }
