@@ -722,17 +722,28 @@ namespace Quaretix.InShop.Utils.Pdf
             {
                 // For vertically centred text the start point moves up so the block sits around
                 // the centre. For example, with 3 lines of height 20 the first line moves up by
-                // (20 / 2) * 3 / 2 = 15.
-                location = new XPoint(location.X, location.Y - ((textHeight / 2) * textToAdd.Length / 2.0));
+                // 20 * (3 - 1) / 2 = 20.
+                location = new XPoint(location.X, location.Y - (textHeight * (textToAdd.Length - 1) / 2.0));
             }
 
             //Using background
             if (setting.UseBackground)
             {
-                // The background rectangle is measured from all lines joined with line breaks and
-                // then grown by 3 points on each side. It is drawn before the text so the text
+                // The background rectangle covers the rectangles of all lines stacked as drawn and
+                // is then grown by 3 points on each side. It is drawn before the text so the text
                 // stays on top.
-                var allRext = setting.GetXTextRectangle(pp, gfx, string.Join("\r\n", textToAdd), font);
+                var allRext = XRect.Empty;
+                double firstShift = 0;
+                if (sFormat.LineAlignment == XLineAlignment.Center)
+                    firstShift = -textHeight * (textToAdd.Length - 1) / 2.0;
+                else if (setting.Position == EnumAddTextPosition.BOTTOMLEFT || setting.Position == EnumAddTextPosition.BOTTOMMIDDLE || setting.Position == EnumAddTextPosition.BOTTOMRIGHT)
+                    firstShift = -textHeight * (textToAdd.Length - 1);
+                for (int li = 0; li < textToAdd.Length; li++)
+                {
+                    var lineRect = setting.GetXTextRectangle(pp, gfx, textToAdd[li], font);
+                    lineRect.Offset(0, firstShift + li * textHeight);
+                    allRext.Union(lineRect);
+                }
                 allRext.Inflate(3, 3);
                 var clr = XColor.FromArgb(setting.BackgroundColor.A, setting.BackgroundColor.R, setting.BackgroundColor.G, setting.BackgroundColor.B);
                 var backBrush = new XSolidBrush(clr);
