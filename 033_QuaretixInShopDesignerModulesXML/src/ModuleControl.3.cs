@@ -740,7 +740,7 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
 					{
 						if (domexists == false)
 						{
-							ShowRegZboziCZStatus();
+							BeginInvoke(new Action(ShowRegZboziCZStatus));
 						}
 					}
 				}
@@ -754,7 +754,13 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
 				{
 					_lastXmlFeedCheck = DateTime.Now;
 					_checkedDomainExists = false;
-					ShowRegZboziCZStatus();
+					try
+					{
+						BeginInvoke(new Action(ShowRegZboziCZStatus));
+					}
+					catch (InvalidOperationException)
+					{
+					}
 				}
 			}
 			catch (Exception)
