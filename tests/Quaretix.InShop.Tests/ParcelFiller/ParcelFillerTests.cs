@@ -70,6 +70,25 @@ namespace Quaretix.InShop.Tests.ParcelFiller
         }
 
         [Fact]
+        public void Optimize_SearchesAgainAfterAStoppedSearch()
+        {
+            // only one of the cubes fits, so no try ends the search early
+            var packets = Enumerable.Range(0, 5).Select(i => (IPacket)new Packet("c" + i, 16, 16, 16, 1, false)).ToList();
+            var options = new ParcelOptimizer.OptimizerOptions { ThoroughLookEnabled = false };
+            var optimizer = new ParcelOptimizer();
+            EventHandler<ProgressEventArgs> stop = (s, e) => optimizer.Stop();
+            optimizer.OnProgress += stop;
+            optimizer.Optimize(new Parcel("P", 30, 30, 30), packets, null, null, options);
+            optimizer.OnProgress -= stop;
+            int tries = 0;
+            optimizer.OnProgress += (s, e) => tries++;
+
+            optimizer.Optimize(new Parcel("P", 30, 30, 30), packets, null, null, options);
+
+            Assert.True(tries >= options.FirstLookOptions.MaxMainBranches, tries + " tries");
+        }
+
+        [Fact]
         public void PlacePackets_EliminatingInaccessiblePoints_KeepsThePointsTheSmallestPacketFits()
         {
             // 12 packets of 10 × 20 × 5 fill the parcel exactly; their middle side is the length
