@@ -13,6 +13,25 @@ namespace Quaretix.InShop.Tests.DataExchange
     public class FtpClientTests
     {
         [Fact]
+        public void DownloadFile_ReplacesALongerLocalFile()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                UserData userData = MainExchanger.ReadConfig(stand.ConfigFile, "1");
+                FtpClient ftp = new FtpClient(userData) { Passive = userData.ConfigTable.PassiveMode, ProxySettings = userData.ConfigTable.ProxySettings };
+                string name = "test-" + Guid.NewGuid().ToString("N") + ".txt";
+                string source = Path.Combine(stand.Dir, name), downloaded = Path.Combine(stand.Dir, "downloaded.txt");
+                File.WriteAllText(source, "new data");
+                ftp.UploadFile(source, name);
+                File.WriteAllText(downloaded, "the data of an earlier download");
+
+                ftp.DownloadFile(name, downloaded, true);
+
+                Assert.Equal("new data", File.ReadAllText(downloaded));
+            }
+        }
+
+        [Fact]
         public void UploadFile_PutsTheFileOnTheServerWhereItIsListedAndDownloaded()
         {
             using (ExchangeStand stand = new ExchangeStand())
