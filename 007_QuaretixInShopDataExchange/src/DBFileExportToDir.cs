@@ -124,7 +124,7 @@ namespace Quaretix.InShop.DataExchange
             DirectoryFunctions.CreateDirectory(Path.GetDirectoryName(XmlPath), _UserData.AllowLongPathNames);
             if (_UserData.AllowLongPathNames)
             {
-                using (FileStream writeStream = FileFunctions.OpenWrite(XmlPath, _UserData.AllowLongPathNames))
+                using (FileStream writeStream = FileFunctions.Create(XmlPath, _UserData.AllowLongPathNames))
                 {
                     doc.Save(writeStream);
                 }
