@@ -5,11 +5,11 @@ namespace Mon2kdbeExecutor.MoneyConnectors
 {
     /// <summary>
     /// A price-list row with two fields, Zkratka and then Nazev. As in TableRow, the first MoveNext
-    /// skips field 0.
+    /// lands on field 0.
     /// </summary>
     class MoneyDatPriceRow : MoneyDatRow, IEnumerator
     {
-        int _fieldIndex = 0;
+        int _fieldIndex = -1;
         public string Zkratka { get; set; }
         public string Nazev { get; set; }
 
@@ -41,7 +41,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
 
         public void Reset()
         {
-            _fieldIndex = 0;
+            _fieldIndex = -1;
         }
     }
 }
