@@ -25,6 +25,17 @@ namespace Quaretix.InShop.Tests.Utils
         }
 
         [Fact]
+        public void ArraysOverSeveralLines_KeepTheirItems()
+        {
+            JSONObject json = JSONParser.Parse2("{\n \"empty\": [\n ],\n \"n\": [\n 1,\n 2\n ]\n}");
+            Assert.Empty((object[])json["empty"]);
+            Assert.Equal(new object[] { 1, 2 }, (object[])json["n"]);
+
+            object[] nested = (object[])JSONParser.Parse("{\"m\": [\n [1, 2]\n]}")["m"];
+            Assert.Equal(new object[] { 1, 2 }, Assert.IsType<object[]>(Assert.Single(nested)));
+        }
+
+        [Fact]
         public void Parse2_MissingValueOrBrace_Throws()
         {
             var e = Assert.Throws<FormatException>(() => JSONParser.Parse2("{\"a\": 1,\n \"b\": }"));
