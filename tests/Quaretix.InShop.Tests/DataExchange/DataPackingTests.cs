@@ -12,6 +12,31 @@ namespace Quaretix.InShop.Tests.DataExchange
     public class DataPackingTests
     {
         [Fact]
+        public void DeleteRecursively_RemovesALinkedFolderButNotItsFiles()
+        {
+            // the exchange's removal of its old folders (MainExchanger.DeleteOldDirectories)
+            string dir = Path.Combine(Path.GetTempPath(), "inshop-delete-" + Guid.NewGuid().ToString("N"));
+            string tree = Path.Combine(dir, "tree"), target = Path.Combine(dir, "target");
+            try
+            {
+                Directory.CreateDirectory(tree);
+                Directory.CreateDirectory(target);
+                File.WriteAllText(Path.Combine(tree, "old.txt"), "old");
+                File.WriteAllText(Path.Combine(target, "kept.txt"), "kept");
+                System.Diagnostics.Process.Start("ln", "-s \"" + target + "\" \"" + Path.Combine(tree, "link") + "\"").WaitForExit();
+
+                System.IO.Win32.DirectoryFunctions.Delete(tree, true, false);
+
+                Assert.False(Directory.Exists(tree));
+                Assert.True(File.Exists(Path.Combine(target, "kept.txt")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void Pack_SplitsTheFolderIntoVolumesThatUnpackToTheSameFiles()
         {
             string dir = Path.Combine(Path.GetTempPath(), "inshop-packing-" + Guid.NewGuid().ToString("N"));
