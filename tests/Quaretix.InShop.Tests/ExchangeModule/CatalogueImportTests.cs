@@ -108,6 +108,27 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// A list's popup of the settings page's tree shows a stored "všechny kromě vybraných"
+        /// ("Language:![{id}]", set as ImportCatalogPage4 sets it) as it is, so the schema keeps
+        /// the chosen items excluded.
+        /// </summary>
+        [Fact]
+        public void AListsPopupKeepsAnExcludingSelection()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            using (CollImportModeControl ctrl = new CollImportModeControl())
+            {
+                ctrl.KeyType1 = Quaretix.InShop.BusinessLayer.ISObjectTypeEnum.LANGUAGE;
+                string language = ((IDName)ExchangeDesigner.Find<CheckedListBox>(ctrl, "chkKeys1").Items[0]).ID;
+                ctrl.InvertSelectedItems1 = true;
+                ctrl.SelectedItems1 = new System.Collections.Generic.List<string> { language };
+
+                Assert.Equal(new[] { language }, ctrl.SelectedItems1);
+                Assert.True(ctrl.InvertSelectedItems1);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
