@@ -123,6 +123,24 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// A saved profile keeps the CSV's output encoding: it is read back from what was stored.
+        /// </summary>
+        [Fact]
+        public void AProfileKeepsItsOutputEncoding()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            {
+                ExportData data = new ExportData();
+                data.OutputEncoding = System.Text.Encoding.UTF8;
+                XmlDocument document = new XmlDocument();
+                XmlNode node = document.AppendChild(document.CreateElement("ExportProfile"));
+                new ExportProfile(data).ToXml(node);
+
+                Assert.Equal(System.Text.Encoding.UTF8, new ExportProfile(node).OutputEncoding);
+            }
+        }
+
         [Fact]
         public void ExportsTheProductsToCsv()
         {
