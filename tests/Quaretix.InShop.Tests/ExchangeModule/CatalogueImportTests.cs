@@ -46,6 +46,39 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         }
 
         /// <summary>
+        /// The next import's settings page shows "Odstranit položky…" ticked when the last import
+        /// (its settings taken over) removed the items the file lacks.
+        /// </summary>
+        [Fact]
+        public void TheNextImportShowsTheLastImportsRemovalTicked()
+        {
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    string file = Path.Combine(designer.Dir, "katalog.xml");
+                    File.WriteAllText(file, "<DATA><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
+                        + "<NAME>Talíř</NAME><EAN>456</EAN></PRODUCT></PRODUCTS></DATA>");
+                    Import(designer, file, true);
+                    bool? ticked = null;
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                    {
+                        ((ImportCatalogPage1)wizard.CurrentPage).ReadFile(file);
+                        wizard.NextButton.PerformClick();
+                        ticked = ExchangeDesigner.Find<CheckBox>((Control)wizard.CurrentPage, "chkRemoveOldItems").Checked;
+                        wizard.Close();
+                    });
+                    designer.Invoke("ImportCatalog");
+                    Assert.True(ticked);
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
+        /// <summary>
         /// Runs the catalogue import on the file, with one setting for all lists, its "Odstranit
         /// položky nevyskytující se v importovaném souboru" as given.
         /// </summary>
