@@ -141,6 +141,36 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// A text export with the columns separated by "tabulátor", chosen in its options group.
+        /// </summary>
+        [Fact]
+        public void ExportsTheProductsToTextSeparatedByTabs()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    bool enabled = false;
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                    {
+                        enabled = ExchangeDesigner.Find<GroupBox>((Control)wizard.CurrentPage, "gbFormatCSV").Enabled;
+                        ExchangeDesigner.Find<ComboBox>((Control)wizard.CurrentPage, "cbColumnSeparator").SelectedIndex = 2;
+                        Export(wizard, designer.Dir);
+                    });
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, "TXT");
+
+                    Assert.True(enabled);
+                    Assert.Equal(new[] { "UniqueID\tCATALOGUENUMBER\tNAME\tEAN", "X-1\tX-1\tHrnek\t123" }, File.ReadAllLines(Path.Combine(designer.Dir, "PRODUCT.txt")));
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
         [Fact]
         public void ExportsTheProductsToCsv()
         {
