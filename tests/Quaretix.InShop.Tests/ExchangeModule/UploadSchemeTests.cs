@@ -69,6 +69,26 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// The upload's finish handler (the one the list's upload button passes) is told its end once.
+        /// </summary>
+        [Fact]
+        public void TheUploadTellsItsFinishHandlerOnce()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner(true))
+            {
+                int calls = 0;
+                TransferEventArgs finished = null;
+                designer.Invoke("RunExchangeFromAgend", "CATALOGUE", true, 1, (EventHandler<TransferEventArgs>)((sender, e) => { calls++; finished = e; }), true, true);
+                for (DateTime end = DateTime.Now.AddMinutes(2); finished == null && DateTime.Now < end; )
+                    Application.DoEvents();
+
+                Assert.True(finished != null && finished.Status == TransferStatus.Data_transfer_concluded_correctly,
+                    finished == null ? "not finished" : finished.Status + " " + finished.Error);
+                Assert.Equal(1, calls);
+            }
+        }
+
         static void AddLanguage(DBEngine db, string name)
         {
             db.ExecuteNonQuery(CommandType.Text, "WITH o AS (INSERT INTO ISObject (intIDISObjectType, intIDNest, strExternalID, bitBuiltIn, bitIsDeleted, datCreatedOn, datChangedOn)"
