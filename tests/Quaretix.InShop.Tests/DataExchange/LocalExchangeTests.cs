@@ -71,6 +71,41 @@ namespace Quaretix.InShop.Tests.DataExchange
             }
         }
 
+        /// <summary>
+        /// A data file of the import type updatedisabled adds its new records and leaves the existing ones as they are.
+        /// </summary>
+        [Fact]
+        public void OnlyImportToDB_WithUpdatesDisabledAddsNewLanguagesAndKeepsTheExistingOnes()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                stand.WriteExchangeConfig("IMPORT", "<IMPORT><DATA MoreCollectionsInOneFile=\"true\" XmlFile=\"DATA.xml\"><LANGUAGE ISObjectType=\"LANGUAGE\"><Name /></LANGUAGE></DATA></IMPORT>");
+                string inDir = Path.Combine(stand.Dir, "in");
+                Directory.CreateDirectory(inDir);
+                File.WriteAllText(Path.Combine(inDir, "DATA.xml"), "<DATA Mode=\"changes\" ImportType=\"updatedisabled\"><LANGUAGE>"
+                    + "<LANGUAGE UniqueID=\"U1\"><NAME>Změněný</NAME></LANGUAGE><LANGUAGE UniqueID=\"U2\"><NAME>Druhý</NAME></LANGUAGE></LANGUAGE></DATA>");
+                db.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest, datChangedOn) VALUES (11, 'U1', 1, now());"
+                    + " INSERT INTO Language (strName, intIDCurrency, bitIsDefault, intIDISObject) SELECT 'První', 1, false, intIDISObject FROM ISObject WHERE strExternalID = 'U1'");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ExportType = "IMPORT";
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
+
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("První|Druhý", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT string_agg(l.strName, '|' ORDER BY o.strExternalID) FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID IN ('U1', 'U2')"));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('U1', 'U2'));"
+                        + " DELETE FROM ISObject WHERE strExternalID IN ('U1', 'U2')");
+                }
+            }
+        }
+
         [Fact]
         public void FillDemoData_ImportsTheDemoDataOfTheMachine()
         {
