@@ -292,7 +292,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             }
             set
             {
-                if (value >= 0 || value < Count)
+                if (value >= 0 && value < Count)
                     _Cursor = value;
                 else
                     throw new Misc.Exceptions.EInvalidItemInCollection();
