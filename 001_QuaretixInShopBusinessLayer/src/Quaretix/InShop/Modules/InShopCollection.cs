@@ -177,7 +177,7 @@ namespace Quaretix.InShop.Modules {
         public int RecNo {
             get { return _Cursor; }
             set {
-                if (value >= 0 || value < Count)
+                if (value >= 0 && value < Count)
                     _Cursor = value;
                 else
                     throw new EInvalidItemInCollection();
