@@ -563,7 +563,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                             {
                                 domainExportResult.Phases.Add(FeedExportPhaseEnum.DOMAIN_REPLACING);
                                 phaseStatus = await domainStatus.StartPhaseAsync(ExportPhase.ReplaceDomain);
-                                bool skipReplacing = CanSkipFeedExportPhase(prevDomainStatus, ExportPhase.ReplaceDomain);
+                                bool skipReplacing = skipTransformation && CanSkipFeedExportPhase(prevDomainStatus, ExportPhase.ReplaceDomain);
                                 if (!skipReplacing)
                                 {
                                     lastPhase = "replacing domain name with domain " + domainName;
@@ -637,11 +637,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                                 actionRegistration.StartPhase(string.Format("XML Feed \"{0}\": SPLIT file: {4} (domain: {1}, lang: {2}, currency: {3})", item.Name, domainName, item.LangCode, item.CurrencyCode, Path.GetFileName(targetFileForDomain)));
                                 List<string> prevSplittedFiles = GetPrevSplittedFiles(targetFileForDomain, domain);
                                 List<string> outputFiles = await SplitXmlFileAsync(targetFileForDomain, domain, item.LimitMaxSize, item.LimitMaxItemsCount, item.ResultRecordXPath);
-                                // SkipWhile only drops leading files that are also in the new
-                                // output. After the first file that is not in the output, every
-                                // remaining file is queued for deletion, including ones that are
-                                // still in use.
-                                List<string> outdatedSplittedFiles = prevSplittedFiles.SkipWhile(f => outputFiles.Any(f2=> StaticFunctions.AreEqual(f, f2))).ToList();
+                                // Only previous files that are not in the new output are queued
+                                // for deletion.
+                                List<string> outdatedSplittedFiles = prevSplittedFiles.Where(f => !outputFiles.Any(f2=> StaticFunctions.AreEqual(f, f2))).ToList();
                                 cleanUpFiles.AddRange(outdatedSplittedFiles);
 
                                 
