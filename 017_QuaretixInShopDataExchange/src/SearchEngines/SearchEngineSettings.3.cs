@@ -461,7 +461,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 								(previouslyExportedFile != null && previouslyExportedFile.Domain == "$DOMAIN_NAME"))
 							{
 								exportPhaseStatus = exportStatus.StartPhase(ExportPhase.ReplaceDomain);
-								bool canSkipReplaceDomainPhase = CanSkipFeedExportPhase(previouslyExportedStatus, ExportPhase.ReplaceDomain);
+								bool canSkipReplaceDomainPhase = canSkipTransformationPhase && CanSkipFeedExportPhase(previouslyExportedStatus, ExportPhase.ReplaceDomain);
 
 								if (!canSkipReplaceDomainPhase)
 								{
@@ -519,11 +519,10 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 								List<string> prevSplittedFiles = GetPrevSplittedFiles(outputFileOrigin, domain);
 								List<string> outputFiles = SplitXmlFile(outputFileOrigin, domain, item.LimitMaxSize,
 									item.LimitMaxItemsCount, item.ResultRecordXPath);
-								// SkipWhile stops at the first old part that is not among the new
-								// parts, so the old files from that point on are removed; for
+								// Old parts that are not among the new parts are removed; for
 								// example old parts a, b, c and new parts a, b leave only c for
 								// deletion.
-								List<string> exceededPrevSplittedFiles = prevSplittedFiles.SkipWhile(prevFile => outputFiles.IndexOf(prevFile) > -1).ToList();
+								List<string> exceededPrevSplittedFiles = prevSplittedFiles.Where(prevFile => outputFiles.IndexOf(prevFile) == -1).ToList();
 
 								filesToRemove.AddRange(exceededPrevSplittedFiles);
 
