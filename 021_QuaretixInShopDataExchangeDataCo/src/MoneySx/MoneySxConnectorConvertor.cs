@@ -52,9 +52,9 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneySx
 		protected override DataConnector GetDataConnector()
 		{
 			// The configuration is regenerated first, so the loaded file reflects the current
-			// settings. If validation fails, no save happens and the previously saved file is
-			// loaded.
-			connectorManager.GenerateConfig();
+			// settings. If validation fails, the conversion stops before the previously saved
+			// file is loaded.
+			if (!connectorManager.GenerateConfig().IsValid) throw new Exception("Nastavení napojení není platné");
 
 			Configuration config = ConfigurationManager.Load(connectorManager.Setuper.ConfigurationPath);
 			MoneySxConnector connector = new MoneySxConnector(config, new XmlRelationDatabase(), connectorManager.getDataStore());
