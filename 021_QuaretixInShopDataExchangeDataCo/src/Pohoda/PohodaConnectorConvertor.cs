@@ -26,11 +26,11 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
         }
 
         /// <summary>
-        /// The config is regenerated on each call, but its validity result is not checked here.
+        /// The config is regenerated on each call; an invalid one stops the conversion.
         /// </summary>
         protected override DataConnector GetDataConnector()
         {
-            connectorManager.GenerateConfig();
+            if (!connectorManager.GenerateConfig().IsValid) throw new Exception("Nastavení napojení není platné");
 
             Configurations.Configuration configuration =
                         Configurations.ConfigurationManager.Load(connectorManager.Setuper.ConfigurationPath);
