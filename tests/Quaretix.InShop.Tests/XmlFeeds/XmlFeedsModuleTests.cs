@@ -96,6 +96,25 @@ namespace Quaretix.InShop.Tests.XmlFeeds
         }
 
         [Fact]
+        public void ExportAfterAnInterruptedRun_SucceedsAndKeepsItsStatusAsTheLast()
+        {
+            SearchEnginesExportStatus status = null;
+            ExportFeed("<item Name=\"zbozi\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"zbozi.xslt\" OutputFile=\"zbozi.txt\""
+                + " LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" />", "<xsl:output method='text'/><xsl:template match='/'>feed</xsl:template>",
+                // the status file of an earlier run that stopped before its end
+                robots => File.WriteAllText(Path.Combine(robots, "_currentStatus.xml"), "<FeedExportStatus name=\"All\" started=\"2026-01-01T10:00:00.0000000\""
+                    + " result=\"UNDEFINED\" difExport=\"false\" skippedBigChange=\"false\" />"),
+                robots =>
+                {
+                    Assert.Equal("feed", File.ReadAllText(Path.Combine(robots, "zbozi.txt")));
+                    Assert.False(File.Exists(Path.Combine(robots, "_currentStatus.xml")));
+                    status = new SearchEnginesExportStatus(Path.Combine(robots, "_lastStatus.xml"), true);
+                });
+            Assert.True(status.IsFinished);
+            Assert.Equal(EnumFinishState.SUCCESS, status.Result);
+        }
+
+        [Fact]
         public void RegistrationCheckFindsAPresentAndAMissingFeed()
         {
             bool feedPresent = true;
@@ -187,6 +206,21 @@ namespace Quaretix.InShop.Tests.XmlFeeds
         /// </summary>
         string ExportFeed()
         {
+            string feed = null;
+            ExportFeed("<item Name=\"zbozi\" ObjectType=\"level\" ExportTemplate=\"levels.xml\""
+                + " TransformTemplate=\"zbozi.xslt\" OutputFile=\"zbozi.txt\" LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" />",
+                "<xsl:output method='text'/><xsl:template match='/'><xsl:value-of select='//SETTINGS/ZBOZICZPAYCLICKVALUE'/>;"
+                + "<xsl:for-each select='//ZBOZICZDELIVERIESMAPPING/MAPPING'><xsl:value-of select='INSHOPID'/>=<xsl:value-of select='EXTERNALID'/>;</xsl:for-each>"
+                + "</xsl:template>", null, robots => feed = File.ReadAllText(Path.Combine(robots, "zbozi.txt")));
+            return feed;
+        }
+
+        /// <summary>
+        /// Exports the feed item through the template's content (017's export with force), after prepare
+        /// has seen the output folder; then read sees it.
+        /// </summary>
+        void ExportFeed(string item, string template, Action<string> prepare, Action<string> read)
+        {
             string dir = Path.Combine(Path.GetTempPath(), "inshop-xmlfeeds-" + Guid.NewGuid().ToString("N"));
             string robots = Directory.CreateDirectory(Path.Combine(dir, "robots")).FullName;
             BusinessCore core = StandIn.Login();
@@ -201,19 +235,17 @@ namespace Quaretix.InShop.Tests.XmlFeeds
                         + " INSERT INTO Account (strUsername, bitDisabled, intIDLanguage, intIDCurrency, intIDPriceList, intIDISObject)"
                         + " SELECT 'GUEST', false, 1, 1, 1, intIDISObject FROM ISObject WHERE strExternalID = 'GUEST';"
                         + " INSERT INTO Level (intIDISObject, intType) SELECT intIDISObject, 1 FROM ISObject WHERE strExternalID = 'ROOT'");
-                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items><item Name=\"zbozi\" ObjectType=\"level\" ExportTemplate=\"levels.xml\""
-                        + " TransformTemplate=\"zbozi.xslt\" OutputFile=\"zbozi.txt\" LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" /></items>");
+                    File.WriteAllText(Path.Combine(dir, "ses.xml"), "<items>" + item + "</items>");
                     File.WriteAllText(Path.Combine(dir, "levels.xml"), "<EXPORT><LEVEL ISObjectType=\"LEVEL\"><Name /></LEVEL></EXPORT>");
                     File.WriteAllText(Path.Combine(dir, "zbozi.xslt"), "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
-                        + "<xsl:output method='text'/><xsl:template match='/'><xsl:value-of select='//SETTINGS/ZBOZICZPAYCLICKVALUE'/>;"
-                        + "<xsl:for-each select='//ZBOZICZDELIVERIESMAPPING/MAPPING'><xsl:value-of select='INSHOPID'/>=<xsl:value-of select='EXTERNALID'/>;</xsl:for-each>"
-                        + "</xsl:template></xsl:stylesheet>");
+                        + template + "</xsl:stylesheet>");
+                    prepare?.Invoke(robots);
 
                     SearchEngineSettings settings = new SearchEngineSettings(dir, robots);
                     EnumFinishState result = settings.ExportXml(core, true);
 
                     Assert.True(result == EnumFinishState.SUCCESS, result + " " + settings.LastException);
-                    return File.ReadAllText(Path.Combine(robots, "zbozi.txt"));
+                    read(robots);
                 }
             }
             finally
