@@ -115,6 +115,25 @@ namespace Quaretix.InShop.Tests.XmlFeeds
         }
 
         [Fact]
+        public void SplitFeed_HoldsTheRecordThatReachedAFilesItemLimit()
+        {
+            string big = new string('x', 110000);
+            string[] records = null;
+            ExportFeed("<item Name=\"zbozi\" ObjectType=\"level\" ExportTemplate=\"levels.xml\" TransformTemplate=\"zbozi.xslt\" OutputFile=\"zbozi.xml\""
+                + " LangCode=\"CS\" CurrencyCode=\"CZK\" Domain=\"shop.test\" LimitMaxSize=\"100KB\" LimitMaxItemsCount=\"1\" ResultRecordXPath=\"/FEED/ITEM\" />",
+                "<xsl:template match='/'><FEED><ITEM>first</ITEM><ITEM>" + big + "</ITEM></FEED></xsl:template>", null,
+                robots => records = Directory.GetFiles(robots, "zbozi-(*).xml").OrderBy(file => file).SelectMany(file =>
+                {
+                    System.Xml.XmlDocument part = new System.Xml.XmlDocument();
+                    part.Load(file);
+                    return part.SelectNodes("/FEED/ITEM").Cast<System.Xml.XmlNode>().Select(record => record.InnerText);
+                }).ToArray());
+            Assert.Equal(2, records.Length);
+            Assert.Equal("first", records[0]);
+            Assert.Equal(big, records[1]);
+        }
+
+        [Fact]
         public void RegistrationCheckFindsAPresentAndAMissingFeed()
         {
             bool feedPresent = true;
