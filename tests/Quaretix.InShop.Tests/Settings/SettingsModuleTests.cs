@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -149,6 +150,21 @@ namespace Quaretix.InShop.Tests.Settings
                 Assert.True(Find<CheckBox>(page, "cbFriendlyURLEnabled").Checked);
                 Assert.Equal("htm", Find<TextBox>(page, "tbExtension").Text);
                 Assert.True(Find<RadioButton>(page, "rbDomainRedirection1").Checked);
+            }
+        }
+
+        [Fact]
+        public void SeoSettingsAreSavedWithoutTheFriendlyUrlTagGroup()
+        {
+            using (Session session = new Session())
+            {
+                // a shop whose layout holds no FRIENDLY_URL tag group (the domain rules' tags)
+                session.Core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "DELETE FROM TagGroups WHERE strName = 'FRIENDLY_URL'");
+                Control page = session.Show(Seo);
+                Find<TextBox>(page, "tbExtension").Text = "htm";
+                session.Save();
+
+                Assert.Equal("htm", new GlobalSettSection(session.Core, "SEOSETTINGS").FindValue("FRIENDLYURL", "EXTENSION"));
             }
         }
 
