@@ -83,6 +83,26 @@ namespace Quaretix.InShop.Tests.StatusBar
         }
 
         [Fact]
+        public void ATemporaryMessageWithNothingUnderItGivesWayToTheDefaultStatus()
+        {
+            using (MainForm window = Program.CreateMainWindow(Settings()))
+            using (window.BusinessCore.DBEngineMod)
+            {
+                window.Show();
+                ToolStripItem info = Item(window, "statusLabelInfo");
+                // the first message after the start, as a list's search that found nothing
+                window.Infrastructure.InterModuleMethodInvoker.InvokeModuleMethod(StatusBarID, "ShowTempStatus", "Nenalezeno", 1);
+                Assert.Equal("Nenalezeno", info.Text);
+
+                DateTime until = DateTime.Now.AddSeconds(5);
+                while (info.Text == "Nenalezeno" && DateTime.Now < until)
+                    Application.DoEvents();
+                // the default status, which no module sets
+                Assert.Null(info.Text);
+            }
+        }
+
+        [Fact]
         public void SwitchingTheLanguageMakesItTheActiveOne()
         {
             // with the products module too, which hears of the change before it is first shown
