@@ -172,8 +172,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
                         // to an own value.
                         lblValue.Enabled = dtpDate.Enabled = !ReadOnly;
                         // In default mode the picker shows DefaultDate, not the stored
-                        // DB_DefaultDate.
-                        dtpDate.Value = codebookEdit.ActualObjectProperty.DefaultDate;
+                        // DB_DefaultDate; today when the parameter has no default date either.
+                        dtpDate.Value = codebookEdit.ActualObjectProperty.DefaultDate == DateTime.MinValue ? DateTime.Today : codebookEdit.ActualObjectProperty.DefaultDate;
                     }
                     else
                     {
