@@ -138,6 +138,39 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         [Fact]
+        public void OpenedProduct_SelectablePropertyWithCharges_KeepsThemWhenShown()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                Property length = core.CreateProperty();
+                length.TypeEnum = EnumPropertyType.NUMERICINTERVAL;
+                length.Name = "Délka";
+                length.NumberFrom = 1;
+                length.NumberTo = 10;
+                length.Save();
+                // the product's selectable property: a charge of 50 for every 2 units chosen
+                core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ProductPropertyRefinement (intIDProduct, intIDProperty, intOrdering, bitSelectable,"
+                    + " numIntervalStep, numIntervalStepExtraCharge) VALUES (" + product.IDProduct + ", " + length.IDProperty + ", 1, true, 2, 50)");
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // Vlastnosti: the first selectable property is shown
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpProperties"];
+                Assert.Equal(length.IDProperty, editor.ActualObjectSelectableProperty.IDProperty);
+                Assert.Equal(2.0, editor.ActualObjectSelectableProperty.IntervalStep);
+                Assert.Equal(50.0, editor.ActualObjectSelectableProperty.IntervalStepExtraCharge);
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
         public void PriceHistory_ShowsThePricesAsTheyChangedOnTheShopsSide()
         {
             using (MainForm window = ProductsDesigner.Open())
