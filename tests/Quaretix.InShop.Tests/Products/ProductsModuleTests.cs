@@ -413,6 +413,41 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         [Fact]
+        public void MassReplacedPriceWithVat_IsCalculatedFromTheSourcesPrice()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                // the source's price without VAT only (the other one is calculated)
+                Product source = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                source.EndPriceValue = 100;
+                source.Save();
+                Product other = ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
+                // the list shows the price with VAT (a column the user adds)
+                core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth)"
+                    + " VALUES ('CODEBOOK_GRID_ProductsCodebook', 'endpricewithvat', 'EndPriceValueWithVat', 7, 80)");
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // the list's mass replace of the price with VAT, from K-1's row to the selected rows
+                ProductsCodebook codebook = view.ProductsCodebook;
+                ProductsDesigner.SelectProducts(view, "K-1", "K-2");
+                int row = Enumerable.Range(0, codebook.DataCollection.Count).Single(i => ((Product)codebook.DataCollection[i]).CatalogueNumber == "K-1");
+                int column = Enumerable.Range(0, codebook.DataGrid.GridDefinition.Columns.Count).Single(i => codebook.DataGrid.GridDefinition.Columns[i].Name.ToLower() == "endpricewithvat");
+                ProductsDesigner.AnswerNextQuestion(DialogResult.OK);
+                typeof(ProductsCodebook).GetMethod("MassFieldReplace", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(codebook, new object[] { row, column, true });
+
+                // K-2 gets K-1's price with the product's 21 %
+                Assert.Equal(121.0, ProductsDesigner.Scalar(core, "SELECT numValueWithVat FROM Price WHERE intIDProduct = " + other.IDProduct));
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
         public void EmptyCatalogueNumber_IsRefusedByTheEditor()
         {
             using (MainForm window = ProductsDesigner.Open())
