@@ -550,8 +550,8 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
       nd = data.CreateElement("GENERATED");
       // The "u" format writes a sortable date without converting to UTC, for example "2000-01-31
-      // 14:05:00Z", even though the value is local time.
-      nd.InnerText = Created.ToString("u");
+      // 14:05:00Z", so the local time is converted first.
+      nd.InnerText = Created.ToUniversalTime().ToString("u");
       root.AppendChild(nd);
 
       nd = data.CreateElement("LANGUAGE");
@@ -683,7 +683,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         writer.WriteElementString("ID", Domain);
       }
 
-      writer.WriteElementString("GENERATED", Created.ToString("u"));
+      writer.WriteElementString("GENERATED", Created.ToUniversalTime().ToString("u"));
       writer.WriteElementString("LANGUAGE", core.ActiveLanguage.UniqueID);
       writer.WriteElementString("CURRENCY", core.PriceModule.ActiveCurrency.UniqueID);
       writer.WriteElementString("CURRENCY_MARK", core.PriceModule.ActiveCurrency.Symbol);
@@ -708,7 +708,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         await writer.WriteElementStringAsync(null, "ID", null, Domain);
       }
 
-      await writer.WriteElementStringAsync(null, "GENERATED", null, Created.ToString("u"));
+      await writer.WriteElementStringAsync(null, "GENERATED", null, Created.ToUniversalTime().ToString("u"));
       await writer.WriteElementStringAsync(null, "LANGUAGE", null, core.ActiveLanguage.UniqueID);
       await writer.WriteElementStringAsync(null, "CURRENCY", null, core.PriceModule.ActiveCurrency.UniqueID);
       await writer.WriteElementStringAsync(null, "CURRENCY_MARK", null, core.PriceModule.ActiveCurrency.Symbol);
