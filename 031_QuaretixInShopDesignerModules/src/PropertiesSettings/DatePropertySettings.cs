@@ -107,13 +107,13 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
             showData();
             // showData runs first. Only existing objects get a reloaded original; new ones leave
             // reset off.
-            if (codebookEdit.ActualObjectProperty.GetTotalSaveState() != EnumSaveState.New)
+            if ((codebookEdit.ActualObjectProperty != null) && (codebookEdit.ActualObjectProperty.GetTotalSaveState() != EnumSaveState.New))
             {
                 originalObject = new ProductPropertyRefinement(codebookEdit.Infrastructure.BusinessCore, codebookEdit.ActualObjectProperty.PrimaryKey);
             }
             else
                 originalObject = null;
-            btnReset.Enabled = ((codebookEdit.ActualObjectProperty.GetTotalSaveState() == EnumSaveState.Modified) && (!ReadOnly));
+            btnReset.Enabled = ((codebookEdit.ActualObjectProperty != null) && (codebookEdit.ActualObjectProperty.GetTotalSaveState() == EnumSaveState.Modified) && (!ReadOnly));
         }
 
 
@@ -172,8 +172,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings
                         // to an own value.
                         lblValue.Enabled = dtpDate.Enabled = !ReadOnly;
                         // In default mode the picker shows DefaultDate, not the stored
-                        // DB_DefaultDate.
-                        dtpDate.Value = codebookEdit.ActualObjectProperty.DefaultDate;
+                        // DB_DefaultDate; today when the parameter has no default date either.
+                        dtpDate.Value = codebookEdit.ActualObjectProperty.DefaultDate == DateTime.MinValue ? DateTime.Today : codebookEdit.ActualObjectProperty.DefaultDate;
                     }
                     else
                     {

@@ -46,6 +46,39 @@ namespace Quaretix.InShop.Tests.ExchangeModule
         }
 
         /// <summary>
+        /// The next import's settings page shows "Odstranit položky…" ticked when the last import
+        /// (its settings taken over) removed the items the file lacks.
+        /// </summary>
+        [Fact]
+        public void TheNextImportShowsTheLastImportsRemovalTicked()
+        {
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    string file = Path.Combine(designer.Dir, "katalog.xml");
+                    File.WriteAllText(file, "<DATA><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
+                        + "<NAME>Talíř</NAME><EAN>456</EAN></PRODUCT></PRODUCTS></DATA>");
+                    Import(designer, file, true);
+                    bool? ticked = null;
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                    {
+                        ((ImportCatalogPage1)wizard.CurrentPage).ReadFile(file);
+                        wizard.NextButton.PerformClick();
+                        ticked = ExchangeDesigner.Find<CheckBox>((Control)wizard.CurrentPage, "chkRemoveOldItems").Checked;
+                        wizard.Close();
+                    });
+                    designer.Invoke("ImportCatalog");
+                    Assert.True(ticked);
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
+        /// <summary>
         /// Runs the catalogue import on the file, with one setting for all lists, its "Odstranit
         /// položky nevyskytující se v importovaném souboru" as given.
         /// </summary>
@@ -105,6 +138,27 @@ namespace Quaretix.InShop.Tests.ExchangeModule
                 {
                     ExchangeDesigner.RemoveProducts();
                 }
+            }
+        }
+
+        /// <summary>
+        /// A list's popup of the settings page's tree shows a stored "všechny kromě vybraných"
+        /// ("Language:![{id}]", set as ImportCatalogPage4 sets it) as it is, so the schema keeps
+        /// the chosen items excluded.
+        /// </summary>
+        [Fact]
+        public void AListsPopupKeepsAnExcludingSelection()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            using (CollImportModeControl ctrl = new CollImportModeControl())
+            {
+                ctrl.KeyType1 = Quaretix.InShop.BusinessLayer.ISObjectTypeEnum.LANGUAGE;
+                string language = ((IDName)ExchangeDesigner.Find<CheckedListBox>(ctrl, "chkKeys1").Items[0]).ID;
+                ctrl.InvertSelectedItems1 = true;
+                ctrl.SelectedItems1 = new System.Collections.Generic.List<string> { language };
+
+                Assert.Equal(new[] { language }, ctrl.SelectedItems1);
+                Assert.True(ctrl.InvertSelectedItems1);
             }
         }
 

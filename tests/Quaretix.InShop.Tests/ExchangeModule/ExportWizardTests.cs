@@ -123,6 +123,54 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// A saved profile keeps the CSV's output encoding: it is read back from what was stored.
+        /// </summary>
+        [Fact]
+        public void AProfileKeepsItsOutputEncoding()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            {
+                ExportData data = new ExportData();
+                data.OutputEncoding = System.Text.Encoding.UTF8;
+                XmlDocument document = new XmlDocument();
+                XmlNode node = document.AppendChild(document.CreateElement("ExportProfile"));
+                new ExportProfile(data).ToXml(node);
+
+                Assert.Equal(System.Text.Encoding.UTF8, new ExportProfile(node).OutputEncoding);
+            }
+        }
+
+        /// <summary>
+        /// A text export with the columns separated by "tabulátor", chosen in its options group.
+        /// </summary>
+        [Fact]
+        public void ExportsTheProductsToTextSeparatedByTabs()
+        {
+            ExchangeDesigner.AddProduct("X-1", "Hrnek", "123");
+            try
+            {
+                using (ExchangeDesigner designer = new ExchangeDesigner())
+                {
+                    bool enabled = false;
+                    ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                    {
+                        enabled = ExchangeDesigner.Find<GroupBox>((Control)wizard.CurrentPage, "gbFormatCSV").Enabled;
+                        ExchangeDesigner.Find<ComboBox>((Control)wizard.CurrentPage, "cbColumnSeparator").SelectedIndex = 2;
+                        Export(wizard, designer.Dir);
+                    });
+                    designer.Invoke("ExportData", "PRODUCT", Guid.NewGuid().ToString(), null, "TXT");
+
+                    Assert.True(enabled);
+                    Assert.Equal(new[] { "UniqueID\tCATALOGUENUMBER\tNAME\tEAN", "X-1\tX-1\tHrnek\t123" }, File.ReadAllLines(Path.Combine(designer.Dir, "PRODUCT.txt")));
+                }
+            }
+            finally
+            {
+                ExchangeDesigner.RemoveProducts();
+            }
+        }
+
         [Fact]
         public void ExportsTheProductsToCsv()
         {

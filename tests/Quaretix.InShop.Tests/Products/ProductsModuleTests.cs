@@ -138,6 +138,39 @@ namespace Quaretix.InShop.Tests.Products
         }
 
         [Fact]
+        public void OpenedProduct_SelectablePropertyWithCharges_KeepsThemWhenShown()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                Product product = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                Property length = core.CreateProperty();
+                length.TypeEnum = EnumPropertyType.NUMERICINTERVAL;
+                length.Name = "Délka";
+                length.NumberFrom = 1;
+                length.NumberTo = 10;
+                length.Save();
+                // the product's selectable property: a charge of 50 for every 2 units chosen
+                core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO ProductPropertyRefinement (intIDProduct, intIDProperty, intOrdering, bitSelectable,"
+                    + " numIntervalStep, numIntervalStepExtraCharge) VALUES (" + product.IDProduct + ", " + length.IDProperty + ", 1, true, 2, 50)");
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // Vlastnosti: the first selectable property is shown
+                ProductsCodebookEdit editor = ProductsDesigner.OpenProduct(view, "K-1");
+                TabControl tabs = ProductsDesigner.Field<TabControl>(editor, "tcMain");
+                tabs.SelectedTab = tabs.TabPages["tpProperties"];
+                Assert.Equal(length.IDProperty, editor.ActualObjectSelectableProperty.IDProperty);
+                Assert.Equal(2.0, editor.ActualObjectSelectableProperty.IntervalStep);
+                Assert.Equal(50.0, editor.ActualObjectSelectableProperty.IntervalStepExtraCharge);
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
         public void PriceHistory_ShowsThePricesAsTheyChangedOnTheShopsSide()
         {
             using (MainForm window = ProductsDesigner.Open())
@@ -375,6 +408,41 @@ namespace Quaretix.InShop.Tests.Products
                 Assert.Equal("true 1", ProductsDesigner.Scalar(core, "SELECT o.bitIsDeleted || ' ' || (SELECT count(*) FROM ISObjectChange c"
                     + " WHERE c.intIDISObject = o.intIDISObject AND c.intChangeType = 2) FROM Product p JOIN ISObject o USING (intIDISObject)"
                     + " WHERE p.intIDProduct = " + deleted.IDProduct));
+                ProductsDesigner.AssertNoWindowErrors();
+            }
+        }
+
+        [Fact]
+        public void MassReplacedPriceWithVat_IsCalculatedFromTheSourcesPrice()
+        {
+            using (MainForm window = ProductsDesigner.Open())
+            using (window.BusinessCore.DBEngineMod)
+            {
+                BusinessCore core = window.BusinessCore;
+                Level books = ProductsDesigner.AddCategory(core, null, "Knihy");
+                // the source's price without VAT only (the other one is calculated)
+                Product source = ProductsDesigner.AddProduct(core, books, "K-1", "Babička");
+                source.EndPriceValue = 100;
+                source.Save();
+                Product other = ProductsDesigner.AddProduct(core, books, "K-2", "Krakatit");
+                // the list shows the price with VAT (a column the user adds)
+                core.DBEngineMod.ExecuteNonQuery(System.Data.CommandType.Text, "INSERT INTO DSG_GridColumn (strGridName, strName, strPropertyFullName, intOrdering, intWidth)"
+                    + " VALUES ('CODEBOOK_GRID_ProductsCodebook', 'endpricewithvat', 'EndPriceValueWithVat', 7, 80)");
+                window.Show();
+                ModuleControl view = ProductsDesigner.ShowProducts(window);
+                ProductsDesigner.SelectCategory(view, "Knihy");
+
+                // the list's mass replace of the price with VAT, from K-1's row to the selected rows
+                ProductsCodebook codebook = view.ProductsCodebook;
+                ProductsDesigner.SelectProducts(view, "K-1", "K-2");
+                int row = Enumerable.Range(0, codebook.DataCollection.Count).Single(i => ((Product)codebook.DataCollection[i]).CatalogueNumber == "K-1");
+                int column = Enumerable.Range(0, codebook.DataGrid.GridDefinition.Columns.Count).Single(i => codebook.DataGrid.GridDefinition.Columns[i].Name.ToLower() == "endpricewithvat");
+                ProductsDesigner.AnswerNextQuestion(DialogResult.OK);
+                typeof(ProductsCodebook).GetMethod("MassFieldReplace", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(codebook, new object[] { row, column, true });
+
+                // K-2 gets K-1's price with the product's 21 %
+                Assert.Equal(121.0, ProductsDesigner.Scalar(core, "SELECT numValueWithVat FROM Price WHERE intIDProduct = " + other.IDProduct));
                 ProductsDesigner.AssertNoWindowErrors();
             }
         }
