@@ -79,6 +79,14 @@ namespace Quaretix.InShop.DataExchange {
             return res;
         }
 
+        private string collectionFileName(string filename) {
+            string fileDir = Path.GetDirectoryName(filename);
+            string fileFilenameWithoutExtension = Path.GetFileNameWithoutExtension(filename);
+            string fileFilenameExtension = Path.GetExtension(filename);
+            if (!fileFilenameExtension.StartsWith(".")) fileFilenameExtension = "." + fileFilenameExtension;
+            return Path.Combine(fileDir, fileFilenameWithoutExtension + "-" + this._rootNodeName + fileFilenameExtension);
+        }
+
         private XmlElement createEmptyElement(string name, Dictionary<string, XmlAttribute> attrs) {
             // The element carries no children. Only its name and attributes are taken from the
             // file.
@@ -153,11 +161,7 @@ namespace Quaretix.InShop.DataExchange {
                     xPaths.Clear();
                     xPaths.Add(string.Format("/*/{0}", _rootNodeName));
                     xPaths.Add(string.Format("/*/{0}/*", _rootNodeName));
-                    string fileDir = Path.GetDirectoryName(filename);
-                    string fileFilenameWithoutExtension = Path.GetFileNameWithoutExtension(filename);
-                    string fileFilenameExtension = Path.GetExtension(filename);
-                    if (!fileFilenameExtension.StartsWith(".")) fileFilenameExtension = "." + fileFilenameExtension;
-                    inFilename = Path.Combine(fileDir, fileFilenameWithoutExtension + "-" + this._rootNodeName + fileFilenameExtension);
+                    inFilename = collectionFileName(filename);
                 }
                 using (var reader = new XPathReader(inFilename, xPaths, settings)) {
                     reader.MoveToContent();
@@ -229,11 +233,7 @@ namespace Quaretix.InShop.DataExchange {
                 xPaths.Clear();
                 xPaths.Add(string.Format("/*/{0}", _rootNodeName));
                 xPaths.Add(string.Format("/*/{0}/*", _rootNodeName));
-                string fileDir = Path.GetDirectoryName(filename);
-                string fileFilenameWithoutExtension = Path.GetFileNameWithoutExtension(filename);
-                string fileFilenameExtension = Path.GetExtension(filename);
-                if (!fileFilenameExtension.StartsWith(".")) fileFilenameExtension = "." + fileFilenameExtension;
-                inFilename = Path.Combine(fileDir, fileFilenameWithoutExtension + "-" + this._rootNodeName + fileFilenameExtension);
+                inFilename = collectionFileName(filename);
             }
             using (var reader = new XPathReader(inFilename, xPaths, settings)) {
                 await reader.MoveToContentAsync();

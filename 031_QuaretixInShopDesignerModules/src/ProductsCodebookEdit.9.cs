@@ -39,8 +39,6 @@ namespace Quaretix.InShop.Designer.Modules
 					switch (result)
                     {
 						case DialogResult.Abort:
-							infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
-							break;
 						case DialogResult.Cancel:
 							infrastructure.BusinessCore.DBEngineMod.RollbackTransaction();
 							break;
