@@ -52,23 +52,23 @@ namespace Quaretix.InShop.Designer.Modules
                 }
                 else
                 {
-                    string text3;
+                    string shownText;
                     if (value <= 0)
-                        text3 = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2c);
+                        shownText = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2c);
                     else if (value == 1)
                     {
-                        text3 = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2d);
+                        shownText = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2d);
                     }
                     else if ((value > 1) && (value < 5))
                     {
-                        text3 = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2e), value.ToString("#,##0."));
+                        shownText = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2e), value.ToString("#,##0."));
                     }
                     else
                     {
-                        text3 = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2f), value.ToString("#,##0."));
+                        shownText = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2f), value.ToString("#,##0."));
                     }
 
-                    this.SetMainStatusInfo(text3 + " " + string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x30), selectedCount.ToString("#,##0.")));
+                    this.SetMainStatusInfo(shownText + " " + string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x30), selectedCount.ToString("#,##0.")));
                 }
             }
 
@@ -210,8 +210,8 @@ namespace Quaretix.InShop.Designer.Modules
             {
                 InstanceInfo.Instance.StatusLabelInfo.Text = itemValue;
                 InstanceInfo.Instance.CurrentItem = new StatusItem(itemValue, timeout);
-                int num = ((int) InstanceInfo.Instance.CreateGraphics().MeasureString(itemValue, InstanceInfo.Instance.StatusLabelInfo.Font).Width) + 5;
-                InstanceInfo.Instance.StatusLabelInfo.Width = (num <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = num;
+                int labelWidth = ((int) InstanceInfo.Instance.CreateGraphics().MeasureString(itemValue, InstanceInfo.Instance.StatusLabelInfo.Font).Width) + 5;
+                InstanceInfo.Instance.StatusLabelInfo.Width = (labelWidth <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = labelWidth;
                 InstanceInfo.Instance.StatusLabelInfo.Invalidate();
                 InstanceInfo.Instance.Invalidate();
                 // The timer is only started here; it stops itself once nothing left can expire.

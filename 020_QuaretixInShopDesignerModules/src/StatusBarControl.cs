@@ -232,13 +232,13 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         public void UpdateSelectedLanguages()
         {
-            bool flag = false;
+            bool found = false;
                 for (int i = 0; i <= this.btnActiveLanguage.DropDownItems.Count - 1; i++)
                 {
-                    flag = (this.btnActiveLanguage.DropDownItems[i].Tag as Language).IDLanguage == InstanceInfo.Infrastructure.ActiveLanguage.IDLanguage; //Je zvoleny jazyk aktivovany?
+                    found = (this.btnActiveLanguage.DropDownItems[i].Tag as Language).IDLanguage == InstanceInfo.Infrastructure.ActiveLanguage.IDLanguage; //Je zvoleny jazyk aktivovany?
 
-                    (this.btnActiveLanguage.DropDownItems[i] as ToolStripMenuItem).Checked = flag;
-                    if (flag)
+                    (this.btnActiveLanguage.DropDownItems[i] as ToolStripMenuItem).Checked = found;
+                    if (found)
                     {
                         this.btnActiveLanguage.Text = this.btnActiveLanguage.DropDownItems[i].Text;
                         break;
@@ -246,7 +246,7 @@ namespace Quaretix.InShop.Designer.Modules
                 }
             // No match: the profile's default language is checked, made active and written to the
             // settings.
-            if (!flag)
+            if (!found)
             {
                 for (int i = 0; i < this.btnActiveLanguage.DropDownItems.Count; i++)  //Proto nebyl nalezen zadny jazyk, aktivujeme defaultni
                 {
@@ -324,8 +324,8 @@ namespace Quaretix.InShop.Designer.Modules
 
             this.StatusLabelInfo.Text = valueText;
             // Same sizing rule as the invoker: text width plus 5, at least 200.
-            int PipW = (int)this.CreateGraphics().MeasureString(valueText, InstanceInfo.Instance.StatusLabelInfo.Font).Width + 5;
-            this.StatusLabelInfo.Width = (PipW <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = PipW;
+            int labelWidth = (int)this.CreateGraphics().MeasureString(valueText, InstanceInfo.Instance.StatusLabelInfo.Font).Width + 5;
+            this.StatusLabelInfo.Width = (labelWidth <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = labelWidth;
             
             this.StatusLabelInfo.Invalidate();
             this.Invalidate();
