@@ -428,11 +428,11 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
                 this.btnScheduleOrders.Visible = false;
             }
 
-            bool showEETWarning;
-            object objShowEetWarning = InstanceInfo.Infrastructure.FormPlacementManager.loadProperty(null, "EETSettings", "EET_ResponsibilityAccepted");
+            bool responsibilityAccepted;
+            object responsibilityAcceptedValue = InstanceInfo.Infrastructure.FormPlacementManager.loadProperty(null, "EETSettings", "EET_ResponsibilityAccepted");
             // A missing or unreadable property counts as not accepted, so the warning shows.
-            showEETWarning = asBool(objShowEetWarning, false);
-            if (!showEETWarning) this.showWarning(this.getText("eetResponsibilityRequired"), false, this.getText("showEet"), "eet","eet"); else this.hideWarnings("eet");
+            responsibilityAccepted = asBool(responsibilityAcceptedValue, false);
+            if (!responsibilityAccepted) this.showWarning(this.getText("eetResponsibilityRequired"), false, this.getText("showEet"), "eet","eet"); else this.hideWarnings("eet");
 
             // A failure in the GDPR check is swallowed and the gdpr warning is left as it was.
             try
@@ -532,11 +532,10 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
                 // The designer places this panel at x 283, so it is moved over the new-orders rows
                 // before it can be seen.
                 this.pnlNoNewOrders.Left = 1;
-                // True when there are new orders. In that case the counts are bold and the
-                // no-orders panel stays hidden.
-                bool showNoNewOrdersMessage = _serverData.NewOrders.Count > 0;
+                // With new orders the counts are bold and the no-orders panel stays hidden.
+                bool hasNewOrders = _serverData.NewOrders.Count > 0;
                 pnlNoNewOrders.Visible = _serverData.NewOrders.Count == 0;
-                if (showNoNewOrdersMessage)
+                if (hasNewOrders)
                 {
                     // A new Font is created from the current one on every refresh.
                     lblNewOrders.Font = new Font(lblNewOrders.Font, FontStyle.Bold);

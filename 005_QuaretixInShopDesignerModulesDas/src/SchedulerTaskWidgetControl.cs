@@ -64,15 +64,15 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             // The rows are cleared first so each refresh rebuilds the list instead of appending to
             // it.
             dg.Rows.Clear();
-            foreach (ScheduledTask v in col)
-                if (v.TaskTiming.Enabled)
+            foreach (ScheduledTask task in col)
+                if (task.TaskTiming.Enabled)
                 {
                     // An empty name falls back to the task identifier.
-                    var taskName = v.Name != "" ? v.Name : v.TaskIdent;
+                    var taskName = task.Name != "" ? task.Name : task.TaskIdent;
                     // Any time whose hour and minute read 00:00 shows as "-". This includes a
                     // default DateTime.
-                    var LastRunTimeSt = (v.LastRunTime.ToString("HH:mm") == "00:00") ? "-" : v.LastRunTime.ToString("HH:mm");
-                    var NextPlannedTimeSt = (v.NextPlannedTime.ToString("HH:mm") == "00:00") ? "-" : v.NextPlannedTime.ToString("HH:mm");
+                    var LastRunTimeSt = (task.LastRunTime.ToString("HH:mm") == "00:00") ? "-" : task.LastRunTime.ToString("HH:mm");
+                    var NextPlannedTimeSt = (task.NextPlannedTime.ToString("HH:mm") == "00:00") ? "-" : task.NextPlannedTime.ToString("HH:mm");
                     dg.Rows.Add(taskName, LastRunTimeSt, NextPlannedTimeSt);
                 }
         }
@@ -88,10 +88,10 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             DateTime dateYesterdayLimit = new DateTime(DateTime.Now.AddDays(-1).Year, DateTime.Now.AddDays(-1).Month, DateTime.Now.AddDays(-1).Day, 0, 0, 0);
             DateTime dateTodayLimit = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
 
-            int task0000Count = 0, taskTodayCount = 0, task7DayCount = 0, task7DayWithErrCount = 0, taskTodayWithErrCount = 0, task0000WithErrCount = 0, task7DayUnsuccCnt = 0, taskTodayUnsuccCnt = 0, task0000UnsuccCnt = 0;
-            int task0000Time = 0, taskTodayTime = 0, task7DayTime = 0, task7DayUnsucCnt = 0, taskTodayUnsucCnt = 0, task0000UnsucCnt = 0;
-            int task7DayCancelCnt = 0, taskTodayCancelCnt = 0, task0000CancelCnt = 0;
-            string taskTodayAvgTime = "0", task0000AvgTime = "0", task7DayAvgTime = "0";
+            int taskYesterdayCount = 0, taskTodayCount = 0, task7DayCount = 0, task7DayWithErrCount = 0, taskTodayWithErrCount = 0, taskYesterdayWithErrCount = 0, task7DaySkipCnt = 0, taskTodaySkipCnt = 0, taskYesterdaySkipCnt = 0;
+            int taskYesterdayUnknownCnt = 0, taskTodayUnknownCnt = 0, task7DayUnknownCnt = 0, task7DayWarningCnt = 0, taskTodayWarningCnt = 0, taskYesterdayWarningCnt = 0;
+            int task7DayCancelCnt = 0, taskTodayCancelCnt = 0, taskYesterdayCancelCnt = 0;
+            string taskTodayAvgTime = "0", taskYesterdayAvgTime = "0", task7DayAvgTime = "0";
 
             // Run records are loaded once and filtered three times in memory.
             ScheduledTaskRunCollection col = new ScheduledTaskRunCollection(InstanceInfo.Infrastructure.BusinessCore, "ScheduledTaskRuns");
@@ -101,12 +101,11 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
 
             task7DayCount = list.Count();
             task7DayWithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
-            task7DayUnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
-            task7DayUnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            task7DaySkipCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            task7DayWarningCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
             task7DayCancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
-            // Despite the name, this counts runs whose result is Unknown or the int.MinValue
-            // value. It is not a time.
-            task7DayTime = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+            // Runs whose result is Unknown or the int.MinValue value.
+            task7DayUnknownCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
 
             // Average throws on an empty sequence, so an empty window skips it.
             if (list.Count > 0)
@@ -125,20 +124,20 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             // today's midnight.
             list = new List<ScheduledTaskRun>(col.Where<ScheduledTaskRun>(x => x.Run > dateYesterdayLimit && x.Run < dateTodayLimit).ToList());
 
-            task0000Count = list.Count();
-            task0000WithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
-            task0000UnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
-            task0000UnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
-            task0000CancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
-            task0000Time = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+            taskYesterdayCount = list.Count();
+            taskYesterdayWithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
+            taskYesterdaySkipCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            taskYesterdayWarningCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            taskYesterdayCancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
+            taskYesterdayUnknownCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
             if (list.Count > 0)
             {
                 TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
-                task0000AvgTime = (long)avg.TotalMinutes + ":" + avg.Seconds.ToString("00") + "," + avg.Milliseconds.ToString("000");
+                taskYesterdayAvgTime = (long)avg.TotalMinutes + ":" + avg.Seconds.ToString("00") + "," + avg.Milliseconds.ToString("000");
             }
             else
             {
-                task0000AvgTime = "0:00,0";
+                taskYesterdayAvgTime = "0:00,0";
             }
 
 
@@ -146,10 +145,10 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
 
             taskTodayCount = list.Count();
             taskTodayWithErrCount = list.Count(x => x.TaskResult == TaskRunResultEnum.Error);
-            taskTodayUnsuccCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
-            taskTodayUnsucCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
+            taskTodaySkipCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Skip);
+            taskTodayWarningCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Warning);
             taskTodayCancelCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Cancelled);
-            taskTodayTime = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
+            taskTodayUnknownCnt = list.Count(x => x.TaskResult == TaskRunResultEnum.Unknown || x.TaskResult == (TaskRunResultEnum)int.MinValue);
             if (list.Count > 0)
             {
                 TimeSpan avg = TimeSpan.FromTicks((long)list.Average(x => x.Duration.Ticks));
@@ -161,21 +160,21 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
             }
 
             lblTodayCount.Text = taskTodayCount.ToString();
-            lblYesterdayCount.Text = task0000Count.ToString();
+            lblYesterdayCount.Text = taskYesterdayCount.ToString();
             lbl7DayCount.Text = task7DayCount.ToString();
 
             lblWithErrToday.Text = taskTodayWithErrCount.ToString();
-            lblWithErrYesterday.Text = task0000WithErrCount.ToString();
+            lblWithErrYesterday.Text = taskYesterdayWithErrCount.ToString();
             lblWithErr7Day.Text = task7DayWithErrCount.ToString();
 
             // The "unsuccessful" figure sums Skip, Cancelled, Warning and Unknown/int.MinValue.
             // Error runs are shown separately on the "with errors" row.
-            lblUnsuccesToday.Text = (taskTodayUnsuccCnt + taskTodayCancelCnt + taskTodayUnsucCnt + taskTodayTime).ToString();
-            lblUnsuccesYesterday.Text = (task0000UnsuccCnt + task0000CancelCnt + task0000UnsucCnt + task0000Time).ToString();
-            lblUnsucces7Day.Text = (task7DayUnsuccCnt + task7DayCancelCnt + task7DayUnsucCnt + task7DayTime).ToString();
+            lblUnsuccesToday.Text = (taskTodaySkipCnt + taskTodayCancelCnt + taskTodayWarningCnt + taskTodayUnknownCnt).ToString();
+            lblUnsuccesYesterday.Text = (taskYesterdaySkipCnt + taskYesterdayCancelCnt + taskYesterdayWarningCnt + taskYesterdayUnknownCnt).ToString();
+            lblUnsucces7Day.Text = (task7DaySkipCnt + task7DayCancelCnt + task7DayWarningCnt + task7DayUnknownCnt).ToString();
 
             lblAvgTimeToday.Text = taskTodayAvgTime;
-            lblAvgTimeYesterday.Text = task0000AvgTime;
+            lblAvgTimeYesterday.Text = taskYesterdayAvgTime;
             lblAvgTime7Day.Text = task7DayAvgTime;
         }
 
