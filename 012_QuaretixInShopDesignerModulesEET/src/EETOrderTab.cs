@@ -195,7 +195,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         void tsSendCancel_Click(object sender, EventArgs e)
         {
             if (ReadOnly) return;
-            bool loadDataAfterSend = false;
+            bool force = false;
 
             // Repeat-cancel guard. With more than one record, the signed OriginalAmount of the
             // successful records is summed. For example, +500 and -500 give 0, meaning the sale is
@@ -205,18 +205,18 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             {
                 if (_ActualOrder.EETTransferRecords.Count > 1)
                 {
-                    double sumOver0 = 0;
-                    double sumLess0 = 0;
+                    double sumOriginalAmount = 0;
+                    double sumPaidAmount = 0;
                     for (int i = 0; i < _ActualOrder.EETTransferRecords.Count; i++)
                     {
                         var rec = _ActualOrder.EETTransferRecords[i];
                         if(rec.State == EetTransferRecordState.SUCCESS)
                         {
-                            sumOver0 += rec.OriginalAmount;
-                            sumLess0 += rec.PaidAmount;
+                            sumOriginalAmount += rec.OriginalAmount;
+                            sumPaidAmount += rec.PaidAmount;
                         }
                     }
-                    if (sumOver0 == 0)
+                    if (sumOriginalAmount == 0)
                     {
                         string header = "Součet všech hlášení je nulový";
                         string mess = string.Format("Pro objednávku č. {0} bylo odesláno několik hlášení o tržbě, v součtu za 0 Kč. \nOpravdu si přejete znovu odeslat storno hlášení o celé tržbě {1:n} Kč?", _ActualOrder.DocumentNumber, _ActualOrder.LastEETTransferRecord.PaidAmount);
@@ -224,7 +224,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         if (res != DialogResult.Yes) return;
                         // Setting the flag records that the user has already confirmed the repeat,
                         // so the general confirmation below is skipped.
-                        loadDataAfterSend = true;
+                        force = true;
                     }
                 }
                 else
@@ -237,13 +237,13 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         string mess = string.Format("Pro objednávku č. {0} již bylo storno hlášení o tržbě {1:n} odesláno. \nOpravdu si přejete znovu odeslat storno hlášení?", _ActualOrder.DocumentNumber, _ActualOrder.LastEETTransferRecord.PaidAmount);
                         DialogResult res = StandardHTMLDialog.Show(header, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (res != DialogResult.Yes) return;
-                        loadDataAfterSend = true;
+                        force = true;
                     }
                 }
             }
 
 
-            if (!loadDataAfterSend)
+            if (!force)
             {
                 string caption = "Storno hlášení";
                 string checks = string.Empty;
@@ -319,14 +319,14 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         if (askForce)
                         {
                             mess = "Pro objednávku již bylo odesláno hlášení dříve. Opravdu si přejete odeslat nové hlášení?";
-                            DialogResult dlgRes2 = StandardHTMLDialog.Show(head, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
-                            loadDataAfterSend = dlgRes2 == DialogResult.Yes;
-                            if (loadDataAfterSend)
+                            DialogResult forceAnswer = StandardHTMLDialog.Show(head, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+                            force = forceAnswer == DialogResult.Yes;
+                            if (force)
                             {
                                 // The forced retry goes through EETSendForOrder with the flag
                                 // true, the same call the new-report path uses, and it reuses the
                                 // reason and remark from the cancel dialog.
-                                res = service.EETSendForOrder(_ActualOrder.UniqueID, loadDataAfterSend, reason, user + "@" + computer, remark);
+                                res = service.EETSendForOrder(_ActualOrder.UniqueID, force, reason, user + "@" + computer, remark);
                                 service.EETListOrderRecordsAsync(_ActualOrder.UniqueID, new EETListRecordsForOrderState(_ActualOrder));
                                 if (res.Result)
                                 {
@@ -362,7 +362,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         void tsSendNew_Click(object sender, EventArgs e)
         {
             if (ReadOnly) return;
-            bool loadDataAfterSend = false;
+            bool force = false;
 
             // Repeat-send guard. The successful records are summed, and a positive net
             // OriginalAmount means revenue is still reported. For example, +500 and +300 give 800
@@ -371,18 +371,18 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             {
                 if (_ActualOrder.EETTransferRecords.Count > 0)
                 {
-                    double sumOver0 = 0;
+                    double sumOriginalAmount = 0;
                     double sumToPay = 0;
                     for (int i = 0; i < _ActualOrder.EETTransferRecords.Count; i++)
                     {
                         var rec = _ActualOrder.EETTransferRecords[i];
                         if (rec.State == EetTransferRecordState.SUCCESS)
                         {
-                            sumOver0 += rec.OriginalAmount;
+                            sumOriginalAmount += rec.OriginalAmount;
                             sumToPay += rec.PaidAmount;
                         }
                     }
-                    if (sumOver0 > 0)
+                    if (sumOriginalAmount > 0)
                     {
                         string header = "Hlášení již bylo odesláno";
                         // {1} is the total PaidAmount of the successful records, and {2} is the
@@ -390,7 +390,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         string mess = string.Format("Pro objednávku č. {0} bylo odesláno několik hlášení o tržbě, celkem za {1:n} Kč. Opravdu si přejete znovu odeslat hlášení o celé tržbě {2:n} Kč?", _ActualOrder.DocumentNumber, sumToPay, _ActualOrder.LastEETTransferRecord.PaidAmount);
                         DialogResult res = StandardHTMLDialog.Show(header, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (res != DialogResult.Yes) return;
-                        loadDataAfterSend = true;
+                        force = true;
                     }
                 }
                 else
@@ -403,12 +403,12 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         string mess = string.Format("Pro objednávku č. {0} již bylo hlášení o tržbě {1:n} odesláno. Opravdu si přejete znovu odeslat hlášení o tržbě?", _ActualOrder.DocumentNumber, _ActualOrder.LastEETTransferRecord.PaidAmount);
                         DialogResult res = StandardHTMLDialog.Show(header, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         if (res != DialogResult.Yes) return;
-                        loadDataAfterSend = true;
+                        force = true;
                     }
                 }
             }
 
-            if (!loadDataAfterSend)
+            if (!force)
             {
                 string caption = "Nové hlášení tržby";
                 string message = string.Format("Odeslat hlášení tržby pro objednávku č. \"{0}\"?", _ActualOrder.DocumentNumber);
@@ -438,7 +438,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
                     // The second argument is true only when the user has already confirmed a
                     // repeat send above.
-                    EETResult res = service.EETSendForOrder(_ActualOrder.UniqueID, loadDataAfterSend,reason,user + "@" + computer,remark);
+                    EETResult res = service.EETSendForOrder(_ActualOrder.UniqueID, force,reason,user + "@" + computer,remark);
                     if (res.Result)
                     {
                         string header = "Hlášení odesláno";
@@ -469,13 +469,13 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                         if (askForce)
                         {
                             mess = "Pro objednávku již bylo odesláno hlášení dříve. Opravdu si přejete odeslat nové hlášení?";
-                            DialogResult dlgRes2 = StandardHTMLDialog.Show(head, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
-                            loadDataAfterSend = dlgRes2 == DialogResult.Yes;
-                            if (loadDataAfterSend)
+                            DialogResult forceAnswer = StandardHTMLDialog.Show(head, mess, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+                            force = forceAnswer == DialogResult.Yes;
+                            if (force)
                             {
                                 // Second attempt after the user confirmed. The flag is now true,
                                 // and the list is refreshed whatever the outcome.
-                                res = service.EETSendForOrder(_ActualOrder.UniqueID, loadDataAfterSend, reason, user + "@" + computer, remark);
+                                res = service.EETSendForOrder(_ActualOrder.UniqueID, force, reason, user + "@" + computer, remark);
                                 service.EETListOrderRecordsAsync(_ActualOrder.UniqueID, new EETListRecordsForOrderState(_ActualOrder));
                                 if (res.Result)
                                 {
@@ -573,9 +573,9 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         {
             if (result == null) return string.Empty;
             if (result.Parameters == null) return string.Empty;
-            foreach (KeyValue key in result.Parameters)
+            foreach (KeyValue parameter in result.Parameters)
             {
-                if (string.Compare(key.Key, paramName, true) == 0) return key.Value;
+                if (string.Compare(parameter.Key, paramName, true) == 0) return parameter.Value;
             }
             return string.Empty;
         }

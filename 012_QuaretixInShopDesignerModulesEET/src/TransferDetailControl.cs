@@ -132,14 +132,14 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 				// show their raw text.
 				if (Enum.IsDefined(typeof(EnumEetTransferReason), Convert.ToInt32( transferRecord.Reason)))
 				{
-					string k0 = ((EnumEetTransferReason)Convert.ToInt32(transferRecord.Reason)).ToString();
-					this.leReason.Text = getText("TransferReason." + k0, k0);
+					string reasonName = ((EnumEetTransferReason)Convert.ToInt32(transferRecord.Reason)).ToString();
+					this.leReason.Text = getText("TransferReason." + reasonName, reasonName);
 				}
 				else
 					this.leReason.Text = transferRecord.Reason.ToString();
 
-				string k1 = transferRecord.TransferType.ToString();
-				this.leTransferType.Text = getText("TransferType." + k1, k1);
+				string transferTypeName = transferRecord.TransferType.ToString();
+				this.leTransferType.Text = getText("TransferType." + transferTypeName, transferTypeName);
 
 				this.lblInsertedBy.Text = transferRecord.InsertedBy;
 
@@ -218,11 +218,11 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		private string getText(string key, string defText)
 		{
 			// Returns defText when the language manager has no text for the key.
-			string k = InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
-			if (string.IsNullOrEmpty(k))
+			string text = InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
+			if (string.IsNullOrEmpty(text))
 				return defText;
 			else
-				return k;
+				return text;
 		}
 
 		#region Úkoly WebServiceError
@@ -242,9 +242,9 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 			// One-shot: each Show call triggers at most one fetch.
 			timer1.Enabled = false;
 
-			string k0 = InstanceInfo.Infrastructure.ShopInfo.getWebServiceUrl("dashboardservices.asmx");
+			string url = InstanceInfo.Infrastructure.ShopInfo.getWebServiceUrl("dashboardservices.asmx");
 			dashboardservices.DashBoardServices service = new dashboardservices.DashBoardServices();
-			service.Url = k0;
+			service.Url = url;
 			// Keeps the session cookie from SimpleLogin, so the log request sent later through the
 			// same proxy runs as the logged-in user.
 			service.CookieContainer = new System.Net.CookieContainer();
