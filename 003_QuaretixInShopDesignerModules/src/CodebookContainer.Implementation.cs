@@ -54,129 +54,129 @@ namespace Quaretix.InShop.Designer.Modules
     public void CreateTreeItems(TreeItems treeItems)
     {
       // Each access check runs once here. The blocks below combine the flags, so one entry can
-      // depend on several rights, for example A or E.
-      bool A = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.SETTING|MANAGER.SETTING.CHANGE");
-      bool B = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.CUSTOMERS|MANAGER.CUSTOMERS.CHANGE");
-      bool C = InstanceInfo.Infrastructure.IsAccessGranted("SETUSERRIGHTS|READUSERRIGHTS");
-      bool D = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.CATALOGUE|MANAGER.CATALOGUE.CHANGE");
-      bool E = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.ORDERS|MANAGER.ORDERS.CHANGE");
-      string[] f;
+      // depend on several rights, for example the settings or the orders right.
+      bool settingsGranted = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.SETTING|MANAGER.SETTING.CHANGE");
+      bool customersGranted = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.CUSTOMERS|MANAGER.CUSTOMERS.CHANGE");
+      bool userRightsGranted = InstanceInfo.Infrastructure.IsAccessGranted("SETUSERRIGHTS|READUSERRIGHTS");
+      bool catalogueGranted = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.CATALOGUE|MANAGER.CATALOGUE.CHANGE");
+      bool ordersGranted = InstanceInfo.Infrastructure.IsAccessGranted("MANAGER.ORDERS|MANAGER.ORDERS.CHANGE");
+      string[] keywordList;
 
-      if (A)
+      if (settingsGranted)
       {
         // Titles in this block come from numeric language ids, while tooltips use named keys.
         // Changing an id changes only the shown title.
-        int MK = 350;
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Manufacturers.ToolTip");//'V?robci'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2005, 111003, 1102, InstanceInfo.Infrastructure.LanguageManager.GetString((int)MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.house_2_small));
+        int titleID = 350;
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Manufacturers.ToolTip");//'V?robci'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2005, 111003, 1102, InstanceInfo.Infrastructure.LanguageManager.GetString((int)titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.house_2_small));
 
-        MK = 291;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Languages.ToolTip");//'Jazyky'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2001, 10002, 2001, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.languages));
+        titleID = 291;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Languages.ToolTip");//'Jazyky'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2001, 10002, 2001, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.languages));
 
-        MK = 275;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Countries.ToolTip");//Zem?'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2002, 10002, 2002, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.countries));
+        titleID = 275;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Countries.ToolTip");//Zem?'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2002, 10002, 2002, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.countries));
 
-        MK = 300;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Currencies.ToolTip");//'M?ny'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2003, 10002, 2003, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.currencies2));
+        titleID = 300;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Currencies.ToolTip");//'M?ny'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2003, 10002, 2003, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.currencies2));
 
-        MK = 893;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PriceLists.ToolTip");//'Ceny'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 500000100, 111003, 1110, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources._filter));
+        titleID = 893;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PriceLists.ToolTip");//'Ceny'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 500000100, 111003, 1110, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources._filter));
 
-        MK = 390;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.VatRates.ToolTip");//'Sazby DPH'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2007, 10002, 2007, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.sazbydph));
+        titleID = 390;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.VatRates.ToolTip");//'Sazby DPH'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2007, 10002, 2007, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.sazbydph));
 
-        MK = 410;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.AccountGroups.ToolTip");
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2008, 10002, 2008, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.skupiny_zakazniku_strom));
+        titleID = 410;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.AccountGroups.ToolTip");
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2008, 10002, 2008, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.skupiny_zakazniku_strom));
 
-        MK = 961;
+        titleID = 961;
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Payments.ToolTip");
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000100, 10002, 2004, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.platebni_metody));
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Payments.ToolTip");
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000100, 10002, 2004, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.platebni_metody));
 
-        MK = 590;
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Deliveries.ToolTip");
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000200, 10002, 2005, InstanceInfo.Infrastructure.LanguageManager.GetString(MK), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.dorucovaci_metody));
+        titleID = 590;
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Deliveries.ToolTip");
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000200, 10002, 2005, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.dorucovaci_metody));
       }
 
-      if (A | E)
+      if (settingsGranted | ordersGranted)
       {
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PackingBoxes.ToolTip");
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PackingBoxes.ToolTip");
         // Unlike the block above, this title comes from a named key, not a numeric id.
-        string NAME = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PackingBoxes");
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000210, 600000200,10, NAME, TT, Quaretix.InShop.Designer.Modules.Properties.Resources.dorucovaci_metody));
+        string name = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PackingBoxes");
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 600000210, 600000200,10, name, toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.dorucovaci_metody));
       }
 
-      if (A | D)
+      if (settingsGranted | catalogueGranted)
       {
-        string TT =  InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Suppliers.ToolTip");
+        string toolTip =  InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Suppliers.ToolTip");
         treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID,
                                              2004,
                                              111003,
                                              1103,
                                              InstanceInfo.Infrastructure.LanguageManager.GetString(330),
-                                             TT,
+                                             toolTip,
                                              Quaretix.InShop.Designer.Modules.Properties.Resources.house_2_small));
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.ComponentGroups.ToolTip");//'Komponty'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 200001, 111003, 2000, InstanceInfo.Infrastructure.LanguageManager.GetString(877), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.komponenta_sestavy));
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.ComponentGroups.ToolTip");//'Komponty'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 200001, 111003, 2000, InstanceInfo.Infrastructure.LanguageManager.GetString(877), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.komponenta_sestavy));
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Properties.ToolTip");//'Vlastnosti'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005, 111003, 1111, InstanceInfo.Infrastructure.LanguageManager.GetString(785), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.dockpanel));
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Properties.ToolTip");//'Vlastnosti'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005, 111003, 1111, InstanceInfo.Infrastructure.LanguageManager.GetString(785), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.dockpanel));
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PropertyGroups.ToolTip");//'Skupiny vlastnost?'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005100, 111005, 1, InstanceInfo.Infrastructure.LanguageManager.GetString(786), TT, Quaretix.InShop.Designer.Modules.Properties.Resources._filter_root));
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.PropertyGroups.ToolTip");//'Skupiny vlastnost?'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005100, 111005, 1, InstanceInfo.Infrastructure.LanguageManager.GetString(786), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources._filter_root));
       }
 
-      // D being true makes A | D true as well, so the item whose first argument is 111005 has
-      // always been added just before this one.
-      if (D)
+      // The catalogue right makes the block above run as well, so the item whose first argument
+      // is 111005 has always been added just before this one.
+      if (catalogueGranted)
       {
         // This reuses the Properties tooltip key instead of a key of its own.
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Properties.ToolTip");//'Vlastnosti'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005200, 111005, 2, InstanceInfo.Infrastructure.LanguageManager.GetString(787), TT, Quaretix.InShop.Designer.Modules.Properties.Resources._filter_condition));
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Properties.ToolTip");//'Vlastnosti'
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111005200, 111005, 2, InstanceInfo.Infrastructure.LanguageManager.GetString(787), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources._filter_condition));
       }
 
       //GDPR
-      if (A)
+      if (settingsGranted)
       {
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ToolTip");
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ToolTip");
 
         //GDPR Main tree item
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000000, 2000, 50005, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.Title"), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.users_paragraph));
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000000, 2000, 50005, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.Title"), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.users_paragraph));
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.LegalTitles.ToolTip");
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.LegalTitles.ToolTip");
         //GDPR_LegalTitle
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000100, 888000000, 20, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.LegalTitles.Title"), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.Paragraf_16x16));
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000100, 888000000, 20, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.LegalTitles.Title"), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.Paragraf_16x16));
 
-        TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ProcessingReasonKinds.ToolTip");
+        toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ProcessingReasonKinds.ToolTip");
         //GDPR_ProcessingReasonKind
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000200, 888000000, 10, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ProcessingReasonKinds.Title"), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.users_checks));
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 888000200, 888000000, 10, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.GDPR.ProcessingReasonKinds.Title"), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.users_checks));
       }
 
       // The same condition as the Suppliers block, kept separate so the GDPR entries stay between
       // them in the order added.
-      if (A | D)
+      if (settingsGranted | catalogueGranted)
       {
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.ToolTip");
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.ToolTip");
         string keywords = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.Keywords");
         // Split on null would throw. An empty string gives a one-element array holding an empty
         // string, not an empty array; "a;b" gives ["a", "b"].
         if (keywords == null) keywords = string.Empty;
-        f = keywords.Split(';');
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111006, 111003, 1122, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.Title"), TT, f, Quaretix.InShop.Designer.Modules.Properties.Resources.paleta_16x16, "5.0.3", (string)null, (string)null));
+        keywordList = keywords.Split(';');
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111006, 111003, 1122, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.Title"), toolTip, keywordList, Quaretix.InShop.Designer.Modules.Properties.Resources.paleta_16x16, "5.0.3", (string)null, (string)null));
       }
 
-      // Depends only on the rights checks, not on the settings right A.
-      if (C)
+      // Depends only on the rights checks, not on the settings right.
+      if (userRightsGranted)
       {
-        string TT = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.UsersWithAccess.ToolTip");
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111007, 2000, 50005, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.UsersWithAccess.Title"), TT, Quaretix.InShop.Designer.Modules.Properties.Resources.users_checks));
+        string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.UsersWithAccess.ToolTip");
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111007, 2000, 50005, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.UsersWithAccess.Title"), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.users_checks));
       }
     }
 
