@@ -111,10 +111,10 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
                 {
                     // Names are compared case-insensitively; entries not found in the group get no
                     // button.
-                    string tag2 = Tags[i].ToLower();
+                    string lowerTag = Tags[i].ToLower();
                     for (int j = 0; j < frm.userControl.TagGroups.Tags.Count; j++)
                     {
-                        if (frm.userControl.TagGroups.Tags[j].Name.ToLower() == tag2)
+                        if (frm.userControl.TagGroups.Tags[j].Name.ToLower() == lowerTag)
                         {
                             ToolStripButton btn = new ToolStripButton(TagLabels[i]);
                             btn.Click += frm.userControl.btnTagSelect_Click;

@@ -15,13 +15,13 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
             IDRow = Convert.ToInt64(reader["intIDRow"]);
             ChangedOn = Convert.ToDateTime(reader["datChangedOn"]);
             // Nullable columns leave the property at its default when DBNull.
-            object obj = reader["intChangeType"];
-            if (obj != null && obj != DBNull.Value)
-                ChangeType = Misc.General.StaticFunctions.ConvertTo<ChangeTypeEnum>(obj);
+            object value = reader["intChangeType"];
+            if (value != null && value != DBNull.Value)
+                ChangeType = Misc.General.StaticFunctions.ConvertTo<ChangeTypeEnum>(value);
 
-            obj = reader["intSourceType"];
-            if (obj != null && obj != DBNull.Value)
-                SourceType = Misc.General.StaticFunctions.ConvertTo<EnumLogSourceType>(obj);
+            value = reader["intSourceType"];
+            if (value != null && value != DBNull.Value)
+                SourceType = Misc.General.StaticFunctions.ConvertTo<EnumLogSourceType>(value);
 
             // A DBNull text column becomes null through "as string".
             PCUser = reader["strPCUser"] as string;
@@ -31,17 +31,17 @@ namespace Quaretix.InShop.Designer.Modules.LayoutModule.TagProperties
             NewValue = reader["strNewValue"] as string;
             
             // ByAccount stays null without an account ID, which makes AccountName return null.
-            obj = reader["intIDAccount"];
-            if (obj != null && obj != DBNull.Value)
+            value = reader["intIDAccount"];
+            if (value != null && value != DBNull.Value)
             {
-                int accountID = Convert.ToInt32(obj);
+                int accountID = Convert.ToInt32(value);
                 ByAccount = core.GetAccount(accountID);
             }
 
-            obj = reader["intIDLanguage"];
-            if (obj != null && obj != DBNull.Value)
+            value = reader["intIDLanguage"];
+            if (value != null && value != DBNull.Value)
             {
-                int langID = Convert.ToInt32(obj);
+                int langID = Convert.ToInt32(value);
                 Language lang = core.GetLanguage(langID);
                 Lang = lang.Name;
             }
