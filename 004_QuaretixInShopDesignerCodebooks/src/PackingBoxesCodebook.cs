@@ -85,9 +85,9 @@ namespace Quaretix.InShop.Designer.Codebooks
       UniqueList result = new UniqueList();
       for (int i = 0; i < cln.Count; i++)
       {
-        string v = cln[i].Remark;
-        if (!string.IsNullOrEmpty(v))
-          result.Add(v);
+        string remark = cln[i].Remark;
+        if (!string.IsNullOrEmpty(remark))
+          result.Add(remark);
       }
 
       result.Sort();
@@ -155,8 +155,8 @@ namespace Quaretix.InShop.Designer.Codebooks
 
     private void GroupFilter_ForeColorChanged(object sender, System.EventArgs e)
     {
-      ToolStripItem l = sender as ToolStripItem;
-      this._labelGroupFilter.ForeColor = l.ForeColor;
+      ToolStripItem item = sender as ToolStripItem;
+      this._labelGroupFilter.ForeColor = item.ForeColor;
     }
 
     public override void PrepareData()

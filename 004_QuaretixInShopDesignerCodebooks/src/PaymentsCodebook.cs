@@ -171,9 +171,9 @@ namespace Quaretix.InShop.Designer.Codebooks
 
         void RecordMenu_DropDownOpening(object sender, EventArgs e)
         {
-            Keys k = ModifierKeys;
+            Keys modifiers = ModifierKeys;
 
-            if ((k & Keys.Control) == Keys.Control)
+            if ((modifiers & Keys.Control) == Keys.Control)
             {
                 if (menuDerivePayment != null)
                     menuDerivePayment.Visible = true;
@@ -191,14 +191,14 @@ namespace Quaretix.InShop.Designer.Codebooks
         /// </summary>
         private int GetMaxOrdering()
         {
-            int m = 0;
+            int maxOrdering = 0;
             for (int i = 0; i < DataGrid.Rows.Count; i++)
             {
                 PaymentMethod pm = (GetItemFromCollection(i) as PaymentMethod);
-                if ((pm != null) && (pm.Ordering > m))
-                    m = pm.Ordering;
+                if ((pm != null) && (pm.Ordering > maxOrdering))
+                    maxOrdering = pm.Ordering;
             }
-            return m;
+            return maxOrdering;
         }
 
         public override void PrepareData()
