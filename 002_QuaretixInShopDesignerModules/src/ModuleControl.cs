@@ -396,8 +396,7 @@ namespace Quaretix.InShop.Designer.Modules {
 				foreach (Type type in types) {
 					if (type.Name.ToLower().EndsWith("codebook")) {
 						if (type.Name.ToLower() == name.ToLower() + "codebook") {
-							Type codebookType = type;
-							BaseCodebook codebook = FindCodebook(codebookType, context);
+							BaseCodebook codebook = FindCodebook(type, context);
 
 							if (codebook != null)
 								codebook.RefreshAllData();

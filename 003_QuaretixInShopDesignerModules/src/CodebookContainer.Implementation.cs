@@ -255,9 +255,7 @@ namespace Quaretix.InShop.Designer.Modules
     public object InvokeMethod(string methodName, params object[] parameters)
     {
       // A new invoker per call, so no state carries over between calls.
-      MethodInvoker invoker = new MethodInvoker();
-
-      return invoker.InvokeMethod(methodName, parameters);
+      return new MethodInvoker().InvokeMethod(methodName, parameters);
     }
 
     #endregion IDesignerModule Members

@@ -401,8 +401,7 @@ namespace Quaretix.InShop.Designer.Codebooks
 
         public BaseBusinessObject CreateNewItem()
         {
-            BaseBusinessObject item = NewItem();
-            return item;
+            return NewItem();
         }
 
         public void FocusDefaultControl()

@@ -877,9 +877,7 @@ namespace Quaretix.InShop.Designer.Codebooks {
 
             if (e.ColumnIndex == 0)
             {
-                string nameLocValue = getLocalizedAttrName(deliveryMethodMerchantAttrs.Name);
-
-                e.Value = nameLocValue;
+                e.Value = getLocalizedAttrName(deliveryMethodMerchantAttrs.Name);
             }
             else if (e.ColumnIndex == 1)
             {

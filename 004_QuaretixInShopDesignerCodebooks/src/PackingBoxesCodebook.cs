@@ -204,21 +204,18 @@ namespace Quaretix.InShop.Designer.Codebooks
       {
         if (this.DataGrid.Columns[e.ColumnIndex].Name.ToLower() == "textid")
         {
-          string pos = ((PackingBox)GetItemFromCollection(e.RowIndex)).TextID;
-          e.Value = pos;
+          e.Value = ((PackingBox)GetItemFromCollection(e.RowIndex)).TextID;
         }
         else
           if (this.DataGrid.Columns[e.ColumnIndex].Name.ToLower() == "ordering")
         {
-          int result = ((PackingBox)GetItemFromCollection(e.RowIndex)).Ordering;
-          e.Value = result;
+          e.Value = ((PackingBox)GetItemFromCollection(e.RowIndex)).Ordering;
         }
         else
           if (this.DataGrid.Columns[e.ColumnIndex].Name.ToLower() == "strengthcategory")
         {
           EnumBoxStrengthCategory strengthCategory = ((PackingBox)GetItemFromCollection(e.RowIndex)).StrengthCategory;
-          string res = getText(@"EnumBoxStrengthCategory." + strengthCategory.ToString());
-          e.Value = res;
+          e.Value = getText(@"EnumBoxStrengthCategory." + strengthCategory.ToString());
         }
         else
           if (this.DataGrid.Columns[e.ColumnIndex].Name.ToLower() == "groupname")
@@ -231,8 +228,7 @@ namespace Quaretix.InShop.Designer.Codebooks
           else
           {
             GenericGroup grp = Infrastructure.BusinessCore.GetGenericGroup(groupId, true);
-            string res = grp.TextID;
-            e.Value = res;
+            e.Value = grp.TextID;
           }
         }
         else

@@ -251,9 +251,7 @@ namespace Quaretix.InShop.Designer.Modules.DashBoard
         }
         private string getLastUsedES()
         {
-            string ret;
-            ret = InstanceInfo.Infrastructure.FormPlacementManager.loadProperty(null, string.Empty, "LastUsedES") as string;
-            return ret;
+            return InstanceInfo.Infrastructure.FormPlacementManager.loadProperty(null, string.Empty, "LastUsedES") as string;
         }
         /// <summary>
         /// Returns "&lt;name&gt;Exchange" for the first ready connector, or an empty string. The

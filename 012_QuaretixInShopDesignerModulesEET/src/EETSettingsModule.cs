@@ -137,8 +137,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
         public object InvokeMethod(string methodName, params object[] parameters)
         {
-            MethodInvoker methodInvoker = new MethodInvoker();
-            return methodInvoker.InvokeMethod(methodName, parameters);
+            return new MethodInvoker().InvokeMethod(methodName, parameters);
         }
 
         #endregion

@@ -173,14 +173,12 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		private string getStateName(EetTransferRecordState state)
 		{
 			// A missing key leaves the label empty.
-			string k = getText("TransferState." + state.ToString());
-			return k;
+			return getText("TransferState." + state.ToString());
 		}
 
 		private string getStateDesc(EetTransferRecordState state)
 		{
-			string k = getText("TransferStateDesc." + state.ToString());
-			return k;
+			return getText("TransferStateDesc." + state.ToString());
 		}
 
 		private System.Drawing.Image getStateImage(EetTransferRecordState state)

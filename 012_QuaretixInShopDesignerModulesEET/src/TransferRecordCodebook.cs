@@ -162,8 +162,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 if (DataGrid.GridDefinition.Columns[e.ColumnIndex].Name.ToLower() == "state")
                 {
                     string strState = e.Value.ToString();
-                    string text = getText("TransferState." + strState, strState);
-                    e.Value = text;
+                    e.Value = getText("TransferState." + strState, strState);
                 }
             }             
         }

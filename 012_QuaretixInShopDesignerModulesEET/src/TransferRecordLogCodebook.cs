@@ -184,8 +184,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 if (DataGrid.GridDefinition.Columns[e.ColumnIndex].Name.ToLower() == "state")
                 {
                     string stateStr = e.Value.ToString();
-                    string resourceLabel = getText(String.Format("TransferState.{0}", stateStr), stateStr);
-                    e.Value = resourceLabel;
+                    e.Value = getText(String.Format("TransferState.{0}", stateStr), stateStr);
                 }
             }
         }

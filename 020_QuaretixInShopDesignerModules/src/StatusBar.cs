@@ -80,8 +80,7 @@ namespace Quaretix.InShop.Designer.Modules
             {
                 if (selectedCount <= 1)
                 {
-                    string shownMessage = this.getShownMessage(visibleCount, fullCount);
-                    this.SetMainStatusInfo(shownMessage);
+                    this.SetMainStatusInfo(this.getShownMessage(visibleCount, fullCount));
                 }
                 else
                 {
@@ -399,8 +398,7 @@ namespace Quaretix.InShop.Designer.Modules
 
         public object InvokeMethod(string methodName, params object[] parameters)
         {
-            StatusBarMethodInvoker methodCaller = new StatusBarMethodInvoker();
-            return methodCaller.InvokeMethod(methodName, parameters);
+            return new StatusBarMethodInvoker().InvokeMethod(methodName, parameters);
         }
     }
 }

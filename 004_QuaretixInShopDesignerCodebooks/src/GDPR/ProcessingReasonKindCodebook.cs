@@ -295,8 +295,7 @@ namespace Quaretix.InShop.Designer.Codebooks.GDPR
 
             else if (string.Compare(collName, "enabled", true) == 0)
             {
-                bool x = reasonKind.Enabled;
-                if (x) 
+                if (reasonKind.Enabled) 
                     e.Value = getTextAbs("yes");
                 else
                     e.Value = getTextAbs("no");

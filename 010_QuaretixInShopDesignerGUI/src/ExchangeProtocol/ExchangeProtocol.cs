@@ -167,8 +167,7 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
         public ProtocolSubaction FindSubaction(string SubactionId)
         {
             // Searches direct children only; returns null when no subaction has that id.
-            ProtocolSubaction action = items.Find(delegate (ProtocolItem item) { return item is ProtocolSubaction && (item as ProtocolSubaction).SubactionId == SubactionId; }) as ProtocolSubaction;
-            return action;
+            return items.Find(delegate (ProtocolItem item) { return item is ProtocolSubaction && (item as ProtocolSubaction).SubactionId == SubactionId; }) as ProtocolSubaction;
         }
 
     }
@@ -808,8 +807,7 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
 
                 if (!String.IsNullOrEmpty(namespaceName))
                 {
-                    var stream = asm.GetManifestResourceStream(namespaceName + "." + fileName);
-                    return stream;
+                    return asm.GetManifestResourceStream(namespaceName + "." + fileName);
                 }
                 string[] names = asm.GetManifestResourceNames();
                 foreach (var n in names)
@@ -818,8 +816,7 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
                     // first hit in resource list order wins.
                     if (n.ToLower() == fileName.ToLower() || n.ToLower().EndsWith("." + fileName.ToLower()))
                     {
-                        var stream = asm.GetManifestResourceStream(n);
-                        return stream;
+                        return asm.GetManifestResourceStream(n);
                     }
                 }
                 return null;
