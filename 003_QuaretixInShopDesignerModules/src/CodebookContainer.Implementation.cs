@@ -68,7 +68,7 @@ namespace Quaretix.InShop.Designer.Modules
         // Changing an id changes only the shown title.
         int titleID = 350;
         string toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Manufacturers.ToolTip");//'V?robci'
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2005, 111003, 1102, InstanceInfo.Infrastructure.LanguageManager.GetString((int)titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.house_2_small));
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 2005, 111003, 1102, InstanceInfo.Infrastructure.LanguageManager.GetString(titleID), toolTip, Quaretix.InShop.Designer.Modules.Properties.Resources.house_2_small));
 
         titleID = 291;
         toolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Languages.ToolTip");//'Jazyky'
@@ -169,7 +169,7 @@ namespace Quaretix.InShop.Designer.Modules
         // string, not an empty array; "a;b" gives ["a", "b"].
         if (keywords == null) keywords = string.Empty;
         keywordList = keywords.Split(';');
-        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111006, 111003, 1122, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.Title"), toolTip, keywordList, Quaretix.InShop.Designer.Modules.Properties.Resources.paleta_16x16, "5.0.3", (string)null, (string)null));
+        treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID, 111006, 111003, 1122, InstanceInfo.Infrastructure.LanguageManager.GetString("CodebookContainer.AgendTreeItem.Storerooms.Title"), toolTip, keywordList, Quaretix.InShop.Designer.Modules.Properties.Resources.paleta_16x16, "5.0.3", null, null));
       }
 
       // Depends only on the rights checks, not on the settings right.

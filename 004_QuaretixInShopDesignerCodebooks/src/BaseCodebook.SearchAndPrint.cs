@@ -558,7 +558,7 @@ namespace Quaretix.InShop.Designer.Codebooks
                 }
                 else if (searchValue is int && cellValue is double)
                 {
-                    return (Double)Convert.ToDouble(searchValue) == (Double)cellValue;
+                    return Convert.ToDouble(searchValue) == (Double)cellValue;
                 }
                 else if (searchValue is DateTime && cellValue is DateTime)
                 {

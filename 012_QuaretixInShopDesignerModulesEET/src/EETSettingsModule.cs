@@ -47,7 +47,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         public UserControl ClientInstance
         {
             // Returns null until CreatingInstance has run, and again after DisposingInstance.
-            get { return (InstanceInfo.Instance == null) ? null : (UserControl)InstanceInfo.Instance; }
+            get { return (InstanceInfo.Instance == null) ? null : InstanceInfo.Instance; }
         }
 
         public bool CanDispose

@@ -165,7 +165,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             object data = item.GetValue(this.DataGrid.GridDefinition.Columns[e.ColumnIndex].PropertyFullName);
             // Missing values show as a dash rather than an empty cell.
             if (data == null)
-                e.Value = (object)"—";
+                e.Value = "—";
             else
                 if (data is DateTime)
                 {
@@ -286,7 +286,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                 {
                     // The detail pane follows the first selected row, or is cleared when nothing
                     // is selected.
-                    _detailControl.Show((EetTransferRecord)(object)this.GetItemFromCollection(this.DataGrid.SelectedRows[0].Index));
+                    _detailControl.Show((EetTransferRecord)this.GetItemFromCollection(this.DataGrid.SelectedRows[0].Index));
                 }
                 else
                     _detailControl.Show(null);
@@ -366,7 +366,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             // that column was moved.
             if ((iIndex == 0) || (e.GridViewCellPaintingEventArgs.ColumnIndex == 0))
             {
-                var item = (EetTransferRecord)(object)GetItemFromCollection(e.GridViewCellPaintingEventArgs.RowIndex);
+                var item = (EetTransferRecord)GetItemFromCollection(e.GridViewCellPaintingEventArgs.RowIndex);
                 if (item == null)
                     return;
 
