@@ -19,7 +19,7 @@ namespace Quaretix.InShop.Designer.Codebooks
 		/// stores it for a blank price cell, FormatPrice shows it as the localized "Unknown", and
 		/// the country dialog check treats it as no price.
 		/// </summary>
-		private const double UnsetPrice = -2147483648d;
+		private const double UnsetPrice = int.MinValue;
 
 		void LangAttrTextBoxLeave(object sender, EventArgs e)
 		{

@@ -84,7 +84,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             // The numeric arguments are the tree identifiers and positions for this item; the
             // transfer list below uses a different set, so the two must not be swapped.
             treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID,
-                7700001, 2000,
+                CZEETControl.SettingsItemID, 2000,
                 50050, getText("AgendTreeItem.CZEET.Name"), toolTip, keywordsArray));
 
             toolTip = getText("AgendTreeItem.EETTransfers.ToolTip");
@@ -93,7 +93,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
             keywordsArray = keywords.Split(new Char[] { ';' });
 
             treeItems.Items.Add(new TreeItemInfo(InstanceInfo.ModuleInstance.ModuleUniqueID,
-                7700002, 700100,
+                CZEETControl.TransfersItemID, 700100,
                 50060, getText("AgendTreeItem.EETTransfers.Name"), toolTip, keywordsArray));
             #endregion
         }

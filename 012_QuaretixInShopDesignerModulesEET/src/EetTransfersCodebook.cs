@@ -190,7 +190,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                             double d = (double)data;
                             // This value is int.MinValue converted to double and marks an unset
                             // number, shown as an empty cell.
-                            if (d == -2147483648.0)
+                            if (d == int.MinValue)
                                 e.Value = "";
                             else
                                 e.Value = data;

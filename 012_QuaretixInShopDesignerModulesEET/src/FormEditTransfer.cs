@@ -14,7 +14,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
         /// Sentinel for "not entered". It must equal the designer's initial Value exactly, because
         /// amounts are compared to it with ==.
         /// </summary>
-        private const double EmptyAmount = -2.147483648e+09;
+        private const double EmptyAmount = Quaretix.InShop.Designer.GUI.Components.CurrencyEdit.EmptyValue;
 
         private CustomTransferData _transferData = new CustomTransferData();
         private int _eventsLock = 0;

@@ -164,7 +164,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 			// The int.MinValue value marks an amount as absent and is shown as a dash. For
 			// example, -2147483648.0 gives "—", while 21 gives "21.00" with the current culture's
 			// decimal separator.
-			if (value == -2147483648.0)
+			if (value == int.MinValue)
 				return "—";
 			else
 				return value.ToString("f2");
