@@ -72,8 +72,8 @@ namespace Quaretix.InShop.Designer.Modules {
 		public void SaveSettings() {
 			//ukonceni prace jednotlivych stromu ciselniku
 			if (codebooks != null)
-				foreach (CodebookHolder tmp in codebooks)
-					tmp.Codebook.DataGrid.GridDefinition.SaveDefinition();
+				foreach (CodebookHolder holder in codebooks)
+					holder.Codebook.DataGrid.GridDefinition.SaveDefinition();
 		}
 
 
