@@ -228,12 +228,12 @@ namespace Quaretix.InShop.Designer.Codebooks.GDPR
             if (GetItemFromCollection(e.GridViewCellPaintingEventArgs.RowIndex) is ProcessingReasonKind obj)
             {
                 // Locked items appear in italics in every column.
-                if (((ProcessingReasonKind)obj).Locked)
+                if (obj.Locked)
                     e.GridViewCellPaintingEventArgs.CellStyle.Font = new Font(e.GridViewCellPaintingEventArgs.CellStyle.Font, FontStyle.Italic);
 
                 if (e.GridViewCellPaintingEventArgs.ColumnIndex == 0)
                 {
-                    if (!(((ProcessingReasonKind)obj).Enabled))
+                    if (!(obj.Enabled))
                     {
                         // Column 0 gets the red icon (index 1) for disabled items and the normal
                         // icon (index 0) otherwise.
@@ -244,7 +244,7 @@ namespace Quaretix.InShop.Designer.Codebooks.GDPR
                 }
 
 
-                if (!(((ProcessingReasonKind)obj).Enabled))
+                if (!(obj.Enabled))
                 {
                     e.GridViewCellPaintingEventArgs.CellStyle.ForeColor = SystemColors.GrayText;
                 }
