@@ -115,7 +115,7 @@ namespace Quaretix.InShop.Designer.Codebooks.Payments.BuiltInPayments
             if (element.ValueName.ToLower().CompareTo("expiration") == 0)
                 if ((double)value <= 0)
                 {
-                    value = 30.0;
+                    value = Convert.ToDouble(30);
                     codebook.PropertyGrid.Items[8].Value = value;
                 }
         }
