@@ -72,8 +72,8 @@ namespace Quaretix.InShop.Designer.Modules {
 		public void SaveSettings() {
 			//ukonceni prace jednotlivych stromu ciselniku
 			if (codebooks != null)
-				foreach (CodebookHolder tmp in codebooks)
-					tmp.Codebook.DataGrid.GridDefinition.SaveDefinition();
+				foreach (CodebookHolder holder in codebooks)
+					holder.Codebook.DataGrid.GridDefinition.SaveDefinition();
 		}
 
 
@@ -396,8 +396,7 @@ namespace Quaretix.InShop.Designer.Modules {
 				foreach (Type type in types) {
 					if (type.Name.ToLower().EndsWith("codebook")) {
 						if (type.Name.ToLower() == name.ToLower() + "codebook") {
-							Type codebookType = type;
-							BaseCodebook codebook = FindCodebook(codebookType, context);
+							BaseCodebook codebook = FindCodebook(type, context);
 
 							if (codebook != null)
 								codebook.RefreshAllData();

@@ -132,14 +132,14 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 				// show their raw text.
 				if (Enum.IsDefined(typeof(EnumEetTransferReason), Convert.ToInt32( transferRecord.Reason)))
 				{
-					string k0 = ((EnumEetTransferReason)Convert.ToInt32(transferRecord.Reason)).ToString();
-					this.leReason.Text = getText("TransferReason." + k0, k0);
+					string reasonName = ((EnumEetTransferReason)Convert.ToInt32(transferRecord.Reason)).ToString();
+					this.leReason.Text = getText("TransferReason." + reasonName, reasonName);
 				}
 				else
 					this.leReason.Text = transferRecord.Reason.ToString();
 
-				string k1 = transferRecord.TransferType.ToString();
-				this.leTransferType.Text = getText("TransferType." + k1, k1);
+				string transferTypeName = transferRecord.TransferType.ToString();
+				this.leTransferType.Text = getText("TransferType." + transferTypeName, transferTypeName);
 
 				this.lblInsertedBy.Text = transferRecord.InsertedBy;
 
@@ -164,7 +164,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 			// The int.MinValue value marks an amount as absent and is shown as a dash. For
 			// example, -2147483648.0 gives "—", while 21 gives "21.00" with the current culture's
 			// decimal separator.
-			if (value == -2147483648.0)
+			if (value == int.MinValue)
 				return "—";
 			else
 				return value.ToString("f2");
@@ -173,14 +173,12 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		private string getStateName(EetTransferRecordState state)
 		{
 			// A missing key leaves the label empty.
-			string k = getText("TransferState." + state.ToString());
-			return k;
+			return getText("TransferState." + state.ToString());
 		}
 
 		private string getStateDesc(EetTransferRecordState state)
 		{
-			string k = getText("TransferStateDesc." + state.ToString());
-			return k;
+			return getText("TransferStateDesc." + state.ToString());
 		}
 
 		private System.Drawing.Image getStateImage(EetTransferRecordState state)
@@ -218,11 +216,11 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 		private string getText(string key, string defText)
 		{
 			// Returns defText when the language manager has no text for the key.
-			string k = InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
-			if (string.IsNullOrEmpty(k))
+			string text = InstanceInfo.Infrastructure.LanguageManager.GetString(this, key);
+			if (string.IsNullOrEmpty(text))
 				return defText;
 			else
-				return k;
+				return text;
 		}
 
 		#region Úkoly WebServiceError
@@ -242,9 +240,9 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 			// One-shot: each Show call triggers at most one fetch.
 			timer1.Enabled = false;
 
-			string k0 = InstanceInfo.Infrastructure.ShopInfo.getWebServiceUrl("dashboardservices.asmx");
+			string url = InstanceInfo.Infrastructure.ShopInfo.getWebServiceUrl("dashboardservices.asmx");
 			dashboardservices.DashBoardServices service = new dashboardservices.DashBoardServices();
-			service.Url = k0;
+			service.Url = url;
 			// Keeps the session cookie from SimpleLogin, so the log request sent later through the
 			// same proxy runs as the logged-in user.
 			service.CookieContainer = new System.Net.CookieContainer();

@@ -52,23 +52,23 @@ namespace Quaretix.InShop.Designer.Modules
                 }
                 else
                 {
-                    string text3;
+                    string shownText;
                     if (value <= 0)
-                        text3 = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2c);
+                        shownText = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2c);
                     else if (value == 1)
                     {
-                        text3 = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2d);
+                        shownText = InstanceInfo.Infrastructure.LanguageManager.GetString(0x2d);
                     }
                     else if ((value > 1) && (value < 5))
                     {
-                        text3 = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2e), value.ToString("#,##0."));
+                        shownText = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2e), value.ToString("#,##0."));
                     }
                     else
                     {
-                        text3 = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2f), value.ToString("#,##0."));
+                        shownText = string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x2f), value.ToString("#,##0."));
                     }
 
-                    this.SetMainStatusInfo(text3 + " " + string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x30), selectedCount.ToString("#,##0.")));
+                    this.SetMainStatusInfo(shownText + " " + string.Format(InstanceInfo.Infrastructure.LanguageManager.GetString(0x30), selectedCount.ToString("#,##0.")));
                 }
             }
 
@@ -80,8 +80,7 @@ namespace Quaretix.InShop.Designer.Modules
             {
                 if (selectedCount <= 1)
                 {
-                    string shownMessage = this.getShownMessage(visibleCount, fullCount);
-                    this.SetMainStatusInfo(shownMessage);
+                    this.SetMainStatusInfo(this.getShownMessage(visibleCount, fullCount));
                 }
                 else
                 {
@@ -210,8 +209,8 @@ namespace Quaretix.InShop.Designer.Modules
             {
                 InstanceInfo.Instance.StatusLabelInfo.Text = itemValue;
                 InstanceInfo.Instance.CurrentItem = new StatusItem(itemValue, timeout);
-                int num = ((int) InstanceInfo.Instance.CreateGraphics().MeasureString(itemValue, InstanceInfo.Instance.StatusLabelInfo.Font).Width) + 5;
-                InstanceInfo.Instance.StatusLabelInfo.Width = (num <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = num;
+                int labelWidth = ((int) InstanceInfo.Instance.CreateGraphics().MeasureString(itemValue, InstanceInfo.Instance.StatusLabelInfo.Font).Width) + 5;
+                InstanceInfo.Instance.StatusLabelInfo.Width = (labelWidth <= 200) ? 200 : InstanceInfo.Instance.StatusLabelInfo.Width = labelWidth;
                 InstanceInfo.Instance.StatusLabelInfo.Invalidate();
                 InstanceInfo.Instance.Invalidate();
                 // The timer is only started here; it stops itself once nothing left can expire.
@@ -399,8 +398,7 @@ namespace Quaretix.InShop.Designer.Modules
 
         public object InvokeMethod(string methodName, params object[] parameters)
         {
-            StatusBarMethodInvoker methodCaller = new StatusBarMethodInvoker();
-            return methodCaller.InvokeMethod(methodName, parameters);
+            return new StatusBarMethodInvoker().InvokeMethod(methodName, parameters);
         }
     }
 }
