@@ -223,7 +223,7 @@ namespace Quaretix.InShop.Designer.Modules {
                 }
                 // Cell 0 is given an icon. Its selection colour matches its back colour, so
                 // selecting the row does not highlight the icon or amount cells.
-                dgAmountPrices.Rows[rowIdx].Cells[0].Value = imageList.Images[TAB_COMPONENTS];
+                dgAmountPrices.Rows[rowIdx].Cells[0].Value = imageList.Images[8];
                 dgAmountPrices.Rows[rowIdx].Cells[0].Style.SelectionBackColor =
                     dgAmountPrices.Rows[rowIdx].Cells[1].Style.SelectionBackColor =
                     dgAmountPrices.Rows[rowIdx].Cells[0].Style.BackColor;

@@ -58,7 +58,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lbProducts.HighlightedItem = -1;
             this.lbProducts.HighlightedItems = ((System.Collections.Generic.List<int>)(componentResourceManager.GetObject("lbProducts.HighlightedItems")));
             this.lbProducts.HighlightType = Quaretix.InShop.Designer.GUI.Components.ColorElement.kceForeground;
-            this.lbProducts.HightlightEndColor = System.Drawing.Color.FromArgb(TAB_OWNFILES, ((int)(((byte)(255)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+            this.lbProducts.HightlightEndColor = System.Drawing.Color.FromArgb(1, ((int)(((byte)(255)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             this.lbProducts.HightlightFontStyle = System.Drawing.FontStyle.Bold;
             this.lbProducts.HightlightStartColor = System.Drawing.Color.FromArgb(((int)(((byte)(70)))), ((int)(((byte)(255)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             this.lbProducts.IntegralHeight = false;
@@ -158,7 +158,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ulProducts.GradientStartColor = System.Drawing.SystemColors.ControlDark;
             this.ulProducts.LineStartLeft = 0;
             this.ulProducts.LineStartTop = 14;
-            this.ulProducts.Location = new System.Drawing.Point(34, TAB_COMPONENTS);
+            this.ulProducts.Location = new System.Drawing.Point(34, 8);
             this.ulProducts.Name = "ulProducts";
             this.ulProducts.Size = new System.Drawing.Size(498, 18);
             this.ulProducts.TabIndex = 13;
@@ -186,7 +186,7 @@ namespace Quaretix.InShop.Designer.Modules
             // 
             // chkForceAssemblyAsService
             // 
-            this.chkForceAssemblyAsService.Location = new System.Drawing.Point(TAB_INTERNATIONALSALE, 137);
+            this.chkForceAssemblyAsService.Location = new System.Drawing.Point(13, 137);
             this.chkForceAssemblyAsService.Name = "chkForceAssemblyAsService";
             this.chkForceAssemblyAsService.Size = new System.Drawing.Size(326, 17);
             this.chkForceAssemblyAsService.TabIndex = 31;
@@ -196,7 +196,7 @@ namespace Quaretix.InShop.Designer.Modules
             // 
             // chkUseComponentVATOnAssembly
             // 
-            this.chkUseComponentVATOnAssembly.Location = new System.Drawing.Point(TAB_INTERNATIONALSALE, 120);
+            this.chkUseComponentVATOnAssembly.Location = new System.Drawing.Point(13, 120);
             this.chkUseComponentVATOnAssembly.Name = "chkUseComponentVATOnAssembly";
             this.chkUseComponentVATOnAssembly.Size = new System.Drawing.Size(326, 17);
             this.chkUseComponentVATOnAssembly.TabIndex = 30;
@@ -488,7 +488,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.toolStrip2.Name = "toolStrip2";
             this.toolStrip2.Padding = new System.Windows.Forms.Padding(0);
             this.toolStrip2.Size = new System.Drawing.Size(550, 25);
-            this.toolStrip2.TabIndex = TAB_INTERNATIONALSALE;
+            this.toolStrip2.TabIndex = 13;
             this.toolStrip2.Text = "toolStrip3";
             this.toolStrip2.Visible = false;
             // 
@@ -505,7 +505,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblAssemblyInfo.ImageTransparentColor = System.Drawing.Color.Fuchsia;
             this.lblAssemblyInfo.Name = "lblAssemblyInfo";
             this.lblAssemblyInfo.Overflow = System.Windows.Forms.ToolStripItemOverflow.Never;
-            this.lblAssemblyInfo.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, 0, 0);
+            this.lblAssemblyInfo.Padding = new System.Windows.Forms.Padding(1, 0, 0, 0);
             this.lblAssemblyInfo.Size = new System.Drawing.Size(194, 22);
             this.lblAssemblyInfo.Text = "Nastavení skupiny komponent";
             this.lblAssemblyInfo.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -559,7 +559,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lbAssemblies.Location = new System.Drawing.Point(0, 0);
             this.lbAssemblies.Name = "lbAssemblies";
             this.lbAssemblies.Size = new System.Drawing.Size(211, 555);
-            this.lbAssemblies.TabIndex = TAB_COMPONENTS;
+            this.lbAssemblies.TabIndex = 8;
             this.lbAssemblies.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.lbAssemblies_DrawItem);
             this.lbAssemblies.SelectedIndexChanged += new System.EventHandler(this.lbAssemblies_SelectedIndexChanged);
             this.lbAssemblies.DoubleClick += new System.EventHandler(this.lbAssemblies_DoubleClick);
@@ -578,7 +578,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.toolStrip3.Location = new System.Drawing.Point(1, 1);
             this.toolStrip3.Name = "toolStrip3";
             this.toolStrip3.Size = new System.Drawing.Size(211, 25);
-            this.toolStrip3.TabIndex = TAB_OWNFILES;
+            this.toolStrip3.TabIndex = 1;
             this.toolStrip3.Text = "toolStrip2";
             // 
             // btnAddAssembly
@@ -637,7 +637,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tbOwnFields.Name = "tbOwnFields";
             this.tbOwnFields.Padding = new System.Windows.Forms.Padding(3);
             this.tbOwnFields.Size = new System.Drawing.Size(774, 588);
-            this.tbOwnFields.TabIndex = TAB_OWNFILES;
+            this.tbOwnFields.TabIndex = 1;
             this.tbOwnFields.Text = "tabPage1";
             this.tbOwnFields.UseVisualStyleBackColor = true;
             this.tbOwnFields.Leave += new System.EventHandler(this.tbOwnFields_Leave);
@@ -659,7 +659,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tpOtherRefers.Name = "tpOtherRefers";
             this.tpOtherRefers.Padding = new System.Windows.Forms.Padding(3);
             this.tpOtherRefers.Size = new System.Drawing.Size(774, 588);
-            this.tpOtherRefers.TabIndex = TAB_COMPONENTS;
+            this.tpOtherRefers.TabIndex = 8;
             this.tpOtherRefers.Text = "Další soubory";
             this.tpOtherRefers.UseVisualStyleBackColor = true;
             // 
@@ -715,7 +715,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tpExternalCategorization.Name = "tpExternalCategorization";
             this.tpExternalCategorization.Padding = new System.Windows.Forms.Padding(3);
             this.tpExternalCategorization.Size = new System.Drawing.Size(774, 588);
-            this.tpExternalCategorization.TabIndex = TAB_INTERNATIONALSALE;
+            this.tpExternalCategorization.TabIndex = 13;
             this.tpExternalCategorization.Text = "Porovnávače";
             this.tpExternalCategorization.UseVisualStyleBackColor = true;
             // 

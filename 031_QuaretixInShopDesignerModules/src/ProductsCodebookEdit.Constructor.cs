@@ -149,7 +149,7 @@ namespace Quaretix.InShop.Designer.Modules
             // The state pictures of the grids (price lists, amount prices, relations) by index.
             imageList = new ImageList();
             imageList.ImageSize = new Size(16, 16);
-            for (int i = 0; i <= TAB_INTERNATIONALSALE; i++)
+            for (int i = 0; i <= 13; i++)
                 imageList.Images.Add(new Bitmap(16, 16));
 
             foreach (string name in Enum.GetNames(typeof(Quaretix.InShop.Modules.PriceModule.EnumComponentDiscountApplyWay)))

@@ -612,7 +612,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.pnl1ClientArea.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnl1ClientArea.Location = new System.Drawing.Point(3, 51);
             this.pnl1ClientArea.Name = "pnl1ClientArea";
-            this.pnl1ClientArea.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, TAB_OWNFILES, 0);
+            this.pnl1ClientArea.Padding = new System.Windows.Forms.Padding(1, 0, 1, 0);
             this.pnl1ClientArea.Size = new System.Drawing.Size(768, 534);
             this.pnl1ClientArea.TabIndex = 16;
             this.pnl1ClientArea.Resize += new System.EventHandler(this.pnl1ClientArea_Resize);
@@ -636,7 +636,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.panel5.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel5.Location = new System.Drawing.Point(0, 201);
             this.panel5.Name = "panel5";
-            this.panel5.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, 0, 0);
+            this.panel5.Padding = new System.Windows.Forms.Padding(1, 0, 0, 0);
             this.panel5.Size = new System.Drawing.Size(438, 333);
             this.panel5.TabIndex = 9;
             // 
@@ -696,7 +696,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ulFlags.GradientStartColor = System.Drawing.SystemColors.ControlDarkDark;
             this.ulFlags.LineStartLeft = 0;
             this.ulFlags.LineStartTop = 23;
-            this.ulFlags.Location = new System.Drawing.Point(TAB_OWNFILES, 0);
+            this.ulFlags.Location = new System.Drawing.Point(1, 0);
             this.ulFlags.Name = "ulFlags";
             this.ulFlags.Size = new System.Drawing.Size(428, 33);
             this.ulFlags.TabIndex = 14;
@@ -709,7 +709,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.panel4.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel4.Location = new System.Drawing.Point(0, 0);
             this.panel4.Name = "panel4";
-            this.panel4.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, 0, 0);
+            this.panel4.Padding = new System.Windows.Forms.Padding(1, 0, 0, 0);
             this.panel4.Size = new System.Drawing.Size(438, 201);
             this.panel4.TabIndex = 0;
             // 
@@ -719,11 +719,11 @@ namespace Quaretix.InShop.Designer.Modules
             this.tabControl1.Controls.Add(this.tpDimensions);
             this.tabControl1.Controls.Add(this.tpDeliveryOptions);
             this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tabControl1.Location = new System.Drawing.Point(TAB_OWNFILES, 15);
+            this.tabControl1.Location = new System.Drawing.Point(1, 15);
             this.tabControl1.Name = "tabControl1";
             this.tabControl1.SelectedIndex = 0;
             this.tabControl1.Size = new System.Drawing.Size(428, 186);
-            this.tabControl1.TabIndex = TAB_OWNFILES;
+            this.tabControl1.TabIndex = 1;
             // 
             // tpWeight
             // 
@@ -909,7 +909,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.label7.Location = new System.Drawing.Point(296, 92);
             this.label7.Name = "label7";
             this.label7.Size = new System.Drawing.Size(20, 13);
-            this.label7.TabIndex = TAB_INTERNATIONALSALE;
+            this.label7.TabIndex = 13;
             this.label7.Text = "cm";
             // 
             // label6
@@ -918,7 +918,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.label6.Location = new System.Drawing.Point(296, 65);
             this.label6.Name = "label6";
             this.label6.Size = new System.Drawing.Size(20, 13);
-            this.label6.TabIndex = TAB_INTERNATIONALSALE;
+            this.label6.TabIndex = 13;
             this.label6.Text = "cm";
             // 
             // label5
@@ -927,7 +927,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.label5.Location = new System.Drawing.Point(296, 41);
             this.label5.Name = "label5";
             this.label5.Size = new System.Drawing.Size(20, 13);
-            this.label5.TabIndex = TAB_INTERNATIONALSALE;
+            this.label5.TabIndex = 13;
             this.label5.Text = "cm";
             // 
             // lblPackingSize

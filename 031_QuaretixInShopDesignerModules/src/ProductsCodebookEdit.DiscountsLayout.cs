@@ -81,7 +81,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.chbMustChoose.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.chbMustChoose.Location = new System.Drawing.Point(0, 9);
             this.chbMustChoose.Name = "chbMustChoose";
-            this.chbMustChoose.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, 0, TAB_OWNFILES);
+            this.chbMustChoose.Padding = new System.Windows.Forms.Padding(1, 0, 0, 1);
             this.chbMustChoose.Size = new System.Drawing.Size(530, 27);
             this.chbMustChoose.TabIndex = 14;
             this.chbMustChoose.Text = "Vyžadovat od zákazníka vyplnění této vlastnosti";
@@ -172,7 +172,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsPropsInfo.Location = new System.Drawing.Point(0, 0);
             this.tsPropsInfo.Name = "tsPropsInfo";
             this.tsPropsInfo.Size = new System.Drawing.Size(530, 25);
-            this.tsPropsInfo.TabIndex = TAB_INTERNATIONALSALE;
+            this.tsPropsInfo.TabIndex = 13;
             this.tsPropsInfo.Text = "toolStrip5";
             // toolStripLabel3
             this.toolStripLabel3.AutoSize = false;
@@ -184,7 +184,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblPropertyInfo.ImageTransparentColor = System.Drawing.Color.Fuchsia;
             this.lblPropertyInfo.Name = "lblPropertyInfo";
             this.lblPropertyInfo.Overflow = System.Windows.Forms.ToolStripItemOverflow.Never;
-            this.lblPropertyInfo.Padding = new System.Windows.Forms.Padding(TAB_OWNFILES, 0, 0, 0);
+            this.lblPropertyInfo.Padding = new System.Windows.Forms.Padding(1, 0, 0, 0);
             this.lblPropertyInfo.Size = new System.Drawing.Size(189, 22);
             this.lblPropertyInfo.Text = "Nastavení parametru výrobku";
             this.lblPropertyInfo.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -324,7 +324,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lbSelectableParameters.Location = new System.Drawing.Point(0, 0);
             this.lbSelectableParameters.Name = "lbSelectableParameters";
             this.lbSelectableParameters.Size = new System.Drawing.Size(218, 523);
-            this.lbSelectableParameters.TabIndex = TAB_COMPONENTS;
+            this.lbSelectableParameters.TabIndex = 8;
             this.lbSelectableParameters.Visible = false;
             this.lbSelectableParameters.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.lbParameters_DrawItem);
             this.lbSelectableParameters.SelectedIndexChanged += new System.EventHandler(this.lbSelectableParameters_SelectedIndexChanged);
@@ -340,7 +340,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsProperties.Location = new System.Drawing.Point(1, 1);
             this.tsProperties.Name = "tsProperties";
             this.tsProperties.Size = new System.Drawing.Size(218, 25);
-            this.tsProperties.TabIndex = TAB_OWNFILES;
+            this.tsProperties.TabIndex = 1;
             this.tsProperties.Text = "toolStrip4";
             // btnAddProperty
             this.btnAddProperty.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
@@ -424,7 +424,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.mkTabControl1.Name = "mkTabControl1";
             this.mkTabControl1.SelectedIndex = 0;
             this.mkTabControl1.Size = new System.Drawing.Size(768, 582);
-            this.mkTabControl1.TabIndex = TAB_OWNFILES;
+            this.mkTabControl1.TabIndex = 1;
             // tabDicount
             this.tabDicount.Controls.Add(this.chbDiscountsDisabled);
             this.tabDicount.Controls.Add(this.gbActionDiscount);
@@ -439,7 +439,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tabDicount.UseVisualStyleBackColor = true;
             // chbDiscountsDisabled
             this.chbDiscountsDisabled.AutoSize = true;
-            this.chbDiscountsDisabled.Location = new System.Drawing.Point(TAB_INTERNATIONALSALE, 187);
+            this.chbDiscountsDisabled.Location = new System.Drawing.Point(13, 187);
             this.chbDiscountsDisabled.Name = "chbDiscountsDisabled";
             this.chbDiscountsDisabled.Size = new System.Drawing.Size(266, 17);
             this.chbDiscountsDisabled.TabIndex = 15;
@@ -461,7 +461,7 @@ namespace Quaretix.InShop.Designer.Modules
             // pnlInfoAboutDiscountCounting
             this.pnlInfoAboutDiscountCounting.Controls.Add(this.pictureBox3);
             this.pnlInfoAboutDiscountCounting.Controls.Add(this.lblInfoAboutDiscountCounting);
-            this.pnlInfoAboutDiscountCounting.Location = new System.Drawing.Point(TAB_INTERNATIONALSALE, 43);
+            this.pnlInfoAboutDiscountCounting.Location = new System.Drawing.Point(13, 43);
             this.pnlInfoAboutDiscountCounting.Name = "pnlInfoAboutDiscountCounting";
             this.pnlInfoAboutDiscountCounting.Size = new System.Drawing.Size(602, 30);
             this.pnlInfoAboutDiscountCounting.TabIndex = 24;
@@ -517,7 +517,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.dtpActionDiscountValidThru.Name = "dtpActionDiscountValidThru";
             this.dtpActionDiscountValidThru.Size = new System.Drawing.Size(126, 21);
             this.dtpActionDiscountValidThru.TabIndex = 14;
-            this.dtpActionDiscountValidThru.Value = new System.DateTime(2010, 2, TAB_OWNFILES, 14, 59, 39, 842);
+            this.dtpActionDiscountValidThru.Value = new System.DateTime(2010, 2, 1, 14, 59, 39, 842);
             this.dtpActionDiscountValidThru.ValueChanged += new System.EventHandler(this.dtpActionDiscountValidThru_ValueChanged);
             // gbDiscountValue
             this.gbDiscountValue.Controls.Add(this.ceDiscountValue);
@@ -551,7 +551,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ceDiscountValue.NumberFormat = "#,##0.00";
             this.ceDiscountValue.SelectedCurrency = "";
             this.ceDiscountValue.Size = new System.Drawing.Size(100, 21);
-            this.ceDiscountValue.TabIndex = TAB_OWNFILES;
+            this.ceDiscountValue.TabIndex = 1;
             this.ceDiscountValue.Text = "0";
             this.ceDiscountValue.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.ceDiscountValue.TruncateNumberFormat = "#,##0.";
@@ -578,7 +578,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ceFinallyValue.NumberFormat = "#,##0.00";
             this.ceFinallyValue.SelectedCurrency = "";
             this.ceFinallyValue.Size = new System.Drawing.Size(100, 21);
-            this.ceFinallyValue.TabIndex = TAB_INTERNATIONALSALE;
+            this.ceFinallyValue.TabIndex = 13;
             this.ceFinallyValue.Text = "0";
             this.ceFinallyValue.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.ceFinallyValue.TruncateNumberFormat = "#,##0.";
@@ -605,7 +605,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ceActionDiscount.NumberFormat = "#,##0.00";
             this.ceActionDiscount.SelectedCurrency = "";
             this.ceActionDiscount.Size = new System.Drawing.Size(100, 21);
-            this.ceActionDiscount.TabIndex = TAB_COMPONENTS;
+            this.ceActionDiscount.TabIndex = 8;
             this.ceActionDiscount.Text = "0%";
             this.ceActionDiscount.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.ceActionDiscount.TruncateNumberFormat = "#,##0.";
@@ -623,7 +623,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblShowDiscountPrice.Location = new System.Drawing.Point(7, 152);
             this.lblShowDiscountPrice.Name = "lblShowDiscountPrice";
             this.lblShowDiscountPrice.Size = new System.Drawing.Size(78, 13);
-            this.lblShowDiscountPrice.TabIndex = TAB_OWNFILES;
+            this.lblShowDiscountPrice.TabIndex = 1;
             this.lblShowDiscountPrice.Text = "lblDiscountInfo";
             this.lblShowDiscountPrice.Visible = false;
             // cbUseActionDiscount
@@ -650,7 +650,7 @@ namespace Quaretix.InShop.Designer.Modules
             // pnlDiscountToRecommendedPriceWarning
             this.pnlDiscountToRecommendedPriceWarning.Controls.Add(this.lblDiscountToRecommendedPriceWarning);
             this.pnlDiscountToRecommendedPriceWarning.Controls.Add(this.pictureBox1);
-            this.pnlDiscountToRecommendedPriceWarning.Location = new System.Drawing.Point(TAB_OWNFILES, 16);
+            this.pnlDiscountToRecommendedPriceWarning.Location = new System.Drawing.Point(1, 16);
             this.pnlDiscountToRecommendedPriceWarning.Name = "pnlDiscountToRecommendedPriceWarning";
             this.pnlDiscountToRecommendedPriceWarning.Size = new System.Drawing.Size(602, 30);
             this.pnlDiscountToRecommendedPriceWarning.TabIndex = 14;
@@ -662,7 +662,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblDiscountToRecommendedPriceWarning.Location = new System.Drawing.Point(24, 0);
             this.lblDiscountToRecommendedPriceWarning.Name = "lblDiscountToRecommendedPriceWarning";
             this.lblDiscountToRecommendedPriceWarning.Size = new System.Drawing.Size(578, 30);
-            this.lblDiscountToRecommendedPriceWarning.TabIndex = TAB_INTERNATIONALSALE;
+            this.lblDiscountToRecommendedPriceWarning.TabIndex = 13;
             this.lblDiscountToRecommendedPriceWarning.Text = "Slevu je možné zadat pouze v případě, že je u výrobku přiřazen koncový doporučený" +
     " ceník a zároveň není nastaven koncový ceník.";
             this.lblDiscountToRecommendedPriceWarning.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -678,7 +678,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.pictureBox1.TabStop = false;
             // cbMinimalMarginToBuyingPrice
             this.cbMinimalMarginToBuyingPrice.AutoSize = true;
-            this.cbMinimalMarginToBuyingPrice.Location = new System.Drawing.Point(TAB_OWNFILES, 49);
+            this.cbMinimalMarginToBuyingPrice.Location = new System.Drawing.Point(1, 49);
             this.cbMinimalMarginToBuyingPrice.Name = "cbMinimalMarginToBuyingPrice";
             this.cbMinimalMarginToBuyingPrice.Size = new System.Drawing.Size(211, 17);
             this.cbMinimalMarginToBuyingPrice.TabIndex = 18;
@@ -731,7 +731,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ceDiscountToRecommendedPrice.OnValueChanged += new System.EventHandler(this.ceDiscountToRecommendedPrice_OnValueChanged);
             // cbDiscountToRecommendedPrice
             this.cbDiscountToRecommendedPrice.AutoSize = true;
-            this.cbDiscountToRecommendedPrice.Location = new System.Drawing.Point(TAB_OWNFILES, 26);
+            this.cbDiscountToRecommendedPrice.Location = new System.Drawing.Point(1, 26);
             this.cbDiscountToRecommendedPrice.Name = "cbDiscountToRecommendedPrice";
             this.cbDiscountToRecommendedPrice.Size = new System.Drawing.Size(257, 17);
             this.cbDiscountToRecommendedPrice.TabIndex = 16;
@@ -751,7 +751,7 @@ namespace Quaretix.InShop.Designer.Modules
             // pnlMarginToBuyingPriceWarning
             this.pnlMarginToBuyingPriceWarning.Controls.Add(this.pictureBox2);
             this.pnlMarginToBuyingPriceWarning.Controls.Add(this.lblMarginToBuyingPriceWarning);
-            this.pnlMarginToBuyingPriceWarning.Location = new System.Drawing.Point(TAB_OWNFILES, 16);
+            this.pnlMarginToBuyingPriceWarning.Location = new System.Drawing.Point(1, 16);
             this.pnlMarginToBuyingPriceWarning.Name = "pnlMarginToBuyingPriceWarning";
             this.pnlMarginToBuyingPriceWarning.Size = new System.Drawing.Size(602, 30);
             this.pnlMarginToBuyingPriceWarning.TabIndex = 14;
@@ -773,7 +773,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblMarginToBuyingPriceWarning.Location = new System.Drawing.Point(0, 0);
             this.lblMarginToBuyingPriceWarning.Name = "lblMarginToBuyingPriceWarning";
             this.lblMarginToBuyingPriceWarning.Size = new System.Drawing.Size(602, 30);
-            this.lblMarginToBuyingPriceWarning.TabIndex = TAB_INTERNATIONALSALE;
+            this.lblMarginToBuyingPriceWarning.TabIndex = 13;
             this.lblMarginToBuyingPriceWarning.Text = "Slevu je možné zadat pouze v případě, že je u výrobku přiřazen koncový doporučený" +
     " ceník a zároveň není nastaven koncový ceník.";
             this.lblMarginToBuyingPriceWarning.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -801,7 +801,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.ceMarginToBuyingPrice.OnValueChanged += new System.EventHandler(this.ceMarginToBuyingPrice_OnValueChanged);
             // cbMarginToBuyingPrice
             this.cbMarginToBuyingPrice.AutoSize = true;
-            this.cbMarginToBuyingPrice.Location = new System.Drawing.Point(TAB_OWNFILES, 24);
+            this.cbMarginToBuyingPrice.Location = new System.Drawing.Point(1, 24);
             this.cbMarginToBuyingPrice.Name = "cbMarginToBuyingPrice";
             this.cbMarginToBuyingPrice.Size = new System.Drawing.Size(194, 17);
             this.cbMarginToBuyingPrice.TabIndex = 20;

@@ -113,9 +113,9 @@ namespace Quaretix.InShop.Designer.Modules
                             cpNewItem = ActualItemObject.AddNewCoupledProduct(currentRelationItem, sign);                        
                         else cpNewItem = ActualItemObject.AddNewCoupledToProduct(currentRelationItem, sign);
                         
-                        // The ordering is offset from the current maximum by TAB_OWNFILES and cast
-                        // back to short; a large maximum can wrap around when cast.
-                        cpNewItem.Ordering = (short)(maxOrdering + TAB_OWNFILES);
+                        // The ordering is one above the current maximum and cast back to short; a
+                        // large maximum can wrap around when cast.
+                        cpNewItem.Ordering = (short)(maxOrdering + 1);
                         dgRelations.Rows[e.RowIndex].Cells[1].Value = currentRelationItem;
                         dgRelations.Rows[e.RowIndex].Cells[2].Value = currentRelationItem;
                         dgRelations.Rows[e.RowIndex].Cells[3].Value = currentRelationItem.ManufacturerName;

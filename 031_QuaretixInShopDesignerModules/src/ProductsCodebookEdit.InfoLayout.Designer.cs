@@ -247,7 +247,7 @@ namespace Quaretix.InShop.Designer.Modules
 			this.ulPostage.GradientStartColor = System.Drawing.SystemColors.ControlDarkDark;
 			this.ulPostage.LineStartLeft = 0;
 			this.ulPostage.LineStartTop = 14;
-			this.ulPostage.Location = new System.Drawing.Point(TAB_OWNFILES, 0);
+			this.ulPostage.Location = new System.Drawing.Point(1, 0);
 			this.ulPostage.Name = "ulPostage";
 			this.ulPostage.Size = new System.Drawing.Size(428, 15);
 			this.ulPostage.TabIndex = 0;
@@ -289,9 +289,9 @@ namespace Quaretix.InShop.Designer.Modules
             this.pnlParamsContainer.Controls.Add(this.amountInStorerooms);
             this.pnlParamsContainer.Controls.Add(this.panelContentDetails);
             this.pnlParamsContainer.Dock = System.Windows.Forms.DockStyle.Left;
-            this.pnlParamsContainer.Location = new System.Drawing.Point(TAB_OWNFILES, 0);
+            this.pnlParamsContainer.Location = new System.Drawing.Point(1, 0);
             this.pnlParamsContainer.Name = "pnlParamsContainer";
-            this.pnlParamsContainer.Padding = new System.Windows.Forms.Padding(0, 0, TAB_OWNFILES, 0);
+            this.pnlParamsContainer.Padding = new System.Windows.Forms.Padding(0, 0, 1, 0);
             this.pnlParamsContainer.Size = new System.Drawing.Size(310, 534);
             this.pnlParamsContainer.TabIndex = 14;
             // 
@@ -516,7 +516,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.btnSelectVATRate.Location = new System.Drawing.Point(280, 210);
             this.btnSelectVATRate.Name = "btnSelectVATRate";
             this.btnSelectVATRate.Size = new System.Drawing.Size(27, 21);
-            this.btnSelectVATRate.TabIndex = TAB_COMPONENTS;
+            this.btnSelectVATRate.TabIndex = 8;
             this.btnSelectVATRate.Text = "...";
             this.btnSelectVATRate.UseVisualStyleBackColor = true;
             this.btnSelectVATRate.Click += new System.EventHandler(this.btnSelectVATRate_Click);
@@ -718,7 +718,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.leVATRate.Name = "leVATRate";
             this.leVATRate.ReadOnly = true;
             this.leVATRate.Size = new System.Drawing.Size(145, 21);
-            this.leVATRate.TabIndex = TAB_OWNFILES;
+            this.leVATRate.TabIndex = 1;
             this.leVATRate.DoubleClick += new System.EventHandler(this.leVATRate_DoubleClick);
             this.leVATRate.KeyDown += new System.Windows.Forms.KeyEventHandler(this.leVATRate_KeyDown);
             // 
@@ -777,7 +777,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.leWarranty.NumberFormat = "#,##0.00";
             this.leWarranty.SelectedCurrency = "";
             this.leWarranty.Size = new System.Drawing.Size(57, 21);
-            this.leWarranty.TabIndex = TAB_INTERNATIONALSALE;
+            this.leWarranty.TabIndex = 13;
             this.leWarranty.Text = "            ";
             this.leWarranty.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.leWarranty.TruncateNumberFormat = "#,##0.";

@@ -289,15 +289,15 @@ namespace Quaretix.InShop.Designer.Modules
         {
             FormLicenceCodesSetting frm = new FormLicenceCodesSetting();
             frm.ReadOnly = this.ReadOnly;
-            // If the product has no international-sale URL reference yet, one is created so the
+            // If the product has no document URL reference yet, one is created so the
             // dialog has an object to edit, then taken straight back out of the collection; it is
             // re-added only when the dialog is confirmed, so cancelling leaves the product's
             // references unchanged.
-            URLReference urlReference = ActualItemObject.AllUrlReferences.FindFirstUrlReference((URLReference.EnumUrlReferenceType)TAB_INTERNATIONALSALE);
+            URLReference urlReference = ActualItemObject.AllUrlReferences.FindFirstUrlReference(URLReference.EnumUrlReferenceType.DOCUMENT);
             bool isNewUrlReference = false;
             if(urlReference == null) {
                 urlReference = ActualItemObject.ISObject.AddNewUrlReference();
-                urlReference.ReferenceType = TAB_INTERNATIONALSALE;
+                urlReference.ReferenceType = (short)URLReference.EnumUrlReferenceType.DOCUMENT;
                 urlReference.LangInDependent = false;
 
                 int index = ActualItemObject.ISObject.UrlReferences.IndexOf(urlReference);

@@ -101,7 +101,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsCodesPaging.Name = "tsCodesPaging";
             this.tsCodesPaging.RightToLeft = System.Windows.Forms.RightToLeft.No;
             this.tsCodesPaging.Size = new System.Drawing.Size(165, 25);
-            this.tsCodesPaging.TabIndex = TAB_COMPONENTS;
+            this.tsCodesPaging.TabIndex = 8;
             this.tsCodesPaging.Text = "toolStrip1";
             this.tsCodesPaging.Visible = false;
             // 
@@ -219,7 +219,7 @@ namespace Quaretix.InShop.Designer.Modules
             // lblGoToPage
             // 
             this.lblGoToPage.AutoSize = true;
-            this.lblGoToPage.Location = new System.Drawing.Point(TAB_COMPONENTS, 18);
+            this.lblGoToPage.Location = new System.Drawing.Point(8, 18);
             this.lblGoToPage.Name = "lblGoToPage";
             this.lblGoToPage.Size = new System.Drawing.Size(85, 13);
             this.lblGoToPage.TabIndex = 1;
@@ -234,7 +234,7 @@ namespace Quaretix.InShop.Designer.Modules
             0,
             0});
             this.numGoToPage.Minimum = new decimal(new int[] {
-            TAB_OWNFILES,
+            1,
             0,
             0,
             0});
@@ -243,7 +243,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.numGoToPage.Size = new System.Drawing.Size(71, 21);
             this.numGoToPage.TabIndex = 0;
             this.numGoToPage.Value = new decimal(new int[] {
-            TAB_OWNFILES,
+            1,
             0,
             0,
             0});
@@ -257,7 +257,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.pnlPagingSetup.Location = new System.Drawing.Point(323, 125);
             this.pnlPagingSetup.Name = "pnlPagingSetup";
             this.pnlPagingSetup.Size = new System.Drawing.Size(234, 44);
-            this.pnlPagingSetup.TabIndex = TAB_INTERNATIONALSALE;
+            this.pnlPagingSetup.TabIndex = 13;
             this.pnlPagingSetup.Visible = false;
             // 
             // btnClosePagingSetup
@@ -279,7 +279,7 @@ namespace Quaretix.InShop.Designer.Modules
             // lblPageLen
             // 
             this.lblPageLen.AutoSize = true;
-            this.lblPageLen.Location = new System.Drawing.Point(TAB_COMPONENTS, 18);
+            this.lblPageLen.Location = new System.Drawing.Point(8, 18);
             this.lblPageLen.Name = "lblPageLen";
             this.lblPageLen.Size = new System.Drawing.Size(92, 13);
             this.lblPageLen.TabIndex = 1;
@@ -288,7 +288,7 @@ namespace Quaretix.InShop.Designer.Modules
             // numPageLen
             // 
             this.numPageLen.Increment = new decimal(new int[] {
-            TAB_OWNFILES,
+            1,
             0,
             0,
             0});
@@ -299,7 +299,7 @@ namespace Quaretix.InShop.Designer.Modules
             0,
             0});
             this.numPageLen.Minimum = new decimal(new int[] {
-            TAB_OWNFILES,
+            1,
             0,
             0,
             0});
@@ -308,7 +308,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.numPageLen.Size = new System.Drawing.Size(94, 21);
             this.numPageLen.TabIndex = 0;
             this.numPageLen.Value = new decimal(new int[] {
-            TAB_OWNFILES,
+            1,
             0,
             0,
             0});
@@ -555,7 +555,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.warningPanel1.H1Size = 14F;
             this.warningPanel1.IconSize = GUI.Components.IconSize.Size48;
             this.warningPanel1.Location = new System.Drawing.Point(0, 0);
-            this.warningPanel1.Margin = new System.Windows.Forms.Padding(3, 3, 3, TAB_OWNFILES);
+            this.warningPanel1.Margin = new System.Windows.Forms.Padding(3, 3, 3, 1);
             this.warningPanel1.Name = "warningPanel1";
             this.warningPanel1.Owner = this;
             this.warningPanel1.Padding = new System.Windows.Forms.Padding(2);

@@ -123,7 +123,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if (ActualItemObject.BuyingPriceList.IDPriceList == pl.IDPriceList)
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(255, 235, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_OWNFILES];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[1];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(758));
                     }
@@ -133,7 +133,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if (ActualItemObject.EndPriceList.IDPriceList == pl.IDPriceList)
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(255, 255, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_COMPONENTS];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[8];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(759));
                     }
@@ -142,7 +142,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if ((ActualItemObject.RecommendedPriceList.IDPriceList == pl.IDPriceList))
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(235, 255, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_INTERNATIONALSALE];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[13];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(760));
                     }

@@ -778,10 +778,10 @@ namespace Quaretix.InShop.Designer.Modules
 
                 try{
                     var newItem = ActualItemObject.AddNewCoupledProduct(tb.SelectedObject as Product, significance);
-                    // The new relation's order is placed after the current maximum, offset by
-                    // TAB_OWNFILES. Any failure while adding the relation is swallowed and the
-                    // editor is simply hidden.
-                    newItem.Ordering = (short) (maxOrder + TAB_OWNFILES);
+                    // The new relation's order is placed one after the current maximum. Any
+                    // failure while adding the relation is swallowed and the editor is simply
+                    // hidden.
+                    newItem.Ordering = (short) (maxOrder + 1);
 				}
 				catch {}
 			} //if

@@ -24,7 +24,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.panelSEO1.Dock = DockStyle.Top;
             this.panelSEO1.Location = new Point(0, 0);
             this.panelSEO1.Name = "panelSEO1";
-            this.panelSEO1.Padding = new Padding(0, 0, TAB_OWNFILES, 0);
+            this.panelSEO1.Padding = new Padding(0, 0, 1, 0);
             this.panelSEO1.Size = new Size(524, 235);
             this.panelSEO1.TabIndex = 16;
             this.tbOldUrl.AcceptsReturn = true;
@@ -75,7 +75,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.leShowUrl.MaxLength = 250;
             this.leShowUrl.Name = "leShowUrl";
             this.leShowUrl.Size = new Size(499, 21);
-            this.leShowUrl.TabIndex = TAB_INTERNATIONALSALE;
+            this.leShowUrl.TabIndex = 13;
             this.leShowUrl.TabStop = false;
             this.leShowUrl.Visible = false;
             this.tbFriendlyName.AcceptsReturn = true;
@@ -200,7 +200,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tcRelationTypes.Name = "tcRelationTypes";
             this.tcRelationTypes.SelectedIndex = 0;
             this.tcRelationTypes.Size = new Size(768, 582);
-            this.tcRelationTypes.TabIndex = TAB_INTERNATIONALSALE;
+            this.tcRelationTypes.TabIndex = 13;
             this.tcRelationTypes.Selecting += new TabControlCancelEventHandler(this.tcRelationTypes_Selecting);
             this.tcRelationTypes.Selected += new TabControlEventHandler(this.tcRelationTypes_Selected);
             this.tabPage1.Controls.Add(this.panelRelations);
@@ -220,7 +220,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.panelRelations.Location = new Point(3, 3);
             this.panelRelations.Name = "panelRelations";
             this.panelRelations.Size = new Size(754, 550);
-            this.panelRelations.TabIndex = TAB_INTERNATIONALSALE;
+            this.panelRelations.TabIndex = 13;
             this.dgRelations.AllowDrop = true;
             this.dgRelations.AllowUserToAddRows = false;
             this.dgRelations.AllowUserToDeleteRows = false;
@@ -242,7 +242,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.dgRelations.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             this.dgRelations.ShowCellToolTips = false;
             this.dgRelations.Size = new Size(754, 499);
-            this.dgRelations.TabIndex = TAB_COMPONENTS;
+            this.dgRelations.TabIndex = 8;
             this.dgRelations.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.dgRelations_CellBeginEdit);
             this.dgRelations.CellEndEdit += new DataGridViewCellEventHandler(this.dgRelations_CellEndEdit);
             this.dgRelations.CellErrorTextNeeded += new DataGridViewCellErrorTextNeededEventHandler(this.dgRelations_CellErrorTextNeeded);
@@ -291,7 +291,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.pnlRelationsTop.Location = new Point(0, 25);
             this.pnlRelationsTop.Name = "pnlRelationsTop";
             this.pnlRelationsTop.Size = new Size(754, 26);
-            this.pnlRelationsTop.TabIndex = TAB_INTERNATIONALSALE;
+            this.pnlRelationsTop.TabIndex = 13;
             this.lblRelationsCaption.AutoSize = true;
             this.lblRelationsCaption.Location = new Point(21, 8);
             this.lblRelationsCaption.Name = "lblRelationsCaption";
@@ -317,7 +317,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsRelations.Location = new Point(0, 0);
             this.tsRelations.Name = "tsRelations";
             this.tsRelations.Size = new Size(754, 25);
-            this.tsRelations.TabIndex = TAB_OWNFILES;
+            this.tsRelations.TabIndex = 1;
             this.tsRelations.Text = "toolStrip1";
             this.tsRelationDirection.DropDownItems.AddRange(new ToolStripItem[] {
             this.tsRelationDirectionMain,
@@ -380,7 +380,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.toolStripSeparator3.Name = "toolStripSeparator3";
             this.toolStripSeparator3.Size = new Size(6, 25);
             this.lblRelations.Name = "lblRelations";
-            this.lblRelations.Padding = new Padding(0, 0, TAB_OWNFILES, 0);
+            this.lblRelations.Padding = new Padding(0, 0, 1, 0);
             this.lblRelations.Size = new Size(119, 22);
             this.lblRelations.Text = "Vztah mezi vyrobky";
             this.lblRelations.Visible = false;
@@ -446,7 +446,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.imageListBox.StrImageNoItem = "Obrazek neni k dispozici.";
             this.imageListBox.StrSizeFormat = "{0}x{1} pixelu, {2} kB";
             this.imageListBox.StrThumbnailNoItem = "Obrazek neni k dispozici.";
-            this.imageListBox.TabIndex = TAB_COMPONENTS;
+            this.imageListBox.TabIndex = 8;
             this.imageListBox.ThumbnailSize = Quaretix.InShop.Designer.GUI.Components.EnumThumbnailSize.medium;
             this.imageListBox.MouseImageClick += new Quaretix.InShop.Designer.GUI.Components.ImageListBox.OnMouseImageClick(this.imageListBox_MouseImageClick);
             this.imageListBox.MouseImageEmptyClick += new Quaretix.InShop.Designer.GUI.Components.ImageListBox.OnMouseImageEmptyClick(this.imageListBox_MouseImageEmptyClick);
@@ -460,7 +460,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.toolStripPictures.Location = new Point(3, 3);
             this.toolStripPictures.Name = "toolStripPictures";
             this.toolStripPictures.Size = new Size(768, 25);
-            this.toolStripPictures.TabIndex = TAB_OWNFILES;
+            this.toolStripPictures.TabIndex = 1;
             this.toolStripPictures.Text = "toolStrip1";
             this.btnAddPicture.DropDownItems.AddRange(new ToolStripItem[] {
             this.btnAddThumbnail,
@@ -525,7 +525,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tcProperties.Name = "tcProperties";
             this.tcProperties.SelectedIndex = 0;
             this.tcProperties.Size = new Size(768, 582);
-            this.tcProperties.TabIndex = TAB_OWNFILES;
+            this.tcProperties.TabIndex = 1;
             this.tpParameters.Controls.Add(this.panel9);
             this.tpParameters.Location = new Point(4, 22);
             this.tpParameters.Name = "tpParameters";
@@ -660,7 +660,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lblParameterInfo.ImageTransparentColor = Color.Fuchsia;
             this.lblParameterInfo.Name = "lblParameterInfo";
             this.lblParameterInfo.Overflow = ToolStripItemOverflow.Never;
-            this.lblParameterInfo.Padding = new Padding(TAB_OWNFILES, 0, 0, 0);
+            this.lblParameterInfo.Padding = new Padding(1, 0, 0, 0);
             this.lblParameterInfo.Size = new Size(189, 22);
             this.lblParameterInfo.Text = "Nastavení parametru výrobku";
             this.lblParameterInfo.TextAlign = ContentAlignment.MiddleLeft;
@@ -785,7 +785,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.lbParameters.Location = new Point(0, 0);
             this.lbParameters.Name = "lbParameters";
             this.lbParameters.Size = new Size(240, 548);
-            this.lbParameters.TabIndex = TAB_INTERNATIONALSALE;
+            this.lbParameters.TabIndex = 13;
             this.lbParameters.Visible = false;
             this.lbParameters.DrawItem += new DrawItemEventHandler(this.lbParameters_DrawItem);
             this.lbParameters.SelectedIndexChanged += new EventHandler(this.lbParameters_SelectedIndexChanged);
@@ -801,7 +801,7 @@ namespace Quaretix.InShop.Designer.Modules
             this.tsParamsBtns.Location = new Point(1, 1);
             this.tsParamsBtns.Name = "tsParamsBtns";
             this.tsParamsBtns.Size = new Size(240, 32);
-            this.tsParamsBtns.TabIndex = TAB_COMPONENTS;
+            this.tsParamsBtns.TabIndex = 8;
             this.tsParamsBtns.Text = "toolStrip2";
             this.tsParamsBtns.Visible = false;
             this.btnAddParameter.DisplayStyle = ToolStripItemDisplayStyle.Image;
