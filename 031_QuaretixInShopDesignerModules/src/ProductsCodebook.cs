@@ -134,7 +134,7 @@ namespace Quaretix.InShop.Designer.Modules {
 							// LockLastOpenedCategory is in effect. Levels with Type below 4 are
 							// always stored. Other levels are stored only when no last opened
 							// category has been saved yet.
-							if(!_lastOpenedCategoryLocked && (value.Type < 4 || (object)Infrastructure.FormPlacementManager.loadProperty(null, "Catalogue", "LastOpenedCategory") == null))
+							if(!_lastOpenedCategoryLocked && (value.Type < 4 || Infrastructure.FormPlacementManager.loadProperty(null, "Catalogue", "LastOpenedCategory") == null))
 								Infrastructure.FormPlacementManager.saveProperty(null, "Catalogue", "LastOpenedCategory", value.IDLevel);
 						} finally {
 							UnlockData();

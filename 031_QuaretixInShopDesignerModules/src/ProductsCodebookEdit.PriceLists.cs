@@ -345,7 +345,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private Price CreateOrGetPrice(int gridRowIndex, int idPriceList)
         {
-            int currencyID = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+            int currencyID = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -366,8 +366,8 @@ namespace Quaretix.InShop.Designer.Modules
             if (gridRowIndex >= ((List<Int32>)dgPriceLists.Tag).Count)
                 return null;
 
-            int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[gridRowIndex];
-            int currencyID = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+            int idPriceList = (dgPriceLists.Tag as List<Int32>)[gridRowIndex];
+            int currencyID = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -387,7 +387,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private Price GetPrice(int gridRowIndex, int currencyID)
         {
-            int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[gridRowIndex];
+            int idPriceList = (dgPriceLists.Tag as List<Int32>)[gridRowIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -439,7 +439,7 @@ namespace Quaretix.InShop.Designer.Modules
                             }
                             else
                             {
-                                int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[e.RowIndex];
+                                int idPriceList = (dgPriceLists.Tag as List<Int32>)[e.RowIndex];
                                 p = CreateOrGetPrice(e.RowIndex, idPriceList);
                             }
 
@@ -459,7 +459,7 @@ namespace Quaretix.InShop.Designer.Modules
                                     if (oldValue != val && p.GetTotalSaveState() != EnumSaveState.Inserted)
                                     {
                                         Price oldPrice = p;
-                                        int currencyId = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+                                        int currencyId = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
                                         int index = ActualItemObject.AmountEndPrices.IndexOf(p.IDPrice);
                                         ActualItemObject.AmountEndPrices.Remove(index);
@@ -592,7 +592,7 @@ namespace Quaretix.InShop.Designer.Modules
                 for (int i = 0; i < relations.Count; i++)
                 {
                     Product p = null;
-                    int relIndex = (int)(relations.Tag as List<Int32>)[i];
+                    int relIndex = (relations.Tag as List<Int32>)[i];
                     CoupledProduct c = relations[relIndex] as CoupledProduct;
                     if (_couplingDirection == EnumCouplingDirection.CURRENTISMAIN)
                         p = c.BandedProduct;

@@ -303,9 +303,9 @@ namespace Quaretix.InShop.Designer.Modules
 				selCodebook.Infrastructure = this.infrastructure;
 				selCodebook.ModuleID = InstanceInfo.ModuleInstance.ModuleUniqueID;
 
-				List<BaseBusinessObject> selection = ((List<BaseBusinessObject>)CodebookHelper.ShowCodebookForSelection(
+				List<BaseBusinessObject> selection = CodebookHelper.ShowCodebookForSelection(
 					true, selCodebook, infrastructure, infrastructure.InterModuleMethodInvoker,
-					new CodebookParameter("SourceLevel", source)));
+					new CodebookParameter("SourceLevel", source));
 
 				// New relations are appended after the current highest Ordering in steps of 10.
 				// For example, with a maximum of 30, three selected products get 40, 50 and 60,

@@ -518,13 +518,13 @@ namespace Quaretix.InShop.Designer.Modules
 				if (sel.Count == 0)
 					return;
 
-				int langID = ((Language) (object) sel[0]).IDLanguage; //Language has been already checked to be not empty so no InvalidCastException were thrown
+				int langID = ((Language) sel[0]).IDLanguage; //Language has been already checked to be not empty so no InvalidCastException were thrown
 
 				// Choosing a language the product already has only selects it and does not add a
 				// second attribute.
 				if (!tbLangAttrs.LanguageExists(langID))
 				{
-					this.ActualItemObject.AddNewProductAttrs((Language) (object) sel[0]);	//Language has been already checked to be not empty so no InvalidCastException were thrown
+					this.ActualItemObject.AddNewProductAttrs((Language) sel[0]);	//Language has been already checked to be not empty so no InvalidCastException were thrown
 					tbLangAttrs.RefreshLanguages(this.ActualItemObject.ProductBase.ProductBaseLangAttrs);
 				}
 				tbLangAttrs.SelectLanguage(langID);
@@ -733,18 +733,18 @@ namespace Quaretix.InShop.Designer.Modules
 		{
 			try
 			{
-				double val = ((CurrencyEdit) (LabeledCurrencyEdit) sender).Value;
+				double val = ((LabeledCurrencyEdit) sender).Value;
 				// The value picks the singular wording for 1, a second form for 2 to 4, and a
 				// third form for everything else, including 0. The NoDataInt value keeps the
 				// current format.
 				if (val != InfrastructureConstants.NoDataInt)
 				{
 					if (val == 1)
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.OneYear);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.OneYear);
 					else if (val > 1 && val < 5)
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.LessFiveYears);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.LessFiveYears);
 					else
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.ManyYears);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.ManyYears);
 				}
 
 				if (this.ActualItemObject != null && !eventsDisabled)
@@ -765,17 +765,17 @@ namespace Quaretix.InShop.Designer.Modules
 		{
 			try
 			{
-				double val = ((CurrencyEdit) (LabeledCurrencyEdit) sender).Value;
+				double val = ((LabeledCurrencyEdit) sender).Value;
 				// Uses the same 1, 2–4 and other split as the warranty field, but with the country
 				// wording.
 				if (val != InfrastructureConstants.NoDataInt)
 				{
 					if (val == 1)
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.OneCountry);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.OneCountry);
 					else if (val > 1 && val < 5)
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.LessFiveCountries);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.LessFiveCountries);
 					else
-						((CurrencyEdit) (LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.ManyCountries);
+						((LabeledCurrencyEdit) sender).CurrencyFormat = infrastructure.LanguageManager.GetString(Constants.InfrastructureString.ManyCountries);
 				}
 
 				if (this.ActualItemObject != null && !eventsDisabled)
