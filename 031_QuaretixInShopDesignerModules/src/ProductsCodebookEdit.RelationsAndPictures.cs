@@ -62,7 +62,7 @@ namespace Quaretix.InShop.Designer.Modules
 
 		private void addEmptyRelationRow()
 		{
-			int rowIndex = dgRelations.Rows.Add();
+			dgRelations.Rows.Add();
 			int row = dgRelations.Rows.Count - 1;
 			clearRelationsGridRow(row);
 		}
@@ -88,29 +88,11 @@ namespace Quaretix.InShop.Designer.Modules
 			// background colour as cell 3.
 			if(row % 2 != 0)
 			{
-				System.Windows.Forms.DataGridViewCellStyle style1 = dgRelations.Rows[row].Cells[0].Style;
-                System.Windows.Forms.DataGridViewCellStyle style2 = dgRelations.Rows[row].Cells[1].Style;
-                System.Windows.Forms.DataGridViewCellStyle style3 = dgRelations.Rows[row].Cells[2].Style;
-				dgRelations.Rows[row].Cells[3].Style.BackColor = ThemeColorManager.GetColorElementData(ColorElement.OddDgRow).FirstColor;
-                System.Drawing.Color color3 = dgRelations.Rows[row].Cells[3].Style.BackColor;
-                style3.BackColor = color3;
-                System.Drawing.Color color2 = color3;
-                style2.BackColor = color2;
-                System.Drawing.Color color1 = color2;
-                style1.BackColor = color1;
+				dgRelations.Rows[row].Cells[0].Style.BackColor = dgRelations.Rows[row].Cells[1].Style.BackColor = dgRelations.Rows[row].Cells[2].Style.BackColor = dgRelations.Rows[row].Cells[3].Style.BackColor = ThemeColorManager.GetColorElementData(ColorElement.OddDgRow).FirstColor;
 			}
 			else
 			{
-				System.Windows.Forms.DataGridViewCellStyle style1 = dgRelations.Rows[row].Cells[0].Style;
-				System.Windows.Forms.DataGridViewCellStyle style2 = dgRelations.Rows[row].Cells[1].Style;
-				System.Windows.Forms.DataGridViewCellStyle style3 = dgRelations.Rows[row].Cells[2].Style;
-				dgRelations.Rows[row].Cells[3].Style.BackColor = ThemeColorManager.GetColorElementData(ColorElement.EvenDgRow).FirstColor;
-				System.Drawing.Color color3 = dgRelations.Rows[row].Cells[3].Style.BackColor;
-				style3.BackColor = color3;
-				System.Drawing.Color color2 = color3;
-				style2.BackColor = color2;
-				System.Drawing.Color color1 = color2;
-				style1.BackColor = color1;
+				dgRelations.Rows[row].Cells[0].Style.BackColor = dgRelations.Rows[row].Cells[1].Style.BackColor = dgRelations.Rows[row].Cells[2].Style.BackColor = dgRelations.Rows[row].Cells[3].Style.BackColor = ThemeColorManager.GetColorElementData(ColorElement.EvenDgRow).FirstColor;
 			}
 		}
 
