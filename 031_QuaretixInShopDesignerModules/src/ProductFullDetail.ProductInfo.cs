@@ -217,20 +217,20 @@ namespace Quaretix.InShop.Designer.Modules
                         dgvProperties[0, iRow].Value = ppr.Property.Name;
                         // The logical value is cast to Boolean directly. A DefaultValue of another
                         // type throws and ends up in the catch below.
-                        if (ppr.Property.Type == 1) //logical
+                        if (ppr.Property.Type == (int)Property.EnumType.PTLOGIC)
                         {
                             if ((Boolean)ppr.DefaultValue)
                                 dgvProperties[1, iRow].Value = infrastructure.LanguageManager.GetString("Yes");
                             else
                                 dgvProperties[1, iRow].Value = infrastructure.LanguageManager.GetString("No");
                         }
-                        else if (ppr.Property.Type == 6)
+                        else if (ppr.Property.Type == (int)Property.EnumType.PTINTERVALDATETIME)
                         {
                             // Range values are shown as "From—To", for example 10 and 20 become
                             // "10—20".
                             dgvProperties[1, iRow].Value = ppr.DateFrom + "—" + ppr.DateTo;
                         }
-                        else if (ppr.Property.Type == 5)
+                        else if (ppr.Property.Type == (int)Property.EnumType.PTINTERVALNUMERIC)
                         {
                             dgvProperties[1, iRow].Value = ppr.NumberFrom + "—" + ppr.NumberTo;
                         }

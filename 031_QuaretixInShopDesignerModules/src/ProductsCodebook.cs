@@ -134,7 +134,7 @@ namespace Quaretix.InShop.Designer.Modules {
 							// LockLastOpenedCategory is in effect. Levels with Type below 4 are
 							// always stored. Other levels are stored only when no last opened
 							// category has been saved yet.
-							if(!_lastOpenedCategoryLocked && (value.Type < 4 || Infrastructure.FormPlacementManager.loadProperty(null, "Catalogue", "LastOpenedCategory") == null))
+							if(!_lastOpenedCategoryLocked && (value.Type < (int)EnumLevelType.ROOT || Infrastructure.FormPlacementManager.loadProperty(null, "Catalogue", "LastOpenedCategory") == null))
 								Infrastructure.FormPlacementManager.saveProperty(null, "Catalogue", "LastOpenedCategory", value.IDLevel);
 						} finally {
 							UnlockData();
@@ -438,7 +438,7 @@ namespace Quaretix.InShop.Designer.Modules {
 				// Levels with Type 4 hold the unsorted products. Pressing the button there reloads
 				// the list. On any other level it jumps to the first tree node instead, and
 				// selecting that node reloads through the tree.
-				if(sourceLevel.Type != 4) {
+				if(sourceLevel.Type != (int)EnumLevelType.ROOT) {
 					if(categoryTreeView.Nodes.Count > 0)
 						categoryTreeView.SelectedNode = categoryTreeView.Nodes[0];
 				} else {
@@ -890,7 +890,7 @@ namespace Quaretix.InShop.Designer.Modules {
 			hd.ButtonTextNo = InstanceInfo.Infrastructure.LanguageManager.GetString(2388);
 			// The "No" choice removes the products only from the selected level. It is disabled on
 			// Type 4 levels, which leaves only a full delete or cancel there.
-			hd.ButtonNoEnabled = SourceLevel.Type != 4;
+			hd.ButtonNoEnabled = SourceLevel.Type != (int)EnumLevelType.ROOT;
 			hd.MessageBoxIcon = MessageBoxIcon.Question;
 			switch(hd.Show(InstanceInfo.Infrastructure.LanguageManager.GetString(70), message, MessageBoxButtons.YesNoCancel)) {
 				case DialogResult.Yes:
@@ -1333,9 +1333,9 @@ namespace Quaretix.InShop.Designer.Modules {
 					// menu is only touched when the file system helper exists. menuAll and
 					// mDeleteFromDep are assumed to exist, so PrepareGUI must already have run.
 					if(sqlFileSystem != null)
-						menu.Enabled = sourceLevel.Type != 4;
-					menuAll.Enabled = sourceLevel.Type != 4;
-					mDeleteFromDep.Enabled = sourceLevel.Type != 4;
+						menu.Enabled = sourceLevel.Type != (int)EnumLevelType.ROOT;
+					menuAll.Enabled = sourceLevel.Type != (int)EnumLevelType.ROOT;
+					mDeleteFromDep.Enabled = sourceLevel.Type != (int)EnumLevelType.ROOT;
 					if(DataCollection != null && DataCollection.BasicCollection != null) {
 						// Conditions from the previous load are cleared before any filter is
 						// applied, or the filters would stack on each other across reloads.
@@ -1526,7 +1526,7 @@ namespace Quaretix.InShop.Designer.Modules {
 			if(DataCollection != null) {
 				// The unsorted view applies only to Type 4 levels. On other levels it is switched
 				// off and the toolbar button is unchecked.
-				if(sourceLevel.Type == 4 &&
+				if(sourceLevel.Type == (int)EnumLevelType.ROOT &&
 					FilterToolbarControl.ViewSortedButtonChecked) {
 					((ProductCollection)DataCollection.BasicCollection).ShowUnSorted = true;
 					return true;
@@ -3039,7 +3039,7 @@ group by Price.intIDProduct
 				if(item.Tag != null && item.Tag is int && (int)item.Tag == 1) {
 					// Items tagged 1 act on the selected level or department, so they are disabled
 					// on Type 4 levels.
-					item.Enabled = (SourceLevel.Type != 4);
+					item.Enabled = (SourceLevel.Type != (int)EnumLevelType.ROOT);
 				}
 			}
 		}

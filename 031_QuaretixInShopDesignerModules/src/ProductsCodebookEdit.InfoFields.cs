@@ -75,9 +75,9 @@ namespace Quaretix.InShop.Designer.Modules
                         cbType.SelectedIndex = (int)ActualItemObject.Type;
                     }
 
-                    // Types 3 and 0 have no components, so their tab is removed; other types get
-                    // the tab back at its fixed position.
-                    if (ActualItemObject.Type == 3 || ActualItemObject.Type == 0)
+                    // Components and standard products have no components, so their tab is
+                    // removed; other types get the tab back at its fixed position.
+                    if (ActualItemObject.Type == (int)EnumProductType.ASSEMBLYCOMPONENT || ActualItemObject.Type == (int)EnumProductType.STANDARDPRODUCT)
                     {
                         if (tcMain.TabPages.IndexOf(this.tpComponents) >= 0)
                             tcMain.TabPages.Remove(this.tpComponents);
@@ -109,9 +109,9 @@ namespace Quaretix.InShop.Designer.Modules
                     DataChanged();
                 }
 
-                // The licence-codes tab appears only for kind 1. The tab is adjusted even while
-                // events are disabled, so it follows the loaded product.
-                if (ActualItemObject.Kind == 1)
+                // The licence-codes tab appears only for electronic goods. The tab is adjusted even
+                // while events are disabled, so it follows the loaded product.
+                if (ActualItemObject.Kind == (int)EnumProductKind.ELECTRONICGOODS)
                 {
                     if (tcMain.TabPages.IndexOf(this.tpLicenceCodes) == -1)
                         tcMain.TabPages.Add(this.tpLicenceCodes);

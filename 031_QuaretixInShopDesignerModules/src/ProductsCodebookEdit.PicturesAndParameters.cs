@@ -55,8 +55,8 @@ namespace Quaretix.InShop.Designer.Modules {
 				if (this._readOnly) return;
 				// Clicking an empty slot acts like the matching Add button, but only when that
 				// button is enabled: type 1 is the thumbnail and type 2 is the big picture.
-				if ((imgType == 1) && this.btnAddThumbnail.Enabled) this.btnAddThumbnail_Click(this.btnAddThumbnail, new EventArgs());
-				else if ((imgType == 2) && this.btnAddBigPicture.Enabled) btnAddBigPicture_Click(this.btnAddBigPicture, new EventArgs());
+				if ((imgType == (short)InShopPicture.PictureImageType.Thumbnail) && this.btnAddThumbnail.Enabled) this.btnAddThumbnail_Click(this.btnAddThumbnail, new EventArgs());
+				else if ((imgType == (short)InShopPicture.PictureImageType.Picture) && this.btnAddBigPicture.Enabled) btnAddBigPicture_Click(this.btnAddBigPicture, new EventArgs());
 			}
 			catch (Exception ex) {
 				ProtocolSender.Instance.LogException(ex, this.infrastructure);

@@ -78,7 +78,7 @@ namespace Quaretix.InShop.Designer.Modules
                         {
                             // A price whose net and gross values are both unset does not move its
                             // list forward.
-                            if (price.Value != -2147483648d || price.ValueWithVat != -2147483648d)
+                            if (price.Value != int.MinValue || price.ValueWithVat != int.MinValue)
                             {
                                 if (idPriceListList.IndexOf(pls[i].IDPriceList) == -1)
                                     idPriceListList.Add(pls[i].IDPriceList);
@@ -175,7 +175,7 @@ namespace Quaretix.InShop.Designer.Modules
                 Price p = GetPrice(i);
                 if (p != null)
                 {
-                    if (p.Value != -2147483648d)
+                    if (p.Value != int.MinValue)
                     {
                         dgPriceLists.Rows[i].Cells[2].Value = p.Currency.FormatPrice(p.Value);
                         dgPriceLists.Rows[i].Cells[2].Style.ForeColor = SystemColors.ControlText;
@@ -185,21 +185,21 @@ namespace Quaretix.InShop.Designer.Modules
                         // When only the other value is set, this cell shows a note instead of the
                         // placeholder. For example, net unset and gross 100 shows the note in the
                         // net column.
-                        if (p.ValueWithVat != -2147483648d)
+                        if (p.ValueWithVat != int.MinValue)
                         {
                             dgPriceLists.Rows[i].Cells[2].Value = InstanceInfo.Infrastructure.LanguageManager.GetString(2225);
                         }
 
                     }
 
-                    if (p.ValueWithVat != -2147483648d)
+                    if (p.ValueWithVat != int.MinValue)
                     {
                         dgPriceLists.Rows[i].Cells[3].Value = p.Currency.FormatPrice(p.ValueWithVat);
                         dgPriceLists.Rows[i].Cells[3].Style.ForeColor = SystemColors.ControlText;
                     }
                     else
                     {
-                        if (p.Value != -2147483648d)
+                        if (p.Value != int.MinValue)
                         {
                             dgPriceLists.Rows[i].Cells[3].Value = InstanceInfo.Infrastructure.LanguageManager.GetString(2225);
                         }
@@ -293,9 +293,9 @@ namespace Quaretix.InShop.Designer.Modules
                     dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = string.Empty;
                 else
                     if (e.ColumnIndex == 2)
-                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.Value == -2147483648d ? 0.0F : p.Value;
+                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.Value == int.MinValue ? 0.0F : p.Value;
                     else
-                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.ValueWithVat == -2147483648d ? 0.0F : p.ValueWithVat;
+                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.ValueWithVat == int.MinValue ? 0.0F : p.ValueWithVat;
 
                 DataChanged();
             }
@@ -476,12 +476,12 @@ namespace Quaretix.InShop.Designer.Modules
                                     break;
                                 case 2:
                                     if (d == true)
-                                        val = -2147483648d;
+                                        val = int.MinValue;
                                     p.Value = val;
                                     break;
                                 case 3:
                                     if (d == true)
-                                        val = -2147483648d;
+                                        val = int.MinValue;
                                     p.ValueWithVat = val;
                                     break;
                             }

@@ -114,9 +114,10 @@ namespace Quaretix.InShop.Designer.Modules
                     #endregion
 
                     #region skrývání/zobrazení komponent
-                    // Types 3 and 0 never show the components tab; any other type re-inserts it at
-                    // TAB_COMPONENTS, so the index must stay valid for the tabs still present.
-                    if (ActualItemObject.Type == 3 || ActualItemObject.Type == 0)
+                    // Components and standard products never show the components tab; any other
+                    // type re-inserts it at TAB_COMPONENTS, so the index must stay valid for the
+                    // tabs still present.
+                    if (ActualItemObject.Type == (int)EnumProductType.ASSEMBLYCOMPONENT || ActualItemObject.Type == (int)EnumProductType.STANDARDPRODUCT)
                     {
                         if (tcMain.TabPages.IndexOf(tpComponents) >= 0)
                             tcMain.TabPages.Remove(tpComponents);
@@ -189,10 +190,10 @@ namespace Quaretix.InShop.Designer.Modules
                             // demand before SelectedIndex = 4 is set; the Count check keeps
                             // repeated refreshes from adding it twice. Type 4 also locks the
                             // combo.
-                            if (ActualItemObject.Type == 4 && cbType.Items.Count < 5)
+                            if (ActualItemObject.Type == (int)EnumProductType.MAINGROUPINGPRODUCT && cbType.Items.Count < 5)
                                 cbType.Items.Add("Hlavní výrobek skupiny");
                             cbType.SelectedIndex = ActualItemObject.Type;
-                            if (ActualItemObject.Type == 4)
+                            if (ActualItemObject.Type == (int)EnumProductType.MAINGROUPINGPRODUCT)
                                 cbType.Enabled = false;
                             cbKind.SelectedIndex = ActualItemObject.Kind;
                             leWarranty.Value = ActualItemObject.Guarantee;

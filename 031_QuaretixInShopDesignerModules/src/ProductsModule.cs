@@ -80,12 +80,12 @@ namespace Quaretix.InShop.Designer.Modules
         {
             String productsItemToolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("ProductsModule.AgendTreeItem1.ToolTip");
             String categoriesItemToolTip = InstanceInfo.Infrastructure.LanguageManager.GetString("ProductsModule.AgendTreeItem2.ToolTip");
-            treeItems.Items.Add(new Quaretix.InShop.Designer.Modules.Menu.TreeItemInfo(((IDesignerModule)InstanceInfo.ModuleInstance).ModuleUniqueID, 111003, -1, 100, 
+            treeItems.Items.Add(new Quaretix.InShop.Designer.Modules.Menu.TreeItemInfo(((IDesignerModule)InstanceInfo.ModuleInstance).ModuleUniqueID, InstanceInfo.GoodsItemID, -1, 100, 
                 InstanceInfo.Infrastructure.LanguageManager.GetString(LangID.PRODUCTS_MODULE_TREEITEMS_PRODUCTSITEM_LABEL),
                 productsItemToolTip, Properties.Resources.im));
 
             // The categories entry uses GoodsItemID as its parent, placing it under the goods
-            // entry added above; 111003 there must stay equal to GoodsItemID.
+            // entry added above.
             treeItems.Items.Add(new Quaretix.InShop.Designer.Modules.Menu.TreeItemInfo(((IDesignerModule)InstanceInfo.ModuleInstance).ModuleUniqueID, 111004, InstanceInfo.GoodsItemID, 1101, 
                 InstanceInfo.Infrastructure.LanguageManager.GetString(LangID.PRODUCTS_MODULE_TREEITEMS_CATEGORIESITEM_LABEL),
                 categoriesItemToolTip, Properties.Resources.kostka));

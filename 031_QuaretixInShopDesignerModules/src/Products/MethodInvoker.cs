@@ -159,13 +159,13 @@ namespace Quaretix.InShop.Designer.Modules.Products
                 // If the first category the product belongs to is not of type 1, the loop looks
                 // for the first type-1 category the product belongs to directly rather than by
                 // inheritance. If none is found, Lev keeps the first entry.
-                if (Lev != null && Lev.Type != 1)
+                if (Lev != null && Lev.Type != (int)EnumLevelType.CATEGORY)
                 {
                     Level FirstProductLevel = null;
                     for (int i = 0; i < Product.Inlevels.Count; i++)
                     {
                         Level L = Product.Inlevels[i].Level;
-                        if (L.Type == 1)
+                        if (L.Type == (int)EnumLevelType.CATEGORY)
                         {
                             if (FirstProductLevel == null)
                                 FirstProductLevel = L;

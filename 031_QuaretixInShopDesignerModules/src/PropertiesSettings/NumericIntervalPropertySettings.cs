@@ -120,10 +120,10 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings {
                 leDefMaxValue.Value = codebookEdit.ActualObjectProperty.Property.NumberTo;
                 //own interval
                 if (codebookEdit.ActualObjectProperty != null) {
-                    // -2147483648 (int.MinValue) in either stored bound means the product uses the
+                    // int.MinValue in either stored bound means the product uses the
                     // parameter's default interval. The edits then show the effective
                     // NumberFrom/NumberTo, not the marker.
-                    if (codebookEdit.ActualObjectProperty.DB_NumberFrom == -2147483648 || codebookEdit.ActualObjectProperty.DB_NumberTo == -2147483648) {
+                    if (codebookEdit.ActualObjectProperty.DB_NumberFrom == int.MinValue || codebookEdit.ActualObjectProperty.DB_NumberTo == int.MinValue) {
                         cbUseDefault.Checked = true;
                         rbUseDefault.Checked = true;
                         leMinValue.Enabled = leMaxValue.Enabled = !ReadOnly;
@@ -166,8 +166,8 @@ namespace Quaretix.InShop.Designer.Modules.PropertiesSettings {
             if (rbUseDefault.Checked) {
                 // Writing the marker into both bounds is what stores "use default"; showData reads
                 // it back as default mode.
-                codebookEdit.ActualObjectProperty.DB_NumberTo = -2147483648;
-                codebookEdit.ActualObjectProperty.DB_NumberFrom = -2147483648;
+                codebookEdit.ActualObjectProperty.DB_NumberTo = int.MinValue;
+                codebookEdit.ActualObjectProperty.DB_NumberFrom = int.MinValue;
             }
             else {
                 codebookEdit.ActualObjectProperty.DB_NumberTo = leMaxValue.Value;
