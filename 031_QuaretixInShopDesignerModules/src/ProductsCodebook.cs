@@ -1254,8 +1254,8 @@ namespace Quaretix.InShop.Designer.Modules {
 			if(idx != -1) {
 				ToolStripDropDownButton menu = ToolStrip.Items[idx] as ToolStripDropDownButton;
 				if(menu != null) {
-					int idx1 = menu.DropDownItems.IndexOfKey("menuWatermarkingSetting");
-					if(idx1 == -1) {
+					int itemIndex = menu.DropDownItems.IndexOfKey("menuWatermarkingSetting");
+					if(itemIndex == -1) {
 						ToolStripMenuItem watermarkMenu = new ToolStripMenuItem(Infrastructure.LanguageManager.GetString("ProductsCodebook.menuWatermarkingSetting"));
 						watermarkMenu.Name = "menuWatermarkingSetting";
 						watermarkMenu.Click += new EventHandler(menuWatermarkingSetting_Click);
@@ -1269,8 +1269,8 @@ namespace Quaretix.InShop.Designer.Modules {
 			if(idx != -1) {
 				ToolStripDropDownButton menu = ToolStrip.Items[idx] as ToolStripDropDownButton;
 				if(menu != null) {
-					int idx1 = menu.DropDownItems.IndexOfKey("menuAutogroupingSetting");
-					if(idx1 == -1) {
+					int itemIndex = menu.DropDownItems.IndexOfKey("menuAutogroupingSetting");
+					if(itemIndex == -1) {
 						ToolStripMenuItem autogroupingMenu = new ToolStripMenuItem(Infrastructure.LanguageManager.GetString("ProductsCodebook.menuAutogroupingSetting"));
 						autogroupingMenu.Name = "menuAutogroupingSetting";
 						autogroupingMenu.Click += new EventHandler(menuAutogroupingSetting_Click);

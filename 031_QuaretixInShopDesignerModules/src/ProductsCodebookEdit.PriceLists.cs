@@ -416,9 +416,9 @@ namespace Quaretix.InShop.Designer.Modules
                     {
                         double val = 0;
                         string s = string.Empty;
-                        bool d = false;
+                        bool isEmpty = false;
                         s = RemoveAlphabet(e.Value.ToString().Trim());
-                        d = s == string.Empty;
+                        isEmpty = s == string.Empty;
                         // The string is tried as-is, then with '.' turned into ',', then with ','
                         // turned into '.'. Input typed with either separator parses under either
                         // culture. For example, "12.50" in a comma culture fails the first try and
@@ -430,7 +430,7 @@ namespace Quaretix.InShop.Designer.Modules
                         // when the culture-aware cleanup below still parses. For example, "abc"
                         // strips to an empty string and is accepted as "clear", while "0,0" parses
                         // to 0 and reaches the second TryParse.
-                        if (!(d == false && val == 0) || double.TryParse(RemoveAlphabetFromString(s), out val))
+                        if (!(isEmpty == false && val == 0) || double.TryParse(RemoveAlphabetFromString(s), out val))
                         {
                             Price p = null;
                             if (sender == dgAmountPrices)
@@ -448,7 +448,7 @@ namespace Quaretix.InShop.Designer.Modules
                                 case 1:
                                     double oldValue = p.MinAmount;
 
-                                    if (d == true)
+                                    if (isEmpty == true)
                                         val = 2;
 
                                     // Changing the minimum amount of a price that is already
@@ -475,12 +475,12 @@ namespace Quaretix.InShop.Designer.Modules
                                     p.MinAmount = val;
                                     break;
                                 case 2:
-                                    if (d == true)
+                                    if (isEmpty == true)
                                         val = int.MinValue;
                                     p.Value = val;
                                     break;
                                 case 3:
-                                    if (d == true)
+                                    if (isEmpty == true)
                                         val = int.MinValue;
                                     p.ValueWithVat = val;
                                     break;

@@ -347,47 +347,47 @@ namespace Quaretix.InShop.Designer.Modules {
     }
 
     private double GetBuyingPriceValue(bool withVat) {
-      Price recPrice = null;
-      int idRecPrice = (ActualItemObject.IDBuyingPriceList > 0 ? ActualItemObject.IDBuyingPriceList : infrastructure.BusinessCore.PriceModule.DefBuyingPriceList.IDPriceList);
+      Price buyingPrice = null;
+      int idBuyingPrice = (ActualItemObject.IDBuyingPriceList > 0 ? ActualItemObject.IDBuyingPriceList : infrastructure.BusinessCore.PriceModule.DefBuyingPriceList.IDPriceList);
       int idCurrency = (cbCurrencies.Tag as List<int>)[cbCurrencies.SelectedIndex];
 
       for (int i = 0; i < ActualItemObject.Prices.Count; i++) {
         Price pr = ActualItemObject.Prices[i];
-        if (pr.IDPriceList == idRecPrice && pr.IDCurrency == idCurrency && pr.MinAmount == 0) {
-          recPrice = pr;
+        if (pr.IDPriceList == idBuyingPrice && pr.IDCurrency == idCurrency && pr.MinAmount == 0) {
+          buyingPrice = pr;
           break;
         }
       }
 
-      if (withVat) return recPrice != null ? recPrice.ValueWithVat : int.MinValue;
-      else return recPrice != null ? recPrice.Value : int.MinValue;
+      if (withVat) return buyingPrice != null ? buyingPrice.ValueWithVat : int.MinValue;
+      else return buyingPrice != null ? buyingPrice.Value : int.MinValue;
     }
 
     private void SetBuyingPriceValue(bool withVat, double value) {
-      Price recPrice = null;
-      int idRecPrice = (ActualItemObject.IDBuyingPriceList > 0 ? ActualItemObject.IDBuyingPriceList : infrastructure.BusinessCore.PriceModule.DefBuyingPriceList.IDPriceList);
+      Price buyingPrice = null;
+      int idBuyingPrice = (ActualItemObject.IDBuyingPriceList > 0 ? ActualItemObject.IDBuyingPriceList : infrastructure.BusinessCore.PriceModule.DefBuyingPriceList.IDPriceList);
       int idCurrency = (cbCurrencies.Tag as List<int>)[cbCurrencies.SelectedIndex];
 
       for (int i = 0; i < ActualItemObject.Prices.Count; i++) {
         Price pr = ActualItemObject.Prices[i];
-        if (pr.IDPriceList == idRecPrice && pr.IDCurrency == idCurrency && pr.MinAmount == 0) {
-          recPrice = pr;
+        if (pr.IDPriceList == idBuyingPrice && pr.IDCurrency == idCurrency && pr.MinAmount == 0) {
+          buyingPrice = pr;
           break;
         }
       }
 
-      if (recPrice == null && value != int.MinValue) {
+      if (buyingPrice == null && value != int.MinValue) {
         Currency currency = infrastructure.BusinessCore.GetCurrency(idCurrency);
-        PriceList buyingPriceList = infrastructure.BusinessCore.GetPriceList(idRecPrice);
-        recPrice = ActualItemObject.AddNewPrice(currency, buyingPriceList);
+        PriceList buyingPriceList = infrastructure.BusinessCore.GetPriceList(idBuyingPrice);
+        buyingPrice = ActualItemObject.AddNewPrice(currency, buyingPriceList);
       }
 
-      if (recPrice != null) {
+      if (buyingPrice != null) {
         if (withVat)
-          recPrice.ValueWithVat = value;
-        else recPrice.Value = value;
-        if (recPrice.Value == int.MinValue && recPrice.ValueWithVat == int.MinValue) {
-          int idx = ActualItemObject.Prices.IndexOf(recPrice);
+          buyingPrice.ValueWithVat = value;
+        else buyingPrice.Value = value;
+        if (buyingPrice.Value == int.MinValue && buyingPrice.ValueWithVat == int.MinValue) {
+          int idx = ActualItemObject.Prices.IndexOf(buyingPrice);
           if (idx != -1)
             ActualItemObject.Prices.Remove(idx);
         }

@@ -410,10 +410,10 @@ namespace Quaretix.InShop.Designer.Modules
                             // forLangID may still be -1 here if no language is selected; the
                             // custom-field control then receives whatever GetLanguageAttribute
                             // returns for -1.
-                            ProductBaseLangAttrs bla21 = (ProductBaseLangAttrs)tbLangAttrs.GetLanguageAttribute(
+                            ProductBaseLangAttrs langAttrs = (ProductBaseLangAttrs)tbLangAttrs.GetLanguageAttribute(
                                 ActualItemObject.ProductBase.ProductBaseLangAttrs, forLangID);
 
-                            ownfields.RefreshLangData(bla21);
+                            ownfields.RefreshLangData(langAttrs);
                             #endregion
                             break;
                         case "tpOtherRefers":
@@ -788,10 +788,10 @@ namespace Quaretix.InShop.Designer.Modules
                 lbFlags.SetItemChecked(idx, value);
         }
 
-        public bool IsURL(string dummy)
+        public bool IsURL(string text)
         {
             // Matches only the "http:" prefix, case-insensitively; "https:" does not match.
-            return dummy.ToLower().StartsWith("http:");
+            return text.ToLower().StartsWith("http:");
         }
 
 

@@ -288,7 +288,7 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
 					ip = infoPanel1;
 					break;
 			}
-			string text1 = getText(ip.Name);
+			string panelText = getText(ip.Name);
 			string infoText = string.Empty;
 			if ((ctrl != null) && (ctrl is PictureBox))
 			{
@@ -311,7 +311,7 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
 				infoText += getText(hlpText);
 				if (!string.IsNullOrEmpty(infoText)) infoText = "<hr color=\"gray\"><p>" + infoText + "<hr color=\"gray\"></p>";
 			}
-			ip.Text = tabName + text1 + infoText;
+			ip.Text = tabName + panelText + infoText;
 		}
 
 		private void tcXMLFeeds_SelectedIndexChanged(object sender, EventArgs e)

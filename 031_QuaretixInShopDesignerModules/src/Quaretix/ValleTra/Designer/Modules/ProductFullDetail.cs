@@ -598,14 +598,14 @@ namespace Quaretix.InShop.Designer.Modules
                         int width = e.Bounds.Width - 17;
 
                         string itemText = item.ToString();
-                        string itemTextX2 = string.Empty;
+                        string categoryName = string.Empty;
                         if (item is ProductCategory)
                         {
                             var pc = item as ProductCategory;
                             // For a main category the path is drawn without the category's own
                             // name, which is then drawn after it in bold and underlined.
                             itemText = pc.GetPath(e.Graphics, lbCategories.Font, width, !mainCategory);
-                            itemTextX2 = pc.Name;
+                            categoryName = pc.Name;
                         }
 
                         e.Graphics.DrawString(itemText, lbCategories.Font, brush,
@@ -622,7 +622,7 @@ namespace Quaretix.InShop.Designer.Modules
 
                             using (var font = new Font(lbCategories.Font, FontStyle.Bold | FontStyle.Underline))
                             {
-                                e.Graphics.DrawString(itemTextX2, font, brush,
+                                e.Graphics.DrawString(categoryName, font, brush,
                                     new RectangleF(e.Bounds.X + 17 + 0.5f + w, e.Bounds.Y + 1, width - w, e.Bounds.Height), format);
                             }
                         }
