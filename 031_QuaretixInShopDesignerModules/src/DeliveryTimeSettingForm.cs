@@ -48,8 +48,7 @@ namespace Quaretix.InShop.Designer.Modules
             // Without a language manager the bare key is returned as the text.
             if (InstanceInfo.Infrastructure.LanguageManager != null)
             {
-                string ret = InstanceInfo.Infrastructure.LanguageManager.GetString("Normal", "DeliveryTimeSettingForm." + key);
-                return ret;
+                return InstanceInfo.Infrastructure.LanguageManager.GetString("Normal", "DeliveryTimeSettingForm." + key);
             }
             else
                 return key;

@@ -1728,8 +1728,7 @@ namespace Quaretix.InShop.Designer.Modules {
 				filter = _tempFlagFilter;
 			// Flag filters are lists of flag names separated by ',' or ';'.
 			string[] split = filter.Split(new char[] { ',', ';' });
-			bool selected = isInArray(split, flagName);
-			return selected;
+			return isInArray(split, flagName);
 		}
 
 
@@ -2557,8 +2556,7 @@ group by Price.intIDProduct
 ) as T
 ";
 			try {
-				int result = InstanceInfo.Infrastructure.DbEngine.ExecuteNonQuery(System.Data.CommandType.Text, sql_query);
-				return result;
+				return InstanceInfo.Infrastructure.DbEngine.ExecuteNonQuery(System.Data.CommandType.Text, sql_query);
 			} catch(Exception) {
 				// -1 is returned when the query fails, so callers must treat negative results as
 				// unknown.
@@ -3212,8 +3210,7 @@ group by Price.intIDProduct
 			if(sortedBy != null && sortedBy.Length != 0) {
 				// Any first sort key whose name contains "PRICE", in any letter case, counts as a
 				// price sort.
-				bool res = sortedBy[0].ToUpper().Contains("PRICE");
-				return res;
+				return sortedBy[0].ToUpper().Contains("PRICE");
 			}
 			return false;
 		}

@@ -427,8 +427,7 @@ namespace Quaretix.InShop.Designer.Modules {
             if (editor.InsertImageEnabled) {
                 HtmlImageHelper imgHelper = new HtmlImageHelper(ActualItemObject, infrastructure, tbLangAttrs.GetSelectedLanguage());
 
-                string body = imgHelper.ParseAndSaveImages(refType, xhtmlCode, true, ref _insertedFiles, false);
-                return body;
+                return imgHelper.ParseAndSaveImages(refType, xhtmlCode, true, ref _insertedFiles, false);
             }
             else
                 return xhtmlCode;

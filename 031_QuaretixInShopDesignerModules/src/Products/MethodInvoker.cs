@@ -296,8 +296,7 @@ namespace Quaretix.InShop.Designer.Modules.Products
             // example "%2520" becomes "%20" and stays that way, rather than becoming a space. Only
             // the listed escapes are decoded and the match is case-sensitive, so "%2c" passes
             // through unchanged.
-            string res = rawUrl.Replace("%20", " ").Replace("%3D", "=").Replace("%40", "@").Replace("%23", "#").Replace("%26", "&").Replace("%3A", ":").Replace("%24", "$").Replace("%28", "(").Replace("%29", ")").Replace("%2C", ",").Replace("%2B", "+").Replace("%2A", "*").Replace("%27", "'").Replace("%21", "!").Replace("%25", "%");
-            return res;
+            return rawUrl.Replace("%20", " ").Replace("%3D", "=").Replace("%40", "@").Replace("%23", "#").Replace("%26", "&").Replace("%3A", ":").Replace("%24", "$").Replace("%28", "(").Replace("%29", ")").Replace("%2C", ",").Replace("%2B", "+").Replace("%2A", "*").Replace("%27", "'").Replace("%21", "!").Replace("%25", "%");
         }
 
         public void DoAction(string action)

@@ -129,8 +129,7 @@ namespace Quaretix.InShop.Designer.Modules
             if (level.ParentLevel == null || level.ParentLevel.Type == (int)EnumLevelType.DEPARTMENT)
                 return null;
 
-            ProductCategory result = getProductCategory(level.ParentLevel);
-            return result;
+            return getProductCategory(level.ParentLevel);
         }
 
         /// <summary>
