@@ -116,7 +116,7 @@ namespace Quaretix.InShop.Designer.Modules
 		} //method tsbBindCopyItem_Click
 
         /// <summary>Checks the name and catalogue number.</summary>
-        /// <returns><c>true</c> if XXXX, <c>false</c> otherwise.</returns>
+        /// <returns><c>true</c> if both are filled in, <c>false</c> otherwise.</returns>
 		private bool CheckNameAndCatalogueNumber()
         {
 			try
