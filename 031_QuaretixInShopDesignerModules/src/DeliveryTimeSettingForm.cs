@@ -118,24 +118,24 @@ namespace Quaretix.InShop.Designer.Modules
         {
             // Pevné hodnoty
             Setting.UseValueForForbidden = checkUseValueForForbidden.Checked;
-            Setting.ValueForForbidden = (double)numValueForForbidden.Value;
+            Setting.ValueForForbidden = numValueForForbidden.Value;
 
             Setting.UseValueForHidden = checkUseValueForHidden.Checked;
-            Setting.ValueForHidden = (double)numValueForHidden.Value;
+            Setting.ValueForHidden = numValueForHidden.Value;
 
             Setting.UseValueForSaleForbidden = checkUseValueForSaleForbidden.Checked;
-            Setting.ValueForSaleForbidden = (double)numValueForSaleForbidden.Value;
+            Setting.ValueForSaleForbidden = numValueForSaleForbidden.Value;
 
             //InStore mode
             if (rbModeAlways.Checked) Setting.Mode = BusinessLayer.DeliveryTimeSetting.DeliveryTimeUsage.Always;
             else if (rbModeInStore.Checked) Setting.Mode = BusinessLayer.DeliveryTimeSetting.DeliveryTimeUsage.InStoreOnly;
             else Setting.Mode = BusinessLayer.DeliveryTimeSetting.DeliveryTimeUsage.NotInStoreOnly;
-            Setting.ValueForInStore = (double)numValueForInStore.Value;
-            Setting.ValueForNotInStore = (double)numValueForNotInStore.Value;
+            Setting.ValueForInStore = numValueForInStore.Value;
+            Setting.ValueForNotInStore = numValueForNotInStore.Value;
             Setting.NotInStoreDetection = getDetectionByComboIndex( comboInStoreDetection.SelectedIndex);
-            Setting.MinAmountInStore = (double)numMinAmountInStore.Value;
+            Setting.MinAmountInStore = numMinAmountInStore.Value;
             Setting.UseNextSupplyDate = checkUseNextSupply.Checked;
-            Setting.NextSupplyPlusDays = (double)numNextSupplyPlusDays.Value;
+            Setting.NextSupplyPlusDays = numNextSupplyPlusDays.Value;
             // With detection by flag the stock flag itself is the input, so automatic setting of
             // "not in stock" is always stored as off, matching the checkbox being disabled for
             // that choice.

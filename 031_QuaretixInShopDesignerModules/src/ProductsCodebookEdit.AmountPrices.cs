@@ -590,20 +590,20 @@ namespace Quaretix.InShop.Designer.Modules {
             if (ReadOnly) return;
             // An empty field (int.MinValue) brings back the computed discount price when focus
             // leaves, so the field is never left blank.
-            if ((double)ceFinallyValue.Value == int.MinValue) ShowDiscountPrice();
+            if (ceFinallyValue.Value == int.MinValue) ShowDiscountPrice();
         }
 
         private void ceActionDiscount_Leave(object sender, EventArgs e) {
             if (ReadOnly) return;
             // An empty discount becomes 0.0 when focus leaves.
-            if ((double)ceActionDiscount.Value == int.MinValue) {
+            if (ceActionDiscount.Value == int.MinValue) {
                 ceActionDiscount.Value = 0.0;
             }
         }
 
         private void ceDiscountValue_Leave(object sender, EventArgs e) {
             if (ReadOnly) return;
-            if ((double)ceDiscountValue.Value == int.MinValue) {
+            if (ceDiscountValue.Value == int.MinValue) {
                 ceDiscountValue.Value = 0.0;
             }
         }
