@@ -54,9 +54,7 @@ namespace Quaretix.InShop.Designer.Modules.XMLFeedsModule
                     templateValues.Add("keyName", keyname);
                     templateValues.Add("prevValue", prevValue);
                     templateValues.Add("newValue", newValue);
-                    string msg = Quaretix.InShop.Misc.General.StringUtils.Format(getText("msgPropertyChanged"), templateValues);
-
-                    return msg;
+                    return Quaretix.InShop.Misc.General.StringUtils.Format(getText("msgPropertyChanged"), templateValues);
                     }
 
                 // Only global section changes are formatted; any other item type returns null.
