@@ -159,13 +159,13 @@ namespace Quaretix.InShop.Designer.Modules.Products
                 // If the first category the product belongs to is not of type 1, the loop looks
                 // for the first type-1 category the product belongs to directly rather than by
                 // inheritance. If none is found, Lev keeps the first entry.
-                if (Lev != null && Lev.Type != 1)
+                if (Lev != null && Lev.Type != (int)EnumLevelType.CATEGORY)
                 {
                     Level FirstProductLevel = null;
                     for (int i = 0; i < Product.Inlevels.Count; i++)
                     {
                         Level L = Product.Inlevels[i].Level;
-                        if (L.Type == 1)
+                        if (L.Type == (int)EnumLevelType.CATEGORY)
                         {
                             if (FirstProductLevel == null)
                                 FirstProductLevel = L;
@@ -296,8 +296,7 @@ namespace Quaretix.InShop.Designer.Modules.Products
             // example "%2520" becomes "%20" and stays that way, rather than becoming a space. Only
             // the listed escapes are decoded and the match is case-sensitive, so "%2c" passes
             // through unchanged.
-            string res = rawUrl.Replace("%20", " ").Replace("%3D", "=").Replace("%40", "@").Replace("%23", "#").Replace("%26", "&").Replace("%3A", ":").Replace("%24", "$").Replace("%28", "(").Replace("%29", ")").Replace("%2C", ",").Replace("%2B", "+").Replace("%2A", "*").Replace("%27", "'").Replace("%21", "!").Replace("%25", "%");
-            return res;
+            return rawUrl.Replace("%20", " ").Replace("%3D", "=").Replace("%40", "@").Replace("%23", "#").Replace("%26", "&").Replace("%3A", ":").Replace("%24", "$").Replace("%28", "(").Replace("%29", ")").Replace("%2C", ",").Replace("%2B", "+").Replace("%2A", "*").Replace("%27", "'").Replace("%21", "!").Replace("%25", "%");
         }
 
         public void DoAction(string action)

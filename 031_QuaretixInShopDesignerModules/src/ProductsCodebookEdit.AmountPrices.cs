@@ -223,7 +223,7 @@ namespace Quaretix.InShop.Designer.Modules {
                 }
                 // Cell 0 is given an icon. Its selection colour matches its back colour, so
                 // selecting the row does not highlight the icon or amount cells.
-                dgAmountPrices.Rows[rowIdx].Cells[0].Value = imageList.Images[TAB_COMPONENTS];
+                dgAmountPrices.Rows[rowIdx].Cells[0].Value = imageList.Images[8];
                 dgAmountPrices.Rows[rowIdx].Cells[0].Style.SelectionBackColor =
                     dgAmountPrices.Rows[rowIdx].Cells[1].Style.SelectionBackColor =
                     dgAmountPrices.Rows[rowIdx].Cells[0].Style.BackColor;
@@ -427,8 +427,7 @@ namespace Quaretix.InShop.Designer.Modules {
             if (editor.InsertImageEnabled) {
                 HtmlImageHelper imgHelper = new HtmlImageHelper(ActualItemObject, infrastructure, tbLangAttrs.GetSelectedLanguage());
 
-                string body = imgHelper.ParseAndSaveImages(refType, xhtmlCode, true, ref _insertedFiles, false);
-                return body;
+                return imgHelper.ParseAndSaveImages(refType, xhtmlCode, true, ref _insertedFiles, false);
             }
             else
                 return xhtmlCode;
@@ -591,20 +590,20 @@ namespace Quaretix.InShop.Designer.Modules {
             if (ReadOnly) return;
             // An empty field (int.MinValue) brings back the computed discount price when focus
             // leaves, so the field is never left blank.
-            if ((double)ceFinallyValue.Value == int.MinValue) ShowDiscountPrice();
+            if (ceFinallyValue.Value == int.MinValue) ShowDiscountPrice();
         }
 
         private void ceActionDiscount_Leave(object sender, EventArgs e) {
             if (ReadOnly) return;
             // An empty discount becomes 0.0 when focus leaves.
-            if ((double)ceActionDiscount.Value == int.MinValue) {
+            if (ceActionDiscount.Value == int.MinValue) {
                 ceActionDiscount.Value = 0.0;
             }
         }
 
         private void ceDiscountValue_Leave(object sender, EventArgs e) {
             if (ReadOnly) return;
-            if ((double)ceDiscountValue.Value == int.MinValue) {
+            if (ceDiscountValue.Value == int.MinValue) {
                 ceDiscountValue.Value = 0.0;
             }
         }

@@ -78,7 +78,7 @@ namespace Quaretix.InShop.Designer.Modules
                         {
                             // A price whose net and gross values are both unset does not move its
                             // list forward.
-                            if (price.Value != -2147483648d || price.ValueWithVat != -2147483648d)
+                            if (price.Value != int.MinValue || price.ValueWithVat != int.MinValue)
                             {
                                 if (idPriceListList.IndexOf(pls[i].IDPriceList) == -1)
                                     idPriceListList.Add(pls[i].IDPriceList);
@@ -123,7 +123,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if (ActualItemObject.BuyingPriceList.IDPriceList == pl.IDPriceList)
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(255, 235, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_OWNFILES];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[1];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(758));
                     }
@@ -133,7 +133,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if (ActualItemObject.EndPriceList.IDPriceList == pl.IDPriceList)
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(255, 255, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_COMPONENTS];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[8];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(759));
                     }
@@ -142,7 +142,7 @@ namespace Quaretix.InShop.Designer.Modules
                     if ((ActualItemObject.RecommendedPriceList.IDPriceList == pl.IDPriceList))
                     {
                         dgPriceLists.Rows[i].Cells[0].Style.BackColor = dgPriceLists.Rows[i].Cells[1].Style.BackColor = dgPriceLists.Rows[i].Cells[2].Style.BackColor = dgPriceLists.Rows[i].Cells[3].Style.BackColor = Color.FromArgb(235, 255, 235);
-                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[TAB_INTERNATIONALSALE];
+                        dgPriceLists.Rows[i].Cells[0].Value = imageList.Images[13];
                         if (sb.Length > 0) sb.Append(", ");
                         sb.Append(infrastructure.LanguageManager.GetString(760));
                     }
@@ -175,7 +175,7 @@ namespace Quaretix.InShop.Designer.Modules
                 Price p = GetPrice(i);
                 if (p != null)
                 {
-                    if (p.Value != -2147483648d)
+                    if (p.Value != int.MinValue)
                     {
                         dgPriceLists.Rows[i].Cells[2].Value = p.Currency.FormatPrice(p.Value);
                         dgPriceLists.Rows[i].Cells[2].Style.ForeColor = SystemColors.ControlText;
@@ -185,21 +185,21 @@ namespace Quaretix.InShop.Designer.Modules
                         // When only the other value is set, this cell shows a note instead of the
                         // placeholder. For example, net unset and gross 100 shows the note in the
                         // net column.
-                        if (p.ValueWithVat != -2147483648d)
+                        if (p.ValueWithVat != int.MinValue)
                         {
                             dgPriceLists.Rows[i].Cells[2].Value = InstanceInfo.Infrastructure.LanguageManager.GetString(2225);
                         }
 
                     }
 
-                    if (p.ValueWithVat != -2147483648d)
+                    if (p.ValueWithVat != int.MinValue)
                     {
                         dgPriceLists.Rows[i].Cells[3].Value = p.Currency.FormatPrice(p.ValueWithVat);
                         dgPriceLists.Rows[i].Cells[3].Style.ForeColor = SystemColors.ControlText;
                     }
                     else
                     {
-                        if (p.Value != -2147483648d)
+                        if (p.Value != int.MinValue)
                         {
                             dgPriceLists.Rows[i].Cells[3].Value = InstanceInfo.Infrastructure.LanguageManager.GetString(2225);
                         }
@@ -293,9 +293,9 @@ namespace Quaretix.InShop.Designer.Modules
                     dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = string.Empty;
                 else
                     if (e.ColumnIndex == 2)
-                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.Value == -2147483648d ? 0.0F : p.Value;
+                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.Value == int.MinValue ? 0.0F : p.Value;
                     else
-                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.ValueWithVat == -2147483648d ? 0.0F : p.ValueWithVat;
+                        dgPriceLists.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = p.ValueWithVat == int.MinValue ? 0.0F : p.ValueWithVat;
 
                 DataChanged();
             }
@@ -345,7 +345,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private Price CreateOrGetPrice(int gridRowIndex, int idPriceList)
         {
-            int currencyID = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+            int currencyID = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -366,8 +366,8 @@ namespace Quaretix.InShop.Designer.Modules
             if (gridRowIndex >= ((List<Int32>)dgPriceLists.Tag).Count)
                 return null;
 
-            int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[gridRowIndex];
-            int currencyID = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+            int idPriceList = (dgPriceLists.Tag as List<Int32>)[gridRowIndex];
+            int currencyID = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -387,7 +387,7 @@ namespace Quaretix.InShop.Designer.Modules
         /// </summary>
         private Price GetPrice(int gridRowIndex, int currencyID)
         {
-            int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[gridRowIndex];
+            int idPriceList = (dgPriceLists.Tag as List<Int32>)[gridRowIndex];
 
             Price price = null;
             for (int i = 0; i < ActualItemObject.Prices.Count; i++)
@@ -416,9 +416,9 @@ namespace Quaretix.InShop.Designer.Modules
                     {
                         double val = 0;
                         string s = string.Empty;
-                        bool d = false;
+                        bool isEmpty = false;
                         s = RemoveAlphabet(e.Value.ToString().Trim());
-                        d = s == string.Empty;
+                        isEmpty = s == string.Empty;
                         // The string is tried as-is, then with '.' turned into ',', then with ','
                         // turned into '.'. Input typed with either separator parses under either
                         // culture. For example, "12.50" in a comma culture fails the first try and
@@ -430,7 +430,7 @@ namespace Quaretix.InShop.Designer.Modules
                         // when the culture-aware cleanup below still parses. For example, "abc"
                         // strips to an empty string and is accepted as "clear", while "0,0" parses
                         // to 0 and reaches the second TryParse.
-                        if (!(d == false && val == 0) || double.TryParse(RemoveAlphabetFromString(s), out val))
+                        if (!(isEmpty == false && val == 0) || double.TryParse(RemoveAlphabetFromString(s), out val))
                         {
                             Price p = null;
                             if (sender == dgAmountPrices)
@@ -439,7 +439,7 @@ namespace Quaretix.InShop.Designer.Modules
                             }
                             else
                             {
-                                int idPriceList = (int)(dgPriceLists.Tag as List<Int32>)[e.RowIndex];
+                                int idPriceList = (dgPriceLists.Tag as List<Int32>)[e.RowIndex];
                                 p = CreateOrGetPrice(e.RowIndex, idPriceList);
                             }
 
@@ -448,7 +448,7 @@ namespace Quaretix.InShop.Designer.Modules
                                 case 1:
                                     double oldValue = p.MinAmount;
 
-                                    if (d == true)
+                                    if (isEmpty == true)
                                         val = 2;
 
                                     // Changing the minimum amount of a price that is already
@@ -459,7 +459,7 @@ namespace Quaretix.InShop.Designer.Modules
                                     if (oldValue != val && p.GetTotalSaveState() != EnumSaveState.Inserted)
                                     {
                                         Price oldPrice = p;
-                                        int currencyId = (int)(cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
+                                        int currencyId = (cbCurrencies.Tag as List<Int32>)[cbCurrencies.SelectedIndex];
 
                                         int index = ActualItemObject.AmountEndPrices.IndexOf(p.IDPrice);
                                         ActualItemObject.AmountEndPrices.Remove(index);
@@ -475,13 +475,13 @@ namespace Quaretix.InShop.Designer.Modules
                                     p.MinAmount = val;
                                     break;
                                 case 2:
-                                    if (d == true)
-                                        val = -2147483648d;
+                                    if (isEmpty == true)
+                                        val = int.MinValue;
                                     p.Value = val;
                                     break;
                                 case 3:
-                                    if (d == true)
-                                        val = -2147483648d;
+                                    if (isEmpty == true)
+                                        val = int.MinValue;
                                     p.ValueWithVat = val;
                                     break;
                             }
@@ -592,7 +592,7 @@ namespace Quaretix.InShop.Designer.Modules
                 for (int i = 0; i < relations.Count; i++)
                 {
                     Product p = null;
-                    int relIndex = (int)(relations.Tag as List<Int32>)[i];
+                    int relIndex = (relations.Tag as List<Int32>)[i];
                     CoupledProduct c = relations[relIndex] as CoupledProduct;
                     if (_couplingDirection == EnumCouplingDirection.CURRENTISMAIN)
                         p = c.BandedProduct;
