@@ -44,13 +44,13 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         // Reuses the RoleID constraint if it is already applied; otherwise adds
                         // it, so the tree never holds two RoleID conditions.
-                        if ((wf = (WhereFilterValue)DynamicSql.FilterRoot.IsAppliedConstr("RoleID")) == null) wf = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("RoleID"));
+                        if ((wf = DynamicSql.FilterRoot.IsAppliedConstr("RoleID")) == null) wf = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("RoleID"));
                         wf.CompareOperator = EnumCompareOperator.equal;
                         wf.Value = (int)value;
 
                         // The same constraint is mirrored in the view filter; setting only one of
                         // the two would make the query and the view disagree.
-                        if ((wf = (WhereFilterValue)ViewFilter.FilterRoot.IsAppliedConstr("RoleID")) == null) wf = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("RoleID"));
+                        if ((wf = ViewFilter.FilterRoot.IsAppliedConstr("RoleID")) == null) wf = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("RoleID"));
                         wf.CompareOperator = EnumCompareOperator.equal;
                         wf.Value = (int)value;
                     }
@@ -58,8 +58,8 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         // A null role removes the constraint from both trees, and each removal
                         // happens only if the constraint is present.
-                        if ((wf = (WhereFilterValue)DynamicSql.FilterRoot.IsAppliedConstr("RoleID")) != null) DynamicSql.FilterRoot.RemoveFilterValue(wf);
-                        if ((wf = (WhereFilterValue)ViewFilter.FilterRoot.IsAppliedConstr("RoleID")) != null) ViewFilter.FilterRoot.RemoveFilterValue(wf);
+                        if ((wf = DynamicSql.FilterRoot.IsAppliedConstr("RoleID")) != null) DynamicSql.FilterRoot.RemoveFilterValue(wf);
+                        if ((wf = ViewFilter.FilterRoot.IsAppliedConstr("RoleID")) != null) ViewFilter.FilterRoot.RemoveFilterValue(wf);
                     }
                     // The field is set last, after both filter trees are updated.
                     _IDRole=value;
@@ -85,19 +85,19 @@ namespace Quaretix.InShop.BusinessLayer
                     WhereFilterValue wf;
                     if (value.HasValue)
                     {
-                        if ((wf = (WhereFilterValue)DynamicSql.FilterRoot.IsAppliedConstr("AccountBuiltIn")) == null) wf = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountBuiltIn"));
+                        if ((wf = DynamicSql.FilterRoot.IsAppliedConstr("AccountBuiltIn")) == null) wf = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountBuiltIn"));
                         wf.CompareOperator = EnumCompareOperator.equal;
                         // The flag is stored as 1 or 0, so true becomes 1 and false becomes 0.
                         wf.Value = value.Value ? 1 : 0;
 
-                        if ((wf = (WhereFilterValue)ViewFilter.FilterRoot.IsAppliedConstr("AccountBuiltIn")) == null) wf = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountBuiltIn"));
+                        if ((wf = ViewFilter.FilterRoot.IsAppliedConstr("AccountBuiltIn")) == null) wf = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountBuiltIn"));
                         wf.CompareOperator = EnumCompareOperator.equal;
                         wf.Value = value.Value ? 1 : 0;
                     }
                     else
                     {
-                        if ((wf = (WhereFilterValue)DynamicSql.FilterRoot.IsAppliedConstr("AccountBuiltIn")) != null) DynamicSql.FilterRoot.RemoveFilterValue(wf);
-                        if ((wf = (WhereFilterValue)ViewFilter.FilterRoot.IsAppliedConstr("AccountBuiltIn")) != null) ViewFilter.FilterRoot.RemoveFilterValue(wf);
+                        if ((wf = DynamicSql.FilterRoot.IsAppliedConstr("AccountBuiltIn")) != null) DynamicSql.FilterRoot.RemoveFilterValue(wf);
+                        if ((wf = ViewFilter.FilterRoot.IsAppliedConstr("AccountBuiltIn")) != null) ViewFilter.FilterRoot.RemoveFilterValue(wf);
                     }
                     _AccountBuiltIn = value;
                 }

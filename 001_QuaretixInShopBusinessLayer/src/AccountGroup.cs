@@ -264,7 +264,7 @@ namespace Quaretix.InShop.BusinessLayer
             EnumSaveState aState = base.GetPropertiesState();
 
             // A change in the rights holder alone marks the whole group as MODIFIED.
-            aState = (EnumSaveState)(WriteSinglePropertyToSaveInfos(this._RightsHolder, "RightsHolder") == EnumSaveState.UNCHANGED ? aState : EnumSaveState.MODIFIED);
+            aState = (WriteSinglePropertyToSaveInfos(this._RightsHolder, "RightsHolder") == EnumSaveState.UNCHANGED ? aState : EnumSaveState.MODIFIED);
 
             return aState;
         }

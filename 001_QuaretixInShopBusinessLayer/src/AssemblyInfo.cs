@@ -1316,7 +1316,7 @@ namespace Quaretix.InShop.BusinessLayer
 	public class VATSummaryRateCollection : BasicCollection
 	{
 		public VATSummaryRateCollection(BusinessCore core, string name, VATSummary owner)
-			: base(core, name, (BaseBusinessObject)owner)
+			: base(core, name, owner)
 		{ }
 
 		public VATSummaryRateCollection(BasicCollection inParentCollection)

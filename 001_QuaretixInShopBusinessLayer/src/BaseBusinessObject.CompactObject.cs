@@ -312,7 +312,7 @@ namespace Quaretix.InShop.BusinessLayer {
 			// The compact object type comes from the configured object name, and its ID is the
 			// primary key.
 			BaseCompactObject ret = CompactLayer.CreateBaseCompactObject();
-			ret.Type = ((ObjectBaseConfig) GetConfig()).Name;
+			ret.Type = GetConfig().Name;
 			ret.ID = PrimaryKey;
 			return ret;
 		}
@@ -456,7 +456,7 @@ namespace Quaretix.InShop.BusinessLayer {
 							// Collections are asked one level deeper than the current level.
 							ObjectAttributesList oal = enumValue.getObjectAttributesList(deepLevel + 1);
 							if (oal != null)
-								ret.Add(field.Name, (ObjectAttributes) oal);
+								ret.Add(field.Name, oal);
 						}
 					}
 				}
@@ -547,7 +547,7 @@ namespace Quaretix.InShop.BusinessLayer {
 					continue;
 				// The comparison is by reference, so an equal but distinct parent instance does
 				// not trigger a reset.
-				if ((object) parentProp != (object) parentObject)
+				if (parentProp != parentObject)
 					continue;
 				fi = Attributes.GetType().GetField(mc.Property,
 				                                   BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public);

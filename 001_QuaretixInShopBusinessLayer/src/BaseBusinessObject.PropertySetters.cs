@@ -1124,7 +1124,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // The int key is widened to long. The type argument keeps the constructor choice on
             // the int overload.
-            return GetPropertyValue(PropertyName, Object, (long)BindPropertyID, typeof(int));
+            return GetPropertyValue(PropertyName, Object, BindPropertyID, typeof(int));
         }
         protected BaseBusinessObject GetPropertyValue(string PropertyName, BaseBusinessObject Object, Int64 BindPropertyID)
         {

@@ -674,7 +674,7 @@ namespace Quaretix.InShop.BusinessLayer {
             object finObj = null;
             for (int i = 0; i < fields.Length; i++) {
                 pName = fields[i].Trim();
-                pInfo = (PropertyInfo)GetPropertyInfo(tmpObj, pName);
+                pInfo = GetPropertyInfo(tmpObj, pName);
                 if (i == fields.Length - 1) {
                     SetPInfoValue(pInfo, tmpObj, NewValue, null);
                 }
@@ -937,7 +937,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
         protected virtual object GetObject(object parentObject, string name) {
             object obj = null;
-            PropertyInfo tmpPInfo = (PropertyInfo)GetPropertyInfo(parentObject, name);
+            PropertyInfo tmpPInfo = GetPropertyInfo(parentObject, name);
             if (tmpPInfo != null && tmpPInfo.CanRead)
                 obj = tmpPInfo.GetValue(parentObject, null);
             else {

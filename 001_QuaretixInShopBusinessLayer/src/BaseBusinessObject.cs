@@ -159,7 +159,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             set
             {
-                this._CollectionIndex = (Int32)value;
+                this._CollectionIndex = value;
             }
         }
 

@@ -147,12 +147,12 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			get	{return _VATRate = (VATRate)GetPropertyValue("VATRate",_VATRate,IDVATRate);}
 			// Clearing the VAT rate stores int.MinValue as its key.
-			set	{_VATRate = (VATRate)SetProperty((BaseBusinessObject)_VATRate,(BaseBusinessObject)value,ref _Attributes.IDVATRate,(value != null)?value.IDVATRate:int.MinValue);}
+			set	{_VATRate = (VATRate)SetProperty(_VATRate,value,ref _Attributes.IDVATRate,(value != null)?value.IDVATRate:int.MinValue);}
 		}
 
 		public Storeroom Storeroom {
 			get {return _Storeroom = (Storeroom)GetPropertyValue("Storeroom", _Storeroom, IDStoreroom);}
-			set { _Storeroom = (Storeroom)SetProperty((BaseBusinessObject)_Storeroom, value, ref _Attributes.IDStoreroom, (value != null) ? value.IDStoreroom : Int32.MinValue); }
+			set { _Storeroom = (Storeroom)SetProperty(_Storeroom, value, ref _Attributes.IDStoreroom, (value != null) ? value.IDStoreroom : Int32.MinValue); }
 		}
 
 		/// <summary>

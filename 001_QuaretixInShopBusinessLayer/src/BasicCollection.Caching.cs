@@ -95,7 +95,7 @@ namespace Quaretix.InShop.BusinessLayer
             int length = this.Count;
             int index = List.Add(businessObject);
             // The null entry keeps indexes in _ObjectDataList the same as in List.
-            if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Add(null);
+            if (_ObjectDataList != null) _ObjectDataList.Add(null);
             businessObject.ParentCollection = this;
             businessObject.CollectionIndex = index;
             if (_RemovedItems != null && _RemovedItems.Count > 0)
@@ -155,7 +155,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (item.GetType().ToString().ToLower().CompareTo(this.GetConfig().SubItem.ToLower()) == 0)
             {
                 int index = List.Add(item);
-                if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Add(null);
+                if (_ObjectDataList != null) _ObjectDataList.Add(null);
             }
         }
         /// <summary>
@@ -167,7 +167,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (businessObject.GetType().ToString().ToLower().CompareTo(this.GetConfig().SubItem.ToLower()) == 0)
             {
                 List.Insert(position, businessObject);
-                if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Insert(position, null);
+                if (_ObjectDataList != null) _ObjectDataList.Insert(position, null);
                 businessObject.ParentCollection = this;
                 businessObject.CollectionIndex = position;
             }

@@ -89,7 +89,7 @@ namespace Quaretix.InShop.BusinessLayer
 						OnAssignItems(args);
 					}
 
-                    BaseData objectData = (BaseData)_ObjectDataList[innerIndex];
+                    BaseData objectData = _ObjectDataList[innerIndex];
 
 					objectData.Data.Tables = _DynamicSql.SqlProcedure.Tables;
 					objectData.Data.ColumnMapping = _ObjectDataList.ColumnMapping;
@@ -159,7 +159,7 @@ namespace Quaretix.InShop.BusinessLayer
                         OnAssignItems(args);
                     }
 
-                    BaseData objectData = (BaseData)_ObjectDataList[innerIndex];
+                    BaseData objectData = _ObjectDataList[innerIndex];
 
                     objectData.Data.Tables = _DynamicSql.SqlProcedure.Tables;
                     objectData.Data.ColumnMapping = _ObjectDataList.ColumnMapping;

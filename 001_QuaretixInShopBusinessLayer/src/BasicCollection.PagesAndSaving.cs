@@ -203,7 +203,7 @@ namespace Quaretix.InShop.BusinessLayer
                     {
                         // pokud nejsme v Entity assembly nacteme pri selhani Entity assembly
                         Assembly asSubColl =
-                            Assembly.Load(((ObjectBaseConfig)_Config).Assembly);
+                            Assembly.Load(_Config.Assembly);
                         if (asSubColl != null)
                             subItemType = asSubColl.GetType(subItem);
                     }
@@ -251,7 +251,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (subItemType == null)
                     {
                         // pokud nejsme v Entity assembly nacteme pri selhani Entity assembly
-                        Assembly asSubColl = Assembly.Load(((ObjectBaseConfig)c).Assembly);
+                        Assembly asSubColl = Assembly.Load(c.Assembly);
                         if (asSubColl != null)
                             subItemType = asSubColl.GetType(subItem);
                     }
@@ -295,7 +295,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (subItemType == null)
                     {
                         // pokud nejsme v Entity assembly nacteme pri selhani Entity assembly
-                        Assembly asSubColl = Assembly.Load(((ObjectBaseConfig)c).Assembly);
+                        Assembly asSubColl = Assembly.Load(c.Assembly);
                         if (asSubColl != null)
                             subItemType = asSubColl.GetType(subItem);
                     }
@@ -395,7 +395,7 @@ namespace Quaretix.InShop.BusinessLayer
                         BusinessObjectConfig boc = _Config.SubItemConfig;
                         if (boc != null)
                         {
-                            Assembly asSubColl = Assembly.Load(((ObjectBaseConfig)boc).Assembly);
+                            Assembly asSubColl = Assembly.Load(boc.Assembly);
                             subItemType = asSubColl.GetType(subItem);
                         }
                         else
@@ -502,7 +502,7 @@ namespace Quaretix.InShop.BusinessLayer
                         BusinessObjectConfig boc = _Config.SubItemConfig;
                         if (boc != null)
                         {
-                            Assembly asSubColl = Assembly.Load(((ObjectBaseConfig)boc).Assembly);
+                            Assembly asSubColl = Assembly.Load(boc.Assembly);
                             subItemType = asSubColl.GetType(subItem);
                         }
                         else
@@ -764,7 +764,7 @@ namespace Quaretix.InShop.BusinessLayer
                 for (int i = 0; i < pk.Length; i++)
                 {
                     // Positions past the end of the data list get key 0 and are not loaded.
-                    if (_ObjectDataList != null && (firstIndex + i) >= ((ArrayList)_ObjectDataList).Count)
+                    if (_ObjectDataList != null && (firstIndex + i) >= _ObjectDataList.Count)
                     {
                         pk[i] = 0;
                     }
@@ -1476,8 +1476,8 @@ namespace Quaretix.InShop.BusinessLayer
             // items.
             List.RemoveAt(index);
             if (_ObjectDataList != null)
-                if (((ArrayList)_ObjectDataList).Count > index)
-                    ((ArrayList)_ObjectDataList).RemoveAt(index);
+                if (_ObjectDataList.Count > index)
+                    _ObjectDataList.RemoveAt(index);
 
             // The item is also removed from the source collection, which records it there as
             // removed as well.
@@ -1507,8 +1507,8 @@ namespace Quaretix.InShop.BusinessLayer
             // Unlike Remove, this does not record the item for deletion or raise ItemRemoved.
             List.RemoveAt(index);
             if (_ObjectDataList != null)
-                if (((ArrayList)_ObjectDataList).Count > index)
-                    ((ArrayList)_ObjectDataList).RemoveAt(index);
+                if (_ObjectDataList.Count > index)
+                    _ObjectDataList.RemoveAt(index);
         }
         #endregion "<<<<< overridec metody kolekce >>>>>"
 

@@ -123,16 +123,16 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = ParamsSearchInAllGroup;
 						// Ulozeni zda je to full gruping
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = true;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = true;
 					}
 					else
 					{
 						//musim zavolat protoze procedura je asi cachovana a v ramci cache se to meni co?? a vyse to neudelam protoze procedura nemusi fungovat pro grouping
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = false;
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = false;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = false;
 					}
 
-					DynamicSql.SqlProcedure.SqlParameters = (List<SqlParameter>)DynamicSql.SqlParameters;
+					DynamicSql.SqlProcedure.SqlParameters = DynamicSql.SqlParameters;
 					DynamicSql.SqlProcedure.FulltextOptions = FulltextOptions;
 					DynamicSql.SqlProcedure.LevelsCount = DynamicSql.LevelsCount;
 
@@ -403,16 +403,16 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = ParamsSearchInAllGroup;
 						// Ulozeni zda je to full gruping
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = true;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = true;
 					}
 					else
 					{
 						//musim zavolat protoze procedura je asi cachovana a v ramci cache se to meni
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = false;
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = false;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = false;
 					}
 					DynamicSql.SqlProcedure.FulltextOptions = FulltextOptions;
-					DynamicSql.SqlProcedure.SqlParameters = (List<SqlParameter>)DynamicSql.SqlParameters;
+					DynamicSql.SqlProcedure.SqlParameters = DynamicSql.SqlParameters;
 					DynamicSql.SqlProcedure.LevelsCount = DynamicSql.LevelsCount;
 					DynamicSql.SqlProcedure.IsPreviewMode = _BusinessCore.PreviewMode;
 					// The search phrase is copied onto the procedure because a cached procedure
@@ -542,17 +542,17 @@ namespace Quaretix.InShop.BusinessLayer
 					{
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = ParamsSearchInAllGroup;
 						// Ulozeni zda je to full gruping
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = true;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = true;
 					}
 					else
 					{
 						//musim zavolat protoze procedura je asi cachovana a v ramci cache se to meni
 						DynamicSql.SqlProcedure.ParamsSearchInAllGroup = false;
-						((DynSql.FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = false;
+						DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = false;
 					}
 
 					DynamicSql.SqlProcedure.FulltextOptions = FulltextOptions;
-					DynamicSql.SqlProcedure.SqlParameters = (List<SqlParameter>)DynamicSql.SqlParameters;
+					DynamicSql.SqlProcedure.SqlParameters = DynamicSql.SqlParameters;
 					DynamicSql.SqlProcedure.LevelsCount = DynamicSql.LevelsCount;
 					DynamicSql.SqlProcedure.IsPreviewMode = _BusinessCore.PreviewMode;
 					DynamicSql.SqlProcedure.FilterRoot.SearchPhrase = DynamicSql.FilterRoot.SearchPhrase;
@@ -713,7 +713,7 @@ namespace Quaretix.InShop.BusinessLayer
 				}
 				else
 				{
-					var manufacturerID0 = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ManufacturerID", 
+					var manufacturerID0 = DynamicSql.FilterRoot.IsAppliedConstr("ManufacturerID", 
 						DynSql.EnumCompareOperator.Equal, true);
 					// ZeroManufacturerID is added only when no ManufacturerID equality filter is
 					// applied, so it never conflicts with an explicit manufacturer filter.
@@ -729,7 +729,7 @@ namespace Quaretix.InShop.BusinessLayer
 			int numberOfSigns = 0;
 			//nevalidni filtrace
 
-			var whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ProductAction",
+			var whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("ProductAction",
 				DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal != null)
 			{
@@ -740,7 +740,7 @@ namespace Quaretix.InShop.BusinessLayer
 					numberOfSigns++;
 				}
 			}
-			whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("Sale", DynSql.EnumCompareOperator.Equal, true);
+			whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("Sale", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal != null)
 			{
 				areSigns = true;
@@ -750,7 +750,7 @@ namespace Quaretix.InShop.BusinessLayer
 					numberOfSigns++;
 				}
 			}
-			whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("Tip", DynSql.EnumCompareOperator.Equal, true);
+			whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("Tip", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal != null)
 			{
 				areSigns = true;
@@ -760,7 +760,7 @@ namespace Quaretix.InShop.BusinessLayer
 					numberOfSigns++;
 				}
 			}
-			whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("IsNew", DynSql.EnumCompareOperator.Equal, true);
+			whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("IsNew", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal != null)
 			{
 				areSigns = true;
@@ -770,7 +770,7 @@ namespace Quaretix.InShop.BusinessLayer
 					numberOfSigns++;
 				}
 			}
-			whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("Preparing", DynSql.EnumCompareOperator.Equal, true);
+			whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("Preparing", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal != null)
 			{
 				areSigns = true;
@@ -785,11 +785,11 @@ namespace Quaretix.InShop.BusinessLayer
 			if (numberOfSigns > 1)
 				return string.Empty;
 			//neco podobneho
-			whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("InStore", DynSql.EnumCompareOperator.Equal, true);
+			whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("InStore", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal == null)
-				whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("NotInStore", DynSql.EnumCompareOperator.Equal, true);
+				whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("NotInStore", DynSql.EnumCompareOperator.Equal, true);
 			if (whereFilterVal == null)
-				whereFilterVal = ((DynSql.FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("AmountInStore", DynSql.EnumCompareOperator.Equal, true);
+				whereFilterVal = DynamicSql.FilterRoot.IsAppliedConstr("AmountInStore", DynSql.EnumCompareOperator.Equal, true);
 			// Stock filters add "!" after any sign, separated by ";", e.g. Sale plus InStore gives
 			// "S;!"; only one of the three stock filters is looked at.
 			if (whereFilterVal != null)
@@ -817,11 +817,11 @@ namespace Quaretix.InShop.BusinessLayer
 				{
 					// Field SQL names are assigned on first need, since selected fields may not
 					// have their definitions yet.
-					if (((BusinessConfig.AvalaibleSelectField)Fields[aI]).SqlFieldName == null)
+					if (Fields[aI].SqlFieldName == null)
 						_DynamicSql.SqlProcedure.AssignSqlDefinitionsToSelectedFields();
 					// Column names are compared case-insensitively; the first matching column
 					// wins, and an existing constraint entry is overwritten.
-					if (((BusinessConfig.AvalaibleSelectField)Fields[aI]).SqlFieldName.ToLower().CompareTo(columnName.ToString().ToLower()) == 0)
+					if (Fields[aI].SqlFieldName.ToLower().CompareTo(columnName.ToString().ToLower()) == 0)
 					{
 						if (columnMapping.ContainsKey(CONSTRAINT_PREFIX + Fields[aI].ConstraintDef.Name.ToUpper()))
 							columnMapping[CONSTRAINT_PREFIX + Fields[aI].ConstraintDef.Name.ToUpper()] = columnMapping[columnName];

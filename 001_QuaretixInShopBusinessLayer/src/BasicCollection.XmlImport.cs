@@ -22,7 +22,7 @@ namespace Quaretix.InShop.BusinessLayer
         private void LoadISObjectEx(XmlElement element, Type subType, string OwnerPropertyInItem, string ParentIdentity, string OwnerPropertyInParent, DataExchangeConfig.ExchConfigItem exchConfigItem)
         {
             ISObjectBase newValue;
-            string subitemConfigName = (this.GetSubItemConfig() as BusinessConfig.ObjectBaseConfig).Name;
+            string subitemConfigName = this.GetSubItemConfig().Name;
             Hashtable table = _BusinessCore.GetIDsForExternalID(subitemConfigName);
 
             Hashtable newObjects;
@@ -97,7 +97,7 @@ namespace Quaretix.InShop.BusinessLayer
         private async Task LoadISObjectExAsync(XmlElement element, Type subType, string OwnerPropertyInItem, string ParentIdentity, string OwnerPropertyInParent, DataExchangeConfig.ExchConfigItem exchConfigItem)
         {
             ISObjectBase newValue;
-            string subitemConfigName = (this.GetSubItemConfig() as BusinessConfig.ObjectBaseConfig).Name;
+            string subitemConfigName = this.GetSubItemConfig().Name;
 
             Hashtable table = await _BusinessCore.GetIDsForExternalIDAsync(subitemConfigName);
 

@@ -555,7 +555,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // kdyz jedem na strankach
             int firstIndex = 0;
-            int lastIndex = ((ArrayList)_ObjectDataList).Count - 1;
+            int lastIndex = _ObjectDataList.Count - 1;
             // With paging, only rows on the patch collection's page are patched, e.g. PageSize 20
             // and page 2 covers that page's index range.
             if (_PageSize > 0)
@@ -601,7 +601,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                             BusinessObjectConfig tp = thisItemObjectConfig;
                             string TPPatchingProperty = pTable.PatchProperty;
-                            string TPPatchingPropertyType = (pTable as PatchingSelectedTable).PatchPropertyType;
+                            string TPPatchingPropertyType = pTable.PatchPropertyType;
 
                             string TPPatchingPrefix = String.Empty;
                             string TPPrefix = pTable.Prefix;
@@ -668,7 +668,7 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     int index = aIndexes[i];
 
-                    ((ArrayList)_ObjectDataList).RemoveAt(index);
+                    _ObjectDataList.RemoveAt(index);
                     if (List != null && List.Count > index)
                     {
                         List.RemoveAt(index);
@@ -792,7 +792,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (rBaseData.Count > 0)
                 {
                     // Kolekce prvku z objektu
-                    for (int i = 0; i < ((ArrayList)rBaseData[0].Data).Count; i++)
+                    for (int i = 0; i < rBaseData[0].Data.Count; i++)
                     {
                         result.Add(((ArrayList)rBaseData[0].Data)[i]);
                     }
@@ -850,7 +850,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (index > Count - 1 || index < 0)
             {
                 throw new EInvalidItemInCollection("Invalid item in collection " + GetType().Name + " requested.\nindex = " + index.ToString() + ", Count = " + Count +
-                    ", List.Count = " + List.Count + ", _ObjectDataList.Count = " + ((ArrayList)_ObjectDataList).Count);
+                    ", List.Count = " + List.Count + ", _ObjectDataList.Count = " + _ObjectDataList.Count);
             }
 
             return List[index] != null;
@@ -896,7 +896,7 @@ namespace Quaretix.InShop.BusinessLayer
             wc.Operator = "=";
             // The condition counts as set only when an exact "=" constraint with value 1 exists in
             // the filter.
-            WhereFilterValue wfv = ((FilterBindOperator)DynamicSql.FilterRoot).FindExactWhereValue(wc, 1);
+            WhereFilterValue wfv = DynamicSql.FilterRoot.FindExactWhereValue(wc, 1);
             return wfv != null;
         }
 

@@ -175,7 +175,7 @@ namespace Quaretix.InShop.BusinessLayer {
                 for (int i = 0; i < _ObjectDataList.Count; i++) {
                     // Returns the position of the first row whose "lvl" column is 0. When the
                     // column mapping is empty, lvlIndex stays -1 and the Data lookup fails.
-                    if (Convert.ToInt32(((BaseData)_ObjectDataList[i]).Data[lvlIndex]) == 0) {
+                    if (Convert.ToInt32(_ObjectDataList[i].Data[lvlIndex]) == 0) {
                         return i;
                     }
                 }
@@ -484,8 +484,8 @@ namespace Quaretix.InShop.BusinessLayer {
                 for (int i = 0; i < _ObjectDataList.Count; i++) {
                     // Only rows with an int parent value are indexed, so rows with a null or
                     // non-int parent belong to no group.
-                    if (((BaseData)_ObjectDataList[i]).Data[indexOfBaseDataParent] is int) {
-                        index = (int)((BaseData)_ObjectDataList[i]).Data[indexOfBaseDataParent];
+                    if (_ObjectDataList[i].Data[indexOfBaseDataParent] is int) {
+                        index = (int)_ObjectDataList[i].Data[indexOfBaseDataParent];
                         // Maps each parent primary key to the row positions of its children, in
                         // row order.
                         if (!idxs.Indexes.ContainsKey(index)) idxs.Indexes[index] = new ArrayList();
@@ -662,10 +662,10 @@ namespace Quaretix.InShop.BusinessLayer {
 
                     if (_BusinessCore.IsGrouping) {
                         DynamicSql.SqlProcedure.ParamsSearchInAllGroup = ParamsSearchInAllGroup;
-                        ((FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = true;
+                        DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = true;
                     } else {
                         DynamicSql.SqlProcedure.ParamsSearchInAllGroup = false;
-                        ((FilterBindOperator)DynamicSql.SqlProcedure.FilterRoot).FullTextSearchInGroup = false;
+                        DynamicSql.SqlProcedure.FilterRoot.FullTextSearchInGroup = false;
                     }
 
                     DynamicSql.SqlProcedure.SqlParameters = DynamicSql.SqlParameters;

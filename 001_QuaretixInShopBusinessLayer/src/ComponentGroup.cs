@@ -72,7 +72,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		public LanguageDependant LanguageDependant {
 			// Lazy-loaded through IDLanguageDependant and cached in _LanguageDependant.
-			get { return _LanguageDependant = (LanguageDependant) GetPropertyValue("LanguageDependant", (BaseBusinessObject) _LanguageDependant, IDLanguageDependant); }
+			get { return _LanguageDependant = (LanguageDependant) GetPropertyValue("LanguageDependant", _LanguageDependant, IDLanguageDependant); }
 		}
 
 		public string DefaultNameCS {

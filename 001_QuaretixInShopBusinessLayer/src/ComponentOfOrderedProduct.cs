@@ -733,7 +733,7 @@ namespace Quaretix.InShop.BusinessLayer {
             // If the base record has any change, this object is reported as changed in ATTRIBUTES,
             // even when its own fields are unchanged; otherwise the state from
             // base.GetPropertiesState stands.
-            state = ((EnumSaveState)(WriteSinglePropertyToSaveInfos(_OrderedProductBase, "OrderedProductBase") == EnumSaveState.UNCHANGED ? state : EnumSaveState.ATTRIBUTES));
+            state = (WriteSinglePropertyToSaveInfos(_OrderedProductBase, "OrderedProductBase") == EnumSaveState.UNCHANGED ? state : EnumSaveState.ATTRIBUTES);
 
             return state;
         }

@@ -76,7 +76,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 			set 
 			{
-				_Currency = (Currency) this.SetProperty((BaseBusinessObject)_Currency, (BaseBusinessObject)value, ref _Attributes.IDCurrency, value != null ? value.IDCurrency : int.MinValue);
+				_Currency = (Currency) this.SetProperty(_Currency, value, ref _Attributes.IDCurrency, value != null ? value.IDCurrency : int.MinValue);
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 			set 
 			{
-                _Language = (Language)this.SetProperty((BaseBusinessObject)_Language, (BaseBusinessObject)value, ref _Attributes.IDLanguage, value != null ? value.IDLanguage : int.MinValue);
+                _Language = (Language)this.SetProperty(_Language, value, ref _Attributes.IDLanguage, value != null ? value.IDLanguage : int.MinValue);
 			}
 		}
 
@@ -228,7 +228,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		public Currency GetCurrency (int index)
 		{
-			return (Currency)this[index].Currency;
+			return this[index].Currency;
 		}
 
 

@@ -378,7 +378,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 			set 
 			{
-				_DualCurrency = (Currency)this.SetProperty((BaseBusinessObject)_DualCurrency, (BaseBusinessObject)value, ref _Attributes.IDDualCurrency, value != null ? value.IDCurrency : int.MinValue, "DualCurrency");
+				_DualCurrency = (Currency)this.SetProperty(_DualCurrency, value, ref _Attributes.IDDualCurrency, value != null ? value.IDCurrency : int.MinValue, "DualCurrency");
 			}
 		}
 

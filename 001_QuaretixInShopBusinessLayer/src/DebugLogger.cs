@@ -28,7 +28,7 @@ namespace Quaretix.InShop.BusinessLayer
 				string[] files = Directory.GetFiles(dir);
 				foreach (string file in files)
 				{
-					if (File.GetLastWriteTime(file).AddDays((double)daysOld) < DateTime.Now)
+					if (File.GetLastWriteTime(file).AddDays(daysOld) < DateTime.Now)
 						File.Delete(file);
 				}
 

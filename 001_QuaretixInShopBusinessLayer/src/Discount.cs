@@ -42,7 +42,7 @@ namespace Quaretix.InShop.BusinessLayer
             this._Attributes.IDDiscount = proxy.IDDiscount;
             this._Attributes.IDLevel = proxy.IDLevel;
             this._Attributes.DiscountType = proxy.DiscountType;
-            ((Quaretix.InShop.MicroCore.ISObjectBaseAttributes)this._Attributes).IDISObject = proxy.IDISObject;
+            this._Attributes.IDISObject = proxy.IDISObject;
             this._Attributes.IsAbsolute = proxy.IsAbsolute;
             this._Attributes.Value = proxy.Value;
             this._Attributes.ValueWithVat = proxy.ValueWithVat;
@@ -374,7 +374,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     else
                         _DiscountsForRightsHolder = new DiscountForRightsHolderCollectionForRH(_BusinessCore,
-                        "DiscountsForRightsHolder", (BaseBusinessObject)this);
+                        "DiscountsForRightsHolder", this);
                 }
                 return _DiscountsForRightsHolder;
             }

@@ -46,20 +46,20 @@ namespace Quaretix.InShop.BusinessLayer
 					WhereFilterValue v;
 					// At most one MinPrice constraint with the LE operator is kept; it is updated
 					// in place rather than added twice.
-					if ((v = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LE)) != null)
-						((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(v);
+					if ((v = ViewFilter.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LE)) != null)
+						ViewFilter.FilterRoot.RemoveFilterValue(v);
 					_MinPrice = value;
 				}
 				else
 				{
 					WhereFilterValue v;
-					if ((v = (((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LE))) != null)
+					if ((v = (ViewFilter.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LE))) != null)
 						v.Value = value;
 					else
 					{
 						// The constraint definition comes from configuration; the operator and
 						// value are set only after it has been added.
-						v = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
+						v = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
 						v.CompareOperator = EnumCompareOperator.LE;
 						v.Value = value;
 					}
@@ -80,18 +80,18 @@ namespace Quaretix.InShop.BusinessLayer
 				if (value == Int32.MinValue)
 				{
 					WhereFilterValue v;
-					if ((v = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GE)) != null)
-						((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(v);
+					if ((v = ViewFilter.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GE)) != null)
+						ViewFilter.FilterRoot.RemoveFilterValue(v);
 					_MaxPrice = value;
 				}
 				else
 				{
 					WhereFilterValue v;
-					if ((v = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GE)) != null)
+					if ((v = ViewFilter.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GE)) != null)
 						v.Value = value;
 					else
 					{
-						v = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
+						v = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
 						v.CompareOperator = EnumCompareOperator.GE;
 						v.Value = value;
 					}

@@ -57,14 +57,14 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         private void setDiscountType(short discountType)
         {
-            WhereFilterValue fv = (DynamicSql.FilterRoot as FilterBindOperator).IsAppliedConstr("DiscountType");
+            WhereFilterValue fv = DynamicSql.FilterRoot.IsAppliedConstr("DiscountType");
             if (fv == null)
-                fv = (DynamicSql.FilterRoot as FilterBindOperator).AddFilterValue(_BusinessCore.Config.GetConstraint("DiscountType"));
+                fv = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("DiscountType"));
             fv.CompareOperator = EnumCompareOperator.EQ;
             fv.Value = discountType;
-            fv = (ViewFilter.FilterRoot as FilterBindOperator).IsAppliedConstr("DiscountType");
+            fv = ViewFilter.FilterRoot.IsAppliedConstr("DiscountType");
             if (fv == null)
-                fv = (ViewFilter.FilterRoot as FilterBindOperator).AddFilterValue(_BusinessCore.Config.GetConstraint("DiscountType"));
+                fv = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("DiscountType"));
             fv.CompareOperator = EnumCompareOperator.EQ;
             fv.Value = discountType;
             _discountType = discountType;
@@ -75,14 +75,14 @@ namespace Quaretix.InShop.BusinessLayer
             // Clears the stored type before removing the constraint from both filters, so that
             // creation no longer presets a type.
             _discountType = null;
-            WhereFilterValue fv = (DynamicSql.FilterRoot as FilterBindOperator).IsAppliedConstr("DiscountType");
+            WhereFilterValue fv = DynamicSql.FilterRoot.IsAppliedConstr("DiscountType");
             if (fv != null)
             {
-                (DynamicSql.FilterRoot as FilterBindOperator).RemoveFilterValue(fv);
+                DynamicSql.FilterRoot.RemoveFilterValue(fv);
             }
-            fv = (ViewFilter.FilterRoot as FilterBindOperator).IsAppliedConstr("DiscountType");
+            fv = ViewFilter.FilterRoot.IsAppliedConstr("DiscountType");
             if (fv != null)
-                (ViewFilter.FilterRoot as FilterBindOperator).RemoveFilterValue(fv);
+                ViewFilter.FilterRoot.RemoveFilterValue(fv);
         }
 
         public short? DiscountType

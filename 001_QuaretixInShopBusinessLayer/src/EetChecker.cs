@@ -180,7 +180,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		private void applyFailedFilters(bool isTest, int hours, BasicCollection records)
 		{
-			FilterBindOperator bindOp = ((FilterBindOperator)records.DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.AND);
+			FilterBindOperator bindOp = records.DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.AND);
 			WhereFilterValue f = bindOp.AddFilterValue(_core.Config.GetConstraint("DateCreated"));
 			f.CompareOperator = EnumCompareOperator.BIGGER;
 			// The 14-day floor and the hours window below are both "greater than" filters under
@@ -227,7 +227,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			EetTransferRecordLogCollection coll = new EetTransferRecordLogCollection(_core, "ErrorTransferRecordLog");
 			
-			FilterBindOperator bindOp = ((FilterBindOperator)coll.DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.AND);
+			FilterBindOperator bindOp = coll.DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.AND);
 			WhereFilterValue f = bindOp.AddFilterValue(_core.Config.GetConstraint("DateCreated"));
 			f.CompareOperator = EnumCompareOperator.BIGGER;
 			f.Value = DateTime.Now.AddDays(-14.0); //po mesici smazu, tak abych nepreplnil databazi

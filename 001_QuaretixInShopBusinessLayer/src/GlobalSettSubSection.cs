@@ -334,7 +334,7 @@ namespace Quaretix.InShop.BusinessLayer
 							// In every other exchange case only values whose ExchangeDisabled
 							// constraint compares to 0 are loaded, using the default compare
 							// operator.
-							DynSql.WhereFilterValue exchangeFilter = ((DynSql.FilterBindOperator)this._Values.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("ExchangeDisabled"));
+							DynSql.WhereFilterValue exchangeFilter = this._Values.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("ExchangeDisabled"));
 							exchangeFilter.Value = 0;
 							exchangeFilter.CompareOperator = default(DynSql.EnumCompareOperator);
 						}
@@ -701,7 +701,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			// This constraint selects all values of the owning section across its subsections; it
 			// is used to build the section's lookup table.
-			DynSql.WhereFilterValue constraint =((Quaretix.InShop.BusinessLayer.DynSql.FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(inpBussinessCore.Config.GetConstraint("GlobalSettSection"));
+			DynSql.WhereFilterValue constraint =DynamicSql.FilterRoot.AddFilterValue(inpBussinessCore.Config.GetConstraint("GlobalSettSection"));
 			constraint.CompareOperator = Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.Equals;
 		}
 	}

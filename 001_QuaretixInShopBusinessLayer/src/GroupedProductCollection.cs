@@ -22,7 +22,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         protected override void AddBasicConditions()
         {
-            FilterBindOperator parentFOp = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            FilterBindOperator parentFOp = _DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.BO_OR);
             WhereFilterValue fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
@@ -30,7 +30,7 @@ namespace Quaretix.InShop.BusinessLayer
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
-            parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            parentFOp = ViewFilter.FilterRoot.AddFilterOperator(EnumBindOperator.BO_OR);
             // Both view values are added under the OR node, parentFOp.
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;

@@ -23,7 +23,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         protected override void AddBasicConditions()
         {
-            FilterBindOperator parentFOp = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            FilterBindOperator parentFOp = _DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.BO_OR);
             WhereFilterValue fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;
@@ -31,7 +31,7 @@ namespace Quaretix.InShop.BusinessLayer
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.AUTOGROUPED;
 
-            parentFOp = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.BO_OR);
+            parentFOp = ViewFilter.FilterRoot.AddFilterOperator(EnumBindOperator.BO_OR);
             fValue = parentFOp.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             fValue.CompareOperator = EnumCompareOperator.CO_EQUAL;
             fValue.Value = (short)CoupledProduct.EnumCoupledSignficance.GROUPED;

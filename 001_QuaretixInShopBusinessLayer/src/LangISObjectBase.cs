@@ -201,7 +201,7 @@ namespace Quaretix.InShop.BusinessLayer
         protected override BaseModule Get_Module()
         {
             // Returns the currency module as the base module of language objects.
-            return (BaseModule)_BusinessCore.MicroCore.Catalogue.Prices.Currency;
+            return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
         }
         #region Save
 

@@ -259,7 +259,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number1;
       }
       set {
-        _Attributes.Number1 = (double)SetAttrribute(ref _Attributes.Number1, value, "Number1");
+        _Attributes.Number1 = SetAttrribute(ref _Attributes.Number1, value, "Number1");
       }
     }
 
@@ -287,7 +287,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number2;
       }
       set {
-        _Attributes.Number2 = (double)SetAttrribute(ref _Attributes.Number2, value, "Number2");
+        _Attributes.Number2 = SetAttrribute(ref _Attributes.Number2, value, "Number2");
       }
     }
 		[ExchangeAttrs(true)]
@@ -297,7 +297,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number3;
       }
       set {
-        _Attributes.Number3 = (double)SetAttrribute(ref _Attributes.Number3, value, "Number3");
+        _Attributes.Number3 = SetAttrribute(ref _Attributes.Number3, value, "Number3");
       }
     }
     public PropertyGroup PropertyGroup {
@@ -528,7 +528,7 @@ namespace Quaretix.InShop.BusinessLayer {
         try {
           var objX = _ObjectData.ColumnMapping[fieldName];
           if (objX != null && objX is int) {
-            int index = (int)objX;
+            int index = objX;
             var item = _ObjectData[index];
             if (item != null) {
               if (item is string) {

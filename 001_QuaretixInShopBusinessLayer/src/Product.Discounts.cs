@@ -49,7 +49,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValueWithVat((int)EnumDiscountType.EXTRAPAY_1, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_1);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_1;
                             discount.ValueWithVat = -value;
                             // The text label keeps the sign as the caller entered it, while
                             // ValueWithVat holds the negated amount.
@@ -146,7 +146,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByPercent((int)EnumDiscountType.EXTRAPAY_3, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_3);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_3;
                             discount.Value = -value;
                             // Example: a value of 5 yields the label "Příplatek 5 %" and a stored
                             // Value of -5 with IsAbsolute false.
@@ -187,7 +187,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValue((int)EnumDiscountType.EXTRAPAY_3, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_3);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_3;
                             discount.Value = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;
@@ -228,7 +228,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValueWithVat((int)EnumDiscountType.EXTRAPAY_3, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_3);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_3;
                             discount.ValueWithVat = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;
@@ -281,7 +281,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByPercent((int)EnumDiscountType.EXTRAPAY_4, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_4);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_4;
                             discount.Value = -value;
                             discount.TextID = "Příplatek " + value.ToString() + " %";
                             discount.IsAbsolute = false;
@@ -318,7 +318,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValue((int)EnumDiscountType.EXTRAPAY_4, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();                            
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_4);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_4;
                             discount.Value = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;
@@ -353,7 +353,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValueWithVat((int)EnumDiscountType.EXTRAPAY_4, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_4);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_4;
                             discount.ValueWithVat = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;
@@ -406,7 +406,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByPercent((int)EnumDiscountType.EXTRAPAY_5, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_5);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_5;
                             discount.Value = -value;
                             discount.TextID = "Příplatek " + value.ToString() + " %";
                             discount.IsAbsolute = false;
@@ -443,7 +443,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValue((int)EnumDiscountType.EXTRAPAY_5, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_5);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_5;
                             discount.Value = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;
@@ -478,7 +478,7 @@ namespace Quaretix.InShop.BusinessLayer {
                         Discount discount = FindDiscountByValueWithVat((int)EnumDiscountType.EXTRAPAY_5, -value);
                         if (discount == null) {
                             discount = _BusinessCore.CreateDiscount();
-                            discount.DiscountType = (short)(int)(EnumDiscountType.EXTRAPAY_5);
+                            discount.DiscountType = (short)EnumDiscountType.EXTRAPAY_5;
                             discount.ValueWithVat = -value;
                             discount.TextID = "Příplatek " + value.ToString();
                             discount.IsAbsolute = true;

@@ -474,7 +474,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Texts are copied from the default language only; if that language has no texts,
             // nothing is added for lang.
-            ProductBaseLangAttrs defValue = (ProductBaseLangAttrs)this.ProductLangAttrs.FindValueByLanguage(_BusinessCore.GetDefaultLanguage().IDLanguage);
+            ProductBaseLangAttrs defValue = this.ProductLangAttrs.FindValueByLanguage(_BusinessCore.GetDefaultLanguage().IDLanguage);
             if (defValue != null)
             {
                 ProductBaseLangAttrs pobj = AddNewProductAttrs(lang) as ProductBaseLangAttrs;

@@ -249,7 +249,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number1;
       }
       set {
-        _Attributes.Number1 = (double)SetAttrribute(ref _Attributes.Number1, value, "Number1");
+        _Attributes.Number1 = SetAttrribute(ref _Attributes.Number1, value, "Number1");
       }
     }
 
@@ -260,7 +260,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number2;
       }
       set {
-        _Attributes.Number2 = (double)SetAttrribute(ref _Attributes.Number2, value, "Number2");
+        _Attributes.Number2 = SetAttrribute(ref _Attributes.Number2, value, "Number2");
       }
     }
 
@@ -271,7 +271,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number3;
       }
       set {
-        _Attributes.Number3 = (double)SetAttrribute(ref _Attributes.Number3, value, "Number3");
+        _Attributes.Number3 = SetAttrribute(ref _Attributes.Number3, value, "Number3");
       }
     }
 
@@ -282,7 +282,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number4;
       }
       set {
-        _Attributes.Number4 = (double)SetAttrribute(ref _Attributes.Number4, value, "Number4");
+        _Attributes.Number4 = SetAttrribute(ref _Attributes.Number4, value, "Number4");
       }
     }
 
@@ -293,7 +293,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _Attributes.Number5;
       }
       set {
-        _Attributes.Number5 = (double)SetAttrribute(ref _Attributes.Number5, value, "Number5");
+        _Attributes.Number5 = SetAttrribute(ref _Attributes.Number5, value, "Number5");
       }
     }
 

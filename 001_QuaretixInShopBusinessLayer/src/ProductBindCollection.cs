@@ -346,7 +346,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (tmp.Count > 0) ReDimCollection(tmp.Count);
                     for (int i = 0; i < tmp.Count; i++)
                     {
-                        BaseBusinessObject bo = tmp[i] as BaseBusinessObject;
+                        BaseBusinessObject bo = tmp[i];
                         bo.ParentCollection = this;
                         bo.CollectionIndex = i;
                         List[i] = bo;
@@ -357,7 +357,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (secondCollectionItems.Count > 0) ReDimCollection(secondCollectionItems.Count);
                     for (int i = 0; i < secondCollectionItems.Count; i++)
                     {
-                        BaseBusinessObject bo = secondCollectionItems[i] as BaseBusinessObject;
+                        BaseBusinessObject bo = secondCollectionItems[i];
                         bo.ParentCollection = this;
                         bo.CollectionIndex = i;
                         List[i] = bo;

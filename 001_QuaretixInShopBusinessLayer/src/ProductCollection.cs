@@ -68,7 +68,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _ProductLangAttrs;
       }
       _ProductLangAttrs = new SubQueryPageCollection(this, typeof(ProductBaseLangAttrsCollection), "IDProduct");
-      WhereFilterValue fv = ((FilterBindOperator)_ProductLangAttrs.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IDLanguage"));
+      WhereFilterValue fv = _ProductLangAttrs.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDLanguage"));
       fv.Value = IDProduct;
       fv.CompareOperator = EnumCompareOperator.eq;
       return _ProductLangAttrs;
@@ -118,22 +118,22 @@ namespace Quaretix.InShop.BusinessLayer {
       set {
         WhereFilterValue fv;
         if (value != String.Empty && value != null) {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("ProductName", EnumCompareOperator.like)) == null)
-            fv = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("ProductName"));
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("ProductName", EnumCompareOperator.like)) == null)
+            fv = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("ProductName"));
           fv.CompareOperator = EnumCompareOperator.like;
           // Characters in the value are passed on as they are, so "%" or "_" typed by a user also
           // act as LIKE wildcards.
           fv.Value = value + "%";
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ProductName", EnumCompareOperator.like)) == null)
-            fv = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("ProductName"));
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("ProductName", EnumCompareOperator.like)) == null)
+            fv = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("ProductName"));
           fv.CompareOperator = EnumCompareOperator.like;
           fv.Value = value + "%";
         }
         else {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("ProductName", EnumCompareOperator.like)) != null)
-            ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(fv);
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ProductName", EnumCompareOperator.like)) != null)
-            ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(fv);
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("ProductName", EnumCompareOperator.like)) != null)
+            ViewFilter.FilterRoot.RemoveFilterValue(fv);
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("ProductName", EnumCompareOperator.like)) != null)
+            DynamicSql.FilterRoot.RemoveFilterValue(fv);
         }
         _StartsWith = value;
       }
@@ -152,20 +152,20 @@ namespace Quaretix.InShop.BusinessLayer {
       set {
         WhereFilterValue fv;
         if (value != String.Empty && value != null) {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) == null)
-            fv = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("ProductCatalogueNumber"));
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) == null)
+            fv = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("ProductCatalogueNumber"));
           fv.CompareOperator = EnumCompareOperator.like;
           fv.Value = value + "%";
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) == null)
-            fv = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("ProductCatalogueNumber"));
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) == null)
+            fv = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("ProductCatalogueNumber"));
           fv.CompareOperator = EnumCompareOperator.like;
           fv.Value = value + "%";
         }
         else {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) != null)
-            ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(fv);
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) != null)
-            ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(fv);
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) != null)
+            ViewFilter.FilterRoot.RemoveFilterValue(fv);
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("ProductCatalogueNumber", EnumCompareOperator.like)) != null)
+            DynamicSql.FilterRoot.RemoveFilterValue(fv);
         }
         _CatNumStartsWith = value;
       }
@@ -185,20 +185,20 @@ namespace Quaretix.InShop.BusinessLayer {
       set {
         WhereFilterValue fv;
         if (value) {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) == null)
-            fv = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("UnSorted"));
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) == null)
+            fv = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("UnSorted"));
           fv.CompareOperator = EnumCompareOperator.isnull;
           fv.Value = string.Empty;
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) == null)
-            fv = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("UnSorted"));
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) == null)
+            fv = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("UnSorted"));
           fv.CompareOperator = EnumCompareOperator.isnull;
           fv.Value = string.Empty;
         }
         else {
-          if ((fv = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) != null)
-            ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(fv);
-          if ((fv = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) != null)
-            ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(fv);
+          if ((fv = ViewFilter.FilterRoot.IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) != null)
+            ViewFilter.FilterRoot.RemoveFilterValue(fv);
+          if ((fv = DynamicSql.FilterRoot.IsAppliedConstr("UnSorted", EnumCompareOperator.isnull)) != null)
+            DynamicSql.FilterRoot.RemoveFilterValue(fv);
         }
         _ShowUnSorted = value;
       }
@@ -234,7 +234,7 @@ namespace Quaretix.InShop.BusinessLayer {
       set {
         _MaxUsedPriceListsCount = value;
         if (_MaxUsedPriceListsCount.HasValue) {
-          setFilterCondition("UsedPriceListsCount", (object)_MaxUsedPriceListsCount.Value, EnumCompareOperator.le);
+          setFilterCondition("UsedPriceListsCount", _MaxUsedPriceListsCount.Value, EnumCompareOperator.le);
         } else removeFilterCondition("UsedPriceListsCount");
       }
     }
@@ -258,11 +258,11 @@ namespace Quaretix.InShop.BusinessLayer {
         FilterBindOperator bindInConfig = findBindForConstraints(DynamicSql.FilterRoot, constraints);
         FilterBindOperator bindInView = findBindForConstraints(ViewFilter.FilterRoot, constraints);
         if (bindInConfig != null) {
-          ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(bindInConfig);
+          DynamicSql.FilterRoot.RemoveFilterOperator(bindInConfig);
           bindInConfig = null;
         }
         if (bindInView != null) {
-          ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterOperator(bindInView);
+          ViewFilter.FilterRoot.RemoveFilterOperator(bindInView);
           bindInView = null;
         }
 
@@ -270,11 +270,11 @@ namespace Quaretix.InShop.BusinessLayer {
         // When the value is false, the code only removes groups and adds none.
         if (value) {
           if (bindInConfig == null) {
-            bindInConfig = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.OR);
+            bindInConfig = DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.OR);
           }
 
           if (bindInView == null) {
-            bindInView = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.OR);
+            bindInView = ViewFilter.FilterRoot.AddFilterOperator(EnumBindOperator.OR);
           }
 
           setUnpreparedFilter(bindInConfig, UnpreparedType);
@@ -337,7 +337,7 @@ namespace Quaretix.InShop.BusinessLayer {
     FilterBindOperator findBindForConstraints(FilterRoot filterRoot, string[] constraints) {
       WhereFilterValue wFilterValue;
       foreach (string s in constraints) {
-        if ((wFilterValue = ((FilterBindOperator)filterRoot).IsAppliedConstr(s, EnumCompareOperator.eq)) != null)
+        if ((wFilterValue = filterRoot.IsAppliedConstr(s, EnumCompareOperator.eq)) != null)
           return wFilterValue.Parent;
       }
       return null;
@@ -364,9 +364,9 @@ namespace Quaretix.InShop.BusinessLayer {
     void setFlagsFilter(string flags) {
       string[] flgs = null;
       if (_flagsBind != null)
-        ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(_flagsBind);
+        DynamicSql.FilterRoot.RemoveFilterOperator(_flagsBind);
       if (_flagsViewBind != null)
-        ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterOperator(_flagsViewBind);
+        ViewFilter.FilterRoot.RemoveFilterOperator(_flagsViewBind);
       if (!string.IsNullOrEmpty(flags))
         flgs = flags.ToLower().Split(',');
       else flgs = new string[0];
@@ -395,9 +395,9 @@ namespace Quaretix.InShop.BusinessLayer {
           // one group.
           if (flagExists) {
             if (bind == null)
-              bind = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.OR);
+              bind = DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.OR);
             if (viewBind == null)
-              viewBind = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(EnumBindOperator.OR);
+              viewBind = ViewFilter.FilterRoot.AddFilterOperator(EnumBindOperator.OR);
 
             // A lookup before adding keeps a flag that is already present from being added twice.
             WhereFilterValue fValue = bind.FindExactWhereValue(wCons, 1);
@@ -479,10 +479,10 @@ namespace Quaretix.InShop.BusinessLayer {
     public PriceCollection GetEndPrices(int IDCurrency) {
       if (_EndPrices == null || IDCurrency != IDCurrencyForEndPrice) {
         _EndPrices = new ProductPricesForLevel(_BusinessCore, "ProductPricesForLevel", this.ParentObject);
-        WhereFilterValue fv = ((FilterBindOperator)_EndPrices.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IDSelectedCurrency"));
+        WhereFilterValue fv = _EndPrices.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDSelectedCurrency"));
         fv.CompareOperator = EnumCompareOperator.eq;
         fv.Value = IDCurrency;
-        fv = ((FilterBindOperator)_EndPrices.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("OnlyEndPrices"));
+        fv = _EndPrices.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("OnlyEndPrices"));
       }
       return _EndPrices;
     }

@@ -72,9 +72,9 @@ namespace Quaretix.InShop.BusinessLayer {
     public ProductCountForObjectCollection(SearchSelectedProductCollection parentCollection)
       : base(parentCollection.BusinessCore, "ProductCountsForObjectCollection") {
 
-      FilterRoot filterRoot = parentCollection.ViewFilter.FilterRoot.Copy() as FilterRoot;
-      FilterRoot innerFilterRoot = parentCollection.ViewFilter.InnerFilterRoot != null ? parentCollection.ViewFilter.InnerFilterRoot.Copy() as FilterRoot : null;
-      FilterRoot paramFilterRoot = parentCollection.ViewFilter.ParamFilterRoot.Copy() as FilterRoot;
+      FilterRoot filterRoot = parentCollection.ViewFilter.FilterRoot.Copy();
+      FilterRoot innerFilterRoot = parentCollection.ViewFilter.InnerFilterRoot != null ? parentCollection.ViewFilter.InnerFilterRoot.Copy() : null;
+      FilterRoot paramFilterRoot = parentCollection.ViewFilter.ParamFilterRoot.Copy();
       SelectedFields selectedFields = new SelectedFields();
       OrderingSet orderingSet = new OrderingSet();
 
@@ -101,10 +101,10 @@ namespace Quaretix.InShop.BusinessLayer {
       if (parentCollection.ParentObject != null)
         DynamicSql.IDOwner = parentCollection.ParentObject.PrimaryKey;
 
-      _Filter = new Filter(orderingSet.Copy() as OrderingSet,
-        filterRoot.Copy() as FilterRoot,
-        paramFilterRoot.Copy() as FilterRoot,
-        selectedFields.Copy() as SelectedFields);
+      _Filter = new Filter(orderingSet.Copy(),
+        filterRoot.Copy(),
+        paramFilterRoot.Copy(),
+        selectedFields.Copy());
 
       _Filter.ForCurrentLang = _DynamicSql.ForCurrentLang;
 

@@ -24,7 +24,7 @@ namespace Quaretix.InShop.BusinessLayer
         public new ProductInDiscount this[int index]
         {
             // Casts with no check; putting any other type in the collection fails here.
-            get { return (ProductInDiscount)GetObject((int)index); }
+            get { return (ProductInDiscount)GetObject(index); }
         }
     }
 
@@ -143,7 +143,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public new ProductInDiscount this[int index]
         {
-            get { return (ProductInDiscount)GetObject((int)index); }
+            get { return (ProductInDiscount)GetObject(index); }
         }
     }
 }

@@ -144,23 +144,23 @@ namespace Quaretix.InShop.BusinessLayer
                 #region ZÍSKÁNÍ ÚDAJŮ PRODUKTŮ K SEGMENTACI
                 // The first column is also rejected when it is DBNull, which is how an empty
                 // product table comes back. The other two columns are checked only for null.
-                if (((dataList[0] as BaseData).Data)[0] != null && !(((dataList[0] as BaseData).Data)[0] is DBNull))
-                    minID = Convert.ToInt32(((dataList[0] as BaseData).Data)[0]);
+                if (dataList[0].Data[0] != null && !(dataList[0].Data[0] is DBNull))
+                    minID = Convert.ToInt32(dataList[0].Data[0]);
                 else
                     throw new Exception("MinID not found in MinMaxIDProduct query result");
-                if (((dataList[0] as BaseData).Data)[1] != null)
-                    maxID = Convert.ToInt32(((dataList[0] as BaseData).Data)[1]);
+                if (dataList[0].Data[1] != null)
+                    maxID = Convert.ToInt32(dataList[0].Data[1]);
                 else
                     throw new Exception("MaxID not found in MinMaxIDProduct query result");
-                if (((dataList[0] as BaseData).Data)[2] != null)
-                    itemsCount = Convert.ToInt32(((dataList[0] as BaseData).Data)[2]);
+                if (dataList[0].Data[2] != null)
+                    itemsCount = Convert.ToInt32(dataList[0].Data[2]);
                 else
                     throw new Exception("ItemsCount not found in MinMaxIDProduct query result");
                 // Band width depends only on the span of IDs, not on how many products exist.
                 int idBandSize = getRecommendedSegmentSize(maxID - minID);
                 // The + 0.5 before Math.Round acts as rounding up. For a span of 1000 and a band
                 // of 75, 13.33 + 0.5 = 13.83 rounds to 14.
-                int segmentCount = (int)(Math.Round((double)(maxID - minID) / (double)idBandSize + (double)0.5));
+                int segmentCount = (int)(Math.Round((double)(maxID - minID) / (double)idBandSize + 0.5));
             #endregion
                 myProcedure = prepareProcedureForFillProductSegmentation(core, minID, maxID, idBandSize);
                 dataList = new DataList();
@@ -203,23 +203,23 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 #region ZÍSKÁNÍ ÚDAJŮ PRODUKTŮ K SEGMENTACI
                 int MinID;
-                if (((dataList[0] as BaseData).Data)[0] != null && !(((dataList[0] as BaseData).Data)[0] is DBNull))
-                    MinID = Convert.ToInt32(((dataList[0] as BaseData).Data)[0]);
+                if (dataList[0].Data[0] != null && !(dataList[0].Data[0] is DBNull))
+                    MinID = Convert.ToInt32(dataList[0].Data[0]);
                 else
                     throw new Exception("MinID not found in MinMaxIDProduct query result");
                 int MaxID;
-                if (((dataList[0] as BaseData).Data)[1] != null)
-                    MaxID = Convert.ToInt32(((dataList[0] as BaseData).Data)[1]);
+                if (dataList[0].Data[1] != null)
+                    MaxID = Convert.ToInt32(dataList[0].Data[1]);
                 else
                     throw new Exception("MaxID not found in MinMaxIDProduct query result");
-                if (((dataList[0] as BaseData).Data)[2] != null)
+                if (dataList[0].Data[2] != null)
                 {
-                    int ItemsCount = Convert.ToInt32(((dataList[0] as BaseData).Data)[2]);
+                    int ItemsCount = Convert.ToInt32(dataList[0].Data[2]);
                 }
                 else
                     throw new Exception("ItemsCount not found in MinMaxIDProduct query result");
                 int segmentSize = getRecommendedSegmentSize(MaxID - MinID);
-                int segmentsCount = (int)(Math.Round((double)(MaxID - MinID) / (double)segmentSize + (double)0.5));
+                int segmentsCount = (int)(Math.Round((double)(MaxID - MinID) / (double)segmentSize + 0.5));
                 #endregion
                 myProcedure = prepareProcedureForFillProductSegmentation(core, MinID, MaxID, segmentSize);
                 dataList = new DataList();
@@ -251,17 +251,17 @@ namespace Quaretix.InShop.BusinessLayer
             SqlProcedure myProcedure = new SqlProcedure(new FilterRoot(), new FilterRoot(), null, new OrderingSet(), sqlQuery, new MappedTableList(), core.UserSession.IDAccount);
             myProcedure.SelectedFields = new SelectedFields();
             {
-                WhereFilterValue filter = ((FilterBindOperator)myProcedure.FilterRoot).AddFilterValue(core.Config.GetConstraint("MinID"));
+                WhereFilterValue filter = myProcedure.FilterRoot.AddFilterValue(core.Config.GetConstraint("MinID"));
                 filter.CompareOperator = EnumCompareOperator.Equals;
                 filter.Value = MinID;
             }
             {
-                WhereFilterValue filter = ((FilterBindOperator)myProcedure.FilterRoot).AddFilterValue(core.Config.GetConstraint("MaxID"));
+                WhereFilterValue filter = myProcedure.FilterRoot.AddFilterValue(core.Config.GetConstraint("MaxID"));
                 filter.CompareOperator = EnumCompareOperator.Equals;
                 filter.Value = MaxID;
             }
             {
-                WhereFilterValue filter = ((FilterBindOperator)myProcedure.FilterRoot).AddFilterValue(core.Config.GetConstraint("IDBandSize"));
+                WhereFilterValue filter = myProcedure.FilterRoot.AddFilterValue(core.Config.GetConstraint("IDBandSize"));
                 filter.CompareOperator = EnumCompareOperator.Equals;
                 filter.Value = segmentSize;
             }
@@ -276,13 +276,13 @@ namespace Quaretix.InShop.BusinessLayer
             // For example, a span of 180 gives 4.1, which rounds to 4, so the width is 20.
             int retValue = fullSize;
             // A span of 500 gives 10.5, which Math.Round rounds to even, 10, so the width is 50.
-            int oneForGrant = (int)(Math.Round(((double)fullSize / (double)fullSize) / 100 + (double)0.5));
+            int oneForGrant = (int)(Math.Round(((double)fullSize / (double)fullSize) / 100 + 0.5));
             // A span of 3000 gives 60, so the width is 100.
-            int twentyForGrant = (int)(Math.Round((double)fullSize / (double)MINSEGMENTSIZE + (double)0.5));
+            int twentyForGrant = (int)(Math.Round((double)fullSize / (double)MINSEGMENTSIZE + 0.5));
             int grantSegmentPortion = 50;
             // The count is rounded the same way as in FillSegments: x + 0.5, then Math.Round,
             // which rounds halves to even.
-            int forgrantSegmentCount = (int)(Math.Round(((double)fullSize / (double)grantSegmentPortion) + (double)0.5));
+            int forgrantSegmentCount = (int)(Math.Round(((double)fullSize / (double)grantSegmentPortion) + 0.5));
             if (forgrantSegmentCount < 5) retValue = MINSEGMENTSIZE;
             else if (forgrantSegmentCount < MINSEGMENTSIZE) retValue = grantSegmentPortion;
             else if (forgrantSegmentCount < 50) retValue = (MAXSEGMENTSIZE + grantSegmentPortion) / 2;
@@ -314,7 +314,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 for (int i = 0; i < dataList.Count; i++)
                 {
-                    BaseData data = dataList[i] as BaseData;
+                    BaseData data = dataList[i];
                     SegmentInfo sinfo = new SegmentInfo();
                     int iField = 0;
                     sinfo.SegmentID = Convert.ToInt32((data.Data)[iField++]);
@@ -345,7 +345,7 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     for (int i = 0; i < dataList.Count; i++)
                     {
-                        BaseData data = dataList[i] as BaseData;
+                        BaseData data = dataList[i];
                         int iField = 0;
                         // A 4-column row carries one extra leading column, which is skipped so
                         // that bind type, segment ID and count are read in the same positions as
@@ -406,7 +406,7 @@ namespace Quaretix.InShop.BusinessLayer
                 int iField;
                 for (int i = 0; i < list.Count; i++)
                 {
-                    BaseData data = list[i] as BaseData;
+                    BaseData data = list[i];
                     SegmentInfo sinfo = new SegmentInfo();
                     iField = 0;
                     sinfo.SegmentID = Convert.ToInt32(data.Data[iField++]);
@@ -431,7 +431,7 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        BaseData data = list[i] as BaseData;
+                        BaseData data = list[i];
                         iField = 0;
                         if (data.Data.Count == 4) iField++;
                         short iBindType = Convert.ToInt16(data.Data[iField++]);
