@@ -679,7 +679,7 @@ namespace Quaretix.InShop.BusinessLayer
                         //pokud se nacházíme v načtené aktualizační kolekci není uložení objektu adekvátní, stav objektu může být INSERTED a objekt v objektu kolekce bude v inneru volat aktualizaci
                         //po donačtení všech vlastností objektu
                         bool canSaveFromParent = cachedobject.CanSaveInLoadFromXml(this);
-                        //musíme předat informaci uložení do parametru LoadFromXml #1823 - přesun továrních čísel na doklad IsNotInTransaction
+                        //musíme předat informaci uložení do parametru LoadFromXml - přesun továrních čísel na doklad IsNotInTransaction
                         cachedobject.LoadFromXml((XmlElement)node, false, canSaveFromParent, exchConfigItem);
                     }
 

@@ -1369,7 +1369,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 get
                 {
-                    ProductInStoreroom item = this.getItemFromCollection(index, false); //get what is saved tested PR340579
+                    ProductInStoreroom item = this.getItemFromCollection(index, false); //get what is saved
 
                     // int.MinValue means the product has no entry for that storeroom.
                     if (item != null)
