@@ -766,8 +766,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // never run, and the result is always the first eight bytes XOR the second eight.
                 if (bytesHash.Length >= 4 && bytesHash.Length < 8)
                 {
-                    int hash = BitConverter.ToInt32(bytesHash, 0);
-                    return hash;
+                    return BitConverter.ToInt32(bytesHash, 0);
                 }
                 else
                 {
@@ -804,8 +803,7 @@ namespace Quaretix.InShop.BusinessLayer
                 byte[] bytesHash = md5.ComputeHash(arr, startIndex, count);
                 if (bytesHash.Length >= 4 && bytesHash.Length < 8)
                 {
-                    int hash = BitConverter.ToInt32(bytesHash, 0);
-                    return hash;
+                    return BitConverter.ToInt32(bytesHash, 0);
                 }
                 else
                 {

@@ -1304,8 +1304,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		protected override EnumSaveState GetPropertiesState()
 		{
-			EnumSaveState State = base.GetPropertiesState();
-			return State;
+			return base.GetPropertiesState();
 		}
 
 

@@ -156,8 +156,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal double getAdjustedPrice(double originalPrice)
         {
-            double finalPrice = originalPrice - SubtractValue;
-            return finalPrice;
+            return originalPrice - SubtractValue;
         }
 
         /// <summary>

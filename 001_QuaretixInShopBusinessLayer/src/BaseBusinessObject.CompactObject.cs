@@ -780,8 +780,7 @@ namespace Quaretix.InShop.BusinessLayer {
 							{
 								if (valofsameType != null)
 								{
-									bool res = (!(val.ToString().ToUpper().IndexOf(valofsameType.ToString().ToUpper()) < 0));
-									return res;
+									return (!(val.ToString().ToUpper().IndexOf(valofsameType.ToString().ToUpper()) < 0));
 								}
 							}
 

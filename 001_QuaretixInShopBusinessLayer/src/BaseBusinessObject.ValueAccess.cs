@@ -294,8 +294,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
         protected virtual IEnumerable<FieldInfo> GetAttributeFields() {
             Type typeOfAttributes = Attributes.GetType();
-            FieldInfo[] fields = typeOfAttributes.GetFields();
-            return fields;
+            return typeOfAttributes.GetFields();
         }
 
 

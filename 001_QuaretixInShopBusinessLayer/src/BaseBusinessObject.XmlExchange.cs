@@ -252,8 +252,7 @@ namespace Quaretix.InShop.BusinessLayer
                 }
             }//for
 
-            String strXml = xmlResult.ToString();
-            return strXml;
+            return xmlResult.ToString();
         }
 
         /// <summary>
@@ -393,8 +392,7 @@ namespace Quaretix.InShop.BusinessLayer
                 }
             }//for
 
-            String strXml = innerXmlBuilder.ToString();
-            return strXml;
+            return innerXmlBuilder.ToString();
         }
 
         #endregion Metody pro IExchItem

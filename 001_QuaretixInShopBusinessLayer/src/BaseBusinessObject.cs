@@ -1124,8 +1124,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (!string.IsNullOrEmpty(Property)) Property += ".";
                 Property += "ISObject";
             }
-            MappedTable tab = _ObjectData.FindTable(Property);
-            return tab;
+            return _ObjectData.FindTable(Property);
         }
 
         /// <summary>

@@ -141,8 +141,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             String testObjectType = businessObject.GetType().ToString().ToLower();
             String objectType = this.GetConfig().SubItem.ToLower();
-            bool result = testObjectType.CompareTo(objectType) == 0;
-            return result;
+            return testObjectType.CompareTo(objectType) == 0;
         }
 
         /// <summary>
@@ -809,8 +808,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected virtual string GetObjectTypeForCache()
         {
-            string objectType = string.Format("$$__{0}__", this.GetType().ToString().ToLower());
-            return objectType;
+            return string.Format("$$__{0}__", this.GetType().ToString().ToLower());
         }
 
         /// <summary>

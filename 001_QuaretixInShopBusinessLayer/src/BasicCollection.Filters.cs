@@ -626,8 +626,7 @@ namespace Quaretix.InShop.BusinessLayer {
 			string name2 = item2.GetValue("Name") as string;
 			// Names are compared case-insensitively. Missing or non-string names become null, and
 			// null sorts before any other string.
-			int result = string.Compare(name1, name2, true);
-			return result;
+			return string.Compare(name1, name2, true);
 		}
 
 

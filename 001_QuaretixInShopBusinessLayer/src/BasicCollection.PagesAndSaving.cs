@@ -1067,8 +1067,7 @@ namespace Quaretix.InShop.BusinessLayer
             // This sets the flag on this collection's own filter before the view is copied, so the
             // flag stays set on this collection afterwards.
             _Filter.ForCurrentLang = true;
-            BasicCollection coll = this.GetView();
-            return coll;
+            return this.GetView();
         }
 
         /// <summary>

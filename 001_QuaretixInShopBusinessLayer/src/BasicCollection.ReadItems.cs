@@ -278,8 +278,7 @@ namespace Quaretix.InShop.BusinessLayer
         }
         private static string getStrFulltextWebConfig(string name)
         {
-            var svalue = System.Web.Configuration.WebConfigurationManager.AppSettings["FullText." + name];
-            return svalue;
+            return System.Web.Configuration.WebConfigurationManager.AppSettings["FullText." + name];
         }
         #endregion
 

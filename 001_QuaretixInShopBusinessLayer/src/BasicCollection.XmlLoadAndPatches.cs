@@ -531,8 +531,7 @@ namespace Quaretix.InShop.BusinessLayer
             string typeName = config.SubItem + "," + config.Assembly;
             System.Type t = System.Type.GetType(typeName);
 
-            BusinessObjectConfig cfg = BaseBusinessObject.GetConfig(t, BusinessCore);
-            return cfg;
+            return BaseBusinessObject.GetConfig(t, BusinessCore);
         }
 
         /// <summary>

@@ -574,8 +574,7 @@ namespace Quaretix.InShop.BusinessLayer {
             // Reads the first row only. A missing key gives null.
             using (DbDataReader dr = _BusinessCore.DBEngineMod.ExecuteReader(CommandType.Text, query, new SqlParameter("@key", key))) {
                 if (dr.Read()) {
-                    string value = dr.GetString(0);
-                    return value;
+                    return dr.GetString(0);
                 }
             }
             return null;

@@ -136,8 +136,7 @@ namespace Quaretix.InShop.BusinessLayer {
             ensureKeyPropertiesNames();
 
             if (keyIndex >= 0 && keyIndex < _keyProperties.Count) {
-                int val = (int)obj.GetValue(_keyProperties[keyIndex]);
-                return val;
+                return (int)obj.GetValue(_keyProperties[keyIndex]);
             }
 
             return 0;

@@ -124,8 +124,7 @@ namespace Quaretix.InShop.BusinessLayer
                 _parametersSubQuery.InPropertyIndex = "IDCoupledProduct";
             }
 
-            ProductPropertyRefinementCollection retval = _parametersSubQuery.FindValuesByID(coupledProduct.CollectionIndex) as ProductPropertyRefinementCollection;
-            return retval;
+            return _parametersSubQuery.FindValuesByID(coupledProduct.CollectionIndex) as ProductPropertyRefinementCollection;
         }
 
         /// <summary>

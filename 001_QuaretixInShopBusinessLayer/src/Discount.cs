@@ -199,8 +199,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public bool IsValidDiscount()
         {
-            bool isValid = IsValidDiscount(true);
-            return isValid;
+            return IsValidDiscount(true);
         }
 
         /// <summary>

@@ -237,9 +237,7 @@ namespace Quaretix.InShop.BusinessLayer
             
             if (_subQueryDiscountsForRH != null)
             {
-                DiscountForRightsHolderCollection coll =
-                    _subQueryDiscountsForRH.FindAllByDiscount(this[index]);
-                return coll;
+                return _subQueryDiscountsForRH.FindAllByDiscount(this[index]);
             }
             else
                 return new DiscountForRightsHolderCollectionForRH(BusinessCore,

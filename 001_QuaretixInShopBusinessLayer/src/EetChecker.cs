@@ -367,8 +367,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -426,8 +425,7 @@ where datCreatedOn > @DateCreated
 		{
 			try
 			{
-				DateTime dt = getSVRGarbageDate("POSTPONED.LASTSUCCESSTIME");
-				return dt;
+				return getSVRGarbageDate("POSTPONED.LASTSUCCESSTIME");
 			}
 			catch (Exception ex)
 			{
@@ -482,8 +480,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -516,8 +513,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -655,8 +651,7 @@ where M.strModuleName = @strModuleName and EI.strClassName like '%'+@strEventInt
 
 		private DateTime getLastSubmitOrderEventDate()
 		{
-			DateTime d = getSVRGarbageDate("LASTBEFORESUBMITORDEREVENT");
-			return d;
+			return getSVRGarbageDate("LASTBEFORESUBMITORDEREVENT");
 		}
 
 		private DateTime getLastOrderDate()

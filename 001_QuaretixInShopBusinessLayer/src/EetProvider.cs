@@ -897,8 +897,7 @@ namespace Quaretix.InShop.BusinessLayer
 					return !inExceptArr;
 				case "SELECTED":
 					mode = GetBoolAttr("AllowedForSubDomains", true);
-					bool inAllowedArr = isDomainInArray(domain, AllowedDomains, mode);
-					return inAllowedArr;
+					return isDomainInArray(domain, AllowedDomains, mode);
 			}
 		}
 
@@ -1052,8 +1051,7 @@ namespace Quaretix.InShop.BusinessLayer
 				return domainName;
 			else
 			{
-				string rsltDomain = domainName.Substring(idx + 1);
-				return rsltDomain;
+				return domainName.Substring(idx + 1);
 			}
 		}
 

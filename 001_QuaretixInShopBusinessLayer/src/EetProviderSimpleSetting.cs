@@ -93,8 +93,7 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				k = item.Substring(0, zdrojRovnitko).Trim();
 				v = item.Substring(zdrojRovnitko + 1).Trim();
-				KeyValuePair<string,string> kvp = new KeyValuePair<string,string>(k, v);
-				return kvp;
+				return new KeyValuePair<string,string>(k, v);
 			}
 
 			return new KeyValuePair<string,string>();

@@ -204,8 +204,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			// Defaults to false when the key AmountInStore.SubtractReserved is absent, so stock is
 			// then the raw database amount.
-			bool ret=BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-			return ret;
+			return BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
 		}
 		/// <summary>
 		/// Stock available for sale. With subtraction on, e.g. 10 in store and 3 reserved gives 7;
@@ -457,8 +456,7 @@ namespace Quaretix.InShop.BusinessLayer
 			if (!isInStore && setting.UseNextSupplyDate && NextSupply > DateTime.MinValue)
 			{
 				DateTime nsp=NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
-				int rng = (nsp - DateTime.Today).Days;
-				return rng;
+				return (nsp - DateTime.Today).Days;
 			}
 
 

@@ -658,8 +658,7 @@ namespace Quaretix.InShop.BusinessLayer
 			{
 				RuleConditions rc = new RuleConditions();
 				rc.LoadConditions(Conditions);
-				bool Match = rc.IsMatch(product);
-				return Match;
+				return rc.IsMatch(product);
 			}
 			return true; // there are no conditions to compare.
 		}

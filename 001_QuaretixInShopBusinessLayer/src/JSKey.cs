@@ -215,8 +215,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public override string ToString()
         {
-            string result = Name + ":" + StrValues;
-            return result;
+            return Name + ":" + StrValues;
         }
 
     }

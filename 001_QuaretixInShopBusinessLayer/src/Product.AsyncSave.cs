@@ -464,18 +464,15 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 		private static List<Type> GetCollectionTypesForProduct()
 		{
-			List<Type> list = new List<Type>(BusinessCore.GetProductCollections());
-			return list;
+			return new List<Type>(BusinessCore.GetProductCollections());
 		}
 		private static List<Type> GetCollectionTypesForProductBase()
 		{
-			List<Type> list = new List<Type>(BusinessCore.GetProductBaseCollections());
-			return list;
+			return new List<Type>(BusinessCore.GetProductBaseCollections());
 		}
 		private static List<Type> GetCollectionTypesForISObject()
 		{
-			List<Type> list = new List<Type>(BusinessCore.GetISObjectCollections());
-			return list;
+			return new List<Type>(BusinessCore.GetISObjectCollections());
 		}
 		private void UpdatePrecalculatedMinMaxPriceInLevels(List<Level> currentInlevels)
 		{
@@ -575,8 +572,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			List<Level> levellist = getLevelList(Inlevels);
 			List<Level> allLevels = Product.GetUniqueLevelsListWithParents(levellist, null);
-			List<int> idlist = getIDList(allLevels);
-			return idlist;
+			return getIDList(allLevels);
 		}
 		/// <summary>
 		/// Draft products never touch level prices. The IDs go to the procedure as one

@@ -827,8 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
                 rHeight = HeightDef;
             }
 
-            Tuple<double, double, double> result = new Tuple<double, double, double>(rLength, rWidth, rHeight);
-            return result;
+            return new Tuple<double, double, double>(rLength, rWidth, rHeight);
         }
 
         public Tuple<double, double, double> GetDimensions()
@@ -837,8 +836,7 @@ namespace Quaretix.InShop.BusinessLayer
             double width = WidthDef;
             double height = HeightDef;
 
-            Tuple<double, double, double> result = new Tuple<double, double, double>(length, width, height);
-            return result;
+            return new Tuple<double, double, double>(length, width, height);
         }
 
         //registration for setter and getter
@@ -1125,8 +1123,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (this.endsWithUnit(input, unit))
                 {
-                    MeasurementUnitConverter.LengthUnitEnum resultUnit = unit;
-                    return resultUnit;
+                    return unit;
                 }
             }
             return null;
@@ -1218,8 +1215,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double value = this.GetDoubleAttr(nameof(this.ContentAmount), int.MinValue);
-                return value;
+                return this.GetDoubleAttr(nameof(this.ContentAmount), int.MinValue);
             }
             set
             {

@@ -1176,8 +1176,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Subtraction is only on in server mode with the setting
             // AmountInStore.SubtractReserved true; the default is false.
-            bool subtractReserved = _BusinessCore.ServerMode && BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-            return subtractReserved;
+            return _BusinessCore.ServerMode && BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
         }
         #endregion ReservedAmount
 

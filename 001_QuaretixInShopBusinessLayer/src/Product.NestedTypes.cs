@@ -360,8 +360,7 @@ namespace Quaretix.InShop.BusinessLayer
             private string getLangAttr(ProductBaseLangAttrs attrs)
             {
                 // A value that is not a string comes back as null.
-                string result = attrs.GetValue(LangAttr.ToString()) as string;
-                return result;
+                return attrs.GetValue(LangAttr.ToString()) as string;
             }
         }
 

@@ -432,8 +432,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                     if (!string.IsNullOrEmpty(input))
                     {
-                        double ret = toNumberInUnit(input, targetUnit);
-                        return ret;
+                        return toNumberInUnit(input, targetUnit);
                     }
                 }
                 return TypeDef.NullValue;
@@ -464,8 +463,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                     if (!string.IsNullOrEmpty(input))
                     {
-                        double ret = toNumberInUnit(input, targetUnit);
-                        return ret;
+                        return toNumberInUnit(input, targetUnit);
                     }
                 }
                 return TypeDef.NullValue;

@@ -709,8 +709,7 @@ namespace Quaretix.InShop.BusinessLayer
             object val = ((ArrayList)odi.Data)[colIndex];
             if (val != DBNull.Value && val != null && val is int)
             {
-                int k = Convert.ToInt32(val);
-                return k;
+                return Convert.ToInt32(val);
             }
             // Null or non-integer values read as -1, which never matches a product ID.
             return -1;

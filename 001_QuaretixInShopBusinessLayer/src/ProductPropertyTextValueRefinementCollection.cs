@@ -423,8 +423,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             static int GetLiteralSizeIndex(string value)
             {
-                int index = Array.IndexOf(_literalSizes, value);
-                return index;
+                return Array.IndexOf(_literalSizes, value);
             }
             public int Compare(object x, object y)
             {

@@ -32,8 +32,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                ProductSaveRule item = (ProductSaveRule)GetObject(index);
-                return item;
+                return (ProductSaveRule)GetObject(index);
             }
         }
 
