@@ -8,12 +8,12 @@ namespace Quaretix.InShop.BusinessLayer
     public class AlternateProduct : CoupledProduct
     {
         /// <summary>
-        /// Sets 5 (ALTERNATIVE) through the tracked setter after the base constructor has run.
+        /// Sets ALTERNATIVE through the tracked setter after the base constructor has run.
         /// </summary>
         public AlternateProduct(BusinessCore inBusinessCore, System.Reflection.PropertyInfo[] propertyInfos, object[] KeyObjects)
             : base(inBusinessCore, propertyInfos, KeyObjects)
         {
-            this.Significance = 5;
+            this.Significance = (short)EnumCoupledSignficance.ALTERNATIVE;
         }
 
         public AlternateProduct(BusinessCore inBusinessCore, int PrimaryKey)

@@ -209,7 +209,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ClientID = _BusinessCore.ClientID;
             // ExportTo is set only in server exchange mode with export mode 1.
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -237,7 +237,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ExportMode = _BusinessCore.ExportMode;
             DynamicSql.ClientID = _BusinessCore.ClientID;
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -262,8 +262,8 @@ namespace Quaretix.InShop.BusinessLayer
             else if (_ParentObject is Quaretix.InShop.BusinessLayer.ISObject)
             {
                 Quaretix.InShop.BusinessLayer.ISObject _isObject = _ParentObject as Quaretix.InShop.BusinessLayer.ISObject;
-                // Only ISObjects of type 4 count as product dependent.
-                if (_isObject.IDISObjectType == 4)
+                // Only product ISObjects count as product dependent.
+                if (_isObject.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
                 {
                     ProductDependency = EnumProductDependency.ISOBJECT;
                 }
@@ -369,7 +369,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             if (ParentCollection.ViewFilter.SqlParameters != null) this.DynamicSql.SqlParameters = ParentCollection.ViewFilter.SqlParameters.Copy();
 
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -406,7 +406,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ServerMode = _BusinessCore.ServerMode;
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ClientID = _BusinessCore.ClientID;
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }

@@ -777,11 +777,11 @@ namespace Quaretix.InShop.BusinessLayer
                 // the last one in the collection wins.
                 for (int i = 0; i < plc.Count; i++)
                 {
-                    if (plc[i].Type == 6)
+                    if (plc[i].Type == (short)PriceList.EnumPriceListType.DEFAULTENDPRICELIST)
                         EndPriceList = plc[i];
-                    if (plc[i].Type == 5)
+                    if (plc[i].Type == (short)PriceList.EnumPriceListType.DEFAULTRECOMMENDEDPRICELIST)
                         RecommendedPriceList = plc[i];
-                    if (plc[i].Type == 4)
+                    if (plc[i].Type == (short)PriceList.EnumPriceListType.DEFAULTBUYINGPRICELIST)
                         BuyingPriceList = plc[i];
                 }
 
