@@ -413,9 +413,9 @@ namespace Quaretix.InShop.BusinessLayer {
 			// reflection below instead.
 			if ((this is ISObjectBase) && (deepLevel == 0))
 			{
-				var son = (this as ISObjectBase);
-				if (son.ISObject != null)
-					ret.children.Add("ISObject", son.ISObject.GetObjectAttributes(0));
+				var isObjectBase = (this as ISObjectBase);
+				if (isObjectBase.ISObject != null)
+					ret.children.Add("ISObject", isObjectBase.ISObject.GetObjectAttributes(0));
 			}
 
 			if (deepLevel == 0)

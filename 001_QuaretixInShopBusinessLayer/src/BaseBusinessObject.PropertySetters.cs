@@ -9,7 +9,6 @@ namespace Quaretix.InShop.BusinessLayer
     using Quaretix.InShop.Misc.General;
     using Quaretix.InShop.Modules;
     using Quaretix.InShop.MicroCore;
-    using ZCore = Quaretix.InShop.MicroCore;
 
     /// <summary>
     /// Slouží jako předek pro všechny byznys objekty.
@@ -878,7 +877,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Vrátí Atributy objektu.
         /// </summary>
         /// <returns></returns>
-        protected virtual ZCore.BaseAttributes Attributes
+        protected virtual BaseAttributes Attributes
         {
             get
             {

@@ -909,8 +909,8 @@ namespace Quaretix.InShop.BusinessLayer
 				object value = this.GetValue(c.Property);
 				if (value != null && value is int)
 				{
-					int value2 = (int) value;
-					if (PrimaryKey == value2)
+					int intValue = (int) value;
+					if (PrimaryKey == intValue)
 					{
 						if (c.IsPrimaryKey)
 							_ObjectNotValid = true;
@@ -922,8 +922,8 @@ namespace Quaretix.InShop.BusinessLayer
 				}
 				else if (value != null && value is long)
 				{
-					long value2 = (long)value;
-					if (PrimaryKey == value2)
+					long longValue = (long)value;
+					if (PrimaryKey == longValue)
 					{
 						if (c.IsPrimaryKey)
 							_ObjectNotValid = true;
@@ -944,8 +944,8 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			BusinessObjectConfig cfg = this.GetConfig();
             object value;
-            int value2;
-            long value4;
+            int intValue;
+            long longValue;
 			foreach (MappedColumn c in cfg.MappedColumns)
 			{
 				if (c.AssociateTable.ToLower() == AssocTable.ToLower())
@@ -954,8 +954,8 @@ namespace Quaretix.InShop.BusinessLayer
 					value = this.GetValue(c.Property);
 					if (value != null && value is int)
 					{
-						value2 = (int)(value);
-						if (PrimaryKey == value2)
+						intValue = (int)(value);
+						if (PrimaryKey == intValue)
 						{
 							if (c.IsPrimaryKey)
 								_ObjectNotValid = true;
@@ -967,8 +967,8 @@ namespace Quaretix.InShop.BusinessLayer
 					}
                     else if (value != null && value is long)
                     {
-                        value4 = (long)(value);
-                        if (PrimaryKey == value4)
+                        longValue = (long)(value);
+                        if (PrimaryKey == longValue)
                         {
                             if (c.IsPrimaryKey)
                                 _ObjectNotValid = true;

@@ -531,17 +531,17 @@ namespace Quaretix.InShop.BusinessLayer {
                     if (IndexOfValueInData > -1) {
 
                         // jestli je radek sifrovany a diky tomu mam jeste priznak odsifrovane hodnoty, tak ji dosadim
-                        object vvv = null;
+                        object columnValue = null;
                         // Decrypted values win only on encrypted rows. NULL or a missing decrypted
                         // value falls back to the raw column.
                         if (isEcnrypted && IndexOfDecryptedValueInData != -1)
-                            vvv = inObjectData[IndexOfDecryptedValueInData];
+                            columnValue = inObjectData[IndexOfDecryptedValueInData];
 
                         // jestlize NENI zaslan priznak odsifrovane hodnoty nebo je nevyresena v neodsifrovane hodnote, tak pouziji default hodnotu
-                        if (!isEcnrypted || vvv == null || vvv == DBNull.Value)
-                            vvv = inObjectData[IndexOfValueInData];
+                        if (!isEcnrypted || columnValue == null || columnValue == DBNull.Value)
+                            columnValue = inObjectData[IndexOfValueInData];
 
-                        SetAttributeValue(realFieldInfo, vvv);
+                        SetAttributeValue(realFieldInfo, columnValue);
                     }
                     else {
                         SetAttributeValue(realFieldInfo, null);

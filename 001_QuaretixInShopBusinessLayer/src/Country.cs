@@ -341,9 +341,9 @@ namespace Quaretix.InShop.BusinessLayer
 						}
 						if (!found)
 						{
-							LanguageInCountry uu = new LanguageInCountry(_BusinessCore, this, value, true);
-							uu.IsDefault = true;
-							UsedLanguages.Add(uu);
+							LanguageInCountry languageInCountry = new LanguageInCountry(_BusinessCore, this, value, true);
+							languageInCountry.IsDefault = true;
+							UsedLanguages.Add(languageInCountry);
 						}
 					}
 					else

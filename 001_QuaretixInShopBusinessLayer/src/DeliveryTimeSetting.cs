@@ -187,9 +187,9 @@ namespace Quaretix.InShop.BusinessLayer
 				return (double) value;
 			}
 			if (value is string) {
-				string text = value.ToString();
+				string valueText = value.ToString();
 				try {
-					return System.Convert.ToDouble(text);
+					return System.Convert.ToDouble(valueText);
 				} catch {
 					return defValue;
 				}
@@ -204,10 +204,10 @@ namespace Quaretix.InShop.BusinessLayer
 			GlobalSettSection globalSettSection = core.GetGlobalSettSection("DELIVERYTIMESETTINGS");
 			if (globalSettSection != null) {
 				LastModification = globalSettSection.LastModification;
-				object obj = globalSettSection.FindValue("BASIC", "Mode");
+				object storedValue = globalSettSection.FindValue("BASIC", "Mode");
 				// Mode may be stored as its int value or as the enum member name.
-				if (obj is int) Mode = (DeliveryTimeSetting.DeliveryTimeUsage) (int) obj;
-				else if (obj is string) Mode = (DeliveryTimeSetting.DeliveryTimeUsage) System.Enum.Parse(typeof(DeliveryTimeSetting.DeliveryTimeUsage), obj as string);
+				if (storedValue is int) Mode = (DeliveryTimeSetting.DeliveryTimeUsage) (int) storedValue;
+				else if (storedValue is string) Mode = (DeliveryTimeSetting.DeliveryTimeUsage) System.Enum.Parse(typeof(DeliveryTimeSetting.DeliveryTimeUsage), storedValue as string);
 				// These keys must be present with exactly these types. A missing key or another
 				// boxed type makes the cast throw.
 				UseValueForForbidden = (bool) globalSettSection.FindValue("BASIC", "UseValueForForbidden");
@@ -218,10 +218,10 @@ namespace Quaretix.InShop.BusinessLayer
 				ValueForHidden = (double) globalSettSection.FindValue("BASIC", "ValueForHidden");
 				ValueForNotInStore = (double) globalSettSection.FindValue("BASIC", "ValueForNotInStore");
 				ValueForInStore = (double) globalSettSection.FindValue("BASIC", "ValueForInStore");
-				obj = globalSettSection.FindValue("BASIC", "NotInStoreDetection");
+				storedValue = globalSettSection.FindValue("BASIC", "NotInStoreDetection");
 				// A number that is neither a string nor a boxed int leaves the default in place.
-				if (obj is string) NotInStoreDetection = (DeliveryTimeSetting.NotInStoreDetectionEnum) System.Enum.Parse(typeof(DeliveryTimeSetting.NotInStoreDetectionEnum), obj as string);
-				else if (obj is int) NotInStoreDetection = (DeliveryTimeSetting.NotInStoreDetectionEnum) obj;
+				if (storedValue is string) NotInStoreDetection = (DeliveryTimeSetting.NotInStoreDetectionEnum) System.Enum.Parse(typeof(DeliveryTimeSetting.NotInStoreDetectionEnum), storedValue as string);
+				else if (storedValue is int) NotInStoreDetection = (DeliveryTimeSetting.NotInStoreDetectionEnum) storedValue;
 				// Keys read from here on are optional and fall back to the current or default
 				// value.
 				MinAmountInStore = asDouble(globalSettSection.FindValue("BASIC", "MinAmountInStore"), MinAmountInStore);
@@ -238,43 +238,43 @@ namespace Quaretix.InShop.BusinessLayer
 		/// Creates the section and the "BASIC" sub-section on first save, then writes every field.
 		/// </summary>
 		public void SaveSetting(BusinessCore core) {
-			string text = "DELIVERYTIMESETTINGS";
-			GlobalSettSection globalSettSection = core.GetGlobalSettSection(text);
+			string sectionCode = "DELIVERYTIMESETTINGS";
+			GlobalSettSection globalSettSection = core.GetGlobalSettSection(sectionCode);
 			// A new section is saved before PrepareForUpdate so that the update works on an
 			// existing record.
 			if (globalSettSection == null) {
 				globalSettSection = core.CreateGlobalSettSection();
-				globalSettSection.SectionCode = text;
+				globalSettSection.SectionCode = sectionCode;
 				globalSettSection.TextID = globalSettSection.SectionCode;
 				globalSettSection.Save();
 			}
 			globalSettSection.PrepareForUpdate();
-			string text2 = "BASIC";
-			GlobalSettSubSection globalSettSubSection = globalSettSection.FindSubSection(text2);
+			string subSectionCode = "BASIC";
+			GlobalSettSubSection globalSettSubSection = globalSettSection.FindSubSection(subSectionCode);
 			if (globalSettSubSection == null) {
 				globalSettSubSection = globalSettSection.AddNewSubSection();
-				globalSettSubSection.SubSectionCode = text2;
+				globalSettSubSection.SubSectionCode = subSectionCode;
 				globalSettSubSection.Save();
 				// The section is saved again so it holds the newly added sub-section.
 				globalSettSection.Save();
 			}
-			globalSettSection.SetValue(text2, "Mode", Mode);
-			globalSettSection.SetValue(text2, "UseValueForForbidden", UseValueForForbidden);
-			globalSettSection.SetValue(text2, "ValueForForbidden", ValueForForbidden);
-			globalSettSection.SetValue(text2, "UseValueForSaleForbidden", UseValueForSaleForbidden);
-			globalSettSection.SetValue(text2, "ValueForSaleForbidden", ValueForSaleForbidden);
-			globalSettSection.SetValue(text2, "UseValueForHidden", UseValueForHidden);
-			globalSettSection.SetValue(text2, "ValueForHidden", ValueForHidden);
-			globalSettSection.SetValue(text2, "ValueForNotInStore", ValueForNotInStore);
-			globalSettSection.SetValue(text2, "ValueForInStore", ValueForInStore);
-			globalSettSection.SetValue(text2, "NotInStoreDetection", NotInStoreDetection);
-			globalSettSection.SetValue(text2, "MinAmountInStore", MinAmountInStore);
-			globalSettSection.SetValue(text2, "UseNextSupplyDate", UseNextSupplyDate);
-			globalSettSection.SetValue(text2, "NextSupplyPlusDays", NextSupplyPlusDays);
-			globalSettSection.SetValue(text2, "AutoSetNotInStore", AutoSetNotInStore);
-			globalSettSection.SetValue(text2, "AutoSetUnAvailableForSale", AutoSetUnAvailableForSale);
-			globalSettSection.SetValue(text2, "UsePresetDelivery", UsePresetDelivery);
-			globalSettSection.SetValue(text2, "PresetDeliveryTime", PresetDeliveryTime);
+			globalSettSection.SetValue(subSectionCode, "Mode", Mode);
+			globalSettSection.SetValue(subSectionCode, "UseValueForForbidden", UseValueForForbidden);
+			globalSettSection.SetValue(subSectionCode, "ValueForForbidden", ValueForForbidden);
+			globalSettSection.SetValue(subSectionCode, "UseValueForSaleForbidden", UseValueForSaleForbidden);
+			globalSettSection.SetValue(subSectionCode, "ValueForSaleForbidden", ValueForSaleForbidden);
+			globalSettSection.SetValue(subSectionCode, "UseValueForHidden", UseValueForHidden);
+			globalSettSection.SetValue(subSectionCode, "ValueForHidden", ValueForHidden);
+			globalSettSection.SetValue(subSectionCode, "ValueForNotInStore", ValueForNotInStore);
+			globalSettSection.SetValue(subSectionCode, "ValueForInStore", ValueForInStore);
+			globalSettSection.SetValue(subSectionCode, "NotInStoreDetection", NotInStoreDetection);
+			globalSettSection.SetValue(subSectionCode, "MinAmountInStore", MinAmountInStore);
+			globalSettSection.SetValue(subSectionCode, "UseNextSupplyDate", UseNextSupplyDate);
+			globalSettSection.SetValue(subSectionCode, "NextSupplyPlusDays", NextSupplyPlusDays);
+			globalSettSection.SetValue(subSectionCode, "AutoSetNotInStore", AutoSetNotInStore);
+			globalSettSection.SetValue(subSectionCode, "AutoSetUnAvailableForSale", AutoSetUnAvailableForSale);
+			globalSettSection.SetValue(subSectionCode, "UsePresetDelivery", UsePresetDelivery);
+			globalSettSection.SetValue(subSectionCode, "PresetDeliveryTime", PresetDeliveryTime);
 			globalSettSection.Save();
 		}
 
@@ -301,16 +301,16 @@ namespace Quaretix.InShop.BusinessLayer
 		/// and ProductBase aliases in the calling query.
 		/// </summary>
 		public string getFieldSQL() {
-			string text = "CASE ";
+			string sql = "CASE ";
 			// CASE takes the first matching WHEN, so forbidden wins over hidden, and hidden wins
 			// over sale-forbidden. Reordering these blocks changes results.
 			if (UseValueForForbidden) {
-				text = text + "WHEN Product.bitForbidden=1 then " + doubleToSQL(ValueForForbidden) + " \n";
+				sql = sql + "WHEN Product.bitForbidden=1 then " + doubleToSQL(ValueForForbidden) + " \n";
 			}
 			if (UseValueForHidden)
-				text = text + "WHEN Product.bitHidden=1 then " + doubleToSQL(ValueForHidden) + " \n";
+				sql = sql + "WHEN Product.bitHidden=1 then " + doubleToSQL(ValueForHidden) + " \n";
 			if (UseValueForSaleForbidden)
-				text = text + "WHEN Product.bitSaleForbidden=1 then " + doubleToSQL(ValueForSaleForbidden) + " \n";
+				sql = sql + "WHEN Product.bitSaleForbidden=1 then " + doubleToSQL(ValueForSaleForbidden) + " \n";
 			string sqlIsInStoreCondition = string.Empty;
 			if (Mode != DeliveryTimeSetting.DeliveryTimeUsage.ALWAYS)
 				sqlIsInStoreCondition = getSqlIsInStoreCondition();
@@ -318,20 +318,20 @@ namespace Quaretix.InShop.BusinessLayer
 			// With no flags set this yields "CASE  ELSE ProductBase.numDeliveryTime END", which is
 			// still valid SQL.
 			case DeliveryTimeSetting.DeliveryTimeUsage.ALWAYS:
-				text = text + " ELSE ProductBase.numDeliveryTime ";
+				sql = sql + " ELSE ProductBase.numDeliveryTime ";
 				break;
 			// In stock gives the product's own time. Otherwise ValueForNotInStore is used.
 			case DeliveryTimeSetting.DeliveryTimeUsage.INSTORE:
-				text = text + " WHEN " + sqlIsInStoreCondition + " then ProductBase.numDeliveryTime \n";
-				text = text + " ELSE " + doubleToSQL(ValueForNotInStore);
+				sql = sql + " WHEN " + sqlIsInStoreCondition + " then ProductBase.numDeliveryTime \n";
+				sql = sql + " ELSE " + doubleToSQL(ValueForNotInStore);
 				break;
 			// Here ValueForInStore is applied when the in-stock condition holds.
 			case DeliveryTimeSetting.DeliveryTimeUsage.NOTINSTORE:
-				text = text + " WHEN " + sqlIsInStoreCondition + " then " + doubleToSQL(ValueForInStore) + " \n";
-				text = text + " ELSE  ProductBase.numDeliveryTime \n";
+				sql = sql + " WHEN " + sqlIsInStoreCondition + " then " + doubleToSQL(ValueForInStore) + " \n";
+				sql = sql + " ELSE  ProductBase.numDeliveryTime \n";
 				break;
 			}
-			return text + "END ";
+			return sql + "END ";
 		}
 
 		public enum DeliveryTimeUsage : int {

@@ -434,20 +434,20 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		private Object getDeliveryTime()
 		{
-			bool env = true;
+			bool useDeliveryTime = true;
 
 			DeliveryTimeSetting setting = _BusinessCore.DeliveryTimeSettings;
 			bool isInStore = getIsInStore(setting);
 			switch (setting.Mode)
 			{
 				case DeliveryTimeSetting.DeliveryTimeUsage.ALWAYS:
-					env = true;
+					useDeliveryTime = true;
 					break;
 				case DeliveryTimeSetting.DeliveryTimeUsage.INSTORE:
-					env = isInStore;
+					useDeliveryTime = isInStore;
 					break;
 				case DeliveryTimeSetting.DeliveryTimeUsage.NOTINSTORE:
-					env = !isInStore;
+					useDeliveryTime = !isInStore;
 					break;
 			}
 			// NextSupply equal to DateTime.MinValue means no date is set. The result counts days
@@ -482,7 +482,7 @@ namespace Quaretix.InShop.BusinessLayer
 					return null; 
 			}
 
-			if (env)
+			if (useDeliveryTime)
 			{
 				//dny
 				return DBDeliveryTime;

@@ -380,14 +380,14 @@ namespace Quaretix.InShop.BusinessLayer
             // excepted level are always kept.
             if (Inlevels.Count > 1)
             {
-                Level foot = _BusinessCore.GetLevelRoot();
+                Level levelRoot = _BusinessCore.GetLevelRoot();
 
                 for (int i = Inlevels.Count - 1; i >= 0; i--)
                 {
                     Inlevels inLevel = Inlevels[i];
 
                     if (exceptLevel == null || inLevel.IDLevel != exceptLevel.IDLevel)
-                        if (inLevel.IDLevel != foot.IDLevel)
+                        if (inLevel.IDLevel != levelRoot.IDLevel)
                         {
                             // Indexing backward, so removing an item does not skip the items
                             // still to be checked.

@@ -516,9 +516,9 @@ namespace Quaretix.InShop.BusinessLayer
 
         public override bool ExistLangTexts(Language lang)
         {
-            BaseBusinessObject lcz = this.ProductLangAttrs.FindValueByLanguage(lang.IDLanguage);
+            BaseBusinessObject langAttrs = this.ProductLangAttrs.FindValueByLanguage(lang.IDLanguage);
             // Texts added but not yet saved (INSERTED) do not count as existing.
-            return lcz != null && lcz.SaveState != EnumSaveState.INSERTED;
+            return langAttrs != null && langAttrs.SaveState != EnumSaveState.INSERTED;
         }
 
         public string MetaDescription
