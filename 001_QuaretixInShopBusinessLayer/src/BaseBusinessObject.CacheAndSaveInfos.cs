@@ -298,9 +298,9 @@ namespace Quaretix.InShop.BusinessLayer
         {
             string Key1 = GetType().ToString().ToUpper();
             Key1 = string.Format("$$__{0}_&_", Key1);
-            _BusinessCore.Cache.Add(Key1, this.Attributes.GetLongPrimaryKey().ToString(), Data, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+            _BusinessCore.Cache.Add(Key1, this.Attributes.GetLongPrimaryKey().ToString(), Data, 0, 0, 0, 0, 0, OBJECTPRIORITY, DateTime.Now.AddMinutes(OBJECTCACHEDURATION));
             if (_BusinessCore.AnotherCache != null)
-                _BusinessCore.AnotherCache.Add(Key1, this.Attributes.GetLongPrimaryKey().ToString(), Data, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+                _BusinessCore.AnotherCache.Add(Key1, this.Attributes.GetLongPrimaryKey().ToString(), Data, 0, 0, 0, 0, 0, OBJECTPRIORITY, DateTime.Now.AddMinutes(OBJECTCACHEDURATION));
         }
 
         protected virtual ObjectData LoadDataFromCache(long PrimaryKey)
@@ -343,7 +343,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             string Key1 = GetType().ToString().ToUpper();
             Key1 = string.Format("$$__CODE:{0}_&_", Key1);
-            _BusinessCore.Cache.Add(Key1, code, Data, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+            _BusinessCore.Cache.Add(Key1, code, Data, 0, 0, 0, 0, 0, OBJECTPRIORITY, DateTime.Now.AddMinutes(OBJECTCACHEDURATION));
         }
         protected void SavePrimaryKeyForForeginKeysToCache(string[] ForeignKeys, object[] ForeignKeyValues)
         {
@@ -366,7 +366,7 @@ namespace Quaretix.InShop.BusinessLayer
                 Key2 += ForeignKeys[i] + "=";
                 Key2 += ForeignKeyValues[i].ToString();
             }
-            _BusinessCore.Cache.Add(Key1, Key2, id, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+            _BusinessCore.Cache.Add(Key1, Key2, id, 0, 0, 0, 0, 0, OBJECTPRIORITY, DateTime.Now.AddMinutes(OBJECTCACHEDURATION));
         }
 
         /// <summary>

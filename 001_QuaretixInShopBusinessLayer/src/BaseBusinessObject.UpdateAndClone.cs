@@ -631,8 +631,8 @@ namespace Quaretix.InShop.BusinessLayer
 		        return !boolValue.HasValue;
 		    }
 
-            // Each type has its own "null" marker. Int32 uses int.MinValue, double uses
-            // -2147483648.0 (the same number), Int16 uses 0, string uses the empty string, and
+            // Each type has its own "null" marker. Int32 and double use int.MinValue, Int16 uses 0,
+            // string uses the empty string, and
             // DateTime uses DBEngine.DATETIME_NULL_VALUE. Any other non-null value counts as not
             // null.
             switch (type)
@@ -646,7 +646,7 @@ namespace Quaretix.InShop.BusinessLayer
 		            return (DateTime)Value == DBEngine.DATETIME_NULL_VALUE;
 
 		        case "System.Double":
-		            return (double)Value == -2147483648.0;
+		            return (double)Value == int.MinValue;
 
 		        case "System.Int16":
 		            return (Int16)Value == 0;

@@ -19,9 +19,9 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <summary>
 		/// ID and PropertyID start at int.MinValue until they are assigned.
 		/// </summary>
-		public int ID = -2147483648;
+		public int ID = int.MinValue;
 		public string Name = string.Empty;
-		public int PropertyID = -2147483648;
+		public int PropertyID = int.MinValue;
 		public bool IsProperty = false;
 	}
 }

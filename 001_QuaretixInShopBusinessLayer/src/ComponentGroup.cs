@@ -110,7 +110,7 @@ namespace Quaretix.InShop.BusinessLayer
 		private LanguageDependant _LanguageDependant = null;
 		private LanguageAttrs _SelectedLangAttrs = null;
 		private LanguageAttrs _DefaultLangAttrs = null;
-		private int _LangID = -2147483648;
+		private int _LangID = int.MinValue;
 		private LanguageAttrs _LanguageAttrs = null;
 
 		public ComponentGroup(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }

@@ -115,16 +115,16 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		/// <summary>
-		/// The -2.147483648e+09 values equal int.MinValue held as a double.
+		/// int.MinValue is the system's empty (NULL) value.
 		/// </summary>
 		public void ResetToDefault() {
 			UseValueForSaleForbidden = false;
 			UseValueForHidden = false;
 			MinAmountInStore = 0.0;
 			UseValueForForbidden = true;
-			ValueForForbidden = -2.147483648e+09;
-			ValueForHidden = -2.147483648e+09;
-			ValueForSaleForbidden = -2.147483648e+09;
+			ValueForForbidden = int.MinValue;
+			ValueForHidden = int.MinValue;
+			ValueForSaleForbidden = int.MinValue;
 			NextSupplyPlusDays = 0.0;
 			UseNextSupplyDate = true;
 			AutoSetNotInStore = false;
@@ -132,7 +132,7 @@ namespace Quaretix.InShop.BusinessLayer
 			ValueForInStore = 0.0;
 			ValueForNotInStore = 7.0;
 			UsePresetDelivery = false;
-			PresetDeliveryTime = -2.147483648e+09;
+			PresetDeliveryTime = int.MinValue;
 			NotInStoreDetection = DeliveryTimeSetting.NotInStoreDetectionEnum.FLAG;
 			Mode = DeliveryTimeSetting.DeliveryTimeUsage.ALWAYS;
 		}

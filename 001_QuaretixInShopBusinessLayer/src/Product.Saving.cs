@@ -500,7 +500,7 @@ namespace Quaretix.InShop.BusinessLayer
                             if (_prevAmountInStoreValidOn.HasValue 
                                 && _prevAmountInStoreValidOn.Value > MinValueForAmountInStoreValidOn 
                                 && _prevAmountInStoreValidOn.Value > AmountInStoreValidOn
-                                && _prevAmountInStore.HasValue && _prevAmountInStore.Value > -2147483648)
+                                && _prevAmountInStore.HasValue && _prevAmountInStore.Value > int.MinValue)
                             {
                                 if (LogAmountInStoreEnabled)
                                     _BusinessCore.WriteMessage("SaveAttrs - returning prevAmountInStore for IDProduct=" +

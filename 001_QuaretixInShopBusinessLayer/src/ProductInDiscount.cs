@@ -26,9 +26,9 @@ namespace Quaretix.InShop.BusinessLayer
         /// int.MinValue marks a key as unset; the Product and Discount setters write the same value
         /// when given null.
         /// </summary>
-        public int IDRow = -2147483648;
-        public int IDDiscount = -2147483648;
-        public int IDProduct = -2147483648;
+        public int IDRow = int.MinValue;
+        public int IDDiscount = int.MinValue;
+        public int IDProduct = int.MinValue;
     }
 
 
