@@ -554,8 +554,7 @@ namespace Quaretix.InShop.BusinessLayer
                 for (int i = 0; i < Count; i++)
                 {
                     result.Append(CRLF);
-                    string subItmCfgNmUp = uName;
-                    string itemXml = (this[i] as BaseBusinessObject).ToXmlStr(subItmCfgNmUp, cfgItem, level + 1, false);
+                    string itemXml = (this[i] as BaseBusinessObject).ToXmlStr(uName, cfgItem, level + 1, false);
                     result.Append(new String(' ', 2 * level));
                     result.Append(itemXml);
                 }

@@ -16,12 +16,11 @@ namespace Quaretix.InShop.BusinessLayer
 		}
 
 		public DeliveryTimeSetting(BusinessCore inBusinessCore, bool load) {
-			BusinessCore core = inBusinessCore;
 			// Defaults are applied first, so keys that LoadSetting reads through asBool or
 			// asDouble keep them when absent.
 			ResetToDefault();
 			if (load)
-				LoadSetting(core);
+				LoadSetting(inBusinessCore);
 		}
 
 		public System.DateTime LastModification {

@@ -414,8 +414,7 @@ namespace Quaretix.InShop.BusinessLayer
 						return ais > 0;
 					return ais >= (setting.MinAmountInStore * ps);
 				case DeliveryTimeSetting.NotInStoreDetectionEnum.COMBINE:
-					bool notInStore = NotInStore;
-					if (notInStore)
+					if (NotInStore)
 						return false;
 					else
 						if (setting.MinAmountInStore == 0)
@@ -462,14 +461,12 @@ namespace Quaretix.InShop.BusinessLayer
 
 			if (setting.UseValueForHidden)
 			{
-				bool h = Hidden;
-				if (h)
+				if (Hidden)
 					return setting.ValueForHidden;
 			}
 			if (setting.UseValueForSaleForbidden)
 			{
-				bool sf = SaleForbidden;
-				if (sf)
+				if (SaleForbidden)
 					return setting.ValueForSaleForbidden;
 			}
 			// A product that is out of stock but marked for sale gets null rather than a day
@@ -477,8 +474,7 @@ namespace Quaretix.InShop.BusinessLayer
 			if (setting.AutoSetUnAvailableForSale && ! isInStore)
 			{
 				// nie je na sklade, ale je na predaj...
-				bool pr = Sale;
-				if (pr)
+				if (Sale)
 					return null; 
 			}
 
