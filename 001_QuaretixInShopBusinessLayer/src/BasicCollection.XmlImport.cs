@@ -51,8 +51,8 @@ namespace Quaretix.InShop.BusinessLayer
 
             foreach (object key in identities.Keys)
             {
-                object dummy = identities[key];
-                if (dummy != null)
+                object identityNode = identities[key];
+                if (identityNode != null)
                 {
                     bool forupdate = (identities[key] as XmlNode).ChildNodes.Count > 0;
                     // Attaches an existing object by its primary key. The element is loaded only
@@ -129,8 +129,8 @@ namespace Quaretix.InShop.BusinessLayer
             //INSERT
             foreach (object key in identities.Keys)
             {
-                object dummy = identities[key];
-                if (dummy != null)
+                object identityNode = identities[key];
+                if (identityNode != null)
                 {
                     bool forupdate = (identities[key] as XmlNode).ChildNodes.Count > 0;
                     newValue = (ISObjectBase)Activator.CreateInstance(subType, _BusinessCore, key);

@@ -193,15 +193,15 @@ namespace Quaretix.InShop.BusinessLayer {
         /// otherwise the product with this uniqueID is added as a new component via AddNewComponent.
         /// </summary>
         /// <param name="orgList"></param>
-        /// <param name="dummy"></param>
-        private void CompareUIDComponentsInner(List<string> orgList, string dummy)
+        /// <param name="uniqueID"></param>
+        private void CompareUIDComponentsInner(List<string> orgList, string uniqueID)
         {
             if (orgList.Count > 0)
             {
                 int index = -1;
                 for (int i = 0; i < orgList.Count; i++)
                 {
-                    if (string.Compare(dummy, orgList[i], true) == 0)
+                    if (string.Compare(uniqueID, orgList[i], true) == 0)
                     {
                         index = i;
                         break;
@@ -211,12 +211,12 @@ namespace Quaretix.InShop.BusinessLayer {
                     orgList.RemoveAt(index);
                 else
                 {
-                    AddNewComponent(_BusinessCore.GetProductByUID(dummy));
+                    AddNewComponent(_BusinessCore.GetProductByUID(uniqueID));
                 }
             }
             else
             {
-                AddNewComponent(_BusinessCore.GetProductByUID(dummy));
+                AddNewComponent(_BusinessCore.GetProductByUID(uniqueID));
             }
         }
 
