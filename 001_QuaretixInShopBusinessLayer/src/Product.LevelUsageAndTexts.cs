@@ -426,10 +426,10 @@ namespace Quaretix.InShop.BusinessLayer
             if (WriteCollectionToSaveInfos(_ComponentOfProducts, "ComponentOfProducts") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
             if (WriteCollectionToSaveInfos(_ExternalCategories, "ExternalCategories") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
             if (WriteCollectionToSaveInfos(_ProductInDiscounts, "ProductInDiscounts") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_Prices, 2, "Prices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AllPrices, 2, "AllPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AmountEndPrices, 2, "AmountEndPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AllAmountPrices, 2, "AllAmountPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_Prices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "Prices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AllPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AllPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AmountEndPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AmountEndPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AllAmountPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AllAmountPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
 
             // Any change to a part marks the whole product UPDATED, but never moves it back to
             // UNCHANGED. An INSERTED or DELETED state coming in is also overwritten by UPDATED
@@ -441,7 +441,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // Storerooms use partial mode 1, while prices use mode 2. This check comes after the
             // imported-price test, so a storeroom change alone also yields UPDATED.
-            if (WriteCollectionToSaveInfosPartial(_ProductInStorerooms, 1, "ProductInStorerooms") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_ProductInStorerooms, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "ProductInStorerooms") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
 
             return state;
         }

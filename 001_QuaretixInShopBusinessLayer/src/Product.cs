@@ -1016,7 +1016,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (!_prevAmountInStore.HasValue && this._SaveState != EnumSaveState.INSERTED)
                     _prevAmountInStore = this.AmountInStore;
                 _Attributes.AmountInStore = SetPartialDataAttribute(ref _Attributes.AmountInStore,
-                                                              value, 1, "AmountInStore");
+                                                              value, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "AmountInStore");
 
                 string oldValueStr = "NULL";
                 if (_prevAmountInStore.HasValue)
@@ -1126,7 +1126,7 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                 {
                     _Attributes.AmountInStoreValidOn = SetPartialDataAttribute(ref _Attributes.AmountInStoreValidOn,
-                                                              value, 1, "AmountInStoreValidOn");
+                                                              value, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "AmountInStoreValidOn");
                 }
                 if (LogAmountInStoreEnabled)
                     _BusinessCore.WriteMessage("IDProduct: " + IDProduct.ToString() 
@@ -1175,7 +1175,7 @@ namespace Quaretix.InShop.BusinessLayer
             set
             {
                 _Attributes.ReservedFixedOn = SetPartialDataAttribute(ref _Attributes.ReservedFixedOn,
-                                                              value, 1, "ReservedFixedOn");
+                                                              value, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "ReservedFixedOn");
             }
         }
 
@@ -1202,7 +1202,7 @@ namespace Quaretix.InShop.BusinessLayer
             set 
             { 
                 _Attributes.NextSupply = SetPartialDataAttribute(ref _Attributes.NextSupply,
-                                                              value, 1, "NextSupply");
+                                                              value, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "NextSupply");
             }
         }
 
