@@ -129,9 +129,9 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				CheckAttributes("TaxPayerVerification");
-				// A verification other than level 3 only counts while VerifiedTaxID still equals
+				// A verification other than MANUAL only counts while VerifiedTaxID still equals
 				// TaxID. After the tax ID changes, 0 is reported.
-				if ((_Attributes.TaxPayerVerification != 3) && (VerifiedTaxID != TaxID))
+				if ((_Attributes.TaxPayerVerification != (short)EnumTaxPayerVerificationLevel.MANUAL) && (VerifiedTaxID != TaxID))
 					return 0;
 				return _Attributes.TaxPayerVerification;
 			}
@@ -210,8 +210,8 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				// Uses the same rule as TaxPayerVerification: the state resets to NONE while the
-				// verified ID differs from the current TaxID, unless the level is 3.
-				if ((_Attributes.TaxPayerVerification != 3) && (VerifiedTaxID != TaxID))
+				// verified ID differs from the current TaxID, unless the level is MANUAL.
+				if ((_Attributes.TaxPayerVerification != (short)EnumTaxPayerVerificationLevel.MANUAL) && (VerifiedTaxID != TaxID))
 					return EnumTaxIDVerificationState.NONE;
 				return _taxIDVerificationState;
 			}
