@@ -587,12 +587,12 @@ namespace Quaretix.InShop.BusinessLayer
                             else
                                 fieldPrimaryKey.SetValue(Attributes, ((BaseBusinessObject)val).PrimaryKey);
 
-                            object val2 = fieldPrimaryKey.GetValue(Attributes);
+                            object primaryKeyValue = fieldPrimaryKey.GetValue(Attributes);
 
                             if (busObject.IsLongPrimaryKey)
-                                pkLongForeign = (long)val2;
+                                pkLongForeign = (long)primaryKeyValue;
                             else
-                                pkForeign = (int)val2;
+                                pkForeign = (int)primaryKeyValue;
 
                             // If the associated object has no key yet, it has not been saved. This
                             // is tolerated only for a mutual reference while this object is being

@@ -25,17 +25,17 @@ namespace Quaretix.InShop.BusinessLayer {
 			// Only an existing Equals condition is reused. An Equals condition in the view filter
 			// is updated in place, and a null value removes it.
 			WhereFilterValue fValue = ViewFilter.FilterRoot.IsAppliedConstr(constraintName, EnumCompareOperator.Equals);
-			int val1 = 1;
+			int numericValue = 1;
 			// The bool is stored as a number: false becomes 0, and true stays 1.
 			if (value != null && value == false)
-				val1 = 0;
+				numericValue = 0;
 			if (fValue != null) {
 				if (value == null)
 					ViewFilter.FilterRoot.RemoveFilterValue(fValue);
 				else {
 					// The view filter value is updated here, and the matching SQL filter value with it.
-					fValue.Value = val1;
-					setSqlFilterValue(constraintName, val1);
+					fValue.Value = numericValue;
+					setSqlFilterValue(constraintName, numericValue);
 				}
 			}
 			else {
@@ -45,12 +45,12 @@ namespace Quaretix.InShop.BusinessLayer {
 						throw new EConfigMissing(string.Format("Constraint {0} is not defined", constraintName));
 					fValue = ViewFilter.FilterRoot.AddFilterValue(constraint);
 					fValue.CompareOperator = EnumCompareOperator.Equals;
-					fValue.Value = val1;
+					fValue.Value = numericValue;
 					// The same constraint is added separately to the view filter and to the SQL
 					// filter, each with its own WhereFilterValue.
 					fValue = DynamicSql.FilterRoot.AddFilterValue(constraint);
 					fValue.CompareOperator = EnumCompareOperator.Equals;
-					fValue.Value = val1;
+					fValue.Value = numericValue;
 				}
 			}
 			// The SQL condition is removed on its own, so a null value also clears it when the

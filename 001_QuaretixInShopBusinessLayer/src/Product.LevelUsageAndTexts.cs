@@ -168,10 +168,10 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 while (await reader.ReadAsync())
                 {
-                    int id1 = await reader.GetFieldValueAsync<int>(0);
-                    int id2 = await reader.GetFieldValueAsync<int>(1);
+                    int idLevel = await reader.GetFieldValueAsync<int>(0);
+                    int idProperty = await reader.GetFieldValueAsync<int>(1);
 
-                    TwoInt item = new TwoInt(id1, id2);
+                    TwoInt item = new TwoInt(idLevel, idProperty);
                     table.Add(item, true);
                 }
             }
@@ -223,16 +223,16 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 while (await reader.ReadAsync())
                 {
-                    int id1 = await reader.GetFieldValueAsync<int>(0);
-                    int id2 = await reader.GetFieldValueAsync<int>(1);
-                    int id3 = await reader.GetFieldValueAsync<int>(2);
+                    int idLevel = await reader.GetFieldValueAsync<int>(0);
+                    int idProperty = await reader.GetFieldValueAsync<int>(1);
+                    int idPropertyTextValue = await reader.GetFieldValueAsync<int>(2);
                     
-                    int v1 = await reader.GetFieldValueAsync<int>(3);
-                    int v2 = await reader.GetFieldValueAsync<int>(4);
-                    int v3 = await reader.GetFieldValueAsync<int>(5);
+                    int valueLevel = await reader.GetFieldValueAsync<int>(3);
+                    int valueProp = await reader.GetFieldValueAsync<int>(4);
+                    int valuePropTextVal = await reader.GetFieldValueAsync<int>(5);
 
-                    ThreeInt item = new ThreeInt(id1, id2, id3);
-                    ThreeInt val = new ThreeInt(v1, v2, v3);
+                    ThreeInt item = new ThreeInt(idLevel, idProperty, idPropertyTextValue);
+                    ThreeInt val = new ThreeInt(valueLevel, valueProp, valuePropTextVal);
 
                     table.Add(item, val);
                 }
