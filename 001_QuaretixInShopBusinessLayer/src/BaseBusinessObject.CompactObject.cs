@@ -25,7 +25,7 @@ namespace Quaretix.InShop.BusinessLayer {
 	/// <summary>
 	/// Predek vsech uzivatelskych objektu.
 	/// </summary>
-	public partial class BaseBusinessObject : IInShopItem // deklarace v BaseBusinessObject.business.cs; primarni metody mechanismu load objektu jsou v BaseBusinessObject.data.cs
+	public partial class BaseBusinessObject : IInShopItem // deklarace v BaseBusinessObject.cs; primarni metody mechanismu load objektu jsou v BaseBusinessObject.Data.cs
 	{
 
 		/// <summary>
