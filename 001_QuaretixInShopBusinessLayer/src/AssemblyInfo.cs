@@ -1304,8 +1304,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		protected override EnumSaveState GetPropertiesState()
 		{
-			EnumSaveState State = base.GetPropertiesState();
-			return State;
+			return base.GetPropertiesState();
 		}
 
 
@@ -1316,7 +1315,7 @@ namespace Quaretix.InShop.BusinessLayer
 	public class VATSummaryRateCollection : BasicCollection
 	{
 		public VATSummaryRateCollection(BusinessCore core, string name, VATSummary owner)
-			: base(core, name, (BaseBusinessObject)owner)
+			: base(core, name, owner)
 		{ }
 
 		public VATSummaryRateCollection(BasicCollection inParentCollection)

@@ -72,7 +72,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		public LanguageDependant LanguageDependant {
 			// Lazy-loaded through IDLanguageDependant and cached in _LanguageDependant.
-			get { return _LanguageDependant = (LanguageDependant) GetPropertyValue("LanguageDependant", (BaseBusinessObject) _LanguageDependant, IDLanguageDependant); }
+			get { return _LanguageDependant = (LanguageDependant) GetPropertyValue("LanguageDependant", _LanguageDependant, IDLanguageDependant); }
 		}
 
 		public string DefaultNameCS {
@@ -110,7 +110,7 @@ namespace Quaretix.InShop.BusinessLayer
 		private LanguageDependant _LanguageDependant = null;
 		private LanguageAttrs _SelectedLangAttrs = null;
 		private LanguageAttrs _DefaultLangAttrs = null;
-		private int _LangID = -2147483648;
+		private int _LangID = int.MinValue;
 		private LanguageAttrs _LanguageAttrs = null;
 
 		public ComponentGroup(BusinessCore inBusinessCore, int PrimaryKey) : base(inBusinessCore, PrimaryKey) { }

@@ -180,7 +180,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		private void applyFailedFilters(bool isTest, int hours, BasicCollection records)
 		{
-			FilterBindOperator bindOp = ((FilterBindOperator)records.DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.AND);
+			FilterBindOperator bindOp = records.DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.AND);
 			WhereFilterValue f = bindOp.AddFilterValue(_core.Config.GetConstraint("DateCreated"));
 			f.CompareOperator = EnumCompareOperator.BIGGER;
 			// The 14-day floor and the hours window below are both "greater than" filters under
@@ -227,7 +227,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			EetTransferRecordLogCollection coll = new EetTransferRecordLogCollection(_core, "ErrorTransferRecordLog");
 			
-			FilterBindOperator bindOp = ((FilterBindOperator)coll.DynamicSql.FilterRoot).AddFilterOperator(EnumBindOperator.AND);
+			FilterBindOperator bindOp = coll.DynamicSql.FilterRoot.AddFilterOperator(EnumBindOperator.AND);
 			WhereFilterValue f = bindOp.AddFilterValue(_core.Config.GetConstraint("DateCreated"));
 			f.CompareOperator = EnumCompareOperator.BIGGER;
 			f.Value = DateTime.Now.AddDays(-14.0); //po mesici smazu, tak abych nepreplnil databazi
@@ -367,8 +367,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -426,8 +425,7 @@ where datCreatedOn > @DateCreated
 		{
 			try
 			{
-				DateTime dt = getSVRGarbageDate("POSTPONED.LASTSUCCESSTIME");
-				return dt;
+				return getSVRGarbageDate("POSTPONED.LASTSUCCESSTIME");
 			}
 			catch (Exception ex)
 			{
@@ -482,8 +480,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -516,8 +513,7 @@ where datCreatedOn > @DateCreated
 					{
 						if(!rs.IsDBNull(0))
 						{
-							DateTime len = rs.GetDateTime(0);
-							return len;
+							return rs.GetDateTime(0);
 						}
 					}
 				}
@@ -655,8 +651,7 @@ where M.strModuleName = @strModuleName and EI.strClassName like '%'+@strEventInt
 
 		private DateTime getLastSubmitOrderEventDate()
 		{
-			DateTime d = getSVRGarbageDate("LASTBEFORESUBMITORDEREVENT");
-			return d;
+			return getSVRGarbageDate("LASTBEFORESUBMITORDEREVENT");
 		}
 
 		private DateTime getLastOrderDate()

@@ -204,8 +204,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			// Defaults to false when the key AmountInStore.SubtractReserved is absent, so stock is
 			// then the raw database amount.
-			bool ret=BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-			return ret;
+			return BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
 		}
 		/// <summary>
 		/// Stock available for sale. With subtraction on, e.g. 10 in store and 3 reserved gives 7;
@@ -415,8 +414,7 @@ namespace Quaretix.InShop.BusinessLayer
 						return ais > 0;
 					return ais >= (setting.MinAmountInStore * ps);
 				case DeliveryTimeSetting.NotInStoreDetectionEnum.COMBINE:
-					bool notInStore = NotInStore;
-					if (notInStore)
+					if (NotInStore)
 						return false;
 					else
 						if (setting.MinAmountInStore == 0)
@@ -435,20 +433,20 @@ namespace Quaretix.InShop.BusinessLayer
 		/// </summary>
 		private Object getDeliveryTime()
 		{
-			bool env = true;
+			bool useDeliveryTime = true;
 
 			DeliveryTimeSetting setting = _BusinessCore.DeliveryTimeSettings;
 			bool isInStore = getIsInStore(setting);
 			switch (setting.Mode)
 			{
 				case DeliveryTimeSetting.DeliveryTimeUsage.ALWAYS:
-					env = true;
+					useDeliveryTime = true;
 					break;
 				case DeliveryTimeSetting.DeliveryTimeUsage.INSTORE:
-					env = isInStore;
+					useDeliveryTime = isInStore;
 					break;
 				case DeliveryTimeSetting.DeliveryTimeUsage.NOTINSTORE:
-					env = !isInStore;
+					useDeliveryTime = !isInStore;
 					break;
 			}
 			// NextSupply equal to DateTime.MinValue means no date is set. The result counts days
@@ -457,21 +455,18 @@ namespace Quaretix.InShop.BusinessLayer
 			if (!isInStore && setting.UseNextSupplyDate && NextSupply > DateTime.MinValue)
 			{
 				DateTime nsp=NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
-				int rng = (nsp - DateTime.Today).Days;
-				return rng;
+				return (nsp - DateTime.Today).Days;
 			}
 
 
 			if (setting.UseValueForHidden)
 			{
-				bool h = Hidden;
-				if (h)
+				if (Hidden)
 					return setting.ValueForHidden;
 			}
 			if (setting.UseValueForSaleForbidden)
 			{
-				bool sf = SaleForbidden;
-				if (sf)
+				if (SaleForbidden)
 					return setting.ValueForSaleForbidden;
 			}
 			// A product that is out of stock but marked for sale gets null rather than a day
@@ -479,12 +474,11 @@ namespace Quaretix.InShop.BusinessLayer
 			if (setting.AutoSetUnAvailableForSale && ! isInStore)
 			{
 				// nie je na sklade, ale je na predaj...
-				bool pr = Sale;
-				if (pr)
+				if (Sale)
 					return null; 
 			}
 
-			if (env)
+			if (useDeliveryTime)
 			{
 				//dny
 				return DBDeliveryTime;

@@ -25,7 +25,7 @@ namespace Quaretix.InShop.BusinessLayer {
 	/// <summary>
 	/// Predek vsech uzivatelskych objektu.
 	/// </summary>
-	public partial class BaseBusinessObject : IInShopItem // deklarace v BaseBusinessObject.business.cs; primarni metody mechanismu load objektu jsou v BaseBusinessObject.data.cs
+	public partial class BaseBusinessObject : IInShopItem // deklarace v BaseBusinessObject.cs; primarni metody mechanismu load objektu jsou v BaseBusinessObject.Data.cs
 	{
 
 		/// <summary>
@@ -312,7 +312,7 @@ namespace Quaretix.InShop.BusinessLayer {
 			// The compact object type comes from the configured object name, and its ID is the
 			// primary key.
 			BaseCompactObject ret = CompactLayer.CreateBaseCompactObject();
-			ret.Type = ((ObjectBaseConfig) GetConfig()).Name;
+			ret.Type = GetConfig().Name;
 			ret.ID = PrimaryKey;
 			return ret;
 		}
@@ -413,9 +413,9 @@ namespace Quaretix.InShop.BusinessLayer {
 			// reflection below instead.
 			if ((this is ISObjectBase) && (deepLevel == 0))
 			{
-				var son = (this as ISObjectBase);
-				if (son.ISObject != null)
-					ret.children.Add("ISObject", son.ISObject.GetObjectAttributes(0));
+				var isObjectBase = (this as ISObjectBase);
+				if (isObjectBase.ISObject != null)
+					ret.children.Add("ISObject", isObjectBase.ISObject.GetObjectAttributes(0));
 			}
 
 			if (deepLevel == 0)
@@ -456,7 +456,7 @@ namespace Quaretix.InShop.BusinessLayer {
 							// Collections are asked one level deeper than the current level.
 							ObjectAttributesList oal = enumValue.getObjectAttributesList(deepLevel + 1);
 							if (oal != null)
-								ret.Add(field.Name, (ObjectAttributes) oal);
+								ret.Add(field.Name, oal);
 						}
 					}
 				}
@@ -547,7 +547,7 @@ namespace Quaretix.InShop.BusinessLayer {
 					continue;
 				// The comparison is by reference, so an equal but distinct parent instance does
 				// not trigger a reset.
-				if ((object) parentProp != (object) parentObject)
+				if (parentProp != parentObject)
 					continue;
 				fi = Attributes.GetType().GetField(mc.Property,
 				                                   BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public);
@@ -780,8 +780,7 @@ namespace Quaretix.InShop.BusinessLayer {
 							{
 								if (valofsameType != null)
 								{
-									bool res = (!(val.ToString().ToUpper().IndexOf(valofsameType.ToString().ToUpper()) < 0));
-									return res;
+									return (!(val.ToString().ToUpper().IndexOf(valofsameType.ToString().ToUpper()) < 0));
 								}
 							}
 

@@ -474,7 +474,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Texts are copied from the default language only; if that language has no texts,
             // nothing is added for lang.
-            ProductBaseLangAttrs defValue = (ProductBaseLangAttrs)this.ProductLangAttrs.FindValueByLanguage(_BusinessCore.GetDefaultLanguage().IDLanguage);
+            ProductBaseLangAttrs defValue = this.ProductLangAttrs.FindValueByLanguage(_BusinessCore.GetDefaultLanguage().IDLanguage);
             if (defValue != null)
             {
                 ProductBaseLangAttrs pobj = AddNewProductAttrs(lang) as ProductBaseLangAttrs;
@@ -516,9 +516,9 @@ namespace Quaretix.InShop.BusinessLayer
 
         public override bool ExistLangTexts(Language lang)
         {
-            BaseBusinessObject lcz = this.ProductLangAttrs.FindValueByLanguage(lang.IDLanguage);
+            BaseBusinessObject langAttrs = this.ProductLangAttrs.FindValueByLanguage(lang.IDLanguage);
             // Texts added but not yet saved (INSERTED) do not count as existing.
-            return lcz != null && lcz.SaveState != EnumSaveState.INSERTED;
+            return langAttrs != null && langAttrs.SaveState != EnumSaveState.INSERTED;
         }
 
         public string MetaDescription
@@ -1176,8 +1176,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Subtraction is only on in server mode with the setting
             // AmountInStore.SubtractReserved true; the default is false.
-            bool subtractReserved = _BusinessCore.ServerMode && BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-            return subtractReserved;
+            return _BusinessCore.ServerMode && BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
         }
         #endregion ReservedAmount
 

@@ -380,14 +380,14 @@ namespace Quaretix.InShop.BusinessLayer
             // excepted level are always kept.
             if (Inlevels.Count > 1)
             {
-                Level foot = _BusinessCore.GetLevelRoot();
+                Level levelRoot = _BusinessCore.GetLevelRoot();
 
                 for (int i = Inlevels.Count - 1; i >= 0; i--)
                 {
                     Inlevels inLevel = Inlevels[i];
 
                     if (exceptLevel == null || inLevel.IDLevel != exceptLevel.IDLevel)
-                        if (inLevel.IDLevel != foot.IDLevel)
+                        if (inLevel.IDLevel != levelRoot.IDLevel)
                         {
                             // Indexing backward, so removing an item does not skip the items
                             // still to be checked.
@@ -827,8 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
                 rHeight = HeightDef;
             }
 
-            Tuple<double, double, double> result = new Tuple<double, double, double>(rLength, rWidth, rHeight);
-            return result;
+            return new Tuple<double, double, double>(rLength, rWidth, rHeight);
         }
 
         public Tuple<double, double, double> GetDimensions()
@@ -837,8 +836,7 @@ namespace Quaretix.InShop.BusinessLayer
             double width = WidthDef;
             double height = HeightDef;
 
-            Tuple<double, double, double> result = new Tuple<double, double, double>(length, width, height);
-            return result;
+            return new Tuple<double, double, double>(length, width, height);
         }
 
         //registration for setter and getter
@@ -1125,8 +1123,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (this.endsWithUnit(input, unit))
                 {
-                    MeasurementUnitConverter.LengthUnitEnum resultUnit = unit;
-                    return resultUnit;
+                    return unit;
                 }
             }
             return null;
@@ -1218,8 +1215,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double value = this.GetDoubleAttr(nameof(this.ContentAmount), int.MinValue);
-                return value;
+                return this.GetDoubleAttr(nameof(this.ContentAmount), int.MinValue);
             }
             set
             {
@@ -1369,7 +1365,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 get
                 {
-                    ProductInStoreroom item = this.getItemFromCollection(index, false); //get what is saved tested PR340579
+                    ProductInStoreroom item = this.getItemFromCollection(index, false); //get what is saved
 
                     // int.MinValue means the product has no entry for that storeroom.
                     if (item != null)

@@ -22,7 +22,7 @@ namespace Quaretix.InShop.BusinessLayer
         private void LoadISObjectEx(XmlElement element, Type subType, string OwnerPropertyInItem, string ParentIdentity, string OwnerPropertyInParent, DataExchangeConfig.ExchConfigItem exchConfigItem)
         {
             ISObjectBase newValue;
-            string subitemConfigName = (this.GetSubItemConfig() as BusinessConfig.ObjectBaseConfig).Name;
+            string subitemConfigName = this.GetSubItemConfig().Name;
             Hashtable table = _BusinessCore.GetIDsForExternalID(subitemConfigName);
 
             Hashtable newObjects;
@@ -51,8 +51,8 @@ namespace Quaretix.InShop.BusinessLayer
 
             foreach (object key in identities.Keys)
             {
-                object dummy = identities[key];
-                if (dummy != null)
+                object identityNode = identities[key];
+                if (identityNode != null)
                 {
                     bool forupdate = (identities[key] as XmlNode).ChildNodes.Count > 0;
                     // Attaches an existing object by its primary key. The element is loaded only
@@ -97,7 +97,7 @@ namespace Quaretix.InShop.BusinessLayer
         private async Task LoadISObjectExAsync(XmlElement element, Type subType, string OwnerPropertyInItem, string ParentIdentity, string OwnerPropertyInParent, DataExchangeConfig.ExchConfigItem exchConfigItem)
         {
             ISObjectBase newValue;
-            string subitemConfigName = (this.GetSubItemConfig() as BusinessConfig.ObjectBaseConfig).Name;
+            string subitemConfigName = this.GetSubItemConfig().Name;
 
             Hashtable table = await _BusinessCore.GetIDsForExternalIDAsync(subitemConfigName);
 
@@ -129,8 +129,8 @@ namespace Quaretix.InShop.BusinessLayer
             //INSERT
             foreach (object key in identities.Keys)
             {
-                object dummy = identities[key];
-                if (dummy != null)
+                object identityNode = identities[key];
+                if (identityNode != null)
                 {
                     bool forupdate = (identities[key] as XmlNode).ChildNodes.Count > 0;
                     newValue = (ISObjectBase)Activator.CreateInstance(subType, _BusinessCore, key);

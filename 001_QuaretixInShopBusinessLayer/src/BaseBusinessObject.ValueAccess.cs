@@ -294,8 +294,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
         protected virtual IEnumerable<FieldInfo> GetAttributeFields() {
             Type typeOfAttributes = Attributes.GetType();
-            FieldInfo[] fields = typeOfAttributes.GetFields();
-            return fields;
+            return typeOfAttributes.GetFields();
         }
 
 
@@ -532,17 +531,17 @@ namespace Quaretix.InShop.BusinessLayer {
                     if (IndexOfValueInData > -1) {
 
                         // jestli je radek sifrovany a diky tomu mam jeste priznak odsifrovane hodnoty, tak ji dosadim
-                        object vvv = null;
+                        object columnValue = null;
                         // Decrypted values win only on encrypted rows. NULL or a missing decrypted
                         // value falls back to the raw column.
                         if (isEcnrypted && IndexOfDecryptedValueInData != -1)
-                            vvv = inObjectData[IndexOfDecryptedValueInData];
+                            columnValue = inObjectData[IndexOfDecryptedValueInData];
 
                         // jestlize NENI zaslan priznak odsifrovane hodnoty nebo je nevyresena v neodsifrovane hodnote, tak pouziji default hodnotu
-                        if (!isEcnrypted || vvv == null || vvv == DBNull.Value)
-                            vvv = inObjectData[IndexOfValueInData];
+                        if (!isEcnrypted || columnValue == null || columnValue == DBNull.Value)
+                            columnValue = inObjectData[IndexOfValueInData];
 
-                        SetAttributeValue(realFieldInfo, vvv);
+                        SetAttributeValue(realFieldInfo, columnValue);
                     }
                     else {
                         SetAttributeValue(realFieldInfo, null);
@@ -674,7 +673,7 @@ namespace Quaretix.InShop.BusinessLayer {
             object finObj = null;
             for (int i = 0; i < fields.Length; i++) {
                 pName = fields[i].Trim();
-                pInfo = (PropertyInfo)GetPropertyInfo(tmpObj, pName);
+                pInfo = GetPropertyInfo(tmpObj, pName);
                 if (i == fields.Length - 1) {
                     SetPInfoValue(pInfo, tmpObj, NewValue, null);
                 }
@@ -937,7 +936,7 @@ namespace Quaretix.InShop.BusinessLayer {
 
         protected virtual object GetObject(object parentObject, string name) {
             object obj = null;
-            PropertyInfo tmpPInfo = (PropertyInfo)GetPropertyInfo(parentObject, name);
+            PropertyInfo tmpPInfo = GetPropertyInfo(parentObject, name);
             if (tmpPInfo != null && tmpPInfo.CanRead)
                 obj = tmpPInfo.GetValue(parentObject, null);
             else {

@@ -95,7 +95,7 @@ namespace Quaretix.InShop.BusinessLayer
             int length = this.Count;
             int index = List.Add(businessObject);
             // The null entry keeps indexes in _ObjectDataList the same as in List.
-            if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Add(null);
+            if (_ObjectDataList != null) _ObjectDataList.Add(null);
             businessObject.ParentCollection = this;
             businessObject.CollectionIndex = index;
             if (_RemovedItems != null && _RemovedItems.Count > 0)
@@ -141,8 +141,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             String testObjectType = businessObject.GetType().ToString().ToLower();
             String objectType = this.GetConfig().SubItem.ToLower();
-            bool result = testObjectType.CompareTo(objectType) == 0;
-            return result;
+            return testObjectType.CompareTo(objectType) == 0;
         }
 
         /// <summary>
@@ -155,7 +154,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (item.GetType().ToString().ToLower().CompareTo(this.GetConfig().SubItem.ToLower()) == 0)
             {
                 int index = List.Add(item);
-                if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Add(null);
+                if (_ObjectDataList != null) _ObjectDataList.Add(null);
             }
         }
         /// <summary>
@@ -167,7 +166,7 @@ namespace Quaretix.InShop.BusinessLayer
             if (businessObject.GetType().ToString().ToLower().CompareTo(this.GetConfig().SubItem.ToLower()) == 0)
             {
                 List.Insert(position, businessObject);
-                if (_ObjectDataList != null) ((ArrayList)_ObjectDataList).Insert(position, null);
+                if (_ObjectDataList != null) _ObjectDataList.Insert(position, null);
                 businessObject.ParentCollection = this;
                 businessObject.CollectionIndex = position;
             }
@@ -210,7 +209,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ClientID = _BusinessCore.ClientID;
             // ExportTo is set only in server exchange mode with export mode 1.
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -238,7 +237,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ExportMode = _BusinessCore.ExportMode;
             DynamicSql.ClientID = _BusinessCore.ClientID;
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -263,8 +262,8 @@ namespace Quaretix.InShop.BusinessLayer
             else if (_ParentObject is Quaretix.InShop.BusinessLayer.ISObject)
             {
                 Quaretix.InShop.BusinessLayer.ISObject _isObject = _ParentObject as Quaretix.InShop.BusinessLayer.ISObject;
-                // Only ISObjects of type 4 count as product dependent.
-                if (_isObject.IDISObjectType == 4)
+                // Only product ISObjects count as product dependent.
+                if (_isObject.IDISObjectType == (int)ISObjectTypeEnum.PRODUCT)
                 {
                     ProductDependency = EnumProductDependency.ISOBJECT;
                 }
@@ -370,7 +369,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             if (ParentCollection.ViewFilter.SqlParameters != null) this.DynamicSql.SqlParameters = ParentCollection.ViewFilter.SqlParameters.Copy();
 
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -407,7 +406,7 @@ namespace Quaretix.InShop.BusinessLayer
             DynamicSql.ServerMode = _BusinessCore.ServerMode;
             DynamicSql.ExchangeID = _BusinessCore.ExchangeID;
             DynamicSql.ClientID = _BusinessCore.ClientID;
-            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && (int)_BusinessCore.ExportMode == 1)
+            if (_BusinessCore.ServerMode == true && _BusinessCore.ForExchange == true && _BusinessCore.ExportMode == EnumExportMode.ALL)
             {
                 DynamicSql.ExportTo = _BusinessCore.LimitExportTo;
             }
@@ -809,8 +808,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected virtual string GetObjectTypeForCache()
         {
-            string objectType = string.Format("$$__{0}__", this.GetType().ToString().ToLower());
-            return objectType;
+            return string.Format("$$__{0}__", this.GetType().ToString().ToLower());
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace Quaretix.InShop.BusinessLayer
 						OnAssignItems(args);
 					}
 
-                    BaseData objectData = (BaseData)_ObjectDataList[innerIndex];
+                    BaseData objectData = _ObjectDataList[innerIndex];
 
 					objectData.Data.Tables = _DynamicSql.SqlProcedure.Tables;
 					objectData.Data.ColumnMapping = _ObjectDataList.ColumnMapping;
@@ -159,7 +159,7 @@ namespace Quaretix.InShop.BusinessLayer
                         OnAssignItems(args);
                     }
 
-                    BaseData objectData = (BaseData)_ObjectDataList[innerIndex];
+                    BaseData objectData = _ObjectDataList[innerIndex];
 
                     objectData.Data.Tables = _DynamicSql.SqlProcedure.Tables;
                     objectData.Data.ColumnMapping = _ObjectDataList.ColumnMapping;
@@ -554,8 +554,7 @@ namespace Quaretix.InShop.BusinessLayer
                 for (int i = 0; i < Count; i++)
                 {
                     result.Append(CRLF);
-                    string subItmCfgNmUp = uName;
-                    string itemXml = (this[i] as BaseBusinessObject).ToXmlStr(subItmCfgNmUp, cfgItem, level + 1, false);
+                    string itemXml = (this[i] as BaseBusinessObject).ToXmlStr(uName, cfgItem, level + 1, false);
                     result.Append(new String(' ', 2 * level));
                     result.Append(itemXml);
                 }

@@ -168,10 +168,10 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 while (await reader.ReadAsync())
                 {
-                    int id1 = await reader.GetFieldValueAsync<int>(0);
-                    int id2 = await reader.GetFieldValueAsync<int>(1);
+                    int idLevel = await reader.GetFieldValueAsync<int>(0);
+                    int idProperty = await reader.GetFieldValueAsync<int>(1);
 
-                    TwoInt item = new TwoInt(id1, id2);
+                    TwoInt item = new TwoInt(idLevel, idProperty);
                     table.Add(item, true);
                 }
             }
@@ -223,16 +223,16 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 while (await reader.ReadAsync())
                 {
-                    int id1 = await reader.GetFieldValueAsync<int>(0);
-                    int id2 = await reader.GetFieldValueAsync<int>(1);
-                    int id3 = await reader.GetFieldValueAsync<int>(2);
+                    int idLevel = await reader.GetFieldValueAsync<int>(0);
+                    int idProperty = await reader.GetFieldValueAsync<int>(1);
+                    int idPropertyTextValue = await reader.GetFieldValueAsync<int>(2);
                     
-                    int v1 = await reader.GetFieldValueAsync<int>(3);
-                    int v2 = await reader.GetFieldValueAsync<int>(4);
-                    int v3 = await reader.GetFieldValueAsync<int>(5);
+                    int valueLevel = await reader.GetFieldValueAsync<int>(3);
+                    int valueProp = await reader.GetFieldValueAsync<int>(4);
+                    int valuePropTextVal = await reader.GetFieldValueAsync<int>(5);
 
-                    ThreeInt item = new ThreeInt(id1, id2, id3);
-                    ThreeInt val = new ThreeInt(v1, v2, v3);
+                    ThreeInt item = new ThreeInt(idLevel, idProperty, idPropertyTextValue);
+                    ThreeInt val = new ThreeInt(valueLevel, valueProp, valuePropTextVal);
 
                     table.Add(item, val);
                 }
@@ -426,10 +426,10 @@ namespace Quaretix.InShop.BusinessLayer
             if (WriteCollectionToSaveInfos(_ComponentOfProducts, "ComponentOfProducts") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
             if (WriteCollectionToSaveInfos(_ExternalCategories, "ExternalCategories") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
             if (WriteCollectionToSaveInfos(_ProductInDiscounts, "ProductInDiscounts") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_Prices, 2, "Prices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AllPrices, 2, "AllPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AmountEndPrices, 2, "AmountEndPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
-            if (WriteCollectionToSaveInfosPartial(_AllAmountPrices, 2, "AllAmountPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_Prices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "Prices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AllPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AllPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AmountEndPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AmountEndPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_AllAmountPrices, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES, "AllAmountPrices") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
 
             // Any change to a part marks the whole product UPDATED, but never moves it back to
             // UNCHANGED. An INSERTED or DELETED state coming in is also overwritten by UPDATED
@@ -441,7 +441,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             // Storerooms use partial mode 1, while prices use mode 2. This check comes after the
             // imported-price test, so a storeroom change alone also yields UPDATED.
-            if (WriteCollectionToSaveInfosPartial(_ProductInStorerooms, 1, "ProductInStorerooms") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
+            if (WriteCollectionToSaveInfosPartial(_ProductInStorerooms, (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTINSTOREROOMS, "ProductInStorerooms") != EnumSaveState.UNCHANGED) state = EnumSaveState.UPDATED;
 
             return state;
         }

@@ -9,7 +9,6 @@ namespace Quaretix.InShop.BusinessLayer
     using Quaretix.InShop.Misc.General;
     using Quaretix.InShop.Modules;
     using Quaretix.InShop.MicroCore;
-    using ZCore = Quaretix.InShop.MicroCore;
 
     /// <summary>
     /// Slouží jako předek pro všechny byznys objekty.
@@ -878,7 +877,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// Vrátí Atributy objektu.
         /// </summary>
         /// <returns></returns>
-        protected virtual ZCore.BaseAttributes Attributes
+        protected virtual BaseAttributes Attributes
         {
             get
             {
@@ -1124,7 +1123,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // The int key is widened to long. The type argument keeps the constructor choice on
             // the int overload.
-            return GetPropertyValue(PropertyName, Object, (long)BindPropertyID, typeof(int));
+            return GetPropertyValue(PropertyName, Object, BindPropertyID, typeof(int));
         }
         protected BaseBusinessObject GetPropertyValue(string PropertyName, BaseBusinessObject Object, Int64 BindPropertyID)
         {

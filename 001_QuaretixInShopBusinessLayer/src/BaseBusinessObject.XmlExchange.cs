@@ -252,8 +252,7 @@ namespace Quaretix.InShop.BusinessLayer
                 }
             }//for
 
-            String strXml = xmlResult.ToString();
-            return strXml;
+            return xmlResult.ToString();
         }
 
         /// <summary>
@@ -393,8 +392,7 @@ namespace Quaretix.InShop.BusinessLayer
                 }
             }//for
 
-            String strXml = innerXmlBuilder.ToString();
-            return strXml;
+            return innerXmlBuilder.ToString();
         }
 
         #endregion Metody pro IExchItem
@@ -679,7 +677,7 @@ namespace Quaretix.InShop.BusinessLayer
                         //pokud se nacházíme v načtené aktualizační kolekci není uložení objektu adekvátní, stav objektu může být INSERTED a objekt v objektu kolekce bude v inneru volat aktualizaci
                         //po donačtení všech vlastností objektu
                         bool canSaveFromParent = cachedobject.CanSaveInLoadFromXml(this);
-                        //musíme předat informaci uložení do parametru LoadFromXml #1823 - přesun továrních čísel na doklad IsNotInTransaction
+                        //musíme předat informaci uložení do parametru LoadFromXml - přesun továrních čísel na doklad IsNotInTransaction
                         cachedobject.LoadFromXml((XmlElement)node, false, canSaveFromParent, exchConfigItem);
                     }
 
