@@ -314,16 +314,14 @@ namespace Quaretix.InShop.DataExchange
 		{
 			// The attribute is read as bool and as string. The value "temp" is treated as disabled
 			// even though it is not a valid bool.
-			bool isDisabled = (bool)StaticFunctions.GetAttributeValue(node, "IsDisabled", typeof(bool), false) ||
+			return (bool)StaticFunctions.GetAttributeValue(node, "IsDisabled", typeof(bool), false) ||
 				getIsTempDisabledNode(node);
-			return isDisabled;
 		}
 
 		/// <summary> Pouze dočasně disabled </summary>
 		protected bool getIsTempDisabledNode(XmlNode node)
 		{
-			bool isTempDisabled = ((string)StaticFunctions.GetAttributeValue(node, "IsDisabled", typeof(string), "")).ToLower() == "temp";
-			return isTempDisabled;
+			return ((string)StaticFunctions.GetAttributeValue(node, "IsDisabled", typeof(string), "")).ToLower() == "temp";
 		}
 		#endregion helper
 	}

@@ -113,8 +113,7 @@ namespace Quaretix.InShop.DataExchange
     public static string MinimizeCssFromFile(string sourceFileName, CssMinimizeOptions options)
     {
       string cssSource = File.ReadAllText(sourceFileName);
-      string result = GetMinimizedCss(cssSource, options);
-      return result;
+      return GetMinimizedCss(cssSource, options);
     }
 
     public static string GetMinimizedCss(string cssSource, CssMinimizeOptions options)

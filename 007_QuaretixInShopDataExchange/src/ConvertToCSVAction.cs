@@ -137,8 +137,7 @@ namespace Quaretix.InShop.DataExchange
             // type is loaded from the configured assembly.
             BusinessCollectionConfig bcc = (BusinessCollectionConfig)_Core.Config.Collections[type.Name.ToUpper()];
             Assembly ass = Assembly.Load(bcc.Assembly);
-            Type resultType = ass.GetType(bcc.SubItem);
-            return resultType;
+            return ass.GetType(bcc.SubItem);
         }
 
         /// <summary>
@@ -381,8 +380,7 @@ namespace Quaretix.InShop.DataExchange
             // Fails the export when neither an object nor a collection config can be found.
             if (boc == null) throw new EExchangeTypeNotFound(string.Format("Nenalezen config objektu nebo kolekce: {0}", cfgName));
             Assembly assembly = Assembly.Load(boc.Assembly);
-            Type exptype = assembly.GetType(boc.ItemType);
-            return exptype;
+            return assembly.GetType(boc.ItemType);
         }
 
         private DictionaryEntry[] GetConfigFiles(string cfgDir, string name, out DictionaryEntry[] DependEntry)

@@ -1214,9 +1214,7 @@ namespace Quaretix.InShop.DataExchange
         public long PackingData(string fPath)
         {
             var packing = createDataPacking(fPath);
-            var length = packing.RecursivePack();
-
-            return length;
+            return packing.RecursivePack();
         }
 
         private Boolean isInitializePacking = false;

@@ -330,8 +330,7 @@ else
       }
       else
       {
-        EnumVersionStatus result = CompareVersion(_AppVersion, _dbVersion);
-        return result;
+        return CompareVersion(_AppVersion, _dbVersion);
       }
     }
 
@@ -1862,8 +1861,7 @@ else
         if (isUpgrade)
           replaceTable.Add("ISUPGRADE", "1");
 
-        int Value = InstallDBObjects(dbKeys, maxCount, startingValue, replaceTable, INSTALLINGKEYS);
-        return Value;
+        return InstallDBObjects(dbKeys, maxCount, startingValue, replaceTable, INSTALLINGKEYS);
       }
       else
         return 0;
@@ -3043,8 +3041,7 @@ INSERT INTO dbo.EncryptionLog (intType, strMessage) VALUES(2, 'ALL PASSWORDS REH
       try
       {
         string sql = @"select bitKeysGenerated from dbo.EncryptionStatus where intID=1";
-        bool result = Convert.ToBoolean(_BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, sql));
-        return result;
+        return Convert.ToBoolean(_BusinessCore.DBEngineMod.ExecuteScalar(CommandType.Text, sql));
       }
       catch (Exception)
       {
@@ -3211,9 +3208,7 @@ INSERT INTO dbo.EncryptionLog (intType, strMessage) VALUES(2, 'ALL PASSWORDS REH
         if (!string.IsNullOrEmpty(AlwaysPostCommand))
           check += "|apost:" + toCanonical(AlwaysPostCommand);
 
-        string sha = StringUtils.GetSHA256Hash(check);
-
-        return sha;
+        return StringUtils.GetSHA256Hash(check);
       }
 
       /// <summary>
@@ -3283,9 +3278,7 @@ INSERT INTO dbo.EncryptionLog (intType, strMessage) VALUES(2, 'ALL PASSWORDS REH
         if (parts.Length < 3 || parts.Length > 4)
           throw new System.FormatException("Version is not in correct format: " + value);
 
-        VersionInfo result = new VersionInfo() { MajorVersion = Convert.ToInt32(parts[0]), MinorVersion = Convert.ToInt32(parts[1]), SubVersion = Convert.ToInt32(parts[2]) };
-
-        return result;
+        return new VersionInfo() { MajorVersion = Convert.ToInt32(parts[0]), MinorVersion = Convert.ToInt32(parts[1]), SubVersion = Convert.ToInt32(parts[2]) };
       }
 
       /// <summary>

@@ -249,8 +249,7 @@ namespace Quaretix.InShop.DataExchange
         private String GetDomainWithProtocol(String url) {
             try {
                 Uri theUrl = new Uri(url);
-                String domainWithProtocol = theUrl.Scheme + "://" + theUrl.Host;
-                return domainWithProtocol;
+                return theUrl.Scheme + "://" + theUrl.Host;
             } catch (Exception) {
                  return url;
             }

@@ -967,8 +967,7 @@ namespace Quaretix.InShop.DataExchange
         private static long GetFileSize(string fileName)
         {
             var fi = new FileInfo(fileName);
-            var fileSize = fi.Length;
-            return fileSize;
+            return fi.Length;
         }
 
         private void startUploadTask()

@@ -2298,8 +2298,7 @@ namespace Quaretix.InShop.DataExchange
 
         private DataTransporter InitTransporter()
         {
-            DataTransporter transporter = new DataTransporter(_UserData);
-            return transporter;
+            return new DataTransporter(_UserData);
         }
 
         public event InitAction OnInitAction;

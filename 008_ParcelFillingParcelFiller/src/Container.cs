@@ -276,14 +276,12 @@ namespace ParcelFilling.ParcelFiller
             // Local point to parent space: the recorded rotations are applied in order, then the
             // result is offset by this container's centre.
             Dimensions pointAfterRotation = ApplyRotations(new Dimensions(point.X, point.Y, point.Z));
-            SpacePoint pointAbs = new SpacePoint(Center.X + pointAfterRotation.Length, Center.Y + pointAfterRotation.Width, Center.Z + pointAfterRotation.Height);
-            return pointAbs;
+            return new SpacePoint(Center.X + pointAfterRotation.Length, Center.Y + pointAfterRotation.Width, Center.Z + pointAfterRotation.Height);
         }
 
         public Dimensions RelToParent(Dimensions ownDimensions)
         {
-            Dimensions dimensionsAfterRotation = ApplyRotations(ownDimensions);
-            return dimensionsAfterRotation;
+            return ApplyRotations(ownDimensions);
         }
 
 
@@ -502,8 +500,7 @@ namespace ParcelFilling.ParcelFiller
 
             if (IsClosed)
             {
-                bool added = AddToSubContainer(packet,context);
-                return added;
+                return AddToSubContainer(packet,context);
             }
 
 
@@ -607,8 +604,7 @@ namespace ParcelFilling.ParcelFiller
                         Close(context);
                         if (Containers.Count > 0)
                         {
-                            bool added = AddToSubContainer(packet, context);
-                            return added;
+                            return AddToSubContainer(packet, context);
                         }
                     }
                     return false;
@@ -1136,8 +1132,7 @@ namespace ParcelFilling.ParcelFiller
 
             }
 
-            Box minimalPacket = new Box(minBig, minAvgBigAndSmallest, minSmallest, false);
-            return minimalPacket;
+            return new Box(minBig, minAvgBigAndSmallest, minSmallest, false);
         }
 
         private static List<PlacedPacket>[] InitBoxesInQuadrants()
@@ -1363,8 +1358,7 @@ namespace ParcelFilling.ParcelFiller
                 // it is not do much for speed when there is no things in...
                 if (context != null && context.FreeSpaceMonitor != null && _Packets.Count> PLACEDPACKETSTRESHOLD_FOR_FREESPACEMONITOR)
                 {
-                    bool result = context.FreeSpaceMonitor.CanBePlaced(packet, true);
-                    return result;
+                    return context.FreeSpaceMonitor.CanBePlaced(packet, true);
                 }
 
                 // Only the octants that hold one of the packet's corners are checked for
@@ -1469,8 +1463,7 @@ namespace ParcelFilling.ParcelFiller
                     // it is not do much for speed when there is no things in...
                     if (context != null && context.FreeSpaceMonitor != null && allPackets.Count > PLACEDPACKETSTRESHOLD_FOR_FREESPACEMONITOR)
                     {
-                        bool result = context.FreeSpaceMonitor.CanBePlaced(packet, true);
-                        return result;
+                        return context.FreeSpaceMonitor.CanBePlaced(packet, true);
                     }
 
                     if (context != null)
@@ -1746,8 +1739,7 @@ namespace ParcelFilling.ParcelFiller
         /// <returns></returns>
         private SpacePoint ApplyMove(SpacePoint point, SpacePoint move)
         {
-            SpacePoint pointAbs = new SpacePoint(point.X + move.X, point.Y + move.Y, point.Z + move.Z);
-            return pointAbs;
+            return new SpacePoint(point.X + move.X, point.Y + move.Y, point.Z + move.Z);
         }
 
         private Dimensions ApplyRotation(Dimensions dimensions, Axis rotation)
@@ -2204,8 +2196,7 @@ namespace ParcelFilling.ParcelFiller
             {
                 get
                 {
-                    string retVal = string.Join(",", this.Select(pp => pp.Name));
-                    return retVal;
+                    return string.Join(",", this.Select(pp => pp.Name));
 
                 }
             }
@@ -2334,8 +2325,7 @@ namespace ParcelFilling.ParcelFiller
             {
                 get
                 {
-                    string retVal = string.Join(",", this.Select(item => item.ToString()));
-                    return retVal;
+                    return string.Join(",", this.Select(item => item.ToString()));
 
                 }
             }

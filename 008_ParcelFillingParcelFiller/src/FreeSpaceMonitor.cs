@@ -73,8 +73,7 @@ namespace ParcelFilling.ParcelFiller
         {
             // Floor maps a coordinate to the cell it starts in; 3.7 relative to the parcel origin
             // gives cell 3.
-            int index = (int)Math.Floor(point.X - _parcel.LeftFrontBottom.X);
-            return index;
+            return (int)Math.Floor(point.X - _parcel.LeftFrontBottom.X);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace ParcelFilling.ParcelFiller
         {
             // Y is measured from LeftRearBottom, while X is measured from LeftFrontBottom; the two
             // reference corners must agree on Y for this to line up.
-            int index = (int)Math.Floor(point.Y - _parcel.LeftRearBottom.Y);
-            return index;
+            return (int)Math.Floor(point.Y - _parcel.LeftRearBottom.Y);
         }
 
         /// <summary>
@@ -131,8 +129,7 @@ namespace ParcelFilling.ParcelFiller
         {
             // Z is also taken from LeftRearBottom, which sits on the same bottom plane as
             // LeftFrontBottom.
-            int index = (int)Math.Floor(point.Z - _parcel.LeftRearBottom.Z);
-            return index;
+            return (int)Math.Floor(point.Z - _parcel.LeftRearBottom.Z);
         }
 
         /// <summary>
@@ -380,8 +377,7 @@ namespace ParcelFilling.ParcelFiller
             if(x>=_maxX || y>=_maxY || z >=_maxZ)
                 return false;
 
-            bool isFree = !_usedSpace[x,y,z];
-            return isFree; 
+            return !_usedSpace[x,y,z]; 
         }
 
         /// <summary>
@@ -393,8 +389,7 @@ namespace ParcelFilling.ParcelFiller
             if(x>=_maxX || y>=_maxY || z >=_maxZ)
                 return false;
 
-            bool isFree = !_usedSpace[x,y,z];
-            return isFree; 
+            return !_usedSpace[x,y,z]; 
         }
 
 

@@ -178,8 +178,7 @@ namespace ParcelFilling.ParcelFiller
         /// </summary>
         protected int compareByLowerHeight(IPacket p1, IPacket p2)
         {
-            int res  = p1.Height.CompareTo(p2.Height);
-            return res;
+            return p1.Height.CompareTo(p2.Height);
         }
     }
 }

@@ -84,8 +84,7 @@ namespace ParcelFilling.ParcelFiller
 
 			// With no packets the minimums stay at float.MaxValue and the maximums at
 			// float.MinValue, so every dimension comes out negative.
-			var result = new Dimensions(maxX - minX, maxY - minY, maxZ - minZ);
-			return result;
+			return new Dimensions(maxX - minX, maxY - minY, maxZ - minZ);
 		}
 
 		public bool IsBiggerThenContent(float percent)

@@ -513,9 +513,7 @@ namespace ParcelFilling.ParcelFiller
             double p1 = item1.FillPercent;
             double p2 = item2.FillPercent;
 
-            int res = -p1.CompareTo(p2);
-
-            return res;
+            return -p1.CompareTo(p2);
 
         }
 

@@ -307,8 +307,7 @@ namespace Quaretix.InShop.DataExchange
 		{
 			try
 			{
-				ISObjectType ISType = GetIsObjectType(Core, configName, out Props);
-				return ISType;
+				return GetIsObjectType(Core, configName, out Props);
 			}
 			catch(Exception)
 			{

@@ -75,8 +75,7 @@ namespace Quaretix.InShop.DataExchange {
         }
 
         private XmlNodeList getRecordNodes() {
-            XmlNodeList res = new MyXmlNodeList(OwnerDocument, _nodes);
-            return res;
+            return new MyXmlNodeList(OwnerDocument, _nodes);
         }
 
         private string collectionFileName(string filename) {
@@ -133,8 +132,7 @@ namespace Quaretix.InShop.DataExchange {
                 }
                 string rootNodeName2 = reader.Name;
                 Dictionary<string, XmlAttribute> rootAttrs = this.getAttributes(reader);
-                XmlNode res = createEmptyElement(rootNodeName2, rootAttrs);
-                return res;
+                return createEmptyElement(rootNodeName2, rootAttrs);
             } finally {
                 reader.Close();
             }
@@ -304,8 +302,7 @@ namespace Quaretix.InShop.DataExchange {
             using (Profiler.Profile(this)) {
                 string nodeString = _nodes.getString(index);
                 if (nodeString != null) {
-                    XmlNode node = XmlInshopElement.getNode(nodeString, this);
-                    return node;
+                    return XmlInshopElement.getNode(nodeString, this);
                 }
                 return null;
             }
@@ -315,8 +312,7 @@ namespace Quaretix.InShop.DataExchange {
             using (Profiler.Profile(this)) {
                 string nodeString = await _nodes.getStringAsync(index);
                 if (nodeString != null) {
-                    XmlNode node = XmlInshopElement.getNode(nodeString, this);
-                    return node;
+                    return XmlInshopElement.getNode(nodeString, this);
                 }
                 return null;
             }

@@ -15,8 +15,7 @@ namespace Quaretix.InShop.DataExchange {
             if (base[index] == null) return null;
             else {
                 byte[] arr = base[index];
-                string s = Encoding.UTF8.GetString(arr);
-                return s;
+                return Encoding.UTF8.GetString(arr);
             }
         }
     }

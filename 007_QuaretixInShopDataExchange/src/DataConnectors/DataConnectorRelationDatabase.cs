@@ -97,8 +97,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
                     // "42" give "Products$$42".
                     if (_tableByInshopID.ContainsKey(table+"$$"+InShopID)) {
                         _hitCount++;
-                        TableRecord rec = _tableByInshopID[table + "$$" + InShopID];
-                        return rec;
+                        return _tableByInshopID[table + "$$" + InShopID];
                     }
                 }
                 return null;
@@ -112,8 +111,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
                     if (_tableByExternalID.ContainsKey(table + "$$" + ExternalID))
                     {
                         _hitCount++;
-                        TableRecord rec = _tableByExternalID[table + "$$" + ExternalID];
-                        return rec;
+                        return _tableByExternalID[table + "$$" + ExternalID];
                     }
                 }
 

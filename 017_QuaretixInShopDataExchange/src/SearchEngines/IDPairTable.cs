@@ -18,9 +18,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         public bool Exists(int id1, int id2)
         {
             Tuple<int, int> key = new Tuple<int, int>(id1, id2);
-            var rslt = this.ContainsKey(key);
-
-            return rslt;
+            return this.ContainsKey(key);
 
         }
     }

@@ -267,9 +267,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     source = await sr.ReadToEndAsync();
                 }
             }
-            List<string> ret = loadDomainsFromXmlSource(source);
-
-            return ret;
+            return loadDomainsFromXmlSource(source);
         }
 
         static private List<string> loadDomainsFromXmlSource(string xmlSource)
@@ -1026,8 +1024,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         }
         private static SqlViewCollection GetSqlViewData(BusinessCore core, SettingItem item)
         {
-            SqlViewCollection sqlViewData = new SqlViewCollection(core, item.SqlViewName);
-            return sqlViewData;
+            return new SqlViewCollection(core, item.SqlViewName);
         }
 
         /// <summary>

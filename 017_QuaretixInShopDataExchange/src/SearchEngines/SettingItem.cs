@@ -557,8 +557,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         /// </summary>
         internal SettingItem Clone()
         {
-            SettingItem res = this.MemberwiseClone() as SettingItem;
-            return res;
+            return this.MemberwiseClone() as SettingItem;
         }
     }
 }

@@ -130,8 +130,7 @@ namespace Quaretix.InShop.Utils.JSON
             // The tokenizer settings must stay the same in every entry point, because the readers
             // rely on quoted strings arriving as one QuotedString token.
             st.IgnoreEscapeQuotationInQuoteString = true;
-            JSONObject result = readObject(st, string.Empty, onProgress);
-            return result;
+            return readObject(st, string.Empty, onProgress);
         }
 
         public static Array ParseArray(string jsonText, ReportProgressDelegate onProgress)
@@ -150,8 +149,7 @@ namespace Quaretix.InShop.Utils.JSON
             st.SymbolChars = new char[] { ',', '{', '}', '[', ']', ':' };
             st.IgnoreWhiteSpace = true;
             st.IgnoreEscapeQuotationInQuoteString = true;
-            Array result = readArray(st, string.Empty, onProgress);
-            return result;
+            return readArray(st, string.Empty, onProgress);
         }
 
         /// <summary>

@@ -427,8 +427,7 @@ namespace Quaretix.InShop.Utils.Pdf
                     break;
             }
             var pos = new XPoint(x, y);
-            var t = new Tuple<XPoint, XStringFormat>(pos, sf);
-            return t;
+            return new Tuple<XPoint, XStringFormat>(pos, sf);
         }
 
 
@@ -491,8 +490,7 @@ namespace Quaretix.InShop.Utils.Pdf
                     y = (XUnit)(pageH + YS - itemH - MB);
                     break;
             }
-            var xRect = new XRect(x, y, itemW, itemH);
-            return xRect;
+            return new XRect(x, y, itemW, itemH);
         }
 
         /// <summary>

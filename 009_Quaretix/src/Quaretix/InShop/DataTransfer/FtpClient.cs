@@ -495,9 +495,7 @@ namespace Quaretix.InShop.DataTransfer
       str = str.Replace("\r\n", "\n");
 
       //split the string into a list
-      string[] result = str.Split(new string[] { "\n" }, StringSplitOptions.None);
-
-      return result;
+      return str.Split(new string[] { "\n" }, StringSplitOptions.None);
     }
 
     public void MakeDirectory(string Path)

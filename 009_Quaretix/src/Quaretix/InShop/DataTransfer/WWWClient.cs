@@ -64,15 +64,13 @@ namespace Quaretix.InShop.DataTransfer
         internal LastDownloadRequest GetLastExport(string ExchangeType)
         {
             this.InitSoapObject();
-            LastDownloadRequest resultNode = this.exchRequest.GetLastExport(ExchangeType);
-            return resultNode;
+            return this.exchRequest.GetLastExport(ExchangeType);
         }
 
         internal RequestResult ShopLogin(string UserID, string Password, string NestID, int ExchangeMode, int ExchangeDirect, string ExchangeType, string ExchangeID, string ClientComputerName, string ClientUserName, string ManagerVersion, short MasterMode, string MasterParams, string OtherParams)
         {
             this.InitSoapObject();
-            RequestResult resultNode = this.exchRequest.Login(UserID, Password, NestID, ExchangeMode, ExchangeDirect, ExchangeType, ExchangeID, ClientComputerName, ClientUserName, ManagerVersion, MasterMode, MasterParams, OtherParams);
-            return resultNode;
+            return this.exchRequest.Login(UserID, Password, NestID, ExchangeMode, ExchangeDirect, ExchangeType, ExchangeID, ClientComputerName, ClientUserName, ManagerVersion, MasterMode, MasterParams, OtherParams);
         }
 
         /// <summary>
@@ -83,15 +81,13 @@ namespace Quaretix.InShop.DataTransfer
         internal RequestResult SetExchangeEncryptionKey(string ExchangeID, string key)
         {
             InitSoapObject();
-            RequestResult resultNode = this.exchRequest.SetExchangeEncryptionKey(ExchangeID, key);
-            return resultNode;
+            return this.exchRequest.SetExchangeEncryptionKey(ExchangeID, key);
         }
 
         internal ImportStateResult GetImportStatus(string ExchangeID)
         {
             this.InitSoapObject();
-            ImportStateResult resultNode = this.exchRequest.GetImportStatus(ExchangeID);
-            return resultNode;
+            return this.exchRequest.GetImportStatus(ExchangeID);
         }
 
         /// <summary>
@@ -101,15 +97,13 @@ namespace Quaretix.InShop.DataTransfer
         internal AsyncActionState GetAsyncActionState(string asyncActionId)
         {
             this.InitSoapObject();
-            AsyncActionState requestResult = this.exchRequest.GetAsyncActionState(asyncActionId,50);
-            return requestResult;
+            return this.exchRequest.GetAsyncActionState(asyncActionId,50);
         }
 
         internal RequestResult FinishUpload(string ExchangeID, int State)
         {
             this.InitSoapObject();
-            RequestResult resultNode = this.exchRequest.FinishExchange(ExchangeID, State);
-            return resultNode;
+            return this.exchRequest.FinishExchange(ExchangeID, State);
         }
 
         private void UpdateProgress(XmlNode Node, Guid subactionId)
