@@ -345,7 +345,7 @@ namespace Quaretix.InShop.DataExchange
          
             // Picture information is handed over only when every node was processed; a cancel
             // returns earlier without it.
-            _Data.DBFileInfos = (object)exporter.PictureInfos;
+            _Data.DBFileInfos = exporter.PictureInfos;
             return finState;
         }
 
@@ -376,7 +376,7 @@ namespace Quaretix.InShop.DataExchange
             if (!isdisabled)
             {
                 EnumExchangeMode exMode = _Data.ExchangeMode;
-                string exchModeStr = ((object)Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "ExchangeMode", typeof(string), string.Empty)).ToString();
+                string exchModeStr = Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "ExchangeMode", typeof(string), string.Empty).ToString();
 
                 // Only "ALL" and "CHANGES" override the user's mode; any other value keeps it.
                 switch (exchModeStr.ToUpper())

@@ -35,7 +35,7 @@ namespace Quaretix.InShop.DataExchange
 					dp2.Value = Core.GetRole(EnumRole.Customer);
 					// The filter uses RoleID 1. SetInitProps also treats role 1 as the customer
 					// role.
-					dp2.ConstraintValue = ((Int32)1).ToString();
+					dp2.ConstraintValue = 1.ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp2);
 					break;
@@ -62,7 +62,7 @@ namespace Quaretix.InShop.DataExchange
 						dp4.Property = "New";
 						dp4.Value = 0;
 						dp4.Operator = Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.NotEqual;
-						dp4.ConstraintValue = ((Int32)1).ToString();
+						dp4.ConstraintValue = 1.ToString();
 						Props = new List<DefaultProps>();
 						Props.Add(dp4);
 					}
