@@ -2653,10 +2653,10 @@ namespace Quaretix.InShop.DataExchange
                 if (Enabled)
                 {
                     // Sets the selected language as a side effect, using the DEFLANG external id
-                    // for object type 11.
+                    // of a language.
                     tmp = gss.FindValue("ESSETTINGS", "DEFLANG");
                     if (tmp!=null)
-                        UserData.IDSelectedLanguage = _BusinessCore.GetISObjectByExternalID(_BusinessCore.GetISObjectType(11), tmp.ToString()).PrimaryKey;
+                        UserData.IDSelectedLanguage = _BusinessCore.GetISObjectByExternalID(_BusinessCore.GetISObjectType((int)ISObjectTypeEnum.LANGUAGE), tmp.ToString()).PrimaryKey;
 
                 }
             }
