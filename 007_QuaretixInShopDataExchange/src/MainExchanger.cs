@@ -257,8 +257,7 @@ namespace Quaretix.InShop.DataExchange
             
             cfgManager.LoadConfig(configPath);
 
-            string str = cfgManager.ReadValue("Shop.Exchange.Config", "AllowLongPathNames");
-            userData.AllowLongPathNames = StaticFunctions.ConvertToBool(str, true);
+            userData.AllowLongPathNames = StaticFunctions.ConvertToBool(cfgManager.ReadValue("Shop.Exchange.Config", "AllowLongPathNames"), true);
 
             userData.UploadFilesConcurrently = StaticFunctions.ConvertToBool(cfgManager.ReadValue("Shop.Exchange.Config", "OptimizeFilesUpload"), true);
             
