@@ -1728,23 +1728,23 @@ namespace Quaretix.InShop.DataExchange
 									recordCounts.IncIgnoredDeletingCount();
 								}
 							}
-							ISObjectBase tmp4;
-							if ((tmp4 = o as ISObjectBase) != null)
+							ISObjectBase objectBase;
+							if ((objectBase = o as ISObjectBase) != null)
 							{
-								if (tmp4.HasMissingKeys())
+								if (objectBase.HasMissingKeys())
 								{
 									// A product missing a reference to another product is retried
 									// after all products exist, so the Product key is dropped
 									// here.
-									if (isProductImport && tmp4.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+									if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
 									{
-										reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(tmp4, xmlNode));
-										tmp4.AllMissingKeys.Remove(typeof(Product));
+										reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+										objectBase.AllMissingKeys.Remove(typeof(Product));
 									}
 									else
                                     {
 										RetVal = EnumFinishState.WITHERRORS;
-										WriteMissingKeysForUncompleteImport(tmp4, tmp4.UniqueID);
+										WriteMissingKeysForUncompleteImport(objectBase, objectBase.UniqueID);
                                     }
 										
 								}
@@ -2920,20 +2920,20 @@ namespace Quaretix.InShop.DataExchange
                                         recordCounts.IncIgnoredDeletingCount();
                                     }
                                 }
-                                ISObjectBase tmp4;
-                                if ((tmp4 = o as ISObjectBase) != null)
+                                ISObjectBase objectBase;
+                                if ((objectBase = o as ISObjectBase) != null)
                                 {
-                                    if (tmp4.HasMissingKeys())
+                                    if (objectBase.HasMissingKeys())
                                     {
-                                        if (isProductImport && tmp4.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+                                        if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
                                         {
-                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(tmp4, xmlNode));
-                                            tmp4.AllMissingKeys.Remove(typeof(Product));
+                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+                                            objectBase.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
                                         {
                                             RetVal = EnumFinishState.WITHERRORS;
-                                            await WriteMissingKeysForUncompleteImportAsync(tmp4, tmp4.UniqueID);
+                                            await WriteMissingKeysForUncompleteImportAsync(objectBase, objectBase.UniqueID);
                                         }
                                     }
                                 }
@@ -4033,9 +4033,9 @@ namespace Quaretix.InShop.DataExchange
 
 					// Stock becomes the sum over storerooms, e.g. 5 in one and 3 in another gives
 					// 8.
-					double? tmp4 = existingProduct.ProductInStorerooms.GetSumAmount();
-                    if (tmp4.HasValue)
-                        existingProduct.AmountInStore = tmp4.Value;
+					double? sumAmount = existingProduct.ProductInStorerooms.GetSumAmount();
+                    if (sumAmount.HasValue)
+                        existingProduct.AmountInStore = sumAmount.Value;
                     isChange = true;
                 }
                 finally
@@ -4091,9 +4091,9 @@ namespace Quaretix.InShop.DataExchange
 					else
 						newProduictInStoreroom.IDES2 = newProduct.UniqueID;
 
-					double? tmp4 = await existingProduct.ProductInStorerooms.GetSumAmountAsync();
-                    if (tmp4.HasValue)
-                        existingProduct.AmountInStore = tmp4.Value;
+					double? sumAmount = await existingProduct.ProductInStorerooms.GetSumAmountAsync();
+                    if (sumAmount.HasValue)
+                        existingProduct.AmountInStore = sumAmount.Value;
                     isChange = true;
                 }
                 finally
@@ -4178,10 +4178,10 @@ namespace Quaretix.InShop.DataExchange
                     else
                         currentCounter.IncUnchangedCount();
                 }
-                ISObjectBase tmp0;
-                if ((tmp0 = o as ISObjectBase) != null)
+                ISObjectBase objectBase;
+                if ((objectBase = o as ISObjectBase) != null)
                 {
-                    if (tmp0.HasMissingKeys())
+                    if (objectBase.HasMissingKeys())
                     {
                         currentCounter.IncUncompletedCount();
                     }
