@@ -965,27 +965,27 @@ namespace ParcelFilling.ParcelFiller
                 // and Z from the used point. The X point replaces the consumed point at the same
                 // index to keep its priority; the Y and Z points go through Add, which may sort
                 // them by Z.
-                SpacePoint newPointZ = new SpacePoint(placingPoint.X + newPointDX * (placedPacket.Length + space), placingPoint.Y, placingPoint.Z);
+                SpacePoint newPointX = new SpacePoint(placingPoint.X + newPointDX * (placedPacket.Length + space), placingPoint.Y, placingPoint.Z);
 
                 // create a new point next to the placed packet
-                PlacingPoint spze = new PlacingPoint();
-                spze.Point = newPointZ;
-                spze.Name = packet.Name + "X";
-                spze.Corner = placingCorner;
+                PlacingPoint newPlacingPointX = new PlacingPoint();
+                newPlacingPointX.Point = newPointX;
+                newPlacingPointX.Name = packet.Name + "X";
+                newPlacingPointX.Corner = placingCorner;
                 placingPoints.RemoveAt(selectedPointIndex);
 
                 SpacePoint newPointY = new SpacePoint(placingPoint.X, placingPoint.Y + newPointDY * (placedPacket.Width + space), placingPoint.Z);
 
-                SpacePoint newPointHever = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * (placedPacket.Height + space));
+                SpacePoint newPointZ = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * (placedPacket.Height + space));
                 // The bound test only rejects a point beyond the far wall when growing in the
                 // positive direction. For negative growth it only requires the point to stay above
                 // the minimum.
-                if ((newPointDX > 0 && newPointZ.X < InnerContainer.MaxX) || newPointZ.X > MinX)
+                if ((newPointDX > 0 && newPointX.X < InnerContainer.MaxX) || newPointX.X > MinX)
                 {
 
-                    placingPoints.Insert(selectedPointIndex, spze);
+                    placingPoints.Insert(selectedPointIndex, newPlacingPointX);
                     if (Logger != null)
-                        Log($"..Added new point \"{spze.Name}\" at [{spze.Point.ToString()}]");
+                        Log($"..Added new point \"{newPlacingPointX.Name}\" at [{newPlacingPointX.Point.ToString()}]");
 
                 }
                 if ((newPointDY > 0 && newPointY.Y < InnerContainer.MaxY) || newPointY.Y > MinY)
@@ -995,12 +995,12 @@ namespace ParcelFilling.ParcelFiller
                         Log($"..Added new point \"{packet.Name + "Y"}\" at [{newPointY.ToString()}]");
 
                 }
-                if ((newPointDZ > 0 && newPointHever.Z < InnerContainer.MaxZ) || newPointHever.Z > MinZ)
+                if ((newPointDZ > 0 && newPointZ.Z < InnerContainer.MaxZ) || newPointZ.Z > MinZ)
                 {
 
-                    placingPoints.Add(newPointHever, placingCorner, packet.Name + "Z");
+                    placingPoints.Add(newPointZ, placingCorner, packet.Name + "Z");
                     if (Logger != null)
-                        Log($"..Added new point \"{packet.Name + "Z"}\" at [{newPointHever.ToString()}]");
+                        Log($"..Added new point \"{packet.Name + "Z"}\" at [{newPointZ.ToString()}]");
                 }
 
                 success = true;
