@@ -108,13 +108,13 @@ namespace Quaretix.InShop.DataExchange
             sb.AppendLine("</" + node.Name.ToUpper() + ">");
             sb.AppendLine("</xsl:template>");
 
-            StringBuilder sbriches = new StringBuilder();
+            StringBuilder stylesheet = new StringBuilder();
             string preFile = Path.Combine(Path.GetDirectoryName(prexlstfile), "PreCSVColl.xslt");
-            sbriches.Append(File.ReadAllText(preFile));
+            stylesheet.Append(File.ReadAllText(preFile));
             // The PreCSVColl.xslt template must contain the <innertext/> and <path/> placeholders;
             // missing ones are simply left unreplaced.
-            sbriches = sbriches.Replace("<innertext/>", sb.ToString());
-            sbriches = sbriches.Replace("<path/>", path);
+            stylesheet = stylesheet.Replace("<innertext/>", sb.ToString());
+            stylesheet = stylesheet.Replace("<path/>", path);
 
             string fileName = node.Name;
             // The parent name is used as a prefix, for example "Order-Items", so that same-named
@@ -126,7 +126,7 @@ namespace Quaretix.InShop.DataExchange
             // The file is deleted first because AppendAllText would otherwise append to the
             // previous run's content.
             File.Delete(preXSL); //kvuli vznaeni odebirani accessories
-            File.AppendAllText(preXSL, sbriches.ToString());
+            File.AppendAllText(preXSL, stylesheet.ToString());
             // Add throws if this stylesheet path was already registered.
             dicts.Add(preXSL, nodeObject);
         }
@@ -338,11 +338,11 @@ namespace Quaretix.InShop.DataExchange
                 // content.
                 File.Delete(preXSL); //kvuli vznaeni odebirani accessories
 
-                StringBuilder sbriches = new StringBuilder();
-                sbriches.Append(File.ReadAllText(prexlstfile));
-                sbriches = sbriches.Replace("<innertext/>", sb.ToString());
+                StringBuilder stylesheet = new StringBuilder();
+                stylesheet.Append(File.ReadAllText(prexlstfile));
+                stylesheet = stylesheet.Replace("<innertext/>", sb.ToString());
 
-                File.AppendAllText(preXSL, sbriches.ToString());
+                File.AppendAllText(preXSL, stylesheet.ToString());
                 if (dicts.ContainsKey(preXSL)) dicts[preXSL] = node.Name; else dicts.Add(preXSL, node.Name);
             }
         }
