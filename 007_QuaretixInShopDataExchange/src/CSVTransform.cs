@@ -730,20 +730,20 @@ namespace Quaretix.InShop.DataExchange
     /// </summary>
     private void MergeXml(string document, StringCollection colls)
     {
-      XmlDocument trash = new XmlDocument();
+      XmlDocument merged = new XmlDocument();
 
       XmlDocument doc = new XmlDocument();
 
       doc.Load(document);
 
-      trash.AppendChild(trash.ImportNode(doc.DocumentElement, false));
+      merged.AppendChild(merged.ImportNode(doc.DocumentElement, false));
 
-      Hashtable _khash = new Hashtable();
+      Hashtable keptElements = new Hashtable();
 
       object eUID;
-      XmlNode m;
-      XmlNode nadrCastNavOh;
-      XmlNode nadrCastVOh;
+      XmlNode keptElement;
+      XmlNode duplicateCollection;
+      XmlNode keptCollection;
       XmlNode nn;
 
       foreach (XmlNode nod in doc.DocumentElement.ChildNodes)
@@ -753,32 +753,32 @@ namespace Quaretix.InShop.DataExchange
         if (eUID != null && eUID.ToString() != string.Empty)
         {
 
-          if (_khash.ContainsKey(eUID.ToString().ToLower()))
+          if (keptElements.ContainsKey(eUID.ToString().ToLower()))
           {
-            m = (XmlNode)_khash[eUID.ToString().ToLower()];
+            keptElement = (XmlNode)keptElements[eUID.ToString().ToLower()];
 
             foreach (string e in colls)
             {
-              nadrCastNavOh = nod.SelectSingleNode(e);
+              duplicateCollection = nod.SelectSingleNode(e);
 
-              nadrCastVOh = m.SelectSingleNode(e);
+              keptCollection = keptElement.SelectSingleNode(e);
 
-              if (nadrCastNavOh != null)
+              if (duplicateCollection != null)
               {
-                if (nadrCastVOh == null)
+                if (keptCollection == null)
                 {
-                  nadrCastVOh = trash.ImportNode(nadrCastNavOh, true);
+                  keptCollection = merged.ImportNode(duplicateCollection, true);
 
                   // Only collections listed in colls are merged; any other child of a later
                   // duplicate is lost.
-                  m.AppendChild(nadrCastVOh);
+                  keptElement.AppendChild(keptCollection);
                 }
                 else
                 {
-                  foreach (XmlNode n in nadrCastNavOh.ChildNodes)
+                  foreach (XmlNode n in duplicateCollection.ChildNodes)
                   {
-                    nn = trash.ImportNode(n, true);
-                    nadrCastVOh.AppendChild(nn);
+                    nn = merged.ImportNode(n, true);
+                    keptCollection.AppendChild(nn);
                   }
                 }
               }
@@ -787,11 +787,11 @@ namespace Quaretix.InShop.DataExchange
           }
           else
           {
-            m = trash.ImportNode(nod, true);
+            keptElement = merged.ImportNode(nod, true);
 
-            _khash.Add(eUID.ToString().ToLower(), m);
+            keptElements.Add(eUID.ToString().ToLower(), keptElement);
 
-            trash.DocumentElement.AppendChild(m);
+            merged.DocumentElement.AppendChild(keptElement);
           }
 
         }
