@@ -798,7 +798,7 @@ namespace Quaretix.InShop.DataExchange
 
       }
 
-      trash.Save(document);
+      merged.Save(document);
     }
   }
 }
