@@ -542,9 +542,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 // passed to ConvertTo.
                 string[] splittedPhases = phases.Split(new[] { ',' });
                 Phases = new List<FeedExportPhaseEnum>();
-                foreach (var tstr in splittedPhases)
+                foreach (var phaseName in splittedPhases)
                 {
-                    FeedExportPhaseEnum item = tstr.ConvertTo<FeedExportPhaseEnum>();
+                    FeedExportPhaseEnum item = phaseName.ConvertTo<FeedExportPhaseEnum>();
                     Phases.Add(item);
                 }
 
@@ -697,10 +697,10 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
             public static BaseExportContext Create(BusinessCore core)
             {
                 var result = new BaseExportContext();
-                // jazyk protentate
+                // the active language
                 result.LangCode = core.ActiveLanguage.Code;
 
-                // domena protagonisty
+                // the domain
                 if (!string.IsNullOrEmpty(core.DomainForSEO))
                     result.Domain = core.DomainForSEO;
                 else
@@ -718,7 +718,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     }
                 }
 
-                // mena protatonstka
+                // the currency
                 result.CurrencyCode = core.PriceModule.DefaultCurrency.Code;
                 // The currency of the active profile's default language overrides the price
                 // module's default currency. This happens only when that language and its currency
@@ -727,9 +727,9 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                 {
                     IProfile profile = core.ActiveProfile as IProfile;
 
-                    Language protilang = profile.DefaultLanguage;
-                    if (protilang != null && protilang.Currency != null)
-                        result.CurrencyCode = protilang.Currency.Code;
+                    Language profileLanguage = profile.DefaultLanguage;
+                    if (profileLanguage != null && profileLanguage.Currency != null)
+                        result.CurrencyCode = profileLanguage.Currency.Code;
                 }
 
                 // country code field Co.VAT
