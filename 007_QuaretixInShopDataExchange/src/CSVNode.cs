@@ -765,9 +765,9 @@ namespace Quaretix.InShop.DataExchange
 				else
 					SubType = ItemType;
 			}
-			catch (Exception eee)
+			catch (Exception ex)
 			{
-				throw new Exception(XmlNode.Name, eee);
+				throw new Exception(XmlNode.Name, ex);
 			}
 		}
 		protected virtual string GetOwnCSVName()

@@ -123,10 +123,10 @@ namespace Quaretix.InShop.DataExchange
         protected override void GetObjectType()
         {
 
-            List<DefaultProps> pom = null;
+            List<DefaultProps> defaultProps = null;
             // The object type is taken from the element name when the type attribute is absent.
             // The type's configuration entry is looked up by its upper-cased config name.
-            ISObjectType ISType = StaticFuncs.GetIsObjectType(this._Core, StaticFunctions.GetAttributeValue(this.XmlNode, ISOBJECTTYPE_ATTR, typeof(string), this.XmlNode.Name) as string, out pom);
+            ISObjectType ISType = StaticFuncs.GetIsObjectType(this._Core, StaticFunctions.GetAttributeValue(this.XmlNode, ISOBJECTTYPE_ATTR, typeof(string), this.XmlNode.Name) as string, out defaultProps);
             BusinessObjectConfig config = (BusinessObjectConfig)_Core.Config.BusinessObjects[ISType.ConfigName.ToUpper()];
             // The item type is loaded from the assembly named in the business object
             // configuration.
