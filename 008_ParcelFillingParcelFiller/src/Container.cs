@@ -1110,11 +1110,11 @@ namespace ParcelFilling.ParcelFiller
             float minBig = maxBig;
             foreach (IPacket packet in list)
             {
-                float maxbig = (float) Math.Max(packet.Length, (float) Math.Max(packet.Width, packet.Height));
+                float maxbig = Math.Max(packet.Length, Math.Max(packet.Width, packet.Height));
                 if (maxbig < minBig)
                     minBig = maxbig;
 
-                float minSmallestP = (float)Math.Min(packet.Length, (float)Math.Min(packet.Width, packet.Height));
+                float minSmallestP = Math.Min(packet.Length, Math.Min(packet.Width, packet.Height));
                 if (minSmallestP < minSmallest)
                     minSmallest = minSmallestP;
 
@@ -1595,7 +1595,7 @@ namespace ParcelFilling.ParcelFiller
                 if (noSplitContainer)
                 {
                     // Sub-spaces smaller than 2 units in any dimension are not created.
-                    if (Math.Min((float)_maxWidth, Math.Min(_maxHeight, _remainingLength)) >= 2)
+                    if (Math.Min(_maxWidth, Math.Min(_maxHeight, _remainingLength)) >= 2)
                     {
 
                         _sideContainer = new Container(_maxWidth, _remainingLength, _maxHeight, this);
@@ -1606,18 +1606,18 @@ namespace ParcelFilling.ParcelFiller
                     }
                     // The size test subtracts the gap, but the created back container does not.
                     // The test is stricter than the size actually created.
-                    if (Math.Min((float)OriginalLength, Math.Min(OriginalWidth - (float)_maxWidth - space, OriginalHeight)) >= 2)
+                    if (Math.Min(OriginalLength, Math.Min(OriginalWidth - _maxWidth - space, OriginalHeight)) >= 2)
                     {
-                        _backContainer = new Container(OriginalLength, OriginalWidth - (float)_maxWidth, OriginalHeight, this);
+                        _backContainer = new Container(OriginalLength, OriginalWidth - _maxWidth, OriginalHeight, this);
                         _backContainer.Name = this.Name + ".Back";
                         // container for unused compartiment
                         _backContainer.Place(Axis.X, Corner.LeftRearBottom, this.RelLeftRearBottom, false, false, this);
                         Containers.Add(_backContainer);
                     }
                 }
-                if (Math.Min((float)OriginalLength, Math.Min(_maxWidth, OriginalHeight - (float)_maxHeight - space)) >= 2)
+                if (Math.Min(OriginalLength, Math.Min(_maxWidth, OriginalHeight - _maxHeight - space)) >= 2)
                 {
-                    _topContainer = new Container(OriginalLength, _maxWidth, OriginalHeight - (float)_maxHeight, this);
+                    _topContainer = new Container(OriginalLength, _maxWidth, OriginalHeight - _maxHeight, this);
                     _topContainer.Name = this.Name + ".Top";
                     // container for unused compartiment
                     _topContainer.Place(Axis.X, Corner.LeftFrontTop, this.RelLeftFrontTop, false, false, this);

@@ -53,7 +53,7 @@ namespace ParcelFilling.ParcelFiller
                     break;
                 // The last bucket is capped at max, so 0..10 with step 3 ends with the bucket (9,
                 // 10].
-                HistogramRange range = new HistogramRange(this, previousMax, iter == _Ranges.Length - 1 ? max : (float)Math.Min(i, max));
+                HistogramRange range = new HistogramRange(this, previousMax, iter == _Ranges.Length - 1 ? max : Math.Min(i, max));
                 _Ranges[iter] = range;
                 previousMax = range.Max;
                 iter++;
