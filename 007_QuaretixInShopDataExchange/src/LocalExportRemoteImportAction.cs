@@ -476,7 +476,7 @@ namespace Quaretix.InShop.DataExchange
                     if (!string.IsNullOrEmpty(picmode))
                         exporter.PicturesExportMode = StaticFunctions.ConvertTo<EnumPictureInfoSource>(picmode);
                 }
-                //Konfigurable partial data updates - FK#231416, FK@800472
+                //Configurable partial data updates
                 var partialUpdateKey = (string)StaticFunctions.GetAttributeValue(Node, "PartialDataUpdate", typeof(string),
                     string.Empty);
                 exporter.PartialDataUpdate = partialUpdateKey;

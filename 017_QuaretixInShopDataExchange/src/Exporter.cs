@@ -596,7 +596,7 @@ namespace Quaretix.InShop.DataExchange
 			// call, later Exporter instances skip it even when the update was not executed.
 			if (!_IsCatNumInISObjectEnsured.HasValue)
 			{
-				// #6951 need for update ISObject.strTextID
+				// needed for the update of ISObject.strTextID
 				var executedSvr = _BusinessCore.readSVRGarbageBool("EXCHANGE.CatNumInISObjectExecuted", false);
 				if (!executedSvr)
 					callSaveCatNumInISObject();
@@ -1124,7 +1124,6 @@ from ISObject
 									}
 								}
 
-								//#7161
 								busObject.ToXml(element, e.ExportConfig.RootItem, depth);
 								if (busObject is IConditionalTemplatePrecomileObject)
 								{

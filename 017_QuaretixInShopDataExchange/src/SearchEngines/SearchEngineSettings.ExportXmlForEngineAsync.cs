@@ -167,7 +167,6 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
                         //nastavime domainu pre tvorbu url adries
                         string domainName = domain;
-                        //SE#3809
                         core.SchemeForSeo = "http";
 
                         // domainName can differ from domain: it follows a redirect target and is
@@ -175,7 +174,6 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                         // is still used for file names and the status.
                         if (!string.IsNullOrEmpty(domainName))
                         {
-                            //SE#25113
                             //presmerovanie aj pri feedoch
                             string redirectToDomain = core.FriendlyUrlManager.GetTargetDomain("http://" + domainName);
                             // The scheme check below uses the redirect target, so the https
@@ -186,8 +184,6 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                                 domainName = redirectToDomain;
                             }
 
-                            //SE#6957
-                            //SE#3809
                             if (core.FriendlyUrlManager.IsRequiredHTTPS(domainName))
                                 core.SchemeForSeo = "https";
                         }

@@ -127,7 +127,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
         /// <summary>
         /// Write settings and engine work logs into the BS_XML_SETTINGS and BS_XML_LOG
-        /// From version 7 this parameter should be usually set to false, see CXM-2160.
+        /// From version 7 this parameter should be usually set to false.
         /// </summary>
         public bool WriteSettings { get; set; }
         /// <summary>
