@@ -582,7 +582,7 @@ namespace Quaretix.InShop.DataTransfer
                     bool Cancel;
                     // At the start of each file, the total progress bar is moved to the bytes
                     // finished so far. The cancel flag returned by this call is ignored.
-                    OnUploadingFiles((long)sendfilesize, out Cancel, Name);
+                    OnUploadingFiles(sendfilesize, out Cancel, Name);
                 }
                 currentfilename = Name;
             }      
@@ -593,7 +593,7 @@ namespace Quaretix.InShop.DataTransfer
             Cancel = false;
 
             if (OnUploadingFile != null)
-                OnUploadingFile((long)Position, out Cancel);
+                OnUploadingFile(Position, out Cancel);
 
             // The per-file listener's answer is stored in the field, and the batch loops read that
             // field after each file. The later call to the batch listener may overwrite the out
@@ -609,7 +609,7 @@ namespace Quaretix.InShop.DataTransfer
                 
 
                 if (OnUploadingFiles != null)
-                    OnUploadingFiles((long)totalUploadedSize, out Cancel, currentfilename);
+                    OnUploadingFiles(totalUploadedSize, out Cancel, currentfilename);
             }                
         }
 
@@ -634,7 +634,7 @@ namespace Quaretix.InShop.DataTransfer
                 OnInitDownloadFile(Count, Name);
 
             if (OnDownloadingFiles != null)
-                OnDownloadingFiles((long)sendfilesize, out Cancel, Name);
+                OnDownloadingFiles(sendfilesize, out Cancel, Name);
 
             currentfilename = Name;
         }
@@ -644,14 +644,14 @@ namespace Quaretix.InShop.DataTransfer
             Cancel = false;
 
             if (OnDownloadingFile != null)
-                OnDownloadingFile((long)Position, out Cancel);
+                OnDownloadingFile(Position, out Cancel);
 
             this.Cancel = Cancel;
 
             long totalUploadedSize = sendfilesize + Position;
 
             if (OnDownloadingFiles != null)
-                OnDownloadingFiles((long)totalUploadedSize, out Cancel, currentfilename);
+                OnDownloadingFiles(totalUploadedSize, out Cancel, currentfilename);
         }
 
         private void FinishDownloadFtpFile()
