@@ -314,8 +314,7 @@ namespace Quaretix.InShop.DataExchange
                     // Only products with a picture or a thumbnail contribute picture infos.
                     if (!string.IsNullOrEmpty(item.IDPicture) || !string.IsNullOrEmpty(item.IDThumbnail))
                     {
-                        var inf = item.GetPictureInfos(EnumPictureInfoSource.ProductPictures);
-                        pictures.AddRange(inf);
+                        pictures.AddRange(item.GetPictureInfos(EnumPictureInfoSource.ProductPictures));
                     }
                 }
 

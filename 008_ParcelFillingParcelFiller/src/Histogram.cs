@@ -224,8 +224,7 @@ namespace ParcelFilling.ParcelFiller
             // float edges for equality.
             if (_Step == 1 && max == min + 1)
             {
-                var result = FindRange(min + 0.1f);
-                return result as HistogramRange;
+                return FindRange(min + 0.1f) as HistogramRange;
             }
 
             foreach (var range in _Ranges)

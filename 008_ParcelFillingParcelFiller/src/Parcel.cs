@@ -602,9 +602,7 @@ namespace ParcelFilling.ParcelFiller
 			// second line, and only one packet ever goes to the third point.
 			for (int i = 0; i < packets.Count; i++)
 			{
-				var item = packets[i];
-
-				var placedPacket = new PlacedPacket(item);
+				var placedPacket = new PlacedPacket(packets[i]);
 				PlacingPoint p1 = new PlacingPoint() { Point = placePoint };
 				PlacingPoint p2 = new PlacingPoint() { Point = placePoint2 };
 				PlacingPoint p3 = new PlacingPoint() { Point = placePoint3 };

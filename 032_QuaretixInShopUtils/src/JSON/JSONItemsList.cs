@@ -73,8 +73,7 @@ namespace Quaretix.InShop.Utils.JSON
                     list.Add((string)value);
                 else
                 {
-                    var item = JSONObject.valueToString(value);
-                    list.Add(item);
+                    list.Add(JSONObject.valueToString(value));
                 }
             }
         }

@@ -265,8 +265,7 @@ namespace Quaretix.InShop.Utils.Pdf
             {
                 if (pInfo.CanWrite && pInfo.CanRead)
                 {
-                    var val = pInfo.GetValue(source);
-                    pInfo.SetValue(this, val);
+                    pInfo.SetValue(this, pInfo.GetValue(source));
                 }
             }
         }
@@ -305,8 +304,7 @@ namespace Quaretix.InShop.Utils.Pdf
                         if (!simpleType)
                         {
                             var dataStr = attributes[aItem];
-                            var data = StaticFunctions.ConvertToSystemType(dataStr, PropInfo.PropertyType);
-                            PropInfo.SetValue(this, data);
+                            PropInfo.SetValue(this, StaticFunctions.ConvertToSystemType(dataStr, PropInfo.PropertyType));
                         }
                     }
                 }
@@ -543,8 +541,7 @@ namespace Quaretix.InShop.Utils.Pdf
 
         public void Add(string[] textToAdd, AddPdfTextSetting setting)
         {
-            var t = new Tuple<string[], AddPdfTextSetting>(textToAdd, setting);
-            this.Add(t);
+            this.Add(new Tuple<string[], AddPdfTextSetting>(textToAdd, setting));
         }
 
         /// <summary>
