@@ -1095,7 +1095,7 @@ from ISObject
 					// Subscribed before the loop so the reader sees each per-object config copy
 					// raised from BeforeExportXml.
 					BeforeExportXml += new ChangeExchangeConfig(dataReader.ChangeExchangeConfig);
-					DateTime dt1 = DateTime.Now;
+					DateTime lastProgressTime = DateTime.Now;
 					string batchUID = string.Empty;
 					string catNum = string.Empty;
 					// Nesting depth handed to ToXml: 1 for the object itself, plus one each for
@@ -1161,12 +1161,12 @@ from ISObject
 							// and so on) or when more than half a second has passed since the last
 							// report. Setting Cancel in the handler stops the loop, and the
 							// finally block still saves the partial output.
-							if (OnExport != null && ((i & 0xff) == 0 || DateTime.Now.Subtract(dt1).TotalSeconds > 0.5))
+							if (OnExport != null && ((i & 0xff) == 0 || DateTime.Now.Subtract(lastProgressTime).TotalSeconds > 0.5))
 							{
 								args.Position = i;
 								OnExport(args);
 								if (args.Cancel) return EnumFinishState.CANCELLED;
-								dt1 = DateTime.Now;
+								lastProgressTime = DateTime.Now;
 							}
 						}
 						catch (Exception ex)

@@ -616,11 +616,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
 
                     if (fileLog != null) fileLog.Write(String.Format("..XML Feed: \"{0}\" DIF EXPORT \"{1}\", exported \"{2}\" records", item.Name, itemTempFile, exportedCount));
 
-                    DateTime startTime2 = DateTime.Now;
+                    DateTime updateStartTime = DateTime.Now;
                     UpdateXmlFileResult updateResult = await UpdateXmlProductFileAsync(core, item, currentlyExportedFile.XmlFileName, itemTempFile, lastExportDate, fileLog, abortableAction);
                     exportedCount = updateResult.OutputRecordsCount;
                     currentlyExportedFile.RemovedCount = updateResult.DeletedCount;
-                    currentlyExportedFile.UpdateDuration = DateTime.Now - startTime2;
+                    currentlyExportedFile.UpdateDuration = DateTime.Now - updateStartTime;
                     currentlyExportedFile.DifExport = true;
                 }
                 else

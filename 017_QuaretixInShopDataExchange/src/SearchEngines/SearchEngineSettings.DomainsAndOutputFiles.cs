@@ -956,11 +956,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = sr.ReadLine();
-                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
-                        if (s1.CompareTo(s) != 0)
+                        string cleanLine = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
+                        if (cleanLine.CompareTo(s) != 0)
                             isChange = true;
 
-                        writer.WriteLine(s1);
+                        writer.WriteLine(cleanLine);
                     }
                 }
             }
@@ -1000,11 +1000,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = await sr.ReadLineAsync();
-                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
-                        if (s1.CompareTo(s) != 0)
+                        string cleanLine = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
+                        if (cleanLine.CompareTo(s) != 0)
                             isChange = true;
 
-                        await writer.WriteLineAsync(s1);
+                        await writer.WriteLineAsync(cleanLine);
                     }
                 }
             }
