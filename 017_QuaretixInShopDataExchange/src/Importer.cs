@@ -1370,7 +1370,7 @@ namespace Quaretix.InShop.DataExchange
 
 			List<BaseBusinessObject> problematicobjects = new List<BaseBusinessObject>();
 
-			List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects2 = new List<Tuple<BaseBusinessObject, XmlNode>>();
+			List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects = new List<Tuple<BaseBusinessObject, XmlNode>>();
 			string cntQuery = string.Empty;
 			if (dataReader is AllItemsReader)
 			{
@@ -1738,7 +1738,7 @@ namespace Quaretix.InShop.DataExchange
 									// here.
 									if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
 									{
-										reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+										reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
 										objectBase.AllMissingKeys.Remove(typeof(Product));
 									}
 									else
@@ -1758,9 +1758,9 @@ namespace Quaretix.InShop.DataExchange
 							// Products whose category was missing are retried after the inserts.
 							if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
 							{
-								lock (reloadObjects2)
+								lock (reloadObjects)
 								{
-									reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
+									reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
 								}
 							}
 							else if (e.ExceptionDeepSearch("EDELETELASTDEPARTMENT"))
@@ -1881,8 +1881,8 @@ namespace Quaretix.InShop.DataExchange
 												pIdent += "CatNum='" + catNumSearch.CatalogueNumber + "'";
 												try
 												{
-													Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-													pIdent += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+													Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+													pIdent += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
 												}
 												catch (EdbItmNotExists)
 												{
@@ -2139,7 +2139,7 @@ namespace Quaretix.InShop.DataExchange
                                         {
                                             if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                             {
-                                                reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                 objectbase.AllMissingKeys.Remove(typeof(Product));
                                             }
                                             else
@@ -2187,7 +2187,7 @@ namespace Quaretix.InShop.DataExchange
                                     {
                                         if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                         {
-                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                             objectbase.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
@@ -2240,9 +2240,9 @@ namespace Quaretix.InShop.DataExchange
                             }
                             else if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                             {
-                                lock (reloadObjects2)
+                                lock (reloadObjects)
                                 {
-                                    reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                    reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                 }
                             }
 
@@ -2312,10 +2312,10 @@ namespace Quaretix.InShop.DataExchange
             int problematicUpdated = 0;
             // Retry of deferred objects: all products now exist, so references between them can be
             // resolved.
-            for (int i = 0; i < reloadObjects2.Count; i++)
+            for (int i = 0; i < reloadObjects.Count; i++)
             {
-                ISObjectBase obj = reloadObjects2[i].Item1 as ISObjectBase;
-                XmlNode xmlNode = reloadObjects2[i].Item2;
+                ISObjectBase obj = reloadObjects[i].Item1 as ISObjectBase;
+                XmlNode xmlNode = reloadObjects[i].Item2;
                 EnumSaveState recordAction = EnumSaveState.UNCHANGED;
                 try
                 {
@@ -2363,7 +2363,7 @@ namespace Quaretix.InShop.DataExchange
                     if (obj != null)
                         WriteImportError(e, obj.UniqueID, ActionName, identity);
                     else
-                        WriteImportError(e, reloadObjects2[i].Item1.PrimaryKey.ToString(), ActionName, identity);
+                        WriteImportError(e, reloadObjects[i].Item1.PrimaryKey.ToString(), ActionName, identity);
                     IncFailedCounter(recordCounts, recordAction);
                 }
             }
@@ -2424,8 +2424,8 @@ namespace Quaretix.InShop.DataExchange
                                 }
                                 try
                                 {
-                                    Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                    identity += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                    Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                    identity += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                 }
                                 catch (EdbItmNotExists)
                                 {
@@ -2569,7 +2569,7 @@ namespace Quaretix.InShop.DataExchange
 
             List<BaseBusinessObject> problematicobjects = new List<BaseBusinessObject>();
 
-            List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects2 = new List<Tuple<BaseBusinessObject, XmlNode>>();
+            List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects = new List<Tuple<BaseBusinessObject, XmlNode>>();
 
             string cntQuery = string.Empty;
             if (dataReader is AllItemsReader)
@@ -2927,7 +2927,7 @@ namespace Quaretix.InShop.DataExchange
                                     {
                                         if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
                                         {
-                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
                                             objectBase.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
@@ -2945,9 +2945,9 @@ namespace Quaretix.InShop.DataExchange
 
                                 if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                                 {
-                                    lock (reloadObjects2)
+                                    lock (reloadObjects)
                                     {
-                                        reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
+                                        reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
                                     }
                                 }
                                 else if (e.ExceptionDeepSearch("EDELETELASTDEPARTMENT"))
@@ -3059,8 +3059,8 @@ namespace Quaretix.InShop.DataExchange
                                                     pIdent += "CatNum='" + catNumSearch.CatalogueNumber + "'";
                                                     try
                                                     {
-                                                        Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                                        pIdent += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                                        Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                                        pIdent += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                                     }
                                                     catch (EdbItmNotExists)
                                                     {
@@ -3353,7 +3353,7 @@ namespace Quaretix.InShop.DataExchange
                                             {
                                                 if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                                 {
-                                                    reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                    reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                     objectbase.AllMissingKeys.Remove(typeof(Product));
                                                 }
                                                 else
@@ -3402,7 +3402,7 @@ namespace Quaretix.InShop.DataExchange
                                         {
                                             if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                             {
-                                                reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                 objectbase.AllMissingKeys.Remove(typeof(Product));
                                             }
                                             else
@@ -3456,9 +3456,9 @@ namespace Quaretix.InShop.DataExchange
                                 }
                                 else if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                                 {
-                                    lock (reloadObjects2)
+                                    lock (reloadObjects)
                                     {
-                                        reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                        reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                     }
                                 }
 
@@ -3545,10 +3545,10 @@ namespace Quaretix.InShop.DataExchange
 			    if (duplicateProductsResolver != null)
                     duplicateProductsResolver.ResolveCircularReferences();
                 int problematicUpdated = 0;
-                for (int i = 0; i < reloadObjects2.Count; i++)
+                for (int i = 0; i < reloadObjects.Count; i++)
                 {
-                    ISObjectBase obj = reloadObjects2[i].Item1 as ISObjectBase;
-                    XmlNode xmlNode = reloadObjects2[i].Item2;
+                    ISObjectBase obj = reloadObjects[i].Item1 as ISObjectBase;
+                    XmlNode xmlNode = reloadObjects[i].Item2;
                     EnumSaveState recordAction = EnumSaveState.UNCHANGED;
                     try
                     {
@@ -3604,7 +3604,7 @@ namespace Quaretix.InShop.DataExchange
                         if (obj != null)
                             await WriteImportErrorAsync(e, obj.UniqueID, ActionName, identity);
                         else
-                            await WriteImportErrorAsync(e, reloadObjects2[i].Item1.PrimaryKey.ToString(), ActionName, identity);
+                            await WriteImportErrorAsync(e, reloadObjects[i].Item1.PrimaryKey.ToString(), ActionName, identity);
                         IncFailedCounter(recordCounts, recordAction);
                     }
                 }
@@ -3667,8 +3667,8 @@ namespace Quaretix.InShop.DataExchange
                                     }
                                     try
                                     {
-                                        Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                        identity += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                        Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                        identity += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                     }
                                     catch (EdbItmNotExists)
                                     {
