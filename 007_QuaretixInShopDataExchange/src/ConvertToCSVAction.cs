@@ -294,7 +294,7 @@ namespace Quaretix.InShop.DataExchange
 
                 string ext = ".txt";
                 // ExportFileType 1 gives .csv; every other value gives .txt.
-                if (_UserData.ExportFileType == 1) ext = ".csv";
+                if (_UserData.ExportFileType == (int)EnumExchangeFile.CSV) ext = ".csv";
                 System.Text.Encoding outputEncoding = System.Text.Encoding.Default;
                 if (_UserData != null && _UserData.TxtExportAttribs != null && _UserData.TxtExportAttribs.OutputEncoding != null) outputEncoding = _UserData.TxtExportAttribs.OutputEncoding;
                 TextWriter output = new StreamWriter(Path.Combine(_UserData.DestDir, name + ext), false, outputEncoding);

@@ -594,7 +594,7 @@ namespace Quaretix.InShop.DataExchange
         {
             DeleteOldDirectories();
             _UserData.WithPictures = false;
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -642,7 +642,7 @@ namespace Quaretix.InShop.DataExchange
             if (OnDebug != null) OnDebug(this, new DebugEventArgs() { Message = "UploadToServer starting" });
             DeleteOldDirectories();
             _UserData.WithPictures = WithPictures;
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -681,7 +681,7 @@ namespace Quaretix.InShop.DataExchange
         {
             DeleteOldDirectories();
             
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
 
@@ -855,7 +855,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -888,7 +888,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -896,7 +896,7 @@ namespace Quaretix.InShop.DataExchange
             string RemoteOutDir = _UserData.RemoteOutDir = Path.Combine(GetRemoteOutDir(), _UserData.ExchangerID);
             _UserData.RemoteZipOutDir = _UserData.RemoteOutDir + "\\zip";
 
-            _UserData.ForcedImportType = 1;
+            _UserData.ForcedImportType = (int)EnumImportMode.CHANGES;
 
             List<BaseExchangeAction> ActionList = GetActionList(EnumExchangeMethod.DownloadPasswordHashes, exchCfg);
 
@@ -920,7 +920,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -928,7 +928,7 @@ namespace Quaretix.InShop.DataExchange
             string RemoteOutDir = _UserData.RemoteOutDir = Path.Combine(GetRemoteOutDir(), _UserData.ExchangerID);
             _UserData.RemoteZipOutDir = _UserData.RemoteOutDir + "\\zip";
 
-            _UserData.ForcedImportType = 1;
+            _UserData.ForcedImportType = (int)EnumImportMode.CHANGES;
 
             List<BaseExchangeAction> ActionList = GetActionList(EnumExchangeMethod.DownloadOrder, exchCfg);
 
@@ -1205,7 +1205,7 @@ namespace Quaretix.InShop.DataExchange
         /// <param name="Path"></param>
         public void OnlyImportToDB(string Path)
         {
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path;
 
             // With no selected language, the default language is used so imported values can still
@@ -1222,7 +1222,7 @@ namespace Quaretix.InShop.DataExchange
             _UserData.LocalFilesInDir = System.IO.Path.Combine(_UserData.LocalInDir, "Files\\Files");
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1259,7 +1259,7 @@ namespace Quaretix.InShop.DataExchange
         public void ImportFromESToInShop(string InputDir)
         {
             _UserData.LocalInDir = InputDir;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             if (UserData.IDSelectedLanguage > 0)
             {
@@ -1267,7 +1267,7 @@ namespace Quaretix.InShop.DataExchange
             }
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1300,7 +1300,7 @@ namespace Quaretix.InShop.DataExchange
 
         public void ExportFromInShopToES()
         {
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.ESLastExports.Clear();
 
@@ -1316,7 +1316,7 @@ namespace Quaretix.InShop.DataExchange
                 _BusinessCore.ActiveLanguage = _BusinessCore.GetLanguage(UserData.IDSelectedLanguage);
             }
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ExportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ExportXmlDocument);
@@ -1351,10 +1351,10 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public void FillDemoData()
         {
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.ExchangeMode = EnumExchangeMode.Replace;
             _UserData.InsertDisabled = false;
-            _UserData.ForcedImportType = 0;
+            _UserData.ForcedImportType = (int)EnumImportMode.ALL;
             _UserData.LocalInDir = Path.Combine(Application.CommonAppDataPath, "demodata");
             _UserData.RemoteOutDir = _UserData.LocalInDir;
             _UserData.ImportXmlDocument = Path.Combine(_UserData.LocalInDir, "activeimport.xml");
@@ -1366,7 +1366,7 @@ namespace Quaretix.InShop.DataExchange
             _UserData.LocalFilesInDir = Path.Combine(_UserData.LocalInDir, "FILES");
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1441,7 +1441,7 @@ namespace Quaretix.InShop.DataExchange
 
             UserData.ExchangeMode = EnumExchangeMode.Synchronisation;
             // 0. Download from server to local in zip dir
-            _UserData.ExchangeDirect = 2;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.SYNCHRONISATION;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -1453,7 +1453,7 @@ namespace Quaretix.InShop.DataExchange
             DirectoryFunctions.CreateDirectory(_UserData.LocalZipInDir, _UserData.AllowLongPathNames);
 
             // 1. Upload local zip to remote in zip dir        
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -1500,7 +1500,7 @@ namespace Quaretix.InShop.DataExchange
         {
             _ActionRuning = true;
             _UserData.WithPictures = false;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.ProtocolPath = Path.Combine(Application.LocalUserAppDataPath, "protocol.xml");
@@ -1548,7 +1548,7 @@ namespace Quaretix.InShop.DataExchange
             DeleteOldDirectories();
             _ActionRuning = true;
             _UserData.WithPictures = WithPictures;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
@@ -2871,7 +2871,7 @@ namespace Quaretix.InShop.DataExchange
                         action = new XslTransformAction(_UserData);
                         actionList.Add(action);
                     }
-                    if (_UserData.ExportFileType != 0)
+                    if (_UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new ConvertToCSVAction(_UserData, exchCfg, _BusinessCore);
                         actionList.Add(action);
@@ -2888,7 +2888,7 @@ namespace Quaretix.InShop.DataExchange
                 case EnumExchangeMethod.ExportFromInShopFromES:          //Presun suboru na klienta
                     action = new LocalExportAction(_BusinessCore, _UserData, exchCfg);
                     actionList.Add(action);
-                    if (_UserData.ExportFileType != 0)
+                    if (_UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new ConvertToCSVAction(_UserData, exchCfg, _BusinessCore);
                         actionList.Add(action);
@@ -2905,7 +2905,7 @@ namespace Quaretix.InShop.DataExchange
                     actionList.Add(action);
                     break;
                 case EnumExchangeMethod.LocalImportToDBAction:
-                    if (UserData.ExportFileType != 0)
+                    if (UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new CSVTransform(_BusinessCore, _UserData, exchCfg, _ImportErrorTable);
                         actionList.Add(action);

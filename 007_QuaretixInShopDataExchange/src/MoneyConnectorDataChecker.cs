@@ -56,12 +56,12 @@ namespace Quaretix.InShop.DataExchange
             if (isContextCheck)
             {
                 //kdyz se neodesila nasi data zadne omezeni zpracovani
-                if ((userData.ExchangeDirect == 1 || userData.ExchangeDirect == 2) && userData.ExchangeMode == EnumExchangeMode.Total
+                if ((userData.ExchangeDirect == (int)EnumExchangeDirect.DOWNLOAD || userData.ExchangeDirect == (int)EnumExchangeDirect.SYNCHRONISATION) && userData.ExchangeMode == EnumExchangeMode.Total
                     && !string.IsNullOrEmpty(userData.ExportType)
                     && userData.ExportType.ToLower().Contains("customers") && userData.ExportType.ToLower().Contains("catalogue"))
                     return true;
                 // Direction 0 or 2 with neither customers nor catalogue exported also passes.
-                if ((userData.ExchangeDirect == 0 || userData.ExchangeDirect == 2) && (string.IsNullOrEmpty(userData.ExportType)
+                if ((userData.ExchangeDirect == (int)EnumExchangeDirect.UPLOAD || userData.ExchangeDirect == (int)EnumExchangeDirect.SYNCHRONISATION) && (string.IsNullOrEmpty(userData.ExportType)
                     || (!userData.ExportType.ToLower().Contains("customers") && !userData.ExportType.ToLower().Contains("catalogue"))))
                     return true;
             }
@@ -74,7 +74,7 @@ namespace Quaretix.InShop.DataExchange
         {
             // Stamps are recorded as handled only when both customers and catalogue were exported
             // in a direction other than 0.
-            if (userData.ExchangeDirect != 0 && !string.IsNullOrEmpty(userData.ExportType)
+            if (userData.ExchangeDirect != (int)EnumExchangeDirect.UPLOAD && !string.IsNullOrEmpty(userData.ExportType)
                 && userData.ExportType.ToLower().Contains("customers") && userData.ExportType.ToLower().Contains("catalogue"))
             {
                 foreach (string key in LoadStamps())
