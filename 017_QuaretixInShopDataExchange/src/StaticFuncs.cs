@@ -84,9 +84,9 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp10 = new DefaultProps();
 					dp10.Constraint = "DiscountType";
 					dp10.Property = "DiscountType";
-					dp10.Value = 5;
+					dp10.Value = (int)EnumDiscountType.VOLUME;
 					dp10.Operator = EnumCompareOperator.Equal;
-					dp10.ConstraintValue = ((Int16)5).ToString();
+					dp10.ConstraintValue = ((short)EnumDiscountType.VOLUME).ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp10);
 					break;
@@ -109,7 +109,7 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp25 = new DefaultProps();
 					dp25.Constraint = "DiscountType";
 					dp25.Property = "DiscountType";
-					dp25.Value = 101;
+					dp25.Value = (int)EnumDiscountType.EXTRAPAY_1;
 					dp25.Operator = EnumCompareOperator.Equal;
 					dp25.ConstraintValue = "101";
 					Props = new List<DefaultProps>();
@@ -121,7 +121,7 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp26 = new DefaultProps();
 					dp26.Constraint = "DiscountType";
 					dp26.Property = "DiscountType";
-					dp26.Value = 102;
+					dp26.Value = (int)EnumDiscountType.EXTRAPAY_2;
 					dp26.Operator = EnumCompareOperator.Equal;
 					dp26.ConstraintValue = "102";
 					Props = new List<DefaultProps>();
@@ -133,7 +133,7 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp27 = new DefaultProps();
 					dp27.Constraint = "DiscountType";
 					dp27.Property = "DiscountType";
-					dp27.Value = 103;
+					dp27.Value = (int)EnumDiscountType.EXTRAPAY_3;
 					dp27.Operator = EnumCompareOperator.Equal;
 					dp27.ConstraintValue = "103";
 					Props = new List<DefaultProps>();
@@ -145,7 +145,7 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp28 = new DefaultProps();
 					dp28.Constraint = "DiscountType";
 					dp28.Property = "DiscountType";
-					dp28.Value = 104;
+					dp28.Value = (int)EnumDiscountType.EXTRAPAY_4;
 					dp28.Operator = EnumCompareOperator.Equal;
 					dp28.ConstraintValue = "104";
 					Props = new List<DefaultProps>();
@@ -157,7 +157,7 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp29 = new DefaultProps();
 					dp29.Constraint = "DiscountType";
 					dp29.Property = "DiscountType";
-					dp29.Value = 105;
+					dp29.Value = (int)EnumDiscountType.EXTRAPAY_5;
 					dp29.Operator = EnumCompareOperator.Equal;
 					dp29.ConstraintValue = "105";
 					Props = new List<DefaultProps>();
@@ -193,7 +193,7 @@ namespace Quaretix.InShop.DataExchange
 					{
 						dp12.Constraint = "IsActionDiscountForExchange";
 						dp12.Property = "DiscountType";
-						dp12.Value = 3;
+						dp12.Value = (int)EnumDiscountType.ACTION;
 						dp12.Operator = EnumCompareOperator.Equal;
 						dp12.ConstraintValue = "1";
 					}
@@ -201,9 +201,9 @@ namespace Quaretix.InShop.DataExchange
 					{
 						dp12.Constraint = "DiscountType";
 						dp12.Property = "DiscountType";
-						dp12.Value = 3;
+						dp12.Value = (int)EnumDiscountType.ACTION;
 						dp12.Operator = EnumCompareOperator.Equal;
-						dp12.ConstraintValue = ((Int16)3).ToString();
+						dp12.ConstraintValue = ((short)EnumDiscountType.ACTION).ToString();
 					}
 
 					Props = new List<DefaultProps>();
@@ -214,9 +214,9 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp13 = new DefaultProps();
 					dp13.Constraint = "DiscountType";
 					dp13.Property = "DiscountType";
-					dp13.Value = 1;
+					dp13.Value = (int)EnumDiscountType.PERSONAL;
 					dp13.Operator = EnumCompareOperator.Equal;
-					dp13.ConstraintValue = ((Int16)1).ToString();
+					dp13.ConstraintValue = ((short)EnumDiscountType.PERSONAL).ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp13);
 					break;
@@ -225,9 +225,9 @@ namespace Quaretix.InShop.DataExchange
 					DefaultProps dp14 = new DefaultProps();
 					dp14.Constraint = "DiscountType";
 					dp14.Property = "DiscountType";
-					dp14.Value = 2;
+					dp14.Value = (int)EnumDiscountType.SPECIAL;
 					dp14.Operator = EnumCompareOperator.Equal;
-					dp14.ConstraintValue = ((Int16)2).ToString();
+					dp14.ConstraintValue = ((short)EnumDiscountType.SPECIAL).ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp14);
 					break;
@@ -335,40 +335,40 @@ namespace Quaretix.InShop.DataExchange
 					break;
 				#region Discount, ExtraPay
 				case "volumediscount":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 5;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.VOLUME;
 					break;
 				case "actiondiscount":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 3;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.ACTION;
 					break;
 				case "personaldiscount":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 1;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.PERSONAL;
 					break;
 				case "specialdiscount":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 2;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.SPECIAL;
 					break;
 				case "extrapay_1":
 				case "settlingextrapay":
 					if(BObject.GetTotalSaveState() == EnumSaveState.New)
 					{
-						(BObject as Discount).DiscountType = 101;
+						(BObject as Discount).DiscountType = (short)EnumDiscountType.EXTRAPAY_1;
 						(BObject as Discount).IsAbsolute = true;
 					}
 					break;
 				case "extrapay_2":
 				case "authorextrapay":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 102;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.EXTRAPAY_2;
 					break;
 				case "extrapay_3":
 				case "userextrapay1":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 103;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.EXTRAPAY_3;
 					break;
 				case "extrapay_4":
 				case "userextrapay2":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 104;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.EXTRAPAY_4;
 					break;
 				case "extrapay_5":
 				case "userextrapay3":
-					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = 105;
+					if(BObject.GetTotalSaveState() == EnumSaveState.New) (BObject as Discount).DiscountType = (short)EnumDiscountType.EXTRAPAY_5;
 					break;
 				#endregion
 			}
