@@ -35,7 +35,7 @@ namespace Quaretix.InShop.DataExchange
 					dp2.Value = Core.GetRole(EnumRole.Customer);
 					// The filter uses RoleID 1. SetInitProps also treats role 1 as the customer
 					// role.
-					dp2.ConstraintValue = 1.ToString();
+					dp2.ConstraintValue = ((int)EnumRole.Customer).ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp2);
 					break;
@@ -331,7 +331,7 @@ namespace Quaretix.InShop.DataExchange
 					// (Int32.MinValue). An existing account with a role other than 1 throws
 					// EInvalidRole rather than being changed.
 					if(BObject.GetTotalSaveState() == EnumSaveState.New || (BObject as Account).IDRole == Int32.MinValue) (BObject as Account).AccountRole = Core.GetRole(EnumRole.Customer);
-					else if((BObject as Account).IDRole != 1) throw new EInvalidRole("Account already exists in another role " + (BObject as Account).IDRole.ToString());
+					else if((BObject as Account).IDRole != (int)EnumRole.Customer) throw new EInvalidRole("Account already exists in another role " + (BObject as Account).IDRole.ToString());
 					break;
 				#region Discount, ExtraPay
 				case "volumediscount":
