@@ -840,8 +840,8 @@ namespace Quaretix.InShop.DataTransfer
                     _UserData.ExportType, _UserData.ExchangerID, _UserData.ClientComputerName, _UserData.ClientUserName, _UserData.ManagerVersion, _UserData.MasterMode, _UserData.MasterParams, _UserData.OtherExchangeParams
                 );
                 _loginTime = DateTime.Now;
-                Dictionary<string, string> stuff = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
-                stuff.Add("ClientIP", retrVal.ClientIP);
+                Dictionary<string, string> loginData = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
+                loginData.Add("ClientIP", retrVal.ClientIP);
 
                 // The server can append the object types it expects to export to the login
                 // message, after the "ISObjectTypesForExport:" prefix. Only the text after the
@@ -849,9 +849,9 @@ namespace Quaretix.InShop.DataTransfer
                 if (!string.IsNullOrEmpty(retrVal.Message) && retrVal.Message.StartsWith("ISObjectTypesForExport:"))
                 {
                     string what = retrVal.Message.Substring("ISObjectTypesForExport:".Length);
-                    stuff.Add("ISObjectTypesForExport", what);
+                    loginData.Add("ISObjectTypesForExport", what);
                 }
-                OutData = stuff;
+                OutData = loginData;
 
                 // The credentials are cached only after a successful shop login. From then on, an
                 // expired session can be renewed without the caller's involvement.
