@@ -257,8 +257,7 @@ namespace Quaretix.InShop.DataExchange
             
             cfgManager.LoadConfig(configPath);
 
-            string str = cfgManager.ReadValue("Shop.Exchange.Config", "AllowLongPathNames");
-            userData.AllowLongPathNames = StaticFunctions.ConvertToBool(str, true);
+            userData.AllowLongPathNames = StaticFunctions.ConvertToBool(cfgManager.ReadValue("Shop.Exchange.Config", "AllowLongPathNames"), true);
 
             userData.UploadFilesConcurrently = StaticFunctions.ConvertToBool(cfgManager.ReadValue("Shop.Exchange.Config", "OptimizeFilesUpload"), true);
             
@@ -595,7 +594,7 @@ namespace Quaretix.InShop.DataExchange
         {
             DeleteOldDirectories();
             _UserData.WithPictures = false;
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -643,7 +642,7 @@ namespace Quaretix.InShop.DataExchange
             if (OnDebug != null) OnDebug(this, new DebugEventArgs() { Message = "UploadToServer starting" });
             DeleteOldDirectories();
             _UserData.WithPictures = WithPictures;
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -682,7 +681,7 @@ namespace Quaretix.InShop.DataExchange
         {
             DeleteOldDirectories();
             
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
 
@@ -856,7 +855,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -889,7 +888,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -897,7 +896,7 @@ namespace Quaretix.InShop.DataExchange
             string RemoteOutDir = _UserData.RemoteOutDir = Path.Combine(GetRemoteOutDir(), _UserData.ExchangerID);
             _UserData.RemoteZipOutDir = _UserData.RemoteOutDir + "\\zip";
 
-            _UserData.ForcedImportType = 1;
+            _UserData.ForcedImportType = (int)EnumImportMode.CHANGES;
 
             List<BaseExchangeAction> ActionList = GetActionList(EnumExchangeMethod.DownloadPasswordHashes, exchCfg);
 
@@ -921,7 +920,7 @@ namespace Quaretix.InShop.DataExchange
 
             processWorker = new ProcessBackgroundWorker();
 
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -929,7 +928,7 @@ namespace Quaretix.InShop.DataExchange
             string RemoteOutDir = _UserData.RemoteOutDir = Path.Combine(GetRemoteOutDir(), _UserData.ExchangerID);
             _UserData.RemoteZipOutDir = _UserData.RemoteOutDir + "\\zip";
 
-            _UserData.ForcedImportType = 1;
+            _UserData.ForcedImportType = (int)EnumImportMode.CHANGES;
 
             List<BaseExchangeAction> ActionList = GetActionList(EnumExchangeMethod.DownloadOrder, exchCfg);
 
@@ -1206,7 +1205,7 @@ namespace Quaretix.InShop.DataExchange
         /// <param name="Path"></param>
         public void OnlyImportToDB(string Path)
         {
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.LocalInDir = Path;
 
             // With no selected language, the default language is used so imported values can still
@@ -1223,7 +1222,7 @@ namespace Quaretix.InShop.DataExchange
             _UserData.LocalFilesInDir = System.IO.Path.Combine(_UserData.LocalInDir, "Files\\Files");
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1260,7 +1259,7 @@ namespace Quaretix.InShop.DataExchange
         public void ImportFromESToInShop(string InputDir)
         {
             _UserData.LocalInDir = InputDir;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             if (UserData.IDSelectedLanguage > 0)
             {
@@ -1268,7 +1267,7 @@ namespace Quaretix.InShop.DataExchange
             }
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1301,7 +1300,7 @@ namespace Quaretix.InShop.DataExchange
 
         public void ExportFromInShopToES()
         {
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.ESLastExports.Clear();
 
@@ -1317,7 +1316,7 @@ namespace Quaretix.InShop.DataExchange
                 _BusinessCore.ActiveLanguage = _BusinessCore.GetLanguage(UserData.IDSelectedLanguage);
             }
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ExportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ExportXmlDocument);
@@ -1352,10 +1351,10 @@ namespace Quaretix.InShop.DataExchange
         /// </summary>
         public void FillDemoData()
         {
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
             _UserData.ExchangeMode = EnumExchangeMode.Replace;
             _UserData.InsertDisabled = false;
-            _UserData.ForcedImportType = 0;
+            _UserData.ForcedImportType = (int)EnumImportMode.ALL;
             _UserData.LocalInDir = Path.Combine(Application.CommonAppDataPath, "demodata");
             _UserData.RemoteOutDir = _UserData.LocalInDir;
             _UserData.ImportXmlDocument = Path.Combine(_UserData.LocalInDir, "activeimport.xml");
@@ -1367,7 +1366,7 @@ namespace Quaretix.InShop.DataExchange
             _UserData.LocalFilesInDir = Path.Combine(_UserData.LocalInDir, "FILES");
 
             ExchangeConfig exchCfg;
-            if (UserData.ExportFileType == 0)
+            if (UserData.ExportFileType == (int)EnumExchangeFile.XML)
             {
                 if (_UserData.ImportXmlDocument != String.Empty)
                     exchCfg = new ExchangeConfig(_UserData.ImportXmlDocument);
@@ -1442,7 +1441,7 @@ namespace Quaretix.InShop.DataExchange
 
             UserData.ExchangeMode = EnumExchangeMode.Synchronisation;
             // 0. Download from server to local in zip dir
-            _UserData.ExchangeDirect = 2;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.SYNCHRONISATION;
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
             _UserData.LocalZipInDir = Path.Combine(_UserData.LocalInDir, "zip");
@@ -1454,7 +1453,7 @@ namespace Quaretix.InShop.DataExchange
             DirectoryFunctions.CreateDirectory(_UserData.LocalZipInDir, _UserData.AllowLongPathNames);
 
             // 1. Upload local zip to remote in zip dir        
-            _UserData.ExchangeDirect = 0;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.UPLOAD;
 
             _UserData.OutputDir = Path.Combine(_UserData.ConfigTable.DataDir, "out");
             _UserData.OutputDir = Path.Combine(_UserData.OutputDir, _UserData.ExchangerID);
@@ -1501,7 +1500,7 @@ namespace Quaretix.InShop.DataExchange
         {
             _ActionRuning = true;
             _UserData.WithPictures = false;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.ProtocolPath = Path.Combine(Application.LocalUserAppDataPath, "protocol.xml");
@@ -1549,7 +1548,7 @@ namespace Quaretix.InShop.DataExchange
             DeleteOldDirectories();
             _ActionRuning = true;
             _UserData.WithPictures = WithPictures;
-            _UserData.ExchangeDirect = 1;
+            _UserData.ExchangeDirect = (int)EnumExchangeDirect.DOWNLOAD;
 
             _UserData.LocalInDir = Path.Combine(_UserData.ConfigTable.DataDir, "in");
             _UserData.LocalInDir = Path.Combine(_UserData.LocalInDir, _UserData.ExchangerID);
@@ -2298,8 +2297,7 @@ namespace Quaretix.InShop.DataExchange
 
         private DataTransporter InitTransporter()
         {
-            DataTransporter transporter = new DataTransporter(_UserData);
-            return transporter;
+            return new DataTransporter(_UserData);
         }
 
         public event InitAction OnInitAction;
@@ -2654,10 +2652,10 @@ namespace Quaretix.InShop.DataExchange
                 if (Enabled)
                 {
                     // Sets the selected language as a side effect, using the DEFLANG external id
-                    // for object type 11.
+                    // of a language.
                     tmp = gss.FindValue("ESSETTINGS", "DEFLANG");
                     if (tmp!=null)
-                        UserData.IDSelectedLanguage = _BusinessCore.GetISObjectByExternalID(_BusinessCore.GetISObjectType(11), tmp.ToString()).PrimaryKey;
+                        UserData.IDSelectedLanguage = _BusinessCore.GetISObjectByExternalID(_BusinessCore.GetISObjectType((int)ISObjectTypeEnum.LANGUAGE), tmp.ToString()).PrimaryKey;
 
                 }
             }
@@ -2873,7 +2871,7 @@ namespace Quaretix.InShop.DataExchange
                         action = new XslTransformAction(_UserData);
                         actionList.Add(action);
                     }
-                    if (_UserData.ExportFileType != 0)
+                    if (_UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new ConvertToCSVAction(_UserData, exchCfg, _BusinessCore);
                         actionList.Add(action);
@@ -2890,7 +2888,7 @@ namespace Quaretix.InShop.DataExchange
                 case EnumExchangeMethod.ExportFromInShopFromES:          //Presun suboru na klienta
                     action = new LocalExportAction(_BusinessCore, _UserData, exchCfg);
                     actionList.Add(action);
-                    if (_UserData.ExportFileType != 0)
+                    if (_UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new ConvertToCSVAction(_UserData, exchCfg, _BusinessCore);
                         actionList.Add(action);
@@ -2907,7 +2905,7 @@ namespace Quaretix.InShop.DataExchange
                     actionList.Add(action);
                     break;
                 case EnumExchangeMethod.LocalImportToDBAction:
-                    if (UserData.ExportFileType != 0)
+                    if (UserData.ExportFileType != (int)EnumExchangeFile.XML)
                     {
                         action = new CSVTransform(_BusinessCore, _UserData, exchCfg, _ImportErrorTable);
                         actionList.Add(action);

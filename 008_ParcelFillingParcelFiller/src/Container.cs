@@ -276,14 +276,12 @@ namespace ParcelFilling.ParcelFiller
             // Local point to parent space: the recorded rotations are applied in order, then the
             // result is offset by this container's centre.
             Dimensions pointAfterRotation = ApplyRotations(new Dimensions(point.X, point.Y, point.Z));
-            SpacePoint pointAbs = new SpacePoint(Center.X + pointAfterRotation.Length, Center.Y + pointAfterRotation.Width, Center.Z + pointAfterRotation.Height);
-            return pointAbs;
+            return new SpacePoint(Center.X + pointAfterRotation.Length, Center.Y + pointAfterRotation.Width, Center.Z + pointAfterRotation.Height);
         }
 
         public Dimensions RelToParent(Dimensions ownDimensions)
         {
-            Dimensions dimensionsAfterRotation = ApplyRotations(ownDimensions);
-            return dimensionsAfterRotation;
+            return ApplyRotations(ownDimensions);
         }
 
 
@@ -502,8 +500,7 @@ namespace ParcelFilling.ParcelFiller
 
             if (IsClosed)
             {
-                bool added = AddToSubContainer(packet,context);
-                return added;
+                return AddToSubContainer(packet,context);
             }
 
 
@@ -607,8 +604,7 @@ namespace ParcelFilling.ParcelFiller
                         Close(context);
                         if (Containers.Count > 0)
                         {
-                            bool added = AddToSubContainer(packet, context);
-                            return added;
+                            return AddToSubContainer(packet, context);
                         }
                     }
                     return false;
@@ -969,27 +965,27 @@ namespace ParcelFilling.ParcelFiller
                 // and Z from the used point. The X point replaces the consumed point at the same
                 // index to keep its priority; the Y and Z points go through Add, which may sort
                 // them by Z.
-                SpacePoint newPointZ = new SpacePoint(placingPoint.X + newPointDX * (placedPacket.Length + space), placingPoint.Y, placingPoint.Z);
+                SpacePoint newPointX = new SpacePoint(placingPoint.X + newPointDX * (placedPacket.Length + space), placingPoint.Y, placingPoint.Z);
 
                 // create a new point next to the placed packet
-                PlacingPoint spze = new PlacingPoint();
-                spze.Point = newPointZ;
-                spze.Name = packet.Name + "X";
-                spze.Corner = placingCorner;
+                PlacingPoint newPlacingPointX = new PlacingPoint();
+                newPlacingPointX.Point = newPointX;
+                newPlacingPointX.Name = packet.Name + "X";
+                newPlacingPointX.Corner = placingCorner;
                 placingPoints.RemoveAt(selectedPointIndex);
 
                 SpacePoint newPointY = new SpacePoint(placingPoint.X, placingPoint.Y + newPointDY * (placedPacket.Width + space), placingPoint.Z);
 
-                SpacePoint newPointHever = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * (placedPacket.Height + space));
+                SpacePoint newPointZ = new SpacePoint(placingPoint.X, placingPoint.Y, placingPoint.Z + newPointDZ * (placedPacket.Height + space));
                 // The bound test only rejects a point beyond the far wall when growing in the
                 // positive direction. For negative growth it only requires the point to stay above
                 // the minimum.
-                if ((newPointDX > 0 && newPointZ.X < InnerContainer.MaxX) || newPointZ.X > MinX)
+                if ((newPointDX > 0 && newPointX.X < InnerContainer.MaxX) || newPointX.X > MinX)
                 {
 
-                    placingPoints.Insert(selectedPointIndex, spze);
+                    placingPoints.Insert(selectedPointIndex, newPlacingPointX);
                     if (Logger != null)
-                        Log($"..Added new point \"{spze.Name}\" at [{spze.Point.ToString()}]");
+                        Log($"..Added new point \"{newPlacingPointX.Name}\" at [{newPlacingPointX.Point.ToString()}]");
 
                 }
                 if ((newPointDY > 0 && newPointY.Y < InnerContainer.MaxY) || newPointY.Y > MinY)
@@ -999,12 +995,12 @@ namespace ParcelFilling.ParcelFiller
                         Log($"..Added new point \"{packet.Name + "Y"}\" at [{newPointY.ToString()}]");
 
                 }
-                if ((newPointDZ > 0 && newPointHever.Z < InnerContainer.MaxZ) || newPointHever.Z > MinZ)
+                if ((newPointDZ > 0 && newPointZ.Z < InnerContainer.MaxZ) || newPointZ.Z > MinZ)
                 {
 
-                    placingPoints.Add(newPointHever, placingCorner, packet.Name + "Z");
+                    placingPoints.Add(newPointZ, placingCorner, packet.Name + "Z");
                     if (Logger != null)
-                        Log($"..Added new point \"{packet.Name + "Z"}\" at [{newPointHever.ToString()}]");
+                        Log($"..Added new point \"{packet.Name + "Z"}\" at [{newPointZ.ToString()}]");
                 }
 
                 success = true;
@@ -1114,11 +1110,11 @@ namespace ParcelFilling.ParcelFiller
             float minBig = maxBig;
             foreach (IPacket packet in list)
             {
-                float maxbig = (float) Math.Max(packet.Length, (float) Math.Max(packet.Width, packet.Height));
+                float maxbig = Math.Max(packet.Length, Math.Max(packet.Width, packet.Height));
                 if (maxbig < minBig)
                     minBig = maxbig;
 
-                float minSmallestP = (float)Math.Min(packet.Length, (float)Math.Min(packet.Width, packet.Height));
+                float minSmallestP = Math.Min(packet.Length, Math.Min(packet.Width, packet.Height));
                 if (minSmallestP < minSmallest)
                     minSmallest = minSmallestP;
 
@@ -1136,8 +1132,7 @@ namespace ParcelFilling.ParcelFiller
 
             }
 
-            Box minimalPacket = new Box(minBig, minAvgBigAndSmallest, minSmallest, false);
-            return minimalPacket;
+            return new Box(minBig, minAvgBigAndSmallest, minSmallest, false);
         }
 
         private static List<PlacedPacket>[] InitBoxesInQuadrants()
@@ -1363,8 +1358,7 @@ namespace ParcelFilling.ParcelFiller
                 // it is not do much for speed when there is no things in...
                 if (context != null && context.FreeSpaceMonitor != null && _Packets.Count> PLACEDPACKETSTRESHOLD_FOR_FREESPACEMONITOR)
                 {
-                    bool result = context.FreeSpaceMonitor.CanBePlaced(packet, true);
-                    return result;
+                    return context.FreeSpaceMonitor.CanBePlaced(packet, true);
                 }
 
                 // Only the octants that hold one of the packet's corners are checked for
@@ -1469,8 +1463,7 @@ namespace ParcelFilling.ParcelFiller
                     // it is not do much for speed when there is no things in...
                     if (context != null && context.FreeSpaceMonitor != null && allPackets.Count > PLACEDPACKETSTRESHOLD_FOR_FREESPACEMONITOR)
                     {
-                        bool result = context.FreeSpaceMonitor.CanBePlaced(packet, true);
-                        return result;
+                        return context.FreeSpaceMonitor.CanBePlaced(packet, true);
                     }
 
                     if (context != null)
@@ -1602,7 +1595,7 @@ namespace ParcelFilling.ParcelFiller
                 if (noSplitContainer)
                 {
                     // Sub-spaces smaller than 2 units in any dimension are not created.
-                    if (Math.Min((float)_maxWidth, Math.Min(_maxHeight, _remainingLength)) >= 2)
+                    if (Math.Min(_maxWidth, Math.Min(_maxHeight, _remainingLength)) >= 2)
                     {
 
                         _sideContainer = new Container(_maxWidth, _remainingLength, _maxHeight, this);
@@ -1613,18 +1606,18 @@ namespace ParcelFilling.ParcelFiller
                     }
                     // The size test subtracts the gap, but the created back container does not.
                     // The test is stricter than the size actually created.
-                    if (Math.Min((float)OriginalLength, Math.Min(OriginalWidth - (float)_maxWidth - space, OriginalHeight)) >= 2)
+                    if (Math.Min(OriginalLength, Math.Min(OriginalWidth - _maxWidth - space, OriginalHeight)) >= 2)
                     {
-                        _backContainer = new Container(OriginalLength, OriginalWidth - (float)_maxWidth, OriginalHeight, this);
+                        _backContainer = new Container(OriginalLength, OriginalWidth - _maxWidth, OriginalHeight, this);
                         _backContainer.Name = this.Name + ".Back";
                         // container for unused compartiment
                         _backContainer.Place(Axis.X, Corner.LeftRearBottom, this.RelLeftRearBottom, false, false, this);
                         Containers.Add(_backContainer);
                     }
                 }
-                if (Math.Min((float)OriginalLength, Math.Min(_maxWidth, OriginalHeight - (float)_maxHeight - space)) >= 2)
+                if (Math.Min(OriginalLength, Math.Min(_maxWidth, OriginalHeight - _maxHeight - space)) >= 2)
                 {
-                    _topContainer = new Container(OriginalLength, _maxWidth, OriginalHeight - (float)_maxHeight, this);
+                    _topContainer = new Container(OriginalLength, _maxWidth, OriginalHeight - _maxHeight, this);
                     _topContainer.Name = this.Name + ".Top";
                     // container for unused compartiment
                     _topContainer.Place(Axis.X, Corner.LeftFrontTop, this.RelLeftFrontTop, false, false, this);
@@ -1746,8 +1739,7 @@ namespace ParcelFilling.ParcelFiller
         /// <returns></returns>
         private SpacePoint ApplyMove(SpacePoint point, SpacePoint move)
         {
-            SpacePoint pointAbs = new SpacePoint(point.X + move.X, point.Y + move.Y, point.Z + move.Z);
-            return pointAbs;
+            return new SpacePoint(point.X + move.X, point.Y + move.Y, point.Z + move.Z);
         }
 
         private Dimensions ApplyRotation(Dimensions dimensions, Axis rotation)
@@ -2204,8 +2196,7 @@ namespace ParcelFilling.ParcelFiller
             {
                 get
                 {
-                    string retVal = string.Join(",", this.Select(pp => pp.Name));
-                    return retVal;
+                    return string.Join(",", this.Select(pp => pp.Name));
 
                 }
             }
@@ -2334,8 +2325,7 @@ namespace ParcelFilling.ParcelFiller
             {
                 get
                 {
-                    string retVal = string.Join(",", this.Select(item => item.ToString()));
-                    return retVal;
+                    return string.Join(",", this.Select(item => item.ToString()));
 
                 }
             }

@@ -53,7 +53,7 @@ namespace ParcelFilling.ParcelFiller
                     break;
                 // The last bucket is capped at max, so 0..10 with step 3 ends with the bucket (9,
                 // 10].
-                HistogramRange range = new HistogramRange(this, previousMax, iter == _Ranges.Length - 1 ? max : (float)Math.Min(i, max));
+                HistogramRange range = new HistogramRange(this, previousMax, iter == _Ranges.Length - 1 ? max : Math.Min(i, max));
                 _Ranges[iter] = range;
                 previousMax = range.Max;
                 iter++;
@@ -224,8 +224,7 @@ namespace ParcelFilling.ParcelFiller
             // float edges for equality.
             if (_Step == 1 && max == min + 1)
             {
-                var result = FindRange(min + 0.1f);
-                return result as HistogramRange;
+                return FindRange(min + 0.1f) as HistogramRange;
             }
 
             foreach (var range in _Ranges)

@@ -1370,7 +1370,7 @@ namespace Quaretix.InShop.DataExchange
 
 			List<BaseBusinessObject> problematicobjects = new List<BaseBusinessObject>();
 
-			List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects2 = new List<Tuple<BaseBusinessObject, XmlNode>>();
+			List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects = new List<Tuple<BaseBusinessObject, XmlNode>>();
 			string cntQuery = string.Empty;
 			if (dataReader is AllItemsReader)
 			{
@@ -1728,23 +1728,23 @@ namespace Quaretix.InShop.DataExchange
 									recordCounts.IncIgnoredDeletingCount();
 								}
 							}
-							ISObjectBase tmp4;
-							if ((tmp4 = o as ISObjectBase) != null)
+							ISObjectBase objectBase;
+							if ((objectBase = o as ISObjectBase) != null)
 							{
-								if (tmp4.HasMissingKeys())
+								if (objectBase.HasMissingKeys())
 								{
 									// A product missing a reference to another product is retried
 									// after all products exist, so the Product key is dropped
 									// here.
-									if (isProductImport && tmp4.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+									if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
 									{
-										reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(tmp4, xmlNode));
-										tmp4.AllMissingKeys.Remove(typeof(Product));
+										reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+										objectBase.AllMissingKeys.Remove(typeof(Product));
 									}
 									else
                                     {
 										RetVal = EnumFinishState.WITHERRORS;
-										WriteMissingKeysForUncompleteImport(tmp4, tmp4.UniqueID);
+										WriteMissingKeysForUncompleteImport(objectBase, objectBase.UniqueID);
                                     }
 										
 								}
@@ -1758,9 +1758,9 @@ namespace Quaretix.InShop.DataExchange
 							// Products whose category was missing are retried after the inserts.
 							if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
 							{
-								lock (reloadObjects2)
+								lock (reloadObjects)
 								{
-									reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
+									reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
 								}
 							}
 							else if (e.ExceptionDeepSearch("EDELETELASTDEPARTMENT"))
@@ -1881,8 +1881,8 @@ namespace Quaretix.InShop.DataExchange
 												pIdent += "CatNum='" + catNumSearch.CatalogueNumber + "'";
 												try
 												{
-													Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-													pIdent += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+													Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+													pIdent += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
 												}
 												catch (EdbItmNotExists)
 												{
@@ -2139,7 +2139,7 @@ namespace Quaretix.InShop.DataExchange
                                         {
                                             if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                             {
-                                                reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                 objectbase.AllMissingKeys.Remove(typeof(Product));
                                             }
                                             else
@@ -2187,7 +2187,7 @@ namespace Quaretix.InShop.DataExchange
                                     {
                                         if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                         {
-                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                             objectbase.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
@@ -2240,9 +2240,9 @@ namespace Quaretix.InShop.DataExchange
                             }
                             else if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                             {
-                                lock (reloadObjects2)
+                                lock (reloadObjects)
                                 {
-                                    reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                    reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                 }
                             }
 
@@ -2312,10 +2312,10 @@ namespace Quaretix.InShop.DataExchange
             int problematicUpdated = 0;
             // Retry of deferred objects: all products now exist, so references between them can be
             // resolved.
-            for (int i = 0; i < reloadObjects2.Count; i++)
+            for (int i = 0; i < reloadObjects.Count; i++)
             {
-                ISObjectBase obj = reloadObjects2[i].Item1 as ISObjectBase;
-                XmlNode xmlNode = reloadObjects2[i].Item2;
+                ISObjectBase obj = reloadObjects[i].Item1 as ISObjectBase;
+                XmlNode xmlNode = reloadObjects[i].Item2;
                 EnumSaveState recordAction = EnumSaveState.UNCHANGED;
                 try
                 {
@@ -2363,7 +2363,7 @@ namespace Quaretix.InShop.DataExchange
                     if (obj != null)
                         WriteImportError(e, obj.UniqueID, ActionName, identity);
                     else
-                        WriteImportError(e, reloadObjects2[i].Item1.PrimaryKey.ToString(), ActionName, identity);
+                        WriteImportError(e, reloadObjects[i].Item1.PrimaryKey.ToString(), ActionName, identity);
                     IncFailedCounter(recordCounts, recordAction);
                 }
             }
@@ -2424,8 +2424,8 @@ namespace Quaretix.InShop.DataExchange
                                 }
                                 try
                                 {
-                                    Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                    identity += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                    Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                    identity += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                 }
                                 catch (EdbItmNotExists)
                                 {
@@ -2569,7 +2569,7 @@ namespace Quaretix.InShop.DataExchange
 
             List<BaseBusinessObject> problematicobjects = new List<BaseBusinessObject>();
 
-            List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects2 = new List<Tuple<BaseBusinessObject, XmlNode>>();
+            List<Tuple<BaseBusinessObject, XmlNode>> reloadObjects = new List<Tuple<BaseBusinessObject, XmlNode>>();
 
             string cntQuery = string.Empty;
             if (dataReader is AllItemsReader)
@@ -2920,20 +2920,20 @@ namespace Quaretix.InShop.DataExchange
                                         recordCounts.IncIgnoredDeletingCount();
                                     }
                                 }
-                                ISObjectBase tmp4;
-                                if ((tmp4 = o as ISObjectBase) != null)
+                                ISObjectBase objectBase;
+                                if ((objectBase = o as ISObjectBase) != null)
                                 {
-                                    if (tmp4.HasMissingKeys())
+                                    if (objectBase.HasMissingKeys())
                                     {
-                                        if (isProductImport && tmp4.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+                                        if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
                                         {
-                                            reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(tmp4, xmlNode));
-                                            tmp4.AllMissingKeys.Remove(typeof(Product));
+                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
+                                            objectBase.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
                                         {
                                             RetVal = EnumFinishState.WITHERRORS;
-                                            await WriteMissingKeysForUncompleteImportAsync(tmp4, tmp4.UniqueID);
+                                            await WriteMissingKeysForUncompleteImportAsync(objectBase, objectBase.UniqueID);
                                         }
                                     }
                                 }
@@ -2945,9 +2945,9 @@ namespace Quaretix.InShop.DataExchange
 
                                 if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                                 {
-                                    lock (reloadObjects2)
+                                    lock (reloadObjects)
                                     {
-                                        reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
+                                        reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(o, xmlNode));
                                     }
                                 }
                                 else if (e.ExceptionDeepSearch("EDELETELASTDEPARTMENT"))
@@ -3059,8 +3059,8 @@ namespace Quaretix.InShop.DataExchange
                                                     pIdent += "CatNum='" + catNumSearch.CatalogueNumber + "'";
                                                     try
                                                     {
-                                                        Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                                        pIdent += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                                        Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                                        pIdent += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                                     }
                                                     catch (EdbItmNotExists)
                                                     {
@@ -3353,7 +3353,7 @@ namespace Quaretix.InShop.DataExchange
                                             {
                                                 if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                                 {
-                                                    reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                    reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                     objectbase.AllMissingKeys.Remove(typeof(Product));
                                                 }
                                                 else
@@ -3402,7 +3402,7 @@ namespace Quaretix.InShop.DataExchange
                                         {
                                             if (isProductImport && objectbase.AllMissingKeys.ContainsKey(typeof(Product)))
                                             {
-                                                reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                                reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                                 objectbase.AllMissingKeys.Remove(typeof(Product));
                                             }
                                             else
@@ -3456,9 +3456,9 @@ namespace Quaretix.InShop.DataExchange
                                 }
                                 else if (isProductImport && e.IsExceptionDeep(typeof(ECategoryMissing)))
                                 {
-                                    lock (reloadObjects2)
+                                    lock (reloadObjects)
                                     {
-                                        reloadObjects2.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
+                                        reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectbase, xmlNode));
                                     }
                                 }
 
@@ -3545,10 +3545,10 @@ namespace Quaretix.InShop.DataExchange
 			    if (duplicateProductsResolver != null)
                     duplicateProductsResolver.ResolveCircularReferences();
                 int problematicUpdated = 0;
-                for (int i = 0; i < reloadObjects2.Count; i++)
+                for (int i = 0; i < reloadObjects.Count; i++)
                 {
-                    ISObjectBase obj = reloadObjects2[i].Item1 as ISObjectBase;
-                    XmlNode xmlNode = reloadObjects2[i].Item2;
+                    ISObjectBase obj = reloadObjects[i].Item1 as ISObjectBase;
+                    XmlNode xmlNode = reloadObjects[i].Item2;
                     EnumSaveState recordAction = EnumSaveState.UNCHANGED;
                     try
                     {
@@ -3604,7 +3604,7 @@ namespace Quaretix.InShop.DataExchange
                         if (obj != null)
                             await WriteImportErrorAsync(e, obj.UniqueID, ActionName, identity);
                         else
-                            await WriteImportErrorAsync(e, reloadObjects2[i].Item1.PrimaryKey.ToString(), ActionName, identity);
+                            await WriteImportErrorAsync(e, reloadObjects[i].Item1.PrimaryKey.ToString(), ActionName, identity);
                         IncFailedCounter(recordCounts, recordAction);
                     }
                 }
@@ -3667,8 +3667,8 @@ namespace Quaretix.InShop.DataExchange
                                     }
                                     try
                                     {
-                                        Product foundProduct2 = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
-                                        identity += ", Duplicate UID: '" + foundProduct2.UniqueID + "'";
+                                        Product foundProduct = _BusinessCore.GetProduct(catNumSearch.CatalogueNumber);
+                                        identity += ", Duplicate UID: '" + foundProduct.UniqueID + "'";
                                     }
                                     catch (EdbItmNotExists)
                                     {
@@ -4033,9 +4033,9 @@ namespace Quaretix.InShop.DataExchange
 
 					// Stock becomes the sum over storerooms, e.g. 5 in one and 3 in another gives
 					// 8.
-					double? tmp4 = existingProduct.ProductInStorerooms.GetSumAmount();
-                    if (tmp4.HasValue)
-                        existingProduct.AmountInStore = tmp4.Value;
+					double? sumAmount = existingProduct.ProductInStorerooms.GetSumAmount();
+                    if (sumAmount.HasValue)
+                        existingProduct.AmountInStore = sumAmount.Value;
                     isChange = true;
                 }
                 finally
@@ -4091,9 +4091,9 @@ namespace Quaretix.InShop.DataExchange
 					else
 						newProduictInStoreroom.IDES2 = newProduct.UniqueID;
 
-					double? tmp4 = await existingProduct.ProductInStorerooms.GetSumAmountAsync();
-                    if (tmp4.HasValue)
-                        existingProduct.AmountInStore = tmp4.Value;
+					double? sumAmount = await existingProduct.ProductInStorerooms.GetSumAmountAsync();
+                    if (sumAmount.HasValue)
+                        existingProduct.AmountInStore = sumAmount.Value;
                     isChange = true;
                 }
                 finally
@@ -4178,10 +4178,10 @@ namespace Quaretix.InShop.DataExchange
                     else
                         currentCounter.IncUnchangedCount();
                 }
-                ISObjectBase tmp0;
-                if ((tmp0 = o as ISObjectBase) != null)
+                ISObjectBase objectBase;
+                if ((objectBase = o as ISObjectBase) != null)
                 {
-                    if (tmp0.HasMissingKeys())
+                    if (objectBase.HasMissingKeys())
                     {
                         currentCounter.IncUncompletedCount();
                     }

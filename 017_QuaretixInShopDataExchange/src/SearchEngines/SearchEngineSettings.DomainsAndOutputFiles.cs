@@ -267,9 +267,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     source = await sr.ReadToEndAsync();
                 }
             }
-            List<string> ret = loadDomainsFromXmlSource(source);
-
-            return ret;
+            return loadDomainsFromXmlSource(source);
         }
 
         static private List<string> loadDomainsFromXmlSource(string xmlSource)
@@ -958,11 +956,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = sr.ReadLine();
-                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
-                        if (s1.CompareTo(s) != 0)
+                        string cleanLine = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
+                        if (cleanLine.CompareTo(s) != 0)
                             isChange = true;
 
-                        writer.WriteLine(s1);
+                        writer.WriteLine(cleanLine);
                     }
                 }
             }
@@ -1002,11 +1000,11 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
                     while (!sr.EndOfStream)
                     {
                         string s = await sr.ReadLineAsync();
-                        string s1 = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
-                        if (s1.CompareTo(s) != 0)
+                        string cleanLine = Quaretix.InShop.Misc.General.StringUtils.RemoveInvalidXmlChars(s);
+                        if (cleanLine.CompareTo(s) != 0)
                             isChange = true;
 
-                        await writer.WriteLineAsync(s1);
+                        await writer.WriteLineAsync(cleanLine);
                     }
                 }
             }
@@ -1026,8 +1024,7 @@ namespace Quaretix.InShop.DataExchange.SearchEngines
         }
         private static SqlViewCollection GetSqlViewData(BusinessCore core, SettingItem item)
         {
-            SqlViewCollection sqlViewData = new SqlViewCollection(core, item.SqlViewName);
-            return sqlViewData;
+            return new SqlViewCollection(core, item.SqlViewName);
         }
 
         /// <summary>
