@@ -402,12 +402,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						chbSendMail.Enabled = true;
 						break;
 					case 1: if (e.NewValue == CheckState.Checked) cblExchAgends.SetItemChecked(3, true);
-						if ((int)e.NewValue == (int)CheckState.Unchecked && cblExchAgends.GetItemChecked(2)) {e.NewValue = CheckState.Checked;}
+						if (e.NewValue == CheckState.Unchecked && cblExchAgends.GetItemChecked(2)) {e.NewValue = CheckState.Checked;}
 						break;
 					case 2: if (e.NewValue == CheckState.Checked) 
 						{ cblExchAgends.SetItemChecked(3, true); cblExchAgends.SetItemChecked(1, true); };
 						break;
-					case 3: if ((int)e.NewValue == (int)CheckState.Unchecked && (cblExchAgends.GetItemChecked(0) || cblExchAgends.GetItemChecked(1) || cblExchAgends.GetItemChecked(2) || cblExchAgends.GetItemChecked(4) || cblExchAgends.GetItemChecked(5)))
+					case 3: if (e.NewValue == CheckState.Unchecked && (cblExchAgends.GetItemChecked(0) || cblExchAgends.GetItemChecked(1) || cblExchAgends.GetItemChecked(2) || cblExchAgends.GetItemChecked(4) || cblExchAgends.GetItemChecked(5)))
 						{e.NewValue = CheckState.Checked;}
 						break;
 					case 4: if (e.NewValue == CheckState.Checked) 

@@ -318,19 +318,19 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			// "Products;Prices" matches ISObjectType="products".
 			foreach (XmlNode mo in document.DocumentElement.ChildNodes)
 			{
-				string schName = (string)StaticFunctions.GetAttributeValue(mo, "ISObjectType", typeof(string), mo.Name); //Ziskej schema nazev
+				string schName = StaticFunctions.GetAttributeValue(mo, "ISObjectType", typeof(string), mo.Name); //Ziskej schema nazev
 
 				//jestli patri do toho schema, pridej ho do soupisky
 				if (Array.IndexOf(ExchangeNames, schName.ToLower()) != -1)
 				{
-					schName = (string)StaticFunctions.GetAttributeValue(mo, "Description", typeof(string), mo.Name); //Ziskej schema nazev
+					schName = StaticFunctions.GetAttributeValue(mo, "Description", typeof(string), mo.Name); //Ziskej schema nazev
 					MyDictEntry mde = new MyDictEntry();
 
 					mde.Key = mo.Name;
 					mde.Value = schName;
 					// Nodes without the attribute count as built in; only merged templates carry
 					// "false".
-					mde.BuiltIn = (bool)StaticFunctions.GetAttributeValue(mo, "BuiltIn", typeof(bool), true);
+					mde.BuiltIn = StaticFunctions.GetAttributeValue(mo, "BuiltIn", typeof(bool), true);
 
 					int idx = -1;
 					if (Combo != null)
@@ -338,7 +338,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 					_Entries.Add(mde);
 
-					bool preselected = (bool)StaticFunctions.GetAttributeValue(mo, "DefTemp", typeof(bool), false);
+					bool preselected = StaticFunctions.GetAttributeValue(mo, "DefTemp", typeof(bool), false);
 					// Only the first DefTemp node counts, and only when the caller gave no
 					// selection. After that, selected is no longer empty.
 					if (selected == string.Empty && preselected == true)

@@ -62,7 +62,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						if (IsUniqueID)
 							_Caption = "Unikátní ID";
 						else
-							_Caption = (string) Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(Data, "TreeName", typeof(string), Data.Name);
+							_Caption = Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(Data, "TreeName", typeof(string), Data.Name);
 					}
 					return _Caption;
 				}
@@ -159,7 +159,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				get
 				{
 					if (_Name == null)
-						_Name = (string) Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(Node, "TreeName", Node.Name);
+						_Name = Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(Node, "TreeName", Node.Name);
 
 					return _Name;
 				}
@@ -256,7 +256,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		private bool NodeIsEnabledForLang(System.Xml.XmlNode node)
 		{
-			string str = (string) Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "TreeLangSelect", typeof(string), string.Empty);
+			string str = Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "TreeLangSelect", typeof(string), string.Empty);
 			switch (str.ToLower())
 			{						
 				case "all":
@@ -276,7 +276,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 		{
 			// A disabled or language-excluded node drops its whole subtree, since the recursion
 			// sits inside these checks.
-			if (!(bool) Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "TreeDisabled", typeof(bool), false))
+			if (!Quaretix.InShop.Misc.General.StaticFunctions.GetAttributeValue(node, "TreeDisabled", typeof(bool), false))
 			{
 				if (NodeIsEnabledForLang(node))
 				{

@@ -36,7 +36,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             _protocolControl.Top = 0;
             _protocolControl.Left = 0;
             this.panel1.Controls.Add(_protocolControl);
-            _protocolControl.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+            _protocolControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
         }
 
         #region Protocol Document

@@ -199,10 +199,10 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
       try
       {
         // A skipped node also drops its whole subtree from the tree, so it can never be exported.
-        if ((bool)General.StaticFunctions.GetAttributeValue(node, "TreeDisabled", typeof(bool), false))
+        if (General.StaticFunctions.GetAttributeValue(node, "TreeDisabled", typeof(bool), false))
           return;
 
-        string strMode = (string)General.StaticFunctions.GetAttributeValue(node, "mode", typeof(string), "all");
+        string strMode = General.StaticFunctions.GetAttributeValue(node, "mode", typeof(string), "all");
         if (strMode == "onlyimport") // nebude se zobrazovat v export tree
           return;
 
@@ -227,7 +227,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         bool IsChecked = ParentNode != null && ParentNode.Checked;
         // An explicit TreeChecked attribute wins. Without one, a node starts with its parent's
         // tick, and the top node starts unticked.
-        tn.Checked = (bool)General.StaticFunctions.GetAttributeValue(node, "TreeChecked", typeof(bool), IsChecked);
+        tn.Checked = General.StaticFunctions.GetAttributeValue(node, "TreeChecked", typeof(bool), IsChecked);
         Nodes.Add(tn);
 
         for (int i = 0; i < node.ChildNodes.Count; i++)
@@ -253,7 +253,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
     private bool NodeIsEnabledForLang(XmlNode node)
     {
-      string mode = (string)General.StaticFunctions.GetAttributeValue(node, "TreeLangSelect", typeof(string), String.Empty);
+      string mode = General.StaticFunctions.GetAttributeValue(node, "TreeLangSelect", typeof(string), String.Empty);
       switch (mode.ToLower())
       {
         // A missing or unknown TreeLangSelect value always shows the node.
@@ -551,7 +551,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
           this.lFieldName.Text = GetCSVName(tag.Name, this.treeView1.SelectedNode);
         }
 
-        this.lNodeDescript.Text = (string)General.StaticFunctions.GetAttributeValue(tag, "TreeDescription", typeof(string), string.Empty);
+        this.lNodeDescript.Text = General.StaticFunctions.GetAttributeValue(tag, "TreeDescription", typeof(string), string.Empty);
       }
       catch (Exception exc)
       {
