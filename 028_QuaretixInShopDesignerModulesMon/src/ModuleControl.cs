@@ -69,10 +69,10 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
 
                 // Countries and currencies pass null valid values, so no list of allowed codes is
                 // given for those grids.
-                UIMappingHelper.BuildDataGridViewRow(dgvPriceLists, InstanceInfo.Infrastructure.BusinessCore.GetPriceLists(), ((DataConnectorSettings)connectorManager.Settings).PriceListMapping, validValues, (o => ((PriceList)o).Description));
-                UIMappingHelper.BuildDataGridViewRow(dgvCountries, InstanceInfo.Infrastructure.BusinessCore.GetCountries(), ((DataConnectorSettings)connectorManager.Settings).CountryMapping, null, (o => ((Country)o).Name));
-                UIMappingHelper.BuildDataGridViewRow(dgvCurrencies, InstanceInfo.Infrastructure.BusinessCore.GetCurrencies(), ((DataConnectorSettings)connectorManager.Settings).CurrencyMapping, null, (o => ((Currency)o).Code));
-                UIMappingHelper.BuildDataGridViewRow(dgvMappingStorages, InstanceInfo.Infrastructure.BusinessCore.GetStorerooms(), ((DataConnectorSettings)connectorManager.Settings).StoreMapping, validStorerooms, (o => ((Storeroom)o).Name));
+                UIMappingHelper.BuildDataGridViewRow(dgvPriceLists, InstanceInfo.Infrastructure.BusinessCore.GetPriceLists(), connectorManager.Settings.PriceListMapping, validValues, (o => ((PriceList)o).Description));
+                UIMappingHelper.BuildDataGridViewRow(dgvCountries, InstanceInfo.Infrastructure.BusinessCore.GetCountries(), connectorManager.Settings.CountryMapping, null, (o => ((Country)o).Name));
+                UIMappingHelper.BuildDataGridViewRow(dgvCurrencies, InstanceInfo.Infrastructure.BusinessCore.GetCurrencies(), connectorManager.Settings.CurrencyMapping, null, (o => ((Currency)o).Code));
+                UIMappingHelper.BuildDataGridViewRow(dgvMappingStorages, InstanceInfo.Infrastructure.BusinessCore.GetStorerooms(), connectorManager.Settings.StoreMapping, validStorerooms, (o => ((Storeroom)o).Name));
             }
         }
 
@@ -132,12 +132,12 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                 showWarning(DCWarningSetupEnum.SetupNotReady);
                 return;
             }
-            ((MoneyConnectorConvertor)((DataConnectorManager)connectorManager).Convertor).Agenda = cmbAgenda.SelectedItem != null ? ((MoneyAgenda)cmbAgenda.SelectedItem).Code : "";
+            ((MoneyConnectorConvertor)connectorManager.Convertor).Agenda = cmbAgenda.SelectedItem != null ? ((MoneyAgenda)cmbAgenda.SelectedItem).Code : "";
             try
             {
                 // If the check throws, the buttons and the warning keep their previous state; only
                 // the message is shown.
-                if (((DataConnectorManager)connectorManager).Convertor.IsConvertRequire())
+                if (connectorManager.Convertor.IsConvertRequire())
                 {
                     tsbExport.Enabled = false;
                     tsbImport.Enabled = false;
@@ -215,7 +215,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                 // Settings are saved before the config is generated, so the wizard works with the
                 // values currently in the form.
                 Save();
-                ValidResult validData = ((DataConnectorManager)connectorManager).GenerateConfig();
+                ValidResult validData = connectorManager.GenerateConfig();
 
                 if (validData != null && validData.IsValid)
                 {
@@ -225,8 +225,8 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                     // exchange wizard.
                     if (wizardMode == WizardMode.Unknown)//Konverze
                     {
-                        DataConvertorForm dataConvertorFormDialog = new DataConvertorForm(((DataConnectorManager)connectorManager).Convertor);
-                        ((DataConnectorManager)connectorManager).Convertor.OpenKeyDataEncrypted();
+                        DataConvertorForm dataConvertorFormDialog = new DataConvertorForm(connectorManager.Convertor);
+                        connectorManager.Convertor.OpenKeyDataEncrypted();
                         {
                             // Key data is opened before the dialog and closed in finally, so it is
                             // closed even if the dialog or the nested wizard throws.
@@ -241,7 +241,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                             }
                             finally
                             {
-                                ((DataConnectorManager)connectorManager).Convertor.CloseKeyDataEncrypted();
+                                connectorManager.Convertor.CloseKeyDataEncrypted();
                             }
                         }
 
@@ -585,7 +585,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
 
 
                 // The info form is modal and opens while events are still locked.
-                if (((DataConnectorSettings)connectorManager.Settings).ShowInfoForm)
+                if (connectorManager.Settings.ShowInfoForm)
                     new InfoForm(connectorManager).ShowDialog();
             }
             finally
