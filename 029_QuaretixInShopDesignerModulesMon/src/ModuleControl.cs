@@ -177,7 +177,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule
         /// </summary>
         private void showWarning(DCWarningSetupEnum warning)
         {
-            InstanceInfo.Infrastructure.FormPlacementManager.saveProperty((Control)null, string.Empty, "MoneyS5ConnectorReady", false);
+            InstanceInfo.Infrastructure.FormPlacementManager.saveProperty(null, string.Empty, "MoneyS5ConnectorReady", false);
             warningControl.Visible = true;
             // Only the two enum values below set text. Any other value shows the panel with its
             // previous caption and message.
@@ -199,7 +199,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule
         /// </summary>
         private void hideWarning()
         {
-            InstanceInfo.Infrastructure.FormPlacementManager.saveProperty((Control)null, string.Empty, "MoneyS5ConnectorReady", true);
+            InstanceInfo.Infrastructure.FormPlacementManager.saveProperty(null, string.Empty, "MoneyS5ConnectorReady", true);
             warningControl.Visible = false;
         }
 
@@ -233,7 +233,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule
                         connectorManager.Convertor.OpenKeyDataEncrypted();
                         try
                         {
-                            converter.ShowDialog((System.Windows.Forms.IWin32Window)base.ParentForm);
+                            converter.ShowDialog(base.ParentForm);
                             // The migration dialog can ask for another wizard to follow. That
                             // opens a nested ShowWizard call, which saves and validates again,
                             // while the key data is still open.
@@ -251,11 +251,11 @@ namespace Quaretix.InShop.Designer.Modules.MoneyS5ConnectorModule
                     else
                     {
                         ExchangeWizard wizard = new ExchangeWizard(wizardMode, connectorManager);
-                        wizard.ShowDialog((System.Windows.Forms.IWin32Window)base.ParentForm);
+                        wizard.ShowDialog(base.ParentForm);
                         // Only a wizard that changed data records MoneyS5 as the last used
                         // exchange and reloads other modules. Migration never sets refresh.
                         refresh = wizard.DataWereChanged;
-                        if (refresh) InstanceInfo.Infrastructure.FormPlacementManager.saveProperty((Control)null, string.Empty, "LastUsedES", "MoneyS5");
+                        if (refresh) InstanceInfo.Infrastructure.FormPlacementManager.saveProperty(null, string.Empty, "LastUsedES", "MoneyS5");
                     }
                     RefreshHistory();
                     if (refresh)
