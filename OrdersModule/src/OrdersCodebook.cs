@@ -281,7 +281,7 @@ namespace Quaretix.InShop.Designer.Modules.Orders
         protected override void CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
             base.CellValueNeeded(sender, e);
-            Order order = (Order)(object)GetItemFromCollection(e.RowIndex);
+            Order order = (Order)GetItemFromCollection(e.RowIndex);
             if (DataGrid.Columns[e.ColumnIndex].Name == "state")
                 e.Value = stateName(order.OrderState);
             else if (DataGrid.Columns[e.ColumnIndex].Name == "customer")
@@ -298,7 +298,7 @@ namespace Quaretix.InShop.Designer.Modules.Orders
             DataGridViewCellPaintingEventArgs cell = e.GridViewCellPaintingEventArgs;
             if (DataGrid.Columns[cell.ColumnIndex].Name != "state" || DataCollection == null || cell.RowIndex >= DataCollection.Count)
                 return;
-            Color? color = stateColor(((Order)(object)GetItemFromCollection(cell.RowIndex)).OrderState);
+            Color? color = stateColor(((Order)GetItemFromCollection(cell.RowIndex)).OrderState);
             if (color.HasValue)
                 cell.CellStyle.BackColor = color.Value;
         }
