@@ -23,15 +23,14 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             // every section unchanged, price settings included.
             if (!CheckOrderSettings()) return false;
 
-            GlobalSettValue value;
             // Without a selected country, the stored default country is left as it was.
             if (selectedCountry != null)
-                value = priceSettings.SetValue("BASIC", "DEFAULTCOUNTRY", selectedCountry.ISObject.ExternalID);
-            value = priceSettings.SetValue("BASIC", "IAMTAXPAYER", chkIAmTaxPayer.Checked);
-            value = priceSettings.SetValue("BASIC", "SHIPPING_VATRATE_BYPRODUCTS", chkShippingVATRateByOrderedProducts.Checked);
-            value = priceSettings.SetValue("BASIC", "RECALCAFTERMULTIPLICATION.ENABLED", chkPriceRecalcAfterMultiplicationEnabled.Checked);
-            value = priceSettings.SetValue("BASIC", "RECALCAFTERMULTIPLICATION.MODE", cbPriceRecalcAfterMultiplicationMode.SelectedIndex);
-            value = priceSettings.SetValue("BASIC", "USINGBUYINGPRICE", cbUsingBuyingPrice.Checked);
+                priceSettings.SetValue("BASIC", "DEFAULTCOUNTRY", selectedCountry.ISObject.ExternalID);
+            priceSettings.SetValue("BASIC", "IAMTAXPAYER", chkIAmTaxPayer.Checked);
+            priceSettings.SetValue("BASIC", "SHIPPING_VATRATE_BYPRODUCTS", chkShippingVATRateByOrderedProducts.Checked);
+            priceSettings.SetValue("BASIC", "RECALCAFTERMULTIPLICATION.ENABLED", chkPriceRecalcAfterMultiplicationEnabled.Checked);
+            priceSettings.SetValue("BASIC", "RECALCAFTERMULTIPLICATION.MODE", cbPriceRecalcAfterMultiplicationMode.SelectedIndex);
+            priceSettings.SetValue("BASIC", "USINGBUYINGPRICE", cbUsingBuyingPrice.Checked);
             // The price module gets the new flag straight away, before the price section itself is
             // saved further down.
             InstanceInfo.Infrastructure.BusinessCore.PriceModule.UsingBuyingPrice = cbUsingBuyingPrice.Checked;
@@ -50,7 +49,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 buyingPriceDiscount.Save();
                 role.Save();
             }
-            value = priceSettings.SetValue("BASIC", "USINGRECOMMENDEDPRICE", cbUsingRecommendedPrice.Checked);
+            priceSettings.SetValue("BASIC", "USINGRECOMMENDEDPRICE", cbUsingRecommendedPrice.Checked);
             InstanceInfo.Infrastructure.BusinessCore.PriceModule.UsingRecommendedPrice = cbUsingRecommendedPrice.Checked;
             if (leRecommendedPriceMargin.Enabled)
             {
@@ -60,7 +59,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 recommPriceDiscount.Save();
                 role.Save();
             }
-            value = priceSettings.SetValue("BASIC", "CHECKPRICEVERSUSBUYING", cbCheckPriceVersusBuying.Checked);
+            priceSettings.SetValue("BASIC", "CHECKPRICEVERSUSBUYING", cbCheckPriceVersusBuying.Checked);
             if (leMinBuyingPriceMargin.Enabled)
             {
                 if (minBuyingPriceDiscount == null)
@@ -70,42 +69,42 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 role.Save();
             }
             // The stored codes start at 1, so the first combo entry (index 0) is saved as 1.
-            value = priceSettings.SetValue("BASIC", "COMPONENTDISCOUNTAPPLYWAY", this.cmbComponentDiscountApplyWay.SelectedIndex + 1);
-            value = priceSettings.SetValue("BASIC", "COMPONENTROUNDINGTYPE", cmbPriceRoundingType.SelectedIndex + 1);
-            value = priceSettings.SetValue("BASIC", "COMPONENTROUNDINGMASK", Convert.ToDouble(cmbPriceRoundingMask.SelectedItem, new CultureInfo("en-US")));
-            value = priceSettings.SetValue("BASIC", "NOTAPPPLYDISCOUNTONTINDIVIDUALPRICE", chbIndividualPrice.Checked);
-            value = priceSettings.SetValue("BASIC", "NOTAPPPLYDISCOUNTONTGROUPPRICE", chbPriceGroup.Checked);
-            value = priceSettings.SetValue("BASIC", "DISCOUNTWAY", cbDiscountWay.SelectedIndex);
-            value = priceSettings.SetValue("BASIC", "SPDISCOUNTWAY", cbSpDiscountWay.SelectedIndex);
-            value = priceSettings.SetValue("BASIC", "MINSELLINGPRICEIN30DAYSASCATALOGUEPRICE", this.chkUseMinHistoricPriceAsCataloguePrice.Checked);
-            value = priceSettings.SetValue("BASIC", "MINSELLINGPRICEIN30DAYS_EUONLY", this.chkMinHistoricPriceOnlyInEU.Checked);
+            priceSettings.SetValue("BASIC", "COMPONENTDISCOUNTAPPLYWAY", this.cmbComponentDiscountApplyWay.SelectedIndex + 1);
+            priceSettings.SetValue("BASIC", "COMPONENTROUNDINGTYPE", cmbPriceRoundingType.SelectedIndex + 1);
+            priceSettings.SetValue("BASIC", "COMPONENTROUNDINGMASK", Convert.ToDouble(cmbPriceRoundingMask.SelectedItem, new CultureInfo("en-US")));
+            priceSettings.SetValue("BASIC", "NOTAPPPLYDISCOUNTONTINDIVIDUALPRICE", chbIndividualPrice.Checked);
+            priceSettings.SetValue("BASIC", "NOTAPPPLYDISCOUNTONTGROUPPRICE", chbPriceGroup.Checked);
+            priceSettings.SetValue("BASIC", "DISCOUNTWAY", cbDiscountWay.SelectedIndex);
+            priceSettings.SetValue("BASIC", "SPDISCOUNTWAY", cbSpDiscountWay.SelectedIndex);
+            priceSettings.SetValue("BASIC", "MINSELLINGPRICEIN30DAYSASCATALOGUEPRICE", this.chkUseMinHistoricPriceAsCataloguePrice.Checked);
+            priceSettings.SetValue("BASIC", "MINSELLINGPRICEIN30DAYS_EUONLY", this.chkMinHistoricPriceOnlyInEU.Checked);
 
-            value = priceSettings.SetValue("AMOUNTPRICES", "APPLYAMOUNTPRICES", chbAmountPricesEnabled.Checked);
+            priceSettings.SetValue("AMOUNTPRICES", "APPLYAMOUNTPRICES", chbAmountPricesEnabled.Checked);
             // When nothing is selected, 0 is stored as the discount apply mode.
             if (cbAplyDiscountOnAmountPrices.SelectedItem != null)
-                value = priceSettings.SetValue("AMOUNTPRICES", "DISCOUNTAPPLY", (int)(cbAplyDiscountOnAmountPrices.SelectedItem as ComboItem).Value);
+                priceSettings.SetValue("AMOUNTPRICES", "DISCOUNTAPPLY", (int)(cbAplyDiscountOnAmountPrices.SelectedItem as ComboItem).Value);
             else
-                value = priceSettings.SetValue("AMOUNTPRICES", "DISCOUNTAPPLY", 0);
+                priceSettings.SetValue("AMOUNTPRICES", "DISCOUNTAPPLY", 0);
             // When nothing is selected, the minimum limit is treated as included.
             if (cbAmountLimit.SelectedItem != null)
-                value = priceSettings.SetValue("AMOUNTPRICES", "INCLUDEMINLIMIT", (bool)(cbAmountLimit.SelectedItem as ComboItem).Value);
+                priceSettings.SetValue("AMOUNTPRICES", "INCLUDEMINLIMIT", (bool)(cbAmountLimit.SelectedItem as ComboItem).Value);
             else
-                value = priceSettings.SetValue("AMOUNTPRICES", "INCLUDEMINLIMIT", true);
-            value = priceSettings.SetValue("AMOUNTPRICES", "ALWAYSUSEBETTERAMOUNTPRICE", this.chkAlwaysUseBetterAmountPrice.Checked, true);
+                priceSettings.SetValue("AMOUNTPRICES", "INCLUDEMINLIMIT", true);
+            priceSettings.SetValue("AMOUNTPRICES", "ALWAYSUSEBETTERAMOUNTPRICE", this.chkAlwaysUseBetterAmountPrice.Checked, true);
             
-            value = priceSettings.SetValue("UNITPRICES", "AUTOONLYMAINUNIT", this.chbAutoContentUnitOnlyMain.Checked, true);
+            priceSettings.SetValue("UNITPRICES", "AUTOONLYMAINUNIT", this.chbAutoContentUnitOnlyMain.Checked, true);
 
-            value = priceSettings.SetValue("ACTIONPRICES", "USEACTIONPRICEONLYFORSELECTEDCURRENCY", this.rbActionPriceRecalcDisabled.Checked, true);
-            value = priceSettings.SetValue("ACTIONPRICES", "USEACTIONDISCOUNTLIMITONACTIONPRICE", this.chkUseActionDiscountLimitOnActionPrice.Checked, true);
-            value = priceSettings.SetValue("ACTIONPRICES", "ACTIONPRICERECALCFORCURRENCIESWHENNOACTIONDISCOUNT", this.chkActionPriceRecalcOnlyWithoutActionDiscount.Checked, true);
-            value = priceSettings.SetValue("ACTIONPRICES", "ALWAYSUSEBETTERACTIONPRICE", this.chkAlwaysUseBetterActionPrice.Checked, true);
+            priceSettings.SetValue("ACTIONPRICES", "USEACTIONPRICEONLYFORSELECTEDCURRENCY", this.rbActionPriceRecalcDisabled.Checked, true);
+            priceSettings.SetValue("ACTIONPRICES", "USEACTIONDISCOUNTLIMITONACTIONPRICE", this.chkUseActionDiscountLimitOnActionPrice.Checked, true);
+            priceSettings.SetValue("ACTIONPRICES", "ACTIONPRICERECALCFORCURRENCIESWHENNOACTIONDISCOUNT", this.chkActionPriceRecalcOnlyWithoutActionDiscount.Checked, true);
+            priceSettings.SetValue("ACTIONPRICES", "ALWAYSUSEBETTERACTIONPRICE", this.chkAlwaysUseBetterActionPrice.Checked, true);
 
-            value = priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRates", chkAutoUpdateExchangeRates.Checked, true);
-            value = priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRatesFrom", cbAutoExchangeRatesFrom.SelectedItem.ToString(), true);
-            value = priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRatesPeriod", cbAutoUpdatePeriod.SelectedItem.ToString(), true);
+            priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRates", chkAutoUpdateExchangeRates.Checked, true);
+            priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRatesFrom", cbAutoExchangeRatesFrom.SelectedItem.ToString(), true);
+            priceSettings.SetValue("INTERNATIONAL", "AutoUpdateCurrencyRatesPeriod", cbAutoUpdatePeriod.SelectedItem.ToString(), true);
 
-            value = priceSettings.SetValue("INTERNATIONAL", "VATMODE", this.cbInternationalVATMode.SelectedIndex + 1, true);
-            value = priceSettings.SetValue("INTERNATIONAL", "IAMTAXPAYERINEU", this.chkIAmTaxPayerInEU.Checked, true);
+            priceSettings.SetValue("INTERNATIONAL", "VATMODE", this.cbInternationalVATMode.SelectedIndex + 1, true);
+            priceSettings.SetValue("INTERNATIONAL", "IAMTAXPAYERINEU", this.chkIAmTaxPayerInEU.Checked, true);
 
             string iRecalcMode = String.Empty;
             // When the checkbox is off, an empty string is stored, which leaves no recalculation
@@ -129,9 +128,9 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 }
             }
 
-            value = priceSettings.SetValue("INTERNATIONAL", "RECALC_VAT_PRICETYPE", iRecalcMode);
-            value = priceSettings.SetValue("INTERNATIONAL", "NO_VAT_OUTSIDE_EU", this.chkNoVATOutsideEU.Checked);
-            value = priceSettings.SetValue("INTERNATIONAL", "NO_VAT_TO_REGISTERED_FOR_VAT_IN_EU", this.chkAllowNoVatToRegisteredInEU.Checked);
+            priceSettings.SetValue("INTERNATIONAL", "RECALC_VAT_PRICETYPE", iRecalcMode);
+            priceSettings.SetValue("INTERNATIONAL", "NO_VAT_OUTSIDE_EU", this.chkNoVATOutsideEU.Checked);
+            priceSettings.SetValue("INTERNATIONAL", "NO_VAT_TO_REGISTERED_FOR_VAT_IN_EU", this.chkAllowNoVatToRegisteredInEU.Checked);
 
             // NONE is kept when no verification level is selected.
             EnumTaxPayerVerificationLevel iVerificationLevel = EnumTaxPayerVerificationLevel.NONE;
@@ -141,12 +140,12 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             // The variable is reused here to hold the name of the verification level, not a
             // recalculation mode.
             iRecalcMode = iVerificationLevel.ToString();
-            value = priceSettings.SetValue("INTERNATIONAL", "REGISTERED_FOR_VAT_VERIFICATION_LEVEL", iRecalcMode);
+            priceSettings.SetValue("INTERNATIONAL", "REGISTERED_FOR_VAT_VERIFICATION_LEVEL", iRecalcMode);
 
-            value = priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_EU", this.chkNoOnlinePaymentWithoutVATInEU.Checked);
-            value = priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_LOCAL", this.chkNoOnlinePaymentWithoutVATLocal.Checked);
+            priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_EU", this.chkNoOnlinePaymentWithoutVATInEU.Checked);
+            priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_LOCAL", this.chkNoOnlinePaymentWithoutVATLocal.Checked);
 
-            value = priceSettings.SetValue("INTERNATIONAL", "COUNTRYBYIP_REQUIRED", this.chkCheckCountryByIP.Checked);
+            priceSettings.SetValue("INTERNATIONAL", "COUNTRYBYIP_REQUIRED", this.chkCheckCountryByIP.Checked);
 
             // Each section calls PrepareForUpdate before Save, and that order is kept for the
             // order and price-adjust sections too.
@@ -154,10 +153,10 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             priceSettings.Save();
 
             // save order settings
-            value = orderSettings.SetValue("GENERAL", "EXPIRATIONTIME", int.Parse(leExpirationTime.Text));
-            value = orderSettings.SetValue("GENERAL", "ORDERROUNDINGTYPE", cmbOrderRoundingType.SelectedIndex + 1);
-            value = orderSettings.SetValue("GENERAL", "ORDERROUNDINGMASK", Convert.ToDouble(cmbOrderRoundingMask.SelectedItem, new CultureInfo("en-US")));
-            value = orderSettings.SetValue("GENERAL", "PAYMENTFREEBYDELIVERY", chbPaymentFreeByDelivery.Checked);
+            orderSettings.SetValue("GENERAL", "EXPIRATIONTIME", int.Parse(leExpirationTime.Text));
+            orderSettings.SetValue("GENERAL", "ORDERROUNDINGTYPE", cmbOrderRoundingType.SelectedIndex + 1);
+            orderSettings.SetValue("GENERAL", "ORDERROUNDINGMASK", Convert.ToDouble(cmbOrderRoundingMask.SelectedItem, new CultureInfo("en-US")));
+            orderSettings.SetValue("GENERAL", "PAYMENTFREEBYDELIVERY", chbPaymentFreeByDelivery.Checked);
             // The PREORDER subsection is added when it cannot be found, so that the two PREORDER
             // values below have somewhere to go.
             if (orderSettings.FindSubSection("preorder") == null)
@@ -165,8 +164,8 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                 GlobalSettSubSection gss = orderSettings.AddNewSubSection();
                 gss.SubSectionCode = "PREORDER";
             }
-            value = orderSettings.SetValue("PREORDER", "NOTINSTORE", this.chbPreOrderNotInStore.Checked);
-            value = orderSettings.SetValue("PREORDER", "PREPARING", this.chbPreOrderPreparing.Checked);
+            orderSettings.SetValue("PREORDER", "NOTINSTORE", this.chbPreOrderNotInStore.Checked);
+            orderSettings.SetValue("PREORDER", "PREPARING", this.chbPreOrderPreparing.Checked);
 
             orderSettings.PrepareForUpdate();
             orderSettings.Save();
