@@ -137,10 +137,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
             if (cbVATRegistrationVerificationLevel.SelectedIndex != -1)
                 iVerificationLevel = comboIndexToVerificationLevel(cbVATRegistrationVerificationLevel.SelectedIndex);
 
-            // The variable is reused here to hold the name of the verification level, not a
-            // recalculation mode.
-            iRecalcMode = iVerificationLevel.ToString();
-            priceSettings.SetValue("INTERNATIONAL", "REGISTERED_FOR_VAT_VERIFICATION_LEVEL", iRecalcMode);
+            priceSettings.SetValue("INTERNATIONAL", "REGISTERED_FOR_VAT_VERIFICATION_LEVEL", iVerificationLevel.ToString());
 
             priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_EU", this.chkNoOnlinePaymentWithoutVATInEU.Checked);
             priceSettings.SetValue("INTERNATIONAL", "NO_ONLINE_PAYMENT_WITHOUTVAT_LOCAL", this.chkNoOnlinePaymentWithoutVATLocal.Checked);
