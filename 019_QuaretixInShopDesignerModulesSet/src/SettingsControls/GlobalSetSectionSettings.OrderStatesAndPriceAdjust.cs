@@ -544,10 +544,6 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
         }
 
         private void cblAdjustPriceCurrencies_CustomDrawItem(object sender, DrawItemEventArgs e) {
-            FontStyle fst = FontStyle.Regular;
-            bool dest = false;
-            bool selected = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
-
             this.cblAdjustPriceCurrencies.StandardDrawItem(e);
 
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected) {

@@ -197,7 +197,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
                     // up at the same position.
                     if (index >= settings.Count)
                     {
-                        int rowIdx = dgProductReservations.Rows.Add(rowValues);
+                        dgProductReservations.Rows.Add(rowValues);
                         settings.Add(frmSet.Setting); 
                     }
                     else
