@@ -161,7 +161,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 
                     // Vytvorit schema XML ...
-                    string sSchema = ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportXmlFile), 
+                    ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportXmlFile), 
                                                                         _Data.ExchangeName, 
                                                                         oSettings,
                                                                         _Data.Mappings);

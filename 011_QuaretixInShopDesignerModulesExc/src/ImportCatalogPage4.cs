@@ -321,8 +321,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			}
 			else if (conditions is PricesImportModeCondition)
 			{
-				PricesImportModeCondition cond = conditions as PricesImportModeCondition;
-
 				CollImportModeControl ctrl = new CollImportModeControl();
 				ctrl.KeyType1 = ISObjectTypeEnum.PRICELIST;
 				ctrl.KeyType2 = ISObjectTypeEnum.CURRENCY;

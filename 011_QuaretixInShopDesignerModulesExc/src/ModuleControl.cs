@@ -373,8 +373,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 protoPath = this.lastTransferProtocol;
             }
 
-            string content = string.Empty;
-            string contentSec = string.Empty;
             if (System.IO.File.Exists(protoPath)) {
                 ExchangeProtocol prot = new ExchangeProtocol(protoPath, InstanceInfo.Infrastructure.LanguageManager);
                 if (!prot.Cancelled) {

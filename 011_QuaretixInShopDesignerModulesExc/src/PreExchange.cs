@@ -370,7 +370,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
 
       // For a direct import, even the export schema is resolved with direction IMPORT.
       bool AllModeDownload = (ExchangeMethod == EnumExchangeMethod.DOWNLOADFROMSERVERTODB);
-      bool AllModeUpload = (ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB);
 
       XmlDocument DocumentSource = new XmlDocument();
 

@@ -365,7 +365,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
       if (f != null)
       {
-        FilterManager fmgr = (FilterManager)InstanceInfo.Infrastructure.GetObjectFromHashtable(DesignerInfrastructure.ObjectIdentifier.FilterManager);
         Cursor.Current = Cursors.WaitCursor;
 
         LoadFilters();
