@@ -324,8 +324,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // modes then keep the enum name.
             if (InstanceInfo.Infrastructure.LanguageManager != null)
             {
-                string result = InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
-                return result;
+                return InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
             }
             else
                 return null;

@@ -155,8 +155,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // A missing key gives null rather than an exception, and every typed read relies on
             // that to tell an absent value apart.
             if (!ContainsKey(path)) return null;
-            object result = this[path];
-            return result;
+            return this[path];
         }
 
         public string ReadString(string section, string key)

@@ -641,8 +641,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         {
             if (InstanceInfo.Infrastructure.LanguageManager != null)
             {
-                string text = InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
-                return text;
+                return InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
             }
 
             return null;

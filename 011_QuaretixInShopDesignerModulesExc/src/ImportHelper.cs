@@ -49,8 +49,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // Example: mode 1 with no stored sizes gives 800 x 800.
             if (exportMode == 1)
             {
-                Size bigSize = new Size(maxWidth, maxHeight);
-                return bigSize;
+                return new Size(maxWidth, maxHeight);
             }
 
             return null;

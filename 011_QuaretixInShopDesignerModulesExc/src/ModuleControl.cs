@@ -97,8 +97,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 // generate printable guid
                 System.Random rand = new System.Random(DateTime.Now.Ticks.GetHashCode());
                 int randomTicks = rand.Next();
-                string guid = DateTime.Now.ToString("yyyyMMdd-hhmmss").Replace(" ", "") + "-" + randomTicks.ToString().Replace(" ", "");
-                return guid;
+                return DateTime.Now.ToString("yyyyMMdd-hhmmss").Replace(" ", "") + "-" + randomTicks.ToString().Replace(" ", "");
             }
             /// <summary>
             /// Evaluated once per instance. Processes that are reused, like MainExchangeProcess in
