@@ -56,8 +56,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
 
         private OrderStateInfo getCurrentOrderState() {
             if (dgOrderStates.CurrentRow != null) {
-                OrderStateInfo oInfo = dgOrderStates.CurrentRow.Tag as OrderStateInfo;
-                return oInfo;
+                return dgOrderStates.CurrentRow.Tag as OrderStateInfo;
             }
             return null;
         }
