@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Codebooks;
@@ -122,11 +123,11 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			if ((prop.ExchangeTypeNum | 64) == prop.ExchangeTypeNum) cblExchAgends.SetItemChecked(4, true);
 			if ((prop.ExchangeTypeNum | 4) == prop.ExchangeTypeNum) cblExchAgends.SetItemChecked(5, true);
 			// ExchangeMode 0 selects all data, and 1 with SelectDateFrom selects the date range.
-			rbExchAllData.Checked = (prop.ExchangeMode == 0);
+			rbExchAllData.Checked = (prop.ExchangeMode == (int)EnumExchangeMode.ALL);
 			chbExchFiles.Checked = true;
 			rbExchSelected.Visible  = prop.SelectDateFrom;
 			dtFrom.Visible = prop.SelectDateFrom;
-			if (prop.ExchangeMode == 1 &&
+			if (prop.ExchangeMode == (int)EnumExchangeMode.CHANGES &&
 					prop.SelectDateFrom) rbExchSelected.Checked = true;
 		}
 
@@ -226,13 +227,13 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			// The newsletter options are taken only while chbSendMail is enabled. Otherwise
 			// SendNewsLetter stays false and ShowPreview keeps its default.
 			if (chbSendMail.Enabled) {fres.SendNewsLetter = chbSendMail.Checked;  fres.ShowPreview = chbShowPreview.Checked;}
-			if (rbExchAllData.Checked) fres.ExchangeMode = 0;
-			if (rbExchChangeData.Checked) fres.ExchangeMode = 1;
+			if (rbExchAllData.Checked) fres.ExchangeMode = (int)EnumExchangeMode.ALL;
+			if (rbExchChangeData.Checked) fres.ExchangeMode = (int)EnumExchangeMode.CHANGES;
 			// Mode 2 with a start date is used only when neither of the other two radio buttons is
 			// checked.
 			if (!rbExchAllData.Checked && !rbExchChangeData.Checked && rbExchSelected.Checked) 
 			{
-				fres.ExchangeMode = 2;
+				fres.ExchangeMode = (int)EnumExchangeMode.SELECTED;
 				fres.DateFrom = dtFrom.Value;
 			}
 			if (fres.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB || fres.ExchangeMethod == EnumExchangeMethod.SYNCHRONISATION)

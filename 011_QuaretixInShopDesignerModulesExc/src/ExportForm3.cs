@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.LanguageManager;
 using Quaretix.InShop.Misc.General;
 
@@ -61,7 +62,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			if(expDat.OutputEncoding != null)
 				clientControl.TxtExportAttrs.OutputEncoding = expDat.OutputEncoding;
 			clientControl.ExportTypeFile = expDat.ExportFile;
-			clientControl.ExchangeMode = 0;
+			clientControl.ExchangeMode = (int)EnumExchangeMode.ALL;
 
 			// Attached before RunActionAsync, so the completion is not missed.
 			clientControl.OnCompletedAction += new ExchangeClientControl.CompletedAction(clientControl_OnCompletedAction);

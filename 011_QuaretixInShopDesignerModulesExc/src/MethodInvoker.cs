@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Designer.Modules.Actions;
 using Quaretix.InShop.Misc.General;
 
@@ -273,9 +274,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // and 1 for a part, and given UIDs always make it 2.
             if (exchange.ExchangeMethod != EnumExchangeMethod.SYNCHRONISATION)
             {
-                exchange.ExchangeMode = (AllItems ? 0 : 1);
+                exchange.ExchangeMode = (AllItems ? (int)EnumExchangeMode.ALL : (int)EnumExchangeMode.CHANGES);
                 if (selectedUIDs != null && selectedUIDs.Length != 0)
-                    exchange.ExchangeMode = 2;
+                    exchange.ExchangeMode = (int)EnumExchangeMode.SELECTED;
             }
             // The caller's Type is kept unless the switch replaces it, as it does for every case
             // except SETTINGS. Matching ignores case. An unknown Type leaves the type number at
@@ -338,7 +339,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchange.ExchangeMethod = (EnumExchangeMethod)method;
             if (exchange.ExchangeMethod != EnumExchangeMethod.SYNCHRONISATION)
             {
-                exchange.ExchangeMode = (AllItems ? 0 : 1);
+                exchange.ExchangeMode = (AllItems ? (int)EnumExchangeMode.ALL : (int)EnumExchangeMode.CHANGES);
             }
 
             switch (Type.ToUpper())

@@ -717,7 +717,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ExchangeMethod = pe.ExchangeMethod;
             exchangeForm.ExchangeClientControl.ExchangeMode = pe.ExchangeMode;
             // DateFrom is passed only in exchange mode 2. In other modes the date is ignored.
-            if (pe.ExchangeMode == 2)
+            if (pe.ExchangeMode == (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED)
                 exchangeForm.ExchangeClientControl.DateFrom = pe.DateFrom;
             exchangeForm.ExchangeClientControl.ExchangeType = pe.ExchangeType;
             exchangeForm.ExchangeClientControl.ExchangeTypeNum = pe.ExchangeTypeNum;
@@ -1241,7 +1241,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.UPLOAD_STORE;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 1;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.CHANGES;
             exchangeForm.ExchangeClientControl.ExchangeType = "STORE";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();
@@ -1652,7 +1652,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADPASSWORDHASHES;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 0;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.ALL;
             exchangeForm.ExchangeClientControl.ExchangeType = "PASSWORDS";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();
@@ -1692,7 +1692,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADORDER;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 2;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED;
             exchangeForm.ExchangeClientControl.ExchangeType = "ORDER";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();
