@@ -715,14 +715,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						key2Values = jskeys[1].Values;
 					}
 
-					var isType = core.GetISObjectType(10);
+					var isType = core.GetISObjectType((int)ISObjectTypeEnum.PRICELIST);
 
 					if (keyVals2 != null && keyVals2.Count > 0)
 						plKeyValues = keyVals2.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 
 					if (key2Values != null && key2Values.Count > 0)
 					{
-						isType = core.GetISObjectType(14);
+						isType = core.GetISObjectType((int)ISObjectTypeEnum.CURRENCY);
 						currKeyValues = key2Values.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 					}
 				}
