@@ -681,8 +681,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			PricesImportModeCondition collCondition,
 			SchemaSetuperItem setuperItem)
 		{
-			bool invert = false;
-			bool invert2 = false;
+			bool invertPriceLists = false;
+			bool invertCurrencies = false;
 			var plKeyValues = new List<string>();
 			var currKeyValues = new List<string>();
 
@@ -693,37 +693,37 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				{
 					var core = InstanceInfo.Infrastructure.BusinessCore;
 					List<string> keyVals = jskeys[0].Values;
-					List<string> keyVals2 = null;
-					List<string> key2Values = null;
+					List<string> priceListKeys = null;
+					List<string> currencyKeys = null;
 
 					// Same layout rule as in getPopupConditionsControl: a lone group may be
 					// pricelists or currencies, and a second group is always currencies.
 					if (jskeys[0].Name.ToUpper() == "PRICELIST")
 					{
-						invert = jskeys[0].Not;
-						keyVals2 = keyVals;
+						invertPriceLists = jskeys[0].Not;
+						priceListKeys = keyVals;
 					}
 					else
 					{
-						invert2 = jskeys[0].Not;
-						key2Values = keyVals;
+						invertCurrencies = jskeys[0].Not;
+						currencyKeys = keyVals;
 					}
 
 					if (jskeys.Count > 1)
 					{
-						invert2 = jskeys[1].Not;
-						key2Values = jskeys[1].Values;
+						invertCurrencies = jskeys[1].Not;
+						currencyKeys = jskeys[1].Values;
 					}
 
 					var isType = core.GetISObjectType((int)ISObjectTypeEnum.PRICELIST);
 
-					if (keyVals2 != null && keyVals2.Count > 0)
-						plKeyValues = keyVals2.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
+					if (priceListKeys != null && priceListKeys.Count > 0)
+						plKeyValues = priceListKeys.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 
-					if (key2Values != null && key2Values.Count > 0)
+					if (currencyKeys != null && currencyKeys.Count > 0)
 					{
 						isType = core.GetISObjectType((int)ISObjectTypeEnum.CURRENCY);
-						currKeyValues = key2Values.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
+						currKeyValues = currencyKeys.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 					}
 				}
 			}
@@ -744,7 +744,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			{
 				string limPLStr = string.Empty;
 
-				if (!invert)
+				if (!invertPriceLists)
 				{
 					limPLStr = "jen ";
 					// Pricelists are cut off at two names, currencies at three.
@@ -767,7 +767,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 			if (currKeyValues.Count > 0)
 			{
-				if (!invert2)
+				if (!invertCurrencies)
 				{
 					string limStr = "jen ";
 					if (currKeyValues.Count <= 3)
