@@ -326,9 +326,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 foreach (string key in jkey.Values)
                 {
-                    var tmp = key;
-                    // tmp copies the loop variable before the lookup call.
-                    Language item = InstanceInfo.Infrastructure.BusinessCore.GetLanguageByExtID(tmp);
+                    Language item = InstanceInfo.Infrastructure.BusinessCore.GetLanguageByExtID(key);
                     list.Add(item);
                 }
             }
@@ -346,8 +344,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 foreach (string key in jkey.Values)
                 {
-                    var tmp = key;
-                    Storeroom item = InstanceInfo.Infrastructure.BusinessCore.GetStoreroom(tmp);
+                    Storeroom item = InstanceInfo.Infrastructure.BusinessCore.GetStoreroom(key);
                     list.Add(item);
                 }
             }
@@ -365,8 +362,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 foreach (string key in jkey.Values)
                 {
-                    var tmp = key;
-                    PriceList item = InstanceInfo.Infrastructure.BusinessCore.GetPriceListByExternalID(tmp);
+                    PriceList item = InstanceInfo.Infrastructure.BusinessCore.GetPriceListByExternalID(key);
                     list.Add(item);
                 }
             }
@@ -385,8 +381,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             {
                 foreach (string key in jkey.Values)
                 {
-                    var tmp = key;
-                    Currency item = InstanceInfo.Infrastructure.BusinessCore.GetCurrency(tmp);
+                    Currency item = InstanceInfo.Infrastructure.BusinessCore.GetCurrency(key);
                     list.Add(item);
                 }
             }
