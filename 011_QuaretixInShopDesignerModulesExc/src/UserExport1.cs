@@ -428,7 +428,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
     private bool CheckDuplicityName(ref string stringID)
     {
-      bool tmp = true;
+      bool isUnique = true;
       for (int index = 0; index < cbTemplates.Items.Count; index++)
       {
         // Names compare case-insensitively against the shown template names. The new name the user
@@ -447,14 +447,14 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
           if (inputQueryForm.ShowDialog() == DialogResult.OK)
           {
             stringID = inputQueryForm.LabeledEdit.Text;
-            tmp = this.CheckDuplicityName(ref stringID);
+            isUnique = this.CheckDuplicityName(ref stringID);
           }
           else
-            tmp = false;
+            isUnique = false;
           break;
         }
       }
-      return tmp;
+      return isUnique;
     }
 
     internal void RefreshXmlConfig(bool OnlyForOneLang)
