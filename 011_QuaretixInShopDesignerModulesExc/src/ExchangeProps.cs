@@ -855,12 +855,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		private void btnSaveAddresses_Click(object sender, EventArgs e)
 		{
-			var t = this.layoutModule.GetTagGroupsByName("EmailCommunication");
-			t.PrepareForUpdate();
-			var tt = t.Tags.FindTag("MailBasic");
-			tt.SetTagValue("RecipientAddress", this.leRecipientAddress.Text.Trim());
-			tt.SetTagValue("SenderAddress", this.leSenderAddress.Text.Trim());
-			t.Save();
+			var emailCommunication = this.layoutModule.GetTagGroupsByName("EmailCommunication");
+			emailCommunication.PrepareForUpdate();
+			var mailBasic = emailCommunication.Tags.FindTag("MailBasic");
+			mailBasic.SetTagValue("RecipientAddress", this.leRecipientAddress.Text.Trim());
+			mailBasic.SetTagValue("SenderAddress", this.leSenderAddress.Text.Trim());
+			emailCommunication.Save();
 			// Checking item 4 through SetItemChecked runs ItemCheck, which also checks item 3 and
 			// locks chbExchFiles on.
 			this.cblExchAgends.SetItemChecked(4, true);
