@@ -210,31 +210,31 @@ namespace Quaretix.InShop.Designer.Modules.Exchange {
               }
 
               string[] aItems = s.Split(chOperator == '|' ? new char[] { '|', ',' } : new char[] { chOperator });
-              bool b = false;
+              bool result = false;
               // pro operaci AND je vychozi pri nic TRUE
-              if (chOperator == '&') b = true; 
+              if (chOperator == '&') result = true; 
 
               foreach (string ss in aItems) {
                 // An unrecognised item counts as false. Under AND this makes the whole result
                 // "False"; under OR it has no effect.
-                bool b1 = false;
+                bool itemValue = false;
                 switch (ss.Trim().ToUpper()) {
-                  case "ALLMODE": b1 = mode.Value == EnumExchangeMode.ALL; break;
-                  case "!ALLMODE": b1 = mode.Value != EnumExchangeMode.ALL; break;
-                  case "CHANGESMODE": b1 = mode.Value == EnumExchangeMode.CHANGES; break;
-                  case "!CHANGESMODE": b1 = mode.Value != EnumExchangeMode.CHANGES; break;
-                  case "ISUPLOAD": b1 = direction == EnumExchangeDirect.UPLOAD; break;
-                  case "!ISUPLOAD": b1 = direction != EnumExchangeDirect.UPLOAD; break;
-                  case "ISDOWNLOAD": b1 = direction == EnumExchangeDirect.DOWNLOAD; break;
-                  case "!ISDOWNLOAD": b1 = direction != EnumExchangeDirect.DOWNLOAD; break;
+                  case "ALLMODE": itemValue = mode.Value == EnumExchangeMode.ALL; break;
+                  case "!ALLMODE": itemValue = mode.Value != EnumExchangeMode.ALL; break;
+                  case "CHANGESMODE": itemValue = mode.Value == EnumExchangeMode.CHANGES; break;
+                  case "!CHANGESMODE": itemValue = mode.Value != EnumExchangeMode.CHANGES; break;
+                  case "ISUPLOAD": itemValue = direction == EnumExchangeDirect.UPLOAD; break;
+                  case "!ISUPLOAD": itemValue = direction != EnumExchangeDirect.UPLOAD; break;
+                  case "ISDOWNLOAD": itemValue = direction == EnumExchangeDirect.DOWNLOAD; break;
+                  case "!ISDOWNLOAD": itemValue = direction != EnumExchangeDirect.DOWNLOAD; break;
                 }
 
                 // pokud jsou hodnety oddely ',' nebo '|' je to OR a tam jsou nejspis parametry kompatibility
                 // kvuli verzim behem prevodu z Changes na All
-                if (chOperator == '&') b &= b1; else b |= b1;
+                if (chOperator == '&') result &= itemValue; else result |= itemValue;
               }
 
-              if (b) {
+              if (result) {
                 Attr.Value = "True";
               }
               else Attr.Value = "False";
