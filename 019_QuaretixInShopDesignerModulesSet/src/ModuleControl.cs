@@ -227,8 +227,8 @@ namespace Quaretix.InShop.Designer.Modules.Settings
         if (activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings) {
           x += "." + ((activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings).ShowSettingTab.ToString());
         }
-        string s = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".HeaderSubtitle"); lblHeaderSubtitle.Text = s;
-        s = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".InfoText"); infoPanel1.Text = s;
+        lblHeaderSubtitle.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".HeaderSubtitle");
+        infoPanel1.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".InfoText");
         // Changing the visibility raises infoPanel1_VisibleChanged, which stores the user
         // settings.
         infoPanel1.Visible = (!string.IsNullOrEmpty(infoPanel1.Text));
