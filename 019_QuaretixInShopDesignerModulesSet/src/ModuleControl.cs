@@ -223,12 +223,12 @@ namespace Quaretix.InShop.Designer.Modules.Settings
         activeSettingsTab.Dock = DockStyle.Fill;
         // For a GlobalSetSectionSettings tab on PayRules, the key becomes Name + ".PayRules". The
         // lookups below then ask for Name + ".PayRules.HeaderSubtitle".
-        string x = activeSettingsTab.Name;
+        string textKey = activeSettingsTab.Name;
         if (activeSettingsTab is Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings) {
-          x += "." + ((activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings).ShowSettingTab.ToString());
+          textKey += "." + ((activeSettingsTab as Quaretix.InShop.Designer.Modules.Settings.SettingsControls.GlobalSetSectionSettings).ShowSettingTab.ToString());
         }
-        lblHeaderSubtitle.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".HeaderSubtitle");
-        infoPanel1.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(x + ".InfoText");
+        lblHeaderSubtitle.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(textKey + ".HeaderSubtitle");
+        infoPanel1.Text = InstanceInfo.Infrastructure.LanguageManager.GetString(textKey + ".InfoText");
         // Changing the visibility raises infoPanel1_VisibleChanged, which stores the user
         // settings.
         infoPanel1.Visible = (!string.IsNullOrEmpty(infoPanel1.Text));
