@@ -407,9 +407,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         bool exportProfileExists = ProfileHelper.CheckExportProfileExists(outputName, _data.ExportName);
         if (exportProfileExists)
         {
-          string caption1 = this.getText("duplicityProfileName");
           DialogResult overwriteResult = StandardHTMLDialog.Show(
-            caption1,
+            this.getText("duplicityProfileName"),
             string.Format(getText("askForOverwriteProfile"), outputName),
             MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
 
