@@ -1004,21 +1004,21 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             }
             if (files.Count > maxCount) {
                 // too many old files - remove some old, but not old than maxDays
-                List<System.IO.FileInfo> files2 = new List<System.IO.FileInfo>();
+                List<System.IO.FileInfo> fileInfos = new List<System.IO.FileInfo>();
                 foreach (string f in files) {
                     System.IO.FileInfo fInfo = new System.IO.FileInfo(f);
-                    files2.Add(fInfo);
+                    fileInfos.Add(fInfo);
                 }
                 // compareFilesByTime orders oldest first, so the loop below deletes from the
                 // oldest end.
-                files2.Sort(compareFilesByTime);
+                fileInfos.Sort(compareFilesByTime);
                 // removeCnt is at least 1 here because files.Count > maxCount. For example, 103
                 // remaining files with maxCount 100 removes the 3 oldest and then stops.
                 int removeCnt = files.Count - maxCount;
-                for (int i = 0; i < files2.Count; i++) {
+                for (int i = 0; i < fileInfos.Count; i++) {
                     // FullName is already an absolute path, so Path.Combine returns it unchanged
                     // and f is the file's own full path.
-                    string f = Path.Combine(files2[i].DirectoryName, files2[i].FullName);
+                    string f = Path.Combine(fileInfos[i].DirectoryName, fileInfos[i].FullName);
                     File.Delete(f);
                     removeCnt--;
                     if (removeCnt == 0)

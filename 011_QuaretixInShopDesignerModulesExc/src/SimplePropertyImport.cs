@@ -56,20 +56,20 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
         public bool ValidateForm()
         {
-            bool flag = true;
+            bool isValid = true;
             foreach (BindProperty bindProperty in properties)
             {
                 // Only slots with a column name must be mapped; empty slots may stay without a
                 // property.
                 if (!string.IsNullOrEmpty(bindProperty.CSVField) && bindProperty.Property == null)
                 {
-                    flag = false;
+                    isValid = false;
                     break;
                 }
             }
-            if (flag)
+            if (isValid)
                 FillData();
-            return flag;
+            return isValid;
         }
 
         public bool CanContinue

@@ -65,15 +65,15 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     {
       get
       {
-        bool flag = true;
+        bool canContinue = true;
         if (this.rbWithFilters.Checked)
         {
           // The filter option needs a filter picked in the list; the other options are always
           // complete.
-          flag = this.cbfilters.SelectedIndex > -1;
+          canContinue = this.cbfilters.SelectedIndex > -1;
         }
 
-        return flag;
+        return canContinue;
       }
     }
 
