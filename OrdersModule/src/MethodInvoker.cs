@@ -13,8 +13,8 @@ namespace Quaretix.InShop.Designer.Modules.Orders
     /// </summary>
     public class MethodInvoker : ModuleMethodInvoker
     {
-        /// <summary>The exchange's method that downloads from the shop's server (EnumExchangeMethod.DOWNLOADFROMSERVERTODB).</summary>
-        private const int EXCHANGE_DOWNLOAD = 2;
+        /// <summary>The exchange's method that downloads from the shop's server.</summary>
+        private const int EXCHANGE_DOWNLOAD = (int)EnumExchangeMethod.DOWNLOADFROMSERVERTODB;
 
         public void ContentTreeNodeSelected(TreeItemInfo item)
         {
