@@ -355,17 +355,17 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
 
                     List<MoneyAgenda> moneyAgends = MoneySetuper.GetAgends(moneyAppPath, connectorManager.Settings.Password, connectorManager.Settings.DllPath, connectorManager.Settings.DataPath);
 
-                    bool ekageErrorExist = false;
-                    foreach (MoneyAgenda ekad in moneyAgends)
+                    bool agendaErrorExists = false;
+                    foreach (MoneyAgenda agenda in moneyAgends)
                     {
-                        if (ekad.ErrorMesagess != null && ekad.ErrorMesagess.Count > 0)
+                        if (agenda.ErrorMesagess != null && agenda.ErrorMesagess.Count > 0)
                         {
-                            ekageErrorExist = true;
+                            agendaErrorExists = true;
                             break;
                         }
                     }
 
-                    btnErrorAgends.Visible = ekageErrorExist;
+                    btnErrorAgends.Visible = agendaErrorExists;
                     // The previous handler is removed first so repeated calls do not stack
                     // handlers on the button.
                     if (btnErrorAgendsClickHandler != null)
@@ -373,7 +373,7 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                         btnErrorAgends.Click -= btnErrorAgendsClickHandler;
                         btnErrorAgendsClickHandler = null;
                     }
-                    if (ekageErrorExist)
+                    if (agendaErrorExists)
                     {
                         // The handler captures the agenda list from this call. Errors are read
                         // when the button is clicked.
@@ -381,13 +381,13 @@ namespace Quaretix.InShop.Designer.Modules.MoneyConnectorModule
                         {
                             AgendErrorsForm errorsForm = new AgendErrorsForm();
                             List<string> errorsList = new List<string>();
-                            foreach (MoneyAgenda ekad in moneyAgends)
+                            foreach (MoneyAgenda agenda in moneyAgends)
                             {
-                                if (ekad.ErrorMesagess != null && ekad.ErrorMesagess.Count > 0)
+                                if (agenda.ErrorMesagess != null && agenda.ErrorMesagess.Count > 0)
                                 {
-                                    foreach (string ers in ekad.ErrorMesagess)
+                                    foreach (string error in agenda.ErrorMesagess)
                                     {
-                                        errorsList.Add(ers);
+                                        errorsList.Add(error);
                                     }
                                 }
                             }
