@@ -26,17 +26,17 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 				return null;
 			}
 
-			List<IChangeLogItem> log1 = null;
+			List<IChangeLogItem> sectionLog = null;
 			if (this.SeoSettingsSection != null)
-				log1 = await this.SeoSettingsSection.ReadChangesLogAsync();
+				sectionLog = await this.SeoSettingsSection.ReadChangesLogAsync();
 
-			List<IChangeLogItem> log2 = null;
+			List<IChangeLogItem> tagGroupsLog = null;
 			if (this.FriendlyURLTagGroups != null)
-				log2 = await this.FriendlyURLTagGroups.ReadChangesLogAsync();
+				tagGroupsLog = await this.FriendlyURLTagGroups.ReadChangesLogAsync();
 
 			var log = new List<IChangeLogItem>();
-			if (log1 != null) log.AddRange(log1);
-			if (log2 != null) log.AddRange(log2);
+			if (sectionLog != null) log.AddRange(sectionLog);
+			if (tagGroupsLog != null) log.AddRange(tagGroupsLog);
 			// Negated comparison sorts by ChangedOn descending, so the most recent change is
 			// first.
 			log.Sort((item1, item2) => -item1.ChangedOn.CompareTo(item2.ChangedOn));
