@@ -177,9 +177,9 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 		/// </summary>
 		private void UntouchedNormalCharsToBox(RichTextBox txtb, string str)
 		{
-			Font font1 = txtb.SelectionFont;
-			Font font2 = new Font(txtb.SelectionFont, FontStyle.Regular);
-			Font font3 = new Font(txtb.SelectionFont, FontStyle.Bold);
+			Font originalFont = txtb.SelectionFont;
+			Font regularFont = new Font(txtb.SelectionFont, FontStyle.Regular);
+			Font boldFont = new Font(txtb.SelectionFont, FontStyle.Bold);
 
 			txtb.DeselectAll();
 			for (int i = 0; i < str.Length; i++)
@@ -188,26 +188,26 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls
 				// empty box.
 				if (txtb.SelectionStart != 0)
 				{
-					txtb.SelectionFont = font1;
+					txtb.SelectionFont = originalFont;
 					txtb.SelectedText += "  ";
 				}
-				txtb.SelectionFont = font2;
+				txtb.SelectionFont = regularFont;
 				txtb.SelectedText += "'";
-				txtb.SelectionFont = font3;
+				txtb.SelectionFont = boldFont;
 				txtb.SelectedText += str[i].ToString();
-				txtb.SelectionFont = font2;
+				txtb.SelectionFont = regularFont;
 				txtb.SelectedText += "'";
 				// After the first item the caret sits at 3 (quote, char, quote); once more text
 				// exists the separator is inserted there and the caret is put back to 3.
 				if (txtb.SelectionStart == 3 && txtb.Text.Length > 3)
 				{
-					txtb.SelectionFont = font1;
+					txtb.SelectionFont = originalFont;
 					txtb.SelectedText += "  ";
 					txtb.SelectionStart = 3;
 				}
 			}
 			// Restores the font that was current on entry so later typing is not bold.
-			txtb.SelectionFont = font1;
+			txtb.SelectionFont = originalFont;
 		}
 
 		/// <summary>
