@@ -467,7 +467,7 @@ using Quaretix.InShop.Modules.PriceModule;
 			{
 				try
 				{
-					double mask = (double)Convert.ToDouble(SelRoundMask, new System.Globalization.CultureInfo("en-US"));
+					double mask = Convert.ToDouble(SelRoundMask, new System.Globalization.CultureInfo("en-US"));
 					valueAfterRound = CalcPrice.RoundValue(BaseValue, (CalcPrice.EnumRoundType)Enum.ToObject(typeof(CalcPrice.EnumRoundType), SelRoundTypeIndex + 1), mask).ToString();
 				}
 				catch (Exception)
