@@ -123,8 +123,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         public object InvokeMethod(string methodName, params object[] parameters)
         {
             CreatingInstance();
-            MethodInvoker invoker = new MethodInvoker();
-            return invoker.InvokeMethod(methodName, parameters);
+            return new MethodInvoker().InvokeMethod(methodName, parameters);
         }
         #endregion
     }

@@ -143,8 +143,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
         public bool ValueExists(string section, string key)
         {
-            var res = this.ReadValue(section, key);
-            return (res != null);
+            return this.ReadValue(section, key) != null;
         }
 
         public object ReadValue(string section, string key)

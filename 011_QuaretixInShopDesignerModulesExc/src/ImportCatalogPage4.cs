@@ -201,8 +201,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				done.Tag = treeNode;
 
 				var popup = new PKPopup(done);
-				Point loc = location;
-				Point absPos = parentControl.PointToScreen(loc);
+				Point absPos = parentControl.PointToScreen(location);
 
 				popup.Closed += ConditionsPopup_Closed;
 				popup.Show(absPos);

@@ -105,9 +105,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			//save result xml-Import to local user directory
 			string localUserFolder = InstanceInfo.Infrastructure.DesignerPaths.LocalUser;
 			string resultFileName = Path.Combine(localUserFolder, "activeimport.xml");
-			string filePath = resultFileName;
-			retXmlDocument.Save(filePath);
-			return filePath;
+			retXmlDocument.Save(resultFileName);
+			return resultFileName;
 
 		}
 

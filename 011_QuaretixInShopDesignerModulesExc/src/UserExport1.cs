@@ -176,8 +176,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
       // found node recurses with the matching schema node, so nesting must agree too.
       foreach (TreeNode t in Nodes)
       {
-        XmlNode treeNode = (XmlNode)t.Tag;
-        XmlElement nd = (XmlElement)treeNode;
+        XmlElement nd = (XmlElement)t.Tag;
         XmlNode node = General.StaticFunctions.GetNode(rootNode, nd.Name);
         bool isInSchema = node != null;
 
