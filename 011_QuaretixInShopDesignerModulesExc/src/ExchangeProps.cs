@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.DataExchange;
+using Quaretix.InShop.DataTransfer;
 using Quaretix.InShop.Designer.GUI.Components;
 using Quaretix.InShop.Designer.GUI.Dialogs;
 using Quaretix.InShop.Designer.Codebooks;
@@ -122,11 +123,11 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			if ((prop.ExchangeTypeNum | 64) == prop.ExchangeTypeNum) cblExchAgends.SetItemChecked(4, true);
 			if ((prop.ExchangeTypeNum | 4) == prop.ExchangeTypeNum) cblExchAgends.SetItemChecked(5, true);
 			// ExchangeMode 0 selects all data, and 1 with SelectDateFrom selects the date range.
-			rbExchAllData.Checked = (prop.ExchangeMode == 0);
+			rbExchAllData.Checked = (prop.ExchangeMode == (int)EnumExchangeMode.ALL);
 			chbExchFiles.Checked = true;
 			rbExchSelected.Visible  = prop.SelectDateFrom;
 			dtFrom.Visible = prop.SelectDateFrom;
-			if (prop.ExchangeMode == 1 &&
+			if (prop.ExchangeMode == (int)EnumExchangeMode.CHANGES &&
 					prop.SelectDateFrom) rbExchSelected.Checked = true;
 		}
 
@@ -226,13 +227,13 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			// The newsletter options are taken only while chbSendMail is enabled. Otherwise
 			// SendNewsLetter stays false and ShowPreview keeps its default.
 			if (chbSendMail.Enabled) {fres.SendNewsLetter = chbSendMail.Checked;  fres.ShowPreview = chbShowPreview.Checked;}
-			if (rbExchAllData.Checked) fres.ExchangeMode = 0;
-			if (rbExchChangeData.Checked) fres.ExchangeMode = 1;
+			if (rbExchAllData.Checked) fres.ExchangeMode = (int)EnumExchangeMode.ALL;
+			if (rbExchChangeData.Checked) fres.ExchangeMode = (int)EnumExchangeMode.CHANGES;
 			// Mode 2 with a start date is used only when neither of the other two radio buttons is
 			// checked.
 			if (!rbExchAllData.Checked && !rbExchChangeData.Checked && rbExchSelected.Checked) 
 			{
-				fres.ExchangeMode = 2;
+				fres.ExchangeMode = (int)EnumExchangeMode.SELECTED;
 				fres.DateFrom = dtFrom.Value;
 			}
 			if (fres.ExchangeMethod == EnumExchangeMethod.UPLOADTOSERVERFROMDB || fres.ExchangeMethod == EnumExchangeMethod.SYNCHRONISATION)
@@ -402,12 +403,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 						chbSendMail.Enabled = true;
 						break;
 					case 1: if (e.NewValue == CheckState.Checked) cblExchAgends.SetItemChecked(3, true);
-						if ((int)e.NewValue == (int)CheckState.Unchecked && cblExchAgends.GetItemChecked(2)) {e.NewValue = CheckState.Checked;}
+						if (e.NewValue == CheckState.Unchecked && cblExchAgends.GetItemChecked(2)) {e.NewValue = CheckState.Checked;}
 						break;
 					case 2: if (e.NewValue == CheckState.Checked) 
 						{ cblExchAgends.SetItemChecked(3, true); cblExchAgends.SetItemChecked(1, true); };
 						break;
-					case 3: if ((int)e.NewValue == (int)CheckState.Unchecked && (cblExchAgends.GetItemChecked(0) || cblExchAgends.GetItemChecked(1) || cblExchAgends.GetItemChecked(2) || cblExchAgends.GetItemChecked(4) || cblExchAgends.GetItemChecked(5)))
+					case 3: if (e.NewValue == CheckState.Unchecked && (cblExchAgends.GetItemChecked(0) || cblExchAgends.GetItemChecked(1) || cblExchAgends.GetItemChecked(2) || cblExchAgends.GetItemChecked(4) || cblExchAgends.GetItemChecked(5)))
 						{e.NewValue = CheckState.Checked;}
 						break;
 					case 4: if (e.NewValue == CheckState.Checked) 
@@ -854,12 +855,12 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 		private void btnSaveAddresses_Click(object sender, EventArgs e)
 		{
-			var t = this.layoutModule.GetTagGroupsByName("EmailCommunication");
-			t.PrepareForUpdate();
-			var tt = t.Tags.FindTag("MailBasic");
-			tt.SetTagValue("RecipientAddress", this.leRecipientAddress.Text.Trim());
-			tt.SetTagValue("SenderAddress", this.leSenderAddress.Text.Trim());
-			t.Save();
+			var emailCommunication = this.layoutModule.GetTagGroupsByName("EmailCommunication");
+			emailCommunication.PrepareForUpdate();
+			var mailBasic = emailCommunication.Tags.FindTag("MailBasic");
+			mailBasic.SetTagValue("RecipientAddress", this.leRecipientAddress.Text.Trim());
+			mailBasic.SetTagValue("SenderAddress", this.leSenderAddress.Text.Trim());
+			emailCommunication.Save();
 			// Checking item 4 through SetItemChecked runs ItemCheck, which also checks item 3 and
 			// locks chbExchFiles on.
 			this.cblExchAgends.SetItemChecked(4, true);

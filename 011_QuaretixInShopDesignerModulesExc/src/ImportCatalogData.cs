@@ -143,8 +143,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
         public bool ValueExists(string section, string key)
         {
-            var res = this.ReadValue(section, key);
-            return (res != null);
+            return this.ReadValue(section, key) != null;
         }
 
         public object ReadValue(string section, string key)
@@ -155,8 +154,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // A missing key gives null rather than an exception, and every typed read relies on
             // that to tell an absent value apart.
             if (!ContainsKey(path)) return null;
-            object result = this[path];
-            return result;
+            return this[path];
         }
 
         public string ReadString(string section, string key)

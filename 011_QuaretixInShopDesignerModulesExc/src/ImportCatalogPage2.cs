@@ -161,7 +161,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 
                     // Vytvorit schema XML ...
-                    string sSchema = ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportXmlFile), 
+                    ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportXmlFile), 
                                                                         _Data.ExchangeName, 
                                                                         oSettings,
                                                                         _Data.Mappings);
@@ -641,8 +641,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         {
             if (InstanceInfo.Infrastructure.LanguageManager != null)
             {
-                string text = InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
-                return text;
+                return InstanceInfo.Infrastructure.LanguageManager.GetString(this, "ExchangesTable", key);
             }
 
             return null;

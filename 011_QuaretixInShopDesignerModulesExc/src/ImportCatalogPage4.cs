@@ -201,8 +201,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				done.Tag = treeNode;
 
 				var popup = new PKPopup(done);
-				Point loc = location;
-				Point absPos = parentControl.PointToScreen(loc);
+				Point absPos = parentControl.PointToScreen(location);
 
 				popup.Closed += ConditionsPopup_Closed;
 				popup.Show(absPos);
@@ -321,8 +320,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			}
 			else if (conditions is PricesImportModeCondition)
 			{
-				PricesImportModeCondition cond = conditions as PricesImportModeCondition;
-
 				CollImportModeControl ctrl = new CollImportModeControl();
 				ctrl.KeyType1 = ISObjectTypeEnum.PRICELIST;
 				ctrl.KeyType2 = ISObjectTypeEnum.CURRENCY;
@@ -683,8 +680,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			PricesImportModeCondition collCondition,
 			SchemaSetuperItem setuperItem)
 		{
-			bool invert = false;
-			bool invert2 = false;
+			bool invertPriceLists = false;
+			bool invertCurrencies = false;
 			var plKeyValues = new List<string>();
 			var currKeyValues = new List<string>();
 
@@ -695,37 +692,37 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				{
 					var core = InstanceInfo.Infrastructure.BusinessCore;
 					List<string> keyVals = jskeys[0].Values;
-					List<string> keyVals2 = null;
-					List<string> key2Values = null;
+					List<string> priceListKeys = null;
+					List<string> currencyKeys = null;
 
 					// Same layout rule as in getPopupConditionsControl: a lone group may be
 					// pricelists or currencies, and a second group is always currencies.
 					if (jskeys[0].Name.ToUpper() == "PRICELIST")
 					{
-						invert = jskeys[0].Not;
-						keyVals2 = keyVals;
+						invertPriceLists = jskeys[0].Not;
+						priceListKeys = keyVals;
 					}
 					else
 					{
-						invert2 = jskeys[0].Not;
-						key2Values = keyVals;
+						invertCurrencies = jskeys[0].Not;
+						currencyKeys = keyVals;
 					}
 
 					if (jskeys.Count > 1)
 					{
-						invert2 = jskeys[1].Not;
-						key2Values = jskeys[1].Values;
+						invertCurrencies = jskeys[1].Not;
+						currencyKeys = jskeys[1].Values;
 					}
 
-					var isType = core.GetISObjectType(10);
+					var isType = core.GetISObjectType((int)ISObjectTypeEnum.PRICELIST);
 
-					if (keyVals2 != null && keyVals2.Count > 0)
-						plKeyValues = keyVals2.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
+					if (priceListKeys != null && priceListKeys.Count > 0)
+						plKeyValues = priceListKeys.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 
-					if (key2Values != null && key2Values.Count > 0)
+					if (currencyKeys != null && currencyKeys.Count > 0)
 					{
-						isType = core.GetISObjectType(14);
-						currKeyValues = key2Values.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
+						isType = core.GetISObjectType((int)ISObjectTypeEnum.CURRENCY);
+						currKeyValues = currencyKeys.ConvertAll(uid => getISObjectCodeOrName(core, isType, uid));
 					}
 				}
 			}
@@ -746,7 +743,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			{
 				string limPLStr = string.Empty;
 
-				if (!invert)
+				if (!invertPriceLists)
 				{
 					limPLStr = "jen ";
 					// Pricelists are cut off at two names, currencies at three.
@@ -769,7 +766,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
 			if (currKeyValues.Count > 0)
 			{
-				if (!invert2)
+				if (!invertCurrencies)
 				{
 					string limStr = "jen ";
 					if (currKeyValues.Count <= 3)

@@ -49,8 +49,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             // Example: mode 1 with no stored sizes gives 800 x 800.
             if (exportMode == 1)
             {
-                Size bigSize = new Size(maxWidth, maxHeight);
-                return bigSize;
+                return new Size(maxWidth, maxHeight);
             }
 
             return null;
@@ -106,9 +105,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 			//save result xml-Import to local user directory
 			string localUserFolder = InstanceInfo.Infrastructure.DesignerPaths.LocalUser;
 			string resultFileName = Path.Combine(localUserFolder, "activeimport.xml");
-			string filePath = resultFileName;
-			retXmlDocument.Save(filePath);
-			return filePath;
+			retXmlDocument.Save(resultFileName);
+			return resultFileName;
 
 		}
 

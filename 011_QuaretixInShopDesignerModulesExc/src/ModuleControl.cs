@@ -97,8 +97,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 // generate printable guid
                 System.Random rand = new System.Random(DateTime.Now.Ticks.GetHashCode());
                 int randomTicks = rand.Next();
-                string guid = DateTime.Now.ToString("yyyyMMdd-hhmmss").Replace(" ", "") + "-" + randomTicks.ToString().Replace(" ", "");
-                return guid;
+                return DateTime.Now.ToString("yyyyMMdd-hhmmss").Replace(" ", "") + "-" + randomTicks.ToString().Replace(" ", "");
             }
             /// <summary>
             /// Evaluated once per instance. Processes that are reused, like MainExchangeProcess in
@@ -373,8 +372,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                 protoPath = this.lastTransferProtocol;
             }
 
-            string content = string.Empty;
-            string contentSec = string.Empty;
             if (System.IO.File.Exists(protoPath)) {
                 ExchangeProtocol prot = new ExchangeProtocol(protoPath, InstanceInfo.Infrastructure.LanguageManager);
                 if (!prot.Cancelled) {
@@ -720,7 +717,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ExchangeMethod = pe.ExchangeMethod;
             exchangeForm.ExchangeClientControl.ExchangeMode = pe.ExchangeMode;
             // DateFrom is passed only in exchange mode 2. In other modes the date is ignored.
-            if (pe.ExchangeMode == 2)
+            if (pe.ExchangeMode == (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED)
                 exchangeForm.ExchangeClientControl.DateFrom = pe.DateFrom;
             exchangeForm.ExchangeClientControl.ExchangeType = pe.ExchangeType;
             exchangeForm.ExchangeClientControl.ExchangeTypeNum = pe.ExchangeTypeNum;
@@ -1007,21 +1004,21 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             }
             if (files.Count > maxCount) {
                 // too many old files - remove some old, but not old than maxDays
-                List<System.IO.FileInfo> files2 = new List<System.IO.FileInfo>();
+                List<System.IO.FileInfo> fileInfos = new List<System.IO.FileInfo>();
                 foreach (string f in files) {
                     System.IO.FileInfo fInfo = new System.IO.FileInfo(f);
-                    files2.Add(fInfo);
+                    fileInfos.Add(fInfo);
                 }
                 // compareFilesByTime orders oldest first, so the loop below deletes from the
                 // oldest end.
-                files2.Sort(compareFilesByTime);
+                fileInfos.Sort(compareFilesByTime);
                 // removeCnt is at least 1 here because files.Count > maxCount. For example, 103
                 // remaining files with maxCount 100 removes the 3 oldest and then stops.
                 int removeCnt = files.Count - maxCount;
-                for (int i = 0; i < files2.Count; i++) {
+                for (int i = 0; i < fileInfos.Count; i++) {
                     // FullName is already an absolute path, so Path.Combine returns it unchanged
                     // and f is the file's own full path.
-                    string f = Path.Combine(files2[i].DirectoryName, files2[i].FullName);
+                    string f = Path.Combine(fileInfos[i].DirectoryName, fileInfos[i].FullName);
                     File.Delete(f);
                     removeCnt--;
                     if (removeCnt == 0)
@@ -1244,7 +1241,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.UPLOAD_STORE;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 1;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.CHANGES;
             exchangeForm.ExchangeClientControl.ExchangeType = "STORE";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();
@@ -1655,7 +1652,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADPASSWORDHASHES;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 0;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.ALL;
             exchangeForm.ExchangeClientControl.ExchangeType = "PASSWORDS";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();
@@ -1695,7 +1692,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             exchangeForm.ExchangeClientControl.ShowMailingPreview = false;
             exchangeForm.ExchangeClientControl.ExportXmlSchema = exportFileName;
             exchangeForm.ExchangeClientControl.ExchangeMethod = EnumExchangeMethod.DOWNLOADORDER;
-            exchangeForm.ExchangeClientControl.ExchangeMode = 2;
+            exchangeForm.ExchangeClientControl.ExchangeMode = (int)Quaretix.InShop.DataTransfer.EnumExchangeMode.SELECTED;
             exchangeForm.ExchangeClientControl.ExchangeType = "ORDER";
             exchangeForm.ExchangeClientControl.WithFiles = false;
             if (MainExchangeProcess == null) MainExchangeProcess = new ExchangeProcessInfo();

@@ -65,15 +65,15 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
     {
       get
       {
-        bool flag = true;
+        bool canContinue = true;
         if (this.rbWithFilters.Checked)
         {
           // The filter option needs a filter picked in the list; the other options are always
           // complete.
-          flag = this.cbfilters.SelectedIndex > -1;
+          canContinue = this.cbfilters.SelectedIndex > -1;
         }
 
-        return flag;
+        return canContinue;
       }
     }
 
@@ -365,7 +365,6 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
       if (f != null)
       {
-        FilterManager fmgr = (FilterManager)InstanceInfo.Infrastructure.GetObjectFromHashtable(DesignerInfrastructure.ObjectIdentifier.FilterManager);
         Cursor.Current = Cursors.WaitCursor;
 
         LoadFilters();
@@ -408,9 +407,8 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
         bool exportProfileExists = ProfileHelper.CheckExportProfileExists(outputName, _data.ExportName);
         if (exportProfileExists)
         {
-          string caption1 = this.getText("duplicityProfileName");
           DialogResult overwriteResult = StandardHTMLDialog.Show(
-            caption1,
+            this.getText("duplicityProfileName"),
             string.Format(getText("askForOverwriteProfile"), outputName),
             MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
 

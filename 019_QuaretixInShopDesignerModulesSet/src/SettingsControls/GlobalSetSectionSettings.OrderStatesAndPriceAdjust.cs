@@ -56,8 +56,7 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
 
         private OrderStateInfo getCurrentOrderState() {
             if (dgOrderStates.CurrentRow != null) {
-                OrderStateInfo oInfo = dgOrderStates.CurrentRow.Tag as OrderStateInfo;
-                return oInfo;
+                return dgOrderStates.CurrentRow.Tag as OrderStateInfo;
             }
             return null;
         }
@@ -544,10 +543,6 @@ namespace Quaretix.InShop.Designer.Modules.Settings.SettingsControls {
         }
 
         private void cblAdjustPriceCurrencies_CustomDrawItem(object sender, DrawItemEventArgs e) {
-            FontStyle fst = FontStyle.Regular;
-            bool dest = false;
-            bool selected = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
-
             this.cblAdjustPriceCurrencies.StandardDrawItem(e);
 
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected) {
