@@ -26,7 +26,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (BaseAttributes) this._Attributes;
+        return this._Attributes;
       }
     }
 
@@ -96,8 +96,8 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         };
         object[] values = new object[2]
         {
-          (object) holder.IDPersonalDataHolder,
-          (object) kind.IDProcessingReason
+          holder.IDPersonalDataHolder,
+          kind.IDProcessingReason
         };
         // A missing row is not an error when CreateNewIfNotExists is set; a new unsaved reason is
         // created instead. Otherwise the instance stays empty.
@@ -533,11 +533,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (ProcessingReason) (this._Reason = (ProcessingReason) this.GetPropertyValue(nameof (Reason), (BaseBusinessObject) this._Reason, this.IDProcessingReason));
+        return this._Reason = (ProcessingReason) this.GetPropertyValue(nameof (Reason), this._Reason, this.IDProcessingReason);
       }
       set
       {
-        this._Reason = (ProcessingReason) this.SetProperty((BaseBusinessObject) this._Reason, (BaseBusinessObject) value, ref this._Attributes.IDProcessingReason, value != null ? value.IDProcessingReason : int.MinValue);
+        this._Reason = (ProcessingReason) this.SetProperty(this._Reason, value, ref this._Attributes.IDProcessingReason, value != null ? value.IDProcessingReason : int.MinValue);
       }
     }
 
@@ -545,11 +545,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (ProcessingReasonKind) (this._Kind = (ProcessingReasonKind) this.GetPropertyValue(nameof (Kind), (BaseBusinessObject) this._Kind, this.IDProcessingReasonKind));
+        return this._Kind = (ProcessingReasonKind) this.GetPropertyValue(nameof (Kind), this._Kind, this.IDProcessingReasonKind);
       }
       set
       {
-        this._Kind = (ProcessingReasonKind) this.SetProperty((BaseBusinessObject) this._Kind, (BaseBusinessObject) value, ref this._Attributes.IDProcessingReasonKind, value != null ? value.IDProcessingReasonKind : int.MinValue);
+        this._Kind = (ProcessingReasonKind) this.SetProperty(this._Kind, value, ref this._Attributes.IDProcessingReasonKind, value != null ? value.IDProcessingReasonKind : int.MinValue);
       }
     }
 
@@ -557,11 +557,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (PersonalDataHolder) (this._PersonalDataHolder = (PersonalDataHolder) this.GetPropertyValue(nameof (PersonalDataHolder), (BaseBusinessObject) this._PersonalDataHolder, this.IDPersonalDataHolder));
+        return this._PersonalDataHolder = (PersonalDataHolder) this.GetPropertyValue(nameof (PersonalDataHolder), this._PersonalDataHolder, this.IDPersonalDataHolder);
       }
       set
       {
-        this._PersonalDataHolder = (PersonalDataHolder) this.SetProperty((BaseBusinessObject) this._PersonalDataHolder, (BaseBusinessObject) value, ref this._Attributes.IDPersonalDataHolder, value != null ? value.IDPersonalDataHolder : int.MinValue);
+        this._PersonalDataHolder = (PersonalDataHolder) this.SetProperty(this._PersonalDataHolder, value, ref this._Attributes.IDPersonalDataHolder, value != null ? value.IDPersonalDataHolder : int.MinValue);
       }
     }
 
@@ -569,11 +569,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (LegalTitle) (this._CurrentLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (CurrentLegalTitle), (BaseBusinessObject) this._CurrentLegalTitle, this.IDCurrentLegalTitle));
+        return this._CurrentLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (CurrentLegalTitle), this._CurrentLegalTitle, this.IDCurrentLegalTitle);
       }
       set
       {
-        this._CurrentLegalTitle = (LegalTitle) this.SetProperty((BaseBusinessObject) this._CurrentLegalTitle, (BaseBusinessObject) value, ref this._Attributes.IDCurrentLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
+        this._CurrentLegalTitle = (LegalTitle) this.SetProperty(this._CurrentLegalTitle, value, ref this._Attributes.IDCurrentLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
       }
     }
 
@@ -581,11 +581,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (LegalTitle) (this._FirstLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (FirstLegalTitle), (BaseBusinessObject) this._FirstLegalTitle, this.IDFirstLegalTitle));
+        return this._FirstLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (FirstLegalTitle), this._FirstLegalTitle, this.IDFirstLegalTitle);
       }
       set
       {
-        this._FirstLegalTitle = (LegalTitle) this.SetProperty((BaseBusinessObject) this._FirstLegalTitle, (BaseBusinessObject) value, ref this._Attributes.IDFirstLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
+        this._FirstLegalTitle = (LegalTitle) this.SetProperty(this._FirstLegalTitle, value, ref this._Attributes.IDFirstLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
       }
     }
 
@@ -593,11 +593,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (AssignedProcessingReason) (this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.GetPropertyValue(nameof (DependsOnAssignedProcessingReason), (BaseBusinessObject) this._DependsOnAssignedProcessingReason, this.IDDependsOnAssignedProcessingReason));
+        return this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.GetPropertyValue(nameof (DependsOnAssignedProcessingReason), this._DependsOnAssignedProcessingReason, this.IDDependsOnAssignedProcessingReason);
       }
       set
       {
-        this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.SetProperty((BaseBusinessObject) this._DependsOnAssignedProcessingReason, (BaseBusinessObject) value, ref this._Attributes.IDDependsOnAssignedProcessingReason, value != null ? value.IDAssignedProcessingReason : int.MinValue);
+        this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.SetProperty(this._DependsOnAssignedProcessingReason, value, ref this._Attributes.IDDependsOnAssignedProcessingReason, value != null ? value.IDAssignedProcessingReason : int.MinValue);
       }
     }
 
@@ -609,7 +609,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (UserConsent) (this._UserConsent = (UserConsent) this.GetPropertyValue(nameof (UserConsent), (BaseBusinessObject) this._UserConsent, this.IDUserConsent));
+        return this._UserConsent = (UserConsent) this.GetPropertyValue(nameof (UserConsent), this._UserConsent, this.IDUserConsent);
       }
       set
       {
@@ -632,7 +632,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
           }
         }
         if (flag)
-          this._UserConsent = (UserConsent) this.SetProperty((BaseBusinessObject) this._UserConsent, (BaseBusinessObject) value, ref this._Attributes.IDUserConsent, value != null ? value.IDUserConsent : int.MinValue);
+          this._UserConsent = (UserConsent) this.SetProperty(this._UserConsent, value, ref this._Attributes.IDUserConsent, value != null ? value.IDUserConsent : int.MinValue);
       }
     }
 
@@ -667,7 +667,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
       {
         if (this._DependsOnAssignedProcessingReason.IsSignedAsDeleted || this._DependsOnAssignedProcessingReason.IsDeleted)
         {
-          this.DependsOnAssignedProcessingReason = (AssignedProcessingReason) null;
+          this.DependsOnAssignedProcessingReason = null;
         }
         else
         {
@@ -705,22 +705,22 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     protected override void RegisterInnerObjects()
     {
       base.RegisterInnerObjects();
-      this.RegisterInnerObject((BaseBusinessObject) this._UserConsent);
-      this.RegisterInnerObject((BaseBusinessObject) this._DependsOnAssignedProcessingReason);
-      this.RegisterInnerObject((BaseBusinessObject) this._FirstLegalTitle);
-      this.RegisterInnerObject((BaseBusinessObject) this._CurrentLegalTitle);
+      this.RegisterInnerObject(this._UserConsent);
+      this.RegisterInnerObject(this._DependsOnAssignedProcessingReason);
+      this.RegisterInnerObject(this._FirstLegalTitle);
+      this.RegisterInnerObject(this._CurrentLegalTitle);
     }
 
     protected override EnumSaveState GetPropertiesState()
     {
       EnumSaveState propertiesState = base.GetPropertiesState();
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._UserConsent, "UserConsent") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._UserConsent, "UserConsent") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._FirstLegalTitle, "FirstLegalTitle") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._FirstLegalTitle, "FirstLegalTitle") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._CurrentLegalTitle, "CurrentLegalTitle") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._CurrentLegalTitle, "CurrentLegalTitle") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._DependsOnAssignedProcessingReason, "DependsOnAssignedProcessingReason") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._DependsOnAssignedProcessingReason, "DependsOnAssignedProcessingReason") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
       return propertiesState;
     }
@@ -735,7 +735,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         for (int index = 0; index < parentCollection.Count; ++index)
         {
           if (parentCollection[index].IDAssignedProcessingReason != this.IDAssignedProcessingReason && parentCollection[index].IDDependsOnAssignedProcessingReason == this.IDAssignedProcessingReason)
-            parentCollection[index].DependsOnAssignedProcessingReason = (AssignedProcessingReason) null;
+            parentCollection[index].DependsOnAssignedProcessingReason = null;
         }
       }
       base.Delete(ForceDelete);
@@ -823,10 +823,10 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
       switch (this.Kind.ExpirationUnit)
       {
         case EnumExpirationUnit.DAY:
-          dateTime = assignedOn.AddDays((double) defaultExpiration);
+          dateTime = assignedOn.AddDays(defaultExpiration);
           break;
         case EnumExpirationUnit.HOUR:
-          dateTime = assignedOn.AddHours((double) defaultExpiration);
+          dateTime = assignedOn.AddHours(defaultExpiration);
           break;
         case EnumExpirationUnit.MONTH:
           dateTime = assignedOn.AddMonths(defaultExpiration);
