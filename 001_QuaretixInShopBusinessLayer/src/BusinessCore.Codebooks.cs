@@ -1282,7 +1282,7 @@ public partial class BusinessCore
     public OrderCollection GetOrders(int FromNumber)
     {
         OrderCollection res = new OrderCollection(this, "Orders");
-        WhereFilterValue aCondBinary = (WhereFilterValue)res.DynamicSql.FilterRoot.AddFilterValue(Config.GetConstraint("IDOrder"));
+        WhereFilterValue aCondBinary = res.DynamicSql.FilterRoot.AddFilterValue(Config.GetConstraint("IDOrder"));
         // The comparison is strict: orders with ID equal to FromNumber are left out.
         aCondBinary.CompareOperator = EnumCompareOperator.coOpGreaterThan;
         aCondBinary.Value = FromNumber;

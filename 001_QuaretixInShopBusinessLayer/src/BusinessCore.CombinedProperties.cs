@@ -429,7 +429,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (rdr.Read())
                 {
                     string strValue = rdr.GetString(0);
-                    return (string)strValue;
+                    return strValue;
                 }
             }
             return null;

@@ -182,7 +182,7 @@ public partial class BusinessCore
         foreach (EnumOrderState value in Enum.GetValues(typeof(EnumOrderState)))
         {
             CustomOrderState itm = new CustomOrderState();
-            itm.builtInState = (EnumOrderState)value;
+            itm.builtInState = value;
             itm.state = (short)value;
             // lstMappings is not loaded yet at this point, so the names for built-in states come
             // from its state before Load(true).

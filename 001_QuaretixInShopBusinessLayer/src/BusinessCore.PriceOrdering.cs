@@ -150,7 +150,7 @@ namespace Quaretix.InShop.BusinessLayer
             myParams = new SqlParameter[1];
             myParams[0] = new SqlParameter("@defCountry", this.PriceModule.DefaultCountry.IDCountry);
             _DBEngine.ExecuteNonQuery("spInsertCompPricesToTemp", CommandType.StoredProcedure, "spInsertCompPricesToTemp", myParams);
-            _DBEngine.ExecuteNonQuery("spUpdateProductOrderingByPriceQ", CommandType.StoredProcedure, "spUpdateProductOrderingByPriceQ", (SqlParameter[])null);
+            _DBEngine.ExecuteNonQuery("spUpdateProductOrderingByPriceQ", CommandType.StoredProcedure, "spUpdateProductOrderingByPriceQ", null);
 
             // Each price context is recalculated separately, in the order the query returns them.
             // With no PriceContext rows, this step does nothing.
@@ -285,7 +285,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                 // Ordering is updated only after all intermediate data is in place, as in the
                 // synchronous run.
-                await _DBEngine.ExecuteNonQueryAsync("spUpdateProductOrderingByPriceQ", CommandType.StoredProcedure, "spUpdateProductOrderingByPriceQ", (SqlParameter[])null);
+                await _DBEngine.ExecuteNonQueryAsync("spUpdateProductOrderingByPriceQ", CommandType.StoredProcedure, "spUpdateProductOrderingByPriceQ", null);
 
                 var cmd2 = "Select intIDPriceContext from dbo.PriceContext as PC";
                 using (var reader2 = await _DBEngine.ExecuteReaderAsync("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd2))

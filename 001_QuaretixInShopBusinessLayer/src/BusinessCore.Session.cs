@@ -765,8 +765,8 @@ namespace Quaretix.InShop.BusinessLayer {
             CountryCollection retRecs = new CountryCollection(this, "EnabledCountries");
             // Keeps countries whose IsDisabled value is not 1, and texts are loaded for the
             // current language.
-            WhereFilterValue filter = ((FilterBindOperator)retRecs.DynamicSql.FilterRoot).AddFilterValue(Config.GetConstraint("IsDisabled"));
-            filter.CompareOperator = (EnumCompareOperator)EnumCompareOperator.NOT_EQUAL;
+            WhereFilterValue filter = retRecs.DynamicSql.FilterRoot.AddFilterValue(Config.GetConstraint("IsDisabled"));
+            filter.CompareOperator = EnumCompareOperator.NOT_EQUAL;
             filter.Value = 1;
             retRecs.DynamicSql.ForCurrentLang = true;
             return retRecs;
@@ -844,7 +844,7 @@ namespace Quaretix.InShop.BusinessLayer {
             var prototyp=new PaymentMethodCollection(this, "Payments");
             if (OnlyEnabled) {
                 ConstraintDef cd=prototyp.BusinessCore.Config.GetConstraint("PaymentMethodEnabled");
-                WhereFilterValue valueFiler=((FilterBindOperator)prototyp.ViewFilter.FilterRoot).AddFilterValue(cd);
+                WhereFilterValue valueFiler=prototyp.ViewFilter.FilterRoot.AddFilterValue(cd);
                 valueFiler.CompareOperator = EnumCompareOperator.EQUAL;
                 valueFiler.Value = 1;
                 // The filter is applied as a view over the full collection, and that view is

@@ -788,7 +788,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public bool IsEnabledForAccountType(EnumAccountType type)
         {
-            return (((Int16)type & (Int16)AccountType) == (Int16)type) || AccountType == 0; 
+            return (((Int16)type & AccountType) == (Int16)type) || AccountType == 0; 
         }
 
 
@@ -1409,7 +1409,7 @@ namespace Quaretix.InShop.BusinessLayer
             EnumUsageWithProductKinds what = EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS;
             // An unknown stored value falls back to the default mode, which allows any cart that
             // holds at least one non-electronic kind.
-            what = MyEnum.AsEnum<EnumUsageWithProductKinds>((int)this.UsageWithProductKinds, EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS);
+            what = MyEnum.AsEnum<EnumUsageWithProductKinds>(this.UsageWithProductKinds, EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS);
             switch (what)
             {
                 case EnumUsageWithProductKinds.FORELECTRONICGOODSONLY:
@@ -1466,7 +1466,7 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     DisabledNo = true;
             }
-            EnumDisabledForProductKindsMode dpkm = MyEnum.AsEnum<EnumDisabledForProductKindsMode>((int)this.DisabledForProductKindsMode, EnumDisabledForProductKindsMode.DISABLEDWHENALONE);
+            EnumDisabledForProductKindsMode dpkm = MyEnum.AsEnum<EnumDisabledForProductKindsMode>(this.DisabledForProductKindsMode, EnumDisabledForProductKindsMode.DISABLEDWHENALONE);
             EnumAllowedForProductKindsMode apkm = MyEnum.AsEnum<EnumAllowedForProductKindsMode>(this.AllowedForProductKindsMode, EnumAllowedForProductKindsMode.ALLOWEDWHENEXISTS);
 
             bool enableForAllowed = false;  //podminka pro povoleni doruceni

@@ -92,7 +92,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		#region ISObjectAttributes Related
 
-		public int IDISObject { get { return (_Attributes as MicroCore.BaseAttributes).GetPrimaryKey(); } }
+		public int IDISObject { get { return _Attributes.GetPrimaryKey(); } }
 
 		#endregion
 
@@ -420,7 +420,7 @@ namespace Quaretix.InShop.BusinessLayer
 		public ISObject(BusinessCore inBussinessCore, int PrimaryKey)
 			: base(inBussinessCore, PrimaryKey)
 		{
-			(_Attributes as MicroCore.BaseAttributes).SetPrimaryKey(PrimaryKey);
+			_Attributes.SetPrimaryKey(PrimaryKey);
 		}
 
 		public ISObject(BusinessCore inBusinessCore, MicroCore.ObjectData Data, string PropertyName)
@@ -1496,8 +1496,8 @@ namespace Quaretix.InShop.BusinessLayer
 					// A missing attribute reads as DateTime.MinValue, and the condition below
 					// treats MinValue as "not supplied". A conflict is therefore only possible
 					// when the incoming XML carries both ServerUpdating and DateUpdated.
-					DateTime serverUpdating = (DateTime)StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
-					DateTime managerUpdate = (DateTime)StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
+					DateTime serverUpdating = StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
+					DateTime managerUpdate = StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
 					// There are four checks, and a conflict needs all of them. Both dates must be
 					// present. The server must have changed the object after the client last
 					// synced. The client must also have changed it after that sync. Example: with
@@ -1563,8 +1563,8 @@ namespace Quaretix.InShop.BusinessLayer
 				if (lastServerChange != null && lastChangeType == (int)ChangeTypeEnum.UPDATE)
 				{
 
-					DateTime serverUpdating = (DateTime)StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
-					DateTime managerUpdate = (DateTime)StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
+					DateTime serverUpdating = StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
+					DateTime managerUpdate = StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
 					if (managerUpdate > DateTime.MinValue && lastServerChange.Value > serverUpdating && managerUpdate > serverUpdating && serverUpdating > DateTime.MinValue)
 					{
 						List<String> updatedProps = await GetUpdatedPropertiesByNestSinceAsync(serverUpdating, _BusinessCore.ServerNest, false);

@@ -83,7 +83,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else if (value is Int16)
             {
-                return MyEnum.AsEnum((int)(Int16)value, defValue);
+                return MyEnum.AsEnum((Int16)value, defValue);
             }
             else if (value.GetType().IsEnum)
             {

@@ -121,7 +121,7 @@ namespace Quaretix.InShop.BusinessLayer
             Quaretix.InShop.MicroCore.RESULT_STATE Status;
             BaseData objData = AssignDataToMicroCore();
             SimpleProcedure Procedure = GetProcedure("Identity");
-            Status = (Quaretix.InShop.MicroCore.RESULT_STATE)((NestModule)Get_Module()).ReadNestDataByIdentify
+            Status = ((NestModule)Get_Module()).ReadNestDataByIdentify
                 (NestIdentity, ref objData, Procedure.SqlName);
 
             if (Status == Quaretix.InShop.MicroCore.RESULT_STATE.INVOKE_OK)

@@ -718,7 +718,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             for (int i = 0; i < Count; i++)
             {
-                ProductInStoreroom item = this[i] as ProductInStoreroom;
+                ProductInStoreroom item = this[i];
                 if (item.Storeroom.UniqueID != storeroomUID)
                 {
                     if (onlyNonZero == false || item.Amount > 0)
@@ -736,7 +736,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             for (int i = 0; i < Count; i++)
             {
-                ProductInStoreroom item = this[i] as ProductInStoreroom;
+                ProductInStoreroom item = this[i];
                 if (item.Storeroom.UniqueID == storeroomUID)
                 {
                     if (onlyNonZero == false || item.Amount > 0)
@@ -827,7 +827,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             for (int i = 0; i < Count; i++)
             {
-                ProductInStoreroom prod = this[i] as ProductInStoreroom;
+                ProductInStoreroom prod = this[i];
                 if (prod.IDStoreroom == newitem.IDStoreroom)
                     return false;
             }

@@ -561,7 +561,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				CheckAttributes("PreviousInnerOrderState");
-				return (short) _Attributes.PreviousInnerOrderState;
+				return _Attributes.PreviousInnerOrderState;
 			}
 		}
 
@@ -575,7 +575,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				CheckAttributes("InnerOrderState");
-				return (short) _Attributes.InnerOrderState;
+				return _Attributes.InnerOrderState;
 			}
 		}
 
@@ -2519,14 +2519,14 @@ namespace Quaretix.InShop.BusinessLayer
 				bool rslt = (DateTime.Now < CancelPossibleTill);
 				if (rslt)
 				{
-					rslt = (InnerOrderState != (short)(Int16)EnumOrderState.FINISHED 
-						&& InnerOrderState != (short)(Int16)EnumOrderState.PARTIALLY_EXECUTED 
-						&& InnerOrderState != (short)(Int16)EnumOrderState.REACTION
-						&& InnerOrderState != (short)(Int16)EnumOrderState.SHIPPED
-						&& InnerOrderState != (short)(Int16)EnumOrderState.SUCCESSFULLY_DELIVERED
-						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_COMPLAINT
-						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_TRIALPERIOD
-						&& InnerOrderState != (short)(Int16)EnumOrderState.UNDELIVERED
+					rslt = (InnerOrderState != (Int16)EnumOrderState.FINISHED 
+						&& InnerOrderState != (Int16)EnumOrderState.PARTIALLY_EXECUTED 
+						&& InnerOrderState != (Int16)EnumOrderState.REACTION
+						&& InnerOrderState != (Int16)EnumOrderState.SHIPPED
+						&& InnerOrderState != (Int16)EnumOrderState.SUCCESSFULLY_DELIVERED
+						&& InnerOrderState != (Int16)EnumOrderState.RETURNED_COMPLAINT
+						&& InnerOrderState != (Int16)EnumOrderState.RETURNED_TRIALPERIOD
+						&& InnerOrderState != (Int16)EnumOrderState.UNDELIVERED
 						);
 				}
 				return rslt;

@@ -163,53 +163,53 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     // Columns 0 to 11 must keep the order of the properties set here. A NULL or
                     // DBNull column leaves the property's earlier value.
-                    if ((resultData[0] as BaseData).Data[0] != null && !((resultData[0] as BaseData).Data[0] == System.DBNull.Value))
+                    if (resultData[0].Data[0] != null && !(resultData[0].Data[0] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.AllPiecesPrice = Convert.ToDouble((resultData[0] as BaseData).Data[0]);
+                        _SumOfOrderPrices.AllPiecesPrice = Convert.ToDouble(resultData[0].Data[0]);
                     }
-                    if ((resultData[0] as BaseData).Data[1] != null && !((resultData[0] as BaseData).Data[1] == System.DBNull.Value))
+                    if (resultData[0].Data[1] != null && !(resultData[0].Data[1] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.AllPiecesPriceWithVat = Convert.ToDouble((resultData[0] as BaseData).Data[1]);
+                        _SumOfOrderPrices.AllPiecesPriceWithVat = Convert.ToDouble(resultData[0].Data[1]);
                     }
-                    if ((resultData[0] as BaseData).Data[2] != null && !((resultData[0] as BaseData).Data[2] == System.DBNull.Value))
+                    if (resultData[0].Data[2] != null && !(resultData[0].Data[2] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.PriceAndShipping = Convert.ToDouble((resultData[0] as BaseData).Data[2]);
+                        _SumOfOrderPrices.PriceAndShipping = Convert.ToDouble(resultData[0].Data[2]);
                     }
-                    if ((resultData[0] as BaseData).Data[3] != null && !((resultData[0] as BaseData).Data[3] == System.DBNull.Value))
+                    if (resultData[0].Data[3] != null && !(resultData[0].Data[3] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.PriceAndShippingWithVat = Convert.ToDouble((resultData[0] as BaseData).Data[3]);
+                        _SumOfOrderPrices.PriceAndShippingWithVat = Convert.ToDouble(resultData[0].Data[3]);
                     }
-                    if ((resultData[0] as BaseData).Data[4] != null && !((resultData[0] as BaseData).Data[4] == System.DBNull.Value))
+                    if (resultData[0].Data[4] != null && !(resultData[0].Data[4] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.TotalPrice = Convert.ToDouble((resultData[0] as BaseData).Data[4]);
+                        _SumOfOrderPrices.TotalPrice = Convert.ToDouble(resultData[0].Data[4]);
                     }
-                    if ((resultData[0] as BaseData).Data[5] != null && !((resultData[0] as BaseData).Data[5] == System.DBNull.Value))
+                    if (resultData[0].Data[5] != null && !(resultData[0].Data[5] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.TotalPriceWithVat = Convert.ToDouble((resultData[0] as BaseData).Data[5]);
+                        _SumOfOrderPrices.TotalPriceWithVat = Convert.ToDouble(resultData[0].Data[5]);
                     }
-                    if ((resultData[0] as BaseData).Data[6] != null && !((resultData[0] as BaseData).Data[6] == System.DBNull.Value))
+                    if (resultData[0].Data[6] != null && !(resultData[0].Data[6] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.AllPiecesPriceInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[6]);
+                        _SumOfOrderPrices.AllPiecesPriceInOrderCurrency = Convert.ToDouble(resultData[0].Data[6]);
                     }
-                    if ((resultData[0] as BaseData).Data[7] != null && !((resultData[0] as BaseData).Data[7] == System.DBNull.Value))
+                    if (resultData[0].Data[7] != null && !(resultData[0].Data[7] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.AllPiecesPriceWithVatInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[7]);
+                        _SumOfOrderPrices.AllPiecesPriceWithVatInOrderCurrency = Convert.ToDouble(resultData[0].Data[7]);
                     }
-                    if ((resultData[0] as BaseData).Data[8] != null && !((resultData[0] as BaseData).Data[8] == System.DBNull.Value))
+                    if (resultData[0].Data[8] != null && !(resultData[0].Data[8] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.PriceAndShippingInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[8]);
+                        _SumOfOrderPrices.PriceAndShippingInOrderCurrency = Convert.ToDouble(resultData[0].Data[8]);
                     }
-                    if ((resultData[0] as BaseData).Data[9] != null && !((resultData[0] as BaseData).Data[9] == System.DBNull.Value))
+                    if (resultData[0].Data[9] != null && !(resultData[0].Data[9] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.PriceAndShippingWithVatInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[9]);
+                        _SumOfOrderPrices.PriceAndShippingWithVatInOrderCurrency = Convert.ToDouble(resultData[0].Data[9]);
                     }
-                    if ((resultData[0] as BaseData).Data[10] != null && !((resultData[0] as BaseData).Data[10] == System.DBNull.Value))
+                    if (resultData[0].Data[10] != null && !(resultData[0].Data[10] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.TotalPriceInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[10]);
+                        _SumOfOrderPrices.TotalPriceInOrderCurrency = Convert.ToDouble(resultData[0].Data[10]);
                     }
-                    if ((resultData[0] as BaseData).Data[11] != null && !((resultData[0] as BaseData).Data[11] == System.DBNull.Value))
+                    if (resultData[0].Data[11] != null && !(resultData[0].Data[11] == System.DBNull.Value))
                     {
-                        _SumOfOrderPrices.TotalPriceWithVatInOrderCurrency = Convert.ToDouble((resultData[0] as BaseData).Data[11]);
+                        _SumOfOrderPrices.TotalPriceWithVatInOrderCurrency = Convert.ToDouble(resultData[0].Data[11]);
                     }
                     _SumOfOrderPrices.EvaluationTime = DateTime.Now;
                     int lifeTime = _sumCachingTime;

@@ -233,7 +233,7 @@ namespace Quaretix.InShop.BusinessLayer
 					// Null clears the stored value. Items are joined with ';', so an item that
 					// itself contains ';' comes back split into several items.
 					if (value == null)
-						this._Attributes.TransactionParams = base.SetAttrribute(ref this._Attributes.TransactionParams, (string)null);
+						this._Attributes.TransactionParams = base.SetAttrribute(ref this._Attributes.TransactionParams, null);
 					else
 						this._Attributes.TransactionParams = SetAttrribute(ref this._Attributes.TransactionParams, string.Join(";", value));
 			}
@@ -409,7 +409,7 @@ namespace Quaretix.InShop.BusinessLayer
 			base.SaveAttrs(CheckVersion);
 			// The order is saved only when a state change was logged and this payment started the
 			// save. This stops a nested save from saving the order again.
-			if (_Order!=null && _stateLogged && (object)_BusinessCore.MainSavingObject==(object)this)
+			if (_Order!=null && _stateLogged && _BusinessCore.MainSavingObject == this)
 			{
 				// An unchanged order is kept from being marked changed, so saving it writes only
 				// the pending log entry.

@@ -144,12 +144,12 @@ namespace Quaretix.InShop.BusinessLayer
 					parentLoaded = ParentCollection.DataLoadedFromDBTime;
 
 
-				WhereFilterValue wr = (WhereFilterValue)((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(this.BusinessCore.Config.GetConstraint("ObjectChanged"));
+				WhereFilterValue wr = DynamicSql.FilterRoot.AddFilterValue(this.BusinessCore.Config.GetConstraint("ObjectChanged"));
 				wr.CompareOperator = EnumCompareOperator.GreaterThanEqual;
 				wr.Value = parentLoaded;
 
 
-				wr = (WhereFilterValue)((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(this.BusinessCore.Config.GetConstraint("ObjectChanged"));
+				wr = DynamicSql.FilterRoot.AddFilterValue(this.BusinessCore.Config.GetConstraint("ObjectChanged"));
 				wr.CompareOperator = EnumCompareOperator.LessThanEqual;
 				wr.Value = LastInvalidationTime;
 			}

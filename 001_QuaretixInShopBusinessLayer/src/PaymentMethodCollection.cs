@@ -89,19 +89,19 @@ namespace Quaretix.InShop.BusinessLayer
                 // The filter exists twice, once in ViewFilter and once in DynamicSql, and both
                 // must hold the same value; an existing BitAnd filter is reused so that repeated
                 // assignments never stack duplicate conditions.
-                if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("AccountType", EnumCompareOperator.BitAnd)) != null) filter.Value = (short)value;
+                if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("AccountType", EnumCompareOperator.BitAnd)) != null) filter.Value = (short)value;
                 else
                 {
-                    filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AccountType"));
+                    filter = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountType"));
                     filter.CompareOperator = EnumCompareOperator.BitAnd;
                     filter.Value = (short)value;
                 }
                 // Same update for the SQL filter tree; ViewFilter and DynamicSql are kept in step
                 // by hand.
-                if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("AccountType", EnumCompareOperator.BitAnd)) != null) filter.Value = (short)value;
+                if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("AccountType", EnumCompareOperator.BitAnd)) != null) filter.Value = (short)value;
                 else
                 {
-                    filter = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AccountType"));
+                    filter = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AccountType"));
                     filter.CompareOperator = EnumCompareOperator.BitAnd;
                     filter.Value = (short)value;
                 }
@@ -129,21 +129,21 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     // All four filters (Min and Max, in both trees) are removed one by one,
                     // because either tree may hold only some of them.
-                    if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null)
+                    if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null)
                     {
-                        ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(filter);
+                        ViewFilter.FilterRoot.RemoveFilterValue(filter);
                     }
-                    if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null)
+                    if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null)
                     {
-                        ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(filter);
+                        DynamicSql.FilterRoot.RemoveFilterValue(filter);
                     }
-                    if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null)
+                    if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null)
                     {
-                        ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(filter);
+                        ViewFilter.FilterRoot.RemoveFilterValue(filter);
                     }
-                    if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null)
+                    if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null)
                     {
-                        ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(filter);
+                        DynamicSql.FilterRoot.RemoveFilterValue(filter);
                     }
 
                 }
@@ -151,36 +151,36 @@ namespace Quaretix.InShop.BusinessLayer
                 {
 
                     // the minimum price
-                    if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null) filter.Value = value;
+                    if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null) filter.Value = value;
                     else
                     {
-                        filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
+                        filter = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
                         filter.CompareOperator = EnumCompareOperator.LessEqual;
                         filter.Value = value;
                     }
                     // The constraint reads "MinPrice <= value", which means the method's minimum
                     // must not exceed the cart price.
-                    if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null) filter.Value = value;
+                    if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("MinPrice", EnumCompareOperator.LessEqual)) != null) filter.Value = value;
                     else
                     {
-                        filter = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
+                        filter = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MinPrice"));
                         filter.CompareOperator = EnumCompareOperator.LessEqual;
                         filter.Value = value;
                     }
                     // the maximum price
-                    if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null) filter.Value = value;
+                    if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null) filter.Value = value;
                     else
                     {
-                        filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
+                        filter = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
                         filter.CompareOperator = EnumCompareOperator.GreaterEqual;
                         filter.Value = value;
                     }
                     // The constraint reads "MaxPrice >= value", which means the method's maximum
                     // must be at least the cart price.
-                    if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null) filter.Value = value;
+                    if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("MaxPrice", EnumCompareOperator.GreaterEqual)) != null) filter.Value = value;
                     else
                     {
-                        filter = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
+                        filter = DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("MaxPrice"));
                         filter.CompareOperator = EnumCompareOperator.GreaterEqual;
                         filter.Value = value;
                     }
@@ -260,9 +260,9 @@ namespace Quaretix.InShop.BusinessLayer
         private void SetPaymentTypeCondition(short type)
         {
             WhereFilterValue filter;
-            if ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) == null)
+            if ((filter = DynamicSql.FilterRoot.IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) == null)
             {
-                FilterBindOperator operatorEH = ((FilterBindOperator)DynamicSql.FilterRoot).
+                FilterBindOperator operatorEH = DynamicSql.FilterRoot.
                     AddFilterOperator(EnumBindOperator.Or);
                 filter = operatorEH.
                     AddFilterValue(_BusinessCore.Config.GetConstraint("PaymentType"));
@@ -275,9 +275,9 @@ namespace Quaretix.InShop.BusinessLayer
             filter.Value = type;
             filter.CompareOperator = EnumCompareOperator.Equal;
 
-            if ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) == null)
+            if ((filter = ViewFilter.FilterRoot.IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) == null)
             {
-                FilterBindOperator operatorEH = ((FilterBindOperator)ViewFilter.FilterRoot).
+                FilterBindOperator operatorEH = ViewFilter.FilterRoot.
                     AddFilterOperator(EnumBindOperator.Or);
                 filter = operatorEH.
                     AddFilterValue(_BusinessCore.Config.GetConstraint("PaymentType"));
@@ -326,23 +326,23 @@ namespace Quaretix.InShop.BusinessLayer
         {
             WhereFilterValue    filter;
             FilterBindOperator operatorEH = null;
-            while ((filter = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) != null)
+            while ((filter = DynamicSql.FilterRoot.IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) != null)
             {
                 operatorEH = filter.Parent;
-                ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(filter);
+                DynamicSql.FilterRoot.RemoveFilterValue(filter);
             }
             // Only the parent of the last removed filter is dropped, and the root is never
             // removed.
-            if (operatorEH != null && operatorEH != DynamicSql.FilterRoot) ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterOperator(operatorEH);
+            if (operatorEH != null && operatorEH != DynamicSql.FilterRoot) DynamicSql.FilterRoot.RemoveFilterOperator(operatorEH);
 
-            while ((filter = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) != null)
+            while ((filter = ViewFilter.FilterRoot.IsAppliedConstr("PaymentType", EnumCompareOperator.Equal)) != null)
             {
                 operatorEH = filter.Parent;
-                ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(filter);
+                ViewFilter.FilterRoot.RemoveFilterValue(filter);
             }
             // operatorEH still holds the DynamicSql parent if ViewFilter had no matching filter;
             // the != check against the root is the only guard here.
-            if (operatorEH != null && operatorEH != ViewFilter.FilterRoot) ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterOperator(operatorEH);
+            if (operatorEH != null && operatorEH != ViewFilter.FilterRoot) ViewFilter.FilterRoot.RemoveFilterOperator(operatorEH);
         }
 
         /// <summary>

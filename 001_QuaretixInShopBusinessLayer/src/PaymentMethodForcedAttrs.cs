@@ -163,7 +163,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal override Quaretix.InShop.MicroCore.BaseModule Get_Module()
         {
-            return ((BusinessCore)_BusinessCore).MicroCore.Orders.PaymentMethod;
+            return _BusinessCore.MicroCore.Orders.PaymentMethod;
         }
 
         public new PaymentMethodForcedAttrs this[int index]

@@ -25,16 +25,16 @@ namespace Quaretix.InShop.BusinessLayer
          // query matches only ID 0.
          _IDDefaultPriceList = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultPriceList"));
          _IDDefaultPriceList.CompareOperator = EnumCompareOperator.Equal;
-         _IDDefaultPriceList.Value = (int)0;
+         _IDDefaultPriceList.Value = 0;
          _IDActionPriceList = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDActionPriceList"));
          _IDActionPriceList.CompareOperator = EnumCompareOperator.Equal;
-         _IDActionPriceList.Value = (int)0;
+         _IDActionPriceList.Value = 0;
          _IDSelectedCurrency = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDSelectedCurrency"));
          _IDSelectedCurrency.CompareOperator = EnumCompareOperator.Equal;
-         _IDSelectedCurrency.Value = (int)0;
+         _IDSelectedCurrency.Value = 0;
          _IDDefaultCurrency = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultCurrency"));
          _IDDefaultCurrency.CompareOperator = EnumCompareOperator.Equal;
-         _IDDefaultCurrency.Value = (int)0;
+         _IDDefaultCurrency.Value = 0;
          // Adds the basic price type field to the selected columns so loaded prices carry it.
          _DynamicSql.SelectedFields.Add(_BusinessCore.Config.GetConstraint("BasicPriceType"));
       }

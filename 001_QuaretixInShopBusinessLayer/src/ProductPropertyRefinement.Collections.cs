@@ -37,11 +37,11 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     private void AddFilterForAutoCreated()
     {
-      WhereFilterValue filterValue = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
+      WhereFilterValue filterValue = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
       filterValue.CompareOperator = EnumCompareOperator.Equal;
       filterValue.Value = 0;
 
-      filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
+      filterValue = this.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
       filterValue.CompareOperator = EnumCompareOperator.Equal;
       filterValue.Value = 0;
     }
@@ -123,11 +123,11 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     private void AddFilterForAutoCreated()
     {
-      WhereFilterValue filterValue = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
+      WhereFilterValue filterValue = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
       filterValue.CompareOperator = EnumCompareOperator.Equal;
       filterValue.Value = 0;
 
-      filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
+      filterValue = this.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("AutoCreated"));
       filterValue.CompareOperator = EnumCompareOperator.Equal;
       filterValue.Value = 0;
     }
@@ -240,11 +240,11 @@ namespace Quaretix.InShop.BusinessLayer
     /// </summary>
     private bool? isSetSelectableFilter()
     {
-      WhereFilterValue filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal);
+      WhereFilterValue filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.Equal);
       bool isNullable = false;
       if (filterValue == null)
       {
-        filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull);
+        filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.IsNull);
         isNullable = true;
       }
       if (filterValue != null)
@@ -272,33 +272,33 @@ namespace Quaretix.InShop.BusinessLayer
         // SQL filter and the view filter.
         if (!value.HasValue)
         {
-          if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
+          if ((filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
           {
-            ((FilterBindOperator)this.DynamicSql.FilterRoot).RemoveFilterValue(filterValue);
+            this.DynamicSql.FilterRoot.RemoveFilterValue(filterValue);
           }
-          if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+          if ((filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
           {
-            ((FilterBindOperator)this.DynamicSql.FilterRoot).RemoveFilterValue(filterValue);
+            this.DynamicSql.FilterRoot.RemoveFilterValue(filterValue);
           }
-          if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
+          if ((filterValue = this.ViewFilter.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
           {
-            ((FilterBindOperator)this.ViewFilter.FilterRoot).RemoveFilterValue(filterValue);
+            this.ViewFilter.FilterRoot.RemoveFilterValue(filterValue);
           }
-          if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+          if ((filterValue = this.ViewFilter.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
           {
-            ((FilterBindOperator)this.ViewFilter.FilterRoot).RemoveFilterValue(filterValue);
+            this.ViewFilter.FilterRoot.RemoveFilterValue(filterValue);
           }
         }
         else
         {
           // An existing IsNull or Equal constraint is switched to the requested operator in place
           // instead of a second one being added, on the SQL filter and on the view filter.
-          if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+          if ((filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
           {
             if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
             else filterValue.CompareOperator = EnumCompareOperator.IsNull;
 
-            if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
+            if ((filterValue = this.ViewFilter.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.IsNull)) != null)
             {
               if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
               else filterValue.CompareOperator = EnumCompareOperator.IsNull;
@@ -306,12 +306,12 @@ namespace Quaretix.InShop.BusinessLayer
           }
           else
           {
-            if ((filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
+            if ((filterValue = this.DynamicSql.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
             {
               if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
               else filterValue.CompareOperator = EnumCompareOperator.IsNull;
 
-              if ((filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
+              if ((filterValue = this.ViewFilter.FilterRoot.IsAppliedConstr("Selectable", EnumCompareOperator.Equal)) != null)
               {
                 if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
                 else filterValue.CompareOperator = EnumCompareOperator.IsNull;
@@ -322,7 +322,7 @@ namespace Quaretix.InShop.BusinessLayer
               // No constraint exists yet, so one is added to each filter with Value 1. Equal then
               // matches Selectable = 1, and IsNull matches rows with no Selectable value, so the
               // value is ignored.
-              filterValue = ((FilterBindOperator)this.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Selectable"));
+              filterValue = this.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Selectable"));
               if (filterValue != null)
               {
                 if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
@@ -331,7 +331,7 @@ namespace Quaretix.InShop.BusinessLayer
                 filterValue.Value = 1;
               }
 
-              filterValue = ((FilterBindOperator)this.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Selectable"));
+              filterValue = this.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Selectable"));
               if (filterValue != null)
               {
                 if (value.Value) filterValue.CompareOperator = EnumCompareOperator.Equal;
@@ -691,7 +691,7 @@ namespace Quaretix.InShop.BusinessLayer
       string strType = this.GetType().ToString().ToUpper();
       strType = string.Format("$$__{0}_ByBinds_&_", strType);
 
-      _BusinessCore.Cache.Add(strType, IDProductPropertyRefinement.ToString() + "_" + IDPropertyTextValue.ToString(), (object)this.Attributes.GetPrimaryKey(), 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
+      _BusinessCore.Cache.Add(strType, IDProductPropertyRefinement.ToString() + "_" + IDPropertyTextValue.ToString(), this.Attributes.GetPrimaryKey(), 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
     }
 
     protected int LoadPrimaryKeyForBindsFromCache(int IDProductPropertyRefinement, int IDPropertyTextValue)

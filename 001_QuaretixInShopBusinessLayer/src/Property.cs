@@ -1062,7 +1062,7 @@ namespace Quaretix.InShop.BusinessLayer
         protected override EnumSaveState GetPropertiesState()
         {
             EnumSaveState result = base.GetPropertiesState();
-            result = (WriteSinglePropertyToSaveInfos(this._LanguageDependant as BaseBusinessObject, "LanguageDependant") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
+            result = (WriteSinglePropertyToSaveInfos(this._LanguageDependant, "LanguageDependant") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._PropertyInPropertyGroups, "PropertyInPropertyGroups") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._ProductSaveRules, "ProductSaveRules") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._PropertyTextValues, "PropertyTextValues") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);

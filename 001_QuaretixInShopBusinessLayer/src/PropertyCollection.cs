@@ -113,7 +113,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                 if (!friendlyTable.ContainsKey(newName))
                 {
-                    var listOfAttrs = new List<ObjectAttributes>() { (ObjectAttributes)p.GetObjectAttributes(0) };
+                    var listOfAttrs = new List<ObjectAttributes>() { p.GetObjectAttributes(0) };
                     friendlyTable.TryAdd(newName, listOfAttrs);
                 }
                 else if (createUniqueNames)
@@ -135,7 +135,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     friendlyName = friendlyName + counter.ToString();
 
-                    var listOfAttrs = new List<ObjectAttributes>() { (ObjectAttributes)p.GetObjectAttributes(0) };
+                    var listOfAttrs = new List<ObjectAttributes>() { p.GetObjectAttributes(0) };
                     friendlyTable.TryAdd(newName, listOfAttrs);
                     specialNames.AddOrUpdate(p.IDProperty, friendlyName, (id, existing) => friendlyName);
                 }
@@ -146,7 +146,7 @@ namespace Quaretix.InShop.BusinessLayer
                     var list = friendlyTable[newName];
                     lock (list)
                     {
-                        list.Add((ObjectAttributes)p.GetObjectAttributes(0));
+                        list.Add(p.GetObjectAttributes(0));
                     }
                 }
 

@@ -121,21 +121,21 @@ namespace Quaretix.InShop.BusinessLayer
                         _MinMaxNumericValues = new MinMaxNumericValues();
                         // Columns are read by position: min, max, from, to; a null column leaves
                         // zero.
-                        if ((l[0] as BaseData).Data[0] != null && !((l[0] as BaseData).Data[0] is DBNull))
+                        if (l[0].Data[0] != null && !(l[0].Data[0] is DBNull))
                         {
-                            _MinMaxNumericValues.MinValue = Convert.ToDouble((l[0] as BaseData).Data[0]);
+                            _MinMaxNumericValues.MinValue = Convert.ToDouble(l[0].Data[0]);
                         }
-                        if ((l[0] as BaseData).Data[1] != null && !((l[0] as BaseData).Data[1] is DBNull))
+                        if (l[0].Data[1] != null && !(l[0].Data[1] is DBNull))
                         {
-                            _MinMaxNumericValues.MaxValue = Convert.ToDouble((l[0] as BaseData).Data[1]);
+                            _MinMaxNumericValues.MaxValue = Convert.ToDouble(l[0].Data[1]);
                         }
-                        if ((l[0] as BaseData).Data[2] != null && !((l[0] as BaseData).Data[2] is DBNull))
+                        if (l[0].Data[2] != null && !(l[0].Data[2] is DBNull))
                         {
-                            _MinMaxNumericValues.MinFrom = Convert.ToDouble((l[0] as BaseData).Data[2]);
+                            _MinMaxNumericValues.MinFrom = Convert.ToDouble(l[0].Data[2]);
                         }
-                        if ((l[0] as BaseData).Data[3] != null && !((l[0] as BaseData).Data[3] is DBNull))
+                        if (l[0].Data[3] != null && !(l[0].Data[3] is DBNull))
                         {
-                            _MinMaxNumericValues.MaxTo = Convert.ToDouble((l[0] as BaseData).Data[3]);
+                            _MinMaxNumericValues.MaxTo = Convert.ToDouble(l[0].Data[3]);
                         }
                         _BusinessCore.Cache.Add("MinMaxNumericValues", sp.ToHash(), _MinMaxNumericValues, 0, 0, 0, 0, 0, 3, DateTime.Now.AddMinutes(20));
                     }

@@ -57,14 +57,14 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // The same significance condition goes both into the SQL filter and into the view
             // filter, so loaded and displayed items agree. A change must be made in both.
-            WhereFilterValue filter = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            WhereFilterValue filter = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
             // Restricts coupled product links to the alternative kind. The direction, A to B or B
             // to A, must come from the base class and its owner binding, since this method is
             // identical in both classes.
             filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
             
-            filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            filter = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
             filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
         }
@@ -125,11 +125,11 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Identical to AlternateProductCollection; the two differ only in class identity,
             // which the base class or its mapping uses to pick the direction.
-            WhereFilterValue filter = ((FilterBindOperator)_DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            WhereFilterValue filter = _DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
             filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
             
-            filter = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
+            filter = ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("CoupledProductSignificance"));
             filter.CompareOperator = EnumCompareOperator.EQUAL;
             filter.Value = (Int16)CoupledProduct.EnumCoupledSignficance.ALTERNATIVE;
         }

@@ -120,7 +120,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			DiscountCollection _LevelDiscounts = new DiscountCollectionForRightsHolder(_BusinessCore, "LevelDiscountsForRole", RightsHolder);
 			//Vyfiltruj jen slevy přiřazené ke kateogrii
-			_LevelDiscounts.setFilterCondition("IDLevel", (int)0, DynSql.EnumCompareOperator.Greater);
+			_LevelDiscounts.setFilterCondition("IDLevel", 0, DynSql.EnumCompareOperator.Greater);
 			return _LevelDiscounts;
 		}
 	}

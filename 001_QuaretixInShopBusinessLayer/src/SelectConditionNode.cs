@@ -155,7 +155,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				if (_SelectConditionNodes == null)
-					_SelectConditionNodes = (SelectConditionNodeCollection)new SelectConditionNodeForParentCollection(this._BusinessCore, "SelectConditionNodes", this);
+					_SelectConditionNodes = new SelectConditionNodeForParentCollection(this._BusinessCore, "SelectConditionNodes", this);
 				
 				return _SelectConditionNodes;
 			}
@@ -168,7 +168,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				if (_SelectConditions == null)
-					_SelectConditions = (SelectConditionCollection)new SelectConditionForParentCollection(this._BusinessCore, "SelectConditions", this);
+					_SelectConditions = new SelectConditionForParentCollection(this._BusinessCore, "SelectConditions", this);
 				
 				return _SelectConditions;
 			}

@@ -359,7 +359,7 @@ namespace Quaretix.InShop.BusinessLayer
                         }
                     }
                 }
-                return _ComponentDiscounts as ComponentDiscountCollection;
+                return _ComponentDiscounts;
             }
         }
 

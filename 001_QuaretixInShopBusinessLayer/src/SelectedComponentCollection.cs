@@ -48,15 +48,15 @@ namespace Quaretix.InShop.BusinessLayer
                     SubQueryPageCollection queryPrices = new SubQueryPageCollection(this, typeof(ComponentPriceBasicCollection), string.Empty);
                     queryPrices.InPropertyIndex = "ComponentOfProduct.IDProduct";
                     // pri vypoctu se nacita bud inf o produktu nebo o komponente
-                    WhereFilterValue pmFilterValue2 = ((FilterBindOperator)queryPrices.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultPriceList"));
+                    WhereFilterValue pmFilterValue2 = queryPrices.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultPriceList"));
                     pmFilterValue2.CompareOperator = EnumCompareOperator.EQUAL;
                     pmFilterValue2.Value = _BusinessCore.PriceModule.IDDefaultPriceList;
 
-                    WhereFilterValue pmFilterValue3 = ((FilterBindOperator)queryPrices.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IDSelectedCurrency"));
+                    WhereFilterValue pmFilterValue3 = queryPrices.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDSelectedCurrency"));
                     pmFilterValue3.CompareOperator = EnumCompareOperator.EQUAL;
                     pmFilterValue3.Value = inSelectedCurrency.IDCurrency;
 
-                    WhereFilterValue pmFilterValue4 = ((FilterBindOperator)queryPrices.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultCurrency"));
+                    WhereFilterValue pmFilterValue4 = queryPrices.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDDefaultCurrency"));
                     pmFilterValue4.CompareOperator = EnumCompareOperator.EQUAL;
                     pmFilterValue4.Value = _BusinessCore.PriceModule.DefaultCurrency.IDCurrency;
 

@@ -505,7 +505,7 @@ namespace Quaretix.InShop.BusinessLayer
 					}
                     else
                     {
-                        DynSql.WhereFilterValue valExpr = ((DynSql.FilterBindOperator)_Product.ComponentOfProducts.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IsGroupPart"));
+                        DynSql.WhereFilterValue valExpr = _Product.ComponentOfProducts.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IsGroupPart"));
                         valExpr.Value = "1";
                         valExpr.CompareOperator = DynSql.EnumCompareOperator.EQUAL;
 
@@ -676,7 +676,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // A collection with default properties requests default assignment again on every
                 // access. This has an effect only until the defaults have been loaded.
-                if (((_ParentCollection as BasicCollection) is SelectedProductCollection) &&
+                if ((_ParentCollection is SelectedProductCollection) &&
                     (_ParentCollection as SelectedProductCollection).WithDefaultProps
                     )
                 {
@@ -723,7 +723,7 @@ namespace Quaretix.InShop.BusinessLayer
 				if (selComp.ComponentGroupForProduct != null && selComp.ComponentGroupForProduct.IDComponentGroup == componentGroup.IDComponentGroup) {
 					_SelectedComponents.Add(selComp);
                     selComp.Count = _DefaultComponents[i].Count;
-                    ((SelectedComponent)selComp).SelectedProduct = this;
+                    selComp.SelectedProduct = this;
 				}
 			}		
 		}
@@ -2601,7 +2601,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // in 3 days with 2 extra days gives 5. A past supply date can make the result
                 // negative.
                 DateTime dtSupply = NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
-                return (int)((dtSupply - DateTime.Today).Days);
+                return (dtSupply - DateTime.Today).Days;
             }
 
             if (setting.UseValueForForbidden && Product.Forbidden)
@@ -2654,7 +2654,7 @@ namespace Quaretix.InShop.BusinessLayer
                 DateTime dtSupply = NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
                 // The hours variant multiplies the same day counts by 24, e.g. 5 days give 120.
                 // The supply branch returns an int, while the other branches return a double.
-                return (int)((dtSupply - DateTime.Today).Days) * 24;
+                return (dtSupply - DateTime.Today).Days * 24;
             }
 
             if (setting.UseValueForForbidden && Product.Forbidden)
@@ -2944,7 +2944,7 @@ namespace Quaretix.InShop.BusinessLayer
                             {
                                 deliveryMethod.DeliveryPriceForProduct = 0;
                                 deliveryMethod.DeliveryPriceWithVatForProduct = 0;
-                                deliveryPrice = new CalcPrice(_BusinessCore, _BusinessCore.PriceModule.ActiveCurrency, (CountryVATRate)null);
+                                deliveryPrice = new CalcPrice(_BusinessCore, _BusinessCore.PriceModule.ActiveCurrency, null);
                                 deliveryPrice.Value = 0;
                                 deliveryPrice.ValueWithVat = 0;
                             }

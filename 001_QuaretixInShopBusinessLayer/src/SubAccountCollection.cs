@@ -12,11 +12,11 @@ namespace Quaretix.InShop.BusinessLayer
             : base (inpBussinessCore, inpName)
 		{
 			// The parent filter is added only to the SQL filter, not to the view filter.
-			WhereFilterValue wfv=DynamicSql.FilterRoot.AddFilterValue((ConstraintDef)_BusinessCore.Config.Constraints["PARENTACCOUNTID"]);
+			WhereFilterValue wfv=DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.Constraints["PARENTACCOUNTID"]);
 			wfv.Value=IDParentAccount;
 			wfv.CompareOperator=EnumCompareOperator.equal;
 			
-			Ordering order=new Ordering((ConstraintDef)_BusinessCore.Config.Constraints["ACCOUNTUSERNAME"]);
+			Ordering order=new Ordering(_BusinessCore.Config.Constraints["ACCOUNTUSERNAME"]);
 			
 			DynamicSql.Ordering.Add(order);
 		}

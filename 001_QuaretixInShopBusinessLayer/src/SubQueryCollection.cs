@@ -107,7 +107,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // Reads on first access, and index range is checked by DataList.
                 if( _IsRead == false ) ReadItems();
-                return (BaseData)_ObjectDataList[index];
+                return _ObjectDataList[index];
             }
         }
         /// <summary>
@@ -436,14 +436,14 @@ namespace Quaretix.InShop.BusinessLayer
             if (_Indexes == null)
             {
                 // indexes are not built yet
-                MappedColumn identityColumn = ((ObjectBaseConfig)ParentCollection.GetSubItemConfig()).GetIdentity();
+                MappedColumn identityColumn = ParentCollection.GetSubItemConfig().GetIdentity();
 
                 _Indexes = new System.Collections.Hashtable();
                 BaseData bd;
                 int Id;
                 for (int i = 0; i < Count; i++)
                 {
-                    bd = (BaseData)this._ObjectDataList[i];
+                    bd = this._ObjectDataList[i];
                     Id = System.Convert.ToInt32(((ArrayList)bd.Data)[this._ObjectDataList.ColumnMapping[identityColumn.LName]]);
                     _Indexes.Add(Id, bd);
                 }
@@ -491,7 +491,7 @@ namespace Quaretix.InShop.BusinessLayer
             inDataList.ColumnMapping = _ObjectDataList.ColumnMapping;
             inDataList.ReadAll = true;
 
-            MappedColumn Identity1 = ((ObjectBaseConfig)ParentCollection.GetSubItemConfig()).GetIdentity();
+            MappedColumn Identity1 = ParentCollection.GetSubItemConfig().GetIdentity();
 
 
             BaseData bd;
@@ -501,11 +501,11 @@ namespace Quaretix.InShop.BusinessLayer
             // callers have already loaded the items.
             for (int i = 0; i < Count; i++)
             {
-                bd = (BaseData)this._ObjectDataList[i];
+                bd = this._ObjectDataList[i];
                 Id = System.Convert.ToInt32(((ArrayList)bd.Data)[this._ObjectDataList.ColumnMapping[Identity1.Name.ToLower()]]);
                 if (Identity.CompareTo(Id) == 0)
                 {
-                    ((ArrayList)inDataList).Add(bd);
+                    inDataList.Add(bd);
                 }
             }
         }
@@ -710,7 +710,7 @@ namespace Quaretix.InShop.BusinessLayer
             OrderingSet orderSet = ParentCollection.DynamicSql.Ordering;
 
             // Language 0 is used when there is no active language.
-            _DynamicSql = new DynSql.DynSql(_BusinessCore.Config, ((ObjectBaseConfig)ParentCollection.GetConfig()).Name,
+            _DynamicSql = new DynSql.DynSql(_BusinessCore.Config, ParentCollection.GetConfig().Name,
                 _BusinessCore.UserSession.IDAccount, ParentCollection.DynamicSql.IDOwner,
                 _BusinessCore.ActiveLanguage == null ? 0 : _BusinessCore.ActiveLanguage.IDLanguage,
                 filterRoot, orderSet, sel);

@@ -351,7 +351,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 			for (int i = 0; i < Count; i++)
 			{
-				Data = (BaseData)_ObjectDataList[i];
+				Data = _ObjectDataList[i];
 				if (_ObjectDataList.ColumnMapping.TryGetValue(ret_val, out int colIndex))
 				{
 					currID = Convert.ToInt32(Data.Data[colIndex]);
@@ -389,7 +389,7 @@ namespace Quaretix.InShop.BusinessLayer
 			var cnt = await GetCountAsync();
 			for (int i = 0; i < cnt; i++)
 			{
-				BaseData itemData = (BaseData)_ObjectDataList[i];
+				BaseData itemData = _ObjectDataList[i];
 
 				int colIndex;
 				if (_ObjectDataList.ColumnMapping.TryGetValue(sqlColumnName, out colIndex))
@@ -422,8 +422,8 @@ namespace Quaretix.InShop.BusinessLayer
 
 			if (!_IsRead) ReadItems();
 
-			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(((ObjectBaseConfig)DynamicSql.CollConfig).Assembly);
-			Type t = asm.GetType(((ObjectBaseConfig)DynamicSql.CollConfig).ItemType);
+			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(DynamicSql.CollConfig.Assembly);
+			Type t = asm.GetType(DynamicSql.CollConfig.ItemType);
 			Type st = asm.GetType(DynamicSql.CollConfig.SubItem);
 			String ret_val;
 			
@@ -446,7 +446,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 			object[] objs;
 			for(int i=0;i<Count;i++) {
-				Data = (BaseData)_ObjectDataList[i];
+				Data = _ObjectDataList[i];
 				currID = Convert.ToInt32(Data.Data[id_index]);
 				
 				if(currID==Identity) {
@@ -650,7 +650,7 @@ namespace Quaretix.InShop.BusinessLayer
 			}
 			for (int i = 0; i < Count; i++)
 			{
-				itemData = (BaseData)_ObjectDataList[i];
+				itemData = _ObjectDataList[i];
 				Identity = Convert.ToInt32(itemData.Data[indexValue]);
 
 				BasicCollection coll;
@@ -702,7 +702,7 @@ namespace Quaretix.InShop.BusinessLayer
 			var cnt = await GetCountAsync();
 			for (int i = 0; i < cnt; i++)
 			{
-				BaseData itemData = (BaseData)_ObjectDataList[i];
+				BaseData itemData = _ObjectDataList[i];
 				int Identity = Convert.ToInt32(itemData.Data[indexValue]);
 
 				BasicCollection coll;
@@ -726,8 +726,8 @@ namespace Quaretix.InShop.BusinessLayer
 
 		private Type getSubitemType()
 		{
-			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(((ObjectBaseConfig)DynamicSql.CollConfig).Assembly);
-			Type t = asm.GetType(((ObjectBaseConfig)DynamicSql.CollConfig).ItemType);
+			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(DynamicSql.CollConfig.Assembly);
+			Type t = asm.GetType(DynamicSql.CollConfig.ItemType);
 			Type subType = asm.GetType(DynamicSql.CollConfig.SubItem);
 			return subType;
 		}
@@ -747,7 +747,7 @@ namespace Quaretix.InShop.BusinessLayer
 				BaseBusinessObject parent = ParentCollection[Index] as BaseBusinessObject;
 				if (parent is SelectedProduct & useProduct)
 				{
-					parent = ((SelectedProduct)parent as SelectedProduct).Product;
+					parent = ((SelectedProduct)parent).Product;
 				}
 				result.ParentObject = parent;
 				return result;
@@ -765,14 +765,14 @@ namespace Quaretix.InShop.BusinessLayer
 			BasicCollection ret_val;
 			object[] objs;
 
-			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(((ObjectBaseConfig)DynamicSql.CollConfig).Assembly);
-			Type t = asm.GetType(((ObjectBaseConfig)DynamicSql.CollConfig).ItemType);
+			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(DynamicSql.CollConfig.Assembly);
+			Type t = asm.GetType(DynamicSql.CollConfig.ItemType);
 
 			object parent = ParentCollection[Index];
 
 			if (parent is SelectedProduct & useProduct)
 			{
-				parent = ((SelectedProduct)parent as SelectedProduct).Product;
+				parent = ((SelectedProduct)parent).Product;
 			}
 
 			objs = new Object[] { _BusinessCore, t.Name, parent };
@@ -850,7 +850,7 @@ namespace Quaretix.InShop.BusinessLayer
 			List<SegmentInfoWithKeys> segments = null;
 			if (_DynamicSql.InArgs != null && _DynamicSql.InArgs is int[])
 			{
-				int[] keys = _DynamicSql.InArgs as Array as int[];
+				int[] keys = _DynamicSql.InArgs as int[];
 
 				// Below 500 keys, the sorted keys are assigned to segments; sorting lets
 				// neighbouring keys reuse the previous segment without another lookup.
@@ -987,7 +987,7 @@ namespace Quaretix.InShop.BusinessLayer
 			// Column mapping is taken from the first row; with no rows it is left as the new empty
 			// list has it.
 			if (_ObjectDataList.Count > 0)
-				_ObjectDataList.ColumnMapping = ((BaseData)_ObjectDataList[0]).Data.ColumnMapping;
+				_ObjectDataList.ColumnMapping = _ObjectDataList[0].Data.ColumnMapping;
 			_IsRead = true;
 			return true;
 		}

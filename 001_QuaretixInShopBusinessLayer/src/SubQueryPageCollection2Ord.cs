@@ -170,10 +170,10 @@ namespace Quaretix.InShop.BusinessLayer
 
 
             //to create return object
-            Assembly ass = Assembly.Load(((ObjectBaseConfig)DynamicSql.CollConfig).Assembly);
+            Assembly ass = Assembly.Load(DynamicSql.CollConfig.Assembly);
             // The returned collection type is built from the assembly and item type in the
             // collection config, and the sub item is passed as its owner.
-            Type t = ass.GetType(((ObjectBaseConfig)DynamicSql.CollConfig).ItemType);
+            Type t = ass.GetType(DynamicSql.CollConfig.ItemType);
             object[] param = { _BusinessCore, t.Name, SubItem };
             BasicCollection retVal = (BasicCollection)Activator.CreateInstance(t, param);
             // Marked as manually filled, so the collection holds only the items added below.

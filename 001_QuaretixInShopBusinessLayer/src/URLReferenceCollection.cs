@@ -176,7 +176,7 @@ namespace Quaretix.InShop.BusinessLayer
                 URLReference item = this[i];
                 short itemusage = item.Usage;
                 if (itemusage == 0)
-                    itemusage = (short) 0;
+                    itemusage = 0;
                 // The stored short is cast directly, so 0 means LINK and 1 means GALLERY.
                 URLReference.EnumUrlReferenceUsage itemurlusage = (URLReference.EnumUrlReferenceUsage) itemusage;
                 if (itemurlusage == usage)
