@@ -58,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer.EventListener
         {
             foreach(BaseBusinessObject bo in _SingleObjects)
             {
-                bo.OnDeleteObject(AssocTable, (long)PrimaryKey);
+                bo.OnDeleteObject(AssocTable, PrimaryKey);
             }
             foreach(BasicCollection coll in _Collections)
             {

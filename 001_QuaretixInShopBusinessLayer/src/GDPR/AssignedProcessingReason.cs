@@ -479,7 +479,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         this.CheckAttributes();
         // Setting the same phase again does nothing, so PhaseChangedOn keeps the time of the real
         // change.
-        if ((int) this._Attributes.Phase == (int) value)
+        if (this._Attributes.Phase == (int) value)
           return;
         this._Attributes.Phase = this.SetAttrribute<short>(ref this._Attributes.Phase, (short) value);
         // During import from the server, PhaseChangedOn is left alone so the imported value is

@@ -228,7 +228,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         {
             for (int i = 0; i < holder.ProcessingReasons.Count; i++)
             {
-                AssignedProcessingReason ar = holder.ProcessingReasons[i] as AssignedProcessingReason;
+                AssignedProcessingReason ar = holder.ProcessingReasons[i];
                 if (ar.Kind.TargetType == targetType)
                 {
                     OnOrderStateChanged_ApplyReasonRules(order, holder, ar);
@@ -1558,7 +1558,7 @@ WHERE PersonalDataHolder.bitIsLegacy=1 ";
                 // the matching aux reason but does not touch its dependants.
                 for (int i = 0; i < dependants.Count; i++)
                 {
-                    AssignedProcessingReason apDependant = dependants[i] as AssignedProcessingReason;
+                    AssignedProcessingReason apDependant = dependants[i];
                     owner.PersonalDataHolder.ProcessingReasons.Remove(apDependant);
                 }
             }

@@ -743,7 +743,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                 }
                 if (remove)
                 {
-                    ProcessingReasons.Remove((BaseBusinessObject)reason);
+                    ProcessingReasons.Remove(reason);
                     return true;
                 }
             }

@@ -50,7 +50,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         /// </summary>
         private ProcessingReasonAttributes MyAttributes
         {
-            get { return (ProcessingReasonAttributes)_Attributes; }
+            get { return _Attributes; }
         }
 
         /// <summary>

@@ -44,11 +44,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR {
                         var pt = _BusinessCore.Config.GetConstraint("IsEnabled");
                         //view
                         WhereFilterValue fv1 = ViewFilter.FilterRoot.AddFilterValue(pt);
-                        fv1.Value = (int)1;
+                        fv1.Value = 1;
                         fv1.CompareOperator = EnumCompareOperator.Equal;
                         //curr
                         WhereFilterValue fv2 = DynamicSql.FilterRoot.AddFilterValue(pt);
-                        fv2.Value = (int)1;
+                        fv2.Value = 1;
                         fv2.CompareOperator = EnumCompareOperator.Equal;
                     }
                 }

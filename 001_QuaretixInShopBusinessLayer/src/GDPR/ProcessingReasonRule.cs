@@ -760,7 +760,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 		[Field(DBFields.dbf_ProcessingReasonRule_RuleType, false)]
 		public Int16 RuleType = 0;
 		
-		public Int16 OrderState = (Int16)0;
+		public Int16 OrderState = 0;
 
 		public Boolean SetExpiration = false;
 		public Boolean DefSetExpiration = false;
@@ -1038,7 +1038,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         {
             get
             {
-                WhereFilterValue fValue = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
+                WhereFilterValue fValue = DynamicSql.FilterRoot.IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
 
                 return (fValue != null && fValue.Value != null && ((int)fValue.Value)==1);
             }
@@ -1052,11 +1052,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                     {
                         // The constraint is added to both the SQL filter and the view filter, so
                         // loaded rows and the visible view both stay limited to built-in records.
-                        WhereFilterValue fValue = ((FilterBindOperator)DynamicSql.FilterRoot).AddFilterValue(this.BusinessCore.Config.GetConstraint("BuiltIn"));
+                        WhereFilterValue fValue = DynamicSql.FilterRoot.AddFilterValue(this.BusinessCore.Config.GetConstraint("BuiltIn"));
                         fValue.Value = 1;
                         fValue.CompareOperator = EnumCompareOperator.EQUAL;
 
-                        fValue = ((FilterBindOperator)ViewFilter.FilterRoot).AddFilterValue(this.BusinessCore.Config.GetConstraint("BuiltIn"));
+                        fValue = ViewFilter.FilterRoot.AddFilterValue(this.BusinessCore.Config.GetConstraint("BuiltIn"));
                         fValue.Value = 1;
                         fValue.CompareOperator = EnumCompareOperator.EQUAL;
                     }
@@ -1067,12 +1067,12 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
                     {
                         // Removing the constraint undoes both filters. The view filter is
                         // null-checked in case its constraint is already gone.
-                        WhereFilterValue fValue = ((FilterBindOperator)DynamicSql.FilterRoot).IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
-                        ((FilterBindOperator)DynamicSql.FilterRoot).RemoveFilterValue(fValue);
+                        WhereFilterValue fValue = DynamicSql.FilterRoot.IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
+                        DynamicSql.FilterRoot.RemoveFilterValue(fValue);
 
-                        fValue = ((FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
+                        fValue = ViewFilter.FilterRoot.IsAppliedConstr("BuiltIn", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.EQUAL);
                         if (fValue != null)
-                            ((FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(fValue);
+                            ViewFilter.FilterRoot.RemoveFilterValue(fValue);
                     }
                 }
             }

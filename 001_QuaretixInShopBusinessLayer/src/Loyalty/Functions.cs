@@ -77,7 +77,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
                         }
                     }
                     // Unlike asDouble, a boxed int is also accepted here.
-                    if (value is int) return (decimal)(int)value;
+                    if (value is int) return (int)value;
                     else
                         return defValue;
                 }

@@ -566,24 +566,24 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
                     // odstranim order apod.
                     _PointsTransactions1.DynamicSql.Ordering.Clear();
                     DynSql.WhereFilterValue _constraint;
-                    if ((_constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.DynamicSql.FilterRoot).IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) == null)
+                    if ((_constraint = _PointsTransactions1.DynamicSql.FilterRoot.IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) == null)
                     {
-                        _constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Committed"));
+                        _constraint = _PointsTransactions1.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Committed"));
                         _constraint.CompareOperator = DynSql.EnumCompareOperator.opIs;
                         _constraint.Value = null;
 
                         //pridani na jiz existujici viev
-                        if ((_constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) == null)
-                            _constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Committed"));
+                        if ((_constraint = _PointsTransactions1.ViewFilter.FilterRoot.IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) == null)
+                            _constraint = _PointsTransactions1.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Committed"));
                         _constraint.CompareOperator = DynSql.EnumCompareOperator.opIs;
                         _constraint.Value = null;
                     }
                     else
                     {
-                        if ((_constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.DynamicSql.FilterRoot).IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) != null)
-                            ((DynSql.FilterBindOperator)_PointsTransactions1.DynamicSql.FilterRoot).RemoveFilterValue(_constraint);
-                        if ((_constraint = ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) != null)
-                            ((DynSql.FilterBindOperator)_PointsTransactions1.ViewFilter.FilterRoot).RemoveFilterValue(_constraint);
+                        if ((_constraint = _PointsTransactions1.DynamicSql.FilterRoot.IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) != null)
+                            _PointsTransactions1.DynamicSql.FilterRoot.RemoveFilterValue(_constraint);
+                        if ((_constraint = _PointsTransactions1.ViewFilter.FilterRoot.IsAppliedConstr("Committed", DynSql.EnumCompareOperator.opIs)) != null)
+                            _PointsTransactions1.ViewFilter.FilterRoot.RemoveFilterValue(_constraint);
                     }
                 }
                 return _PointsTransactions1;
@@ -726,22 +726,22 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
 
             //pridani na jiz existujici viev
             DynSql.WhereFilterValue _constraint;
-            if ((_constraint = ((DynSql.FilterBindOperator)coll.DynamicSql.FilterRoot).IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) == null)
+            if ((_constraint = coll.DynamicSql.FilterRoot.IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) == null)
             {
-                _constraint = ((DynSql.FilterBindOperator)coll.DynamicSql.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Status"));
+                _constraint = coll.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Status"));
                 _constraint.CompareOperator = DynSql.EnumCompareOperator.opEqual;
                 _constraint.Value = (int)inState;
-                if ((_constraint = ((DynSql.FilterBindOperator)coll.ViewFilter.FilterRoot).IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) == null)
-                    _constraint = ((DynSql.FilterBindOperator)coll.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("Status"));
+                if ((_constraint = coll.ViewFilter.FilterRoot.IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) == null)
+                    _constraint = coll.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("Status"));
                 _constraint.CompareOperator = DynSql.EnumCompareOperator.opEqual;
                 _constraint.Value = (int)inState;
             }
             else
             {
-                if ((_constraint = ((DynSql.FilterBindOperator)coll.DynamicSql.FilterRoot).IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) != null)
-                    ((DynSql.FilterBindOperator)coll.DynamicSql.FilterRoot).RemoveFilterValue(_constraint);
-                if ((_constraint = ((DynSql.FilterBindOperator)coll.ViewFilter.FilterRoot).IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) != null)
-                    ((DynSql.FilterBindOperator)coll.ViewFilter.FilterRoot).RemoveFilterValue(_constraint);
+                if ((_constraint = coll.DynamicSql.FilterRoot.IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) != null)
+                    coll.DynamicSql.FilterRoot.RemoveFilterValue(_constraint);
+                if ((_constraint = coll.ViewFilter.FilterRoot.IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual)) != null)
+                    coll.ViewFilter.FilterRoot.RemoveFilterValue(_constraint);
             }
 
             return coll;

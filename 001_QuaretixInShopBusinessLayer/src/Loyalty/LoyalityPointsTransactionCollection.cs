@@ -90,9 +90,9 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
 
             // Only OR groups are considered; any AND groups or plain values next to it are left
             // untouched.
-            if (((DynSql.FilterBindOperator)ViewFilter.FilterRoot).ChildItems.Count > 0)
+            if (ViewFilter.FilterRoot.ChildItems.Count > 0)
             {
-                foreach (DynSql.IFilter f in ((DynSql.FilterBindOperator)ViewFilter.FilterRoot).ChildItems)
+                foreach (DynSql.IFilter f in ViewFilter.FilterRoot.ChildItems)
                 {
                     if (f is DynSql.FilterBindOperator)
                     {
@@ -107,7 +107,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
                 }
             }
             if (And == null)
-                And = ((DynSql.FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(DynSql.EnumBindOperator.opOr);
+                And = ViewFilter.FilterRoot.AddFilterOperator(DynSql.EnumBindOperator.opOr);
 
             BusinessConfig.ConstraintDef constraint = _BusinessCore.Config.GetConstraint("Status");
 
@@ -159,9 +159,9 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
             // each call removes only one of them.
             while (true) // dokud se najdou nejaké vazby s tímto constraintem
             {
-                DynSql.WhereFilterValue wfv = ((DynSql.FilterBindOperator)ViewFilter.FilterRoot).IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual);
+                DynSql.WhereFilterValue wfv = ViewFilter.FilterRoot.IsAppliedConstr("Status", DynSql.EnumCompareOperator.opEqual);
                 if (wfv != null)
-                    ((DynSql.FilterBindOperator)ViewFilter.FilterRoot).RemoveFilterValue(wfv);
+                    ViewFilter.FilterRoot.RemoveFilterValue(wfv);
                 else
                     return;
             }
@@ -195,7 +195,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
         /// </summary>
         public LoyalityPointsTransactionCollectionForPointAccount GetPreparedTransaction()
         {
-            DynSql.FilterBindOperator And = ((DynSql.FilterBindOperator)ViewFilter.FilterRoot).AddFilterOperator(DynSql.EnumBindOperator.opAnd);
+            DynSql.FilterBindOperator And = ViewFilter.FilterRoot.AddFilterOperator(DynSql.EnumBindOperator.opAnd);
             DynSql.WhereFilterValue WhereFilterValue = And.AddFilterValue(_BusinessCore.Config.GetConstraint("status"));
             WhereFilterValue.Value = (int)EnumPointsTransactionState.PREPARED;
             WhereFilterValue.CompareOperator = DynSql.EnumCompareOperator.opEqual;

@@ -244,7 +244,7 @@ namespace Quaretix.InShop.Modules.PriceModule {
                             break;
                         case ExtraPay.EnumExtraPayInclude.PRODUCTPRICE:
                             // pokud extrapay je includovan v cene produktu a zaroven k tomu ma byt za kazdy produkt jednou nebo je skutecne includovan v cene produktu.
-                            ExtraPaySetting extrapaysetting = this._BusinessCore.PriceModule.getExtraPaySetting((int)(extrapay.ExtraPayDef.DiscountType - 100));
+                            ExtraPaySetting extrapaysetting = this._BusinessCore.PriceModule.getExtraPaySetting(extrapay.ExtraPayDef.DiscountType - 100);
                             // A missing setting counts as per-piece. Per-piece fees go in at
                             // CARTITEM, and one-per-item fees go in once at PRICEFORAMOUNT, so
                             // they are not multiplied by quantity.

@@ -25,7 +25,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
 		protected override PriceBasicCollection GetPriceCollection(Currency defCurrency)
 		{
-			PriceBasicCollection coll = new ComponentPriceBasicCollection(_BusinessCore, "BasicPrices", (BaseBusinessObject)this._Product.Product);
+			PriceBasicCollection coll = new ComponentPriceBasicCollection(_BusinessCore, "BasicPrices", this._Product.Product);
 			coll.IDDefaultPriceList = _BusinessCore.PriceModule.IDDefaultPriceList;
 			coll.IDSelectedCurrency = _SelectedCurrency.IDCurrency;
 			coll.IDDefaultCurrency = defCurrency.IDCurrency;

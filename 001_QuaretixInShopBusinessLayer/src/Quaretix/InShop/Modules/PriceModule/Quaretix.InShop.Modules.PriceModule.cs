@@ -22,7 +22,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
             string cur = String.Empty;
            
-            object ret = (object)this;
+            object ret = this;
             object parent = null;
             for(int i = 0;i<split.Length;i++)
             {
