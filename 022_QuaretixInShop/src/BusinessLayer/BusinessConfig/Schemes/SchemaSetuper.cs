@@ -608,7 +608,7 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
             if (!System.IO.File.Exists(xmlSchemaPath))
                 throw new System.IO.FileNotFoundException(xmlSchemaPath);
 
-            SchemaSetuper setuper = new SchemaSetuper((IConfigProvider)null);
+            SchemaSetuper setuper = new SchemaSetuper(null);
             setuper.OmitDisabled = OmitDisabled;
             SchemaSetuperItem schema = setuper.Load(xmlSchemaPath);
 
