@@ -150,8 +150,7 @@ public partial class BusinessCore
     /// <returns></returns>
     public DiscountCollection GetDiscounts()
     {
-        DiscountCollection Res = new DiscountCollection(this, "Discounts");
-        return Res;
+        return new DiscountCollection(this, "Discounts");
     }
 
     #endregion
@@ -219,8 +218,7 @@ public partial class BusinessCore
 
     public AccountCollection GetAccountCollection()
     {
-        AccountCollection accColl = new AccountCollection(this, "Accounts");
-        return accColl;
+        return new AccountCollection(this, "Accounts");
     }
 
     public AccountCollection GetAccountCollection(EnumRole role)
@@ -1125,8 +1123,7 @@ public partial class BusinessCore
 
     public AccountGroup GetAccountGroup(int PrimaryKey)
     {
-        AccountGroup group = new AccountGroup(this, PrimaryKey);
-        return group;
+        return new AccountGroup(this, PrimaryKey);
     }
 
     public AccountGroup GetAccountGroup(string externalid)
@@ -1176,13 +1173,11 @@ public partial class BusinessCore
     #region SelectedProductByCart support
     public SelectedProduct GetSelectedProduct(int IDProduct)
     {
-        SelectedProduct Res = new SelectedProduct(this, IDProduct);
-        return Res;
+        return new SelectedProduct(this, IDProduct);
     }
     public SelectedProduct GetSelectedProduct(Product product)
     {
-        SelectedProduct Res = new SelectedProduct(this, product);
-        return Res;
+        return new SelectedProduct(this, product);
     }
 
     #endregion
@@ -1275,8 +1270,7 @@ public partial class BusinessCore
 
     public OrderCollection GetOrders()
     {
-        OrderCollection res = new OrderCollection(this, "Orders");
-        return res;
+        return new OrderCollection(this, "Orders");
     }
 
     public OrderCollection GetOrders(int FromNumber)

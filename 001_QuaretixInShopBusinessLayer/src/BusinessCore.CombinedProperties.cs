@@ -428,8 +428,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (rdr.Read())
                 {
-                    string strValue = rdr.GetString(0);
-                    return strValue;
+                    return rdr.GetString(0);
                 }
             }
             return null;
@@ -447,8 +446,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (await reader.ReadAsync())
                 {
-                    string strValue = reader.GetString(0);
-                    return strValue;
+                    return reader.GetString(0);
                 }
             }
             return null;

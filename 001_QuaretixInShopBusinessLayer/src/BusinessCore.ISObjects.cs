@@ -284,8 +284,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <returns>Property object</returns>
 		public Property CreateProperty()
 		{
-			Property prop=new Property(this);
-			return prop;		
+			return new Property(this);		
 		}
 
 		/// <summary>
@@ -387,8 +386,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <returns>PropertyGroup object.</returns>
 		public PropertyGroup CreatePropertyGroup()
 		{
-			PropertyGroup group=new PropertyGroup(this);
-			return group;		
+			return new PropertyGroup(this);		
 		}
 
 		/// <summary>
@@ -398,8 +396,7 @@ namespace Quaretix.InShop.BusinessLayer
 		/// <returns>PropertyGroup object.</returns>
 		public PropertyGroup GetPropertyGroup(int IDPropertyGroup)
 		{
-			PropertyGroup group=new PropertyGroup(this,IDPropertyGroup);
-			return group;
+			return new PropertyGroup(this,IDPropertyGroup);
 		}
 
 		/// <summary>

@@ -753,8 +753,7 @@ GROUP BY Lower(Left(T1.strPicture,2)) ";
                         // throws here at fileName[0].
                         if (_table.ContainsKey(fileName[0]+"")) {
                             if (fileName.Length == 1 || _table.ContainsKey(fileName.Substring(0, 2))) {
-                                bool ret = getExistsPictureInAnotherProduct(fileName, IDProduct);
-                                return ret;
+                                return getExistsPictureInAnotherProduct(fileName, IDProduct);
                             }
                         }
                         return false;
@@ -762,8 +761,7 @@ GROUP BY Lower(Left(T1.strPicture,2)) ";
                 }
                 else {
                     // Without a usable table every check is a separate database query.
-                    bool ret = getExistsPictureInAnotherProduct(fileName, IDProduct);
-                    return ret;
+                    return getExistsPictureInAnotherProduct(fileName, IDProduct);
                 }
             }
 

@@ -973,8 +973,7 @@ public partial class BusinessCore
 
     public static bool getSubtractReservedFromAmountInStore()
     {
-        bool res = getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-        return res;
+        return getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
     }
 
     public static bool getBoolWebConfigSetting(string name, bool defValue)
@@ -1081,15 +1080,13 @@ public partial class BusinessCore
     private bool getIsDataEncrypted()
     {
         object val = DBEngineMod.ExecuteScalar("sp_read_IsDataEncrypted");
-        bool res = Convert.ToBoolean(val);
-        return res;
+        return Convert.ToBoolean(val);
     }
 
     private bool getIsDataEncryptionRequired()
     {
         object val = DBEngineMod.ExecuteScalar("sp_read_IsDataEncryptionRequired");
-        bool res = Convert.ToBoolean(val);
-        return res;
+        return Convert.ToBoolean(val);
     }
 
     public bool GetIsDataEncryptionFinished()
@@ -1098,8 +1095,7 @@ public partial class BusinessCore
         // A missing row or NULL counts as false.
         if ((val != null) && (val != DBNull.Value))
         {
-            bool res = Convert.ToBoolean(val);
-            return res;
+            return Convert.ToBoolean(val);
         }
         return false;
     }
@@ -1109,8 +1105,7 @@ public partial class BusinessCore
         object val = DBEngineMod.ExecuteScalar(System.Data.CommandType.Text, "select bitPasswordHashesDownloaded from dbo.EncryptionStatus where intID=1");
         if ((val != null) && (val != DBNull.Value))
         {
-            bool res = Convert.ToBoolean(val);
-            return res;
+            return Convert.ToBoolean(val);
         }
         return false;
     }
@@ -1118,8 +1113,7 @@ public partial class BusinessCore
     private bool CheckDBKeysGenerated()
     {
         object val = DBEngineMod.ExecuteScalar("sp_read_IsEncryptionKeysGenerated");
-        bool res = Convert.ToBoolean(val);
-        return res;
+        return Convert.ToBoolean(val);
     }
 
 

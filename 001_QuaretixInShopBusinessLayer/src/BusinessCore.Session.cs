@@ -378,8 +378,7 @@ namespace Quaretix.InShop.BusinessLayer {
         #endregion
         #region podpora Account
         public Account GetAccount(int inpAccountID) {
-            Account retAccount=new Account(this, inpAccountID);
-            return retAccount;
+            return new Account(this, inpAccountID);
         }
 
         public Account GetCustomer(string UniqueID) {
@@ -399,8 +398,7 @@ namespace Quaretix.InShop.BusinessLayer {
             // database.
             if (_ServerMode && (!_ForExchange || XmlFeedMode)) {
                 var searcher = this.GetFastSearcher<Country>();
-                var ret = searcher.FindByPrimaryKey(inpCountryID);
-                return ret;
+                return searcher.FindByPrimaryKey(inpCountryID);
             } else {
                 return new Country(this, inpCountryID);
             }
@@ -473,24 +471,21 @@ namespace Quaretix.InShop.BusinessLayer {
         #endregion
         #region podpora Account
         public Account GetAnonymousAccount(){
-            Account anonacc = new Account(this, ANONYMOUS_USER);
-            return anonacc;
+            return new Account(this, ANONYMOUS_USER);
         }
 
         /// <summary>
         /// returns Account for given exact username 
         /// </summary>
         public Account GetAccount(string UserName){
-            Account retAccount = new Account(this,UserName);
-            return retAccount;
+            return new Account(this,UserName);
         }
 
         /// <summary>
         /// returns first account for given altuserName (eq. FaceBook name, Google id and altusername)
         /// </summary>
         public Account GetAccountByAltUserName(string AltUserName){
-            Account retAccount = new Account(this, AltUserName,true);
-            return retAccount;
+            return new Account(this, AltUserName,true);
         }
 
         public Account GetPrototypAccount(int IDAccountGroup, double personalDiscount, int IDPriceList) {
@@ -680,8 +675,7 @@ namespace Quaretix.InShop.BusinessLayer {
         /// <param name="functionName">funkce</param>
         /// <returns>vraci true, pokud ma uzivatel opravneni na funkci.</returns>
         public bool UserHasRightToFunctionExecute(string functionName){
-            bool hasRight=UserHasRightToFunctionExecute(UserSession.UserAccount,functionName);
-            return hasRight;
+            return UserHasRightToFunctionExecute(UserSession.UserAccount,functionName);
         }
         /// <summary>
         /// overi zda ma uzivatel opravneni na danou funkci - spusti se vyjimka v pripade, ze funkce neexistuje

@@ -1509,22 +1509,19 @@ namespace Quaretix.InShop.BusinessLayer
         public bool GetIsProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int value = 1 << (int)kind;
-            bool isKindInGroup = (fieldValue & value) == value;
-            return isKindInGroup;
+            return (fieldValue & value) == value;
         }
 
         public int SetProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int kindValue = 1 << (int)kind;
-            int result = fieldValue | kindValue;
-            return result;
+            return fieldValue | kindValue;
         }
 
         public int ResetProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int kindValue = 1 << (int)kind;
-            int result = fieldValue & ~kindValue;
-            return result;
+            return fieldValue & ~kindValue;
         }
 
         public bool HasDisabledProductKinds
@@ -1629,8 +1626,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public string GetMerchantValue(string id)
         {
-            var link = this.DeliveryMethodMerchantAttrs.GetValue(id);
-            return link;
+            return this.DeliveryMethodMerchantAttrs.GetValue(id);
         }   
 
         /// <summary>

@@ -242,8 +242,7 @@ namespace Quaretix.InShop.BusinessLayer
                 EnsureIDCache();
                 if (_idCache.ContainsKey(PrimaryKey))
                 {
-                    Manufacturer man = new Manufacturer(_BusinessCore, _idCache[PrimaryKey]);
-                    return man;
+                    return new Manufacturer(_BusinessCore, _idCache[PrimaryKey]);
                 }
                 else
                     return null;

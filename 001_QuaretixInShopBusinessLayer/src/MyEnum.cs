@@ -53,8 +53,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else
             {
-                TEnum enum2 = defValue;
-                return enum2;
+                return defValue;
             }
         }
 

@@ -2725,8 +2725,7 @@ namespace Quaretix.InShop.BusinessLayer
 	        {
 				if(EETTransferRecords.Count > 0)
 				{
-					EetTransferRecord trec = EETTransferRecords[EETTransferRecords.Count - 1];
-					return trec;
+					return EETTransferRecords[EETTransferRecords.Count - 1];
                 }
                 else
                     return null;
@@ -3655,8 +3654,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(value);
                 byte[] hash = md5.ComputeHash(inputBytes);
-                string hashStr = BitConverter.ToString(hash).Replace("-", "");
-                return hashStr; 
+                return BitConverter.ToString(hash).Replace("-", ""); 
             }
         }
         #endregion methods

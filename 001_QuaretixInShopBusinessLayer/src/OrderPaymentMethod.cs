@@ -605,8 +605,7 @@ namespace Quaretix.InShop.BusinessLayer
         private double roundPrice(double value, Currency currency)
         {
             // Rounds to the target currency's precision with ROUND mode.
-            double retVal = CalcPrice.RoundPrice(true, CalcPrice.EnumRoundType.ROUND, currency, value);
-            return retVal;
+            return CalcPrice.RoundPrice(true, CalcPrice.EnumRoundType.ROUND, currency, value);
         }
     }
 }

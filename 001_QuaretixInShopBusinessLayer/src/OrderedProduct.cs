@@ -1267,8 +1267,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // Uses the currency's rounding rule with standard rounding, so the number of decimals
             // comes from the target currency.
-            double rounded = Quaretix.InShop.Modules.PriceModule.CalcPrice.RoundPrice(true, Quaretix.InShop.Modules.PriceModule.CalcPrice.EnumRoundType.ROUND, currency, value);
-            return rounded;
+            return Quaretix.InShop.Modules.PriceModule.CalcPrice.RoundPrice(true, Quaretix.InShop.Modules.PriceModule.CalcPrice.EnumRoundType.ROUND, currency, value);
         }
         #endregion
 

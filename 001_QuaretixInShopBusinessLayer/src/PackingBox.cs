@@ -233,8 +233,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override EnumSaveState GetPropertiesState()
         {
-            EnumSaveState retVal = base.GetPropertiesState();
-            return retVal;
+            return base.GetPropertiesState();
         }
 
         /// <summary>

@@ -258,8 +258,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             protected override EnumSaveState GetPropertiesState()
             {
-                EnumSaveState res = base.GetPropertiesState();
-                return res;
+                return base.GetPropertiesState();
             }
 
             public ParcelService ParcelService

@@ -184,14 +184,12 @@ namespace Quaretix.InShop.BusinessLayer
 
 			string typeItem = collCfg.SubItem + "," + collCfg.Assembly;
 			Type type = Type.GetType(typeItem);
-			BusinessObjectConfig cfg = BaseBusinessObject.GetConfig(type, BusinessCore);
-			return cfg;
+			return BaseBusinessObject.GetConfig(type, BusinessCore);
 		}
 
 		internal BusinessObjectConfig GetItemObjectConfig(string itemTypeName)
 		{
-			BusinessObjectConfig bcfg = (BusinessObjectConfig)this.BusinessCore.Config.BusinessObjects[itemTypeName.ToUpper()];
-			return bcfg;
+			return (BusinessObjectConfig)this.BusinessCore.Config.BusinessObjects[itemTypeName.ToUpper()];
 		}
 
 
@@ -242,8 +240,7 @@ namespace Quaretix.InShop.BusinessLayer
 			int idx = BaseBusinessObject.GetAttributeColumnIndex(itmCfg, patchData.Data, itmPropertyName, attrName);
 			if (idx != -1)
 			{
-				object ret = ((ArrayList)patchData.Data)[idx];
-				return ret; 
+				return ((ArrayList)patchData.Data)[idx]; 
 			}
 			return null;
 		}

@@ -1225,8 +1225,7 @@ namespace Quaretix.InShop.BusinessLayer
             // callers rely on that equality to stop.
             if (index == -1 || index == 0) return domainName;
 
-            string higherOrder = domainName.Substring(index + 1);
-            return higherOrder;
+            return domainName.Substring(index + 1);
         }
 
 
@@ -1275,9 +1274,8 @@ namespace Quaretix.InShop.BusinessLayer
 			// postage and packing.
 			PaymentCalculator calcPayment = new PaymentCalculator(this._BusinessCore);
             calcPayment.PaymentMethod = this;
-			CalcPrice price = calcPayment.CalcPrice(_BusinessCore.PriceModule.ActiveCurrency,
+			return calcPayment.CalcPrice(_BusinessCore.PriceModule.ActiveCurrency,
 				_BusinessCore.PriceModule.TargetCountry, cart, postagePrice, packingPrice);
-			return price;
 		}
 
         public PaymentMethod GetRootMethod()

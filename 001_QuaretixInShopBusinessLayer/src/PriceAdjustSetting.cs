@@ -74,8 +74,7 @@ namespace Quaretix.InShop.BusinessLayer {
         //base rounding
         double rounded = band.getRoundedPrice(originalPrice, out isUsedBigRounding);
         if (band.IsSubtractEnabled(rounded, isWithVAT, isUsedBigRounding)) {
-          double adjustedPrice = band.getAdjustedPrice(rounded);
-          return adjustedPrice;
+          return band.getAdjustedPrice(rounded);
         } else
           return rounded;
       } else {

@@ -44,8 +44,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                Price ret = (Price)GetObject(index);
-                return ret;
+                return (Price)GetObject(index);
             }
         }
 

@@ -714,8 +714,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// <returns>Text</returns>
         private string GetDefaultTextValue()
         {
-            string s = GetFullTextValue(", ");
-            return s;
+            return GetFullTextValue(", ");
         }
 
         public string DefaultTextValueID

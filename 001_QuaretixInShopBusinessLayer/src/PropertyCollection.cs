@@ -46,8 +46,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                Property a = (Property)base[index];
-                return a;
+                return (Property)base[index];
             }
         }
         /// <param name="kinds">Collection of property kinds filter for select</param>
@@ -292,8 +291,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                     Property[] arrx = new Property[list.Count];
                     list.CopyTo(arrx, 0);
-                    BaseBusinessObject[] resx = arrx;
-                    return resx;
+                    return arrx;
             }
 
 

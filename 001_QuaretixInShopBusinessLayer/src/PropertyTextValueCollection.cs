@@ -100,8 +100,7 @@ namespace Quaretix.InShop.BusinessLayer {
       // the scan.
       if (idProperty > 0)
       {
-        Dictionary<string, int> r = loadPropertyTextTableByValue();
-        return r;
+        return loadPropertyTextTableByValue();
       }
       else
         return null;

@@ -288,8 +288,7 @@ namespace Quaretix.InShop.BusinessLayer {
 			string succndsOp = string.Empty;
 			if (Value != null)
 				succndsOp = Value.ToString();
-			string conditionName = this.Property + " " + Operator.ToString()+" " + succndsOp;
-			return conditionName;
+			return this.Property + " " + Operator.ToString()+" " + succndsOp;
 		}
 		/// <summary>
 		/// Parses text such as "Price&gt;=10" into Property "Price", operator "&gt;=" and Value

@@ -504,8 +504,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public string GetSQLWhere(BusinessCore core)
         {
-            string sWhere = this.Conditions.getSQLConditions(core);
-            return sWhere;
+            return this.Conditions.getSQLConditions(core);
         }
 
         #endregion

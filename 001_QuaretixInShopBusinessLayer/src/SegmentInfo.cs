@@ -39,8 +39,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal bool Contains(int IDProduct)
         {
-            bool ret = MinID <= IDProduct && IDProduct <= MaxID;
-            return ret;
+            return MinID <= IDProduct && IDProduct <= MaxID;
         }
 
         /// <summary>

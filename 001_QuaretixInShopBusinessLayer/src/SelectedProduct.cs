@@ -44,8 +44,7 @@ namespace Quaretix.InShop.BusinessLayer
             // Otherwise GetSaltFromCode would cut the salt short and the code would never verify.
             // Each call uses a new salt, so the same file gets a different code every time.
             string salt = Encryption.AesEncryption.GenerateRandomSaltAsString(7).Replace('$', '@');
-            string code = GetNoWatermarkingCode(fileName, salt);
-            return code;
+            return GetNoWatermarkingCode(fileName, salt);
         }
 
         private static string GetSaltFromCode(string code)
@@ -1944,8 +1943,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double retPrice = GetPriceForContentUnit(CustomerPriceWithVat);
-                return retPrice;
+                return GetPriceForContentUnit(CustomerPriceWithVat);
             }
         }
 
@@ -1953,8 +1951,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double retPrice = GetPriceForContentUnit(CataloguePriceWithVat);
-                return retPrice;
+                return GetPriceForContentUnit(CataloguePriceWithVat);
             }
         }
 
@@ -2424,8 +2421,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (Product.NotInStore) return true;
                     else
                     {
-                        bool res = !getIsInStore(_BusinessCore.DeliveryTimeSettings);
-                        return res;
+                        return !getIsInStore(_BusinessCore.DeliveryTimeSettings);
                     }
                 }
             }
@@ -2444,8 +2440,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (Product.NotInStore) return true;
                     else
                     {
-                        bool res = !getIsInStore(_BusinessCore.DeliveryTimeSettings);
-                        return res;
+                        return !getIsInStore(_BusinessCore.DeliveryTimeSettings);
                     }
                 }
 
@@ -2475,8 +2470,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public static bool getSubtractReservedFromAmountInStore()
         {
-            bool res = BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-            return res;
+            return BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
         }
 
         public double AmountInStore

@@ -548,8 +548,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public IEnumerable<ISalesIncentive> GetSpSalesIncentives()
         {
-            List<ISalesIncentive> items = new List<ISalesIncentive>();
-            return items;
+            return new List<ISalesIncentive>();
         }
 
         public string GetCartDataValue(string name)

@@ -183,8 +183,7 @@ namespace Quaretix.InShop.BusinessLayer {
             get {
                 bool bDef= getDefaultUseAsPickupPoint();
                 // An explicit setting wins; without one the default follows the storeroom type.
-                bool b = GetBoolAttr("UseAsPickupPoint", bDef);
-                return b; }
+                return GetBoolAttr("UseAsPickupPoint", bDef); }
             set {
                 // Stored as "1" or "0" text.
                 string s = "0";

@@ -100,8 +100,7 @@ namespace Quaretix.InShop.BusinessLayer
 			coll.DynamicSql.CurrentLangID = langID;
 			coll.DynamicSql.DefaultLangID = _BusinessCore.GetDefaultLanguageID();
 
-			var cnt = coll.Count;
-			return cnt;
+			return coll.Count;
 		}
 
 		/// <summary>
@@ -492,8 +491,7 @@ namespace Quaretix.InShop.BusinessLayer
 			PageIndex = ParentCollection.GetPageIndex(Index);
 			if (!_IsRead) ReadItems();
 
-			BasicCollection coll = GetCollectionForIndexAndId(Identity, Index, SqlIndexColumn, useProduct);
-			return coll;
+			return GetCollectionForIndexAndId(Identity, Index, SqlIndexColumn, useProduct);
 		}
 
 		public async Task<BasicCollection> FindValuesByIDAsync(int Identity, int Index, String SqlIndexColumn, bool useProduct)
@@ -501,8 +499,7 @@ namespace Quaretix.InShop.BusinessLayer
 			PageIndex = ParentCollection.GetPageIndex(Index);
 			if (!_IsRead) await ReadItemsAsync();
 
-			var result = await GetCollectionForIndexAndIdAsync(Identity, Index, SqlIndexColumn, useProduct);
-			return result;
+			return await GetCollectionForIndexAndIdAsync(Identity, Index, SqlIndexColumn, useProduct);
 		}
 
 		/// <summary>
@@ -728,8 +725,7 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			System.Reflection.Assembly asm = System.Reflection.Assembly.Load(DynamicSql.CollConfig.Assembly);
 			Type t = asm.GetType(DynamicSql.CollConfig.ItemType);
-			Type subType = asm.GetType(DynamicSql.CollConfig.SubItem);
-			return subType;
+			return asm.GetType(DynamicSql.CollConfig.SubItem);
 		}
 
 		/// <summary>

@@ -135,8 +135,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             public override ProductCondition Clone()
             {
-                var res = new ProductSignCondition(SignName);
-                return res;
+                return new ProductSignCondition(SignName);
             }
         }
 
@@ -198,8 +197,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             public override ProductCondition Clone()
             {
-                var res = new AmountInStoreProductCondition(AmountLimit);
-                return res;
+                return new AmountInStoreProductCondition(AmountLimit);
             }
         }
 
@@ -323,8 +321,7 @@ namespace Quaretix.InShop.BusinessLayer
 
             public override ProductCondition Clone()
             {
-                var res = new ActionDiscountProductCondition(MinDiscount, OnlyLimitedByTime, MaxValidity);
-                return res;
+                return new ActionDiscountProductCondition(MinDiscount, OnlyLimitedByTime, MaxValidity);
             }
         }
 
@@ -381,8 +378,7 @@ namespace Quaretix.InShop.BusinessLayer
             public override ProductCondition Clone()
             {
                 var manufacturers = new List<string>(Manufacturers);
-                var res = new ManufacturerProductCondition(manufacturers);
-                return res;
+                return new ManufacturerProductCondition(manufacturers);
             }
         }
 
