@@ -458,8 +458,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 
         protected override EnumSaveState GetPropertiesState()
         {
-            EnumSaveState state = base.GetPropertiesState();
-            return state;
+            return base.GetPropertiesState();
         }
         #endregion
 

@@ -43,8 +43,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
 
 		public static string GenerateRandomSaltAsString(int len)
 		{
-			string salt = GenerateRNGPassword(len);
-			return salt;
+			return GenerateRNGPassword(len);
 		}
 
 		public static string GeneratePassword(int len)
@@ -91,8 +90,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
 			byte[] bytes = System.Text.Encoding.Unicode.GetBytes(value);
 			using (var hash = System.Security.Cryptography.MD5.Create())
 			{
-				byte[] hashBytes = hash.ComputeHash(bytes);
-				return hashBytes;
+				return hash.ComputeHash(bytes);
 			}
 		}
 
@@ -101,8 +99,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
 			using (var pdb = new Rfc2898DeriveBytes(password, salt))
 			{
 				pdb.IterationCount = 2000;
-				var ret = pdb.GetBytes(ivSize);
-				return ret;
+				return pdb.GetBytes(ivSize);
 			}
 		}
 
@@ -118,8 +115,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
 			using (var pdb = new Rfc2898DeriveBytes(password, salt))
 			{
 				pdb.IterationCount = 10000;
-				var ret = pdb.GetBytes(KeySize);
-				return ret;
+				return pdb.GetBytes(KeySize);
 			}
 		}
 

@@ -110,8 +110,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
             if (iResult > maxValueIndex)
                 throw new ArgumentException("Unknown version of hash algorithm is specified!");
             
-            EnumHashPasswordMethod Result = (EnumHashPasswordMethod)iResult;
-            return Result;
+            return (EnumHashPasswordMethod)iResult;
         }
 
         private static string[] SplitNameValue(string namevalue)
@@ -481,8 +480,7 @@ namespace Quaretix.InShop.BusinessLayer.Encryption
         {
             get
             {
-                int Result = GetIntParam(0, DefIterationsExp);
-                return Result;
+                return GetIntParam(0, DefIterationsExp);
             }
         }
 

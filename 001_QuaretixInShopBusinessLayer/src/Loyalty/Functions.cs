@@ -39,8 +39,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
                         var str = value.ToString();
                         try
                         {
-                            var result = Convert.ToDouble(str);
-                            return result;
+                            return Convert.ToDouble(str);
                         }
                         catch
                         {
@@ -68,8 +67,7 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
                         var str = value.ToString();
                         try
                         {
-                            var result = Convert.ToDecimal(str);
-                            return result;
+                            return Convert.ToDecimal(str);
                         }
                         catch
                         {

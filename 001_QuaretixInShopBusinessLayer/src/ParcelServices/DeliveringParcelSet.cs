@@ -439,8 +439,7 @@ namespace Quaretix.InShop.BusinessLayer.ParcelServices
 
         protected override EnumSaveState GetPropertiesState()
         {
-            EnumSaveState e = base.GetPropertiesState();
-            return e;
+            return base.GetPropertiesState();
         }
 
         /// <summary>

@@ -520,8 +520,7 @@ namespace Quaretix.InShop.Modules {
         private static object GetPropertyValue(object parent, string name) {
             System.Reflection.PropertyInfo prop = (parent != null ? parent.GetType() : typeof(T)).GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Instance);
             if (prop == null) return null;
-            object result = prop.GetValue(parent);
-            return result;
+            return prop.GetValue(parent);
         }
         #region IInShopItem Members
 

@@ -689,8 +689,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
         private static double frac(double value)
         {
-            double ret = value - System.Math.Truncate(value);
-            return ret;
+            return value - System.Math.Truncate(value);
         }
 
         private static int getRoundingOrder(double value)
