@@ -865,22 +865,22 @@ namespace Quaretix.InShop.BusinessLayer
                 {
                     #region porovnani a odstraneni odstranenych hodnot
                     // hodnoty se musi seradit
-                    string[] ldummies = value.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-                    List<string> dummies = new List<string>(ldummies.Length);
-                    dummies.AddRange(ldummies);
-                    dummies.Sort();
+                    string[] incomingValues = value.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    List<string> sortedValues = new List<string>(incomingValues.Length);
+                    sortedValues.AddRange(incomingValues);
+                    sortedValues.Sort();
 
                     // If the sorted incoming list already matches the stored list, ignoring case,
                     // nothing changes and no text values are added or removed.
-                    if (string.Compare(PossibleValues.ToLower(), StaticFunctions.StringListToCommaString(dummies).ToLower()) != 0)
+                    if (string.Compare(PossibleValues.ToLower(), StaticFunctions.StringListToCommaString(sortedValues).ToLower()) != 0)
                     {
                         int pos = 0;
                         // Walks both sorted lists together. Each incoming value is added, matched
                         // or used to drop stored values that sort before it. Stored values left in
                         // _strValues after this loop had no incoming match and are removed below.
-                        for (int i = 0; i < dummies.Count; i++)
+                        for (int i = 0; i < sortedValues.Count; i++)
                         {
-                            this.ComparePossibleValuesInner(dummies, i);
+                            this.ComparePossibleValuesInner(sortedValues, i);
                         }
 
                         // update hodnot
@@ -945,23 +945,23 @@ namespace Quaretix.InShop.BusinessLayer
                     // The format is "id=label;id=label". An entry with no '=' uses its text as
                     // both id and label. Keys are prefixed with the property UniqueID and
                     // lower-cased so they can match the lower-cased PropertyTextValue.UniqueID.
-                    string[] ldummies = value.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-                    Dictionary<string, string> dummies = new Dictionary<string, string>(ldummies.Length);
-                    foreach (string dummy in ldummies)
+                    string[] entries = value.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                    Dictionary<string, string> labelsByKey = new Dictionary<string, string>(entries.Length);
+                    foreach (string entry in entries)
                     {
-                        if (!string.IsNullOrEmpty(dummy))
+                        if (!string.IsNullOrEmpty(entry))
                         {
-                            string[] value2 = dummy.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
-                            switch (value2.Length)
+                            string[] idAndLabel = entry.Split(new string[] { "=" }, StringSplitOptions.RemoveEmptyEntries);
+                            switch (idAndLabel.Length)
                             {
                                 case 0:
                                     break;
                                 case 1:
-                                    dummies[string.Format("{0}_{1}", this.Property.UniqueID, value2[0]).ToLower()] = value2[0];
+                                    labelsByKey[string.Format("{0}_{1}", this.Property.UniqueID, idAndLabel[0]).ToLower()] = idAndLabel[0];
                                     break;
 
                                 default:
-                                    dummies[string.Format("{0}_{1}", this.Property.UniqueID, value2[0]).ToLower()] = value2[1];
+                                    labelsByKey[string.Format("{0}_{1}", this.Property.UniqueID, idAndLabel[0]).ToLower()] = idAndLabel[1];
                                     break;
                             }
                         }
@@ -974,13 +974,13 @@ namespace Quaretix.InShop.BusinessLayer
                     for (int i = 0; i < ProductPropertyTextValueRefinements.Count; i++)
                     {
                         uniqueId = ProductPropertyTextValueRefinements[i].PropertyTextValue.UniqueID.ToLower();
-                        if (dummies.ContainsKey(uniqueId))
+                        if (labelsByKey.ContainsKey(uniqueId))
                         {
                             // A matched value is relabelled and saved at once, apart from saving
                             // this refinement.
-                            ProductPropertyTextValueRefinements[i].PropertyTextValue.Value = dummies[uniqueId];
+                            ProductPropertyTextValueRefinements[i].PropertyTextValue.Value = labelsByKey[uniqueId];
                             ProductPropertyTextValueRefinements[i].PropertyTextValue.Save();
-                            dummies.Remove(uniqueId);
+                            labelsByKey.Remove(uniqueId);
                         }
                         else
                         {
@@ -993,11 +993,11 @@ namespace Quaretix.InShop.BusinessLayer
                         ProductPropertyTextValueRefinements.Remove(pos[i]);
                     }
 
-                    // Whatever is left in dummies had no matching existing value, so it is created
+                    // Whatever is left in labelsByKey had no matching existing value, so it is created
                     // as a new text value keyed by its prefixed id.
-                    foreach (string dummy in dummies.Keys)
+                    foreach (string key in labelsByKey.Keys)
                     {
-                        AddNewTextValue(dummies[dummy], dummy);
+                        AddNewTextValue(labelsByKey[key], key);
                     }
                     #endregion
                 }
@@ -1027,14 +1027,14 @@ namespace Quaretix.InShop.BusinessLayer
         /// repeats; b &lt; c, so b is added; then c equals c and is kept. This relies on both lists
         /// being sorted and on _strValues not being null.
         /// </summary>
-        private void ComparePossibleValuesInner(List<string> ldummies, int i)
+        private void ComparePossibleValuesInner(List<string> incomingValues, int i)
         {
             if (_strValues.Count > 0)
             {
-                int addval = string.Compare(ldummies[i], _strValues[0], true);
+                int addval = string.Compare(incomingValues[i], _strValues[0], true);
                 if (addval < 0)
                 {
-                    this.AddNewTextValue(ldummies[i]);
+                    this.AddNewTextValue(incomingValues[i]);
                 }
                 else if (addval > 0)
                 {
@@ -1044,7 +1044,7 @@ namespace Quaretix.InShop.BusinessLayer
                     _strValues.RemoveAt(0);
                     // The recursion repeats until the head of _strValues is no longer smaller than
                     // the incoming value, or until _strValues is empty.
-                    ComparePossibleValuesInner(ldummies, i);
+                    ComparePossibleValuesInner(incomingValues, i);
                 }
                 else
                 {
@@ -1053,7 +1053,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else
             {
-                this.AddNewTextValue(ldummies[i]);
+                this.AddNewTextValue(incomingValues[i]);
             }
         }
 
@@ -1806,11 +1806,11 @@ namespace Quaretix.InShop.BusinessLayer
                         clonedvals.Remove(ppr.PrimaryKey);
                     }
                 }
-                foreach (int index2 in clonedvals.Keys)
+                foreach (int primaryKey in clonedvals.Keys)
                 {
-                    int instance = ap.ProductPropertyTextValueRefinements.IndexOf(index2);
-                    if (instance != -1)
-                        ap.ProductPropertyTextValueRefinements.Remove(instance);
+                    int index = ap.ProductPropertyTextValueRefinements.IndexOf(primaryKey);
+                    if (index != -1)
+                        ap.ProductPropertyTextValueRefinements.Remove(index);
                 }
             }
 
