@@ -94,7 +94,7 @@ namespace Quaretix.InShop.BusinessLayer
             double MinBuyingMargin = 0.0;
             Level root = this.GetLevelRoot();
             SqlParameter[] myParams = null;
-            Discount dummy = null;
+            Discount marginDiscount = null;
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
 
@@ -103,18 +103,18 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // The same variable is reused for each lookup. Each value is read right after its
                 // own lookup, so a null from one type never leaks into another.
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
             if (this.PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
             if (this.PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             myParams = new SqlParameter[4];
@@ -231,27 +231,27 @@ namespace Quaretix.InShop.BusinessLayer
                 var MinBuyingMargin = 0.0;
                 var root = GetLevelRoot();
                 SqlParameter[] myParams = null;
-                Discount dummy = null;
+                Discount marginDiscount = null;
                 var role = GetRole(EnumRole.CUSTOMER);
                 var acc = GetAnonymousAccount();
 
 
                 if (PriceModule.UsingBuyingPrice)
                 {
-                    dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                    if (dummy != null) BuyingMargin = dummy.Value;
+                    marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                    if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
                 }
 
                 if (PriceModule.UsingRecommendedPrice)
                 {
-                    dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                    if (dummy != null) RecDiscount = dummy.Value;
+                    marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                    if (marginDiscount != null) RecDiscount = marginDiscount.Value;
                 }
 
                 if (PriceModule.CheckBuyingPriceEnabled)
                 {
-                    dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                    if (dummy != null) MinBuyingMargin = dummy.Value;
+                    marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                    if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
                 }
 
                 myParams = new SqlParameter[4];
@@ -287,14 +287,14 @@ namespace Quaretix.InShop.BusinessLayer
                 // synchronous run.
                 await _DBEngine.ExecuteNonQueryAsync("spUpdateProductOrderingByPriceQ", CommandType.StoredProcedure, "spUpdateProductOrderingByPriceQ", null);
 
-                var cmd2 = "Select intIDPriceContext from dbo.PriceContext as PC";
-                using (var reader2 = await _DBEngine.ExecuteReaderAsync("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd2))
+                var cmd = "Select intIDPriceContext from dbo.PriceContext as PC";
+                using (var reader = await _DBEngine.ExecuteReaderAsync("GenerateOrderingQByPrice-contexts", CommandType.Text, cmd))
                 {
                     // Contexts are processed one after another, with each awaited before the next
                     // row is read.
-                    while (await reader2.ReadAsync())
+                    while (await reader.ReadAsync())
                     {
-                        var idPriceContext = await reader2.GetFieldValueAsync<int>(0);
+                        var idPriceContext = await reader.GetFieldValueAsync<int>(0);
                         await GenerateOrderingQByPriceExForProfileAsync(idPriceContext);
                     }
                 }
@@ -325,25 +325,25 @@ namespace Quaretix.InShop.BusinessLayer
             double MinBuyingMargin = 0.0;
             Level root = this.GetLevelRoot();
             SqlParameter[] myParams = null;
-            Discount dummy = null;
+            Discount marginDiscount = null;
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
 
 
             if (this.PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
             if (this.PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
             if (this.PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             myParams = new SqlParameter[5];
@@ -417,25 +417,25 @@ namespace Quaretix.InShop.BusinessLayer
             double MinBuyingMargin = 0.0;
             Level root = this.GetLevelRoot();
             SqlParameter[] myParams = null;
-            Discount dummy = null;
+            Discount marginDiscount = null;
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
 
 
             if (this.PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
             if (this.PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
             if (this.PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             myParams = new SqlParameter[5];
@@ -507,25 +507,25 @@ namespace Quaretix.InShop.BusinessLayer
             double MinBuyingMargin = 0.0;
             Level root = this.GetLevelRoot();
             SqlParameter[] myParams = null;
-            Discount dummy = null;
+            Discount marginDiscount = null;
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
 
 
             if (this.PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
             if (this.PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
             if (this.PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             // The default price list is read once into a local and used for the parameter below.

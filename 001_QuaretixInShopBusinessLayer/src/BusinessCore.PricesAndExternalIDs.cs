@@ -31,24 +31,24 @@ namespace Quaretix.InShop.BusinessLayer
             // the price a visitor without login sees, not the price of the current user.
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
-            Discount dummy;
+            Discount marginDiscount;
 
             if (PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
 
             if (PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
 
             if (PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             int IDDefaultPriceList = PriceModule.IDDefaultPriceList;
@@ -111,28 +111,28 @@ namespace Quaretix.InShop.BusinessLayer
             double BuyingMargin = 0, RecDiscount = 0, MinBuyingMargin = 0;
             Level root = GetLevelRoot();
             SqlParameter[] myParams = null;
-            Discount dummy;
+            Discount marginDiscount;
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
 
             if (PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
 
             if (PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
                 // An absent margin discount or a disabled price option leaves the value at 0, so
                 // the stored procedures receive 0 rather than null.
-                if (dummy != null) RecDiscount = dummy.Value;
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
 
             if (PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             int IDDefaultPriceList = PriceModule.IDDefaultPriceList;
@@ -191,24 +191,24 @@ namespace Quaretix.InShop.BusinessLayer
             Level root = GetLevelRoot();
             Role role = GetRole(EnumRole.CUSTOMER);
             Account acc = GetAnonymousAccount();
-            Discount dummy;
+            Discount marginDiscount;
 
             if (PriceModule.UsingBuyingPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
-                if (dummy != null) BuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTOBUYINGPRICE);
+                if (marginDiscount != null) BuyingMargin = marginDiscount.Value;
             }
 
             if (PriceModule.UsingRecommendedPrice)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
-                if (dummy != null) RecDiscount = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MARGINTORECOMMENDEDPRICE);
+                if (marginDiscount != null) RecDiscount = marginDiscount.Value;
             }
 
             if (PriceModule.CheckBuyingPriceEnabled)
             {
-                dummy = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
-                if (dummy != null) MinBuyingMargin = dummy.Value;
+                marginDiscount = root.Discounts.FindCustomerRoleDiscount(EnumDiscountType.MINIMALMARGINTOBUYINGPRICE);
+                if (marginDiscount != null) MinBuyingMargin = marginDiscount.Value;
             }
 
             int IDDefaultPriceList = PriceModule.IDDefaultPriceList;
@@ -318,10 +318,10 @@ namespace Quaretix.InShop.BusinessLayer
         {
             string Result = null;
 
-            Hashtable dummy = GetExternalsSForIDs(config);
-            if (dummy != null)
+            Hashtable externalIDs = GetExternalsSForIDs(config);
+            if (externalIDs != null)
             {
-                object obj = dummy[idobject];
+                object obj = externalIDs[idobject];
                 if ((obj != null) && (obj is string))
                     Result = (string)obj;
             }
@@ -333,10 +333,10 @@ namespace Quaretix.InShop.BusinessLayer
         {
             string Result = null;
 
-            Hashtable dummy = await GetExternalsSForIDsAsync(config);
-            if (dummy != null)
+            Hashtable externalIDs = await GetExternalsSForIDsAsync(config);
+            if (externalIDs != null)
             {
-                object obj = dummy[idobject];
+                object obj = externalIDs[idobject];
                 if ((obj != null) && (obj is string))
                     Result = (string)obj;
             }
@@ -363,10 +363,10 @@ namespace Quaretix.InShop.BusinessLayer
                 return (Hashtable)CollectionStore[key];
             }
 
-            Hashtable dummy = GetExternalForIDEx(objectypeconfig);
-            CollectionStore.Add(key, dummy);
+            Hashtable externalIDs = GetExternalForIDEx(objectypeconfig);
+            CollectionStore.Add(key, externalIDs);
 
-            return dummy;
+            return externalIDs;
         }
 
         async public System.Threading.Tasks.Task<Hashtable> GetExternalsSForIDsAsync(string objectypeconfig)
