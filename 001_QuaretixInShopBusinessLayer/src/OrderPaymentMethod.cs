@@ -432,8 +432,8 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public static string GenerateVarSymbol()
         {
-            DateTime dt1 = new DateTime(2006, 01, 01);
-            TimeSpan ts = DateTime.Now - dt1;
+            DateTime startPoint = new DateTime(2006, 01, 01);
+            TimeSpan ts = DateTime.Now - startPoint;
             string VarSymbol = String.Format(((int)ts.TotalSeconds).ToString()).PadLeft(8, '0');
             VarSymbol += ((int)(ts.Milliseconds * 0.1)).ToString().PadLeft(2, '0');
             // Keeps the last 10 characters. For example, seconds 123456789 and ms 456 give

@@ -1112,8 +1112,8 @@ namespace Quaretix.InShop.BusinessLayer
                 // leaves PriceValidTo at its default.
                 try
                 {
-                    Object o18 = reader["datValidTo"];
-                    if (o18 != null && o18 != DBNull.Value) this.PriceValidTo = Convert.ToDateTime(o18);
+                    Object validTo = reader["datValidTo"];
+                    if (validTo != null && validTo != DBNull.Value) this.PriceValidTo = Convert.ToDateTime(validTo);
                 }
                 catch (Exception)
                 {
