@@ -613,7 +613,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
       }
       set
       {
-        bool flag = true;
+        bool assign = true;
         // While uploading to the server, an existing consent is never cleared. A valid consent is
         // also not replaced by an invalid one unless that one was revoked after the current
         // consent was acquired.
@@ -621,17 +621,17 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         {
           if (value == null)
           {
-            flag = false;
+            assign = false;
           }
           else
           {
             // Example: the current consent was acquired on day 10. An incoming invalid consent
             // revoked on day 5 is ignored, but one revoked on day 12 replaces it.
             if (this._UserConsent.IsValid && !value.IsValid && (!value.IsRevoked || value.RevokedOn < this._UserConsent.AcquiredOn))
-              flag = false;
+              assign = false;
           }
         }
-        if (flag)
+        if (assign)
           this._UserConsent = (UserConsent) this.SetProperty(this._UserConsent, value, ref this._Attributes.IDUserConsent, value != null ? value.IDUserConsent : int.MinValue);
       }
     }
@@ -647,7 +647,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 
     protected override void SaveAttrs(bool CheckVersion)
     {
-      bool flag = false;
+      bool saveConsentAfterBase = false;
       // Legal titles are saved only when their state is UPDATED, and their key is copied back
       // afterwards so the foreign key matches what was stored.
       if (this._CurrentLegalTitle != null && this._CurrentLegalTitle.SaveState == EnumSaveState.UPDATED)
@@ -686,13 +686,13 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
           this._Attributes.IDUserConsent = this.SetAttrribute<int>(ref this._Attributes.IDUserConsent, this.UserConsent.IDUserConsent);
         }
         else
-          flag = true;
+          saveConsentAfterBase = true;
       }
       // When this object is still new, the base save runs first so the row gets its primary key;
       // the consent is saved only afterwards, because it needs that key in
       // IDAssignedProcessingReason.
       base.SaveAttrs(CheckVersion);
-      if (this._UserConsent == null || !flag)
+      if (this._UserConsent == null || !saveConsentAfterBase)
         return;
       this._UserConsent.IDAssignedProcessingReason = this.IDAssignedProcessingReason;
       this._UserConsent.Save(CheckVersion);
@@ -931,7 +931,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     /// </summary>
     internal bool UpdateUserConsentByKindOnAutoAssignment()
     {
-      bool flag = false;
+      bool changed = false;
       if (this.Kind.ImplicitConsentOnAutoAssignment)
       {
         if (this.UserConsent == null)
@@ -949,7 +949,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             this.IsValid = true;
             this.ValidSince = DateTime.Now;
           }
-          flag = true;
+          changed = true;
         }
         else if (this.UserConsent.ConsentType == EnumConsentType.EXPLICIT)
         {
@@ -969,7 +969,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
               this.IsValid = true;
               this.ValidSince = DateTime.Now;
             }
-            flag = true;
+            changed = true;
           }
           else if (!this.UserConsent.IsRevoked && !this.UserConsent.IsValid)
           {
@@ -982,7 +982,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
               this.IsValid = true;
               this.ValidSince = DateTime.Now;
             }
-            flag = true;
+            changed = true;
           }
         }
       }
@@ -999,10 +999,10 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
           // Without consent the reason is invalid only when its kind requires consent.
           if (this.Kind.IsUserConsentRequired)
             this.IsValid = false;
-          flag = true;
+          changed = true;
         }
       }
-      return flag;
+      return changed;
     }
 
     /// <summary>
