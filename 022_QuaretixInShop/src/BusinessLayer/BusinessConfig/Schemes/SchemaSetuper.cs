@@ -220,12 +220,12 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
 
             foreach (PropertyInfo item in properties)
             {
-                object[] value = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
+                object[] attributes = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
 
-                if (value.Length != 1) //musí být jenom jeden! ne víc
+                if (attributes.Length != 1) //musí být jenom jeden! ne víc
                     continue;
                 
-                SchemaSetuperItemAttribute att = (SchemaSetuperItemAttribute)value[0];
+                SchemaSetuperItemAttribute att = (SchemaSetuperItemAttribute)attributes[0];
 
                 // GetCustomAttributes returns fresh attribute instances, so this default lasts
                 // only for this call. XmlAtributes keys are therefore property names such as
@@ -307,15 +307,15 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
 
             foreach (PropertyInfo item in properties)
             {
-                object[] value = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
+                object[] attributes = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
 
-                if (value.Length != 1) //musí být jenom jeden! ne víc
+                if (attributes.Length != 1) //musí být jenom jeden! ne víc
                     continue;
 
                 if (onlyAttrs != null && Array.IndexOf(onlyAttrs, item.Name.ToLower()) == -1)
                     continue;
 
-                SchemaSetuperItemAttribute att = (SchemaSetuperItemAttribute)value[0];
+                SchemaSetuperItemAttribute att = (SchemaSetuperItemAttribute)attributes[0];
 
                 if (string.IsNullOrEmpty(att.AttributeName))
                     att.AttributeName = item.Name;
@@ -419,14 +419,14 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
 
             foreach (PropertyInfo item in properties)
             {
-                object[] value = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
+                object[] attributes = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
 
-                if (value.Length != 1) //musí být jenom jeden! ne víc
+                if (attributes.Length != 1) //musí být jenom jeden! ne víc
                     continue;
 
                 string attributeName = item.Name;
 
-                SchemaSetuperItemAttribute att = value[0] as SchemaSetuperItemAttribute;
+                SchemaSetuperItemAttribute att = attributes[0] as SchemaSetuperItemAttribute;
 
                 if (att.GUIOnly)
                     continue;
@@ -539,12 +539,12 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
 
             foreach (PropertyInfo item in properties)
             {
-                object[] value = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
+                object[] attributes = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
 
-                if (value.Length != 1) //musí být jenom jeden! ne víc
+                if (attributes.Length != 1) //musí být jenom jeden! ne víc
                     continue;
                 
-                SchemaSetuperItemAttribute att = value[0] as SchemaSetuperItemAttribute;
+                SchemaSetuperItemAttribute att = attributes[0] as SchemaSetuperItemAttribute;
 
                 if (att.GUIOnly)
                     continue; //bude načteno přes gui
@@ -555,12 +555,12 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
                 string path = setuperItem.Path + "." + item.Name;
                 if (_configProvider.ValueExists(section, path))
                 {
-                    object value2 = _configProvider.ReadValue(section, path);
+                    object value = _configProvider.ReadValue(section, path);
 
-                    if (value2 == null)
+                    if (value == null)
                         continue;
 
-                    item.SetValue(setuperItem, value2);
+                    item.SetValue(setuperItem, value);
                 }
             }
         }
@@ -574,12 +574,12 @@ namespace Quaretix.InShop.BusinessLayer.BusinessConfig.Schemes
 
             foreach (PropertyInfo item in properties)
             {
-                object[] value = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
+                object[] attributes = item.GetCustomAttributes(typeof(SchemaSetuperItemAttribute), false);
 
-                if (value.Length != 1) //musí být jenom jeden! ne víc
+                if (attributes.Length != 1) //musí být jenom jeden! ne víc
                     continue;
                 
-                SchemaSetuperItemAttribute att = value[0] as SchemaSetuperItemAttribute;
+                SchemaSetuperItemAttribute att = attributes[0] as SchemaSetuperItemAttribute;
 
                 if (att.GUIOnly)
                     continue; //bude načteno přes gui, známe název proměnné v ZLE, 
