@@ -902,26 +902,25 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 
     public void CreateNewConsent(FormConsent consent)
     {
-      AssignedProcessingReason processingReason = this;
-      processingReason.UserConsent = new UserConsent(this._BusinessCore, processingReason);
-      processingReason.UserConsent.ConsentType = EnumConsentType.EXPLICIT;
-      processingReason.UserConsent.AcquiredOn = consent.SendOn;
-      processingReason.UserConsent.InsertedFromIP = consent.FromIP;
+      this.UserConsent = new UserConsent(this._BusinessCore, this);
+      this.UserConsent.ConsentType = EnumConsentType.EXPLICIT;
+      this.UserConsent.AcquiredOn = consent.SendOn;
+      this.UserConsent.InsertedFromIP = consent.FromIP;
       // The consent is valid at once only when it was ticked and no email verification is needed.
       // A ticked consent that needs verification waits in INSERTED_UNVERIFIED.
-      processingReason.UserConsent.IsValid = consent.Value && !processingReason.Kind.EmailVerificationRequired;
+      this.UserConsent.IsValid = consent.Value && !this.Kind.EmailVerificationRequired;
       if (consent.Value)
       {
-        processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.INSERTED_UNVERIFIED;
-        if (!processingReason.Kind.EmailVerificationRequired)
-          processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.ACQUIRED;
+        this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.INSERTED_UNVERIFIED;
+        if (!this.Kind.EmailVerificationRequired)
+          this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.ACQUIRED;
       }
       else
-        processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.NOT_INSERTED;
+        this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.NOT_INSERTED;
       if (consent.Value)
-        processingReason.UserConsent.Remark = "Input field '" + processingReason.Kind.FormConsentName + "' sent and marked";
+        this.UserConsent.Remark = "Input field '" + this.Kind.FormConsentName + "' sent and marked";
       else
-        processingReason.UserConsent.Remark = "Input field '" + processingReason.Kind.FormConsentName + "' sent but not marked";
+        this.UserConsent.Remark = "Input field '" + this.Kind.FormConsentName + "' sent but not marked";
     }
 
     /// <summary>
