@@ -1532,7 +1532,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // restriction. Every other mode reports restrictions.
                 if (this.UsageWithProductKinds == (int)EnumUsageWithProductKinds.FORALLKINDS)
                     return false;
-                if (this.UsageWithProductKinds == 99)//SPECIALSETTING
+                if (this.UsageWithProductKinds == (int)EnumUsageWithProductKinds.SPECIALSETTING)
                 { //over, zda pomoci Disabled a Allowed neni vse povoleno
                     if ((this.DisabledForProductKinds == 0 || this.DisabledForProductKinds == Int32.MinValue)
                         && (this.AllowedForProductKinds == 0 || this.AllowedForProductKinds == Int32.MinValue))

@@ -1415,9 +1415,9 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			// Clients never invalidate final prices. This happens only on the server.
 			if (!_BusinessCore.ServerMode) return false;
-			// When ExchangeForDataPart is 2, final prices are always invalidated, whatever the
-			// collections changed.
-			if (_BusinessCore.ExchangeForDataPart == 2) return true;
+			// When ExchangeForDataPart is PRODUCTPRICES, final prices are always invalidated,
+			// whatever the collections changed.
+			if (_BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES) return true;
 			return pricesAffected;
 		}
 
@@ -2671,9 +2671,9 @@ namespace Quaretix.InShop.BusinessLayer
 					pinfo.Property = ISObjectBase.ReadPropertyLangInDep(refer, checkFile);
                     string objdef = "Files";
                     if (refer.Protected) objdef = "ProtectedFiles";
-					// References of type 11 use the fixed Layout/Pages path, not the object
+					// OTHERPAGE references use the fixed Layout/Pages path, not the object
 					// folder.
-					if (refer.ReferenceType == 11)
+					if (refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.OTHERPAGE)
 					{
 						objdef = @"Layout/Pages";
 						pinfo.ObjectDef = objdef;
@@ -2696,9 +2696,9 @@ namespace Quaretix.InShop.BusinessLayer
 					foreach (String file in info)
 					{
 						String fileName = file;
-						// For types 9 and 10, the file is looked up by its name without the
-						// extension.
-						if (refer.ReferenceType == 9 || refer.ReferenceType == 10)
+						// For DESCRIPTIONFILES and ENHDESCRIPTIONFILES, the file is looked up by its name
+						// without the extension.
+						if (refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.DESCRIPTIONFILES || refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.ENHDESCRIPTIONFILES)
 						{
 							fileName = System.IO.Path.GetFileNameWithoutExtension(file);
 						}

@@ -2547,7 +2547,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (SelectedPaymentMethod != null &&
                         SelectedPaymentMethod.PaymentMethod != null)
                 { 
-                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == 2 ||
+                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == (int)EnumPaymentType.ONDELIVERY ||
                         SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY")
                     {
                         return MerchantPriceAndPayment;
@@ -2571,7 +2571,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (SelectedPaymentMethod != null &&
                         SelectedPaymentMethod.PaymentMethod != null)
                 {
-                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == 2 ||
+                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == (int)EnumPaymentType.ONDELIVERY ||
                         SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY")
                     {
                         return MerchantPriceAndPaymentWithVAT;

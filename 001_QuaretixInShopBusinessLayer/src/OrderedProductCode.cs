@@ -139,8 +139,8 @@ namespace Quaretix.InShop.BusinessLayer {
     public bool IsPaid {
       get {
         return (this.Order != null && this.Order.SelectedPaymentMethod != null) ?
-          (this.Order.SelectedPaymentMethod.PaymentState == 5 || this.Order.SelectedPaymentMethod.PaymentState == 6
-          || this.Order.SelectedPaymentMethod.PaymentState == 4)
+          (this.Order.SelectedPaymentMethod.PaymentState == (int)EnumPaymentState.ACCEPTED || this.Order.SelectedPaymentMethod.PaymentState == (int)EnumPaymentState.FINISHED
+          || this.Order.SelectedPaymentMethod.PaymentState == (int)EnumPaymentState.REQUEST_ACCEPTED)
           : false;
       }
     }

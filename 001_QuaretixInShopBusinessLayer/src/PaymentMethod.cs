@@ -1015,11 +1015,11 @@ namespace Quaretix.InShop.BusinessLayer
         /// <returns></returns>
         public bool IsInAdvanceOnlinePayment(bool includingHire)
         {
-            // These three identifiers are never in advance, whatever their type. Type 1 counts
-            // always, and type 3 only when includingHire is set.
+            // These three identifiers are never in advance, whatever their type. INADVANCE counts
+            // always, and HIREPURCHASE only when includingHire is set.
             if (this.UniqueID == "PAY_CASH" || this.UniqueID == "OFFLINE-BANK" || this.UniqueID == "PAY_CASHONDELIVERY") return false;
-            else if (this.PaymentType == 1) return true;
-            else if (includingHire && this.PaymentType == 3) return true;
+            else if (this.PaymentType == (int)EnumPaymentType.INADVANCE) return true;
+            else if (includingHire && this.PaymentType == (int)EnumPaymentType.HIREPURCHASE) return true;
             else return false;
         }
 

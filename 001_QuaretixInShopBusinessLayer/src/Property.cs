@@ -982,7 +982,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                if (Type == 7)
+                if (Type == (int)EnumPropertyType.VALUELIST)
                 {
                     if (_PropertyTextValues == null)
                         _PropertyTextValues = new PropertyTextValueForPropertyCollection(this._BusinessCore, "PropertyTextValues", this);

@@ -251,7 +251,7 @@ namespace Quaretix.InShop.BusinessLayer
         private object GetValueOnTrue(BaseBusinessObject target)
         {
             //Get true value by parameter
-            if (target is Product && ProductSaveRule !=null && ProductSaveRule.ISObject.IDISObjectType == 18) 
+            if (target is Product && ProductSaveRule !=null && ProductSaveRule.ISObject.IDISObjectType == (int)ISObjectTypeEnum.PROPERTY) 
             {
                 bool useParamAsValue = false;
                 if (string.Compare(ProductSaveRule.CompareOperator, "HASPARAM", true) == 0)

@@ -250,10 +250,10 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsConfigurable.HasValue)
                 {
-                    // Type 2 is always configurable. Any other type is configurable when it has
+                    // A CONFIGURABLEASSEMBLY is always configurable. Any other type is configurable when it has
                     // selectable properties in the current language. The result is cached for this
                     // instance.
-                    _IsConfigurable = (Product.Type == 2);
+                    _IsConfigurable = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                     if (!_IsConfigurable.Value)
                     {
                         Product.SelectableProps.DynamicSql.ForCurrentLang = true;
@@ -270,7 +270,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsConfigurablePrice.HasValue)
                 {
-                    _IsConfigurablePrice = (Product.Type == 2);
+                    _IsConfigurablePrice = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                 }
                 return _IsConfigurablePrice.Value;
             }
@@ -282,7 +282,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsRecalculable.HasValue)
                 {
-                    _IsRecalculable = (Product.Type == 2);
+                    _IsRecalculable = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                 }
                 return _IsRecalculable.Value;
             }
@@ -1826,11 +1826,11 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Types 1 and 2 are assemblies; only Type 2 is also configurable.
+        /// ASSEMBLY and CONFIGURABLEASSEMBLY are assemblies; only CONFIGURABLEASSEMBLY is also configurable.
         /// </summary>
         private bool ProductIsAssembly()
         {
-            return (Product.Type == 1 || Product.Type == 2);
+            return (Product.Type == (int)EnumProductType.ASSEMBLY || Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
         }
 
         public override double CataloguePrice
@@ -2412,9 +2412,9 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get 
             {                
-                // The flag alone decides when detection is 0 or automatic setting is off.
+                // The flag alone decides when detection is FLAG or automatic setting is off.
                 // Otherwise a set flag still wins, and the stock check can only add not-in-store.
-                if (((int)_BusinessCore.DeliveryTimeSettings.NotInStoreDetection == 0)||!_BusinessCore.DeliveryTimeSettings.AutoSetNotInStore)
+                if ((_BusinessCore.DeliveryTimeSettings.NotInStoreDetection == DeliveryTimeSetting.NotInStoreDetectionEnum.FLAG)||!_BusinessCore.DeliveryTimeSettings.AutoSetNotInStore)
                     return Product.NotInStore;
                 else
                 {

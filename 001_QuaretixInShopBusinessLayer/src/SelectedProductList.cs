@@ -234,7 +234,7 @@ namespace Quaretix.InShop.BusinessLayer
                 for (int i = 0; i < this.Count; i++)
                 {
                     Product product = this[i].Product;
-                    if (product.VATChargeMode == 1) return true;
+                    if (product.VATChargeMode == (int)EnumVATChargeMode.REVERSE) return true;
                 }
                 return false;
             }

@@ -406,7 +406,7 @@ namespace Quaretix.InShop.BusinessLayer
                 string url = URLAddress;
                 // Only LINK references under a parent object become absolute file URLs. For
                 // example, "a.pdf" with refer ID X becomes the absolute form of "~/files/X/a.pdf".
-                if (ReferenceType == 2)
+                if (ReferenceType == (int)EnumUrlReferenceType.LINK)
                 {
                     if ((ParentCollection != null) && (ParentCollection.ParentObject != null))
                     {

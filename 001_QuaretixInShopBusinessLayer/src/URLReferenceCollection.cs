@@ -197,7 +197,7 @@ namespace Quaretix.InShop.BusinessLayer
                 string test = item.URLAddress;
                 // For LINK references holding an http(s) address, the file name part of the URL is
                 // compared. Other addresses are compared whole, ignoring case.
-                if (onlyFileName && item.ReferenceType == 2)
+                if (onlyFileName && item.ReferenceType == (int)URLReference.EnumUrlReferenceType.LINK)
                 {
                     if (test.StartsWith("http:") || test.StartsWith("https:"))
                         test = UrlPath.GetFileName(test);
