@@ -20,7 +20,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 			/// int.MinValue marks a key that is not assigned yet. IDCommHolder returns it unchanged
 			/// until a key is set.
 			/// </summary>
-			public int IDCommHolder = -2147483648;
+			public int IDCommHolder = int.MinValue;
 			public short HolderType = 0;
 			public override int GetPrimaryKey() { return IDCommHolder; }
 			public override void SetPrimaryKey(int Value) { IDCommHolder = Value; }

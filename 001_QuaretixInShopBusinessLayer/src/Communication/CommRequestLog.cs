@@ -22,8 +22,8 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 			/// Both keys start at int.MinValue, meaning not assigned. Dates start at the database
 			/// null value.
 			/// </summary>
-			public int IDCommRequestLog = -2147483648;
-			public int IDCommRequest = -2147483648;
+			public int IDCommRequestLog = int.MinValue;
+			public int IDCommRequest = int.MinValue;
 			public Guid Guid = Guid.Empty;
 			public short Type = 0;
 			public DateTime CreatedOn = DBEngine.DATETIME_NULL_VALUE;

@@ -21,7 +21,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 			/// int.MinValue marks a key that is not assigned yet. The string attributes start
 			/// empty, not null.
 			/// </summary>
-			public int IDCommService = -2147483648;
+			public int IDCommService = int.MinValue;
 			public string Code = string.Empty;
 			public string Name = string.Empty;
 			public string ClassName = string.Empty;

@@ -1276,7 +1276,7 @@ namespace Quaretix.InShop.BusinessLayer.ParcelServices
       this.DeliveryMethod = order.SelectedDeliveryMethod.DeliveryMethod;
 
       // COD
-      if (order.SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY" || order.SelectedPaymentMethod.PaymentMethod.PaymentType == 2)
+      if (order.SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY" || order.SelectedPaymentMethod.PaymentMethod.PaymentType == (int)EnumPaymentType.ONDELIVERY)
       {
         bool cashOnDelivery = true;
         // The first parcel always carries the COD amount. Later parcels carry it only when the

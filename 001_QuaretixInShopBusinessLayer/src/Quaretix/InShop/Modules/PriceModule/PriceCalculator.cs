@@ -487,7 +487,7 @@ namespace Quaretix.InShop.Modules.PriceModule {
                         // Sets Value to a sentinel before CalculatePricesForVat, presumably so
                         // that the net price is derived from the adjusted gross price rather than
                         // kept. Removing it may leave the old net value in place.
-                        adjustedPrice.Value = -2147483648d;
+                        adjustedPrice.Value = int.MinValue;
                         adjustedPrice.CalculatePricesForVat(_CountryVatRate);
                         double withoutAdjustValue = adjustedPrice.Value;
                         adjustedPrice.Value = priceAdjustSetting.GetAdjustedPrice(adjustedPrice.Value, false);

@@ -244,7 +244,7 @@ namespace Quaretix.InShop.Modules.PriceModule
                     Discount discount = _AllProductDiscounts[i];
                     // This filter must stay identical to the one in ReadDiscountsAsync.
                     if (discount.DiscountType == (int)EnumDiscountType.ACTION || discount.DiscountType > 99
-                        || discount.DiscountType == 7 || discount.DiscountType == 8 || discount.DiscountType == 9)
+                        || discount.DiscountType == (int)EnumDiscountType.MARGINTOBUYINGPRICE || discount.DiscountType == (int)EnumDiscountType.MINIMALMARGINTOBUYINGPRICE || discount.DiscountType == (int)EnumDiscountType.MARGINTORECOMMENDEDPRICE)
                         enabledDiscounts.Add(discount);
                     if (discount.DiscountType == (int)EnumDiscountType.ACTION)
                         _ActionDiscountExists = true;
@@ -270,7 +270,7 @@ namespace Quaretix.InShop.Modules.PriceModule
                 {
                     Discount discount = (Discount)await _AllProductDiscounts.GetObjectAsync(i);
                     if (discount.DiscountType == (int)EnumDiscountType.ACTION || discount.DiscountType > 99
-                        || discount.DiscountType == 7 || discount.DiscountType == 8 || discount.DiscountType == 9)
+                        || discount.DiscountType == (int)EnumDiscountType.MARGINTOBUYINGPRICE || discount.DiscountType == (int)EnumDiscountType.MINIMALMARGINTOBUYINGPRICE || discount.DiscountType == (int)EnumDiscountType.MARGINTORECOMMENDEDPRICE)
                         enabledDiscounts.Add(discount);
                     if (discount.DiscountType == (int)EnumDiscountType.ACTION)
                         _ActionDiscountExists = true;
@@ -846,10 +846,10 @@ namespace Quaretix.InShop.Modules.PriceModule
                     {
                         if (_CataloguePrice.IDCurrency == hpr.IDCurrency)
                         {
-                            // -2147483648 marks an unset value. A catalogue price lower than the
+                            // int.MinValue marks an unset value. A catalogue price lower than the
                             // historic one, compared gross or net, keeps the catalogue price.
-                            if (_CataloguePrice.ValueWithVat > -2147483648 && _CataloguePrice.ValueWithVat < hpr.ValueWithVat ||
-                                _CataloguePrice.Value > -2147483648 && _CataloguePrice.Value < hpr.Value)
+                            if (_CataloguePrice.ValueWithVat > int.MinValue && _CataloguePrice.ValueWithVat < hpr.ValueWithVat ||
+                                _CataloguePrice.Value > int.MinValue && _CataloguePrice.Value < hpr.Value)
                                 useHistoryPrice = false;
                         }
                     }
@@ -1539,7 +1539,7 @@ namespace Quaretix.InShop.Modules.PriceModule
             calcPrice = CheckExtraPay(calcPrice, null, false);
             calcPrice = RecalculateForUnitAmount(calcPrice);
             calcPrice = CheckExtraPay(calcPrice, cPrice, true);
-            if (this.Product.Product.AmountUnit != -2147483648 && this.Product.Product.AmountUnit!=1.0)
+            if (this.Product.Product.AmountUnit != int.MinValue && this.Product.Product.AmountUnit!=1.0)
                 Log("Prepocitano pro AmountUnit="+Product.Product.AmountUnit.ToString(), calcPrice, priceType);
 
             calcPrice.ExchangeCurrency(_SelectedCurrency);
@@ -1550,15 +1550,15 @@ namespace Quaretix.InShop.Modules.PriceModule
 
         private CalcPrice RecalculateForUnitAmount(CalcPrice price)
         {
-            // -2147483648 marks an unset value. Unset, 0 and 1 leave the price unchanged. For
+            // int.MinValue marks an unset value. Unset, 0 and 1 leave the price unchanged. For
             // example, 120 with AmountUnit 12 becomes 10.
-            if (Product.Product.AmountUnit != -2147483648 && Product.Product.AmountUnit != 1.0 && Product.Product.AmountUnit!=0)
+            if (Product.Product.AmountUnit != int.MinValue && Product.Product.AmountUnit != 1.0 && Product.Product.AmountUnit!=0)
             {
-                if (price.Value != -2147483648)
+                if (price.Value != int.MinValue)
                 {
                     price.Value = price.Value / Product.Product.AmountUnit;
                 }
-                if (price.ValueWithVat != -2147483648)
+                if (price.ValueWithVat != int.MinValue)
                 {
                     price.ValueWithVat = price.ValueWithVat / Product.Product.AmountUnit;
                 }
@@ -1657,8 +1657,8 @@ namespace Quaretix.InShop.Modules.PriceModule
                         CalcPrice cp = new CalcPrice(_BusinessCore, _BusinessCore.PriceModule.DefaultCurrency, _CountryVatRate);
                         // The absolute charge is stored negated, so adding it and then subtracting
                         // the sum removes it. Unset values stay unset.
-                        cp.Value = (_ExtraPays[i].ExtraPayDef.Value == -2147483648 ? -2147483648 : -_ExtraPays[i].ExtraPayDef.Value);
-                        cp.ValueWithVat = (_ExtraPays[i].ExtraPayDef.ValueWithVat == -2147483648 ? -2147483648 : -_ExtraPays[i].ExtraPayDef.ValueWithVat);
+                        cp.Value = (_ExtraPays[i].ExtraPayDef.Value == int.MinValue ? int.MinValue : -_ExtraPays[i].ExtraPayDef.Value);
+                        cp.ValueWithVat = (_ExtraPays[i].ExtraPayDef.ValueWithVat == int.MinValue ? int.MinValue : -_ExtraPays[i].ExtraPayDef.ValueWithVat);
                         cp.CalculatePricesForVat(cp.CountryVatRate);
                         extraPayAbs.Add(cp);
                     }
@@ -1776,7 +1776,7 @@ namespace Quaretix.InShop.Modules.PriceModule
                     // For absolute discounts, the gross value is shown when it is set; otherwise
                     // the net value.
                     Value = disc.Value;
-                    if (disc.ValueWithVat != -2147483648)
+                    if (disc.ValueWithVat != int.MinValue)
                         Value = disc.ValueWithVat;
                 }
                 IsValid = disc.IsValidDiscount(true);
