@@ -179,15 +179,15 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
         public double getPriceInPointsForPrice(double price)
         {
             double divider = this.Rate;
-            double tmp1 = this.RateMultiple * price / divider;
+            double unroundedPoints = this.RateMultiple * price / divider;
             double result;
             if (this.PriceRoundingEnabled)
             {
                 double roundDivider = (double)this.RateMultiple;
                 if (roundDivider == 0) roundDivider = 1;
-                result = CalcPrice.RoundValue(tmp1, RoundType, roundDivider);
+                result = CalcPrice.RoundValue(unroundedPoints, RoundType, roundDivider);
             }
-            else result = tmp1;
+            else result = unroundedPoints;
             // A minimum of 0 or less turns the floor off; otherwise the result is raised to at
             // least MinPriceInPoints.
             if (MinPriceInPoints > 0)

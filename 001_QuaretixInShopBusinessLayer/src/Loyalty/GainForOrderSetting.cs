@@ -162,29 +162,29 @@ namespace Quaretix.InShop.BusinessLayer.Loyalty
         public double getGainForPrice(double price, double customerCoeff)
         {
             double divider = MainRate;
-            double tmp1 = MainRateMultiple * price / divider;
+            double basePoints = MainRateMultiple * price / divider;
             // With ONREQUIREDPRICE the coefficient divides the base points; a coefficient of 0
             // gives infinity.
-            if (CustomerCoefficientUsage == CustomerCoefficientUsageEnum.ONREQUIREDPRICE) tmp1 /= customerCoeff;
-            double tmp2;
+            if (CustomerCoefficientUsage == CustomerCoefficientUsageEnum.ONREQUIREDPRICE) basePoints /= customerCoeff;
+            double points;
             if (PointsRoundingEnabled)
             {
                 // Rounding is to multiples of MainRateMultiple, with 0 treated as 1 to avoid a
                 // zero step.
                 double roundDivider = (double)MainRateMultiple;
                 if (roundDivider == 0) roundDivider = 1;
-                tmp2 = CalcPrice.RoundValue(tmp1, RoundType, roundDivider);
+                points = CalcPrice.RoundValue(basePoints, RoundType, roundDivider);
             }
-            else tmp2 = tmp1;
+            else points = basePoints;
             // With ONGAINEDPOINTS the coefficient multiplies the points after rounding, so the
             // result may need rounding again.
             if (CustomerCoefficientUsage == CustomerCoefficientUsageEnum.ONGAINEDPOINTS && customerCoeff != 1)
             {
-                tmp2 *= customerCoeff;
+                points *= customerCoeff;
             }
             // The final rounding to a whole number uses ROUND no matter which RoundType is set.
-            if (AlwaysRoundPointsToInt) tmp2 = CalcPrice.RoundValue(tmp2, EnumRoundType.ROUND, 1);
-            return tmp2;
+            if (AlwaysRoundPointsToInt) points = CalcPrice.RoundValue(points, EnumRoundType.ROUND, 1);
+            return points;
         }
     }
 }
