@@ -53,8 +53,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else
             {
-                TEnum enum2 = defValue;
-                return enum2;
+                return defValue;
             }
         }
 
@@ -83,7 +82,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else if (value is Int16)
             {
-                return MyEnum.AsEnum((int)(Int16)value, defValue);
+                return MyEnum.AsEnum((Int16)value, defValue);
             }
             else if (value.GetType().IsEnum)
             {

@@ -561,7 +561,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				CheckAttributes("PreviousInnerOrderState");
-				return (short) _Attributes.PreviousInnerOrderState;
+				return _Attributes.PreviousInnerOrderState;
 			}
 		}
 
@@ -575,7 +575,7 @@ namespace Quaretix.InShop.BusinessLayer
 			get
 			{
 				CheckAttributes("InnerOrderState");
-				return (short) _Attributes.InnerOrderState;
+				return _Attributes.InnerOrderState;
 			}
 		}
 
@@ -2519,14 +2519,14 @@ namespace Quaretix.InShop.BusinessLayer
 				bool rslt = (DateTime.Now < CancelPossibleTill);
 				if (rslt)
 				{
-					rslt = (InnerOrderState != (short)(Int16)EnumOrderState.FINISHED 
-						&& InnerOrderState != (short)(Int16)EnumOrderState.PARTIALLY_EXECUTED 
-						&& InnerOrderState != (short)(Int16)EnumOrderState.REACTION
-						&& InnerOrderState != (short)(Int16)EnumOrderState.SHIPPED
-						&& InnerOrderState != (short)(Int16)EnumOrderState.SUCCESSFULLY_DELIVERED
-						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_COMPLAINT
-						&& InnerOrderState != (short)(Int16)EnumOrderState.RETURNED_TRIALPERIOD
-						&& InnerOrderState != (short)(Int16)EnumOrderState.UNDELIVERED
+					rslt = (InnerOrderState != (Int16)EnumOrderState.FINISHED 
+						&& InnerOrderState != (Int16)EnumOrderState.PARTIALLY_EXECUTED 
+						&& InnerOrderState != (Int16)EnumOrderState.REACTION
+						&& InnerOrderState != (Int16)EnumOrderState.SHIPPED
+						&& InnerOrderState != (Int16)EnumOrderState.SUCCESSFULLY_DELIVERED
+						&& InnerOrderState != (Int16)EnumOrderState.RETURNED_COMPLAINT
+						&& InnerOrderState != (Int16)EnumOrderState.RETURNED_TRIALPERIOD
+						&& InnerOrderState != (Int16)EnumOrderState.UNDELIVERED
 						);
 				}
 				return rslt;
@@ -2547,7 +2547,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (SelectedPaymentMethod != null &&
                         SelectedPaymentMethod.PaymentMethod != null)
                 { 
-                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == 2 ||
+                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == (int)EnumPaymentType.ONDELIVERY ||
                         SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY")
                     {
                         return MerchantPriceAndPayment;
@@ -2571,7 +2571,7 @@ namespace Quaretix.InShop.BusinessLayer
                 if (SelectedPaymentMethod != null &&
                         SelectedPaymentMethod.PaymentMethod != null)
                 {
-                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == 2 ||
+                    if (SelectedPaymentMethod.PaymentMethod.PaymentType == (int)EnumPaymentType.ONDELIVERY ||
                         SelectedPaymentMethod.PaymentMethod.UniqueID == "PAY_CASHONDELIVERY")
                     {
                         return MerchantPriceAndPaymentWithVAT;
@@ -2725,8 +2725,7 @@ namespace Quaretix.InShop.BusinessLayer
 	        {
 				if(EETTransferRecords.Count > 0)
 				{
-					EetTransferRecord trec = EETTransferRecords[EETTransferRecords.Count - 1];
-					return trec;
+					return EETTransferRecords[EETTransferRecords.Count - 1];
                 }
                 else
                     return null;
@@ -3655,8 +3654,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(value);
                 byte[] hash = md5.ComputeHash(inputBytes);
-                string hashStr = BitConverter.ToString(hash).Replace("-", "");
-                return hashStr; 
+                return BitConverter.ToString(hash).Replace("-", ""); 
             }
         }
         #endregion methods

@@ -233,7 +233,7 @@ namespace Quaretix.InShop.BusinessLayer
 					// Null clears the stored value. Items are joined with ';', so an item that
 					// itself contains ';' comes back split into several items.
 					if (value == null)
-						this._Attributes.TransactionParams = base.SetAttrribute(ref this._Attributes.TransactionParams, (string)null);
+						this._Attributes.TransactionParams = base.SetAttrribute(ref this._Attributes.TransactionParams, null);
 					else
 						this._Attributes.TransactionParams = SetAttrribute(ref this._Attributes.TransactionParams, string.Join(";", value));
 			}
@@ -409,7 +409,7 @@ namespace Quaretix.InShop.BusinessLayer
 			base.SaveAttrs(CheckVersion);
 			// The order is saved only when a state change was logged and this payment started the
 			// save. This stops a nested save from saving the order again.
-			if (_Order!=null && _stateLogged && (object)_BusinessCore.MainSavingObject==(object)this)
+			if (_Order!=null && _stateLogged && _BusinessCore.MainSavingObject == this)
 			{
 				// An unchanged order is kept from being marked changed, so saving it writes only
 				// the pending log entry.
@@ -432,8 +432,8 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public static string GenerateVarSymbol()
         {
-            DateTime dt1 = new DateTime(2006, 01, 01);
-            TimeSpan ts = DateTime.Now - dt1;
+            DateTime startPoint = new DateTime(2006, 01, 01);
+            TimeSpan ts = DateTime.Now - startPoint;
             string VarSymbol = String.Format(((int)ts.TotalSeconds).ToString()).PadLeft(8, '0');
             VarSymbol += ((int)(ts.Milliseconds * 0.1)).ToString().PadLeft(2, '0');
             // Keeps the last 10 characters. For example, seconds 123456789 and ms 456 give
@@ -605,8 +605,7 @@ namespace Quaretix.InShop.BusinessLayer
         private double roundPrice(double value, Currency currency)
         {
             // Rounds to the target currency's precision with ROUND mode.
-            double retVal = CalcPrice.RoundPrice(true, CalcPrice.EnumRoundType.ROUND, currency, value);
-            return retVal;
+            return CalcPrice.RoundPrice(true, CalcPrice.EnumRoundType.ROUND, currency, value);
         }
     }
 }

@@ -1015,11 +1015,11 @@ namespace Quaretix.InShop.BusinessLayer
         /// <returns></returns>
         public bool IsInAdvanceOnlinePayment(bool includingHire)
         {
-            // These three identifiers are never in advance, whatever their type. Type 1 counts
-            // always, and type 3 only when includingHire is set.
+            // These three identifiers are never in advance, whatever their type. INADVANCE counts
+            // always, and HIREPURCHASE only when includingHire is set.
             if (this.UniqueID == "PAY_CASH" || this.UniqueID == "OFFLINE-BANK" || this.UniqueID == "PAY_CASHONDELIVERY") return false;
-            else if (this.PaymentType == 1) return true;
-            else if (includingHire && this.PaymentType == 3) return true;
+            else if (this.PaymentType == (int)EnumPaymentType.INADVANCE) return true;
+            else if (includingHire && this.PaymentType == (int)EnumPaymentType.HIREPURCHASE) return true;
             else return false;
         }
 
@@ -1225,8 +1225,7 @@ namespace Quaretix.InShop.BusinessLayer
             // callers rely on that equality to stop.
             if (index == -1 || index == 0) return domainName;
 
-            string higherOrder = domainName.Substring(index + 1);
-            return higherOrder;
+            return domainName.Substring(index + 1);
         }
 
 
@@ -1275,9 +1274,8 @@ namespace Quaretix.InShop.BusinessLayer
 			// postage and packing.
 			PaymentCalculator calcPayment = new PaymentCalculator(this._BusinessCore);
             calcPayment.PaymentMethod = this;
-			CalcPrice price = calcPayment.CalcPrice(_BusinessCore.PriceModule.ActiveCurrency,
+			return calcPayment.CalcPrice(_BusinessCore.PriceModule.ActiveCurrency,
 				_BusinessCore.PriceModule.TargetCountry, cart, postagePrice, packingPrice);
-			return price;
 		}
 
         public PaymentMethod GetRootMethod()

@@ -982,7 +982,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                if (Type == 7)
+                if (Type == (int)EnumPropertyType.VALUELIST)
                 {
                     if (_PropertyTextValues == null)
                         _PropertyTextValues = new PropertyTextValueForPropertyCollection(this._BusinessCore, "PropertyTextValues", this);
@@ -1062,7 +1062,7 @@ namespace Quaretix.InShop.BusinessLayer
         protected override EnumSaveState GetPropertiesState()
         {
             EnumSaveState result = base.GetPropertiesState();
-            result = (WriteSinglePropertyToSaveInfos(this._LanguageDependant as BaseBusinessObject, "LanguageDependant") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
+            result = (WriteSinglePropertyToSaveInfos(this._LanguageDependant, "LanguageDependant") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._PropertyInPropertyGroups, "PropertyInPropertyGroups") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._ProductSaveRules, "ProductSaveRules") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);
             result = (WriteCollectionToSaveInfos(this._PropertyTextValues, "PropertyTextValues") == EnumSaveState.UNCHANGED ? result : EnumSaveState.CHANGED);

@@ -46,8 +46,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                Property a = (Property)base[index];
-                return a;
+                return (Property)base[index];
             }
         }
         /// <param name="kinds">Collection of property kinds filter for select</param>
@@ -113,7 +112,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                 if (!friendlyTable.ContainsKey(newName))
                 {
-                    var listOfAttrs = new List<ObjectAttributes>() { (ObjectAttributes)p.GetObjectAttributes(0) };
+                    var listOfAttrs = new List<ObjectAttributes>() { p.GetObjectAttributes(0) };
                     friendlyTable.TryAdd(newName, listOfAttrs);
                 }
                 else if (createUniqueNames)
@@ -135,7 +134,7 @@ namespace Quaretix.InShop.BusinessLayer
                     }
                     friendlyName = friendlyName + counter.ToString();
 
-                    var listOfAttrs = new List<ObjectAttributes>() { (ObjectAttributes)p.GetObjectAttributes(0) };
+                    var listOfAttrs = new List<ObjectAttributes>() { p.GetObjectAttributes(0) };
                     friendlyTable.TryAdd(newName, listOfAttrs);
                     specialNames.AddOrUpdate(p.IDProperty, friendlyName, (id, existing) => friendlyName);
                 }
@@ -146,7 +145,7 @@ namespace Quaretix.InShop.BusinessLayer
                     var list = friendlyTable[newName];
                     lock (list)
                     {
-                        list.Add((ObjectAttributes)p.GetObjectAttributes(0));
+                        list.Add(p.GetObjectAttributes(0));
                     }
                 }
 
@@ -292,8 +291,7 @@ namespace Quaretix.InShop.BusinessLayer
 
                     Property[] arrx = new Property[list.Count];
                     list.CopyTo(arrx, 0);
-                    BaseBusinessObject[] resx = arrx;
-                    return resx;
+                    return arrx;
             }
 
 

@@ -251,7 +251,7 @@ namespace Quaretix.InShop.BusinessLayer
         private object GetValueOnTrue(BaseBusinessObject target)
         {
             //Get true value by parameter
-            if (target is Product && ProductSaveRule !=null && ProductSaveRule.ISObject.IDISObjectType == 18) 
+            if (target is Product && ProductSaveRule !=null && ProductSaveRule.ISObject.IDISObjectType == (int)ISObjectTypeEnum.PROPERTY) 
             {
                 bool useParamAsValue = false;
                 if (string.Compare(ProductSaveRule.CompareOperator, "HASPARAM", true) == 0)
@@ -504,8 +504,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public string GetSQLWhere(BusinessCore core)
         {
-            string sWhere = this.Conditions.getSQLConditions(core);
-            return sWhere;
+            return this.Conditions.getSQLConditions(core);
         }
 
         #endregion

@@ -44,8 +44,7 @@ namespace Quaretix.InShop.BusinessLayer
             // Otherwise GetSaltFromCode would cut the salt short and the code would never verify.
             // Each call uses a new salt, so the same file gets a different code every time.
             string salt = Encryption.AesEncryption.GenerateRandomSaltAsString(7).Replace('$', '@');
-            string code = GetNoWatermarkingCode(fileName, salt);
-            return code;
+            return GetNoWatermarkingCode(fileName, salt);
         }
 
         private static string GetSaltFromCode(string code)
@@ -251,10 +250,10 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsConfigurable.HasValue)
                 {
-                    // Type 2 is always configurable. Any other type is configurable when it has
+                    // A CONFIGURABLEASSEMBLY is always configurable. Any other type is configurable when it has
                     // selectable properties in the current language. The result is cached for this
                     // instance.
-                    _IsConfigurable = (Product.Type == 2);
+                    _IsConfigurable = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                     if (!_IsConfigurable.Value)
                     {
                         Product.SelectableProps.DynamicSql.ForCurrentLang = true;
@@ -271,7 +270,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsConfigurablePrice.HasValue)
                 {
-                    _IsConfigurablePrice = (Product.Type == 2);
+                    _IsConfigurablePrice = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                 }
                 return _IsConfigurablePrice.Value;
             }
@@ -283,7 +282,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 if (!_IsRecalculable.HasValue)
                 {
-                    _IsRecalculable = (Product.Type == 2);
+                    _IsRecalculable = (Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
                 }
                 return _IsRecalculable.Value;
             }
@@ -505,7 +504,7 @@ namespace Quaretix.InShop.BusinessLayer
 					}
                     else
                     {
-                        DynSql.WhereFilterValue valExpr = ((DynSql.FilterBindOperator)_Product.ComponentOfProducts.ViewFilter.FilterRoot).AddFilterValue(_BusinessCore.Config.GetConstraint("IsGroupPart"));
+                        DynSql.WhereFilterValue valExpr = _Product.ComponentOfProducts.ViewFilter.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IsGroupPart"));
                         valExpr.Value = "1";
                         valExpr.CompareOperator = DynSql.EnumCompareOperator.EQUAL;
 
@@ -676,7 +675,7 @@ namespace Quaretix.InShop.BusinessLayer
             {
                 // A collection with default properties requests default assignment again on every
                 // access. This has an effect only until the defaults have been loaded.
-                if (((_ParentCollection as BasicCollection) is SelectedProductCollection) &&
+                if ((_ParentCollection is SelectedProductCollection) &&
                     (_ParentCollection as SelectedProductCollection).WithDefaultProps
                     )
                 {
@@ -723,7 +722,7 @@ namespace Quaretix.InShop.BusinessLayer
 				if (selComp.ComponentGroupForProduct != null && selComp.ComponentGroupForProduct.IDComponentGroup == componentGroup.IDComponentGroup) {
 					_SelectedComponents.Add(selComp);
                     selComp.Count = _DefaultComponents[i].Count;
-                    ((SelectedComponent)selComp).SelectedProduct = this;
+                    selComp.SelectedProduct = this;
 				}
 			}		
 		}
@@ -1113,8 +1112,8 @@ namespace Quaretix.InShop.BusinessLayer
                 // leaves PriceValidTo at its default.
                 try
                 {
-                    Object o18 = reader["datValidTo"];
-                    if (o18 != null && o18 != DBNull.Value) this.PriceValidTo = Convert.ToDateTime(o18);
+                    Object validTo = reader["datValidTo"];
+                    if (validTo != null && validTo != DBNull.Value) this.PriceValidTo = Convert.ToDateTime(validTo);
                 }
                 catch (Exception)
                 {
@@ -1827,11 +1826,11 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Types 1 and 2 are assemblies; only Type 2 is also configurable.
+        /// ASSEMBLY and CONFIGURABLEASSEMBLY are assemblies; only CONFIGURABLEASSEMBLY is also configurable.
         /// </summary>
         private bool ProductIsAssembly()
         {
-            return (Product.Type == 1 || Product.Type == 2);
+            return (Product.Type == (int)EnumProductType.ASSEMBLY || Product.Type == (int)EnumProductType.CONFIGURABLEASSEMBLY);
         }
 
         public override double CataloguePrice
@@ -1944,8 +1943,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double retPrice = GetPriceForContentUnit(CustomerPriceWithVat);
-                return retPrice;
+                return GetPriceForContentUnit(CustomerPriceWithVat);
             }
         }
 
@@ -1953,8 +1951,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get
             {
-                double retPrice = GetPriceForContentUnit(CataloguePriceWithVat);
-                return retPrice;
+                return GetPriceForContentUnit(CataloguePriceWithVat);
             }
         }
 
@@ -2415,17 +2412,16 @@ namespace Quaretix.InShop.BusinessLayer
         {
             get 
             {                
-                // The flag alone decides when detection is 0 or automatic setting is off.
+                // The flag alone decides when detection is FLAG or automatic setting is off.
                 // Otherwise a set flag still wins, and the stock check can only add not-in-store.
-                if (((int)_BusinessCore.DeliveryTimeSettings.NotInStoreDetection == 0)||!_BusinessCore.DeliveryTimeSettings.AutoSetNotInStore)
+                if ((_BusinessCore.DeliveryTimeSettings.NotInStoreDetection == DeliveryTimeSetting.NotInStoreDetectionEnum.FLAG)||!_BusinessCore.DeliveryTimeSettings.AutoSetNotInStore)
                     return Product.NotInStore;
                 else
                 {
                     if (Product.NotInStore) return true;
                     else
                     {
-                        bool res = !getIsInStore(_BusinessCore.DeliveryTimeSettings);
-                        return res;
+                        return !getIsInStore(_BusinessCore.DeliveryTimeSettings);
                     }
                 }
             }
@@ -2444,8 +2440,7 @@ namespace Quaretix.InShop.BusinessLayer
                     if (Product.NotInStore) return true;
                     else
                     {
-                        bool res = !getIsInStore(_BusinessCore.DeliveryTimeSettings);
-                        return res;
+                        return !getIsInStore(_BusinessCore.DeliveryTimeSettings);
                     }
                 }
 
@@ -2475,8 +2470,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public static bool getSubtractReservedFromAmountInStore()
         {
-            bool res = BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
-            return res;
+            return BusinessCore.getBoolWebConfigSetting("AmountInStore.SubtractReserved", false);
         }
 
         public double AmountInStore
@@ -2601,7 +2595,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // in 3 days with 2 extra days gives 5. A past supply date can make the result
                 // negative.
                 DateTime dtSupply = NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
-                return (int)((dtSupply - DateTime.Today).Days);
+                return (dtSupply - DateTime.Today).Days;
             }
 
             if (setting.UseValueForForbidden && Product.Forbidden)
@@ -2654,7 +2648,7 @@ namespace Quaretix.InShop.BusinessLayer
                 DateTime dtSupply = NextSupply.Date.AddDays(setting.NextSupplyPlusDays);
                 // The hours variant multiplies the same day counts by 24, e.g. 5 days give 120.
                 // The supply branch returns an int, while the other branches return a double.
-                return (int)((dtSupply - DateTime.Today).Days) * 24;
+                return (dtSupply - DateTime.Today).Days * 24;
             }
 
             if (setting.UseValueForForbidden && Product.Forbidden)
@@ -2944,7 +2938,7 @@ namespace Quaretix.InShop.BusinessLayer
                             {
                                 deliveryMethod.DeliveryPriceForProduct = 0;
                                 deliveryMethod.DeliveryPriceWithVatForProduct = 0;
-                                deliveryPrice = new CalcPrice(_BusinessCore, _BusinessCore.PriceModule.ActiveCurrency, (CountryVATRate)null);
+                                deliveryPrice = new CalcPrice(_BusinessCore, _BusinessCore.PriceModule.ActiveCurrency, null);
                                 deliveryPrice.Value = 0;
                                 deliveryPrice.ValueWithVat = 0;
                             }

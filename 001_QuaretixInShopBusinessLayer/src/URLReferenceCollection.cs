@@ -176,7 +176,7 @@ namespace Quaretix.InShop.BusinessLayer
                 URLReference item = this[i];
                 short itemusage = item.Usage;
                 if (itemusage == 0)
-                    itemusage = (short) 0;
+                    itemusage = 0;
                 // The stored short is cast directly, so 0 means LINK and 1 means GALLERY.
                 URLReference.EnumUrlReferenceUsage itemurlusage = (URLReference.EnumUrlReferenceUsage) itemusage;
                 if (itemurlusage == usage)
@@ -197,7 +197,7 @@ namespace Quaretix.InShop.BusinessLayer
                 string test = item.URLAddress;
                 // For LINK references holding an http(s) address, the file name part of the URL is
                 // compared. Other addresses are compared whole, ignoring case.
-                if (onlyFileName && item.ReferenceType == 2)
+                if (onlyFileName && item.ReferenceType == (int)URLReference.EnumUrlReferenceType.LINK)
                 {
                     if (test.StartsWith("http:") || test.StartsWith("https:"))
                         test = UrlPath.GetFileName(test);

@@ -26,7 +26,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (BaseAttributes) this._Attributes;
+        return this._Attributes;
       }
     }
 
@@ -96,8 +96,8 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         };
         object[] values = new object[2]
         {
-          (object) holder.IDPersonalDataHolder,
-          (object) kind.IDProcessingReason
+          holder.IDPersonalDataHolder,
+          kind.IDProcessingReason
         };
         // A missing row is not an error when CreateNewIfNotExists is set; a new unsaved reason is
         // created instead. Otherwise the instance stays empty.
@@ -479,7 +479,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         this.CheckAttributes();
         // Setting the same phase again does nothing, so PhaseChangedOn keeps the time of the real
         // change.
-        if ((int) this._Attributes.Phase == (int) value)
+        if (this._Attributes.Phase == (int) value)
           return;
         this._Attributes.Phase = this.SetAttrribute<short>(ref this._Attributes.Phase, (short) value);
         // During import from the server, PhaseChangedOn is left alone so the imported value is
@@ -533,11 +533,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (ProcessingReason) (this._Reason = (ProcessingReason) this.GetPropertyValue(nameof (Reason), (BaseBusinessObject) this._Reason, this.IDProcessingReason));
+        return this._Reason = (ProcessingReason) this.GetPropertyValue(nameof (Reason), this._Reason, this.IDProcessingReason);
       }
       set
       {
-        this._Reason = (ProcessingReason) this.SetProperty((BaseBusinessObject) this._Reason, (BaseBusinessObject) value, ref this._Attributes.IDProcessingReason, value != null ? value.IDProcessingReason : int.MinValue);
+        this._Reason = (ProcessingReason) this.SetProperty(this._Reason, value, ref this._Attributes.IDProcessingReason, value != null ? value.IDProcessingReason : int.MinValue);
       }
     }
 
@@ -545,11 +545,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (ProcessingReasonKind) (this._Kind = (ProcessingReasonKind) this.GetPropertyValue(nameof (Kind), (BaseBusinessObject) this._Kind, this.IDProcessingReasonKind));
+        return this._Kind = (ProcessingReasonKind) this.GetPropertyValue(nameof (Kind), this._Kind, this.IDProcessingReasonKind);
       }
       set
       {
-        this._Kind = (ProcessingReasonKind) this.SetProperty((BaseBusinessObject) this._Kind, (BaseBusinessObject) value, ref this._Attributes.IDProcessingReasonKind, value != null ? value.IDProcessingReasonKind : int.MinValue);
+        this._Kind = (ProcessingReasonKind) this.SetProperty(this._Kind, value, ref this._Attributes.IDProcessingReasonKind, value != null ? value.IDProcessingReasonKind : int.MinValue);
       }
     }
 
@@ -557,11 +557,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (PersonalDataHolder) (this._PersonalDataHolder = (PersonalDataHolder) this.GetPropertyValue(nameof (PersonalDataHolder), (BaseBusinessObject) this._PersonalDataHolder, this.IDPersonalDataHolder));
+        return this._PersonalDataHolder = (PersonalDataHolder) this.GetPropertyValue(nameof (PersonalDataHolder), this._PersonalDataHolder, this.IDPersonalDataHolder);
       }
       set
       {
-        this._PersonalDataHolder = (PersonalDataHolder) this.SetProperty((BaseBusinessObject) this._PersonalDataHolder, (BaseBusinessObject) value, ref this._Attributes.IDPersonalDataHolder, value != null ? value.IDPersonalDataHolder : int.MinValue);
+        this._PersonalDataHolder = (PersonalDataHolder) this.SetProperty(this._PersonalDataHolder, value, ref this._Attributes.IDPersonalDataHolder, value != null ? value.IDPersonalDataHolder : int.MinValue);
       }
     }
 
@@ -569,11 +569,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (LegalTitle) (this._CurrentLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (CurrentLegalTitle), (BaseBusinessObject) this._CurrentLegalTitle, this.IDCurrentLegalTitle));
+        return this._CurrentLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (CurrentLegalTitle), this._CurrentLegalTitle, this.IDCurrentLegalTitle);
       }
       set
       {
-        this._CurrentLegalTitle = (LegalTitle) this.SetProperty((BaseBusinessObject) this._CurrentLegalTitle, (BaseBusinessObject) value, ref this._Attributes.IDCurrentLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
+        this._CurrentLegalTitle = (LegalTitle) this.SetProperty(this._CurrentLegalTitle, value, ref this._Attributes.IDCurrentLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
       }
     }
 
@@ -581,11 +581,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (LegalTitle) (this._FirstLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (FirstLegalTitle), (BaseBusinessObject) this._FirstLegalTitle, this.IDFirstLegalTitle));
+        return this._FirstLegalTitle = (LegalTitle) this.GetPropertyValue(nameof (FirstLegalTitle), this._FirstLegalTitle, this.IDFirstLegalTitle);
       }
       set
       {
-        this._FirstLegalTitle = (LegalTitle) this.SetProperty((BaseBusinessObject) this._FirstLegalTitle, (BaseBusinessObject) value, ref this._Attributes.IDFirstLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
+        this._FirstLegalTitle = (LegalTitle) this.SetProperty(this._FirstLegalTitle, value, ref this._Attributes.IDFirstLegalTitle, value != null ? value.IDLegalTitle : int.MinValue);
       }
     }
 
@@ -593,11 +593,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (AssignedProcessingReason) (this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.GetPropertyValue(nameof (DependsOnAssignedProcessingReason), (BaseBusinessObject) this._DependsOnAssignedProcessingReason, this.IDDependsOnAssignedProcessingReason));
+        return this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.GetPropertyValue(nameof (DependsOnAssignedProcessingReason), this._DependsOnAssignedProcessingReason, this.IDDependsOnAssignedProcessingReason);
       }
       set
       {
-        this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.SetProperty((BaseBusinessObject) this._DependsOnAssignedProcessingReason, (BaseBusinessObject) value, ref this._Attributes.IDDependsOnAssignedProcessingReason, value != null ? value.IDAssignedProcessingReason : int.MinValue);
+        this._DependsOnAssignedProcessingReason = (AssignedProcessingReason) this.SetProperty(this._DependsOnAssignedProcessingReason, value, ref this._Attributes.IDDependsOnAssignedProcessingReason, value != null ? value.IDAssignedProcessingReason : int.MinValue);
       }
     }
 
@@ -609,11 +609,11 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     {
       get
       {
-        return (UserConsent) (this._UserConsent = (UserConsent) this.GetPropertyValue(nameof (UserConsent), (BaseBusinessObject) this._UserConsent, this.IDUserConsent));
+        return this._UserConsent = (UserConsent) this.GetPropertyValue(nameof (UserConsent), this._UserConsent, this.IDUserConsent);
       }
       set
       {
-        bool flag = true;
+        bool assign = true;
         // While uploading to the server, an existing consent is never cleared. A valid consent is
         // also not replaced by an invalid one unless that one was revoked after the current
         // consent was acquired.
@@ -621,18 +621,18 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         {
           if (value == null)
           {
-            flag = false;
+            assign = false;
           }
           else
           {
             // Example: the current consent was acquired on day 10. An incoming invalid consent
             // revoked on day 5 is ignored, but one revoked on day 12 replaces it.
             if (this._UserConsent.IsValid && !value.IsValid && (!value.IsRevoked || value.RevokedOn < this._UserConsent.AcquiredOn))
-              flag = false;
+              assign = false;
           }
         }
-        if (flag)
-          this._UserConsent = (UserConsent) this.SetProperty((BaseBusinessObject) this._UserConsent, (BaseBusinessObject) value, ref this._Attributes.IDUserConsent, value != null ? value.IDUserConsent : int.MinValue);
+        if (assign)
+          this._UserConsent = (UserConsent) this.SetProperty(this._UserConsent, value, ref this._Attributes.IDUserConsent, value != null ? value.IDUserConsent : int.MinValue);
       }
     }
 
@@ -647,7 +647,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 
     protected override void SaveAttrs(bool CheckVersion)
     {
-      bool flag = false;
+      bool saveConsentAfterBase = false;
       // Legal titles are saved only when their state is UPDATED, and their key is copied back
       // afterwards so the foreign key matches what was stored.
       if (this._CurrentLegalTitle != null && this._CurrentLegalTitle.SaveState == EnumSaveState.UPDATED)
@@ -667,7 +667,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
       {
         if (this._DependsOnAssignedProcessingReason.IsSignedAsDeleted || this._DependsOnAssignedProcessingReason.IsDeleted)
         {
-          this.DependsOnAssignedProcessingReason = (AssignedProcessingReason) null;
+          this.DependsOnAssignedProcessingReason = null;
         }
         else
         {
@@ -686,13 +686,13 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
           this._Attributes.IDUserConsent = this.SetAttrribute<int>(ref this._Attributes.IDUserConsent, this.UserConsent.IDUserConsent);
         }
         else
-          flag = true;
+          saveConsentAfterBase = true;
       }
       // When this object is still new, the base save runs first so the row gets its primary key;
       // the consent is saved only afterwards, because it needs that key in
       // IDAssignedProcessingReason.
       base.SaveAttrs(CheckVersion);
-      if (this._UserConsent == null || !flag)
+      if (this._UserConsent == null || !saveConsentAfterBase)
         return;
       this._UserConsent.IDAssignedProcessingReason = this.IDAssignedProcessingReason;
       this._UserConsent.Save(CheckVersion);
@@ -705,22 +705,22 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     protected override void RegisterInnerObjects()
     {
       base.RegisterInnerObjects();
-      this.RegisterInnerObject((BaseBusinessObject) this._UserConsent);
-      this.RegisterInnerObject((BaseBusinessObject) this._DependsOnAssignedProcessingReason);
-      this.RegisterInnerObject((BaseBusinessObject) this._FirstLegalTitle);
-      this.RegisterInnerObject((BaseBusinessObject) this._CurrentLegalTitle);
+      this.RegisterInnerObject(this._UserConsent);
+      this.RegisterInnerObject(this._DependsOnAssignedProcessingReason);
+      this.RegisterInnerObject(this._FirstLegalTitle);
+      this.RegisterInnerObject(this._CurrentLegalTitle);
     }
 
     protected override EnumSaveState GetPropertiesState()
     {
       EnumSaveState propertiesState = base.GetPropertiesState();
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._UserConsent, "UserConsent") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._UserConsent, "UserConsent") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._FirstLegalTitle, "FirstLegalTitle") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._FirstLegalTitle, "FirstLegalTitle") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._CurrentLegalTitle, "CurrentLegalTitle") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._CurrentLegalTitle, "CurrentLegalTitle") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
-      if (this.WriteSinglePropertyToSaveInfos((BaseBusinessObject) this._DependsOnAssignedProcessingReason, "DependsOnAssignedProcessingReason") != EnumSaveState.UNCHANGED)
+      if (this.WriteSinglePropertyToSaveInfos(this._DependsOnAssignedProcessingReason, "DependsOnAssignedProcessingReason") != EnumSaveState.UNCHANGED)
         propertiesState = EnumSaveState.UPDATED;
       return propertiesState;
     }
@@ -735,7 +735,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
         for (int index = 0; index < parentCollection.Count; ++index)
         {
           if (parentCollection[index].IDAssignedProcessingReason != this.IDAssignedProcessingReason && parentCollection[index].IDDependsOnAssignedProcessingReason == this.IDAssignedProcessingReason)
-            parentCollection[index].DependsOnAssignedProcessingReason = (AssignedProcessingReason) null;
+            parentCollection[index].DependsOnAssignedProcessingReason = null;
         }
       }
       base.Delete(ForceDelete);
@@ -823,10 +823,10 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
       switch (this.Kind.ExpirationUnit)
       {
         case EnumExpirationUnit.DAY:
-          dateTime = assignedOn.AddDays((double) defaultExpiration);
+          dateTime = assignedOn.AddDays(defaultExpiration);
           break;
         case EnumExpirationUnit.HOUR:
-          dateTime = assignedOn.AddHours((double) defaultExpiration);
+          dateTime = assignedOn.AddHours(defaultExpiration);
           break;
         case EnumExpirationUnit.MONTH:
           dateTime = assignedOn.AddMonths(defaultExpiration);
@@ -902,26 +902,25 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
 
     public void CreateNewConsent(FormConsent consent)
     {
-      AssignedProcessingReason processingReason = this;
-      processingReason.UserConsent = new UserConsent(this._BusinessCore, processingReason);
-      processingReason.UserConsent.ConsentType = EnumConsentType.EXPLICIT;
-      processingReason.UserConsent.AcquiredOn = consent.SendOn;
-      processingReason.UserConsent.InsertedFromIP = consent.FromIP;
+      this.UserConsent = new UserConsent(this._BusinessCore, this);
+      this.UserConsent.ConsentType = EnumConsentType.EXPLICIT;
+      this.UserConsent.AcquiredOn = consent.SendOn;
+      this.UserConsent.InsertedFromIP = consent.FromIP;
       // The consent is valid at once only when it was ticked and no email verification is needed.
       // A ticked consent that needs verification waits in INSERTED_UNVERIFIED.
-      processingReason.UserConsent.IsValid = consent.Value && !processingReason.Kind.EmailVerificationRequired;
+      this.UserConsent.IsValid = consent.Value && !this.Kind.EmailVerificationRequired;
       if (consent.Value)
       {
-        processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.INSERTED_UNVERIFIED;
-        if (!processingReason.Kind.EmailVerificationRequired)
-          processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.ACQUIRED;
+        this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.INSERTED_UNVERIFIED;
+        if (!this.Kind.EmailVerificationRequired)
+          this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.ACQUIRED;
       }
       else
-        processingReason.UserConsent.AcquirePhase = EnumConsentAcquirePhase.NOT_INSERTED;
+        this.UserConsent.AcquirePhase = EnumConsentAcquirePhase.NOT_INSERTED;
       if (consent.Value)
-        processingReason.UserConsent.Remark = "Input field '" + processingReason.Kind.FormConsentName + "' sent and marked";
+        this.UserConsent.Remark = "Input field '" + this.Kind.FormConsentName + "' sent and marked";
       else
-        processingReason.UserConsent.Remark = "Input field '" + processingReason.Kind.FormConsentName + "' sent but not marked";
+        this.UserConsent.Remark = "Input field '" + this.Kind.FormConsentName + "' sent but not marked";
     }
 
     /// <summary>
@@ -931,7 +930,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
     /// </summary>
     internal bool UpdateUserConsentByKindOnAutoAssignment()
     {
-      bool flag = false;
+      bool changed = false;
       if (this.Kind.ImplicitConsentOnAutoAssignment)
       {
         if (this.UserConsent == null)
@@ -949,7 +948,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
             this.IsValid = true;
             this.ValidSince = DateTime.Now;
           }
-          flag = true;
+          changed = true;
         }
         else if (this.UserConsent.ConsentType == EnumConsentType.EXPLICIT)
         {
@@ -969,7 +968,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
               this.IsValid = true;
               this.ValidSince = DateTime.Now;
             }
-            flag = true;
+            changed = true;
           }
           else if (!this.UserConsent.IsRevoked && !this.UserConsent.IsValid)
           {
@@ -982,7 +981,7 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
               this.IsValid = true;
               this.ValidSince = DateTime.Now;
             }
-            flag = true;
+            changed = true;
           }
         }
       }
@@ -999,10 +998,10 @@ namespace Quaretix.InShop.BusinessLayer.GDPR
           // Without consent the reason is invalid only when its kind requires consent.
           if (this.Kind.IsUserConsentRequired)
             this.IsValid = false;
-          flag = true;
+          changed = true;
         }
       }
-      return flag;
+      return changed;
     }
 
     /// <summary>

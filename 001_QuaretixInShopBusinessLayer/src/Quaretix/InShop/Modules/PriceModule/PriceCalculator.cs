@@ -244,7 +244,7 @@ namespace Quaretix.InShop.Modules.PriceModule {
                             break;
                         case ExtraPay.EnumExtraPayInclude.PRODUCTPRICE:
                             // pokud extrapay je includovan v cene produktu a zaroven k tomu ma byt za kazdy produkt jednou nebo je skutecne includovan v cene produktu.
-                            ExtraPaySetting extrapaysetting = this._BusinessCore.PriceModule.getExtraPaySetting((int)(extrapay.ExtraPayDef.DiscountType - 100));
+                            ExtraPaySetting extrapaysetting = this._BusinessCore.PriceModule.getExtraPaySetting(extrapay.ExtraPayDef.DiscountType - 100);
                             // A missing setting counts as per-piece. Per-piece fees go in at
                             // CARTITEM, and one-per-item fees go in once at PRICEFORAMOUNT, so
                             // they are not multiplied by quantity.
@@ -487,7 +487,7 @@ namespace Quaretix.InShop.Modules.PriceModule {
                         // Sets Value to a sentinel before CalculatePricesForVat, presumably so
                         // that the net price is derived from the adjusted gross price rather than
                         // kept. Removing it may leave the old net value in place.
-                        adjustedPrice.Value = -2147483648d;
+                        adjustedPrice.Value = int.MinValue;
                         adjustedPrice.CalculatePricesForVat(_CountryVatRate);
                         double withoutAdjustValue = adjustedPrice.Value;
                         adjustedPrice.Value = priceAdjustSetting.GetAdjustedPrice(adjustedPrice.Value, false);

@@ -22,7 +22,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
             string cur = String.Empty;
            
-            object ret = (object)this;
+            object ret = this;
             object parent = null;
             for(int i = 0;i<split.Length;i++)
             {
@@ -689,8 +689,7 @@ namespace Quaretix.InShop.Modules.PriceModule
 
         private static double frac(double value)
         {
-            double ret = value - System.Math.Truncate(value);
-            return ret;
+            return value - System.Math.Truncate(value);
         }
 
         private static int getRoundingOrder(double value)

@@ -788,7 +788,7 @@ namespace Quaretix.InShop.BusinessLayer
         /// </summary>
         public bool IsEnabledForAccountType(EnumAccountType type)
         {
-            return (((Int16)type & (Int16)AccountType) == (Int16)type) || AccountType == 0; 
+            return (((Int16)type & AccountType) == (Int16)type) || AccountType == 0; 
         }
 
 
@@ -1409,7 +1409,7 @@ namespace Quaretix.InShop.BusinessLayer
             EnumUsageWithProductKinds what = EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS;
             // An unknown stored value falls back to the default mode, which allows any cart that
             // holds at least one non-electronic kind.
-            what = MyEnum.AsEnum<EnumUsageWithProductKinds>((int)this.UsageWithProductKinds, EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS);
+            what = MyEnum.AsEnum<EnumUsageWithProductKinds>(this.UsageWithProductKinds, EnumUsageWithProductKinds.FOROTHERKINDS_ENABLEDWITHELECTRONICGOODS);
             switch (what)
             {
                 case EnumUsageWithProductKinds.FORELECTRONICGOODSONLY:
@@ -1466,7 +1466,7 @@ namespace Quaretix.InShop.BusinessLayer
                 else
                     DisabledNo = true;
             }
-            EnumDisabledForProductKindsMode dpkm = MyEnum.AsEnum<EnumDisabledForProductKindsMode>((int)this.DisabledForProductKindsMode, EnumDisabledForProductKindsMode.DISABLEDWHENALONE);
+            EnumDisabledForProductKindsMode dpkm = MyEnum.AsEnum<EnumDisabledForProductKindsMode>(this.DisabledForProductKindsMode, EnumDisabledForProductKindsMode.DISABLEDWHENALONE);
             EnumAllowedForProductKindsMode apkm = MyEnum.AsEnum<EnumAllowedForProductKindsMode>(this.AllowedForProductKindsMode, EnumAllowedForProductKindsMode.ALLOWEDWHENEXISTS);
 
             bool enableForAllowed = false;  //podminka pro povoleni doruceni
@@ -1509,22 +1509,19 @@ namespace Quaretix.InShop.BusinessLayer
         public bool GetIsProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int value = 1 << (int)kind;
-            bool isKindInGroup = (fieldValue & value) == value;
-            return isKindInGroup;
+            return (fieldValue & value) == value;
         }
 
         public int SetProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int kindValue = 1 << (int)kind;
-            int result = fieldValue | kindValue;
-            return result;
+            return fieldValue | kindValue;
         }
 
         public int ResetProductKindInField(EnumProductKind kind, int fieldValue)
         {
             int kindValue = 1 << (int)kind;
-            int result = fieldValue & ~kindValue;
-            return result;
+            return fieldValue & ~kindValue;
         }
 
         public bool HasDisabledProductKinds
@@ -1535,7 +1532,7 @@ namespace Quaretix.InShop.BusinessLayer
                 // restriction. Every other mode reports restrictions.
                 if (this.UsageWithProductKinds == (int)EnumUsageWithProductKinds.FORALLKINDS)
                     return false;
-                if (this.UsageWithProductKinds == 99)//SPECIALSETTING
+                if (this.UsageWithProductKinds == (int)EnumUsageWithProductKinds.SPECIALSETTING)
                 { //over, zda pomoci Disabled a Allowed neni vse povoleno
                     if ((this.DisabledForProductKinds == 0 || this.DisabledForProductKinds == Int32.MinValue)
                         && (this.AllowedForProductKinds == 0 || this.AllowedForProductKinds == Int32.MinValue))
@@ -1629,8 +1626,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         public string GetMerchantValue(string id)
         {
-            var link = this.DeliveryMethodMerchantAttrs.GetValue(id);
-            return link;
+            return this.DeliveryMethodMerchantAttrs.GetValue(id);
         }   
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		#region ISObjectAttributes Related
 
-		public int IDISObject { get { return (_Attributes as MicroCore.BaseAttributes).GetPrimaryKey(); } }
+		public int IDISObject { get { return _Attributes.GetPrimaryKey(); } }
 
 		#endregion
 
@@ -420,7 +420,7 @@ namespace Quaretix.InShop.BusinessLayer
 		public ISObject(BusinessCore inBussinessCore, int PrimaryKey)
 			: base(inBussinessCore, PrimaryKey)
 		{
-			(_Attributes as MicroCore.BaseAttributes).SetPrimaryKey(PrimaryKey);
+			_Attributes.SetPrimaryKey(PrimaryKey);
 		}
 
 		public ISObject(BusinessCore inBusinessCore, MicroCore.ObjectData Data, string PropertyName)
@@ -1415,9 +1415,9 @@ namespace Quaretix.InShop.BusinessLayer
 		{
 			// Clients never invalidate final prices. This happens only on the server.
 			if (!_BusinessCore.ServerMode) return false;
-			// When ExchangeForDataPart is 2, final prices are always invalidated, whatever the
-			// collections changed.
-			if (_BusinessCore.ExchangeForDataPart == 2) return true;
+			// When ExchangeForDataPart is PRODUCTPRICES, final prices are always invalidated,
+			// whatever the collections changed.
+			if (_BusinessCore.ExchangeForDataPart == (short)Modules.PartialDataExchange.PartIDEnum.PRODUCTPRICES) return true;
 			return pricesAffected;
 		}
 
@@ -1496,8 +1496,8 @@ namespace Quaretix.InShop.BusinessLayer
 					// A missing attribute reads as DateTime.MinValue, and the condition below
 					// treats MinValue as "not supplied". A conflict is therefore only possible
 					// when the incoming XML carries both ServerUpdating and DateUpdated.
-					DateTime serverUpdating = (DateTime)StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
-					DateTime managerUpdate = (DateTime)StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
+					DateTime serverUpdating = StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
+					DateTime managerUpdate = StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
 					// There are four checks, and a conflict needs all of them. Both dates must be
 					// present. The server must have changed the object after the client last
 					// synced. The client must also have changed it after that sync. Example: with
@@ -1563,8 +1563,8 @@ namespace Quaretix.InShop.BusinessLayer
 				if (lastServerChange != null && lastChangeType == (int)ChangeTypeEnum.UPDATE)
 				{
 
-					DateTime serverUpdating = (DateTime)StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
-					DateTime managerUpdate = (DateTime)StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
+					DateTime serverUpdating = StaticFunctions.GetAttributeValue(element, "ServerUpdating", typeof(DateTime), DateTime.MinValue);
+					DateTime managerUpdate = StaticFunctions.GetAttributeValue(element, "DateUpdated", typeof(DateTime), DateTime.MinValue);
 					if (managerUpdate > DateTime.MinValue && lastServerChange.Value > serverUpdating && managerUpdate > serverUpdating && serverUpdating > DateTime.MinValue)
 					{
 						List<String> updatedProps = await GetUpdatedPropertiesByNestSinceAsync(serverUpdating, _BusinessCore.ServerNest, false);
@@ -2671,9 +2671,9 @@ namespace Quaretix.InShop.BusinessLayer
 					pinfo.Property = ISObjectBase.ReadPropertyLangInDep(refer, checkFile);
                     string objdef = "Files";
                     if (refer.Protected) objdef = "ProtectedFiles";
-					// References of type 11 use the fixed Layout/Pages path, not the object
+					// OTHERPAGE references use the fixed Layout/Pages path, not the object
 					// folder.
-					if (refer.ReferenceType == 11)
+					if (refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.OTHERPAGE)
 					{
 						objdef = @"Layout/Pages";
 						pinfo.ObjectDef = objdef;
@@ -2696,9 +2696,9 @@ namespace Quaretix.InShop.BusinessLayer
 					foreach (String file in info)
 					{
 						String fileName = file;
-						// For types 9 and 10, the file is looked up by its name without the
-						// extension.
-						if (refer.ReferenceType == 9 || refer.ReferenceType == 10)
+						// For DESCRIPTIONFILES and ENHDESCRIPTIONFILES, the file is looked up by its name
+						// without the extension.
+						if (refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.DESCRIPTIONFILES || refer.ReferenceType == (int)URLReference.EnumUrlReferenceType.ENHDESCRIPTIONFILES)
 						{
 							fileName = System.IO.Path.GetFileNameWithoutExtension(file);
 						}
