@@ -24,7 +24,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["ConnectorAppFolder"] = (object)value;
+        this["ConnectorAppFolder"] = value;
       }
     }
 
@@ -38,7 +38,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["LogServiceEnable"] = (object)value;
+        this["LogServiceEnable"] = value;
       }
     }
 
@@ -52,7 +52,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["StylesheetLocation"] = (object)value;
+        this["StylesheetLocation"] = value;
       }
     }
     [UserScopedSetting]
@@ -65,7 +65,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["ImportDataFromFiles"] = (object)value;
+        this["ImportDataFromFiles"] = value;
       }
     }
     [UserScopedSetting]
@@ -78,7 +78,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["DatFileImportCustomer"] = (object)value;
+        this["DatFileImportCustomer"] = value;
       }
     }
     [UserScopedSetting]
@@ -91,7 +91,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["DatFileImportOrder"] = (object)value;
+        this["DatFileImportOrder"] = value;
       }
     }
     [UserScopedSetting]
@@ -104,7 +104,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["DatFileImportProduct"] = (object)value;
+        this["DatFileImportProduct"] = value;
       }
     }
 
@@ -118,7 +118,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["ShowInfoForm"] = (object)value;
+        this["ShowInfoForm"] = value;
       }
     }
 
@@ -132,7 +132,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["HomeCurrency"] = (object)value;
+        this["HomeCurrency"] = value;
       }
     }
 
@@ -146,7 +146,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["ImportWithSelectedLanguague"] = (object)value;
+        this["ImportWithSelectedLanguague"] = value;
       }
     }
     /// <summary>
@@ -162,7 +162,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["ImportWithSelectedLanguagueID"] = (object) value;
+        this["ImportWithSelectedLanguagueID"] = value;
       }
     }
 
@@ -177,7 +177,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["Level"] = (object)value;
+        this["Level"] = value;
       }
     }
 
@@ -192,7 +192,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["LevelType"] = (object)value;
+        this["LevelType"] = value;
       }
     }
 
@@ -212,7 +212,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["VatRateMapping"] = (object)value;
+        this["VatRateMapping"] = value;
       }
     }
 
@@ -228,7 +228,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["PriceListMapping"] = (object)value;
+        this["PriceListMapping"] = value;
       }
     }
 
@@ -244,7 +244,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["CurrencyMapping"] = (object)value;
+        this["CurrencyMapping"] = value;
       }
     }
 
@@ -260,7 +260,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["CountryMapping"] = (object)value;
+        this["CountryMapping"] = value;
       }
     }
 
@@ -276,7 +276,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["DeliveryMethodsMapping"] = (object)value;
+        this["DeliveryMethodsMapping"] = value;
       }
     }
 
@@ -292,7 +292,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["PaymentsMapping"] = (object)value;
+        this["PaymentsMapping"] = value;
       }
     }
 
@@ -308,7 +308,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["LanguagesMapping"] = (object)value;
+        this["LanguagesMapping"] = value;
       }
     }
 
@@ -322,7 +322,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["LanguageDefaultCode"] = (object)value;
+        this["LanguageDefaultCode"] = value;
       }
     }
 
@@ -336,7 +336,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["OrderStateExportDisable"] = (object)value;
+        this["OrderStateExportDisable"] = value;
       }
     }
 
@@ -352,7 +352,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["OrderStateMapping"] = (object)value;
+        this["OrderStateMapping"] = value;
       }
     }
 
@@ -366,7 +366,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set 
       { 
-          this["PostageAsOrderItem"] = (object)value;
+          this["PostageAsOrderItem"] = value;
       }
     }
  
@@ -380,7 +380,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set 
       {
-          this["PaymentAsOrderItem"] = (object)value;
+          this["PaymentAsOrderItem"] = value;
       }
     }
 
@@ -394,7 +394,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["PackingAsOrderItem"] = (object)value;
+          this["PackingAsOrderItem"] = value;
       }
     }
 
@@ -408,7 +408,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
         }
         set
         {
-            this["ESInstalledLanguageVersion"] = (object)value;
+            this["ESInstalledLanguageVersion"] = value;
         }
     }
 
@@ -422,7 +422,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["PostageAsOrderItemText"] = (object) value; 
+        this["PostageAsOrderItemText"] = value; 
       }
     }
  
@@ -436,7 +436,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["PaymentAsOrderItemText"] = (object) value;
+        this["PaymentAsOrderItemText"] = value;
       }
     }
 
@@ -450,7 +450,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["PackingAsOrderItemText"] = (object) value;
+          this["PackingAsOrderItemText"] = value;
       }
     }
 
@@ -464,7 +464,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-        this["PostageAsOrderItemVatRate"] = (object) value;
+        this["PostageAsOrderItemVatRate"] = value;
       }
     }
 
@@ -478,7 +478,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["PaymentAsOrderItemVatRate"] = (object) value;
+          this["PaymentAsOrderItemVatRate"] = value;
       }
     }
 
@@ -492,7 +492,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["PackingAsOrderItemVatRate"] = (object) value;
+          this["PackingAsOrderItemVatRate"] = value;
       }
     }
 
@@ -506,7 +506,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["JoinDifferentStore"] = (object)value;
+          this["JoinDifferentStore"] = value;
       }
     }
 
@@ -515,7 +515,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool DifferentiateStorerooms
     {
       get { return (bool)this["DifferentiateStorerooms"]; }
-      set { this["DifferentiateStorerooms"] = (object)value; }
+      set { this["DifferentiateStorerooms"] = value; }
     }
 
     [UserScopedSetting]
@@ -530,7 +530,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       }
       set
       {
-          this["StoreMapping"] = (object)value;
+          this["StoreMapping"] = value;
       }
     }
 
@@ -539,7 +539,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportProductInNotMapStoreroom
     {
       get { return (bool) this["ImportProductInNotMapStoreroom"]; }
-      set { this["ImportProductInNotMapStoreroom"] = (object) value; }
+      set { this["ImportProductInNotMapStoreroom"] = value; }
     }
 
     [UserScopedSetting]
@@ -547,7 +547,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportCarrierToEs
     {
         get { return (bool)this["ExportCarrierToEs"]; }
-        set { this["ExportCarrierToEs"] = (object)value; }
+        set { this["ExportCarrierToEs"] = value; }
     }
 
     [UserScopedSetting]
@@ -555,7 +555,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportVolumeDiscount
     {
         get { return (bool)this["ExportVolumeDiscount"]; }
-        set { this["ExportVolumeDiscount"] = (object)value; }
+        set { this["ExportVolumeDiscount"] = value; }
     }
 
     [UserScopedSetting]
@@ -563,7 +563,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportBonusDiscount
     {
       get { return (bool) this["ExportBonusDiscount"]; }
-      set { this["ExportBonusDiscount"] = (object)value; }
+      set { this["ExportBonusDiscount"] = value; }
     }
 
     [UserScopedSetting]
@@ -571,7 +571,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool UseEuOss 
     {
         get { return (bool)this["UseEuOss"]; }
-        set { this["UseEuOss"] = (object)value; }
+        set { this["UseEuOss"] = value; }
     }
 
     [UserScopedSetting]
@@ -579,7 +579,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportSettlingExtraPay
     {
       get { return (bool) this["ImportSettlingExtraPay"]; }
-      set { this["ImportSettlingExtraPay"] = (object)value; }
+      set { this["ImportSettlingExtraPay"] = value; }
     }
 
     [UserScopedSetting]
@@ -587,7 +587,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportVarSymbol
     {
         get { return (bool)this["ExportVarSymbol"]; }
-        set { this["ExportVarSymbol"] = (object)value; }
+        set { this["ExportVarSymbol"] = value; }
     }
 
     [UserScopedSetting]
@@ -595,7 +595,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool SynchronizeBeforeExport
     {
         get { return (bool)this["SynchronizeBeforeExport"]; }
-        set { this["SynchronizeBeforeExport"] = (object)value; }
+        set { this["SynchronizeBeforeExport"] = value; }
     }
 
     [UserScopedSetting]
@@ -603,7 +603,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportAccounts
     {
         get { return (bool)this["ExportAccounts"]; }
-        set { this["ExportAccounts"] = (object)value; }
+        set { this["ExportAccounts"] = value; }
     }
 
     [UserScopedSetting]
@@ -611,7 +611,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportAccountsChanges
     {
         get { return (bool)this["ExportAccountsChanges"]; }
-        set { this["ExportAccountsChanges"] = (object)value; }
+        set { this["ExportAccountsChanges"] = value; }
     }
     
     [UserScopedSetting]
@@ -619,7 +619,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportAccountsAll
     {
         get { return (bool)this["ExportAccountsAll"]; }
-        set { this["ExportAccountsAll"] = (object)value; }
+        set { this["ExportAccountsAll"] = value; }
     }
 
     [UserScopedSetting]
@@ -627,7 +627,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportOrders
     {
         get { return (bool)this["ExportOrders"]; }
-        set { this["ExportOrders"] = (object)value; }
+        set { this["ExportOrders"] = value; }
     }
 
     [UserScopedSetting]
@@ -635,7 +635,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportOrdersChanges
     {
         get { return (bool)this["ExportOrdersChanges"]; }
-        set { this["ExportOrdersChanges"] = (object)value; }
+        set { this["ExportOrdersChanges"] = value; }
     }
 
     [UserScopedSetting]
@@ -643,7 +643,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ExportOrdersAll
     {
         get { return (bool)this["ExportOrdersAll"]; }
-        set { this["ExportOrdersAll"] = (object)value; }
+        set { this["ExportOrdersAll"] = value; }
     }
 
     [UserScopedSetting]
@@ -651,7 +651,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportAccounts
     {
         get { return (bool)this["ImportAccounts"]; }
-        set { this["ImportAccounts"] = (object)value; }
+        set { this["ImportAccounts"] = value; }
     }
 
     [UserScopedSetting]
@@ -659,7 +659,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportAccountsChanges
     {
         get { return (bool)this["ImportAccountsChanges"]; }
-        set { this["ImportAccountsChanges"] = (object)value; }
+        set { this["ImportAccountsChanges"] = value; }
     }
 
     [UserScopedSetting]
@@ -667,7 +667,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportAccountsAll
     {
         get { return (bool)this["ImportAccountsAll"]; }
-        set { this["ImportAccountsAll"] = (object)value; }
+        set { this["ImportAccountsAll"] = value; }
     }
 
     [UserScopedSetting]
@@ -675,7 +675,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportOrders
     {
         get { return (bool)this["ImportOrders"]; }
-        set { this["ImportOrders"] = (object)value; }
+        set { this["ImportOrders"] = value; }
     }
 
     [UserScopedSetting]
@@ -683,7 +683,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportOrdersChanges
     {
         get { return (bool)this["ImportOrdersChanges"]; }
-        set { this["ImportOrdersChanges"] = (object)value; }
+        set { this["ImportOrdersChanges"] = value; }
     }
 
     [UserScopedSetting]
@@ -691,7 +691,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportOrdersAll
     {
         get { return (bool)this["ImportOrdersAll"]; }
-        set { this["ImportOrdersAll"] = (object)value; }
+        set { this["ImportOrdersAll"] = value; }
     }
 
     [UserScopedSetting]
@@ -699,7 +699,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportProducts
     {
         get { return (bool)this["ImportProducts"]; }
-        set { this["ImportProducts"] = (object)value; }
+        set { this["ImportProducts"] = value; }
     }
 
     [UserScopedSetting]
@@ -707,7 +707,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportProductsChanges
     {
         get { return (bool)this["ImportProductsChanges"]; }
-        set { this["ImportProductsChanges"] = (object)value; }
+        set { this["ImportProductsChanges"] = value; }
     }
 
     [UserScopedSetting]
@@ -715,7 +715,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportStore
     {
         get { return (bool)this["ImportStore"]; }
-        set { this["ImportStore"] = (object)value; }
+        set { this["ImportStore"] = value; }
     }
 
     [UserScopedSetting]
@@ -723,7 +723,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportProductsAll
     {
         get { return (bool)this["ImportProductsAll"]; }
-        set { this["ImportProductsAll"] = (object)value; }
+        set { this["ImportProductsAll"] = value; }
     }
 
     [UserScopedSetting]
@@ -731,7 +731,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportProductsMirror
     {
         get { return (bool)this["ImportProductsMirror"]; }
-        set { this["ImportProductsMirror"] = (object)value; }
+        set { this["ImportProductsMirror"] = value; }
     }
 
     [UserScopedSetting]
@@ -739,7 +739,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ImportImages
     {
         get { return (bool)this["ImportImages"]; }
-        set { this["ImportImages"] = (object)value; }
+        set { this["ImportImages"] = value; }
     }
 
     [UserScopedSetting]
@@ -747,7 +747,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool AfterImportSendToServer
     {
         get { return (bool)this["AfterImportSendToServer"]; }
-        set { this["AfterImportSendToServer"] = (object)value; }
+        set { this["AfterImportSendToServer"] = value; }
     }
 
     [UserScopedSetting]
@@ -755,7 +755,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ItemsInSetAsItemsInOrder
     {
       get { return (bool) this["ItemsInSetAsItemsInOrder"]; }
-      set { this["ItemsInSetAsItemsInOrder"] = (object) value; }
+      set { this["ItemsInSetAsItemsInOrder"] = value; }
     }
 
     [UserScopedSetting]
@@ -763,7 +763,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool ItemsInSetAsItemsInOrderOnly
     {
       get { return (bool)this["ItemsInSetAsItemsInOrderOnly"]; }
-      set { this["ItemsInSetAsItemsInOrderOnly"] = (object)value; }
+      set { this["ItemsInSetAsItemsInOrderOnly"] = value; }
     }
 
     [UserScopedSetting]
@@ -771,7 +771,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public bool IsUserFilterForCustomersUsed
     {
         get { return (bool)this["IsUserFilterForCustomersUsed"]; }
-        set { this["IsUserFilterForCustomersUsed"] = (object)value; }
+        set { this["IsUserFilterForCustomersUsed"] = value; }
     }
 
     [UserScopedSetting]
@@ -779,7 +779,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public string UserFilterNameForCustomers
     {
       get { return (string)this["UserFilterNameForCustomers"]; }
-      set { this["UserFilterNameForCustomers"] = (object)value; }
+      set { this["UserFilterNameForCustomers"] = value; }
     }
 
     [UserScopedSetting]
@@ -787,7 +787,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
     public string ManufacturerPreference
     {
         get { return (string)this["ManufacturerPreference"]; }
-        set { this["ManufacturerPreference"] = (object)value; }
+        set { this["ManufacturerPreference"] = value; }
     }
 
     /// <summary>
