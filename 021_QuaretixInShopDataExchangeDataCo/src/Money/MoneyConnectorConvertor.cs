@@ -48,9 +48,9 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Money {
     protected override DataConnector GetDataConnector()
     {
       this.connectorManager.GenerateConfig();
-      Configuration configuration = ConfigurationManager.Load(((BaseSetuper)this.connectorManager.Setuper).ConfigurationPath);
+      Configuration configuration = ConfigurationManager.Load(this.connectorManager.Setuper.ConfigurationPath);
       // Relations are kept in a new XML relation database, and no data store info is passed.
-      MoneyConnector dataConnector = new MoneyConnector(configuration, new XmlRelationDatabase(), (DataStoreInfo)null);
+      MoneyConnector dataConnector = new MoneyConnector(configuration, new XmlRelationDatabase(), null);
       dataConnector.Conversion = Mode.Export;
       return dataConnector;
     }

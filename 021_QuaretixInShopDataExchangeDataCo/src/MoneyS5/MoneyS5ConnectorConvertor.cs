@@ -60,7 +60,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.MoneyS5
 		protected override DataConnector GetDataConnector()
 		{
 			connectorManager.GenerateConfig();
-			Quaretix.InShop.DataConnectors.Configurations.Configuration conf = Quaretix.InShop.DataConnectors.Configurations.ConfigurationManager.Load(((BaseSetuper)connectorManager.Setuper).ConfigurationPath);
+			Quaretix.InShop.DataConnectors.Configurations.Configuration conf = Quaretix.InShop.DataConnectors.Configurations.ConfigurationManager.Load(connectorManager.Setuper.ConfigurationPath);
 			MoneyS5Connector retVal = new MoneyS5Connector(conf, new Quaretix.InShop.DataConnectors.Relations.XmlRelationDatabase(), connectorManager.getDataStore());
 			retVal.Conversion = Mode.Export;
 			return retVal;

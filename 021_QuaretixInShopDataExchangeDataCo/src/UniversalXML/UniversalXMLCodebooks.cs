@@ -43,7 +43,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
 
                 // Reads the file just written by GenerateConfig, so this must come after the
                 // validity check.
-                Configuration config = ConfigurationManager.Load(((BaseSetuper)connectorManager.Setuper).ConfigurationPath);
+                Configuration config = ConfigurationManager.Load(connectorManager.Setuper.ConfigurationPath);
 
                 UniversalXMLConnector conn = new UniversalXMLConnector(config, new XmlRelationDatabase(), null);
                 // Only the codebook import is switched on, so the run produces code list files

@@ -40,7 +40,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
         {
             if (!connectorManager.GenerateConfig().IsValid) throw new Exception("Nastavení napojení není platné");
 
-            Configuration config = ConfigurationManager.Load(((BaseSetuper)connectorManager.Setuper).ConfigurationPath);
+            Configuration config = ConfigurationManager.Load(connectorManager.Setuper.ConfigurationPath);
 
             UniversalXMLConnector conn = new UniversalXMLConnector(config, new XmlRelationDatabase(), null);
             conn.Conversion = Mode.Enabled;
