@@ -195,8 +195,7 @@ namespace Quaretix.InShop.ShopManager
             const string existsProc = "if OBJECT_ID('{0}') IS NOT NULL select 1 else select 0";
             string sqlStr = String.Format(existsProc, name);
             if (_dbEngine == null) _dbEngine = new DBEngine(_DBConnectionString);
-            bool res = Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
-            return res;
+            return Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
         }
 
         #region internal helper methods
@@ -210,8 +209,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                string dirPath = this._AppPath + url.Substring(2).Replace("/", @"\");
-                return dirPath;
+                return this._AppPath + url.Substring(2).Replace("/", @"\");
             }
             else if (HttpContext.Current != null && HttpContext.Current.Server != null)
             {
@@ -237,8 +235,7 @@ namespace Quaretix.InShop.ShopManager
                 }
                 else
                     filePath = UrlPath.Combine("~/", "files", Owner.ReferID, path);
-                string res = MapPath(filePath);
-                return res;
+                return MapPath(filePath);
             }
             catch (Exception ex)
             {
@@ -260,8 +257,7 @@ namespace Quaretix.InShop.ShopManager
                 }
                 else
                     filePath = UrlPath.Combine("~/", "files", Owner.ReferID + "_" + langCode, path);
-                string res = MapPath(filePath);
-                return res;
+                return MapPath(filePath);
             }
             catch (Exception ex)
             {
@@ -278,8 +274,7 @@ namespace Quaretix.InShop.ShopManager
             //vypocita cestu do jeho slozky
             filePath = UrlPath.Combine("~/", "protectedfiles", Owner.ReferID, path);
             //namapuje tuto cestu
-            string res = MapPath(filePath);
-            return res;
+            return MapPath(filePath);
         }
 
         /// <summary>

@@ -614,8 +614,7 @@ namespace Quaretix.InShop.ShopManager
 				EnumTaxPayerVerificationLevel taxPayerVerificationLevel = this.businessCore.PriceModule.TaxPayerVerificationLevel;
 				// Verified means the stored level reaches at least the level PriceModule requires.
 				// This relies on the numeric order of the enum values.
-				bool response = (verifiedLevel >= taxPayerVerificationLevel);
-				return response;
+				return verifiedLevel >= taxPayerVerificationLevel;
 			}
 		}
 
@@ -649,8 +648,7 @@ namespace Quaretix.InShop.ShopManager
 					return false;
 
 				EnumTaxPayerVerificationLevel taxPayerVerificationLevel = this.businessCore.PriceModule.TaxPayerVerificationLevel;
-				bool response = (verifiedLevel < taxPayerVerificationLevel);
-				return response;
+				return verifiedLevel < taxPayerVerificationLevel;
 			}
 		}
 
@@ -811,8 +809,7 @@ namespace Quaretix.InShop.ShopManager
 
 							if (actionResult.ResultData["VERIFIED_ON"] != null)
 							{
-								object verOnObj = actionResult.ResultData["VERIFIED_ON"];
-								verifiedOn = Convert.ToDateTime(verOnObj);
+								verifiedOn = Convert.ToDateTime(actionResult.ResultData["VERIFIED_ON"]);
 							}
 
 							if (invoiceAddress != null)

@@ -226,8 +226,7 @@ namespace Quaretix.InShop.ShopManager
             const string existsProc = "if OBJECT_ID('{0}') IS NOT NULL select 1 else select 0";
             string sqlStr = String.Format(existsProc, name);
             if (_dbEngine == null) _dbEngine = new DBEngine(_DBConnectionString);
-            bool res = Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
-            return res;
+            return Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
         }
 
         private Dictionary<string, bool> loadOtherFiles(URLReference urlRef, ISObjectBase holder)
@@ -323,8 +322,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                string dirPath = this._AppPath + url.Substring(2).Replace("/", @"\");
-                return dirPath;
+                return this._AppPath + url.Substring(2).Replace("/", @"\");
             }
             else if (url.StartsWith("http:") || url.StartsWith("https:"))
                 return string.Empty;
@@ -413,8 +411,7 @@ namespace Quaretix.InShop.ShopManager
                 //vypocita cestu do jeho slozky
                 filePath = UrlPath.Combine("~/", "protectedfiles", Owner.ReferID, path);
                 //namapuje tuto cestu
-                string res = MapPath(filePath);
-            return res;
+                return MapPath(filePath);
         }
 
         /// <summary>

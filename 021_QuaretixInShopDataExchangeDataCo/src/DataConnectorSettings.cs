@@ -854,7 +854,6 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
       int i = 1;
       foreach (PropertyInfo lProperty in lProperties)
       {
-        string name = lProperty.Name;
         // Writes each property's running index, name and type to the console.
         Console.WriteLine(String.Format("{0} - {1} - {2}", i, lProperty.Name, lProperty.PropertyType.FullName));
         i++;
@@ -873,8 +872,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
 
       JSONItemsList jsonList = new JSONItemsList();
       jsonList.Add("Setting", jsonConfig.ToArray());
-      JSONObject lXmlPreferences = new JSONObject(jsonList);
-      return lXmlPreferences;  
+      return new JSONObject(jsonList);
     }
 
 

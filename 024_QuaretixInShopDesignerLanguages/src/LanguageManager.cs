@@ -1252,8 +1252,7 @@ namespace Quaretix.InShop.Designer.Languages
 			PropertyInfo pi = type.GetProperty(property, BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty);
 			if (pi != null)
 			{
-				object obj = pi.GetValue(mainControl, null);
-				return obj;
+				return pi.GetValue(mainControl, null);
 			}
 			else
 			{
@@ -1268,8 +1267,7 @@ namespace Quaretix.InShop.Designer.Languages
 
 				if (fi != null)
 				{
-					object obj = fi.GetValue(mainControl);
-					return obj;
+					return fi.GetValue(mainControl);
 				}
 				else
 				{
