@@ -251,7 +251,7 @@ namespace Quaretix.InShop.DataConnectors {
 
 			// The configuration listener is registered before the log listener, so it receives
 			// each event first.
-			this.RegisterListener((IDataConnectorListener)configurationManagerListener);
+			this.RegisterListener(configurationManagerListener);
 			this.RegisterListener((IDataConnectorListener)logManagerListener);
 			this.RegisterListener((ITransformListener)logManagerListener);
 
@@ -504,7 +504,7 @@ namespace Quaretix.InShop.DataConnectors {
 		}
 		private List<ExchangeEntity> FilterEntites(IEnumerable<ExchangeEntity> items) {
 			// ToList makes a copy, so later changes to the source do not alter the filtered set.
-			return items.Where(var => (Mode)var.Mode != Mode.None).ToList();
+			return items.Where(var => var.Mode != Mode.None).ToList();
 		}
 
 		protected void OnExecuteBegin(ExecutedBeginEventArgs e) {

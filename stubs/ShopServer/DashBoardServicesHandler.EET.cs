@@ -306,7 +306,7 @@ FROM EetTransferRecordLog l JOIN EetTransferRecord r ON r.intIDTransferRecord = 
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
                         if (!reader.IsDBNull(i))
-                            WriteValue(result, reader.GetName(i), reader.GetName(i) == "State" ? (object)(EetTransferRecordState)Convert.ToInt32(reader.GetValue(i)) : reader.GetValue(i));
+                            WriteValue(result, reader.GetName(i), reader.GetName(i) == "State" ? (EetTransferRecordState)Convert.ToInt32(reader.GetValue(i)) : reader.GetValue(i));
                     }
                     result.WriteEndElement();
                 }

@@ -110,7 +110,7 @@ namespace ShopServer
         {
             string sql = "SELECT count(*), coalesce(sum(numMerchantPrice), 0), coalesce(sum(numMerchantPriceWithVAT), 0) FROM \"Order\" WHERE " + condition;
             using (DbDataReader reader = db.ExecuteReader(CommandType.Text, sql,
-                new SqlParameter("@from", from.HasValue ? (object)from.Value : DBNull.Value), new SqlParameter("@to", to.HasValue ? (object)to.Value : DBNull.Value)))
+                new SqlParameter("@from", from.HasValue ? from.Value : DBNull.Value), new SqlParameter("@to", to.HasValue ? to.Value : DBNull.Value)))
             {
                 reader.Read();
                 result.WriteStartElement(name, ServiceNamespace);

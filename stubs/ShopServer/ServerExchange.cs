@@ -182,7 +182,7 @@ namespace ShopServer
             data.LocalInDir = InDir;
             data.ExchangeDirect = (int)EnumExchangeDirect.Upload;
             LocalImportAction action = new LocalImportAction(data, new ExchangeConfig(document), Core, ImportErrors);
-            return new ServerImport(action, () => AddImported(Path.Combine(InDir, dataFile), (string)StaticFunctions.GetAttributeValue(config, "ISObjectType", typeof(string), config.Name)));
+            return new ServerImport(action, () => AddImported(Path.Combine(InDir, dataFile), StaticFunctions.GetAttributeValue(config, "ISObjectType", typeof(string), config.Name)));
         }
 
         /// <summary>
