@@ -40,8 +40,6 @@ namespace Quaretix.InShop.MoneySxConnectors
         /// </summary>
         public MoneySxSQLDataProvider(string dbName, string server, bool WA, string Password, string User, MoneySxPreferenceWraper wrapper, List<Mapping> flagsMapping, List<Mapping> ownFieldsMapping, string TempFilePath)
         {
-            string strCon;
-
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
             builder.DataSource = server ?? String.Empty;
             builder.InitialCatalog = dbName ?? String.Empty;
@@ -54,9 +52,7 @@ namespace Quaretix.InShop.MoneySxConnectors
             else
                 builder.IntegratedSecurity = true;
 
-            strCon = builder.ConnectionString;
-
-            SetDBEngine(strCon);
+            SetDBEngine(builder.ConnectionString);
             // wrapper is dereferenced here, so it must not be null.
             this.SizeByteDBArrayToTempFile = wrapper.SizeByteDBArrayToTempFile;
             this.TempFilePath = TempFilePath;

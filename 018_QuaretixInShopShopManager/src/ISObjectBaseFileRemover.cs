@@ -284,8 +284,7 @@ namespace Quaretix.InShop.ShopManager
         {
             if (reference.Protected)
             {
-                string res = GetProtectedReferencePath(holder, reference.URLAddress);
-                return new string[] { res };
+                return new string[] { GetProtectedReferencePath(holder, reference.URLAddress) };
             }
             else if (reference.LangInDependent)
             {

@@ -351,8 +351,7 @@ namespace Quaretix.InShop.Designer.Languages
 		public string GetString(Control owner, string table, string stringKey)
 		{
 			Type controlType = owner.GetType();
-			string controlPrefix = getControlName(controlType);
-			string prefix = controlPrefix;
+			string prefix = getControlName(controlType);
 			string key = stringKey;
 			bool hasState = false;
 
@@ -608,8 +607,7 @@ namespace Quaretix.InShop.Designer.Languages
 				string nullStr = GetString(control, table, "CurrencyEdit.EmptyText");
 				if (string.IsNullOrEmpty(nullStr))
 					nullStr = GetString("CurrencyEdit.EmptyText");
-				var allChildControls = control.FindAllChildren(false);
-				var currencyChildControls = allChildControls.ToList();
+				var currencyChildControls = control.FindAllChildren(false).ToList();
 				foreach (var cc in currencyChildControls)
 				{
 					Type ccType = cc.GetType();

@@ -55,7 +55,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
                 DatTable["Section1"] = section;
                 DatTable["Variable"] = key;
                 DatTable["Value"] = value;
-                int res = DatTable.Update();
+                DatTable.Update();
                 DatTable.UnlockRec();
             }
             return true;

@@ -69,9 +69,8 @@ namespace Mon2kdbeExecutor.MoneyConnectors
                     List<MoneyDatRow> tableRows=datli.getAllRows();
                     foreach (TableRow row in tableRows)
                     {
-                        // sName is unused. The section name is wrapped in brackets so that the
-                        // keys match those the parent class builds for plain INI files.
-                        string sName = row.Value;
+                        // The section name is wrapped in brackets so that the keys match those
+                        // the parent class builds for plain INI files.
                         string sSection = "[" + row.Section + "]";
                         string sVariable = row.Variable;
                         string sValue = row.Value != null ? row.Value : String.Empty;
