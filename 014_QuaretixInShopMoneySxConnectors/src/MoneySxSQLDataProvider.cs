@@ -214,7 +214,7 @@ namespace Quaretix.InShop.MoneySxConnectors
         /// </summary>
         protected override IEnumerable<SqlParameter> CommandParameters()
         {
-            return (IEnumerable<SqlParameter>)_SqlListParameters ?? base.CommandParameters();
+            return _SqlListParameters ?? base.CommandParameters();
         }
 
         #endregion
