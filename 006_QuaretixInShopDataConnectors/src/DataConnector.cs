@@ -504,7 +504,7 @@ namespace Quaretix.InShop.DataConnectors {
 		}
 		private List<ExchangeEntity> FilterEntites(IEnumerable<ExchangeEntity> items) {
 			// ToList makes a copy, so later changes to the source do not alter the filtered set.
-			return items.Where(var => var.Mode != Mode.None).ToList();
+			return items.Where(entity => entity.Mode != Mode.None).ToList();
 		}
 
 		protected void OnExecuteBegin(ExecutedBeginEventArgs e) {

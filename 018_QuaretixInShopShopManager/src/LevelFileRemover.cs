@@ -35,8 +35,8 @@ namespace Quaretix.InShop.ShopManager
         {
             if (owner is BusinessLayer.Level)
             {
-                Level l = owner as Level;
-                string thumb = l.Thumbnail;
+                Level level = owner as Level;
+                string thumb = level.Thumbnail;
                 if (!string.IsNullOrEmpty(thumb))
                 {
                     string fname = getThumbPath(thumb);
@@ -46,17 +46,17 @@ namespace Quaretix.InShop.ShopManager
                         {
                             // A thumbnail that IsAmbiguousThumbnail reports as ambiguous stays on
                             // disk and is only logged as ambiguous.
-                            if (!l.IsAmbiguousThumbnail(l.Thumbnail))
+                            if (!level.IsAmbiguousThumbnail(level.Thumbnail))
                             {
                                 File.Delete(fname);
-                                log("RemoveFiles( IDLevel: " + l.IDLevel.ToString() + ") - Deleted thumb file: " + fname +", Reason: "+Reason);
+                                log("RemoveFiles( IDLevel: " + level.IDLevel.ToString() + ") - Deleted thumb file: " + fname +", Reason: "+Reason);
                             }
                             else
-                                log("RemoveFiles( IDLevel: " + l.IDLevel.ToString() + ") - Ambiguous thumb file: " + fname + ", Reason: " + Reason);
+                                log("RemoveFiles( IDLevel: " + level.IDLevel.ToString() + ") - Ambiguous thumb file: " + fname + ", Reason: " + Reason);
                         }
                     }
                 }
-                string pict = l.Picture;
+                string pict = level.Picture;
                 if (!string.IsNullOrEmpty(pict))
                 {
                     string fname = getPicturePath(pict);
@@ -66,13 +66,13 @@ namespace Quaretix.InShop.ShopManager
                         {
                             // The picture gets the same check through IsAmbiguousPicture; an
                             // ambiguous picture is logged and left on disk.
-                            if (!l.IsAmbiguousPicture(l.Picture))
+                            if (!level.IsAmbiguousPicture(level.Picture))
                             {
                                 File.Delete(fname);
-                                log("RemoveFiles( IDLevel: " + l.IDLevel.ToString() + ") - Deleted picture file: " + fname + ", Reason: " + Reason);
+                                log("RemoveFiles( IDLevel: " + level.IDLevel.ToString() + ") - Deleted picture file: " + fname + ", Reason: " + Reason);
                             }
                             else
-                                log("RemoveFiles( IDLevel: " + l.IDLevel.ToString() + ") - Ambiguous picture file: " + fname + ", Reason: " + Reason);
+                                log("RemoveFiles( IDLevel: " + level.IDLevel.ToString() + ") - Ambiguous picture file: " + fname + ", Reason: " + Reason);
                         }
                     }
                 }
@@ -110,11 +110,11 @@ namespace Quaretix.InShop.ShopManager
                return string.Empty;
             }
         }
-        private string getPicturePath(string thumb)
+        private string getPicturePath(string picture)
         {
             try
             {
-                string res = UrlPath.Combine("~/catalogue", "levels", "pictures", thumb);
+                string res = UrlPath.Combine("~/catalogue", "levels", "pictures", picture);
                 if (PicturesRootIsOutsideInshop)
                 {
                     string filesPath = _AppPath;

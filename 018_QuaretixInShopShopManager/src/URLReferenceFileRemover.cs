@@ -237,15 +237,15 @@ namespace Quaretix.InShop.ShopManager
                 URLReferenceCollection urls = holder.ISObject.UrlReferences;
                 for (int i = 0; i < urls.Count; i++)
                 {
-                    URLReference o = urls[i];
+                    URLReference reference = urls[i];
                     // The reference being removed is skipped by primary key, so that its own files
                     // are not treated as shared.
-                    if (o.PrimaryKey == urlRef.PrimaryKey)
+                    if (reference.PrimaryKey == urlRef.PrimaryKey)
                         continue;
-                    EnumUrlReferenceType type = (EnumUrlReferenceType)o.ReferenceType;
+                    EnumUrlReferenceType type = (EnumUrlReferenceType)reference.ReferenceType;
                     if (type != EnumUrlReferenceType.Immediately)
                     {
-                        string[] oneFiles = GetUrlReferencePaths(holder, o);
+                        string[] oneFiles = GetUrlReferencePaths(holder, reference);
                         foreach (string oneFile in oneFiles)
                             if (!res.ContainsKey(oneFile.ToLower())) res.Add(oneFile.ToLower(), true);
                     }
@@ -359,8 +359,8 @@ namespace Quaretix.InShop.ShopManager
                 // the app folder. The leading "~/" is dropped from that path.
                 if (PicturesRootIsOutsideInshop)
                 {
-                    string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
+                    string filesRoot = Path.Combine(this._AppPath, @"..\inshop_files");
+                    res = Path.Combine(filesRoot, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }
@@ -391,8 +391,8 @@ namespace Quaretix.InShop.ShopManager
                 string res = MapPath(filePath);
                 if (PicturesRootIsOutsideInshop)
                 {
-                    string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
+                    string filesRoot = Path.Combine(this._AppPath, @"..\inshop_files");
+                    res = Path.Combine(filesRoot, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }

@@ -284,9 +284,8 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
 
         if (row.Cells.Count > 2)
         {
-          // Despite its name, this flag means "a parameter was already written". It adds the "#"
-          // before every parameter except the first.
-          bool firstParameter = false;
+          // It adds the "#" before every parameter except the first.
+          bool parameterWritten = false;
           for (int index = 2; index < row.Cells.Count; index++)
           {
             System.Windows.Forms.DataGridViewCell cell = row.Cells[index];
@@ -297,8 +296,8 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
             // FormattedValue is used, so the stored text is what the cell displays rather than its
             // underlying value.
             string paramValue = (cell.FormattedValue != null ? cell.FormattedValue.ToString() : string.Empty);
-            mappingRow.AppendFormat("{0}{1}:{2}", firstParameter ? "#" : "", paramName, paramValue);
-            firstParameter = true;
+            mappingRow.AppendFormat("{0}{1}:{2}", parameterWritten ? "#" : "", paramName, paramValue);
+            parameterWritten = true;
           }
         }
         names.Add(mappingRow.ToString());

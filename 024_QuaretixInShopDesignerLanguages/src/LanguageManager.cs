@@ -91,14 +91,14 @@ namespace Quaretix.InShop.Designer.Languages
 
             public void Add(TKey key, TValue value)
             {
-				System.WeakReference<TValue> tmp;
+				System.WeakReference<TValue> reference;
                 // A key whose target was collected is dropped first so the Add below does not
                 // throw on a duplicate; a key whose target is still alive stays, and the Add then
                 // throws ArgumentException.
-                if (innerDictionary.TryGetValue(key, out tmp))
+                if (innerDictionary.TryGetValue(key, out reference))
                 {
                     TValue target;
-                    if (!tmp.TryGetTarget(out target)) innerDictionary.Remove(key);
+                    if (!reference.TryGetTarget(out target)) innerDictionary.Remove(key);
                 }
                 innerDictionary.Add(key, new System.WeakReference<TValue>(value));
             }
@@ -358,10 +358,10 @@ namespace Quaretix.InShop.Designer.Languages
 			// set key from state
 			if (owner != null && owner is IStateLocalizableControl)
 			{
-				IStateLocalizableControl statelessControl = (IStateLocalizableControl)owner;
-				if (!string.IsNullOrEmpty(statelessControl.StateStringKey))
+				IStateLocalizableControl stateControl = (IStateLocalizableControl)owner;
+				if (!string.IsNullOrEmpty(stateControl.StateStringKey))
 				{
-					key = stringKey + "::" + statelessControl.StateStringKey;
+					key = stringKey + "::" + stateControl.StateStringKey;
 					hasState = true;
 				}
 			}
@@ -607,8 +607,8 @@ namespace Quaretix.InShop.Designer.Languages
 				string nullStr = GetString(control, table, "CurrencyEdit.EmptyText");
 				if (string.IsNullOrEmpty(nullStr))
 					nullStr = GetString("CurrencyEdit.EmptyText");
-				var currencyChildControls = control.FindAllChildren(false).ToList();
-				foreach (var cc in currencyChildControls)
+				var childControls = control.FindAllChildren(false).ToList();
+				foreach (var cc in childControls)
 				{
 					Type ccType = cc.GetType();
 					// Matched by type name, so subclasses with other names are not covered.
