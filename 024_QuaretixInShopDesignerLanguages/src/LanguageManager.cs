@@ -500,11 +500,7 @@ namespace Quaretix.InShop.Designer.Languages
 		}
         private Dictionary<string, string> getLastTexts(string table, string prefix)
         {
-            Dictionary<string, string> texts = null;
-
-            string key = $"{table}@{prefix}";
-            texts = _lastTexts[key];
-            return texts;
+            return _lastTexts[$"{table}@{prefix}"];
         }
         #endregion
 

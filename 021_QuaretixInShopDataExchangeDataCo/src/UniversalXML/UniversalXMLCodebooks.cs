@@ -122,15 +122,12 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
         /// </summary>
         public static PrepareMappingExternalValues PrepareMappingExternalValuesFunct(UniversalXMLConnectorManager connectorManager, string targetPath)
         {
-            PrepareMappingExternalValues FPrepareMappingExternalValues = delegate (EventHandler<ExecuteCompletedEventArgs> eh)
+            return delegate (EventHandler<ExecuteCompletedEventArgs> eh)
             {
                 UniversalXMLCodebooksHelper helper = new UniversalXMLCodebooksHelper();
                 helper.LoadCompleted += new EventHandler<ExecuteCompletedEventArgs>(eh.Invoke);
                 helper.Load(connectorManager, targetPath);
             };
-
-
-            return FPrepareMappingExternalValues;
         }
 
         /// <summary>
@@ -139,96 +136,79 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.UniversalXML
         /// </summary>
         public static GetMappingExternalValues GetPriceListsFunct(string targetPath)
         {
-            GetMappingExternalValues getPriceLists = delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetPrices();
             };
-
-            return getPriceLists;
         }
 
         public static GetMappingExternalValues GetLanguagesFunct(string targetPath)
         {
-            GetMappingExternalValues getLanguages = delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetLanguages();
             };
-
-            return getLanguages;
         }
 
         public static GetMappingExternalValues GetCurrenciesFunct(string targetPath)
         {
-            GetMappingExternalValues getCurrencies = delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetCurrencies();
             };
-
-            return getCurrencies;
         }
 
         public static GetMappingExternalValues GetCountriesFunct(string targetPath)
         {
-            GetMappingExternalValues getCountries = delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetCountries();
             };
-
-            return getCountries;
         }
 
         public static GetMappingExternalValues GetVatRatesFunct(string targetPath)
         {
-            GetMappingExternalValues getVatRates =
-            delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetVatRates();
             };
-
-            return getVatRates;
         }
 
         public static GetMappingExternalValues GetPaymentsFunct(string targetPath)
         {
-            GetMappingExternalValues getPayments =
-            delegate ()
+            return delegate ()
             {
                 UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
                     new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
                 conn.ExternalMappingFilesPath = targetPath;
                 return conn.GetPaymentTypes();
             };
-
-            return getPayments;
         }
 
         public static GetMappingExternalValues GetDeliveryMethodsFunct(string targetPath)
         {
-            GetMappingExternalValues getDeliveryMethods =
-                    delegate ()
-                    {
-                        UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
-                            new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
-                        conn.ExternalMappingFilesPath = targetPath;
-                        return conn.GetDeliveryMethods();
-                    };
-
-            return getDeliveryMethods;
+            return delegate ()
+            {
+                UniversalXMLConnectors.Utils.UniversalXMLAccess conn =
+                    new Quaretix.InShop.UniversalXMLConnectors.Utils.UniversalXMLAccess();
+                conn.ExternalMappingFilesPath = targetPath;
+                return conn.GetDeliveryMethods();
+            };
         }
     }
 }
