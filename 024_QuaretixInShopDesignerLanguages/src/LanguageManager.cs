@@ -634,7 +634,7 @@ namespace Quaretix.InShop.Designer.Languages
 			// pokud je kontrola updatovana a kontrola zatim nebyla pridana do containeru, je mozne ze tooltip nepujde updatovat
 			List<KeyValuePair<string, string>> tooltips = new List<KeyValuePair<string, string>>();
 			
-			int updated = updateControlTexts(control, texts, tooltips, true);
+			int failed = updateControlTexts(control, texts, tooltips, true);
 
 			// A ToolTip can only be found through the parent form or user control, so tooltip keys
 			// that failed on a control with no parent are kept and applied again by
@@ -651,9 +651,9 @@ namespace Quaretix.InShop.Designer.Languages
 				control.Disposed += control_Disposed;
 			}
 
-			// Returns true only when every key was applied; updated counts failures, not
-			// successes, so a single unapplied key makes this false.
-			return (updated == 0) ? true : false;
+			// Returns true only when every key was applied: a single unapplied key makes this
+			// false.
+			return (failed == 0) ? true : false;
 		}
 
         private int updateControlTexts(Control control, Dictionary<string, string> dict, List<KeyValuePair<string, string>> tooltips, bool registerStateTexts)
@@ -1172,11 +1172,11 @@ namespace Quaretix.InShop.Designer.Languages
 		{
 			// Walks outward and uses the first Form or UserControl that exposes a non-null
 			// ToolTip.
-			for (Control crn = control; crn != null; crn = crn.Parent)
+			for (Control current = control; current != null; current = current.Parent)
 			{
-				if (crn is Form || crn is UserControl)
+				if (current is Form || current is UserControl)
 				{
-					ToolTip tt = findToolTipControl(crn as ContainerControl);
+					ToolTip tt = findToolTipControl(current as ContainerControl);
 					if (tt != null)
 					{
 						return tt;

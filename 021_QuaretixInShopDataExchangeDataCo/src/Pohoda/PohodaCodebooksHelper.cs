@@ -62,12 +62,12 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
                         {
                             foreach (ExchangeEntity entity in e.ExchangeEntites)
                             {
-                                foreach (Transfer en_transfer in entity.Transfers)
+                                foreach (Transfer transfer in entity.Transfers)
                                 {
                                     // The cast assumes every transfer is a Transform; any other
                                     // type throws and is reported as a failure.
-                                    Transform transfer = (Transform)en_transfer;
-                                    foreach (Route route in transfer.Routes)
+                                    Transform transform = (Transform)transfer;
+                                    foreach (Route route in transform.Routes)
                                     {                                    
                                         // Each route's data file is copied under the same name
                                         // into targetPath, overwriting existing files.

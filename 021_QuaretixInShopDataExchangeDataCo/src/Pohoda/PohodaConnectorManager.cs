@@ -271,8 +271,8 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
 
       // Each transfer rule object gets its schema values from the database before Setuper.Valid
       // runs, so validation sees the loaded values.
-      foreach (var o in Setuper.TransferRulesSetting.Objects)
-        ExportSchemaSetuper.LoadSchemaValuesFromDb(o);
+      foreach (var objectRule in Setuper.TransferRulesSetting.Objects)
+        ExportSchemaSetuper.LoadSchemaValuesFromDb(objectRule);
 
       // The language and price-list checks add their messages to this same result. Any message
       // from them prevents the save below.
@@ -331,9 +331,9 @@ namespace Quaretix.InShop.DataExchange.DataConnectors.Pohoda
     {
       if (this.Settings.PriceListMapping != null)
       {
-        foreach (string o in this.Settings.PriceListMapping)
+        foreach (string mappingText in this.Settings.PriceListMapping)
         {
-          Mapping m = ParseMapping(o);
+          Mapping m = ParseMapping(mappingText);
           if (!string.IsNullOrEmpty(m.ExternalCode))
           {
             if (m.ExternalCode.IndexOf(UIMappingHelper.MULTIPLE_MAPPING_SEPARATOR) != -1)
