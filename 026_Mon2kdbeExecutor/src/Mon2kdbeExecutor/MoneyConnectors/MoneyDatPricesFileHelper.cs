@@ -9,14 +9,14 @@ namespace Mon2kdbeExecutor.MoneyConnectors
         public MoneyDatFileAccessForPrices(string fileName)
 			: base(fileName)
 		{
-            bool ColZkrat= false;
+            bool tooFewColumns = false;
             bool ColZkratSet = false;
             bool ColNazev= false;
             // A table must have at least two columns, among them both Zkrat and Nazev. If not, it
             // fails at open rather than on a later read.
             if (DatTable.ColCount < 2)
             {
-                ColZkrat = true;
+                tooFewColumns = true;
             }
             else
             {
@@ -29,7 +29,7 @@ namespace Mon2kdbeExecutor.MoneyConnectors
                 }
             }
 
-            if (ColZkrat || !ColZkratSet || !ColNazev)
+            if (tooFewColumns || !ColZkratSet || !ColNazev)
 				throw new FormatException(string.Format("Soubor {0} nemá správný 'DATPrices' formát.", fileName));
 		}
         public override List<MoneyDatRow> getAllRows()
