@@ -226,8 +226,7 @@ namespace Quaretix.InShop.ShopManager
             const string existsProc = "if OBJECT_ID('{0}') IS NOT NULL select 1 else select 0";
             string sqlStr = String.Format(existsProc, name);
             if (_dbEngine == null) _dbEngine = new DBEngine(_DBConnectionString);
-            bool res = Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
-            return res;
+            return Convert.ToBoolean(_dbEngine.ExecuteScalar(CommandType.Text, sqlStr));
         }
 
         private Dictionary<string, bool> loadOtherFiles(URLReference urlRef, ISObjectBase holder)
@@ -238,15 +237,15 @@ namespace Quaretix.InShop.ShopManager
                 URLReferenceCollection urls = holder.ISObject.UrlReferences;
                 for (int i = 0; i < urls.Count; i++)
                 {
-                    URLReference o = urls[i];
+                    URLReference reference = urls[i];
                     // The reference being removed is skipped by primary key, so that its own files
                     // are not treated as shared.
-                    if (o.PrimaryKey == urlRef.PrimaryKey)
+                    if (reference.PrimaryKey == urlRef.PrimaryKey)
                         continue;
-                    EnumUrlReferenceType type = (EnumUrlReferenceType)o.ReferenceType;
+                    EnumUrlReferenceType type = (EnumUrlReferenceType)reference.ReferenceType;
                     if (type != EnumUrlReferenceType.Immediately)
                     {
-                        string[] oneFiles = GetUrlReferencePaths(holder, o);
+                        string[] oneFiles = GetUrlReferencePaths(holder, reference);
                         foreach (string oneFile in oneFiles)
                             if (!res.ContainsKey(oneFile.ToLower())) res.Add(oneFile.ToLower(), true);
                     }
@@ -323,8 +322,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                string dirPath = this._AppPath + url.Substring(2).Replace("/", @"\");
-                return dirPath;
+                return this._AppPath + url.Substring(2).Replace("/", @"\");
             }
             else if (url.StartsWith("http:") || url.StartsWith("https:"))
                 return string.Empty;
@@ -361,8 +359,8 @@ namespace Quaretix.InShop.ShopManager
                 // the app folder. The leading "~/" is dropped from that path.
                 if (PicturesRootIsOutsideInshop)
                 {
-                    string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
+                    string filesRoot = Path.Combine(this._AppPath, @"..\inshop_files");
+                    res = Path.Combine(filesRoot, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }
@@ -393,8 +391,8 @@ namespace Quaretix.InShop.ShopManager
                 string res = MapPath(filePath);
                 if (PicturesRootIsOutsideInshop)
                 {
-                    string tmpPath = Path.Combine(this._AppPath, @"..\inshop_files");
-                    res = Path.Combine(tmpPath, filePath.TrimStart('~', '/').Replace("/", @"\"));
+                    string filesRoot = Path.Combine(this._AppPath, @"..\inshop_files");
+                    res = Path.Combine(filesRoot, filePath.TrimStart('~', '/').Replace("/", @"\"));
                 }
                 return res;
             }
@@ -413,8 +411,7 @@ namespace Quaretix.InShop.ShopManager
                 //vypocita cestu do jeho slozky
                 filePath = UrlPath.Combine("~/", "protectedfiles", Owner.ReferID, path);
                 //namapuje tuto cestu
-                string res = MapPath(filePath);
-            return res;
+                return MapPath(filePath);
         }
 
         /// <summary>
@@ -426,8 +423,7 @@ namespace Quaretix.InShop.ShopManager
             // FileList.
             if (reference.Protected)
             {
-                string res = GetProtectedReferencePath(holder, reference.URLAddress);
-                return new string[] { res };
+                return new string[] { GetProtectedReferencePath(holder, reference.URLAddress) };
             }
             else if(reference.LangInDependent)
             {

@@ -91,14 +91,14 @@ namespace Quaretix.InShop.Designer.Languages
 
             public void Add(TKey key, TValue value)
             {
-				System.WeakReference<TValue> tmp;
+				System.WeakReference<TValue> reference;
                 // A key whose target was collected is dropped first so the Add below does not
                 // throw on a duplicate; a key whose target is still alive stays, and the Add then
                 // throws ArgumentException.
-                if (innerDictionary.TryGetValue(key, out tmp))
+                if (innerDictionary.TryGetValue(key, out reference))
                 {
                     TValue target;
-                    if (!tmp.TryGetTarget(out target)) innerDictionary.Remove(key);
+                    if (!reference.TryGetTarget(out target)) innerDictionary.Remove(key);
                 }
                 innerDictionary.Add(key, new System.WeakReference<TValue>(value));
             }
@@ -351,18 +351,17 @@ namespace Quaretix.InShop.Designer.Languages
 		public string GetString(Control owner, string table, string stringKey)
 		{
 			Type controlType = owner.GetType();
-			string controlPrefix = getControlName(controlType);
-			string prefix = controlPrefix;
+			string prefix = getControlName(controlType);
 			string key = stringKey;
 			bool hasState = false;
 
 			// set key from state
 			if (owner != null && owner is IStateLocalizableControl)
 			{
-				IStateLocalizableControl statelessControl = (IStateLocalizableControl)owner;
-				if (!string.IsNullOrEmpty(statelessControl.StateStringKey))
+				IStateLocalizableControl stateControl = (IStateLocalizableControl)owner;
+				if (!string.IsNullOrEmpty(stateControl.StateStringKey))
 				{
-					key = stringKey + "::" + statelessControl.StateStringKey;
+					key = stringKey + "::" + stateControl.StateStringKey;
 					hasState = true;
 				}
 			}
@@ -501,11 +500,7 @@ namespace Quaretix.InShop.Designer.Languages
 		}
         private Dictionary<string, string> getLastTexts(string table, string prefix)
         {
-            Dictionary<string, string> texts = null;
-
-            string key = $"{table}@{prefix}";
-            texts = _lastTexts[key];
-            return texts;
+            return _lastTexts[$"{table}@{prefix}"];
         }
         #endregion
 
@@ -608,9 +603,8 @@ namespace Quaretix.InShop.Designer.Languages
 				string nullStr = GetString(control, table, "CurrencyEdit.EmptyText");
 				if (string.IsNullOrEmpty(nullStr))
 					nullStr = GetString("CurrencyEdit.EmptyText");
-				var allChildControls = control.FindAllChildren(false);
-				var currencyChildControls = allChildControls.ToList();
-				foreach (var cc in currencyChildControls)
+				var childControls = control.FindAllChildren(false).ToList();
+				foreach (var cc in childControls)
 				{
 					Type ccType = cc.GetType();
 					// Matched by type name, so subclasses with other names are not covered.
@@ -640,7 +634,7 @@ namespace Quaretix.InShop.Designer.Languages
 			// pokud je kontrola updatovana a kontrola zatim nebyla pridana do containeru, je mozne ze tooltip nepujde updatovat
 			List<KeyValuePair<string, string>> tooltips = new List<KeyValuePair<string, string>>();
 			
-			int updated = updateControlTexts(control, texts, tooltips, true);
+			int failed = updateControlTexts(control, texts, tooltips, true);
 
 			// A ToolTip can only be found through the parent form or user control, so tooltip keys
 			// that failed on a control with no parent are kept and applied again by
@@ -657,9 +651,9 @@ namespace Quaretix.InShop.Designer.Languages
 				control.Disposed += control_Disposed;
 			}
 
-			// Returns true only when every key was applied; updated counts failures, not
-			// successes, so a single unapplied key makes this false.
-			return (updated == 0) ? true : false;
+			// Returns true only when every key was applied: a single unapplied key makes this
+			// false.
+			return (failed == 0) ? true : false;
 		}
 
         private int updateControlTexts(Control control, Dictionary<string, string> dict, List<KeyValuePair<string, string>> tooltips, bool registerStateTexts)
@@ -1178,11 +1172,11 @@ namespace Quaretix.InShop.Designer.Languages
 		{
 			// Walks outward and uses the first Form or UserControl that exposes a non-null
 			// ToolTip.
-			for (Control crn = control; crn != null; crn = crn.Parent)
+			for (Control current = control; current != null; current = current.Parent)
 			{
-				if (crn is Form || crn is UserControl)
+				if (current is Form || current is UserControl)
 				{
-					ToolTip tt = findToolTipControl(crn as ContainerControl);
+					ToolTip tt = findToolTipControl(current as ContainerControl);
 					if (tt != null)
 					{
 						return tt;
@@ -1252,8 +1246,7 @@ namespace Quaretix.InShop.Designer.Languages
 			PropertyInfo pi = type.GetProperty(property, BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty);
 			if (pi != null)
 			{
-				object obj = pi.GetValue(mainControl, null);
-				return obj;
+				return pi.GetValue(mainControl, null);
 			}
 			else
 			{
@@ -1268,8 +1261,7 @@ namespace Quaretix.InShop.Designer.Languages
 
 				if (fi != null)
 				{
-					object obj = fi.GetValue(mainControl);
-					return obj;
+					return fi.GetValue(mainControl);
 				}
 				else
 				{
