@@ -22,13 +22,13 @@ namespace Quaretix.InShop.BusinessLayer
             : base(inBusinessCore, propertyInfos, KeyObjects, EnumCoupledSignficance.RECOMMENDED) { }
 
         /// <summary>
-        /// This path sets Significance through the tracked setter to 3 (RECOMMENDED), which makes
+        /// This path sets Significance through the tracked setter to RECOMMENDED, which makes
         /// it count as a change.
         /// </summary>
         public RecommendedProduct(BusinessCore inBusinessCore, System.Reflection.PropertyInfo[] propertyInfos, object[] KeyObjects)
             : base(inBusinessCore, propertyInfos, KeyObjects)
         {
-            this.Significance = 3;
+            this.Significance = (short)EnumCoupledSignficance.RECOMMENDED;
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Quaretix.InShop.BusinessLayer
         public SpeciallyRecommendedProduct(BusinessCore inBusinessCore, System.Reflection.PropertyInfo[] propertyInfos, object[] KeyObjects)
             : base(inBusinessCore, propertyInfos, KeyObjects)
         {
-            this.Significance = 4;
+            this.Significance = (short)EnumCoupledSignficance.SPECIALLYRECOMMENDED;
         }
 
         public SpeciallyRecommendedProduct(BusinessCore inBusinessCore, int PrimaryKey)
