@@ -1,5 +1,5 @@
 -- Stand-in of SQL Server's own side (not to be had here) on a PostgreSQL database: the built-in catalog view and
--- functions that the installer's script (007_QuaretixInShopDataExchange/install/objectsdb.sql) and the business
+-- functions that the installer's script (Quaretix.InShop.DataExchange/install/objectsdb.sql) and the business
 -- layer's SQL texts take from the server (sys.objects, sys.columns, OBJECT_ID, isNull, GETDATE, DATEADD, COUNT as an
 -- int, a bit compared with 0 or 1, '+' of texts, LEN; SQL Server's keys and certificates over pgcrypto). They live in
 -- the schema sys, on the
