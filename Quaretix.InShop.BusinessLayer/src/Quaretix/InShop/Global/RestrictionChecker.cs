@@ -484,7 +484,7 @@ namespace Quaretix.InShop.Global
                         return true;
                     }
                 }
-                else return list.Length == 0;
+                else return (bool)(list.Length == 0);
             }
 
             public override string GetViolationRemark()

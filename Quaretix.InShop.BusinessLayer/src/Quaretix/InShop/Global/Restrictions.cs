@@ -168,7 +168,7 @@ namespace Quaretix.InShop.Global {
                         if (proxy.Rank.HasValue)
                             param[5] = new System.Data.SqlClient.SqlParameter("@Rank", proxy.Rank.Value);
                         else
-                            param[5] = new System.Data.SqlClient.SqlParameter("@Rank", null);
+                            param[5] = new System.Data.SqlClient.SqlParameter("@Rank", (object)null);
                         dbEngine.ExecuteNonQuery("Global_sp_AddRestriction", System.Data.CommandType.StoredProcedure, "Global_sp_AddRestriction", param);
                     }
                 }
