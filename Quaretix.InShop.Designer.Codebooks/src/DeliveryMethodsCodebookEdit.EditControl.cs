@@ -14,7 +14,7 @@ namespace Quaretix.InShop.Designer.Codebooks
     /// product kinds and maximum weight; the postage (a lump price, or intervals by the
     /// EnumDeliveryInterval value with their prices) and the packing (the same), the countries it
     /// delivers to, the payment methods it takes and its merchant attributes. The pieces in
-    /// DeliveryMethodsCodebookEdit.cs and .Packing.cs change the item as the user edits; this piece
+    /// DeliveryMethodsCodebookEdit.cs and .EditHandlers.cs change the item as the user edits; this piece
     /// shows the item and saves it.
     /// </summary>
     public partial class DeliveryMethodsCodebookEdit
