@@ -78,7 +78,7 @@ namespace Quaretix.InShop.BusinessLayer.Communication
 		{
 			// The key is read through the base attributes type, where the primary key accessors
 			// are declared.
-			get { return MyAttributes.GetPrimaryKey(); }
+			get { return ((Quaretix.InShop.MicroCore.BaseAttributes) MyAttributes).GetPrimaryKey(); }
 		}
 		#endregion	
 		#region #Attribute Code

@@ -437,7 +437,7 @@ namespace Quaretix.InShop.BusinessLayer.Invoices
         /// the cast throws.
         /// </summary>
         protected InvoiceCollection(BusinessCore inpBussinessCore, string inpName, ISObjectBase owner)
-            : base(inpBussinessCore, inpName, owner) { }
+            : base(inpBussinessCore, inpName, (BaseBusinessObject)owner) { }
 
         public Invoice this[int index]
         {
