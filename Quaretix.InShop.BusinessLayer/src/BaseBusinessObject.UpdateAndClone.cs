@@ -632,9 +632,8 @@ namespace Quaretix.InShop.BusinessLayer
 		    }
 
             // Each type has its own "null" marker. Int32 and double use int.MinValue, Int16 uses 0,
-            // string uses the empty string, and
-            // DateTime uses DBEngine.DATETIME_NULL_VALUE. Any other non-null value counts as not
-            // null.
+            // string uses the empty string, and DateTime uses DBEngine.DATETIME_NULL_VALUE. Any
+            // other non-null value counts as not null.
             switch (type)
 		    {
 		        case "System.Int32":

@@ -1027,14 +1027,14 @@ namespace Quaretix.InShop.BusinessLayer
         /// repeats; b &lt; c, so b is added; then c equals c and is kept. This relies on both lists
         /// being sorted and on _strValues not being null.
         /// </summary>
-        private void ComparePossibleValuesInner(List<string> incomingValues, int i)
+        private void ComparePossibleValuesInner(List<string> sortedValues, int i)
         {
             if (_strValues.Count > 0)
             {
-                int addval = string.Compare(incomingValues[i], _strValues[0], true);
+                int addval = string.Compare(sortedValues[i], _strValues[0], true);
                 if (addval < 0)
                 {
-                    this.AddNewTextValue(incomingValues[i]);
+                    this.AddNewTextValue(sortedValues[i]);
                 }
                 else if (addval > 0)
                 {
@@ -1044,7 +1044,7 @@ namespace Quaretix.InShop.BusinessLayer
                     _strValues.RemoveAt(0);
                     // The recursion repeats until the head of _strValues is no longer smaller than
                     // the incoming value, or until _strValues is empty.
-                    ComparePossibleValuesInner(incomingValues, i);
+                    ComparePossibleValuesInner(sortedValues, i);
                 }
                 else
                 {
@@ -1053,7 +1053,7 @@ namespace Quaretix.InShop.BusinessLayer
             }
             else
             {
-                this.AddNewTextValue(incomingValues[i]);
+                this.AddNewTextValue(sortedValues[i]);
             }
         }
 

@@ -284,7 +284,7 @@ namespace Quaretix.InShop.DataExchange.DataConnectors
 
         if (row.Cells.Count > 2)
         {
-          // It adds the "#" before every parameter except the first.
+          // Set once a parameter is written, so "#" goes before every parameter except the first.
           bool parameterWritten = false;
           for (int index = 2; index < row.Cells.Count; index++)
           {

@@ -293,7 +293,7 @@ namespace Quaretix.InShop.DataExchange
                 xslc.Transform(sourceFile, tempOutput);
 
                 string ext = ".txt";
-                // ExportFileType 1 gives .csv; every other value gives .txt.
+                // CSV gives .csv; every other file type gives .txt.
                 if (_UserData.ExportFileType == (int)EnumExchangeFile.CSV) ext = ".csv";
                 System.Text.Encoding outputEncoding = System.Text.Encoding.Default;
                 if (_UserData != null && _UserData.TxtExportAttribs != null && _UserData.TxtExportAttribs.OutputEncoding != null) outputEncoding = _UserData.TxtExportAttribs.OutputEncoding;

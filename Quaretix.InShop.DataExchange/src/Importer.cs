@@ -1728,23 +1728,23 @@ namespace Quaretix.InShop.DataExchange
 									recordCounts.IncIgnoredDeletingCount();
 								}
 							}
-							ISObjectBase objectBase;
-							if ((objectBase = o as ISObjectBase) != null)
+							ISObjectBase importedObject;
+							if ((importedObject = o as ISObjectBase) != null)
 							{
-								if (objectBase.HasMissingKeys())
+								if (importedObject.HasMissingKeys())
 								{
 									// A product missing a reference to another product is retried
 									// after all products exist, so the Product key is dropped
 									// here.
-									if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+									if (isProductImport && importedObject.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
 									{
-										reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
-										objectBase.AllMissingKeys.Remove(typeof(Product));
+										reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(importedObject, xmlNode));
+										importedObject.AllMissingKeys.Remove(typeof(Product));
 									}
 									else
                                     {
 										RetVal = EnumFinishState.WITHERRORS;
-										WriteMissingKeysForUncompleteImport(objectBase, objectBase.UniqueID);
+										WriteMissingKeysForUncompleteImport(importedObject, importedObject.UniqueID);
                                     }
 										
 								}
@@ -2920,20 +2920,20 @@ namespace Quaretix.InShop.DataExchange
                                         recordCounts.IncIgnoredDeletingCount();
                                     }
                                 }
-                                ISObjectBase objectBase;
-                                if ((objectBase = o as ISObjectBase) != null)
+                                ISObjectBase importedObject;
+                                if ((importedObject = o as ISObjectBase) != null)
                                 {
-                                    if (objectBase.HasMissingKeys())
+                                    if (importedObject.HasMissingKeys())
                                     {
-                                        if (isProductImport && objectBase.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
+                                        if (isProductImport && importedObject.AllMissingKeys.ContainsKey(typeof(Product)) && xmlNode != null)
                                         {
-                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(objectBase, xmlNode));
-                                            objectBase.AllMissingKeys.Remove(typeof(Product));
+                                            reloadObjects.Add(new Tuple<BaseBusinessObject, XmlNode>(importedObject, xmlNode));
+                                            importedObject.AllMissingKeys.Remove(typeof(Product));
                                         }
                                         else
                                         {
                                             RetVal = EnumFinishState.WITHERRORS;
-                                            await WriteMissingKeysForUncompleteImportAsync(objectBase, objectBase.UniqueID);
+                                            await WriteMissingKeysForUncompleteImportAsync(importedObject, importedObject.UniqueID);
                                         }
                                     }
                                 }
@@ -4178,10 +4178,10 @@ namespace Quaretix.InShop.DataExchange
                     else
                         currentCounter.IncUnchangedCount();
                 }
-                ISObjectBase objectBase;
-                if ((objectBase = o as ISObjectBase) != null)
+                ISObjectBase importedObject;
+                if ((importedObject = o as ISObjectBase) != null)
                 {
-                    if (objectBase.HasMissingKeys())
+                    if (importedObject.HasMissingKeys())
                     {
                         currentCounter.IncUncompletedCount();
                     }

@@ -60,7 +60,7 @@ namespace Quaretix.InShop.DataExchange
                     && !string.IsNullOrEmpty(userData.ExportType)
                     && userData.ExportType.ToLower().Contains("customers") && userData.ExportType.ToLower().Contains("catalogue"))
                     return true;
-                // Direction 0 or 2 with neither customers nor catalogue exported also passes.
+                // Upload or synchronisation with neither customers nor catalogue exported also passes.
                 if ((userData.ExchangeDirect == (int)EnumExchangeDirect.UPLOAD || userData.ExchangeDirect == (int)EnumExchangeDirect.SYNCHRONISATION) && (string.IsNullOrEmpty(userData.ExportType)
                     || (!userData.ExportType.ToLower().Contains("customers") && !userData.ExportType.ToLower().Contains("catalogue"))))
                     return true;
@@ -73,7 +73,7 @@ namespace Quaretix.InShop.DataExchange
         public void MarkLocalDataAsCheck()
         {
             // Stamps are recorded as handled only when both customers and catalogue were exported
-            // in a direction other than 0.
+            // in a direction other than upload.
             if (userData.ExchangeDirect != (int)EnumExchangeDirect.UPLOAD && !string.IsNullOrEmpty(userData.ExportType)
                 && userData.ExportType.ToLower().Contains("customers") && userData.ExportType.ToLower().Contains("catalogue"))
             {

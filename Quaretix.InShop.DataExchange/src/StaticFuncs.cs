@@ -33,8 +33,7 @@ namespace Quaretix.InShop.DataExchange
 					dp2.Constraint = "RoleID";
 					dp2.Property = "Role";
 					dp2.Value = Core.GetRole(EnumRole.Customer);
-					// The filter uses RoleID 1. SetInitProps also treats role 1 as the customer
-					// role.
+					// The filter uses the Customer role's ID, as SetInitProps does.
 					dp2.ConstraintValue = ((int)EnumRole.Customer).ToString();
 					Props = new List<DefaultProps>();
 					Props.Add(dp2);
@@ -328,7 +327,7 @@ namespace Quaretix.InShop.DataExchange
 			{
 				case "customer":
 					// A customer gets the Customer role if the record is new or has no role yet
-					// (Int32.MinValue). An existing account with a role other than 1 throws
+					// (Int32.MinValue). An existing account with a role other than Customer throws
 					// EInvalidRole rather than being changed.
 					if(BObject.GetTotalSaveState() == EnumSaveState.New || (BObject as Account).IDRole == Int32.MinValue) (BObject as Account).AccountRole = Core.GetRole(EnumRole.Customer);
 					else if((BObject as Account).IDRole != (int)EnumRole.Customer) throw new EInvalidRole("Account already exists in another role " + (BObject as Account).IDRole.ToString());

@@ -162,9 +162,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
                     // Vytvorit schema XML ...
                     ImportHelper.CreateXmlSchema(_Data, Path.GetFileNameWithoutExtension(_Data.ImportXmlFile), 
-                                                                        _Data.ExchangeName, 
-                                                                        oSettings,
-                                                                        _Data.Mappings);
+                                                 _Data.ExchangeName, 
+                                                 oSettings,
+                                                 _Data.Mappings);
 
                     _Data.IsImportSchemaCreated = true;
                 }
