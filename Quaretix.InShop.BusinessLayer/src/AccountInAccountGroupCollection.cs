@@ -16,7 +16,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal override MicroCore.BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Catalogue.Prices.PriceList;
+            return _BusinessCore.MicroCore.Users.Accounts.AccountGroup;
         }
 
         public AccountInAccountGroup this[int index]

@@ -18,11 +18,11 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
     /// <summary>
-    /// Returns the currency module, not an address module.
+    /// Returns the address module, the one Address uses.
     /// </summary>
     internal override BaseModule Get_Module()
     {
-      return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+      return _BusinessCore.MicroCore.Users.Subjects.Address;
     }
 
     public Address this[int index]

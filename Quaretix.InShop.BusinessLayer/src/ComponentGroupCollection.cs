@@ -11,7 +11,7 @@ namespace Quaretix.InShop.BusinessLayer
 		public ComponentGroupCollection(BusinessCore inpBussinessCore, string inpName, BaseBusinessObject Owner) : base(inpBussinessCore, inpName, Owner) { }
 
 		internal override BaseModule Get_Module() {
-			return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+			return _BusinessCore.MicroCore.Catalogue.Products.Components.ComponentGroup;
 		}
 
 		/// <summary>

@@ -29,8 +29,8 @@ namespace Quaretix.InShop.BusinessLayer
         /// <returns>Allways a particular module</returns>
         internal override MicroCore.BaseModule Get_Module()
         {
-            // Module returned as the collection's module regardless of content.
-            return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+            // The module ComponentInComponentGroup itself uses, regardless of content.
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
 
         public ComponentInComponentGroup this[int index]

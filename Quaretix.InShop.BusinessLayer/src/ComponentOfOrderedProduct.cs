@@ -1080,9 +1080,9 @@ namespace Quaretix.InShop.BusinessLayer {
 		#endregion konstruktory
 
 		internal override Quaretix.InShop.MicroCore.BaseModule Get_Module() {
-			// The collection reports the PaymentMethod module as its module; whatever depends on
+			// The collection reports the module ComponentOfOrderedProduct uses; whatever depends on
 			// Get_Module uses that module for this collection.
-			return _BusinessCore.MicroCore.Orders.PaymentMethod;
+			return _BusinessCore.MicroCore.Bases.BaseModule;
 		}
 
 

@@ -71,7 +71,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
 
         public CoupledProduct this[int index]

@@ -12,7 +12,7 @@ namespace Quaretix.InShop.BusinessLayer {
 		public DecidedProductPropertyCollection(BasicCollection inParentCollection): base(inParentCollection) {}
 
     internal override Quaretix.InShop.MicroCore.BaseModule Get_Module() {
-      return _BusinessCore.MicroCore.Orders.PaymentMethod;
+      return _BusinessCore.MicroCore.Bases.BaseModule;
     }
 
     public DecidedProductProperty this[int index]

@@ -310,7 +310,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override MicroCore.BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Users.Subjects.Address;
+            return _BusinessCore.MicroCore.Orders.PaymentMethod;
         }
         protected override bool IsSettingHolderRequired()
         {

@@ -58,7 +58,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
 
         /// <summary>

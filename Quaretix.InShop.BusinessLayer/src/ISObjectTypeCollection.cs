@@ -37,7 +37,7 @@ namespace Quaretix.InShop.BusinessLayer
         {
             // The collection talks to the micro-core through whatever module this returns;
             // GetObject and every read of the collection go through it.
-            return _BusinessCore.MicroCore.Catalogue.Prices.Discount;
+            return _BusinessCore.MicroCore.Bases.ISObjectType;
         }
         
     #endregion Getters & Setters

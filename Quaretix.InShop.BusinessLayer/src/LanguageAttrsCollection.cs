@@ -46,7 +46,7 @@ namespace Quaretix.InShop.BusinessLayer
         internal override MicroCore.BaseModule Get_Module()
         {
             // Every load of the collection goes through the module returned here.
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            return _BusinessCore.MicroCore.LangDependant;
         }
 		#endregion // Getters & Setters
         #region Properties

@@ -38,8 +38,8 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal override BaseModule Get_Module()
         {
-            // Returns the PaymentMethod module for this collection.
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            // Returns the Level module, the one LevelLangAttrs uses.
+            return _BusinessCore.MicroCore.Catalogue.Levels.Level;
         }
 
         public LevelLangAttrs FindValueByLanguage(int inIDLanguage)

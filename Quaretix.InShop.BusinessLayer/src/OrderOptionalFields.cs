@@ -155,7 +155,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 
 		public new OrderOptionalField	this[int index] {get {return (OrderOptionalField) GetObject(index);}}
-		internal override BaseModule Get_Module() {return _BusinessCore.MicroCore.Orders.PaymentMethod;}
+		internal override BaseModule Get_Module() {return _BusinessCore.MicroCore.Bases.BaseModule;}
 
 		/// <summary>
 		/// Vretai hodnotu volitelneho pole

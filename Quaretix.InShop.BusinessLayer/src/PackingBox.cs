@@ -198,7 +198,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         protected override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Users.Subjects.Address;
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Quaretix.InShop.BusinessLayer
 
         internal override BaseModule Get_Module()
         {
-            return _BusinessCore.MicroCore.Orders.PaymentMethod;
+            return _BusinessCore.MicroCore.Bases.BaseModule;
         }
         public new PackingBox this[int index]
         {

@@ -15,7 +15,7 @@ namespace Quaretix.InShop.BusinessLayer
 
 		internal override BaseModule Get_Module()
 		{
-			return _BusinessCore.MicroCore.Orders.PaymentMethod;
+			return _BusinessCore.MicroCore.Bases.BaseModule;
 		}
 
 		public PackingInterval this[int index] { get { return (PackingInterval)GetObject(index); } }

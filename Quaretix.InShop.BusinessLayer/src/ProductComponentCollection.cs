@@ -369,8 +369,8 @@ namespace Quaretix.InShop.BusinessLayer
 
     internal override BaseModule Get_Module()
     {
-      // Returns the currency module, the same one CurrencyCollection uses.
-      return _BusinessCore.MicroCore.Catalogue.Prices.Currency;
+      // Returns the module DefaultComponentForCompGroup itself uses.
+      return _BusinessCore.MicroCore.Bases.BaseModule;
     }
 
     public new DefaultComponentForCompGroup this[int index]

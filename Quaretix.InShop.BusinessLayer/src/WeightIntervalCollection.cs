@@ -14,7 +14,7 @@ namespace Quaretix.InShop.BusinessLayer
      public WeightIntervalCollection(BusinessCore inpBussinessCore, string inpName, BaseBusinessObject Owner) : base(inpBussinessCore, inpName, Owner) { }
      public WeightIntervalCollection(BasicCollection inParentCollection) : base(inParentCollection) { }
 
-    internal override BaseModule Get_Module() { return _BusinessCore.MicroCore.Orders.PaymentMethod; }
+    internal override BaseModule Get_Module() { return _BusinessCore.MicroCore.Bases.BaseModule; }
 
     public new WeightInterval this[int index]
     { get { return (WeightInterval)GetObject(index); } }
