@@ -66,18 +66,18 @@ namespace Quaretix.InShop.BusinessLayer.GDPR {
                 return _ForTargetType;
             }
             set {
-                // Switching from one target type straight to another keeps the old constraint,
-                // because nothing is removed or added when both the old and new values are set;
-                // clear to null first to change it.
+                // Switching from one target type straight to another removes the old constraint
+                // and adds the new one; setting the same value again changes nothing.
                 if (_ForTargetType.HasValue) {
-                    if (!value.HasValue) {
+                    if (value != _ForTargetType) {
                         WhereFilterValue f = ViewFilter.FilterRoot.IsAppliedConstr("TargetType", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.Equal);
                         if (f != null) ViewFilter.FilterRoot.RemoveFilterValue(f);
                         f = DynamicSql.FilterRoot.IsAppliedConstr("TargetType", Quaretix.InShop.BusinessLayer.DynSql.EnumCompareOperator.Equal);
                         if (f != null) DynamicSql.FilterRoot.RemoveFilterValue(f);
                     }
 
-                } else {
+                }
+                if (value != _ForTargetType) {
                     if (value.HasValue) {
                         var pt = _BusinessCore.Config.GetConstraint("TargetType");
                         //view

@@ -208,5 +208,21 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 Assert.False(method.IsEnabledForProductKinds(new[] { EnumProductKind.PRODUCT }));
             }
         }
+
+        /// <summary>
+        /// The processing reason kinds limited to orders, then straight to accounts: the loaded accounts' kinds are listed.
+        /// </summary>
+        [Fact]
+        public void ProcessingReasonKinds_TargetTypeChangedToAnother_ListsTheNewType()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                var kinds = new ProcessingReasonKindCollection(core, "AllProcessingReasonKinds");
+                kinds.ForTargetType = EnumPersonalDataTargetType.ORDER;
+                kinds.ForTargetType = EnumPersonalDataTargetType.ACCOUNT;
+                Assert.Equal(11, kinds.Count);
+            }
+        }
     }
 }
