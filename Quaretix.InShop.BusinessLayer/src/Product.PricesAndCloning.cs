@@ -176,11 +176,11 @@ namespace Quaretix.InShop.BusinessLayer {
                     if (EndPriceForSelCurrency != null)
                         EndPriceForSelCurrency.Value = value;
                     else {
-                        // A new price is always created in the import end price list, even when
-                        // IDEndPriceList points to another list. Assigning the cached field first
-                        // lets the next line's getter return the new price instead of searching
-                        // again.
-                        _EndPriceForSelCurrency = AddNewPrice(_BusinessCore.PriceModule.ActiveCurrency, _BusinessCore.ImportEndPriceList);
+                        // A new price is created in the product's own end price list, or in the
+                        // import end price list when it has none, the list the getter searches.
+                        // Assigning the cached field first lets the next line's getter return the
+                        // new price instead of searching again.
+                        _EndPriceForSelCurrency = AddNewPrice(_BusinessCore.PriceModule.ActiveCurrency, (IDEndPriceList != int.MinValue) ? EndPriceList : _BusinessCore.ImportEndPriceList);
                         EndPriceForSelCurrency.Value = value;
 
 
@@ -202,7 +202,7 @@ namespace Quaretix.InShop.BusinessLayer {
                     if (EndPriceForSelCurrency != null)
                         EndPriceForSelCurrency.ValueWithVat = value;
                     else {
-                        _EndPriceForSelCurrency = AddNewPrice(_BusinessCore.PriceModule.ActiveCurrency, _BusinessCore.ImportEndPriceList);
+                        _EndPriceForSelCurrency = AddNewPrice(_BusinessCore.PriceModule.ActiveCurrency, (IDEndPriceList != int.MinValue) ? EndPriceList : _BusinessCore.ImportEndPriceList);
                         EndPriceForSelCurrency.ValueWithVat = value;
                     }
                 }
