@@ -806,7 +806,7 @@ namespace Quaretix.InShop.BusinessLayer
 	}		
 	public enum EnumTaxIDVerificationState : int
 	{
-		FAILED           = -99, ADDRESS_MISMATCH = -4, ADDRESS_PARTIAL  = -3, NAME_MISMATCH    = -3,
+		FAILED           = -99, ADDRESS_MISMATCH = -4, ADDRESS_PARTIAL  = -5, NAME_MISMATCH    = -3,
 		NAME_PARTIAL     =  -2, TAXID_INVALID    = -1, NONE             = 0, EXPIRED          = 1,
 		INPROGRESS       =   2, VERIFIED_TAXIDONLY = 3, VERIFIED_FULL    = 4,
 		VERSTATE_UNKNOWN = NONE

@@ -167,6 +167,38 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
+        /// A product with its own end price list gets its first end price: it is kept in that list and read back.
+        /// </summary>
+        [Fact]
+        public void Product_EndPriceSetInItsOwnPriceList_IsReadBack()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.CatalogueNumber = "CENA-1";
+                product.EndPriceList = core.GetPriceListByExternalID("PRICELIST_DEFAULTACTION");
+                product.EndPriceValue = 100;
+                product.Save();
+
+                core.Cache.Clear();
+                Assert.Equal(100, core.GetProduct("CENA-1").EndPriceValue);
+            }
+        }
+
+        /// <summary>
+        /// The tax ID check's states a name mismatch and a partial address, as the check names them, stay two states.
+        /// </summary>
+        [Fact]
+        public void TaxIDVerificationState_NameMismatchIsNotAPartialAddress()
+        {
+            Assert.True(Enum.TryParse("NAME_MISMATCH", out EnumTaxIDVerificationState state));
+            Assert.NotEqual(EnumTaxIDVerificationState.ADDRESS_PARTIAL, state);
+            Assert.Equal("NAME_MISMATCH", state.ToString());
+        }
+
+        /// <summary>
         /// A customer with a contact address is anonymised: the personal columns of the account and address change.
         /// </summary>
         [Fact]
