@@ -765,7 +765,7 @@ namespace Quaretix.InShop.BusinessLayer
                             // AmountEndPrices.Count grows, so the next index can follow on.
                             if (i == AmountEndPrices.Count)
                             {
-                                pr = product.AddNewAmountPrice(product._BusinessCore.PriceModule.ActiveCurrency, product._BusinessCore.ImportEndPriceList, data.MinAmount);
+                                pr = product.AddNewAmountPrice(product._BusinessCore.PriceModule.ActiveCurrency, (product.IDEndPriceList != int.MinValue) ? product.EndPriceList : product._BusinessCore.ImportEndPriceList, data.MinAmount);
                             }
                             else
                             {
@@ -775,7 +775,7 @@ namespace Quaretix.InShop.BusinessLayer
                                 if (pr.MinAmount != data.MinAmount)
                                 {
                                     AmountEndPrices.Remove(i);
-                                    pr = new Price(product._BusinessCore, product, product._BusinessCore.PriceModule.ActiveCurrency, product._BusinessCore.ImportEndPriceList, data.MinAmount, true);
+                                    pr = new Price(product._BusinessCore, product, product._BusinessCore.PriceModule.ActiveCurrency, (product.IDEndPriceList != int.MinValue) ? product.EndPriceList : product._BusinessCore.ImportEndPriceList, data.MinAmount, true);
                                     AmountEndPrices.Insert(pr, i);
                                 }
                             }
