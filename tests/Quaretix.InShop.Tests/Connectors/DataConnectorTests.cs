@@ -4,7 +4,9 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Xsl;
 using Quaretix.InShop.DataConnectors;
+using Quaretix.InShop.DataConnectors.DataTransformLayer;
 using Quaretix.InShop.DataConnectors.Engine;
 using Quaretix.InShop.Tests.Database;
 using Xunit;
@@ -29,6 +31,20 @@ namespace Quaretix.InShop.Tests.Connectors
             {
                 return Provider;
             }
+        }
+
+        public class TransformCounter : ITransformListener
+        {
+            public static int Transformed;
+
+            public void BeforeTransformHandler(object sender, TransformEventArgs e) { }
+
+            public void AfterTransformHandler(object sender, TransformEventArgs e)
+            {
+                Transformed++;
+            }
+
+            public void XsltMessageEncounteredHandler(object sender, XsltMessageEncounteredEventArgs e) { }
         }
 
         public DataConnectorTests()
@@ -86,6 +102,19 @@ namespace Quaretix.InShop.Tests.Connectors
             var target = new XmlDocument();
             target.Load(Path.Combine(_dir, "target", "products.xml"));
             Assert.Equal("Table", target.SelectSingleNode("/records/record[@externalID='P2']/name").InnerText);
+        }
+
+        [Fact]
+        public void ExecuteImport_RegistersTheConfiguredTransformListener()
+        {
+            string path = Path.Combine(_dir, "connector.config.xml");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("</channels>", "</channels><runtime><transform>" +
+                "<listener type='Quaretix.InShop.Tests.Connectors.DataConnectorTests+TransformCounter, Quaretix.InShop.Tests'/></transform></runtime>"));
+            TransformCounter.Transformed = 0;
+
+            new SqlConnector(path).ExecuteImport();
+
+            Assert.Equal(1, TransformCounter.Transformed);
         }
 
         [Fact]
