@@ -27,10 +27,10 @@ namespace Quaretix.InShop.BusinessLayer
             if (_saving)
                 return;
 
-            _saving = true;
             // The result is true only when this call opened the transaction; only then does it
             // commit, confirm changes and clear the inner objects list.
             var transaction = StartTransaction();
+            _saving = true;
 
             try
             {

@@ -265,9 +265,9 @@ namespace Quaretix.InShop.BusinessLayer
             // A re-entrant call while this object is already saving returns at once, so cycles
             // between nested records do not save the same record twice.
             if (_saving) return;
-            _saving = true;
             //pokud neni spustena transakce, tak ji spustime
             bool transactionStarted = this.StartTransaction();
+            _saving = true;
             try
             {
                 try

@@ -208,5 +208,22 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 Assert.False(method.IsEnabledForProductKinds(new[] { EnumProductKind.PRODUCT }));
             }
         }
+
+        /// <summary>
+        /// A save whose connection cannot be opened fails, and so does the next one: it is not shown as done.
+        /// </summary>
+        [Fact]
+        public void Save_WhenTheConnectionCannotBeOpened_FailsEachTime()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                var offline = new BusinessCore(new DBEngine(StandIn.ConnectionString + ";Port=1"), core.LogModule, core.Cache, core.ConfigTable, core.Config);
+                var value = new PropertyNumericValue(offline, 1.5);
+
+                Assert.ThrowsAny<System.Data.Common.DbException>(() => value.Save());
+                Assert.ThrowsAny<System.Data.Common.DbException>(() => value.Save());
+            }
+        }
     }
 }
