@@ -19,6 +19,7 @@ namespace Quaretix.InShop.BusinessLayer
     {
       _Ordering = Ordering;
       _FilterRoot = inFilterRoot;
+      _ParamFilterRoot = new FilterRoot();
       _SelectedFields = inSelectedFields;
     }
 
@@ -31,8 +32,7 @@ namespace Quaretix.InShop.BusinessLayer
     }
 
     /// <summary>
-    /// ParamFilterRoot must not be null here; filters built with the three-argument constructor
-    /// have none until Copy sets one. InnerFilterRoot is optional.
+    /// InnerFilterRoot is optional.
     /// </summary>
     public void ClearConditions()
     {
