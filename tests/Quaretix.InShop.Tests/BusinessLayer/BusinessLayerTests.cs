@@ -167,6 +167,38 @@ namespace Quaretix.InShop.Tests.BusinessLayer
         }
 
         /// <summary>
+        /// A product with its own end price list gets its first end price: it is kept in that list and read back.
+        /// </summary>
+        [Fact]
+        public void Product_EndPriceSetInItsOwnPriceList_IsReadBack()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                Product product = core.CreateNewProduct();
+                product.PrefillValues();
+                product.CatalogueNumber = "CENA-1";
+                product.EndPriceList = core.GetPriceListByExternalID("PRICELIST_DEFAULTACTION");
+                product.EndPriceValue = 100;
+                product.Save();
+
+                core.Cache.Clear();
+                Assert.Equal(100, core.GetProduct("CENA-1").EndPriceValue);
+            }
+        }
+
+        /// <summary>
+        /// The tax ID check's states a name mismatch and a partial address, as the check names them, stay two states.
+        /// </summary>
+        [Fact]
+        public void TaxIDVerificationState_NameMismatchIsNotAPartialAddress()
+        {
+            Assert.True(Enum.TryParse("NAME_MISMATCH", out EnumTaxIDVerificationState state));
+            Assert.NotEqual(EnumTaxIDVerificationState.ADDRESS_PARTIAL, state);
+            Assert.Equal("NAME_MISMATCH", state.ToString());
+        }
+
+        /// <summary>
         /// A customer with a contact address is anonymised: the personal columns of the account and address change.
         /// </summary>
         [Fact]
@@ -206,6 +238,39 @@ namespace Quaretix.InShop.Tests.BusinessLayer
 
                 Assert.True(method.IsEnabledForProductKinds(new[] { EnumProductKind.SERVICE }));
                 Assert.False(method.IsEnabledForProductKinds(new[] { EnumProductKind.PRODUCT }));
+            }
+        }
+
+        /// <summary>
+        /// The processing reason kinds limited to orders, then straight to accounts: the loaded accounts' kinds are listed.
+        /// </summary>
+        [Fact]
+        public void ProcessingReasonKinds_TargetTypeChangedToAnother_ListsTheNewType()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                var kinds = new ProcessingReasonKindCollection(core, "AllProcessingReasonKinds");
+                kinds.ForTargetType = EnumPersonalDataTargetType.ORDER;
+                kinds.ForTargetType = EnumPersonalDataTargetType.ACCOUNT;
+                Assert.Equal(11, kinds.Count);
+            }
+        }
+
+        /// <summary>
+        /// A save whose connection cannot be opened fails, and so does the next one: it is not shown as done.
+        /// </summary>
+        [Fact]
+        public void Save_WhenTheConnectionCannotBeOpened_FailsEachTime()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                var offline = new BusinessCore(new DBEngine(StandIn.ConnectionString + ";Port=1"), core.LogModule, core.Cache, core.ConfigTable, core.Config);
+                var value = new PropertyNumericValue(offline, 1.5);
+
+                Assert.ThrowsAny<System.Data.Common.DbException>(() => value.Save());
+                Assert.ThrowsAny<System.Data.Common.DbException>(() => value.Save());
             }
         }
     }
