@@ -251,9 +251,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 
                 if (ppNode != null)
                 {
-                    if (setting.OldProductPropertiesMode == OldSubitemsModeEnum.LEAVEALL)
+                    if (setting.OldStoreroomsMode == OldSubitemsModeEnum.LEAVEALL)
                         StaticFunctions.SetAttributeValue(ppNode, "CollectionImportMode", ExchConfigItem.EnumCollImportMode.LEAVEALL.ToString());
-                    else if (setting.OldProductPropertiesMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS)
+                    else if (setting.OldStoreroomsMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS)
                     {
                         // create the "keys" attribute !
                         if (mappings.ContainsKey(ISObjectTypeEnum.PROPERTY))
