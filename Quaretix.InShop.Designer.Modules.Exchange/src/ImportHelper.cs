@@ -256,16 +256,16 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
                     else if (setting.OldStoreroomsMode == OldSubitemsModeEnum.LEAVEANOTHERKEYS)
                     {
                         // create the "keys" attribute !
-                        if (mappings.ContainsKey(ISObjectTypeEnum.PROPERTY))
+                        if (mappings.ContainsKey(ISObjectTypeEnum.STOREROOM))
                         {
                             // get mapped records
-                            ISObjectMappingList mappingsStorerooms = mappings[ISObjectTypeEnum.PROPERTY];
+                            ISObjectMappingList mappingsStorerooms = mappings[ISObjectTypeEnum.STOREROOM];
 
                             // get mapping keys ("{UID}")
                             List<string> keysAddToXml = mappingsStorerooms.ConvertAll<string>(item => "{" + BaseBusinessObject.EncodeKeyValue(item.InshopUID) + "}");
 
                             // build xPath condition
-                            string attrValue = "Property:[" + string.Join("|", keysAddToXml.ToArray()) + "]";
+                            string attrValue = "Storeroom:[" + string.Join("|", keysAddToXml.ToArray()) + "]";
 
                             StaticFunctions.SetAttributeValue(ppNode, "keys", attrValue);
                         }
