@@ -94,9 +94,7 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 				if (settings == null)
 					settings = new List<DatasetImportSetting>();
 
-				// With a common setting, categories get all four sub-item modes while products get
-				// only the language-attribute mode; products keep the default LEAVEALL for prices,
-				// properties and storerooms.
+				// With a common setting, categories and products both get all four sub-item modes.
 				settings.Add(new DatasetImportSetting()
 					{
 					ISObjectType = ISObjectTypeEnum.LEVEL,
@@ -113,6 +111,9 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
 					ISObjectType = ISObjectTypeEnum.PRODUCT,
 					ImportType = importType,
 					OldLangAttrsMode = CommonSetting.OldLangAttrsMode,
+					OldPricesMode = CommonSetting.OldPricesMode,
+					OldProductPropertiesMode = CommonSetting.OldProductPropertiesMode,
+					OldStoreroomsMode = CommonSetting.OldStoreroomsMode,
 					RemoveOldEnabled = removeOldEnabled,
 					});
 

@@ -162,6 +162,56 @@ namespace Quaretix.InShop.Tests.ExchangeModule
             }
         }
 
+        /// <summary>
+        /// With one setting for all lists ("Importovat jen katalog…"), the products' states in
+        /// storerooms take its storeroom mode, not its properties' one: those of the storerooms
+        /// not mapped stay ("Storeroom:[…]" of the mapped ones in the import schema).
+        /// </summary>
+        [Fact]
+        public void TheProductsStoreroomStatesTakeTheCommonStoreroomMode()
+        {
+            using (ExchangeDesigner designer = new ExchangeDesigner())
+            {
+                // a template of the file's name whose products carry their states in storerooms
+                string templates = Path.Combine(Quaretix.InShop.DataExchange.InshopInstaller.GetRoot(), "ExchangeClient", "exchange_templates_xml.xml");
+                string original = File.ReadAllText(templates);
+                File.WriteAllText(templates, original.Replace("</EXCHANGE>", "<sklady MoreCollectionsInOneFile=\"true\">"
+                    + "<PRODUCTS ISObjectType=\"PRODUCT\"><ProductInStorerooms /></PRODUCTS></sklady></EXCHANGE>"));
+                string file = Path.Combine(designer.Dir, "sklady.xml");
+                File.WriteAllText(file, "<DATA><PRODUCTS><PRODUCT UniqueID=\"K-1\"><CATALOGUENUMBER>K-1</CATALOGUENUMBER>"
+                    + "<NAME>Talíř</NAME></PRODUCT></PRODUCTS></DATA>");
+                System.Xml.XmlDocument schema = new System.Xml.XmlDocument();
+                ExchangeDesigner.WhenShown<WizzForm>(wizard =>
+                {
+                    ((ImportCatalogPage1)wizard.CurrentPage).ReadFile(file);
+                    wizard.NextButton.PerformClick();
+                    Control page = (Control)wizard.CurrentPage;
+                    ExchangeDesigner.Find<RadioButton>(page, "rbImportOnlyData").Checked = true;
+                    ExchangeDesigner.Find<ComboBox>(page, "cbOldPropertiesMode").SelectedItem = OldSubitemsModeEnum.LEAVEALL;
+                    ExchangeDesigner.Find<ComboBox>(page, "cbOldStoreroomStatesMode").SelectedItem = OldSubitemsModeEnum.LEAVEANOTHERKEYS;
+                    var mappings = ((ImportCatalogData)wizard.Data).Mappings;
+                    mappings[Quaretix.InShop.BusinessLayer.ISObjectTypeEnum.STOREROOM] = new Quaretix.InShop.BusinessLayer.ISObjectMappingList
+                        { new Quaretix.InShop.BusinessLayer.ISObjectMapping { ExternalUID = "S-1", InshopUID = "S" } };
+                    mappings[Quaretix.InShop.BusinessLayer.ISObjectTypeEnum.PROPERTY] = new Quaretix.InShop.BusinessLayer.ISObjectMappingList
+                        { new Quaretix.InShop.BusinessLayer.ISObjectMapping { ExternalUID = "P-1", InshopUID = "P" } };
+                    wizard.CurrentPage.FillData();
+                    schema.Load(Path.Combine(designer.Window.Infrastructure.DesignerPaths.LocalUser, "activeimport.xml"));
+                    wizard.Close();
+                });
+                try
+                {
+                    designer.Invoke("ImportCatalog");
+                }
+                finally
+                {
+                    File.WriteAllText(templates, original);
+                }
+
+                var states = (System.Xml.XmlElement)schema.SelectSingleNode("//PRODUCTS/ProductInStorerooms");
+                Assert.Equal("Storeroom:[{S}]", states?.GetAttribute("keys"));
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
