@@ -231,11 +231,11 @@ namespace Quaretix.InShop.Designer.Modules.Exchange
             switch (Args.Result)
             {
                 case EnumFinishState.Completed:
-                    finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(2327);
+                    finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(2326);
                     finishControl.ShowProtocol();
                     break;
                 case EnumFinishState.CompletedWithWarnings:
-                    finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(2326);
+                    finishControl.Result = InstanceInfo.Infrastructure.LanguageManager.GetString(2327);
                     finishControl.ShowProtocol();
                     break;
                 // After a cancel both navigation buttons are hidden and no protocol is shown.
