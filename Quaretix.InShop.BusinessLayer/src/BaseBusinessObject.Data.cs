@@ -921,8 +921,8 @@ namespace Quaretix.InShop.BusinessLayer
         }
 
         /// <summary>
-        /// Loads by unique id. The cache lookup uses the current PrimaryKey, which is -1 before any
-        /// load, not the id.
+        /// Loads by unique id. The cache lookup uses the primary key that an earlier load cached for
+        /// the id, not the current PrimaryKey.
         /// </summary>
         protected void LoadByGuid (Guid uid)
         {
@@ -932,7 +932,7 @@ namespace Quaretix.InShop.BusinessLayer
                 RESULT_STATE mResult;
                 BaseData objBaseData = AssignDataToMicroCore ();
 
-                objBaseData.Data = LoadDataFromCache (PrimaryKey);
+                objBaseData.Data = LoadDataFromCache (LoadLongPrimaryKeyForForeginKeysToCache (new string[] { GetGuidColumnName () }, new object[] { uid }));
 
                 if ( objBaseData.Data == null ) // NOT LOADED FROM CACHE
                 {
@@ -988,6 +988,7 @@ namespace Quaretix.InShop.BusinessLayer
                         AssignDataFromObjectData ( objBaseData.Data );
 
                         SaveDataToCache (_ObjectData);
+                        SavePrimaryKeyForForeginKeysToCache (new string[] { GuidColumn }, new object[] { uid });
                     }
                     finally
                     {
