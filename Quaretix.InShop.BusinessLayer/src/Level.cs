@@ -1433,7 +1433,7 @@ SELECT @newguidID AS guidID
           string pkey = prefix + pLevel.IDLevel;
           if (_BusinessCore.Container.ContainsKey(pkey)) {
             string levelName = _BusinessCore.Container[pkey] as string;
-            if (levelName != null) {
+            if (!string.IsNullOrEmpty(levelName)) {
               result.Append(levelName);
               iFirstLevelToFind = i;
               break;
