@@ -373,8 +373,9 @@ namespace Quaretix.InShop.BusinessLayer.Invoices
 				catch(EdbItmNotExists)
 				{
 					// When no row is found and CreateNewIfNotExists is false, the exception is
-					// swallowed and the object is left unloaded.
+					// passed on to the caller.
 					if(CreateNewIfNotExists) CreateNew(inInvoice, inGuid);
+					else throw;
 				}
 			}
 			else
