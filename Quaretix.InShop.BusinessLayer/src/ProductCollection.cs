@@ -68,7 +68,7 @@ namespace Quaretix.InShop.BusinessLayer {
         return _ProductLangAttrs;
       }
       _ProductLangAttrs = new SubQueryPageCollection(this, typeof(ProductBaseLangAttrsCollection), "IDProduct");
-      WhereFilterValue fv = _ProductLangAttrs.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDLanguage"));
+      WhereFilterValue fv = _ProductLangAttrs.DynamicSql.FilterRoot.AddFilterValue(_BusinessCore.Config.GetConstraint("IDProduct"));
       fv.Value = IDProduct;
       fv.CompareOperator = EnumCompareOperator.eq;
       return _ProductLangAttrs;
