@@ -35,6 +35,23 @@ namespace Quaretix.InShop.Tests.BusinessLayer
             }
         }
 
+        /// <summary>
+        /// A tag group loaded by its guid, then loaded by another group's guid: the other group is read.
+        /// </summary>
+        [Fact]
+        public void LoadByGuid_OnAnObjectHoldingAnotherRecord_ReadsTheRequestedOne()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                object other = core.DBEngineMod.ExecuteScalar(CommandType.Text, "SELECT guidGuid FROM TagGroups WHERE strName = 'FRIENDLY_URL'");
+                var group = new Quaretix.InShop.LayoutModule.TagGroups(core, new Guid("E3B725FC-3476-4C6D-B6AB-17559C01321C"));
+                typeof(BaseBusinessObject).GetMethod("LoadByGuid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(group, new[] { other });
+                Assert.Equal("FRIENDLY_URL", group.Name);
+            }
+        }
+
         [Fact]
         public void Insert_IsRefusedOverTheLicenceLimit()
         {
@@ -73,6 +90,26 @@ namespace Quaretix.InShop.Tests.BusinessLayer
                 Assert.Equal("ABC-1", product.CatalogueNumber);
                 Assert.Equal("P1", product.UniqueID);
                 Assert.Throws<EdbItmNotExists>(() => new Product(core, "ABC-1", true));
+            }
+        }
+
+        /// <summary>
+        /// The full names without the root of a category, then of a category below it: the parent's name leads.
+        /// </summary>
+        [Fact]
+        public void Level_FullNameWithoutTheRoot_StartsWithTheParentCategory()
+        {
+            BusinessCore core = StandIn.Login();
+            using (core.DBEngineMod)
+            {
+                core.DBEngineMod.ExecuteNonQuery(CommandType.Text, "INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (12, 'C1', 1), (12, 'C2', 1);"
+                    + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, (SELECT intIDLevel FROM Level WHERE intIDParentLevel IS NULL) FROM ISObject WHERE strExternalID = 'C1';"
+                    + " INSERT INTO Level (intIDISObject, intType, intIDParentLevel) SELECT intIDISObject, 1, currval('level_intidlevel_seq') FROM ISObject WHERE strExternalID = 'C2';"
+                    + " INSERT INTO LevelLangAttrs (intIDLevel, intIDLanguage, strName) SELECT l.intIDLevel, 1, 'Kategorie ' || o.strExternalID FROM Level l JOIN ISObject o USING (intIDISObject)"
+                    + " WHERE o.strExternalID IN ('C1', 'C2')");
+
+                Assert.Equal("Kategorie C1", new Level(core, "C1", 1, true).GetFullName("|", false));
+                Assert.Equal("Kategorie C1|Kategorie C2", new Level(core, "C2", 1, true).GetFullName("|", false));
             }
         }
 
