@@ -65,8 +65,8 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
             base.load(node);
             if (Result == ProtocolItem.ResultEnum.WITHERRORS)
             {
-                // Throws when a second action with the same upper-cased name ends WITHERRORS,
-                // because the section keys these actions by name.
+                // The section keys these actions by upper-cased name, so a second action of the
+                // same name ending WITHERRORS is not keyed and error items go to the first.
                 _section.AddActionWithErrors(this);
             }
             if (Result == ProtocolItem.ResultEnum.ABORT || Result == ProtocolItem.ResultEnum.FAILED || Result == ProtocolItem.ResultEnum.WITHERRORS)
@@ -679,10 +679,6 @@ namespace Quaretix.InShop.Designer.GUI.ExchangeProtocol
         {
             if (!_actionsWithErrors.ContainsKey(protocolAction.Name.ToUpper()))
                 _actionsWithErrors.Add(protocolAction.Name.ToUpper(), protocolAction);
-            else
-            {
-                throw new Exception("Duplicita akce s chybami.");
-            }
         }
 
         public string FirstFailedActionName { get { if (_firstFailedAction != null) return _firstFailedAction.Name; else return null; } }

@@ -47,5 +47,20 @@ namespace Quaretix.InShop.Tests.DesignerGUI
             // the unprocessed item goes to its action (by name, in any case)
             Assert.Equal("O-17", protocol.Section.Actions[2].errorItems[0].ExternalID);
         }
+
+        [Fact]
+        public void TwoActionsOfOneNameWithErrors_LoadAndTheirItemsGoToTheFirst()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, @"<PROTOCOL Run=""2024-05-02T10:00:00"">
+  <ACTION Name=""Orders"" Time=""00:00:01""><INVALIDITEMS><ITEM><strExternalID>O-1</strExternalID><strAction>orders</strAction></ITEM></INVALIDITEMS><RESULT>WITHERRORS</RESULT></ACTION>
+  <ACTION Name=""Orders"" Time=""00:00:02""><INVALIDITEMS><ITEM><strExternalID>O-2</strExternalID><strAction>orders</strAction></ITEM></INVALIDITEMS><RESULT>WITHERRORS</RESULT></ACTION>
+</PROTOCOL>");
+            ExchangeProtocol protocol = new ExchangeProtocol(file, null);
+            File.Delete(file);
+
+            Assert.True(protocol.WithErrorItems);
+            Assert.Equal(new[] { "O-1", "O-2" }, protocol.Section.Actions[0].errorItems.ConvertAll(i => i.ExternalID));
+        }
     }
 }
