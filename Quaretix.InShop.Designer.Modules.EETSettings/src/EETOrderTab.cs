@@ -302,7 +302,7 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
 
                         // The server can refuse a send and return an "AskForce" parameter. In that
                         // case the user is asked whether to send anyway, and only a Yes triggers a
-                        // second send with the flag set to true.
+                        // second send of the cancellation.
                         bool askForce = false;
                         if (res.Parameters != null)
                         {
@@ -323,15 +323,14 @@ namespace Quaretix.InShop.Designer.Modules.EETSettings
                             force = forceAnswer == DialogResult.Yes;
                             if (force)
                             {
-                                // The forced retry goes through EETSendForOrder with the flag
-                                // true, the same call the new-report path uses, and it reuses the
+                                // The confirmed retry sends the cancellation again, with the
                                 // reason and remark from the cancel dialog.
-                                res = service.EETSendForOrder(_ActualOrder.UniqueID, force, reason, user + "@" + computer, remark);
+                                res = service.EETSendCancelTransferForOrder(_ActualOrder.UniqueID, inPlayground, System.DateTime.Now, reason, user + "@" + computer, remark);
                                 service.EETListOrderRecordsAsync(_ActualOrder.UniqueID, new EETListRecordsForOrderState(_ActualOrder));
                                 if (res.Result)
                                 {
                                     head = "Storno hlášení odesláno";
-                                    mess = "Bylo odesláno nové hlášení o tržbě.";
+                                    mess = "Storno hlášení o tržbě bylo úspěšně odesláno.";
                                 }
                                 else
                                 {
