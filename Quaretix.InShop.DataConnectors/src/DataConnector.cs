@@ -33,6 +33,8 @@ namespace Quaretix.InShop.DataConnectors {
 
 		private DataStoreInfo _dataStore;
 		protected IRelationDatabase relationDatabase;
+		private EventHandler<EventArgs<States>> _selectCompleted, _updateCompleted;
+		private EventHandler<EventArgs<Exception>> _selectFailed, _updateFailed;
 		public IAbortableAction AbortableAction { get; set; }
 
 		protected DataProvider DataProvider {
@@ -299,9 +301,10 @@ namespace Quaretix.InShop.DataConnectors {
 			// ExecuteFailed and the run stops.
 			if (IsEventCancel(ActionsIdentifier.Import, channel.Entites)) return;
 
-			// A new handler is added on every call; a second import on the same connector runs
-			// every earlier handler too.
-			DataProvider.SelectCompleted += delegate(object sender, EventArgs<States> e) {
+			// The handlers of an earlier run are taken off first, so a second import on the same
+			// connector runs only its own.
+			DataProvider.SelectCompleted -= _selectCompleted;
+			DataProvider.SelectCompleted += _selectCompleted = delegate(object sender, EventArgs<States> e) {
 				EsEventArgsFinish eventFinish = new EsEventArgsFinish(); 
 
 				OnExecuteCompleted(new ExecutedCompletedEventArgs(ActionsIdentifier.DataProviderSelectData, channel.Entites));
@@ -339,7 +342,8 @@ namespace Quaretix.InShop.DataConnectors {
 				OnExecuteCompleted(new ExecutedCompletedEventArgs(ActionsIdentifier.Import, true, States.Success, channel.Entites));
 			};
 
-			DataProvider.SelectFailed += delegate(object sender, EventArgs<Exception> e) {
+			DataProvider.SelectFailed -= _selectFailed;
+			DataProvider.SelectFailed += _selectFailed = delegate(object sender, EventArgs<Exception> e) {
 				OnExecuteFailed(new ExecutedFailEventArgs(ActionsIdentifier.DataProviderSelectData, e.Data.Message, e.Data, channel.Entites));
 			};
 
@@ -428,13 +432,15 @@ namespace Quaretix.InShop.DataConnectors {
 
 			OnExecuteCompleted(new ExecutedCompletedEventArgs(ActionsIdentifier.TransformData, channel.Entites));
 
-			// As with import, handlers pile up on the provider if export runs more than once.
-			DataProvider.UpdateCompleted += delegate(object sender, EventArgs<States> e) {
+			// As with import, the handlers of an earlier export are taken off first.
+			DataProvider.UpdateCompleted -= _updateCompleted;
+			DataProvider.UpdateCompleted += _updateCompleted = delegate(object sender, EventArgs<States> e) {
 				OnExecuteCompleted(new ExecutedCompletedEventArgs(ActionsIdentifier.DataProviderUpdateData, false, e.Data, channel.Entites));
 				OnExecuteCompleted(new ExecutedCompletedEventArgs(ActionsIdentifier.Export, true, e.Data, channel.Entites));
 			};
 
-			DataProvider.UpdateFailed += delegate(object sender, EventArgs<Exception> e) {
+			DataProvider.UpdateFailed -= _updateFailed;
+			DataProvider.UpdateFailed += _updateFailed = delegate(object sender, EventArgs<Exception> e) {
 				OnExecuteFailed(new ExecutedFailEventArgs(ActionsIdentifier.DataProviderUpdateData, e.Data.Message, e.Data, channel.Entites));
 			};
 

@@ -105,6 +105,19 @@ namespace Quaretix.InShop.Tests.Connectors
         }
 
         [Fact]
+        public void ExecuteImport_SecondRunOnTheSameConnectorReportsOnlyItsOwnCompletion()
+        {
+            var connector = new SqlConnector(Path.Combine(_dir, "connector.config.xml"));
+            int imports = 0;
+            connector.ExecuteCompleted += (s, e) => { if (e.ActionIdentifier == ActionsIdentifier.Import) imports++; };
+
+            connector.ExecuteImport();
+            connector.ExecuteImport();
+
+            Assert.Equal(2, imports);
+        }
+
+        [Fact]
         public void ExecuteImport_RegistersTheConfiguredTransformListener()
         {
             string path = Path.Combine(_dir, "connector.config.xml");
