@@ -200,8 +200,9 @@ namespace Quaretix.InShop.ShopManager
 
         #region internal helper methods
         /// <summary>
-        /// A "~/" path is put together from the app path without checking the disk. Outside a web
-        /// request with no app path, the result is empty, meaning nothing is deleted.
+        /// A "~/" path is put together from the app path without checking the disk; under the
+        /// outside root a "~/files/" path goes to the "inshop_files" folder beside the app folder.
+        /// Outside a web request with no app path, the result is empty, meaning nothing is deleted.
         /// </summary>
         protected string MapPath(string url)
         {
@@ -209,7 +210,7 @@ namespace Quaretix.InShop.ShopManager
             if (!string.IsNullOrEmpty(this._AppPath) &&
                 url.StartsWith("~/"))
             {
-                return this._AppPath + url.Substring(2).Replace("/", @"\");
+                return this._AppPath + (PicturesRootIsOutsideInshop && url.StartsWith("~/files/") ? @"..\inshop_files\" : string.Empty) + url.Substring(2).Replace("/", @"\");
             }
             else if (HttpContext.Current != null && HttpContext.Current.Server != null)
             {

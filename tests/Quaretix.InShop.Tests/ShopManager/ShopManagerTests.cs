@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using Quaretix.InShop.BusinessLayer;
 using Quaretix.InShop.Global;
 using Quaretix.InShop.LayoutModule;
@@ -51,6 +52,44 @@ namespace Quaretix.InShop.Tests.ShopManager
             finally
             {
                 Directory.Delete(app, true);
+            }
+        }
+
+        [Fact]
+        public void RemovedObjectUnderTheOutsideRoot_LosesItsFileThereAndNotTheAppFoldersOne()
+        {
+            // the outside root (setting PicturesRootIsOutsideInshop): the files lie in inshop_files beside the app folder
+            string root = Path.Combine(Path.GetTempPath(), "inshop-root-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(root, "app"), outside = Path.Combine(root, "inshop_files", "files", "M1");
+            foreach (string folder in new[] { Path.Combine(app, "files", "M1"), outside })
+            {
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(Path.Combine(folder, "manual.pdf"), folder);
+            }
+            FieldInfo outsideRoot = typeof(Shop.ServerFileRemover).Assembly.GetType("Quaretix.InShop.ShopManager.ISObjectBaseFileRemover")
+                .GetField("_PicturesRootIsOutsideInshop", BindingFlags.Static | BindingFlags.NonPublic);
+            BusinessCore core = StandIn.Login();
+            try
+            {
+                core.DBEngineMod.ExecuteNonQuery(CommandType.Text,
+                    "INSERT INTO ISObjectType (intIDISObjectType, strConfigName) VALUES (13, 'Manufacturer');"
+                    + " WITH o AS (INSERT INTO ISObject (intIDISObjectType, strExternalID, intIDNest) VALUES (13, 'M1', 1) RETURNING intIDISObject),"
+                    + " m AS (INSERT INTO Manufacturer (strName, intIDISObject) SELECT 'Maker', intIDISObject FROM o)"
+                    + " INSERT INTO URLReference (intIDISObject, intReferenceType, bitLangInDependent, strFileList)"
+                    + " SELECT intIDISObject, 2, true, 'manual.pdf' FROM o");
+                outsideRoot.SetValue(null, true);
+
+                Assert.True(new Shop.ServerFileRemover(app, core.DBEngineMod.ConnectionString).GetFileRemover(typeof(Manufacturer))
+                    .RemoveFiles(new Manufacturer(core, "M1", 1, true)));
+
+                Assert.False(File.Exists(Path.Combine(outside, "manual.pdf")));
+                Assert.True(File.Exists(Path.Combine(app, "files", "M1", "manual.pdf")));
+            }
+            finally
+            {
+                outsideRoot.SetValue(null, null);
+                core.DBEngineMod.Dispose();
+                Directory.Delete(root, true);
             }
         }
 
