@@ -147,14 +147,13 @@ namespace Quaretix.InShop.ShopManager
                 if (dirs.Count > 0)
                 {
                     // Emptied folders are removed only under the outside root. A folder is deleted
-                    // only if it holds no files, and Directory.Delete without recursion also fails
-                    // if subfolders remain.
+                    // only if it holds no files and no subfolders.
                     if (PicturesRootIsOutsideInshop)
                     {
                         foreach (string name in dirs.Keys)
                         {
                             var dirInfo = new DirectoryInfo(name);
-                            var list=dirInfo.GetFiles();
+                            var list=dirInfo.GetFileSystemInfos();
                             if (list.Length == 0)
                             {
                                 Directory.Delete(name);
