@@ -148,5 +148,15 @@ namespace Quaretix.InShop.Tests.ParcelFiller
                 Assert.Equal(parcel.FilledVolumePercentage, replayed.FilledVolumePercentage, 3);
             }
         }
+
+        [Fact]
+        public void Histogram_CountsMinAndMaxInItsEndRanges()
+        {
+            // 0..10 by 3: four ranges, the last one (9, 10]
+            var histogram = new Histogram(0, 10, 3);
+            histogram.AddHit(0);
+            histogram.AddHit(10);
+            Assert.Equal(new[] { 1, 0, 0, 1 }, histogram.Clone().Ranges.Select(r => r.Hits));
+        }
     }
 }
