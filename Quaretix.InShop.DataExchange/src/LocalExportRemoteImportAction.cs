@@ -804,25 +804,29 @@ namespace Quaretix.InShop.DataExchange
             _runningTasks.Add(MAIN_ZIP_TASK_NAME);
 
             var outputDir = _Data.ZipOutputDir;
-            var pc = createDataPacking(outputDir);
-
-            // This overrides the ZipMaxSize that createDataPacking set. Every batch uses the 1 MiB
-            // border.
-            pc.MaxSize = PRODUCTSXML_SIZE_ALONE_BORDER;
-            pc.OnZipFileClosed += Packing_OnZipFileClosed;
-            pc.OnZipFileCreated += Packing_OnZipFileCreated;
-            // Index 0 is the first zip. Each zip closed here or inside AddFileToZipStream raises
-            // the index, and the index becomes the number in the next zip name.
-            int currentFileIndex = 0;   // 1. soubor první, další s číslem za názvem souboru
-            Int64 currentPosition = 0;
-            pc.ResetCounterForNewFile = true;
-
+            DataPacking pc = null;
             var result = EnumFinishState.UNDEFINED;
+            DataPacking.ZipOutputStreamFile zipoutstream = null;
 
-            DataPacking.ZipOutputStreamFile zipoutstream = pc.CreateZipOutputStream(0);
-
+            // The packer is set up inside the try block, so a failing setup (e.g. no zip output
+            // directory) aborts the exchange like any other packing error.
             try
             {
+                pc = createDataPacking(outputDir);
+
+                // This overrides the ZipMaxSize that createDataPacking set. Every batch uses the
+                // 1 MiB border.
+                pc.MaxSize = PRODUCTSXML_SIZE_ALONE_BORDER;
+                pc.OnZipFileClosed += Packing_OnZipFileClosed;
+                pc.OnZipFileCreated += Packing_OnZipFileCreated;
+                // Index 0 is the first zip. Each zip closed here or inside AddFileToZipStream
+                // raises the index, and the index becomes the number in the next zip name.
+                int currentFileIndex = 0;   // 1. soubor první, další s číslem za názvem souboru
+                Int64 currentPosition = 0;
+                pc.ResetCounterForNewFile = true;
+
+                zipoutstream = pc.CreateZipOutputStream(0);
+
                 while (true)
                 {
                     if (_isCancel.Bool)
@@ -918,12 +922,12 @@ namespace Quaretix.InShop.DataExchange
                 _Errors.Add(ex);
                 _isAbortOnError.Change(true);
                 result = EnumFinishState.ABORT;
-                pc.OnZipFileClosed -= Packing_OnZipFileClosed;
+                if (pc != null) pc.OnZipFileClosed -= Packing_OnZipFileClosed;
             }
             finally
             {
                 RunFinishSubAction(result, _packingSubactionId);
-                pc.CloseZipOutputStream(zipoutstream);
+                if (zipoutstream != null) pc.CloseZipOutputStream(zipoutstream);
 
                 _isZipFinished.Change(true);
                 _runningTasks.Remove(MAIN_ZIP_TASK_NAME);
