@@ -520,16 +520,15 @@ namespace Quaretix.InShop.DataExchange
                             {
                                 protocol.AddActionElement(action.GetType().Name);
                             }
-
-
-                    // Re-reported as is, so the arguments pass on to whoever listens to this
-                    // worker.
-                    this.ReportProgress(0, args);
-                    // A cancel requested here is passed on to the inner worker that raised the
-                    // event.
-                    if (CancellationPending)
-                        (sender as BackgroundWorker).CancelAsync();
                 }
+
+                // Re-reported as is, so the arguments pass on to whoever listens to this
+                // worker.
+                this.ReportProgress(0, args);
+                // A cancel requested here is passed on to the inner worker that raised the
+                // event.
+                if (CancellationPending)
+                    (sender as BackgroundWorker).CancelAsync();
             }
             catch (Exception e2)
             {
