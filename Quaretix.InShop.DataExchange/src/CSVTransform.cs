@@ -683,9 +683,9 @@ namespace Quaretix.InShop.DataExchange
 
                 try
                 {
-                  // With more than one item, children are first evaluated without a writer so a
-                  // skip or missing identifier drops the item before its element starts.
-                  if (maxCount > 1)
+                  // When writing, children are first evaluated without a writer so a skip or
+                  // missing identifier drops the item before its element starts.
+                  if (writer != null)
                   {
                     foreach (CSVNode childNode in node.ChildNodes)
                     {

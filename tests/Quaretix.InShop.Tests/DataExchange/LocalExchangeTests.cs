@@ -195,6 +195,44 @@ namespace Quaretix.InShop.Tests.DataExchange
             }
         }
 
+        /// <summary>
+        /// A collection item (here of the default maximum count one) whose field is to be skipped when
+        /// empty and is empty in its row is left out, not written as an item without the field.
+        /// </summary>
+        [Fact]
+        public void OnlyImportToDB_FromCsvLeavesOutACollectionItemWithAnEmptySkippedField()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            using (var db = StandIn.Open())
+            {
+                string inDir = Path.Combine(stand.Dir, "in");
+                Directory.CreateDirectory(inDir);
+                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev;Odkaz\r\nM1;Bez odkazu;\r\n");
+                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
+                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
+                exchanger.UserData.ExportFileType = 1;
+                exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
+                exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
+                exchanger.UserData.ImportCSVSchema = new XmlDocument();
+                exchanger.UserData.ImportCSVSchema.LoadXml("<IMPORT><LANGUAGE ImportFile=\"jazyky.csv\" ImportField=\"Kod\" XmlFile=\"jazyky.xml\"><Name ImportField=\"Nazev\" />"
+                    + "<OtherUrlReferences><URLAddress ImportField=\"Odkaz\" SkipEmpty=\"true\" /></OtherUrlReferences></LANGUAGE></IMPORT>");
+                try
+                {
+                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
+
+                    XmlDocument written = new XmlDocument();
+                    written.Load(Path.Combine(inDir, "jazyky.xml"));
+                    Assert.Equal(0, written.SelectNodes("/DATA/LANGUAGE/OtherUrlReferences/*").Count);
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                }
+                finally
+                {
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'M1');"
+                        + " DELETE FROM ISObject WHERE strExternalID = 'M1'");
+                }
+            }
+        }
+
         [Fact]
         public void OnlyExportFromDB_ConvertsTheExportToCsv()
         {
