@@ -49,15 +49,15 @@ namespace Quaretix.InShop.DataExchange
         Protocol.WriteError("Download file", errorFile);
       }
 
-      // Here some files failed. With some successes the result is ERROR, and when every file
-      // failed it is WARNING.
+      // Here some files failed. With some successes the result is WARNING, and when every file
+      // failed it is ERROR.
       if (_fileDownloader.CountFileDownloadedWithSuccess > 0)
       {
-        return EnumFinishState.ERROR;
+        return EnumFinishState.WARNING;
       }
       else
       {
-        return EnumFinishState.WARNING;
+        return EnumFinishState.ERROR;
       }
     }
 

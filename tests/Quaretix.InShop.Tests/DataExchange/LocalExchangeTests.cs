@@ -233,6 +233,37 @@ namespace Quaretix.InShop.Tests.DataExchange
             }
         }
 
+        /// <summary>
+        /// The wait for the pictures' downloads of an accounting system's import: when every download
+        /// failed, the action ends as an error (a part failed is the milder warning).
+        /// </summary>
+        [Fact]
+        public void ImportDownloadFilesWaiting_WhenEveryDownloadFailedEndsWithAnError()
+        {
+            using (ExchangeStand stand = new ExchangeStand())
+            {
+                UserData data = new UserData(new ConfigTable()) { DataConnector = new PicturesConnector() };
+                data.DataConnector.FileDownloader.Download(Path.Combine(stand.Dir, "missing.jpg"), Path.Combine(stand.Dir, "files", "missing.jpg"));
+                ImportDownloadFilesWaiting action = new ImportDownloadFilesWaiting(data, null, null);
+                action.Protocol = new ProtocolWriter(Path.Combine(stand.Dir, "protocol.xml"), "1");
+
+                action.RunAction();
+                action.Protocol.Close();
+
+                Assert.Equal(EnumFinishState.ABORT, action.FinishState);
+            }
+        }
+
+        private class PicturesConnector : Quaretix.InShop.DataConnectors.DataConnector
+        {
+            public PicturesConnector() : base((Quaretix.InShop.DataConnectors.Configurations.Configuration)null, null, null) { }
+
+            protected override Quaretix.InShop.DataConnectors.DataProvider GetDataProvider()
+            {
+                return null;
+            }
+        }
+
         [Fact]
         public void OnlyExportFromDB_ConvertsTheExportToCsv()
         {
