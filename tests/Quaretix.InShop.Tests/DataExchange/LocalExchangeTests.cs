@@ -171,43 +171,7 @@ namespace Quaretix.InShop.Tests.DataExchange
             {
                 string inDir = Path.Combine(stand.Dir, "in");
                 Directory.CreateDirectory(inDir);
-                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev\r\nC1;\"Z CSV; druhý\"\r\nC2;Třetí\r\n");
-                MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
-                exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
-                exchanger.UserData.ExportFileType = 1;
-                exchanger.UserData.ExchangeMode = EnumExchangeMode.All;
-                exchanger.UserData.TxtExportAttribs = new TxtExportAttrs { ColumnSeparator = ";", IdiomSeparator = "\"", ColumnLabelsEnabled = true };
-                exchanger.UserData.ImportCSVSchema = new XmlDocument();
-                exchanger.UserData.ImportCSVSchema.LoadXml("<IMPORT><LANGUAGE ImportFile=\"jazyky.csv\" ImportField=\"Kod\" XmlFile=\"jazyky.xml\"><Name ImportField=\"Nazev\" /></LANGUAGE></IMPORT>");
-                try
-                {
-                    ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
-
-                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
-                    Assert.Equal("Z CSV; druhý|Třetí", db.ExecuteScalar(System.Data.CommandType.Text,
-                        "SELECT string_agg(l.strName, '|' ORDER BY o.strExternalID) FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID IN ('C1', 'C2')"));
-                }
-                finally
-                {
-                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('C1', 'C2'));"
-                        + " DELETE FROM ISObject WHERE strExternalID IN ('C1', 'C2')");
-                }
-            }
-        }
-
-        /// <summary>
-        /// A collection item (here of the default maximum count one) whose field is to be skipped when
-        /// empty and is empty in its row is left out, not written as an item without the field.
-        /// </summary>
-        [Fact]
-        public void OnlyImportToDB_FromCsvLeavesOutACollectionItemWithAnEmptySkippedField()
-        {
-            using (ExchangeStand stand = new ExchangeStand())
-            using (var db = StandIn.Open())
-            {
-                string inDir = Path.Combine(stand.Dir, "in");
-                Directory.CreateDirectory(inDir);
-                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev;Odkaz\r\nM1;Bez odkazu;\r\n");
+                File.WriteAllText(Path.Combine(inDir, "jazyky.csv"), "Kod;Nazev;Odkaz\r\nC1;\"Z CSV; druhý\";\r\nC2;Třetí;\r\n");
                 MainExchanger exchanger = stand.Exchanger(EnumExchangeMethod.ONLYIMPORT);
                 exchanger.UserData.ProtocolPath = Path.Combine(stand.Dir, "protocol.xml");
                 exchanger.UserData.ExportFileType = 1;
@@ -220,15 +184,18 @@ namespace Quaretix.InShop.Tests.DataExchange
                 {
                     ResultData result = ExchangeStand.Run(exchanger, e => e.OnlyImportToDB(inDir));
 
+                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    // a collection item (of the default maximum count one) whose field is skipped when empty is left out
                     XmlDocument written = new XmlDocument();
                     written.Load(Path.Combine(inDir, "jazyky.xml"));
                     Assert.Equal(0, written.SelectNodes("/DATA/LANGUAGE/OtherUrlReferences/*").Count);
-                    Assert.True(result.Result == EnumFinishState.SUCCESS, ExchangeStand.Describe(result));
+                    Assert.Equal("Z CSV; druhý|Třetí", db.ExecuteScalar(System.Data.CommandType.Text,
+                        "SELECT string_agg(l.strName, '|' ORDER BY o.strExternalID) FROM Language l JOIN ISObject o ON o.intIDISObject = l.intIDISObject WHERE o.strExternalID IN ('C1', 'C2')"));
                 }
                 finally
                 {
-                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID = 'M1');"
-                        + " DELETE FROM ISObject WHERE strExternalID = 'M1'");
+                    db.ExecuteNonQuery(System.Data.CommandType.Text, "DELETE FROM Language WHERE intIDISObject IN (SELECT intIDISObject FROM ISObject WHERE strExternalID IN ('C1', 'C2'));"
+                        + " DELETE FROM ISObject WHERE strExternalID IN ('C1', 'C2')");
                 }
             }
         }
